@@ -1,0 +1,35 @@
+using ElvaRo.ApciPlusWrapper.Domain;
+
+namespace ElvaRo.ApciPlusWrapper.Commands.Fingerprint.Tea2Plus
+{
+    /// <summary>
+    ///     Queries for nodes connected to the vehicle and their corresponding fingerprints.
+    /// </summary>
+    public class Tea2PlusFingerprintRequest : IRequest<ITea2PlusFingerprintResponse>
+    {
+        /// <summary>
+        ///     Gets or sets the node to read fingerprints from.
+        /// </summary>
+        public ITea2PlusNode Node { get; }
+
+        /// <summary>
+        ///     Gets or sets the connection to read the parameters through.
+        /// </summary>
+        public IConnection Connection { get; }
+
+        /// <summary>
+        ///     Gets or sets the catalog filter.
+        /// </summary>
+        public IFilter FingerprintFilter { get; }
+
+        /// <summary>
+        ///     Gets and sets the priority of the <see cref="Tea2PlusFingerprintRequest" />.
+        /// </summary>
+        public int Priority { get; }
+
+        /// <summary>
+        ///     Gets or sets the result from the FingerprintCollector.
+        /// </summary>
+        public IReadOnlyList<IFingerprints> FingerprintResults { get; set; }
+    }
+}

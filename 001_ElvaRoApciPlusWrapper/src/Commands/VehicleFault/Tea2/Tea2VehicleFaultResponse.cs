@@ -1,0 +1,48 @@
+using ElvaRo.ApciPlusWrapper.Commands.Fault;
+using ElvaRo.ApciPlusWrapper.Domain;
+using ElvaRo.ApciPlusWrapper.Exceptions;
+
+namespace ElvaRo.ApciPlusWrapper.Commands.VehicleFault.Tea2;
+
+/// <summary>
+/// Represents the response to a tea2 diagnostic fault request. Encapsulates information about the
+/// progress, results, and any errors associated with the request.
+/// </summary>
+public class Tea2VehicleFaultResponse : ITea2VehicleFaultResponse
+{
+    /// <summary>
+    /// Indicates whether a request was cancelled.
+    /// </summary>
+    public bool? Cancelled { get; set; }
+    /// <summary>
+    /// Represents an error encountered during a read operation.
+    /// </summary>
+    /// <remarks>
+    /// This property is not null in scenarios where an exception occurred while attempting to read data
+    /// from a vehicle. Common conditions for this include:
+    /// <list type="bullet">
+    ///   <item>
+    ///     <description>Communication issues with the vehicle.</description>
+    ///     <description>Incorrect fault paths or missing sub-context encoding.</description>
+    ///   </item>
+    ///   <item>
+    ///     <description>Failure to establish a connection to the specified vehicle.</description>
+    ///   </item>
+    /// </list>
+    /// </remarks>
+    public ApciPlusWrapperException? Error { get; set; }
+    /// <summary>
+    /// Gets or sets the progress value of the current operation.
+    /// </summary>
+    public uint Progress { get; set; }
+
+    /// <summary>
+    /// Gets the fault request results.
+    /// </summary>
+    public IReadOnlyList<IFault> Faults { get; set; } = null!;
+    /// <summary>
+    /// The explicit interface member lets a caller that holds the general fault response interface
+    /// read the same list as the public property.
+    /// </summary>
+    IReadOnlyList<IFault> IFaultResponse<IFault>.Faults => Faults;
+}

@@ -1,0 +1,6 @@
+namespace ElvaRo.ApciPlusWrapper.Domain;
+
+public class FaultProperties : IFaultProperties
+{
+    public required FaultProperty Flags { get; set; }
+}

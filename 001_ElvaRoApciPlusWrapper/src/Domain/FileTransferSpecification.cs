@@ -1,0 +1,6 @@
+namespace ElvaRo.ApciPlusWrapper.Domain;
+
+public class FileTransferSpecification : IFileTransferSpecification
+{
+    public required IReadOnlyList<IFileTransferEntity> Files { get; set; }
+}

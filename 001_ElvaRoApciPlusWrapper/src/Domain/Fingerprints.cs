@@ -1,0 +1,6 @@
+namespace ElvaRo.ApciPlusWrapper.Domain;
+
+public class Fingerprints : IFingerprints
+{
+    public required IReadOnlyList<IFingerprint> FingerprintList { get; set; }
+}

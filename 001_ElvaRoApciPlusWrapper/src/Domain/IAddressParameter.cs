@@ -1,0 +1,14 @@
+using Torronix.ApciPlus.Param;
+using Torronix.ApciPlus.Tea2;
+
+namespace ElvaRo.ApciPlusWrapper.Domain
+{
+    /// <summary>
+    /// The internal Wrapped hides the base member and returns the concrete wrapped type.
+    /// </summary>
+    public interface IAddressParameter : ITea2Parameter
+    {
+        int Level { get; }
+        internal new AddressParameter Wrapped { get; }
+    }
+}

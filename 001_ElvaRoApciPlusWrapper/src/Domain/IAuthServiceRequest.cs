@@ -1,0 +1,10 @@
+namespace ElvaRo.ApciPlusWrapper.Domain
+{
+    /// <summary>
+    /// Raw request bytes.
+    /// </summary>
+    public interface IAuthServiceRequest
+    {
+        byte[] Data { get; }
+    }
+}

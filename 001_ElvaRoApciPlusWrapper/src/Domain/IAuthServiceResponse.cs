@@ -1,0 +1,10 @@
+namespace ElvaRo.ApciPlusWrapper.Domain
+{
+    /// <summary>
+    /// Raw response bytes.
+    /// </summary>
+    public interface IAuthServiceResponse
+    {
+        byte[] Data { get; }
+    }
+}

@@ -1,0 +1,11 @@
+namespace ElvaRo.ApciPlusWrapper.Domain
+{
+    /// <summary>
+    /// Network layer and application layer settings, kept apart.
+    /// </summary>
+    public interface IIso15765Settings
+    {
+        IIso15765NetworkLayerSettings NetworkLayerSettings { get; }
+        IIso15765ApplicationLayerSettings ApplicationLayerSettings { get; }
+    }
+}

@@ -1,0 +1,6 @@
+namespace ElvaRo.ApciPlusWrapper.Domain;
+
+public interface INodeIdFilter : INodeRequestFilter
+{
+    IReadOnlyList<ITea2PlusNodeId> NodeIdList { get; }
+}

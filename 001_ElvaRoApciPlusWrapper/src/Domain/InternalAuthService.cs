@@ -1,0 +1,12 @@
+namespace ElvaRo.ApciPlusWrapper.Domain;
+
+internal class InternalAuthService : IInternalAuthService
+{
+    /// <summary>
+    /// Always throws NotSupportedException.
+    /// </summary>
+    public Task<IAuthServiceResponse> RequestAsync(IAuthServiceRequest request)
+    {
+        throw new NotSupportedException();
+    }
+}

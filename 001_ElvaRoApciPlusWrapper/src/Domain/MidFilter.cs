@@ -1,0 +1,6 @@
+namespace ElvaRo.ApciPlusWrapper.Domain;
+
+public class MidFilter : IMidFilter
+{
+    public byte? Mid { get; set; }
+}

@@ -1,0 +1,6 @@
+namespace ElvaRo.ApciPlusWrapper.Domain;
+
+public class ModuleTypeFilter : IModuleTypeFilter
+{
+    public IReadOnlyList<Tea2PlusModuleType> ModuleTypes { get; set; }
+}

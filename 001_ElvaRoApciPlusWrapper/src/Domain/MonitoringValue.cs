@@ -1,0 +1,10 @@
+using ElvaRo.ApciPlusWrapper.Exceptions;
+
+namespace ElvaRo.ApciPlusWrapper.Domain;
+
+public class MonitoringValue : IMonitoringValue
+{
+    public IValueRecord? Value { get; set; }
+
+    public ApciPlusWrapperException? Error { get; set; }
+}

@@ -1,0 +1,6 @@
+namespace ElvaRo.ApciPlusWrapper.Domain;
+
+public class NodeIdFilter : INodeIdFilter
+{
+    public IReadOnlyList<ITea2PlusNodeId> NodeIdList { get; set; }
+}

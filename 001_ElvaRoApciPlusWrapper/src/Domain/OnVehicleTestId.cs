@@ -1,0 +1,6 @@
+namespace ElvaRo.ApciPlusWrapper.Domain;
+
+public class OnVehicleTestId : IOnVehicleTestId
+{
+    public string? Code { get; set; }
+}

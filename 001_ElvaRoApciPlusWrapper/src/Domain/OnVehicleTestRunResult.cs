@@ -1,0 +1,12 @@
+namespace ElvaRo.ApciPlusWrapper.Domain;
+
+public class OnVehicleTestRunResult : IOnVehicleTestRunResult
+{
+    public IOnVehicleTestId? Id { get; set; }
+
+    public TestExecutionStatus TestExecutionStatus { get; set; }
+
+    public IValueRecord? Output { get; set; }
+
+    public IAsyncStartResult? AsyncStartResult { get; set; }
+}

@@ -1,0 +1,6 @@
+namespace ElvaRo.ApciPlusWrapper.Domain;
+
+public class ParameterAccessModeFilter : IParameterAccessModeFilter
+{
+    public IReadOnlyList<AccessModeType> ParameterAccessModes { get; set; }
+}

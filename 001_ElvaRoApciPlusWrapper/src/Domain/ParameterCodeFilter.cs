@@ -1,0 +1,6 @@
+namespace ElvaRo.ApciPlusWrapper.Domain;
+
+public class ParameterCodeFilter : IParameterCodeFilter
+{
+    public IReadOnlyList<string> ParameterCodes { get; set; }
+}

@@ -1,0 +1,6 @@
+namespace ElvaRo.ApciPlusWrapper.Domain;
+
+public class ParameterControllableFilter : IParameterControllableFilter
+{
+    public bool IsControllable { get; set; }
+}

@@ -1,0 +1,6 @@
+namespace ElvaRo.ApciPlusWrapper.Domain;
+
+public class ParameterPolicy : IParameterPolicy
+{
+    public PolicyFlags Flags { get; set; }
+}

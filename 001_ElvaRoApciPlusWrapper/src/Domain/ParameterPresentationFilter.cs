@@ -1,0 +1,6 @@
+namespace ElvaRo.ApciPlusWrapper.Domain;
+
+public class ParameterPresentationFilter : IParameterPresentationFilter
+{
+    public IReadOnlyList<IParameterPresentation> Presentations { get; set; }
+}

@@ -1,0 +1,41 @@
+using Torronix.ApciPlus.GenericRp1210;
+
+namespace Torronix.ApciPlus.Windows.VocomII
+{
+    /// <summary>
+    /// One named connect parameter and its value, turned into an RP1210 connect parameter keyed by
+    /// the enum name.
+    /// </summary>
+    public class ConnectionParameter
+    {
+        private readonly Parameter p;
+        private readonly string value;
+
+        public ConnectionParameter(Parameter p, string value)
+        {
+            this.p = p;
+            this.value = value;
+        }
+
+        internal Rp1210ConnectParameter Rp1210ConnectParameter
+        {
+            get
+            {
+                // The key is the enum member name, for example "SerialNumber", not its number.
+                return new Rp1210ConnectParameter(p.ToString(), value);
+            }
+        }
+
+        public override string ToString()
+        {
+            return $"{p}={value}";
+        }
+
+        public enum Parameter
+        {
+            IPAddress = 0,
+            SerialNumber = 1,
+            NickName = 2,
+        }
+    }
+}

@@ -1,0 +1,38 @@
+using System;
+using System.Linq;
+using Dordera.ProdCom.Types.Model.Parameter;
+using Newtonsoft.Json.Linq;
+
+namespace Dordera.ProdCom.Types.Converters;
+
+/// <inheritdoc />
+public class ReadParameterTypeConverter : JsonConverterEnumBase<ReadParameterType>
+{
+    /// <inheritdoc />
+    protected override object DeserializeEnum(JArray jArray)
+    {
+        // A null or empty array yields Unknown rather than throwing, since Aggregate on an empty
+        // sequence would throw.
+        if (jArray == null || !jArray.Any())
+        {
+            // Unknown stands for no flags set.
+            return ReadParameterType.Unknown;
+        }
+
+        // Values from API documentation
+        return
+            jArray.OfType<JValue>()
+                .Select(jValue => new
+                {
+                    jValue,
+                    value = jValue.ToObject<string>()
+                })
+                .Select(m => new
+                {
+                    m.value,
+                    enumItem = (ReadParameterType)Enum.Parse(typeof(ReadParameterType), m.value, true)
+                })
+                .Select(m => m.enumItem)
+                .Aggregate((item, aggregate) => item | aggregate);
+    }
+}

@@ -1,0 +1,61 @@
+using Dordera.ProdCom.Types.Converters;
+using Dordera.ProdCom.Types.Infrastructure;
+using Dordera.ProdCom.Types.Model.Node;
+using Newtonsoft.Json;
+using System;
+namespace Dordera.ProdCom.Types.Model.Fault;
+
+public abstract class FaultBase<TNodeIdentifier, TFaultIdentifier> : ValueObjectBase<FaultBase<TNodeIdentifier, TFaultIdentifier>, IFault<TNodeIdentifier, TFaultIdentifier>, IFault>, IFault<TNodeIdentifier, TFaultIdentifier>, IFault, IEquatable<IFault>, IEquatable<IFault<TNodeIdentifier, TFaultIdentifier>> where TNodeIdentifier : INodeIdentifier where TFaultIdentifier : IFaultIdentifier {
+	/// <summary>
+	/// Each converter attribute serializes its property through an interface-aware converter rather
+	/// than default handling.
+	/// </summary>
+	[JsonConverter(typeof(NodeIdentifierConverter))]
+	public TNodeIdentifier NodeIdentifier {
+		get;
+		set;
+	}
+
+	[JsonConverter(typeof(FaultIdentifierConverter))]
+	public TFaultIdentifier Identifier {
+		get;
+		set;
+	}
+
+	public TorronixFaultStatus TorronixFaultStatus {
+		get;
+		set;
+	}
+
+	[JsonConverter(typeof(FaultStatusByteConverter))]
+	public IFaultStatusByte StatusByte {
+		get;
+		set;
+	}
+
+	[JsonConverter(typeof(FaultExtendedDataConverter))]
+	public IFaultExtendedData ExtendedData {
+		get;
+		set;
+	}
+
+	/// <summary>
+	/// The explicit implementations expose the generic identifiers through the non-generic IFault
+	/// interface, so callers holding only IFault still read the typed values.
+	/// </summary>
+	INodeIdentifier IFault.NodeIdentifier => NodeIdentifier;
+
+	IFaultIdentifier IFault.Identifier => Identifier;
+
+	/// <summary>
+	/// CommunicationProtocol has only a getter and the parameterless constructor never sets it, so
+	/// within this type it stays at the enum's default unless a derived class assigns the backing
+	/// field.
+	/// </summary>
+	public CommunicationProtocol CommunicationProtocol {
+		get;
+	}
+
+	protected FaultBase() {
+	}
+}

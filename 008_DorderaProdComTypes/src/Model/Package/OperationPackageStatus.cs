@@ -1,0 +1,12 @@
+namespace Dordera.ProdCom.Types.Model.Package
+{
+    /// <summary>
+    /// Result of one offline operation.
+    /// </summary>
+    public enum OperationPackageStatus
+    {
+        Unknown,
+        Successful,
+        Failed
+    }
+}

@@ -1,0 +1,12 @@
+namespace Dordera.ProdCom.Types.Model.Package
+{
+    /// <summary>
+    /// Matches the derived IPackageRequest type.
+    /// </summary>
+    public enum PackageRequestType
+    {
+        Vswd,
+        Fault,
+        Operation
+    }
+}

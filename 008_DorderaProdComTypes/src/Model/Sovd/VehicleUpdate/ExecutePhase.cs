@@ -1,0 +1,11 @@
+namespace Dordera.ProdCom.Types.Model.Sovd.VehicleUpdate
+{
+    /// <summary>
+    /// Update phase.
+    /// </summary>
+    public enum ExecutePhase
+    {
+        Prepare,
+        Execute
+    }
+}

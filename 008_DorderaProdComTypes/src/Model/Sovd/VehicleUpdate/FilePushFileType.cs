@@ -1,0 +1,11 @@
+namespace Dordera.ProdCom.Types.Model.Sovd.VehicleUpdate
+{
+    /// <summary>
+    /// Kind of file pushed.
+    /// </summary>
+    public enum FilePushFileType
+    {
+        VehiclePackage,
+        Artifact
+    }
+}

@@ -1,0 +1,11 @@
+namespace Dordera.ProdCom.Types.Model.Sovd.VehicleUpdate
+{
+    /// <summary>
+    /// Where an update may be started from.
+    /// </summary>
+    public enum Origins
+    {
+        Remote,
+        Proximity
+    }
+}

@@ -1,0 +1,23 @@
+namespace ProdComOnline.Types.Domain.Value
+{
+	using System.Xml.Serialization;
+	using System;
+
+
+	/// <remarks/>
+	[System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.7.3081.0")]
+	[System.SerializableAttribute()]
+	[System.Diagnostics.DebuggerStepThroughAttribute()]
+	[System.ComponentModel.DesignerCategoryAttribute("code")]
+	[System.Xml.Serialization.XmlTypeAttribute(Namespace="http://esw.torronix.com/datadefinition/1_2")]
+	[System.Xml.Serialization.XmlIncludeAttribute(typeof(StructElementType))]
+	[System.Xml.Serialization.XmlIncludeAttribute(typeof(TextDataType))]
+	[System.Xml.Serialization.XmlIncludeAttribute(typeof(BitFieldElementType))]
+	public class MetaDataIdentifierType : DataIdentifierType, IEquatable<MetaDataIdentifierType>
+	{
+		public bool Equals(MetaDataIdentifierType other)
+		{
+			return Equals((object)other);
+		}
+	}
+}

@@ -1,0 +1,207 @@
+using System.Collections.Concurrent;
+using Newtonsoft.Json;
+using System.Threading.Channels;
+using Torronix.ApciPlus.Architecture;
+using Torronix.ApciPlus.Architecture.Commands;
+using Torronix.ApciPlus.Architecture.Commands.LocalRedCache;
+using Torronix.ApciPlus.Architecture.Commands.ParameterRequest;
+using Torronix.ApciPlus.Architecture.ProtocolStack;
+using Torronix.ApciPlus.Architecture.ValueRecord;
+using Torronix.ApciPlus.Tea2;
+using Torronix.ApciPlus.Tea2.ApciOperators;
+using Torronix.ApciPlus.Tea2.Commands.ParameterRequest;
+using Torronix.ApciPlus.Tea2.DataSource;
+using Torronix.ApciPlus.Tea2.Entities;
+using Torronix.ApciPlus.Tea2.TeaServices;
+using Torronix.ApciPlus.Tea2Plus;
+using Torronix.ApciPlus.Tea2Plus.Commands;
+using Torronix.ApciPlus.Tea2Plus.Commands.ParameterRequest;
+using Torronix.ApciPlus.Tea2Plus.Commands.Security;
+using Torronix.ApciPlus.Tea2Plus.DataSource;
+using Torronix.ApciPlus.Tea2Plus.Entities;
+using Torronix.ApciPlus.Tea2Plus.Operators.Point;
+using Torronix.ApciPlus.Utilities;
+using DataSourceInfo = Torronix.ApciPlus.Architecture.DataSourceInfo;
+using DtcDataTypeRecord = Torronix.ApciPlus.Architecture.ValueRecord.DtcDataTypeRecord;
+using DtcImplementationInfoEntity = Torronix.ApciPlus.Architecture.DtcImplementationInfoEntity;
+using FloatMinMaxPair = Torronix.ApciPlus.Architecture.ValueRecord.FloatMinMaxPair;
+using IElvaRoDataSource = ElvaRo.ApciPlus.Interfaces.IElvaRoDataSource;
+using SecurityResult = Torronix.ApciPlus.Tea2Plus.Commands.SecurityResult;
+using TestResultActivityEntityTEA2 = Torronix.ApciPlus.Tea2.TestResultActivityEntityTEA2;
+using NumericMinMaxPair = Torronix.ApciPlus.Architecture.ValueRecord.NumericMinMaxPair;
+using NumericMinMaxRecord = Torronix.ApciPlus.Architecture.ValueRecord.NumericMinMaxRecord;
+using TestResultEntity = Torronix.ApciPlus.Tea2Plus.TestResultEntity;
+using Torronix.ApciPlus.ApciPorted.Operation;
+using Torronix.ApciPlus.ApciPorted.Operation.Tea2.EnvironmentInformation;
+using Torronix.ApciPlus.ApciPorted.Operation.Tea2.Hardware_information;
+using Torronix.ApciPlus.Architecture.Commands.Rp1210;
+using Torronix.ApciPlus.TruckInventoryRetrieval.Commands;
+using Torronix.ApciPlus.ApciPorted.UTEA2P;
+using Torronix.ApciPlus.Data.Model.Iso15765;
+using Torronix.ApciPlus.Tea2.DataSource.ReadEcusInformation;
+using Torronix.ApciPlus.Tea2.Commands.ReadEcusInformation;
+using Torronix.ApciPlus.Data.Operations;
+using Torronix.ApciPlus.Data.Model.Parameters;
+using Torronix.ApciPlus.Tea2.Commands.Operations;
+using Torronix.ApciPlus.AuthService.Dto;
+using Torronix.ApciPlus.AuthService.Roles;
+using Torronix.ApciPlus.Data.MasterData;
+using Torronix.ApciPlus.Vocom2Rp1210Client.Service;
+using Torronix.ApciPlus.Tea2.Commands;
+using ElvaRo.ApciPlus.Domain.Mappers;
+using ElvaRo.ApciPlus.Domain.Models.Iso15765;
+using ElvaRo.ApciPlus.Domain.Commands.ParameterRequest;
+using ElvaRo.ApciPlus.Domain.Models;
+using ElvaRo.ApciPlus.Domain.Models.Enums;
+using ElvaRo.VPM.Data.Builder.Models;
+
+namespace ElvaRo.ApciPlus.Domain.DataSources;
+
+internal abstract partial class FullDataSourceBase : DataSourceBase, IElvaRoDataSource
+{
+    /// <summary>
+    /// Applies both sides of an AND expression, feeding one filter's output into the other.
+    /// </summary>
+    private static IReadOnlyDictionary<uint/*VBU/MSW partnumber*/, IMainSoftware> ApplyAndFilterExpression(
+        IReadOnlyDictionary<uint, IMainSoftware> mainSoftwareContainers,
+        IReadOnlyDictionary<string, IParameterMetadata> parameterMetadatas,
+        BinaryExpression<IParameterFilter> filterExpression)
+    {
+        var leftFilter = GetMethodFromFilterExpression(filterExpression.Left);
+        // The right filter runs first on the full input, and the left filter then narrows its
+        // output, so the result satisfies both filters.
+        var rightFiltered = GetMethodFromFilterExpression(filterExpression.Right).Invoke(mainSoftwareContainers, parameterMetadatas);
+        return leftFilter.Invoke(rightFiltered, parameterMetadatas).ToDictionary(x => x.Key, x => x.Value);
+    }
+
+    /// <summary>
+    /// Applies both sides of an OR expression to the same input and merges the two results.
+    /// </summary>
+    private static IReadOnlyDictionary<uint/*VBU/MSW partnumber*/, IMainSoftware> ApplyOrFilterExpression(
+        IReadOnlyDictionary<uint, IMainSoftware> mainSoftwareContainers,
+        IReadOnlyDictionary<string, IParameterMetadata> parameterMetadatas,
+        BinaryExpression<IParameterFilter> filterExpression)
+    {
+        var leftFiltered = GetMethodFromFilterExpression(filterExpression.Left).Invoke(mainSoftwareContainers, parameterMetadatas);
+        var rightFiltered = GetMethodFromFilterExpression(filterExpression.Right).Invoke(mainSoftwareContainers, parameterMetadatas);
+        // Keys present in both results make ToDictionary throw an ArgumentException, so the two
+        // filters must return disjoint part numbers. Both sides run on the same unfiltered input,
+        // so the result is a union, not a narrowing.
+        return leftFiltered.Concat(rightFiltered).ToDictionary(x => x.Key, x => x.Value);
+    }
+
+    /// <summary>
+    /// Entries that do not parse as uint, such as empty, negative or non-numeric strings or values
+    /// above uint.MaxValue, are skipped silently. Duplicates are kept.
+    /// </summary>
+    private static List<uint> ParseMswPartNumbers(IEnumerable<string> msws)
+    {
+        return msws
+            .Select(msw => new { msw, mswPn = uint.TryParse(msw, out var partNumber) ? partNumber : (uint?)null })
+            .Where(b => b.mswPn.HasValue)
+            .Select(b => b.mswPn.Value)
+            .ToList();
+    }
+
+    /// <summary>
+    /// Keeps only metadata whose policy overlaps the given flags.
+    /// </summary>
+    private static IReadOnlyDictionary<string, IParameterMetadata> FilterParameterMetadatasByPolicy(
+        IReadOnlyDictionary<string, IParameterMetadata> parameterMetadatas,
+        PolicyFlags policyFlags)
+    {
+        // A parameter passes when it has a policy and shares at least one flag with the combined
+        // set; parameters with no policy are always dropped.
+        return parameterMetadatas.Where(pm => pm.Value.Policy.HasValue && (pm.Value.Policy.Value & policyFlags) > 0).ToDictionary(x => x.Key, x => x.Value);
+    }
+
+    /// <summary>
+    /// Narrows each container's parameters to the codes whose metadata matches any of the filter's
+    /// policies.
+    /// </summary>
+    private static IReadOnlyDictionary<uint/*VBU/MSW partnumber*/, IMainSoftware> FilterParameterMetadatasByPolicy(
+        IReadOnlyDictionary<uint, IMainSoftware> mainSoftwareContainers,
+        IReadOnlyDictionary<string, IParameterMetadata> parameterMetadatas,
+        ParameterPolicyFilter parameterPolicyFilter)
+    {
+        // Aggregate without a seed throws InvalidOperationException when Policies is empty or
+        // holds only nulls. Two policies with flags 0b01 and 0b10 combine to 0b11.
+        var policyFlags = parameterPolicyFilter.Policies.Where(p => p is not null).Select(p => p.Flags).Distinct().Aggregate((ini, aggr) => ini |= aggr);
+        var filteredParameterMetadatas = FilterParameterMetadatasByPolicy(parameterMetadatas, policyFlags);
+        var filteredParameterCodes = filteredParameterMetadatas.Select(fpm => fpm.Value.Definition.ParameterCode).Distinct().ToList();
+        var mainSoftwareContainersDictionary = new Dictionary<uint, IMainSoftware>(mainSoftwareContainers.Count);
+        foreach (var container in mainSoftwareContainers)
+        {
+            // Parameter codes are matched case-sensitively here, unlike GetMainSoftwareContainers.
+            // Containers left with no parameters are still kept.
+            var parameterList = container.Value.Parameters.Where(p => filteredParameterCodes.Contains(p.Key)).ToDictionary(x => x.Key, x => x.Value);
+            // Each container is cloned with its reduced parameter set, so the caller's input
+            // dictionaries are not changed.
+            var msv = container.Value.Clone<IMainSoftware, MainSoftware>(c => c.Parameters = parameterList);
+            mainSoftwareContainersDictionary.Add(container.Key, msv);
+        }
+
+        return mainSoftwareContainersDictionary;
+    }
+
+    /// <summary>
+    /// Narrows each container's parameters to the codes whose metadata belongs to one of the
+    /// included diagnostic object groups.
+    /// </summary>
+    private static IReadOnlyDictionary<uint/*VBU/MSW partnumber*/, IMainSoftware> FilterMainSoftwareContainersByDog(
+        IReadOnlyDictionary<uint, IMainSoftware> mainSoftwareContainers,
+        IReadOnlyDictionary<string, IParameterMetadata> parameterMetadatas,
+        DiagnosticObjectGroupFilter dogFilter)
+    {
+        // Cast throws InvalidCastException if any Inclusive entry is not a DiagnosticObjectGroup.
+        var dogIds = dogFilter.Inclusive.Cast<DiagnosticObjectGroup>().Select(x => x.Id).Distinct().ToList();
+        var filteredParameterMetadatas = FilterParameterMetadatasByDog(parameterMetadatas, dogIds);
+        var filteredParameterCodes = filteredParameterMetadatas.Select(fpm => fpm.Value.Definition.ParameterCode).Distinct().ToList();
+
+        var mainSoftwareContainersDictionary = new Dictionary<uint, IMainSoftware>(mainSoftwareContainers.Count);
+        foreach (var container in mainSoftwareContainers)
+        {
+            // Containers are kept even when no parameter matches; only their Parameters are
+            // narrowed.
+            var parameterList = container.Value.Parameters.Where(p => filteredParameterCodes.Contains(p.Key)).ToDictionary(x => x.Key, x => x.Value);
+            var msv = container.Value.Clone<IMainSoftware, MainSoftware>(c => c.Parameters = parameterList);
+            mainSoftwareContainersDictionary.Add(container.Key, msv);
+        }
+
+        return mainSoftwareContainersDictionary;
+    }
+
+    /// <summary>
+    /// Keeps the containers whose part number is in the list; an empty list gives an empty result.
+    /// </summary>
+    private static IReadOnlyDictionary<uint/*VBU/MSW partnumber*/, IMainSoftware> FilterMainSoftwareContainersByMswPartNumbers(
+        IReadOnlyDictionary<uint, IMainSoftware> mainSoftwareContainers,
+        List<uint> mswPartNumbers)
+    {
+        // Only the entry set is filtered; matching containers are returned as they are, not
+        // cloned.
+        return mainSoftwareContainers.Where(msw => mswPartNumbers.Contains(msw.Key)).ToDictionary(x => x.Key, x => x.Value);
+    }
+
+    /// <summary>
+    /// Returns a clone of every container, with its parameters limited to the given codes when any
+    /// are given.
+    /// </summary>
+    private static IReadOnlyDictionary<uint, IMainSoftware> GetMainSoftwareContainers(
+        IReadOnlyDictionary<uint, IMainSoftware> mainSoftwareContainers,
+        List<string> parameterCodes)
+    {
+        var mainSoftwareContainersDictionary = new Dictionary<uint, IMainSoftware>(mainSoftwareContainers.Count);
+        foreach (var container in mainSoftwareContainers)
+        {
+            // A null or empty code list means no filtering, so every parameter is copied.
+            // Otherwise codes match ignoring case, so "abc" selects "ABC".
+            var parameterList = parameterCodes != null && parameterCodes.Count != 0
+                ? container.Value.Parameters.Where(p => parameterCodes.Contains(p.Key, StringComparer.OrdinalIgnoreCase)).ToDictionary(x => x.Key, x => x.Value)
+                : container.Value.Parameters.ToDictionary(x => x.Key, x => x.Value);
+            var msv = container.Value.Clone<IMainSoftware, MainSoftware>(c => c.Parameters = parameterList);
+            mainSoftwareContainersDictionary.Add(container.Key, msv);
+        }
+        return mainSoftwareContainersDictionary;
+    }
+}

@@ -1,0 +1,13 @@
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
+using ElvaRo.ApciPlus.Domain.Models.Iso15765;
+
+namespace ElvaRo.ApciPlus.Domain.JsonConverters
+{
+    /// <summary>
+    /// Maps a JSON object onto the Iso15765 ParameterMetadata, exposed as IParameterMetadata.
+    /// </summary>
+    public class Iso15765ParameterMetadataConverter : JsonConverterBase<IParameterMetadata, ParameterMetadata>
+    {
+    }
+}

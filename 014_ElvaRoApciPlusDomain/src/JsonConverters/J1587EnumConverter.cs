@@ -1,0 +1,12 @@
+using Newtonsoft.Json.Linq;
+using ElvaRo.ApciPlus.Domain.Models.J1587;
+
+namespace ElvaRo.ApciPlus.Domain.JsonConverters
+{
+    /// <summary>
+    /// Reads a JSON object directly into the J1587 Enum model as IEnum.
+    /// </summary>
+    public class J1587EnumConverter : JsonConverterBase<IEnum, Enum>
+    {
+    }
+}

@@ -1,0 +1,13 @@
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
+using ElvaRo.ApciPlus.Domain.Models.Iso15765;
+
+namespace ElvaRo.ApciPlus.Domain.JsonConverters
+{
+    /// <summary>
+    /// Reads a JSON object directly into MemoryRange, exposed as IMemoryRange.
+    /// </summary>
+    public class MemoryRangeConverter : JsonConverterBase<IMemoryRange, MemoryRange>
+    {
+    }
+}

@@ -1,0 +1,17 @@
+using System.Collections.Generic;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
+using ElvaRo.ApciPlus.Domain.Models.Iso15765;
+
+namespace ElvaRo.ApciPlus.Domain.JsonConverters
+{
+    /// <summary>
+    /// Reads the enum from a property named ParameterAccessType, ignoring case. A missing property
+    /// throws.
+    /// </summary>
+    public class ParameterAccessTypeConverter : JsonConverterBase<ParameterAccessType>
+    {
+        protected override ParameterAccessType Deserialize(JObject jObject, IReadOnlyList<string> memberNames, Newtonsoft.Json.JsonSerializer serializer)
+            => RetrieveEnum<ParameterAccessType>(jObject, memberNames);
+    }
+}

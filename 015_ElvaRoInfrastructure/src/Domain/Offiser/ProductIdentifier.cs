@@ -1,0 +1,16 @@
+using ElvaRo.Core.ValueObjects.FlashSequenceAggregate;
+
+namespace ElvaRo.Infrastructure.Domain.Offiser;
+
+public class ProductIdentifier
+{
+    /// <summary>
+    /// Gets or sets the chassis number7th character of VIN + Parent vehicle number
+    /// </summary>
+    public ChassisId ChassisIdentifier { get; set; }
+
+    /// <summary>
+    /// The VIN is kept as plain text beside the parsed chassis identifier.
+    /// </summary>
+    public string Vin { get; set; }
+}

@@ -1,0 +1,68 @@
+using System.Diagnostics.CodeAnalysis;
+using ElvaRo.Core.Domain.Interfaces;
+using ElvaRo.Core.Extensions;
+using ElvaRo.SharedKernel.Interfaces;
+using ElvaRo.SharedKernel.Validation;
+
+namespace ElvaRo.Core.ValueObjects.ProdComAggregate;
+
+internal static class ProdComAggregateExtensions
+{
+    [return: NotNull]
+    public static IReadOnlyDictionary<string, string> ToDictionary(this IHeader self )
+    {
+
+        if (self is null) return new Dictionary<string, string>(0);
+
+        var res = new Dictionary<string, string>
+        {
+            {"userLanguage", self.UserLanguage},
+            {"x-dordera-session-id", self.SessionId},
+            {"x-dordera-application-api-key", self.ApplicationApiKey},
+            {"x-dordera-application-id", self.ApplicationIdentifier},
+            {"x-dordera-application-version", self.ApplicationVersion},
+            {"x-dordera-suite-id", self.SuiteIdentifier},
+            {"tracestate", self.TraceState}
+        };
+
+        // also include the contents of TraceState
+        var tpStates = ToDictionary(self.TraceState);
+        if (tpStates is null || tpStates.Count <= 0 ) return res;
+
+        var missingKeys = tpStates
+            .Where(tp => !res.ContainsKey(tp.Key));
+
+        foreach (var pair in missingKeys)
+            res.Add(pair.Key, pair.Value);
+
+        return res;
+    }
+
+    [return: NotNullIfNotNull(nameof(traceState))]
+    private static IReadOnlyDictionary<string, string>? ToDictionary(string? traceState)
+    {
+        if(string.IsNullOrWhiteSpace(traceState) )
+            return null;
+
+        var dict = new Dictionary<string, string>();
+        var items = traceState.Split(',');
+
+        foreach (var item in items)
+        {
+            var keyValue = item.Split('=', 2);
+            if (keyValue.Length != 2) continue;
+
+            var key = keyValue[0].Trim();
+            var value = keyValue[1].Trim();
+
+            if (string.IsNullOrEmpty(key) || string.IsNullOrEmpty(value)) continue;
+            // Only add if the key doesn't already exist to prevent duplicates
+            if (!dict.Any(x => x.Key == key))
+            {
+                dict.Add(key, value);
+            }
+        }
+
+        return dict;
+    }
+}

@@ -1,0 +1,15 @@
+using AutoMapper;
+using ElvaRo.Core.ValueObjects;
+using ElvaRo.Core.ValueObjects.FileContainer;
+
+namespace ElvaRo.Infrastructure.Services.Mapper.PackageManager;
+
+/// <summary>
+/// Registers no maps, so adding it to a configuration changes no mapping.
+/// </summary>
+internal class OffiserToPackageManagerDbProfile : Profile
+{
+    public OffiserToPackageManagerDbProfile()
+    {
+    }
+}

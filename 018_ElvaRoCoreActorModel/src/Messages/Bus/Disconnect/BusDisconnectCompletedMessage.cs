@@ -1,0 +1,20 @@
+using System;
+using Akka.Actor;
+using ElvaRo.Core.Interop;
+
+namespace ElvaRo.Core.ActorModel.Messages.Bus.Disconnect
+{
+    /// <summary>
+    /// Completion signal for a bus disconnect. It carries only the progress.
+    /// </summary>
+    internal class BusDisconnectCompletedMessage : CompletedMessage
+    {
+        //Composition
+        public BusDisconnectCompletedMessage(
+            Interfaces.IProgress progress
+            ) : base(progress)
+        {
+            
+        }
+    }
+}

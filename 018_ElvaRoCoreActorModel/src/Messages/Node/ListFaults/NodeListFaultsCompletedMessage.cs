@@ -1,0 +1,19 @@
+using System;
+using ElvaRo.ApciPlusWrapper.Domain;
+using ElvaRo.ApciPlusWrapper.Services.Interfaces;
+using ElvaRo.Core.ActorModel.Interfaces;
+using ElvaRo.Core.ActorModel.Messages.Base;
+using ElvaRo.Core.ValueObjects.ArchitectureAggregate;
+using ElvaRo.Core.ValueObjects.FaultAggregate;
+using ElvaRo.Core.ValueObjects.NodeAggregate;
+using ElvaRo.Core.ValueObjects.ProductAggregate;
+
+namespace ElvaRo.Core.ActorModel.Messages.Node.ListFaults;
+
+/// <summary>
+/// Completion signal for listing faults on a node.
+/// </summary>
+internal class NodeListFaultsCompletedMessage(IProgress progress) : CompletedMessage(progress)
+{
+
+}

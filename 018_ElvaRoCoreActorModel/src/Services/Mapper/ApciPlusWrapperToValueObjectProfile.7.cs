@@ -1,0 +1,200 @@
+using System.Collections.Generic;
+using System.Linq;
+using ElvaRo.Core.ActorModel.Services.Mapper.Resolver;
+using ElvaRo.ApciPlusWrapper.Commands;
+using ElvaRo.ApciPlusWrapper.Commands.Devices;
+using ElvaRo.ApciPlusWrapper.Commands.Devices.QI350;
+using ElvaRo.ApciPlusWrapper.Commands.EnvironmentData;
+using ElvaRo.ApciPlusWrapper.Commands.General.System;
+using ElvaRo.ApciPlusWrapper.Commands.ParameterMonitoring.Qi350;
+using ElvaRo.ApciPlusWrapper.Commands.ParameterMonitoring.TCU5500;
+using ElvaRo.ApciPlusWrapper.Commands.ParameterMonitoring.Tea2Plus;
+using ElvaRo.ApciPlusWrapper.Commands.ProdCom;
+using ElvaRo.ApciPlusWrapper.Commands.ProdCom.QI350;
+using ElvaRo.ApciPlusWrapper.Commands.TCU5500;
+using ElvaRo.ApciPlusWrapper.Commands.TCU5500.UpdateTool;
+using ElvaRo.ApciPlusWrapper.Commands.Statistic;
+using ElvaRo.ApciPlusWrapper.Commands.Statistic.AlarmEventHistory;
+using ElvaRo.ApciPlusWrapper.Commands.Statistic.AlarmEventHistory.Tea2Plus;
+using ElvaRo.ApciPlusWrapper.Commands.Statistic.Info;
+using ElvaRo.ApciPlusWrapper.Commands.Statistic.Info.Tea2Plus;
+using ElvaRo.ApciPlusWrapper.Commands.Statistic.Info.TCU5500;
+using ElvaRo.ApciPlusWrapper.Commands.Statistic.QI350;
+using ElvaRo.ApciPlusWrapper.Commands.Statistic.Trend.Tea2Plus;
+using ElvaRo.ApciPlusWrapper.Commands.Synchronization;
+using ElvaRo.ApciPlusWrapper.Common.Application;
+using ElvaRo.ApciPlusWrapper.Domain;
+using ElvaRo.ApciPlusWrapper.Exceptions;
+using ElvaRo.ApciPlusWrapper.Exceptions.Devices;
+using ElvaRo.ApciPlusWrapper.Exceptions.Devices.QI350;
+using ElvaRo.ApciPlusWrapper.Exceptions.EnvironmentData;
+using ElvaRo.ApciPlusWrapper.Exceptions.Generic;
+using ElvaRo.ApciPlusWrapper.Exceptions.Generic.System;
+using ElvaRo.ApciPlusWrapper.Exceptions.ParameterMonitoring;
+using ElvaRo.ApciPlusWrapper.Exceptions.Statistic;
+using ElvaRo.ApciPlusWrapper.Exceptions.TCU5500;
+using ElvaRo.ApciPlusWrapper.Exceptions.TCU5500.UpdateTool;
+using ElvaRo.ApciPlusWrapper.Extensions;
+using ElvaRo.Core.Entities.DeviceAggregate;
+using ElvaRo.Core.Interfaces.Results;
+using ElvaRo.Core.ValueObjects.DeviceParameterDescriptionAggregate;
+using ElvaRo.Core.ValueObjects.DisplayGroupAggregate;
+using ElvaRo.Core.ValueObjects.DisplayGroupParameterDescriptionAggregate;
+using ElvaRo.Core.ValueObjects.EnvironmentDataAggregate;
+using ElvaRo.Core.ValueObjects.ErrorCodeAggregate;
+using ElvaRo.Core.ValueObjects.EventAggregate;
+using ElvaRo.Core.ValueObjects.EventAggregate.EventHistoryAggregate;
+using ElvaRo.Core.ValueObjects.EventAggregate.EventHistoryRawDataAggregate;
+using ElvaRo.Core.ValueObjects.EventAggregate.EventHistoryRawDataAggregate.ResultEventRawDataAggregate;
+using ElvaRo.Core.ValueObjects.EventAggregate.EventHistoryRawDataAggregate.ResultEventRawDataAggregate.Vs350;
+using ElvaRo.Core.ValueObjects.EventAggregate.EventHistoryRawDataAggregate.Tea2Event;
+using ElvaRo.Core.ValueObjects.EventAggregate.EventHistoryRawDataAggregate.Tea2Event.Tea2SystemEvent;
+using ElvaRo.Core.ValueObjects.EventAggregate.EventHistoryRawDataAggregate.Tea2Event.Tea2SystemEvent.Tea2FieldEvent;
+using ElvaRo.Core.ValueObjects.EventAggregate.EventHistoryRawDataAggregate.Vs350;
+using ElvaRo.Core.ValueObjects.EventAggregate.EventHistoryRawDataAggregate.Vs350.Vs350RawEventDataAggregate;
+using ElvaRo.Core.ValueObjects.ExceptionsAggregate;
+using ElvaRo.Core.ValueObjects.FirmwareVersionAggregate;
+using ElvaRo.Core.ValueObjects.InstructionKeyDescriptionAggregate;
+using ElvaRo.Core.ValueObjects.InstructionPageAggregate;
+using ElvaRo.Core.ValueObjects.NodeAggregate;
+using ElvaRo.Core.ValueObjects.ParameterAggregate;
+using ElvaRo.Core.ValueObjects.ParameterAggregate.HeaterParameterDescriptionAggregate;
+using ElvaRo.Core.ValueObjects.ParameterAggregate.Options;
+using ElvaRo.Core.ValueObjects.ParameterDescriptionAggregate;
+using ElvaRo.Core.ValueObjects.ParameterErrorForInternalUseAggregate;
+using ElvaRo.Core.ValueObjects.ParameterErrorForInternalUseAggregate.ParameterMonitoringExceptionAggregate;
+using ElvaRo.Core.ValueObjects.ParameterErrorForInternalUseAggregate.ValueAggregate;
+using ElvaRo.Core.ValueObjects.QI350ProductionTestAggregate;
+using ElvaRo.Core.ValueObjects.SensorPointAggregate;
+using ElvaRo.Core.ValueObjects.SensorTypeAggregate;
+using ElvaRo.Core.ValueObjects.ServiceViewAggregate;
+using ElvaRo.Core.ValueObjects.StartingConditionAggregate;
+using ElvaRo.Core.ValueObjects.SynchronisationStatistics;
+using ElvaRo.Core.ValueObjects.TCU5500.TTYDataAggregate;
+using ElvaRo.Core.ValueObjects.TCU5500.UpdateTool;
+using ElvaRo.Core.ValueObjects.ValueAggregate;
+using ElvaRo.Core.ValueObjects.ValueAggregate.HighPrecisionFloatAggregate;
+using ElvaRo.Core.ValueObjects.ValueAggregate.LERFloatAggregate;
+using ElvaRo.Core.ValueObjects.ValueAggregate.LERIntAggregate;
+using ElvaRo.Core.ValueObjects.ValueAggregate.LongAggregate;
+using ElvaRo.Core.ValueObjects.ValueAggregate.LongWordAggregate;
+using ElvaRo.Core.ValueObjects.ValueAggregate.SECFloatAggregate;
+using ElvaRo.Core.ValueObjects.ValueAggregate.SECIntAggregate;
+using ElvaRo.Core.ValueObjects.ValueAggregate.StringAggregate;
+using ElvaRo.Core.ValueObjects.ValueAggregate.StringValueArrayAggregate;
+using ElvaRo.Core.ValueObjects.ValueAggregate.TextReferenceAggregate;
+using ElvaRo.SharedKernel.Exceptions;
+using CustomValueType = ElvaRo.Core.ValueObjects.ValueAggregate.CustomAggregate.CustomValueType;
+using EventCode = ElvaRo.Core.ValueObjects.EventAggregate.EventHistoryRawDataAggregate.Tea2Event.Tea2SystemEvent.Tea2FieldEvent.EventCode;
+using EventCodeEnum = ElvaRo.ApciPlusWrapper.Exceptions.ParameterMonitoring.Tea2Plus.EventCode;
+using EventHistoryEnum = ElvaRo.ApciPlusWrapper.Commands.Statistic.Common.EventHistory;
+using EventHistoryIdentifier = ElvaRo.Core.ValueObjects.EventAggregate.EventHistoryRawDataAggregate.Tea2Event.Tea2SystemEvent.Tea2FieldEvent.EventHistoryIdentifier;
+using EventHistoryIdentifierEnum = ElvaRo.ApciPlusWrapper.Exceptions.ParameterMonitoring.Tea2Plus.EventHistoryIdentifier;
+using EventHistoryTypeIdentifier = ElvaRo.Core.ValueObjects.EventAggregate.EventHistoryRawDataAggregate.Tea2Event.Tea2SystemEvent.Tea2FieldEvent.EventHistoryTypeIdentifier;
+
+namespace ElvaRo.Core.ActorModel.Services.Mapper;
+
+/// <summary>
+/// Diese Klasse beschreibt die Mappings aus der ApciPlusWrapper-Bibliothek (Domain) zu den ValueObjects der Core-Bibliothek.
+/// </summary>
+internal partial class ApciPlusWrapperToValueObjectProfile : AutoMapper.Profile
+{
+    /// <summary>
+    /// Converts one Tea2Plus monitoring response into one result per parameter. Response errors and
+    /// progress-only replies are passed through as single entries.
+    /// </summary>
+    private IReadOnlyList<MonitorParametersResult> ConvertTea2PlusMonitorParametersResult(ITea2PlusParameterMonitoringResponse src,
+        IReadOnlyList<MonitorParametersResult> dest, AutoMapper.ResolutionContext ctx)
+    {
+        // With no source, the existing destination is returned unchanged, which may itself be
+        // null.
+        if (src is null)
+        {
+            return dest;
+        }
+
+        // A response-level error takes precedence over any monitoring values. It produces a single
+        // result holding only Progress and the mapped error, with no Parameter.
+        if (src.Error is not null)
+        {
+            return new List<MonitorParametersResult>
+            {
+                new()
+                {
+                    Progress = src.Progress,
+                    Error = ctx.Mapper.Map<ExceptionBase>(src.Error),
+                },
+            };
+        }
+
+        // A reply with neither an error nor values still reports progress, as a single result with
+        // no Parameter.
+        if (src.MonitoringValues is null)
+        {
+            return new List<MonitorParametersResult>
+            {
+                new()
+                {
+                    Progress = src.Progress,
+                },
+            };
+        }
+
+        // This collects (parameter id, output) pairs from both successful and failed entries so
+        // they can be grouped together.
+        var parameterValueForGroupedParameter = new List<KeyValuePair<IParameterId, IListParameterOutput>>();
+
+        // Entries are split on whether their own Error is set. Both queries are deferred and
+        // enumerate MonitoringValues again when consumed.
+        var monitoringValues = src.MonitoringValues.Where(m => m.Value.Error == null);
+        var monitoringValuesWithError = src.MonitoringValues.Where(m => m.Value.Error != null);
+
+        // Each successful entry fans out into one output per source node, all sharing the same
+        // value. For example, an entry with three source nodes gives three outputs under one
+        // parameter id. An entry with no source nodes contributes nothing and drops out of the
+        // result.
+        var result = monitoringValues
+            .SelectMany(monitoringValue => monitoringValue.Key.SourceNodes, (monitoringValue, sourceNode) => (monitoringValue, sourceNode))
+            .Select(a => (a.monitoringValue, a.sourceNode, parameterId: ctx.Mapper.Map<IParameterId>(a.monitoringValue.Key.Id)))
+            .Select(a => (a.monitoringValue, a.parameterId, output: new ListParameterOutput
+            {
+                NodeId = ctx.Mapper.Map<ElvaRo.Core.ValueObjects.NodeAggregate.INodeId>(a.sourceNode),
+                Value = ctx.Mapper.Map<IValue>(a.monitoringValue.Value.Value),
+            }))
+            .Select(a => new KeyValuePair<IParameterId, IListParameterOutput>(a.parameterId, a.output))
+            .ToList();
+
+        parameterValueForGroupedParameter.AddRange(result);
+
+        // An errored entry gives exactly one output, however many source nodes it has. That output
+        // has no NodeId and no Value, only the mapped exception.
+        var resultWithError = monitoringValuesWithError
+            .Select(e => (e, parameterId: ctx.Mapper.Map<IParameterId>(e.Key.Id)))
+            .Select(a => (a.e, a.parameterId, error: ctx.Mapper.Map<ExceptionBase?>(a.e.Value.Error)))
+            .Select(a => (a.e, a.parameterId, a.error, output: new ListParameterOutput
+            {
+                ProdComException = a.error,
+            }))
+            .Select(a => new KeyValuePair<IParameterId, IListParameterOutput>(a.parameterId, a.output))
+            .ToList();
+
+        // Errors are appended after the successful values, so within each group the node values
+        // come before the error outputs.
+        parameterValueForGroupedParameter.AddRange(resultWithError);
+
+        // Grouping uses the equality of the mapped IParameterId, so ids from different monitoring
+        // entries merge only if IParameterId compares them equal. Distinct relies on
+        // ListParameterOutput equality. These grouped results never carry Progress. An empty
+        // MonitoringValues collection yields an empty list, not a progress-only entry.
+        return parameterValueForGroupedParameter
+            .GroupBy(pc => pc.Key)
+            .Select(g => new MonitorParametersResult()
+            {
+                Parameter = new Parameter()
+                {
+                    Id = g.Key,
+                    ParameterValues = g.Select(x => x.Value).Distinct().ToList(),
+                },
+            }).ToList();
+    }
+}

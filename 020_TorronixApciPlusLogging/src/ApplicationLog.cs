@@ -1,0 +1,100 @@
+using System;
+
+namespace Torronix.ApciPlus.Logging
+{
+	public class ApplicationLog
+	{
+		private static readonly Lazy<ApplicationLog> LazyInstance = new(() => new ApplicationLog());
+		/// <summary>
+		/// Reads the lazy value during static initialization, so the single instance is built when
+		/// the class is first touched rather than deferred until first use.
+		/// </summary>
+		public static ApplicationLog Instance = LazyInstance.Value;
+		public virtual bool TruncateTransferDataRequests { get; set; } = true;
+		public string ApplicationLoggerName { get; internal set; } = "APP";
+
+		public void InformNewConnection(ILogConnection connection)
+		{
+			Write($"==> Connection {connection}");
+		}
+
+		public void InformDestroyedConnection(ILogConnection connection)
+		{
+			Write($"<== Connection {connection}");
+		}
+
+		internal IPublicLoggerWrapper GetApplicationLogger(ILogConnection connection)
+		{
+			return LogBroker.GetApplicationLogger(connection == null ? ApplicationLoggerName : GetApplicationLoggerName(connection));
+		}
+
+		/// <summary>
+		/// Without a connection or adapter the bare default name is used; otherwise the name
+		/// becomes "&lt;connection name&gt;[:Ch&lt;n&gt;] &lt;default&gt;", for example "ECU1:Ch2
+		/// APP".
+		/// </summary>
+		private static string GetLoggerName(string defaultName, ILogConnection connection)
+		{
+			if (connection == null || connection.Adapter == null)
+			{
+				return defaultName;
+			}
+
+			var s = new System.Text.StringBuilder();
+			s.Append(connection.Name);
+			if (connection.Channel.HasValue)
+			{
+				s.AppendFormat(":Ch{0}", connection.Channel);
+			}
+
+			s.Append(' ');
+			s.Append(defaultName);
+
+			return s.ToString();
+		}
+
+		internal string GetApplicationLoggerName(ILogConnection connection)
+		{
+			return GetLoggerName(ApplicationLoggerName, connection);
+		}
+		internal static string GetTea2PlusCommunicationLoggerName(ILogConnection connection)
+		{
+			return GetLoggerName("15765-2", connection);
+		}
+		internal static string GetDoipCommunicationLoggerName(ILogConnection connection)
+		{
+			return GetLoggerName("13400-2", connection);
+		}
+		internal static string GetTea2PlusCanCommunicationLoggerName(ILogConnection connection)
+		{
+			// The trailing spaces pad the name to seven characters, the same width as "15765-2",
+			// so log columns line up.
+			return GetLoggerName("CAN    ", connection);
+		}
+		internal static string GetTea2PlusUudtCommunicationLoggerName(ILogConnection connection)
+		{
+			return GetLoggerName("UUDT   ", connection);
+		}
+		internal static string GetSwdlStatisticsLoggerName(ILogConnection connection)
+		{
+			return GetLoggerName("SWDL", connection);
+		}
+
+		/// <summary>
+		/// Pass -messages to the application logging device using the standard API
+		/// </summary>
+		public void Write(string format, params object[] args)
+		{
+			Write((ILogConnection)null, format, args);
+		}
+
+		/// <summary>
+		/// Pass -messages to the application logging device using the standard API
+		/// </summary>
+		public void Write(ILogConnection connection, string format, params object[] args)
+		{
+			// Every application message is written at information level, whatever its content.
+			GetApplicationLogger(connection).Info(format, args);
+		}
+	}
+}

@@ -1,0 +1,7 @@
+namespace ElvaRo.Core.J1939.Engine;
+
+internal enum J1939MessageState
+{
+  NotExecuted,
+  Processed,
+}

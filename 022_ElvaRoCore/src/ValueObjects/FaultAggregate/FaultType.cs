@@ -1,0 +1,9 @@
+namespace ElvaRo.Core.ValueObjects.FaultAggregate
+{
+    /// <summary>
+    /// Represents the fault type.
+    /// </summary>
+    public class FaultType
+    {
+    }
+}

@@ -1,0 +1,12 @@
+namespace ElvaRo.Core.ValueObjects.ValueAggregate;
+
+/// <summary>
+/// Boolean value.
+/// </summary>
+public interface IBoolValue : IValue, IEquatable<IBoolValue>
+{
+    /// <summary>
+    /// Value.
+    /// </summary>
+    bool Value { get; }
+}

@@ -1,0 +1,17 @@
+using System.Text.Json.Serialization;
+using Torronix.ApciPlus.Architecture.Entities;
+using Torronix.ApciPlus.Architecture.ValueRecord;
+using Torronix.ApciPlus.Data.Serialization;
+using Torronix.ApciPlus.Tea2Plus.Entities;
+
+namespace Torronix.ApciPlus.Data.Json
+{
+    [JsonSourceGenerationOptions(UseStringEnumConverter = true)]
+    [JsonSerializable(typeof(MainSoftware))]
+    [JsonSerializable(typeof(ParameterAccessType))]
+    [JsonSerializable(typeof(PolicyFlags))]
+    [JsonSerializable(typeof(PresentationFlags))]
+    [JsonSerializable(typeof(AccessModeType))]
+    [JsonSerializable(typeof(ModuleType))]
+    internal partial class MainSoftwareJsonContext : JsonSerializerContext;
+}

@@ -1,0 +1,13 @@
+using System;
+using System.Text.Json.Serialization;
+
+namespace Torronix.ApciPlus.Data.Json
+{
+    [JsonSourceGenerationOptions(UseStringEnumConverter = true)]
+    [JsonSerializable(typeof(DayOfWeek))]
+    [JsonSerializable(typeof(DateTimeKind))]
+    [JsonSerializable(typeof(UpdateInfo))]
+    public partial class UpdateInfoJsonContext : JsonSerializerContext
+    {
+    }
+}

@@ -1,0 +1,45 @@
+using AutoMapper;
+using Torronix.ApciPlus.Communication;
+using Torronix.ApciPlus.GenericRp1210;
+using Microsoft.Extensions.DependencyInjection;
+using ElvaRo.ApciPlusWrapper.Domain;
+using ElvaRo.ApciPlusWrapper.Interfaces;
+using ElvaRo.ApciPlusWrapper.Services;
+using Torronix.ApciPlus.DependencyInjection;
+using ElvaRo.ApciPlus.Domain.GenericRp1210;
+
+namespace Microsoft.Extensions.DependencyInjection;
+
+internal static class ServiceCollectionExtensions
+{
+    /// <summary>
+    /// Registers services on Windows platform.
+    /// </summary>
+    /// <param name="services">IServiceCollection.</param>
+    internal static IServiceCollection AddApciPlusWrapperWindows(this IServiceCollection services)
+    {
+        services.AddTorronixApciPlusDependencies();
+
+        // Each RP1210 variant is a singleton, so one instance is shared across the whole
+        // container.
+        services.AddSingleton<RP1210A, RP1210A>();
+        services.AddSingleton<RP1210B, RP1210B>();
+
+        services.AddSingleton<IMapperService, WindowsMapperService>();
+
+        services.AddSingleton<IWindowsDomainFactory, WindowsDomainFactory>();
+        // Both interfaces resolve to the same factory singleton instead of creating a second
+        // instance.
+        services.AddSingleton<IDomainFactory>(sp => sp.GetService<IWindowsDomainFactory>());
+
+        // MediatR
+        services.AddMediatR(options =>
+        {
+            // Handlers are found in the assembly that defines the service interface, not in this
+            // Windows assembly.
+            options.RegisterServicesFromAssembly(typeof(IApciPlusService).Assembly);
+        });
+
+        return services;
+    }
+}

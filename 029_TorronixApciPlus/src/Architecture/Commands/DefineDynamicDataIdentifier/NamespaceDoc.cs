@@ -1,0 +1,12 @@
+namespace Torronix.ApciPlus.Architecture.Commands.DefineDynamicDataIdentifier
+{
+    using System.Runtime.CompilerServices;
+
+    /// <summary>
+    /// Exists only to hold the namespace comments
+    /// </summary>
+    [CompilerGenerated]
+    class NamespaceDoc
+    {
+    }
+}

@@ -1,0 +1,7 @@
+namespace Torronix.ApciPlus.Architecture.Commands.ParameterUpdate;
+
+public enum ParameterUpdateResultLevel
+{
+	NodeResultLevel,
+	ParameterResultLevel
+}

@@ -1,0 +1,8 @@
+using System.Runtime.CompilerServices;
+
+namespace Torronix.ApciPlus.Architecture.Commands.VehiclePowerStateControl;
+
+/// <summary>
+/// An empty type that holds the namespace documentation.
+/// </summary>
+internal class NamespaceDoc { }

@@ -1,0 +1,11 @@
+using System.Runtime.CompilerServices;
+
+namespace Torronix.ApciPlus.Architecture.Entities;
+
+/// <summary>
+/// A class for prevention of an issue in Live Documents
+/// </summary>
+[CompilerGenerated]
+class NamespaceDoc
+{
+}

@@ -1,0 +1,7 @@
+namespace Torronix.ApciPlus.Communication.ApplicationLayerBase
+{
+    /// <summary>
+    /// Handler for request confirmation.
+    /// </summary>
+    public delegate void ReqConfirmDelegate(ReqConfirmParams parameters);
+}

@@ -1,0 +1,17 @@
+namespace Torronix.ApciPlus.Communication
+{
+    /// <summary>
+    /// IP version in use.
+    /// </summary>
+    public enum IpVersion
+    {
+        /// <summary>
+        /// IPv4.
+        /// </summary>
+        V4,
+        /// <summary>
+        /// IPv6.
+        /// </summary>
+        V6
+    }
+}

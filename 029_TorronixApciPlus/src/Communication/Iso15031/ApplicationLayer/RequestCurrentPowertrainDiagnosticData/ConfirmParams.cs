@@ -1,0 +1,35 @@
+using System;
+using System.Linq;
+using Torronix.ApciPlus.Communication.ApplicationLayerBase;
+using Torronix.ApciPlus.Utilities;
+
+namespace Torronix.ApciPlus.Communication.Iso15031.ApplicationLayer.RequestCurrentPowertrainDiagnosticData
+{
+    /// <summary>
+    /// Represents the parameter received
+    /// from a request to send RequestCurrentPowertrainDiagnosticData
+    /// </summary>
+    public class ConfirmParams : BaseConfirmParams
+    {
+        ///<summary>
+        ///DataRecord that contains the PID number in the first byte.
+        ///</summary>
+        public byte[] DataRecord { get; }
+
+        /// <summary>
+        /// Constructs a RequestCurrentPowertrainDiagnosticData ConfirmParams object
+        /// </summary>
+        /// <param name="ai">AI</param>
+        /// <param name="messageData">data</param>
+        /// <param name="length">Length of data</param>
+        public ConfirmParams(AI ai, byte[] messageData, int length)
+            : base(ai, 0x41,
+                   Result.Positive)
+        {
+            // Keeps everything after the leading response byte; length 4 copies three bytes,
+            // starting with the PID. length below 1, or above messageData.Length, throws.
+            DataRecord = new byte[length - 1];
+            System.Array.Copy(messageData, 1, DataRecord, 0, length - 1);
+        }
+    }
+}

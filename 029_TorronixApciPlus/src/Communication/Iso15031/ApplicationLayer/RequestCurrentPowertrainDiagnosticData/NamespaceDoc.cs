@@ -1,0 +1,9 @@
+namespace Torronix.ApciPlus.Communication.Iso15031.ApplicationLayer.RequestCurrentPowertrainDiagnosticData
+{
+    /// <summary>
+    /// Empty internal class with no members; no behaviour depends on it.
+    /// </summary>
+    internal class NamespaceDoc
+    {
+    }
+}

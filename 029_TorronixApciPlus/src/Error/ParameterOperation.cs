@@ -1,0 +1,11 @@
+namespace Torronix.ApciPlus.Error
+{
+    /// <summary>
+    /// Tells which stage of parameter handling raised an error: definition or binding.
+    /// </summary>
+    public enum ParameterOperation
+    {
+        ParameterDefinitionRequest,
+        ParameterBindingRequest
+    }
+}

@@ -1,0 +1,7 @@
+namespace Torronix.ApciPlus.Handlers.Iso15765.ApplicationLayer.LocalHandler
+{
+    /// <exclude />
+    internal class NamespaceDoc
+    {
+    }
+}

@@ -1,0 +1,61 @@
+using Torronix.ApciPlus.Communication.ApplicationLayerBase;
+using Torronix.ApciPlus.Communication.Iso14229.ApplicationLayer;
+using Torronix.ApciPlus.Communication.Iso15765.ApplicationLayer;
+using Torronix.ApciPlus.Communication.Iso15765.NetworkLayer;
+using Torronix.ApciPlus.Error;
+using Torronix.ApciPlus.Handlers.ApplicationLayerBase;
+using Torronix.ApciPlus.Logging;
+using Torronix.ApciPlus.Utilities;
+using Result = Torronix.ApciPlus.Communication.Iso15765.NetworkLayer.Result;
+
+namespace Torronix.ApciPlus.Handlers.Iso15765.ApplicationLayer.LocalHandler
+{
+    /// <summary>
+    /// Implementation of the RequestUpload user interface, using the service class
+    /// </summary>
+    internal class RequestUpload : ServiceBase<RequestUpload>, Communication.Iso14229.ApplicationLayer.IRequestUpload
+    {
+        static readonly BothLogs log = new BothLogs(new DoubleLog(typeof(RequestUpload)));
+        /// <summary>
+        /// 0x35 is the request service id and 0x75 the positive reply id.
+        /// </summary>
+        internal RequestUpload(ICoordinator coordinator)
+            : base(coordinator, 0x35, 0x75)
+        { }
+
+        public void Request(Communication.Iso14229.ApplicationLayer.RequestUpload.RequestParams request, TimingParameters tp)
+        {
+            base.Request(request, tp);
+        }
+        public void Request(Communication.Iso14229.ApplicationLayer.RequestUpload.RequestParams request)
+        {
+            base.Request(request);
+        }
+
+        /// <summary>
+        /// Only bad replies and network errors are acted on here. A well-formed positive or
+        /// negative reply falls through without any confirmation being produced by this method.
+        /// </summary>
+        internal override void Indication(MessageType messageType, AI ai, byte[] messageData, uint length, Result result, uint timestamp)
+        {
+            if (result == Result.OK)
+            {
+                // A reply counts as well formed if it starts with the positive id, or if it is
+                // 0x7F followed by this service's id.
+                if ((messageData[0] != ConfirmSI) && !((messageData[0] == 0x7F) && (messageData[1] == si)))
+                {
+                    CommunicationException problem = new CommunicationException(CommunicationProblem.MessageDataFormatError, $"received messageData:{ByteArray.Format("{0:X2} ", messageData, (int)length)}");
+                    Timeout(TimeoutType.ErrorInServerResponseMessageDataFormat, ai, problem);
+                    log.Error(problem);
+                    return;
+                }
+            }
+            else
+            {
+                CommunicationException problem = new CommunicationException(CommunicationProblem.NetworkLayerError, $"NetworkLayer returned result: {result.ToString()}");
+                Timeout(TimeoutType.ErrorNetworkLayer, ai, problem);
+                log.Error(problem);
+            }
+        }
+    }
+}

@@ -1,0 +1,7 @@
+namespace Torronix.ApciPlus.Rp1210
+{
+    /// <summary>
+    /// Off is 0 and On is 1.
+    /// </summary>
+    public enum EchoMode { Off, On }
+}

@@ -1,0 +1,9 @@
+namespace Torronix.ApciPlus.Tea2.DataSource
+{
+
+    /// <summary>
+    /// Holds documentation for the namespace; it has no members.
+    /// </summary>
+    class NamespaceDoc
+    {}
+}

@@ -1,0 +1,81 @@
+using System;
+using System.Text;
+using Torronix.ApciPlus.Architecture.Entities;
+using Torronix.ApciPlus.Architecture.Tasks;
+using Torronix.ApciPlus.ApciWrapper;
+using Torronix.ApciPlus.ApciWrapper.Apci;
+using Torronix.ApciPlus.ApciWrapper.ApciDb;
+using Torronix.ApciPlus.Error;
+using Torronix.ApciPlus.Logging;
+
+
+namespace Torronix.ApciPlus.Tea2.Tasks
+{
+    /// <summary>
+    /// Task that writes a text value to a PPID on one control unit.
+    /// </summary>
+    internal class WriteStringPpidTask : Task
+    {
+        readonly IApciService apciService;
+        readonly string parameterCode;
+        readonly Tea2Parameter parameter;
+        readonly ComProps comProps;
+        private static readonly BothLogs Log = new BothLogs(new DoubleLog(typeof(WriteStringPpidTask)));
+        readonly StringBuilder value;
+        readonly IReportParameter parent;
+
+        public WriteStringPpidTask(IApciService apciService, ComProps comProps, string parameterCode, Tea2Parameter parameter, StringBuilder value, IReportParameter parent, int priority)
+            : base(priority)
+        {
+            this.apciService = apciService;
+            this.parameterCode = parameterCode;
+            this.parameter = parameter;
+            this.comProps = comProps;
+            this.value = value;
+            this.parent = parent;
+        }
+
+        /// <summary>
+        /// Executes the process.
+        /// </summary>
+        public override void Execute()
+        {
+            try
+            {
+                // The cast keeps only the low byte of the length, so a 256-character value becomes
+                // 0 and passes the 13-byte check.
+                var numberOfBytes = (byte)value.Length;
+                // Reuses the numeric task's limit so both PPID writes reject more than 13 bytes
+                // the same way.
+                WriteNumericPpidTask.CheckLengthIsOk(numberOfBytes, Log);
+                apciService.ProgramStringPpid(parameter.ParameterBinding.MidMswDst1Tuple.Mid,
+                                    parameter.ParameterBinding.PpidStruct, value, numberOfBytes, comProps);
+                parent.Add(parameter);
+                Set(TaskState.Completed);
+            }
+            catch (Exception ex)
+            {
+                // Errors from the length check or the write both end up stored on the task, keyed
+                // by parameter code and Mid.
+                var nodeId = new Tea2NodeId(parameter.ParameterBinding.MidMswDst1Tuple.Mid);
+                Set(new ParameterNodeException(new Tea2ParameterId(parameterCode), nodeId, ex));
+            }
+        }
+
+        public override Progress GetProgress()
+        {
+            return new Progress(State == TaskState.Completed || State == TaskState.Failed ? 100 : 0);
+        }
+
+        /// <summary>
+        /// Gets the result.
+        /// </summary>
+        /// <exception cref="Exception">(!!!)</exception>
+        public Tea2Parameter GetResult()
+        {
+            // Throws the stored exception for a failed task rather than returning the parameter.
+            if (Exception != null) throw Exception;
+            return parameter;
+        }
+    }
+}

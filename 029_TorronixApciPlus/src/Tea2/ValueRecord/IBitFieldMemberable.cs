@@ -1,0 +1,11 @@
+using Torronix.ApciPlus.Tea2.Utilities;
+
+namespace Torronix.ApciPlus.Tea2.ValueRecord;
+
+internal interface IBitFieldMemberable : ValueRecord
+{
+    /// <summary>
+    /// Copies this member so that it uses the given storage.
+    /// </summary>
+    IBitFieldMemberable Clone(DataStorage storage);
+}

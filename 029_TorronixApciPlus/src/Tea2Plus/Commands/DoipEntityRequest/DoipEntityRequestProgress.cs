@@ -1,0 +1,15 @@
+using Torronix.ApciPlus.Architecture.Commands;
+using Torronix.ApciPlus.Utilities.HelperFunctions;
+
+namespace Torronix.ApciPlus.Tea2Plus.Commands.DoipEntityRequest
+{
+  public class DoipEntityRequestProgress : IProgressReport
+  {
+    public int ProgressPercentage { get; }
+
+    public DoipEntityRequestProgress(int progressPercentage)
+    {
+      ProgressPercentage = progressPercentage;
+    }
+  }
+}

@@ -1,0 +1,3 @@
+namespace Torronix.ApciPlus.Tea2Plus.Commands.Fault;
+
+class NamespaceDoc { }

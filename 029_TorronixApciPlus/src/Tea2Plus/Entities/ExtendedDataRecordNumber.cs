@@ -1,0 +1,31 @@
+namespace Torronix.ApciPlus.Tea2Plus.Entities;
+
+public enum ExtendedDataRecordNumber
+{
+    /// <summary>
+    /// Extended data record numbers, grouped by range: 0x1x timestamps, 0x2x to 0x4x counters, 0x9x
+    /// OBD.
+    /// </summary>
+    UtcTimestampDtcFirstFailed = 0x10,
+    UtcTimestampDtcEveryTimeFailed = 0x11,
+    EngineHoursDtcFirstFailed = 0x12,
+    EngineHoursDtcEveryTimeFailed = 0x13,
+    OccurrenceCounter = 0x20,
+    FaultDetectionCounter = 0x30,
+    HighestFaultDetectionCounter = 0x31,
+    NumberOfOperationCyclesSinceLastValidatedTestFailed = 0x40,
+    NumberOfValidatedTestOperationsCyclesSinceLastValidatedTestFailed = 0x41,
+    NumberOfOperationCyclesSinceFirstValidatedTestFailed = 0x42,
+    NumberOfValidatedTestPassedOperationCyclesSinceLastTestFailed = 0x43,
+    NumberOperationCyclesWithTestFailed = 0x44,
+    NumberOfConsecutiveOperationCyclesWithTestFailed = 0x45,
+    NumberOfWarmUpCyclesSinceTheFaultWasLatestDetected = 0x46,
+    ObdFailureSpecificB1Counter = 0x90,
+    ObdIUMPR = 0x91,
+    ObdTestResults = 0x92,
+    ObdMonitorActivityNumerator = 0x93,
+    /// <summary>
+    /// Marks a request for every record only; never send it as a record number.
+    /// </summary>
+    All = 0xFF // Shall not be used in implementation, only to represent All in interface
+}

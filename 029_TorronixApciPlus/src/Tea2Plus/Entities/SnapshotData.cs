@@ -1,0 +1,3 @@
+using static Torronix.ApciPlus.Tea2Plus.Entities.SnapshotRecordNumber;
+
+namespace Torronix.ApciPlus.Tea2Plus.Entities;

@@ -1,0 +1,16 @@
+using Torronix.ApciPlus.Architecture.Entities;
+using Torronix.ApciPlus.Architecture.Results;
+using Torronix.ApciPlus.Tea2Plus.Commands.ReadData;
+
+namespace Torronix.ApciPlus.Tea2Plus.Results
+{
+    /// <summary>
+    /// Carries no data; it exists as an object that implements the result interface.
+    /// </summary>
+    public class ReadPeriodicDataResult : IReadPeriodicDataResult
+    {
+        public ReadPeriodicDataResult()
+        {
+        }
+    }
+}

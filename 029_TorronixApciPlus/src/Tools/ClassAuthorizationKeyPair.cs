@@ -1,0 +1,4 @@
+using System.Numerics;
+using System.Security.Cryptography;
+
+namespace Torronix.ApciPlus.Tools;

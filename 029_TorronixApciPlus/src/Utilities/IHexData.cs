@@ -1,0 +1,12 @@
+namespace Torronix.ApciPlus.Utilities
+{
+    /// <summary>
+    /// Main interface for handling data in Hex format.
+    /// </summary>
+    /// <seealso cref="System.IDisposable"/>
+    /// <seealso cref="Torronix.ApciPlus.Utilities.IHexDataForDecompression"/>
+    /// <seealso cref="Torronix.ApciPlus.Utilities.IHexDataForCompression"/>
+    public interface IHexData : IHexDataForDecompression, IHexDataForCompression
+    {
+    }
+}

@@ -1,0 +1,11 @@
+using Torronix.ApciPlus.Architecture;
+
+namespace Torronix.ApciPlus.Utilities;
+
+internal interface IRow
+{
+    /// <summary>
+    /// Renders the row using the given format object.
+    /// </summary>
+    string Format( object format );
+}

@@ -1,0 +1,16 @@
+namespace Torronix.ApciPlus.Utilities;
+
+/// <summary>
+/// The numeric values are explicit, so reordering members does not change them.
+/// </summary>
+public enum MathParameters
+{
+    x = 0,
+    z = 1,
+    C0 = 2,
+    C1 = 3,
+    C2 = 4,
+    C3 = 5,
+    C4 = 6,
+    C5 = 7,
+}
