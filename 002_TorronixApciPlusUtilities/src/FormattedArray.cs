@@ -37,7 +37,12 @@ namespace Torronix.ApciPlus.Utilities
 
 		public static string Format(T[] array) => new FormattedArray<T>(array).ToString();
 
+		public static string Format(string format, T[] array) => new FormattedArray<T>(format, array).ToString();
+
 		public static string Format(string format, string separator, T[] array) => new FormattedArray<T>(format, separator, array).ToString();
+
+		public static string Format(string format, string separator, T[] array, int length) =>
+			new FormattedArray<T>(format, separator, array, length, 0).ToString();
 
 		public static string Format(string format, string separator, T[] array, int length, int index) =>
 			new FormattedArray<T>(format, separator, array, length, index).ToString();
