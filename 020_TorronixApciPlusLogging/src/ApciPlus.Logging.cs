@@ -64,6 +64,19 @@ public interface IPrivateLog
     void Warn(string format, params object[] args);
 }
 
+/// <summary>
+/// The application (public) log: messages are templates whose args fill the placeholders.
+/// </summary>
+public interface IPublicLoggerWrapper
+{
+    void Fatal(string message, params object[] args);
+    void Error(string message, params object[] args);
+    void Warn(string message, params object[] args);
+    void Info(string message, params object[] args);
+    void Debug(string message, params object[] args);
+    void Trace(string format, params object[] args);
+}
+
 public interface ILogConnection
 {
     string Adapter { get;  }
