@@ -4,6 +4,7 @@ using System.Net.Http;
 using System.Text.Json;
 using System.Text.Json.Serialization;
 using Microsoft.Extensions.Configuration;
+using Torronix.ApciPlus.AuthService.Request;
 using Torronix.ApciPlus.Utilities;
 
 namespace Torronix.ApciPlus.AuthService

@@ -1,6 +1,7 @@
 using System.Diagnostics.CodeAnalysis;
 using System.Text.Json;
 using System.Threading.Tasks;
+using Torronix.ApciPlus.AuthService.Request;
 
 namespace Torronix.ApciPlus.AuthService
 {
