@@ -5,6 +5,7 @@ using Dordera.ProdCom.Types.Model.Node;
 using Dordera.ProdCom.Types.Model.Value;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
+using ValueType = Dordera.ProdCom.Types.Model.Value.ValueType;
 
 namespace Dordera.ProdCom.Types.Converters
 {

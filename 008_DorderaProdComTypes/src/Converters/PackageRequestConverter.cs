@@ -14,7 +14,7 @@ namespace Dordera.ProdCom.Types.Converters
     {
       // The member is matched case-insensitively. If it is missing, or not an enum name, this
       // throws.
-      var packageType = RetrieveEnum<PackageRequestType>(jObject, memberNames, nameof(PackageRequest.Type));
+      var packageType = RetrieveEnum<PackageRequestType>(jObject, memberNames, nameof(IPackageRequest.Type));
       switch(packageType)
       {
         case PackageRequestType.Vswd:

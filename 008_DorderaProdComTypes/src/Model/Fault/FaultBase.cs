@@ -48,14 +48,17 @@ public abstract class FaultBase<TNodeIdentifier, TFaultIdentifier> : ValueObject
 	IFaultIdentifier IFault.Identifier => Identifier;
 
 	/// <summary>
-	/// CommunicationProtocol has only a getter and the parameterless constructor never sets it, so
-	/// within this type it stays at the enum's default unless a derived class assigns the backing
-	/// field.
+	/// CommunicationProtocol has only a getter; each protocol's fault class sets it through the
+	/// protected constructor.
 	/// </summary>
 	public CommunicationProtocol CommunicationProtocol {
 		get;
 	}
 
 	protected FaultBase() {
+	}
+
+	protected FaultBase(CommunicationProtocol communicationProtocol) {
+		CommunicationProtocol = communicationProtocol;
 	}
 }

@@ -5,7 +5,7 @@ using System;
 namespace Dordera.ProdCom.Types.Model.Fault
 {
     // Do NOT create Lists of this interface, use List of TFault instead
-    public interface IFault : IEquatable<IFault>
+    public partial interface IFault : IEquatable<IFault>
     {
     }
 

@@ -8,7 +8,7 @@ namespace Dordera.ProdCom.Types.Model.Fault;
 ///     identifier, meant to represent *what* the anomaly is, and the status of it as an instance, meant to represent
 ///     the occurrence.
 /// </summary>
-public interface IFault : IEquatable<IFault>
+public partial interface IFault : IEquatable<IFault>
 {
     /// <summary>
     ///     Gets the node identifier.

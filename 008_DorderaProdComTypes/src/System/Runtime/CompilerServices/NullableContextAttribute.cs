@@ -15,6 +15,8 @@ namespace System.Runtime.CompilerServices;
     Inherited = false)]
 internal sealed partial class NullableContextAttribute : Attribute
 {
+    public readonly byte Flag;
+
     /// <summary>
     /// Stores the single flag for the whole context.
     /// </summary>
