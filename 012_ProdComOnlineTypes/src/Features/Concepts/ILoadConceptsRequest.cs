@@ -1,4 +1,4 @@
-using ProdComOnline.Types.Attributes;
+using JetBrains.Annotations;
 using System;
 
 namespace ProdComOnline.Types.Features.Concepts

@@ -1,4 +1,4 @@
-using ProdComOnline.Types.Attributes;
+using JetBrains.Annotations;
 using ProdComOnline.Types.Domain.Node;
 using ProdComOnline.Types.Domain.Product;
 using System;
