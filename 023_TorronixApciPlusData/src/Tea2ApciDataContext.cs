@@ -5,7 +5,7 @@ using System.Linq;
 using Torronix.ApciPlus.ApciWrapper;
 using Torronix.ApciPlus.Shared;
 using System.Text;
-using Torronix.ApciPlus.ApciWrapper.ApciDb;
+using static Torronix.ApciPlus.ApciWrapper.ApciDb;
 using Torronix.ApciPlus.Tea2;
 using Torronix.ApciPlus.Tea2.DataSource;
 using System.IO;

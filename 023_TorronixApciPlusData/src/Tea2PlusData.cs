@@ -3,7 +3,7 @@ using System.IO.Compression;
 using System.Runtime.InteropServices;
 using System.Text.Json;
 using System.Text.Json.Serialization;
-using Torronix.ApciPlus.ApciWrapper.ApciDb;
+using static Torronix.ApciPlus.ApciWrapper.ApciDb;
 using Torronix.ApciPlus.Architecture;
 using Torronix.ApciPlus.Architecture.ValueRecord;
 using Torronix.ApciPlus.Data.Cache;

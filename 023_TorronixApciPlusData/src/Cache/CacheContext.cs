@@ -13,7 +13,7 @@ using Torronix.ApciPlus.Tea2Plus.Commands.OnVehicleTestRequest;
 using Torronix.ApciPlus.Tea2Plus.Entities;
 using Torronix.ApciPlus.Tea2Plus.ValueRecord;
 using Torronix.ApciPlus.Utilities;
-using Torronix.ApciPlus.Utilities.RSASecurity;
+using static Torronix.ApciPlus.Utilities.RSASecurity;
 using System.Text;
 using System.Security.Cryptography;
 using System.Collections.ObjectModel;

@@ -1,0 +1,21 @@
+namespace Torronix.ApciPlus.Data.ApciWrapper
+{
+    public class Apci_PID
+    {
+        public short PidNumber { get; set; }
+        public byte NumberOfDecimals { get; set; }
+        public byte Invert { get; set; }
+        public float PreOffset { get; set; }
+        public float Offset { get; set; }
+        public float Resolution { get; set; }
+        public byte Signed { get; set; }
+        public int TransmissionUpdatePeriod { get; set; }
+        public double Min { get; set; }
+        public double Max { get; set; }
+        public byte Format { get; set; }
+        public int Mask { get; set; }
+        public byte Priority { get; set; }
+        public byte QuantityCode { get; set; }
+        public byte UnitCode { get; set; }
+    }
+}

@@ -1,0 +1,9 @@
+namespace Torronix.ApciPlus.Data.ApciWrapper
+{
+    public class Apci_ParameterCodeDescription
+    {
+        public string ParameterCode { get; set; } = null!;
+        public byte Language { get; set; }
+        public string Text { get; set; } = null!;
+    }
+}

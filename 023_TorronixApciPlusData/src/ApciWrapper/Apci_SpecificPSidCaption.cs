@@ -1,0 +1,10 @@
+namespace Torronix.ApciPlus.Data.ApciWrapper
+{
+    public class Apci_SpecificPSidCaption
+    {
+        public byte MidNumber { get; set; }
+        public short PSidNumber { get; set; }
+        public byte Language { get; set; }
+        public string PSidCaption { get; set; } = null!;
+    }
+}

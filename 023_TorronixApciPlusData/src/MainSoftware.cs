@@ -1,0 +1,22 @@
+using System;
+
+namespace Torronix.ApciPlus.Data;
+
+/// <summary>
+/// One main software (MSW) of the diagnostic specification with its parameters, routines,
+/// failure components and DTC texts; DatabaseMsw.MainSoftwareDict holds them by part number.
+/// </summary>
+[Serializable]
+public class MainSoftware
+{
+	public int PartNumberFk { get; set; }
+	public PartNumber PartNumber { get; set; } = null!;
+	public List<MswToParameter> MswToParameters { get; set; } = [];
+	public List<MswToRoutine> MswToRoutines { get; set; } = [];
+	public List<MswToFailureComponent> MswToFailureComponents { get; set; } = [];
+	public List<DTCImplementationInfoText> DTCImplementationInfoTexts { get; set; } = [];
+	public List<DTCImplementationInfoFlag> DTCImplementationInfoFlags { get; set; } = [];
+	public List<DTCImplementationInfoRootCause> DTCImplementationInfoRootCauses { get; set; } = [];
+	public List<DTCImplementationInfoSymptom> DTCImplementationInfoSymptoms { get; set; } = [];
+	public Dictionary<byte, Tuple<byte[], byte[]>> RsaKeys { get; set; } = [];
+}

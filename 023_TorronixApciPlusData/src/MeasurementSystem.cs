@@ -1,0 +1,12 @@
+using System;
+
+namespace Torronix.ApciPlus.Data;
+
+[Serializable]
+public class MeasurementSystem
+{
+	public string? GlobalId { get; set; }
+	public uint CaptionId { get; set; }
+	public string? DefaultCaption { get; set; }
+	public List<MeasurementSystemToUnit> MeasurementSystemToUnits { get; set; } = [];
+}

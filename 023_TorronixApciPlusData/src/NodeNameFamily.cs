@@ -1,0 +1,12 @@
+using System;
+
+namespace Torronix.ApciPlus.Data;
+
+[Serializable]
+public class NodeNameFamily
+{
+	public ushort Value { get; set; }
+	public uint CaptionId { get; set; }
+	public string? DefaultCaption { get; set; }
+	public string? Description { get; set; }
+}
