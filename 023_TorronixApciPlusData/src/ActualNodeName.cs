@@ -1,4 +1,5 @@
 using System;
+using Torronix.ApciPlus.Data.Entities;
 
 namespace Torronix.ApciPlus.Data
 {

@@ -1,3 +1,4 @@
+using Torronix.ApciPlus.Data.Entities;
 namespace Torronix.ApciPlus.Data
 {
     /// <summary>

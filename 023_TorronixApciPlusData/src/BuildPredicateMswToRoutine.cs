@@ -7,6 +7,7 @@ using Torronix.ApciPlus.Architecture.Commands.OnVehicleTestRequest;
 using Torronix.ApciPlus.Data.Cache;
 using Torronix.ApciPlus.Tea2Plus.Commands.OnVehicleTestRequest;
 using Torronix.ApciPlus.Utilities;
+using Torronix.ApciPlus.Data.Entities;
 
 namespace Torronix.ApciPlus.Data
 {

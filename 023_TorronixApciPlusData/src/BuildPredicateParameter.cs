@@ -6,6 +6,7 @@ using Torronix.ApciPlus.Architecture.Commands.ParameterRequest;
 using Torronix.ApciPlus.Tea2Plus.Commands.ParameterRequest;
 using Torronix.ApciPlus.Tea2Plus.Entities;
 using Torronix.ApciPlus.Utilities;
+using Torronix.ApciPlus.Data.Entities;
 
 namespace Torronix.ApciPlus.Data
 {

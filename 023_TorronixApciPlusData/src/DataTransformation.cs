@@ -5,6 +5,7 @@ using Torronix.ApciPlus.Data.Cache;
 using Torronix.ApciPlus.Tea2Plus.Entities;
 using Torronix.ApciPlus.Tea2Plus.ValueRecord;
 using Torronix.ApciPlus.Tea2Plus;
+using Torronix.ApciPlus.Data.Entities;
 
 namespace Torronix.ApciPlus.Data;
 

@@ -2,6 +2,7 @@ using System.Collections.Concurrent;
 using Torronix.ApciPlus.Entities;
 using Torronix.ApciPlus.Logging;
 using Torronix.ApciPlus.Tea2Plus.Entities;
+using Torronix.ApciPlus.Data.Entities;
 
 namespace Torronix.ApciPlus.Data;
 

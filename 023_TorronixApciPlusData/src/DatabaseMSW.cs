@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Concurrent;
 using System.Threading;
+using Torronix.ApciPlus.Data.Entities;
 
 namespace Torronix.ApciPlus.Data;
 

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using Torronix.ApciPlus.Data.Entities;
 
 namespace Torronix.ApciPlus.Data;
 

@@ -16,6 +16,7 @@ using Torronix.ApciPlus.Tea2Plus.Entities;
 using Torronix.ApciPlus.Tea2Plus.ValueRecord;
 using Torronix.ApciPlus.Tea2Plus.ValueRecord.XmlDefinition;
 using Torronix.ApciPlus.Utilities;
+using Torronix.ApciPlus.Data.Entities;
 
 namespace Torronix.ApciPlus.Data
 {

@@ -15,6 +15,7 @@ using Torronix.ApciPlus.Tea2Plus;
 using Torronix.ApciPlus.Tea2Plus.Dtc;
 using Torronix.ApciPlus.Tea2Plus.Entities;
 using Torronix.ApciPlus.Tea2Plus.ValueRecord;
+using Torronix.ApciPlus.Data.Entities;
 
 namespace Torronix.ApciPlus.Data
 {

@@ -17,6 +17,7 @@ using static Torronix.ApciPlus.Utilities.RSASecurity;
 using System.Text;
 using System.Security.Cryptography;
 using System.Collections.ObjectModel;
+using Torronix.ApciPlus.Data.Entities;
 
 namespace Torronix.ApciPlus.Data.Cache;
 

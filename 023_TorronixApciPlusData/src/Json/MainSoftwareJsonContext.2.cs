@@ -2,6 +2,7 @@ using System.Text.Json.Serialization;
 using Torronix.ApciPlus.Architecture.Entities;
 using Torronix.ApciPlus.Architecture.ValueRecord;
 using Torronix.ApciPlus.Tea2Plus.Entities;
+using Torronix.ApciPlus.Data.Entities;
 
 namespace Torronix.ApciPlus.Data.Json;
 

@@ -1,5 +1,6 @@
 using System;
 using System.Text.Json.Serialization;
+using Torronix.ApciPlus.Data.Entities;
 
 namespace Torronix.ApciPlus.Data.Json
 {

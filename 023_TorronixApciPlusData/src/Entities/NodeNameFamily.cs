@@ -1,14 +1,12 @@
 using System;
 
-namespace Torronix.ApciPlus.Data;
+namespace Torronix.ApciPlus.Data.Entities;
 
 [Serializable]
-public class NodeNameType
+public class NodeNameFamily
 {
 	public ushort Value { get; set; }
-	public ushort Family { get; set; }
 	public uint CaptionId { get; set; }
 	public string? DefaultCaption { get; set; }
 	public string? Description { get; set; }
-	public NodeNameFamily? NodeNameFamily { get; set; }
 }

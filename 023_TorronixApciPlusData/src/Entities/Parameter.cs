@@ -2,7 +2,7 @@ using System;
 using Torronix.ApciPlus.Architecture.Entities;
 using Torronix.ApciPlus.Tea2Plus.Entities;
 
-namespace Torronix.ApciPlus.Data;
+namespace Torronix.ApciPlus.Data.Entities;
 
 /// <summary>
 /// A parameter of the diagnostic specification, keyed by ParameterCode in DatabaseMetadata.ParameterDict.

@@ -2,7 +2,7 @@ using System;
 using Torronix.ApciPlus.Architecture.ValueRecord;
 using Torronix.ApciPlus.Tea2Plus.Entities;
 
-namespace Torronix.ApciPlus.Data;
+namespace Torronix.ApciPlus.Data.Entities;
 
 [Serializable]
 public class MswToParameter

@@ -1,6 +1,6 @@
 using System;
 
-namespace Torronix.ApciPlus.Data;
+namespace Torronix.ApciPlus.Data.Entities;
 
 /// <summary>
 /// One main software (MSW) of the diagnostic specification with its parameters, routines,
@@ -10,6 +10,7 @@ namespace Torronix.ApciPlus.Data;
 public class MainSoftware
 {
 	public int PartNumberFk { get; set; }
+	public string PartNumberValue { get; set; } = null!;
 	public PartNumber PartNumber { get; set; } = null!;
 	public List<MswToParameter> MswToParameters { get; set; } = [];
 	public List<MswToRoutine> MswToRoutines { get; set; } = [];

@@ -1,7 +1,7 @@
 using System;
 using Torronix.ApciPlus.Tea2Plus.Entities;
 
-namespace Torronix.ApciPlus.Data;
+namespace Torronix.ApciPlus.Data.Entities;
 
 [Serializable]
 public class PartNumber

@@ -1,6 +1,6 @@
 using System;
 
-namespace Torronix.ApciPlus.Data;
+namespace Torronix.ApciPlus.Data.Entities;
 
 [Serializable]
 public class SubRoutine
