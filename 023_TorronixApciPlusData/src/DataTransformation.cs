@@ -6,6 +6,7 @@ using Torronix.ApciPlus.Tea2Plus.Entities;
 using Torronix.ApciPlus.Tea2Plus.ValueRecord;
 using Torronix.ApciPlus.Tea2Plus;
 using Torronix.ApciPlus.Data.Entities;
+using Unit = Torronix.ApciPlus.Data.Entities.Unit;
 
 namespace Torronix.ApciPlus.Data;
 

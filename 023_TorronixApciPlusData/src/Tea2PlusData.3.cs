@@ -17,6 +17,8 @@ using Torronix.ApciPlus.Tea2Plus.ValueRecord;
 using Torronix.ApciPlus.Tea2Plus.ValueRecord.XmlDefinition;
 using Torronix.ApciPlus.Utilities;
 using Torronix.ApciPlus.Data.Entities;
+using Routine = Torronix.ApciPlus.Data.Entities.Routine;
+using Unit = Torronix.ApciPlus.Data.Entities.Unit;
 
 namespace Torronix.ApciPlus.Data
 {

@@ -19,7 +19,7 @@ using Torronix.ApciPlus.Tea2Plus;
 using Torronix.ApciPlus.Tea2Plus.Entities;
 using Torronix.ApciPlus.Tea2Plus.Entities.Enums;
 using Torronix.ApciPlus.Tea2Plus.ValueRecord;
-using Torronix.ApciPlus.Data.Entities;
+using MainSoftware = Torronix.ApciPlus.Data.Entities.MainSoftware;
 
 namespace Torronix.ApciPlus.Data
 {
