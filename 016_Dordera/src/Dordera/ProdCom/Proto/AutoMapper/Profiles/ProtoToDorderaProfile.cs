@@ -38,18 +38,18 @@ namespace Dordera.ProdCom.Proto.AutoMapper.Profiles;
     {
         public ProtoToDorderaProfile()
         {
-            this.CreateMap<ProdCom.Protobuf.VehiclePowerState, VehiclePowerState>().ConvertUsing(ConvertVehiclePowerState);
+            this.CreateMap<Proto.VehiclePowerState, VehiclePowerState>().ConvertUsing(ConvertVehiclePowerState);
             // Oneof dispatch maps each branch to its concrete node class. A message with no branch
             // set throws.
-            this.CreateMap<ProdCom.Protobuf.Node, Types.Model.Node.INode>().ConvertUsing(ConvertNode);
-            this.CreateMap<ProdCom.Protobuf.Iso14229Node, IIso14229Node, Types.Model.Node.Iso14229Node>()
+            this.CreateMap<Proto.Node, Types.Model.Node.INode>().ConvertUsing(ConvertNode);
+            this.CreateMap<Proto.Iso14229Node, IIso14229Node, Types.Model.Node.Iso14229Node>()
                 .ForMember(dest => dest.NodeTemplateDocumentNumber, opt => opt.Ignore());
 
-            this.CreateMap<ProdCom.Protobuf.J1587Node, IJ1587Node, Types.Model.Node.J1587Node>()
+            this.CreateMap<Proto.J1587Node, IJ1587Node, Types.Model.Node.J1587Node>()
                 .ForMember(dest => dest.NodeTemplateDocumentNumber, opt => opt.Ignore())
                 .ForMember(dest => dest.SubHardwareList, opt => opt.Ignore());
 
-            this.CreateMap<ProdCom.Protobuf.J1939Node, IJ1939Node, Types.Model.Node.J1939Node>()
+            this.CreateMap<Proto.J1939Node, IJ1939Node, Types.Model.Node.J1939Node>()
                 .ForMember(dest => dest.NodeIdentifier, opt => opt.MapFrom(src => src.NodeIdentifier))
                 .ForMember(dest => dest.PartNumber, opt => opt.MapFrom(src => src.PartNumber))
                 .ForMember(dest => dest.SerialNumber, opt => opt.MapFrom(src => src.SerialNumber))
@@ -65,57 +65,57 @@ namespace Dordera.ProdCom.Proto.AutoMapper.Profiles;
                 .ForMember(dest => dest.MainHardware, opt => opt.Ignore())
                 .ForMember(dest => dest.ProductIdentifier, opt => opt.Ignore());
 
-            this.CreateMap<ProdCom.Protobuf.Software, Types.Model.Node.ISoftware, Types.Model.Node.Software>();
-            this.CreateMap<ProdCom.Protobuf.Hardware, Types.Model.Node.IHardware, Types.Model.Node.Hardware>();
-            this.CreateMap<ProdCom.Protobuf.ProductIdentifier, IProductIdentifier, Types.Model.Node.ProductIdentifier>();
-            this.CreateMap<ProdCom.Protobuf.ChassisIdentifier, IChassisIdentifier, Types.Model.Node.ChassisIdentifier>();
+            this.CreateMap<Proto.Software, Types.Model.Node.ISoftware, Types.Model.Node.Software>();
+            this.CreateMap<Proto.Hardware, Types.Model.Node.IHardware, Types.Model.Node.Hardware>();
+            this.CreateMap<Proto.ProductIdentifier, IProductIdentifier, Types.Model.Node.ProductIdentifier>();
+            this.CreateMap<Proto.ChassisIdentifier, IChassisIdentifier, Types.Model.Node.ChassisIdentifier>();
 
-            this.CreateMap<ProdCom.Protobuf.InconsistentProductInformation, IInconsistentProductInformation, Types.Model.Product.InconsistentProductInformation>()
+            this.CreateMap<Proto.InconsistentProductInformation, IInconsistentProductInformation, Types.Model.Product.InconsistentProductInformation>()
                 .ForMember(dest => dest.NodeIdentifier, opt => opt.MapFrom(src => src.NodeIdentifier))
                 .ForMember(dest => dest.ProductIdentifier, opt => opt.MapFrom(src => src.ProductIdentifier));
 
-            this.CreateMap<ProdCom.Protobuf.IdentifyProductReadout, IIdentifyProductReadout, Types.Model.Product.IdentifyProductReadout>();
-            this.CreateMap<ProdCom.Services.IdentifyProductResponse, Types.Services.ProductService.IIdentifyProductResponse, Types.Services.ProductService.IdentifyProductResponse>()
+            this.CreateMap<Proto.IdentifyProductReadout, IIdentifyProductReadout, Types.Model.Product.IdentifyProductReadout>();
+            this.CreateMap<Proto.IdentifyProductResponse, Types.Services.ProductService.IIdentifyProductResponse, Types.Services.ProductService.IdentifyProductResponse>()
                 .ForMember(dest => dest.IdentifyProductReadout, opt => opt.MapFrom(src => src.IdentifyProductReadout));
 
-            this.CreateMap<ProdCom.Services.ReadVehiclePowerStateResponse, Types.Services.ProductService.IVehiclePowerStateResponse, Types.Services.ProductService.VehiclePowerStateResponse>()
+            this.CreateMap<Proto.ReadVehiclePowerStateResponse, Types.Services.ProductService.IVehiclePowerStateResponse, Types.Services.ProductService.VehiclePowerStateResponse>()
                 .ForMember(dest => dest.VehiclePowerState, opt => opt.MapFrom(src => src.VehiclePowerStateReadout.VehiclePowerState));
-            this.CreateMap<ProdCom.Protobuf.ProductType, ProductType>();
+            this.CreateMap<Proto.ProductType, ProductType>();
             // The node identifier oneof resolves to the concrete identifier class for its
             // protocol.
-            this.CreateMap<ProdCom.Protobuf.NodeIdentifier, Types.Model.Node.INodeIdentifier>().ConvertUsing(ConvertNodeIdentifier);
-            this.CreateMap<ProdCom.Protobuf.Iso14229NodeIdentifier, IIso14229NodeIdentifier, Types.Model.Node.Iso14229NodeIdentifier>();
-            this.CreateMap<ProdCom.Protobuf.J1587NodeIdentifier, IJ1587NodeIdentifier, Types.Model.Node.J1587NodeIdentifier>();
-            this.CreateMap<ProdCom.Protobuf.J1939NodeIdentifier, IJ1939NodeIdentifier, Types.Model.Node.J1939NodeIdentifier>();
+            this.CreateMap<Proto.NodeIdentifier, Types.Model.Node.INodeIdentifier>().ConvertUsing(ConvertNodeIdentifier);
+            this.CreateMap<Proto.Iso14229NodeIdentifier, IIso14229NodeIdentifier, Types.Model.Node.Iso14229NodeIdentifier>();
+            this.CreateMap<Proto.J1587NodeIdentifier, IJ1587NodeIdentifier, Types.Model.Node.J1587NodeIdentifier>();
+            this.CreateMap<Proto.J1939NodeIdentifier, IJ1939NodeIdentifier, Types.Model.Node.J1939NodeIdentifier>();
             // The fault identifier oneof resolves to the concrete identifier per protocol. The
             // Iso14229 branch uses the custom converter below.
-            this.CreateMap<ProdCom.Protobuf.FaultIdentifier, IFaultIdentifier>().ConvertUsing(ConvertFaultIdentifier);
-            this.CreateMap<ProdCom.Protobuf.J1587FaultIdentifier, IJ1587FaultIdentifier, Types.Model.Fault.J1587FaultIdentifier>();
-            this.CreateMap<ProdCom.Protobuf.J1939FaultIdentifier, IJ1939FaultIdentifier, Types.Model.Fault.J1939FaultIdentifier>();
+            this.CreateMap<Proto.FaultIdentifier, IFaultIdentifier>().ConvertUsing(ConvertFaultIdentifier);
+            this.CreateMap<Proto.J1587FaultIdentifier, IJ1587FaultIdentifier, Types.Model.Fault.J1587FaultIdentifier>();
+            this.CreateMap<Proto.J1939FaultIdentifier, IJ1939FaultIdentifier, Types.Model.Fault.J1939FaultIdentifier>();
             // A custom converter is used because the failure type byte needs range handling when
             // narrowed from the wider protobuf integer.
-            this.CreateMap<ProdCom.Protobuf.Iso14229FaultIdentifier, IIso14229FaultIdentifier,
+            this.CreateMap<Proto.Iso14229FaultIdentifier, IIso14229FaultIdentifier,
                     Types.Model.Fault.Iso14229FaultIdentifier>()
                 .ConvertUsing(ConvertIso14229FaultIdentifier);
-            this.CreateMap<ProdCom.Protobuf.J1587FaultType, Types.Model.Fault.J1587FaultType>().ConvertUsing(ConvertJ1587FaultType);
-            this.CreateMap<ProdCom.Protobuf.NodeName, INodeName, Types.Model.Node.NodeName>();
-            this.CreateMap<ProdCom.Services.Header, Types.Services.ProductService.IHeader, Types.Services.ProductService.Header>();
-            this.CreateMap<ProdCom.Protobuf.Adapter, IAdapter>().ConvertUsing(ConvertAdapter);
-            this.CreateMap<ProdCom.Protobuf.Vocom2Type, Types.Model.Device.Vocom2Type>().ConvertUsing(ConvertVocom2Type);
-            this.CreateMap<ProdCom.Protobuf.Vocom2Adapter, IVocom2Adapter, Types.Model.Device.Vocom2Adapter>()
+            this.CreateMap<Proto.J1587FaultType, Types.Model.Fault.J1587FaultType>().ConvertUsing(ConvertJ1587FaultType);
+            this.CreateMap<Proto.NodeName, INodeName, Types.Model.Node.NodeName>();
+            this.CreateMap<Proto.Header, Types.Services.ProductService.IHeader, Types.Services.ProductService.Header>();
+            this.CreateMap<Proto.Adapter, IAdapter>().ConvertUsing(ConvertAdapter);
+            this.CreateMap<Proto.Vocom2Type, Types.Model.Device.Vocom2Type>().ConvertUsing(ConvertVocom2Type);
+            this.CreateMap<Proto.Vocom2Adapter, IVocom2Adapter, Types.Model.Device.Vocom2Adapter>()
                 .ForMember(dest => dest.AdapterType, opt => opt.MapFrom(src => AdapterType.Vocom2));
 
-            this.CreateMap<ProdCom.Protobuf.SovdAdapter, ISovdAdapter, Types.Model.Device.SovdAdapter>()
+            this.CreateMap<Proto.SovdAdapter, ISovdAdapter, Types.Model.Device.SovdAdapter>()
                 .ForMember(dest => dest.AdapterType, opt => opt.MapFrom(src => AdapterType.Sovd));
 
-            this.CreateMap<ProdCom.Protobuf.GenericRp1210Adapter, IGenericRp1210Adapter, Types.Model.Device.GenericRp1210Adapter>()
+            this.CreateMap<Proto.GenericRp1210Adapter, IGenericRp1210Adapter, Types.Model.Device.GenericRp1210Adapter>()
                 .ForMember(dest => dest.AdapterType, opt => opt.MapFrom(src => AdapterType.GenericRp1210));
 
             // The repeated readout types collapse into a single flag value. See
             // ConvertFaultReadoutTypes.
-            this.CreateMap<RepeatedField<ProdCom.Protobuf.FaultReadoutType>, Types.Model.Fault.FaultReadoutType>().ConvertUsing(ConvertFaultReadoutTypes);
-            this.CreateMap<ProdCom.Protobuf.FaultReadoutType, Types.Model.Fault.FaultReadoutType>().ConvertUsing(ConvertFaultReadoutType);
-            this.CreateMap<ProdCom.Protobuf.ParameterIdentifier, IParameterIdentifier>().ConvertUsing(ConvertParameterIdentifier);
+            this.CreateMap<RepeatedField<Proto.FaultReadoutType>, Types.Model.Fault.FaultReadoutType>().ConvertUsing(ConvertFaultReadoutTypes);
+            this.CreateMap<Proto.FaultReadoutType, Types.Model.Fault.FaultReadoutType>().ConvertUsing(ConvertFaultReadoutType);
+            this.CreateMap<Proto.ParameterIdentifier, IParameterIdentifier>().ConvertUsing(ConvertParameterIdentifier);
             // The parameter identifier oneof carries a bare string for codes, so the map is keyed
             // on string and wraps the value in the domain type.
             this.CreateMap<string, ICodeParameterIdentifier, CodeParameterIdentifier>().ConvertUsing(src => new CodeParameterIdentifier(src));
@@ -124,141 +124,141 @@ namespace Dordera.ProdCom.Proto.AutoMapper.Profiles;
             // concrete class.
             this.CreateMap<int, IPidParameterIdentifier, PidParameterIdentifier>().ConvertUsing(src => new PidParameterIdentifier(src));
             this.CreateMap<int, IPpidParameterIdentifier, PpidParameterIdentifier>().ConvertUsing(src => new PpidParameterIdentifier(src));
-            this.CreateMap<ProdCom.Protobuf.PgnParameterIdentifier, IPgnParameterIdentifier, Types.Model.Parameter.PgnParameterIdentifier>();
+            this.CreateMap<Proto.PgnParameterIdentifier, IPgnParameterIdentifier, Types.Model.Parameter.PgnParameterIdentifier>();
             // The requested read types collapse into a single flag value. See
             // ConvertParameterType.
-            this.CreateMap<IEnumerable<ProdCom.Protobuf.ReadParameterType>, ReadParameterType>().ConvertUsing(ConvertParameterType);
-            this.CreateMap<ProdCom.Protobuf.WriteNodeInput, Types.Model.Node.IWriteNodeInput, Types.Model.Node.WriteNodeInput>().ConvertUsing(ConstructWriteNodeInput);
-            this.CreateMap<ProdCom.Services.WriteParametersResponse, Types.Services.ProductService.IWriteParameterResponse, Types.Services.ProductService.WriteParameterResponse>();
-            this.CreateMap<ProdCom.Protobuf.WriteParameterError,IWriteParameterError, Types.Model.Parameter.WriteParameterError>();
+            this.CreateMap<IEnumerable<Proto.ReadParameterType>, ReadParameterType>().ConvertUsing(ConvertParameterType);
+            this.CreateMap<Proto.WriteNodeInput, Types.Model.Node.IWriteNodeInput, Types.Model.Node.WriteNodeInput>().ConvertUsing(ConstructWriteNodeInput);
+            this.CreateMap<Proto.WriteParametersResponse, Types.Services.ProductService.IWriteParameterResponse, Types.Services.ProductService.WriteParameterResponse>();
+            this.CreateMap<Proto.WriteParameterError,IWriteParameterError, Types.Model.Parameter.WriteParameterError>();
             // This is a protobuf optional bool, read through its Has accessor.
-            this.CreateMap<ProdCom.Protobuf.Iso14229NodeProgrammingPackage, IIso14229NodeProgrammingPackage, Types.Model.Software.Iso14229NodeProgrammingPackage>()
+            this.CreateMap<Proto.Iso14229NodeProgrammingPackage, IIso14229NodeProgrammingPackage, Types.Model.Software.Iso14229NodeProgrammingPackage>()
                 .ForMember(dest => dest.ForceCanProgramming, opt => opt.MapFrom(src => src.HasForceCanProgramming ? src.ForceCanProgramming : (bool?)null));
-            this.CreateMap<ProdCom.Protobuf.J1587NodeProgrammingPackage, IJ1587NodeProgrammingPackage, Types.Model.Software.J1587NodeProgrammingPackage>()
+            this.CreateMap<Proto.J1587NodeProgrammingPackage, IJ1587NodeProgrammingPackage, Types.Model.Software.J1587NodeProgrammingPackage>()
                 .ForMember(dest => dest.SoftwarePackageReferences, opt => opt.MapFrom(src => src.SoftwarePackageReferenceList));
             // Maps an Iso14229 message directly to the interface by delegating to the concrete
             // class map.
-            this.CreateMap<ProdCom.Protobuf.Iso14229Node, Types.Model.Node.INode>()
+            this.CreateMap<Proto.Iso14229Node, Types.Model.Node.INode>()
                 .ConstructUsing((src, ctx) => ctx.Mapper.Map<Types.Model.Node.Iso14229Node>(src));
             // These interface maps let a branch message be mapped to INode directly, without the
             // Node wrapper.
-            this.CreateMap<ProdCom.Protobuf.J1587Node, Types.Model.Node.INode>()
+            this.CreateMap<Proto.J1587Node, Types.Model.Node.INode>()
                 .ConvertUsing((src, dest, ctx) => ctx.Mapper.Map<Types.Model.Node.J1587Node>(src));
-            this.CreateMap<ProdCom.Protobuf.J1939Node, Types.Model.Node.INode>()
+            this.CreateMap<Proto.J1939Node, Types.Model.Node.INode>()
                 .ConvertUsing((src, dest, ctx) => ctx.Mapper.Map<Types.Model.Node.J1939Node>(src));
-            this.CreateMap<ProdCom.Protobuf.ReadParameterInput, Types.Model.Parameter.IReadParameterInput, Types.Model.Parameter.ReadParameterInput>();
-            this.CreateMap<ProdCom.Protobuf.WriteParameterInput, Types.Model.Parameter.IWriteParameterInput, Types.Model.Parameter.WriteParameterInput>();
-            this.CreateMap<ProdCom.Protobuf.MonitorParameterInput, IMonitorParameterInput, Types.Model.Parameter.MonitorParameterInput>();
+            this.CreateMap<Proto.ReadParameterInput, Types.Model.Parameter.IReadParameterInput, Types.Model.Parameter.ReadParameterInput>();
+            this.CreateMap<Proto.WriteParameterInput, Types.Model.Parameter.IWriteParameterInput, Types.Model.Parameter.WriteParameterInput>();
+            this.CreateMap<Proto.MonitorParameterInput, IMonitorParameterInput, Types.Model.Parameter.MonitorParameterInput>();
             // Copies the ByteString into a new array so that the domain object does not share
             // storage with the protobuf message.
             this.CreateMap<ByteString, byte[]>().ConvertUsing(src => src.ToArray());
             // The routine oneof picks the Iso14229 or J1587 specification. A J1939 routine has no
             // branch here.
-            this.CreateMap<ProdCom.Protobuf.RoutineInput, IRoutineSpecification>().ConvertUsing(ConvertRoutineSpecification);
-            this.CreateMap<ProdCom.Protobuf.Iso14229RoutineInput, IIso14229RoutineSpecification, Types.Model.Routine.Iso14229RoutineSpecification>()
+            this.CreateMap<Proto.RoutineInput, IRoutineSpecification>().ConvertUsing(ConvertRoutineSpecification);
+            this.CreateMap<Proto.Iso14229RoutineInput, IIso14229RoutineSpecification, Types.Model.Routine.Iso14229RoutineSpecification>()
                 .ForMember(dest => dest.DiagnosticObjectIdentifier, opt => opt.MapFrom(src => src.Doid))
                 .ForMember(dest => dest.Value, opt => opt.MapFrom(src => src.ControlOptionRecord));
-            this.CreateMap<ProdCom.Protobuf.J1587RoutineInput, IJ1587RoutineSpecification, Types.Model.Routine.J1587RoutineSpecification>()
+            this.CreateMap<Proto.J1587RoutineInput, IJ1587RoutineSpecification, Types.Model.Routine.J1587RoutineSpecification>()
                 .ForMember(dest => dest.Value, opt => opt.MapFrom(src => src.ControlOptionRecord))
                 .ForMember(dest => dest.Pcmd, opt => opt.MapFrom(src => src.Pcmd));
-            this.CreateMap<ProdCom.Protobuf.PCmd, PcmdType>().ConvertUsing(ConvertPcmd);
-            this.CreateMap<ProdCom.Protobuf.Value, IValue>().ConvertUsing(ConvertValue);
-            this.CreateMap<ProdCom.Protobuf.ArrayValue, IArrayValue, Types.Model.Value.ArrayValue>();
-            this.CreateMap<ProdCom.Protobuf.AxisValue, IAxisValue, Types.Model.Value.AxisValue>();
+            this.CreateMap<Proto.PCmd, PcmdType>().ConvertUsing(ConvertPcmd);
+            this.CreateMap<Proto.Value, IValue>().ConvertUsing(ConvertValue);
+            this.CreateMap<Proto.ArrayValue, IArrayValue, Types.Model.Value.ArrayValue>();
+            this.CreateMap<Proto.AxisValue, IAxisValue, Types.Model.Value.AxisValue>();
             // Each element is dispatched through the IValue converter, so elements with no value
             // set become null entries in the list.
-            this.CreateMap<RepeatedField<ProdCom.Protobuf.Value>, IReadOnlyList<IValue>>().ConvertUsing(ConvertRepeatedFieldOfValueToValueList);
-            this.CreateMap<ProdCom.Protobuf.BitfieldValue, IBitfieldValue, Types.Model.Value.BitfieldValue>();
-            this.CreateMap<ProdCom.Protobuf.BlobValue, IBlobValue, Types.Model.Value.BlobValue>()
+            this.CreateMap<RepeatedField<Proto.Value>, IReadOnlyList<IValue>>().ConvertUsing(ConvertRepeatedFieldOfValueToValueList);
+            this.CreateMap<Proto.BitfieldValue, IBitfieldValue, Types.Model.Value.BitfieldValue>();
+            this.CreateMap<Proto.BlobValue, IBlobValue, Types.Model.Value.BlobValue>()
                 .ForMember(dest => dest.Value, opt => opt.MapFrom(src => src.Value.ToArray()));
-            this.CreateMap<ProdCom.Protobuf.BoolValue, IBoolValue, Types.Model.Value.BoolValue>();
-            this.CreateMap<ProdCom.Protobuf.EnumValue, IEnumValue, Types.Model.Value.EnumValue>();
-            this.CreateMap<ProdCom.Protobuf.MatrixValue, IMatrixValue, Types.Model.Value.MatrixValue>();
-            this.CreateMap<ProdCom.Protobuf.StringValue, IStringValue, Types.Model.Value.StringValue>();
-            this.CreateMap<ProdCom.Protobuf.StructValue, IStructValue, Types.Model.Value.StructValue>();
-            this.CreateMap<ProdCom.Protobuf.SByteValue, ISByteValue, Types.Model.Value.SByteValue>();
-            this.CreateMap<ProdCom.Protobuf.ByteValue, IByteValue, Types.Model.Value.ByteValue>();
-            this.CreateMap<ProdCom.Protobuf.UShortValue, IUShortValue, Types.Model.Value.UShortValue>();
-            this.CreateMap<ProdCom.Protobuf.ShortValue, IShortValue, Types.Model.Value.ShortValue>();
-            this.CreateMap<ProdCom.Protobuf.UIntegerValue, IUIntegerValue, Types.Model.Value.UIntegerValue>();
-            this.CreateMap<ProdCom.Protobuf.IntegerValue, IIntegerValue, Types.Model.Value.IntegerValue>();
-            this.CreateMap<ProdCom.Protobuf.ULongValue, IULongValue, Types.Model.Value.ULongValue>();
-            this.CreateMap<ProdCom.Protobuf.LongValue, ILongValue, Types.Model.Value.LongValue>();
-            this.CreateMap<ProdCom.Protobuf.FloatValue, IFloatValue, Types.Model.Value.FloatValue>();
-            this.CreateMap<ProdCom.Protobuf.DoubleValue, IDoubleValue, Types.Model.Value.DoubleValue>();
+            this.CreateMap<Proto.BoolValue, IBoolValue, Types.Model.Value.BoolValue>();
+            this.CreateMap<Proto.EnumValue, IEnumValue, Types.Model.Value.EnumValue>();
+            this.CreateMap<Proto.MatrixValue, IMatrixValue, Types.Model.Value.MatrixValue>();
+            this.CreateMap<Proto.StringValue, IStringValue, Types.Model.Value.StringValue>();
+            this.CreateMap<Proto.StructValue, IStructValue, Types.Model.Value.StructValue>();
+            this.CreateMap<Proto.SByteValue, ISByteValue, Types.Model.Value.SByteValue>();
+            this.CreateMap<Proto.ByteValue, IByteValue, Types.Model.Value.ByteValue>();
+            this.CreateMap<Proto.UShortValue, IUShortValue, Types.Model.Value.UShortValue>();
+            this.CreateMap<Proto.ShortValue, IShortValue, Types.Model.Value.ShortValue>();
+            this.CreateMap<Proto.UIntegerValue, IUIntegerValue, Types.Model.Value.UIntegerValue>();
+            this.CreateMap<Proto.IntegerValue, IIntegerValue, Types.Model.Value.IntegerValue>();
+            this.CreateMap<Proto.ULongValue, IULongValue, Types.Model.Value.ULongValue>();
+            this.CreateMap<Proto.LongValue, ILongValue, Types.Model.Value.LongValue>();
+            this.CreateMap<Proto.FloatValue, IFloatValue, Types.Model.Value.FloatValue>();
+            this.CreateMap<Proto.DoubleValue, IDoubleValue, Types.Model.Value.DoubleValue>();
             // The connection speed oneof dispatches by protocol. An unset case throws.
-            this.CreateMap<ProdCom.Protobuf.ConnectionSpeed, IConnectionSpeed>().ConvertUsing(ConvertConnectionSpeed);
-            this.CreateMap<ProdCom.Protobuf.Iso14229ConnectionSpeed, IIso14229ConnectionSpeed, Types.Model.Connection.Iso14229ConnectionSpeed>();
-            this.CreateMap<ProdCom.Protobuf.J1587ConnectionSpeed, IJ1587ConnectionSpeed, Types.Model.Connection.J1587ConnectionSpeed>();
-            this.CreateMap<ProdCom.Protobuf.J1939ConnectionSpeed, IJ1939ConnectionSpeed, Types.Model.Connection.J1939ConnectionSpeed>();
+            this.CreateMap<Proto.ConnectionSpeed, IConnectionSpeed>().ConvertUsing(ConvertConnectionSpeed);
+            this.CreateMap<Proto.Iso14229ConnectionSpeed, IIso14229ConnectionSpeed, Types.Model.Connection.Iso14229ConnectionSpeed>();
+            this.CreateMap<Proto.J1587ConnectionSpeed, IJ1587ConnectionSpeed, Types.Model.Connection.J1587ConnectionSpeed>();
+            this.CreateMap<Proto.J1939ConnectionSpeed, IJ1939ConnectionSpeed, Types.Model.Connection.J1939ConnectionSpeed>();
             // The connection mode oneof dispatches to one of four mode types. An unset case
             // throws.
-            this.CreateMap<ProdCom.Protobuf.ConnectionMode, Types.Model.Connection.IConnectionMode>().ConvertUsing(ConvertConnectionMode);
-            this.CreateMap<ProdCom.Protobuf.TorronixGroupConnectionMode, Types.Model.Connection.ITorronixGroupConnectionMode, Types.Model.Connection.TorronixGroupConnectionMode>();
-            this.CreateMap<ProdCom.Protobuf.NonTorronixGroupConnectionMode, Types.Model.Connection.INonTorronixGroupConnectionMode, Types.Model.Connection.NonTorronixGroupConnectionMode>();
-            this.CreateMap<ProdCom.Protobuf.StandaloneTorronixGroupConnectionMode, Types.Model.Connection.IStandaloneTorronixGroupConnectionMode, Types.Model.Connection.StandaloneTorronixGroupConnectionMode>();
-            this.CreateMap<ProdCom.Protobuf.StandaloneNonTorronixGroupConnectionMode, Types.Model.Connection.IStandaloneNonTorronixGroupConnectionMode, Types.Model.Connection.StandaloneNonTorronixGroupConnectionMode>();
+            this.CreateMap<Proto.ConnectionMode, Types.Model.Connection.IConnectionMode>().ConvertUsing(ConvertConnectionMode);
+            this.CreateMap<Proto.TorronixGroupConnectionMode, Types.Model.Connection.ITorronixGroupConnectionMode, Types.Model.Connection.TorronixGroupConnectionMode>();
+            this.CreateMap<Proto.NonTorronixGroupConnectionMode, Types.Model.Connection.INonTorronixGroupConnectionMode, Types.Model.Connection.NonTorronixGroupConnectionMode>();
+            this.CreateMap<Proto.StandaloneTorronixGroupConnectionMode, Types.Model.Connection.IStandaloneTorronixGroupConnectionMode, Types.Model.Connection.StandaloneTorronixGroupConnectionMode>();
+            this.CreateMap<Proto.StandaloneNonTorronixGroupConnectionMode, Types.Model.Connection.IStandaloneNonTorronixGroupConnectionMode, Types.Model.Connection.StandaloneNonTorronixGroupConnectionMode>();
             // Converts through Google.Protobuf's Duration.ToTimeSpan, which throws if the duration
             // is outside the range TimeSpan can represent.
             this.CreateMap<Duration, TimeSpan>().ConvertUsing(src => src.ToTimeSpan());
-            this.CreateMap<ProdCom.Protobuf.AuthenticationMethod, Types.Model.Device.AuthenticationMethod>();
-            this.CreateMap<ProdCom.Protobuf.ConnectionType, Types.Model.Connection.ConnectionType>().ConvertUsing(ConvertConnectionType);
-            this.CreateMap<ProdCom.Protobuf.NodeResetType, Types.Model.Node.NodeResetType>().ConvertUsing(ConvertNodeResetType);
-            this.CreateMap<ProdCom.Protobuf.ReadParameterType, Types.Model.Parameter.ReadParameterType>().ConvertUsing(ConvertReadParameterType);
-            this.CreateMap<ProdCom.Protobuf.FileInformation, Types.Model.File.IFileInformation, Types.Model.File.FileInformation>();
-            this.CreateMap<ProdCom.Protobuf.DiskInformation, IDiskInformation, Types.Model.Disk.DiskInformation>();
-            this.CreateMap<ProdCom.Protobuf.ControlParameterInput, Types.Model.Parameter.IControlParameterInput, Types.Model.Parameter.ControlParameterInput>();
+            this.CreateMap<Proto.AuthenticationMethod, Types.Model.Device.AuthenticationMethod>();
+            this.CreateMap<Proto.ConnectionType, Types.Model.Connection.ConnectionType>().ConvertUsing(ConvertConnectionType);
+            this.CreateMap<Proto.NodeResetType, Types.Model.Node.NodeResetType>().ConvertUsing(ConvertNodeResetType);
+            this.CreateMap<Proto.ReadParameterType, Types.Model.Parameter.ReadParameterType>().ConvertUsing(ConvertReadParameterType);
+            this.CreateMap<Proto.FileInformation, Types.Model.File.IFileInformation, Types.Model.File.FileInformation>();
+            this.CreateMap<Proto.DiskInformation, IDiskInformation, Types.Model.Disk.DiskInformation>();
+            this.CreateMap<Proto.ControlParameterInput, Types.Model.Parameter.IControlParameterInput, Types.Model.Parameter.ControlParameterInput>();
             // The repeated control actions are ORed into one flag value. The single-value map
             // below handles each element.
-            this.CreateMap<IEnumerable<ProdCom.Protobuf.ControlAction>, Types.Model.Parameter.ControlAction>().ConvertUsing(ConvertControlParameterAction);
-            this.CreateMap<ProdCom.Protobuf.ControlAction, Types.Model.Parameter.ControlAction>().ConvertUsing(ConvertControlAction);
-            this.CreateMap<ProdCom.Services.ControlParametersResponse, Types.Services.ProductService.IControlParameterResponse, Types.Services.ProductService.ControlParameterResponse>();
-            this.CreateMap<ProdCom.Protobuf.ControlParameterReadout, Types.Model.Parameter.IControlParameterReadout, Types.Model.Parameter.ControlParameterReadout>();
-            this.CreateMap<ProdCom.Protobuf.Process, Types.Model.Device.Process>().ConvertUsing(ConvertProcess);
-            this.CreateMap<ProdCom.Protobuf.PackageState, Types.Model.Package.PackageState>().ConvertUsing(ConvertPackageState);
-            this.CreateMap<ProdCom.Protobuf.PrepareOfflineInput, Types.Model.Package.IPrepareOfflineRequest, Types.Model.Package.PrepareOfflineRequest>();
+            this.CreateMap<IEnumerable<Proto.ControlAction>, Types.Model.Parameter.ControlAction>().ConvertUsing(ConvertControlParameterAction);
+            this.CreateMap<Proto.ControlAction, Types.Model.Parameter.ControlAction>().ConvertUsing(ConvertControlAction);
+            this.CreateMap<Proto.ControlParametersResponse, Types.Services.ProductService.IControlParameterResponse, Types.Services.ProductService.ControlParameterResponse>();
+            this.CreateMap<Proto.ControlParameterReadout, Types.Model.Parameter.IControlParameterReadout, Types.Model.Parameter.ControlParameterReadout>();
+            this.CreateMap<Proto.Process, Types.Model.Device.Process>().ConvertUsing(ConvertProcess);
+            this.CreateMap<Proto.PackageState, Types.Model.Package.PackageState>().ConvertUsing(ConvertPackageState);
+            this.CreateMap<Proto.PrepareOfflineInput, Types.Model.Package.IPrepareOfflineRequest, Types.Model.Package.PrepareOfflineRequest>();
             // The package request oneof is resolved by ConvertPackageRequest, which also overlays
             // the shared fields.
-            this.CreateMap<ProdCom.Protobuf.PackageRequest, IPackageRequest>().ConvertUsing(ConvertPackageRequest);
-            this.CreateMap<ProdCom.Protobuf.VswdPackageRequest, IVswdPackageRequest, Types.Model.Package.VswdPackageRequest>()
+            this.CreateMap<Proto.PackageRequest, IPackageRequest>().ConvertUsing(ConvertPackageRequest);
+            this.CreateMap<Proto.VswdPackageRequest, IVswdPackageRequest, Types.Model.Package.VswdPackageRequest>()
                 .ForMember(dest => dest.DisplayText, opt => opt.Ignore())
                 .ForMember(dest => dest.ExtraInformation, opt => opt.Ignore());
-            this.CreateMap<ProdCom.Protobuf.Operation, IOperation, Types.Model.Vswd.Operation>();
-            this.CreateMap<ProdCom.Protobuf.Action, Types.Model.Vswd.Action>().ConvertUsing(ConvertVswdAction);
-            this.CreateMap<ProdCom.Protobuf.ReplaceNodeInformation, IReplaceNodeInformation, Types.Model.Vswd.ReplaceNodeInformation>();
-            this.CreateMap<ProdCom.Protobuf.LanguageVariant, ILanguageVariant, Types.Model.Vswd.LanguageVariant>();
+            this.CreateMap<Proto.Operation, IOperation, Types.Model.Vswd.Operation>();
+            this.CreateMap<Proto.Action, Types.Model.Vswd.Action>().ConvertUsing(ConvertVswdAction);
+            this.CreateMap<Proto.ReplaceNodeInformation, IReplaceNodeInformation, Types.Model.Vswd.ReplaceNodeInformation>();
+            this.CreateMap<Proto.LanguageVariant, ILanguageVariant, Types.Model.Vswd.LanguageVariant>();
 
-            this.CreateMap<ProdCom.Protobuf.PackageRequest, IVswdPackageRequest, Types.Model.Package.VswdPackageRequest>()
+            this.CreateMap<Proto.PackageRequest, IVswdPackageRequest, Types.Model.Package.VswdPackageRequest>()
                 .ForMember(dest => dest.RequestedNodeIdentifierList, opt => opt.Ignore())
                 .ForMember(dest => dest.NodesToReplace, opt => opt.Ignore())
                 .ForMember(dest => dest.NodesToRemove, opt => opt.Ignore())
                 .ForMember(dest => dest.Operation, opt => opt.Ignore());
 
-            this.CreateMap<ProdCom.Protobuf.FaultPackageRequest, IFaultPackageRequest, Types.Model.Package.FaultPackageRequest>()
+            this.CreateMap<Proto.FaultPackageRequest, IFaultPackageRequest, Types.Model.Package.FaultPackageRequest>()
                 .ForMember(dest => dest.ExtraInformation, opt => opt.Ignore())
                 .ForMember(dest => dest.DisplayText, opt => opt.Ignore());
 
             // Overlay map for the shared request fields. It is used on an existing
             // FaultPackageRequest instance by ConvertPackageRequest.
-            this.CreateMap<ProdCom.Protobuf.PackageRequest, IFaultPackageRequest, Types.Model.Package.FaultPackageRequest>();
-            this.CreateMap<ProdCom.Protobuf.OperationPackageRequest, IOperationPackageRequest, Types.Model.Package.OperationPackageRequest>()
+            this.CreateMap<Proto.PackageRequest, IFaultPackageRequest, Types.Model.Package.FaultPackageRequest>();
+            this.CreateMap<Proto.OperationPackageRequest, IOperationPackageRequest, Types.Model.Package.OperationPackageRequest>()
                 .ForMember(dest => dest.ExtraInformation, opt => opt.Ignore())
                 .ForMember(dest => dest.DisplayText, opt => opt.Ignore());
 
             // Overlay map for the shared fields onto an existing OperationPackageRequest.
-            this.CreateMap<ProdCom.Protobuf.PackageRequest, IOperationPackageRequest, Types.Model.Package.OperationPackageRequest>();
-            this.CreateMap<ProdCom.Protobuf.CertificateStatusEnum, Dordera.ProdCom.Types.Model.Sovd.CertificateHandler.CertificateStatusEnum>()
+            this.CreateMap<Proto.PackageRequest, IOperationPackageRequest, Types.Model.Package.OperationPackageRequest>();
+            this.CreateMap<Proto.CertificateStatusEnum, Dordera.ProdCom.Types.Model.Sovd.CertificateHandler.CertificateStatusEnum>()
                 .ConvertUsing(ConvertCertificateStatusEnum);
-            this.CreateMap<ProdCom.Protobuf.AdditionalInfo, IAdditionalInfo, Dordera.ProdCom.Types.Model.Sovd.CertificateHandler.AdditionalInfo>();
-            this.CreateMap<ProdCom.Protobuf.CertificateStatusDetails, ICertificateStatusDetails, Dordera.ProdCom.Types.Model.Sovd.CertificateHandler.CertificateStatusDetails>();
-            this.CreateMap<ProdCom.Protobuf.CertificateStatus, ICertificateStatus, Dordera.ProdCom.Types.Model.Sovd.CertificateHandler.CertificateStatus>();
+            this.CreateMap<Proto.AdditionalInfo, IAdditionalInfo, Dordera.ProdCom.Types.Model.Sovd.CertificateHandler.AdditionalInfo>();
+            this.CreateMap<Proto.CertificateStatusDetails, ICertificateStatusDetails, Dordera.ProdCom.Types.Model.Sovd.CertificateHandler.CertificateStatusDetails>();
+            this.CreateMap<Proto.CertificateStatus, ICertificateStatus, Dordera.ProdCom.Types.Model.Sovd.CertificateHandler.CertificateStatus>();
 
-            this.CreateMap<ProdCom.Services.SovdGetCertificateStatusResponse, ICertificateStatus, Dordera.ProdCom.Types.Model.Sovd.CertificateHandler.CertificateStatus>()
+            this.CreateMap<Proto.SovdGetCertificateStatusResponse, ICertificateStatus, Dordera.ProdCom.Types.Model.Sovd.CertificateHandler.CertificateStatus>()
                 .ConvertUsing((src, dest, ctx) => ctx.Mapper.Map<Dordera.ProdCom.Types.Model.Sovd.CertificateHandler.CertificateStatus>(src.CertificateStatus));
 
-            this.CreateMap<ProdCom.Protobuf.FilePushFileType, Dordera.ProdCom.Types.Model.Sovd.VehicleUpdate.FilePushFileType>()
+            this.CreateMap<Proto.FilePushFileType, Dordera.ProdCom.Types.Model.Sovd.VehicleUpdate.FilePushFileType>()
                 .ConvertUsing(ConvertFilePushFileType);
-            this.CreateMap<ProdCom.Protobuf.FilePushInfo, IFilePushInfo, Dordera.ProdCom.Types.Model.Sovd.VehicleUpdate.FilePushInfo>();
+            this.CreateMap<Proto.FilePushInfo, IFilePushInfo, Dordera.ProdCom.Types.Model.Sovd.VehicleUpdate.FilePushInfo>();
         }
 
         /// <summary>
@@ -266,25 +266,25 @@ namespace Dordera.ProdCom.Proto.AutoMapper.Profiles;
         /// including values added to the protobuf enum later, so new members need a case here.
         /// </summary>
         private static CertificateStatusEnum ConvertCertificateStatusEnum(
-            ProdCom.Protobuf.CertificateStatusEnum src,
+            Proto.CertificateStatusEnum src,
             CertificateStatusEnum dest)
         {
             return src switch
             {
-                ProdCom.Protobuf.CertificateStatusEnum.CertOk => CertificateStatusEnum.CertOk,
-                ProdCom.Protobuf.CertificateStatusEnum.CertNok => CertificateStatusEnum.CertNok,
+                Proto.CertificateStatusEnum.CertOk => CertificateStatusEnum.CertOk,
+                Proto.CertificateStatusEnum.CertNok => CertificateStatusEnum.CertNok,
                 _ => throw new ArgumentOutOfRangeException(nameof(src), $"{src}")
             };
         }
 
         private static FilePushFileType ConvertFilePushFileType(
-            ProdCom.Protobuf.FilePushFileType src,
+            Proto.FilePushFileType src,
             FilePushFileType dest)
         {
             return src switch
             {
-                ProdCom.Protobuf.FilePushFileType.VehiclePackage => FilePushFileType.VehiclePackage,
-                ProdCom.Protobuf.FilePushFileType.Artifact => FilePushFileType.Artifact,
+                Proto.FilePushFileType.VehiclePackage => FilePushFileType.VehiclePackage,
+                Proto.FilePushFileType.Artifact => FilePushFileType.Artifact,
                 _ => throw new ArgumentOutOfRangeException(nameof(src), $"{src}")
             };
         }
@@ -293,25 +293,25 @@ namespace Dordera.ProdCom.Proto.AutoMapper.Profiles;
         /// A one-to-one action mapping. Unknown or unspecified values throw.
         /// </summary>
         private Types.Model.Vswd.Action ConvertVswdAction(
-            ProdCom.Protobuf.Action src,
+            Proto.Action src,
             Types.Model.Vswd.Action dest)
         {
             return src switch
             {
-                ProdCom.Protobuf.Action.Refresh => Types.Model.Vswd.Action.Refresh,
-                ProdCom.Protobuf.Action.Replace => Types.Model.Vswd.Action.Replace,
-                ProdCom.Protobuf.Action.Update => Types.Model.Vswd.Action.Update,
-                ProdCom.Protobuf.Action.Campaign => Types.Model.Vswd.Action.Campaign,
-                ProdCom.Protobuf.Action.Warehouse => Types.Model.Vswd.Action.Warehouse,
-                ProdCom.Protobuf.Action.ChangeLanguage => Types.Model.Vswd.Action.ChangeLanguage,
-                ProdCom.Protobuf.Action.Kit => Types.Model.Vswd.Action.Kit,
-                ProdCom.Protobuf.Action.ForceVda => Types.Model.Vswd.Action.ForceVda,
-                ProdCom.Protobuf.Action.PrvUpdate => Types.Model.Vswd.Action.PrvUpdate,
-                ProdCom.Protobuf.Action.ServiceKit => Types.Model.Vswd.Action.ServiceKit,
-                ProdCom.Protobuf.Action.ResolveProduct => Types.Model.Vswd.Action.ResolveProduct,
-                ProdCom.Protobuf.Action.ResolveNode => Types.Model.Vswd.Action.ResolveNode,
-                ProdCom.Protobuf.Action.SingleUpdate => Types.Model.Vswd.Action.SingleUpdate,
-                ProdCom.Protobuf.Action.UpdateToServicePack => Types.Model.Vswd.Action.UpdateToServicePack,
+                Proto.Action.Refresh => Types.Model.Vswd.Action.Refresh,
+                Proto.Action.Replace => Types.Model.Vswd.Action.Replace,
+                Proto.Action.Update => Types.Model.Vswd.Action.Update,
+                Proto.Action.Campaign => Types.Model.Vswd.Action.Campaign,
+                Proto.Action.Warehouse => Types.Model.Vswd.Action.Warehouse,
+                Proto.Action.ChangeLanguage => Types.Model.Vswd.Action.ChangeLanguage,
+                Proto.Action.Kit => Types.Model.Vswd.Action.Kit,
+                Proto.Action.ForceVda => Types.Model.Vswd.Action.ForceVda,
+                Proto.Action.PrvUpdate => Types.Model.Vswd.Action.PrvUpdate,
+                Proto.Action.ServiceKit => Types.Model.Vswd.Action.ServiceKit,
+                Proto.Action.ResolveProduct => Types.Model.Vswd.Action.ResolveProduct,
+                Proto.Action.ResolveNode => Types.Model.Vswd.Action.ResolveNode,
+                Proto.Action.SingleUpdate => Types.Model.Vswd.Action.SingleUpdate,
+                Proto.Action.UpdateToServicePack => Types.Model.Vswd.Action.UpdateToServicePack,
                 _ => throw new ArgumentOutOfRangeException(nameof(src), $"{src}")
             };
         }
@@ -320,14 +320,14 @@ namespace Dordera.ProdCom.Proto.AutoMapper.Profiles;
         /// Builds the domain request that matches the oneof branch, then copies the outer request's
         /// common fields onto it. A null message gives null.
         /// </summary>
-        private IPackageRequest ConvertPackageRequest(ProdCom.Protobuf.PackageRequest src, IPackageRequest dest, ResolutionContext ctx)
+        private IPackageRequest ConvertPackageRequest(Proto.PackageRequest src, IPackageRequest dest, ResolutionContext ctx)
         {
             if (src is null)
                 return null;
 
             switch (src.TypeCase)
             {
-                case ProdCom.Protobuf.PackageRequest.TypeOneofCase.Vswd:
+                case Proto.PackageRequest.TypeOneofCase.Vswd:
                 {
                     // The domain object is first built from the oneof branch so that its specific
                     // members are filled before the shared fields are added.
@@ -339,7 +339,7 @@ namespace Dordera.ProdCom.Proto.AutoMapper.Profiles;
                     ctx.Mapper.Map(src, packageRequest);
                     return packageRequest;
                 }
-                case ProdCom.Protobuf.PackageRequest.TypeOneofCase.Fault:
+                case Proto.PackageRequest.TypeOneofCase.Fault:
                 {
                     // Same two-step pattern as the Vswd case: the branch-specific fields come
                     // first, then the shared PackageRequest fields are mapped onto the same
@@ -348,7 +348,7 @@ namespace Dordera.ProdCom.Proto.AutoMapper.Profiles;
                     ctx.Mapper.Map(src, packageRequest);
                     return packageRequest;
                 }
-                case ProdCom.Protobuf.PackageRequest.TypeOneofCase.Operation:
+                case Proto.PackageRequest.TypeOneofCase.Operation:
                 {
                     // Same two-step pattern: the Operation branch builds the instance, and the
                     // outer request then supplies the common fields.
@@ -368,64 +368,64 @@ namespace Dordera.ProdCom.Proto.AutoMapper.Profiles;
         /// A one-to-one state mapping. Any value outside the seven listed cases, including a zero
         /// or unspecified value if the enum defines one, throws.
         /// </summary>
-        private Types.Model.Package.PackageState ConvertPackageState(ProdCom.Protobuf.PackageState src, Types.Model.Package.PackageState dest, ResolutionContext ctx)
+        private Types.Model.Package.PackageState ConvertPackageState(Proto.PackageState src, Types.Model.Package.PackageState dest, ResolutionContext ctx)
         {
             return src switch
             {
-                ProdCom.Protobuf.PackageState.DownloadPending => Types.Model.Package.PackageState.DownloadPending,
-                ProdCom.Protobuf.PackageState.Downloading => Types.Model.Package.PackageState.Downloading,
-                ProdCom.Protobuf.PackageState.Cached => Types.Model.Package.PackageState.Cached,
-                ProdCom.Protobuf.PackageState.ReportPending => Types.Model.Package.PackageState.ReportPending,
-                ProdCom.Protobuf.PackageState.Reporting => Types.Model.Package.PackageState.Reporting,
-                ProdCom.Protobuf.PackageState.Reported => Types.Model.Package.PackageState.Reported,
-                ProdCom.Protobuf.PackageState.Failed => Types.Model.Package.PackageState.Failed,
+                Proto.PackageState.DownloadPending => Types.Model.Package.PackageState.DownloadPending,
+                Proto.PackageState.Downloading => Types.Model.Package.PackageState.Downloading,
+                Proto.PackageState.Cached => Types.Model.Package.PackageState.Cached,
+                Proto.PackageState.ReportPending => Types.Model.Package.PackageState.ReportPending,
+                Proto.PackageState.Reporting => Types.Model.Package.PackageState.Reporting,
+                Proto.PackageState.Reported => Types.Model.Package.PackageState.Reported,
+                Proto.PackageState.Failed => Types.Model.Package.PackageState.Failed,
                 _ => throw new ArgumentOutOfRangeException(nameof(src), $"{src}")
             };
         }
 
         private Types.Model.Device.Process ConvertProcess(
-            ProdCom.Protobuf.Process src,
+            Proto.Process src,
             Types.Model.Device.Process dest)
         {
             return src switch
             {
-                ProdCom.Protobuf.Process.TechToolUi => Types.Model.Device.Process.TechToolUi,
-                ProdCom.Protobuf.Process.TechToolSvc => Types.Model.Device.Process.TechToolSvc,
-                ProdCom.Protobuf.Process.FidoSvc => Types.Model.Device.Process.FidoSvc,
-                ProdCom.Protobuf.Process.ClupSvc => Types.Model.Device.Process.ClupSvc,
-                ProdCom.Protobuf.Process.BendixEsp => Types.Model.Device.Process.BendixEsp,
-                ProdCom.Protobuf.Process.Oscilloscope => Types.Model.Device.Process.Oscilloscope,
-                ProdCom.Protobuf.Process.Perf => Types.Model.Device.Process.Perf,
-                ProdCom.Protobuf.Process.Diagnostica => Types.Model.Device.Process.Diagnostica,
+                Proto.Process.TechToolUi => Types.Model.Device.Process.TechToolUi,
+                Proto.Process.TechToolSvc => Types.Model.Device.Process.TechToolSvc,
+                Proto.Process.FidoSvc => Types.Model.Device.Process.FidoSvc,
+                Proto.Process.ClupSvc => Types.Model.Device.Process.ClupSvc,
+                Proto.Process.BendixEsp => Types.Model.Device.Process.BendixEsp,
+                Proto.Process.Oscilloscope => Types.Model.Device.Process.Oscilloscope,
+                Proto.Process.Perf => Types.Model.Device.Process.Perf,
+                Proto.Process.Diagnostica => Types.Model.Device.Process.Diagnostica,
                 _ => throw new ArgumentOutOfRangeException(nameof(src), $"{src}")
             };
         }
 
         private ConnectionType ConvertConnectionType(
-            ProdCom.Protobuf.ConnectionType src,
+            Proto.ConnectionType src,
             ConnectionType dest)
         {
             return src switch
             {
-                ProdCom.Protobuf.ConnectionType.Online => ConnectionType.Online,
-                ProdCom.Protobuf.ConnectionType.Offline => ConnectionType.Offline,
+                Proto.ConnectionType.Online => ConnectionType.Online,
+                Proto.ConnectionType.Offline => ConnectionType.Offline,
                 _ => throw new ArgumentOutOfRangeException(nameof(src), $"{src}")
             };
         }
 
         private PcmdType ConvertPcmd(
-            ProdCom.Protobuf.PCmd src,
+            Proto.PCmd src,
             Types.Model.Routine.PcmdType dest,
             ResolutionContext ctx)
         {
             return src switch
             {
-                ProdCom.Protobuf.PCmd.GetTestResult => Types.Model.Routine.PcmdType.GetTestResult,
-                ProdCom.Protobuf.PCmd.GetStatusInput => Types.Model.Routine.PcmdType.GetStatusInput,
-                ProdCom.Protobuf.PCmd.ControlOutput => Types.Model.Routine.PcmdType.ControlOutput,
-                ProdCom.Protobuf.PCmd.ExecuteTest => Types.Model.Routine.PcmdType.ExecuteTest,
-                ProdCom.Protobuf.PCmd.ExchangeData => Types.Model.Routine.PcmdType.ExchangeData,
-                ProdCom.Protobuf.PCmd.ResetData => Types.Model.Routine.PcmdType.ResetData,
+                Proto.PCmd.GetTestResult => Types.Model.Routine.PcmdType.GetTestResult,
+                Proto.PCmd.GetStatusInput => Types.Model.Routine.PcmdType.GetStatusInput,
+                Proto.PCmd.ControlOutput => Types.Model.Routine.PcmdType.ControlOutput,
+                Proto.PCmd.ExecuteTest => Types.Model.Routine.PcmdType.ExecuteTest,
+                Proto.PCmd.ExchangeData => Types.Model.Routine.PcmdType.ExchangeData,
+                Proto.PCmd.ResetData => Types.Model.Routine.PcmdType.ResetData,
                 _ => throw new ArgumentOutOfRangeException(nameof(src), $"{src}")
             };
         }
@@ -434,7 +434,7 @@ namespace Dordera.ProdCom.Proto.AutoMapper.Profiles;
         /// Reduces a list of control actions to one flag value.
         /// </summary>
         private static Types.Model.Parameter.ControlAction ConvertControlParameterAction(
-            IEnumerable<ProdCom.Protobuf.ControlAction> src,
+            IEnumerable<Proto.ControlAction> src,
             Types.Model.Parameter.ControlAction dest,
             ResolutionContext ctx)
         {
@@ -457,16 +457,16 @@ namespace Dordera.ProdCom.Proto.AutoMapper.Profiles;
         }
 
         private static Types.Model.Parameter.ControlAction ConvertControlAction(
-            ProdCom.Protobuf.ControlAction src,
+            Proto.ControlAction src,
             Types.Model.Parameter.ControlAction dest,
             ResolutionContext ctx)
         {
             return src switch
             {
-                ProdCom.Protobuf.ControlAction.ReturnControlToNode => Types.Model.Parameter.ControlAction.ReturnControlToNode,
-                ProdCom.Protobuf.ControlAction.ResetToDefault => Types.Model.Parameter.ControlAction.ResetToDefault,
-                ProdCom.Protobuf.ControlAction.FreezeCurrentState => Types.Model.Parameter.ControlAction.FreezeCurrentState,
-                ProdCom.Protobuf.ControlAction.ShortTermAdjustment => Types.Model.Parameter.ControlAction.ShortTermAdjustment,
+                Proto.ControlAction.ReturnControlToNode => Types.Model.Parameter.ControlAction.ReturnControlToNode,
+                Proto.ControlAction.ResetToDefault => Types.Model.Parameter.ControlAction.ResetToDefault,
+                Proto.ControlAction.FreezeCurrentState => Types.Model.Parameter.ControlAction.FreezeCurrentState,
+                Proto.ControlAction.ShortTermAdjustment => Types.Model.Parameter.ControlAction.ShortTermAdjustment,
                 _ => throw new ArgumentOutOfRangeException(nameof(src), $"{src}")
             };
         }
@@ -475,7 +475,7 @@ namespace Dordera.ProdCom.Proto.AutoMapper.Profiles;
         /// A null field returns the existing destination. Otherwise a new list is built in source
         /// order and has the same count as the source.
         /// </summary>
-        private IReadOnlyList<IValue> ConvertRepeatedFieldOfValueToValueList(RepeatedField<ProdCom.Protobuf.Value> src, IReadOnlyList<IValue> dest, ResolutionContext ctx)
+        private IReadOnlyList<IValue> ConvertRepeatedFieldOfValueToValueList(RepeatedField<Proto.Value> src, IReadOnlyList<IValue> dest, ResolutionContext ctx)
         {
             if (src is null)
                 return dest;
@@ -494,14 +494,14 @@ namespace Dordera.ProdCom.Proto.AutoMapper.Profiles;
         }
 
         private static Types.Model.Device.Vocom2Type ConvertVocom2Type(
-            ProdCom.Protobuf.Vocom2Type src,
+            Proto.Vocom2Type src,
             Types.Model.Device.Vocom2Type dest)
         {
             return src switch
             {
-                ProdCom.Protobuf.Vocom2Type.Tough => Types.Model.Device.Vocom2Type.Tough,
-                ProdCom.Protobuf.Vocom2Type.Dongle => Types.Model.Device.Vocom2Type.Dongle,
-                ProdCom.Protobuf.Vocom2Type.Tgw => Types.Model.Device.Vocom2Type.Tgw,
+                Proto.Vocom2Type.Tough => Types.Model.Device.Vocom2Type.Tough,
+                Proto.Vocom2Type.Dongle => Types.Model.Device.Vocom2Type.Dongle,
+                Proto.Vocom2Type.Tgw => Types.Model.Device.Vocom2Type.Tgw,
                 _ => throw new ArgumentOutOfRangeException(nameof(src), $"{src}")
             };
         }
@@ -509,13 +509,13 @@ namespace Dordera.ProdCom.Proto.AutoMapper.Profiles;
         /// <summary>
         /// The three reset kinds map one to one. Any other value throws.
         /// </summary>
-        private static NodeResetType ConvertNodeResetType(ProdCom.Protobuf.NodeResetType src, NodeResetType dest, ResolutionContext ctx)
+        private static NodeResetType ConvertNodeResetType(Proto.NodeResetType src, NodeResetType dest, ResolutionContext ctx)
         {
             return src switch
             {
-                ProdCom.Protobuf.NodeResetType.SoftReset => NodeResetType.SoftReset,
-                ProdCom.Protobuf.NodeResetType.HardReset => NodeResetType.HardReset,
-                ProdCom.Protobuf.NodeResetType.KeyOffOnReset => NodeResetType.KeyOffOnReset,
+                Proto.NodeResetType.SoftReset => NodeResetType.SoftReset,
+                Proto.NodeResetType.HardReset => NodeResetType.HardReset,
+                Proto.NodeResetType.KeyOffOnReset => NodeResetType.KeyOffOnReset,
                 _ => throw new ArgumentOutOfRangeException(nameof(src), $"{src}")
             };
         }
@@ -524,14 +524,14 @@ namespace Dordera.ProdCom.Proto.AutoMapper.Profiles;
         /// Every listed state, including Unknown and NotAvailable, maps to a value. Only values
         /// outside the enum throw.
         /// </summary>
-        private static VehiclePowerState ConvertVehiclePowerState(ProdCom.Protobuf.VehiclePowerState src, VehiclePowerState dest, ResolutionContext ctx)
+        private static VehiclePowerState ConvertVehiclePowerState(Proto.VehiclePowerState src, VehiclePowerState dest, ResolutionContext ctx)
         {
             return src switch
             {
-                ProdCom.Protobuf.VehiclePowerState.Unknown => VehiclePowerState.Unknown,
-                ProdCom.Protobuf.VehiclePowerState.NotAvailable => VehiclePowerState.NotAvailable,
-                ProdCom.Protobuf.VehiclePowerState.Off => VehiclePowerState.Off,
-                ProdCom.Protobuf.VehiclePowerState.On => VehiclePowerState.On,
+                Proto.VehiclePowerState.Unknown => VehiclePowerState.Unknown,
+                Proto.VehiclePowerState.NotAvailable => VehiclePowerState.NotAvailable,
+                Proto.VehiclePowerState.Off => VehiclePowerState.Off,
+                Proto.VehiclePowerState.On => VehiclePowerState.On,
                 _ => throw new ArgumentOutOfRangeException(nameof(src), $"{src}")
             };
         }
@@ -539,11 +539,11 @@ namespace Dordera.ProdCom.Proto.AutoMapper.Profiles;
         /// <summary>
         /// Only ParameterValue is accepted. Every other value throws.
         /// </summary>
-        private static ReadParameterType ConvertReadParameterType(ProdCom.Protobuf.ReadParameterType src, ReadParameterType dest, ResolutionContext ctx)
+        private static ReadParameterType ConvertReadParameterType(Proto.ReadParameterType src, ReadParameterType dest, ResolutionContext ctx)
         {
             return src switch
             {
-                ProdCom.Protobuf.ReadParameterType.ParameterValue => ReadParameterType.ParameterValue,
+                Proto.ReadParameterType.ParameterValue => ReadParameterType.ParameterValue,
                 _ => throw new ArgumentOutOfRangeException(nameof(src), $"{src}")
             };
         }
@@ -551,7 +551,7 @@ namespace Dordera.ProdCom.Proto.AutoMapper.Profiles;
         /// <summary>
         /// A null message returns the existing destination unchanged rather than null.
         /// </summary>
-        private static Types.Model.Connection.IConnectionMode ConvertConnectionMode(ProdCom.Protobuf.ConnectionMode src, Types.Model.Connection.IConnectionMode dest, ResolutionContext ctx)
+        private static Types.Model.Connection.IConnectionMode ConvertConnectionMode(Proto.ConnectionMode src, Types.Model.Connection.IConnectionMode dest, ResolutionContext ctx)
         {
             if (src is null)
                 return dest;
@@ -561,17 +561,15 @@ namespace Dordera.ProdCom.Proto.AutoMapper.Profiles;
             return src.ConnectionTypeCase
             switch
             {
-                ProdCom.Protobuf.ConnectionMode.ConnectionTypeOneofCase.TorronixGroup => ctx.Mapper.Map<Types.Model.Connection.ITorronixGroupConnectionMode>(src.TorronixGroup),
-                ProdCom.Protobuf.ConnectionMode.ConnectionTypeOneofCase.NonTorronixGroup => ctx.Mapper.Map<Types.Model.Connection.INonTorronixGroupConnectionMode>(src.NonTorronixGroup),
-                ProdCom
-                .Protobuf
+                Proto.ConnectionMode.ConnectionTypeOneofCase.TorronixGroup => ctx.Mapper.Map<Types.Model.Connection.ITorronixGroupConnectionMode>(src.TorronixGroup),
+                Proto.ConnectionMode.ConnectionTypeOneofCase.NonTorronixGroup => ctx.Mapper.Map<Types.Model.Connection.INonTorronixGroupConnectionMode>(src.NonTorronixGroup),
+                Proto
                 .ConnectionMode
                 .ConnectionTypeOneofCase
                 .StandaloneTorronixGroup =>
                     ctx.Mapper.Map<Types.Model.Connection.IStandaloneTorronixGroupConnectionMode>(src
                         .StandaloneTorronixGroup),
-                ProdCom
-                .Protobuf
+                Proto
                 .ConnectionMode
                 .ConnectionTypeOneofCase
                 .StandaloneNonTorronixGroup =>
@@ -585,7 +583,7 @@ namespace Dordera.ProdCom.Proto.AutoMapper.Profiles;
         /// Builds the write input from whichever programming package branch is set, then applies
         /// the optional script id.
         /// </summary>
-        private static Types.Model.Node.WriteNodeInput ConstructWriteNodeInput(ProdCom.Protobuf.WriteNodeInput src, Types.Model.Node.WriteNodeInput dest, ResolutionContext ctx)
+        private static Types.Model.Node.WriteNodeInput ConstructWriteNodeInput(Proto.WriteNodeInput src, Types.Model.Node.WriteNodeInput dest, ResolutionContext ctx)
         {
             if (src is null)
                 return null;
@@ -594,10 +592,10 @@ namespace Dordera.ProdCom.Proto.AutoMapper.Profiles;
             // instead of producing input with no content.
             Types.Model.Software.INodeProgrammingPackage nodeContent = src.NodeProgrammingPackageCase switch
             {
-                ProdCom.Protobuf.WriteNodeInput.NodeProgrammingPackageOneofCase.Iso14229NodeProgrammingPackage =>
+                Proto.WriteNodeInput.NodeProgrammingPackageOneofCase.Iso14229NodeProgrammingPackage =>
                     ctx.Mapper.Map<Types.Model.Software.Iso14229NodeProgrammingPackage>(src
                         .Iso14229NodeProgrammingPackage),
-                ProdCom.Protobuf.WriteNodeInput.NodeProgrammingPackageOneofCase.J1587NodeProgrammingPackage =>
+                Proto.WriteNodeInput.NodeProgrammingPackageOneofCase.J1587NodeProgrammingPackage =>
                     ctx.Mapper.Map<Types.Model.Software.J1587NodeProgrammingPackage>(src.J1587NodeProgrammingPackage),
                 _ => throw new ArgumentOutOfRangeException(nameof(src.NodeProgrammingPackageCase),
                     $"{src.NodeProgrammingPackageCase}")
@@ -620,7 +618,7 @@ namespace Dordera.ProdCom.Proto.AutoMapper.Profiles;
         /// <summary>
         /// Resolves the node oneof to its concrete node type. A null message gives null.
         /// </summary>
-        private static Types.Model.Node.INode ConvertNode(ProdCom.Protobuf.Node src, Types.Model.Node.INode dest, ResolutionContext ctx)
+        private static Types.Model.Node.INode ConvertNode(Proto.Node src, Types.Model.Node.INode dest, ResolutionContext ctx)
         {
             if (src is null)
                 return null;
@@ -628,9 +626,9 @@ namespace Dordera.ProdCom.Proto.AutoMapper.Profiles;
             return src.NodeTypeCase
             switch
             {
-                ProdCom.Protobuf.Node.NodeTypeOneofCase.Iso14229 => ctx.Mapper.Map<Types.Model.Node.Iso14229Node>(src.Iso14229),
-                ProdCom.Protobuf.Node.NodeTypeOneofCase.J1587 => ctx.Mapper.Map<Types.Model.Node.J1587Node>(src.J1587),
-                ProdCom.Protobuf.Node.NodeTypeOneofCase.J1939 => ctx.Mapper.Map<Types.Model.Node.J1939Node>(src.J1939),
+                Proto.Node.NodeTypeOneofCase.Iso14229 => ctx.Mapper.Map<Types.Model.Node.Iso14229Node>(src.Iso14229),
+                Proto.Node.NodeTypeOneofCase.J1587 => ctx.Mapper.Map<Types.Model.Node.J1587Node>(src.J1587),
+                Proto.Node.NodeTypeOneofCase.J1939 => ctx.Mapper.Map<Types.Model.Node.J1939Node>(src.J1939),
                 _ => throw new ArgumentOutOfRangeException(nameof(src.NodeTypeCase), $"{src.NodeTypeCase}")
             };
         }
@@ -639,7 +637,7 @@ namespace Dordera.ProdCom.Proto.AutoMapper.Profiles;
         /// Dispatches on the oneof case to the concrete value type. Each branch maps to the class,
         /// which the return converts to IValue.
         /// </summary>
-        private static Types.Model.Value.IValue ConvertValue(ProdCom.Protobuf.Value src, Types.Model.Value.IValue dest, ResolutionContext ctx)
+        private static Types.Model.Value.IValue ConvertValue(Proto.Value src, Types.Model.Value.IValue dest, ResolutionContext ctx)
         {
             if (src is null)
                 return null;
@@ -647,26 +645,26 @@ namespace Dordera.ProdCom.Proto.AutoMapper.Profiles;
             return src.ValueTypeCase
             switch
             {
-                ProdCom.Protobuf.Value.ValueTypeOneofCase.Array => ctx.Mapper.Map<Types.Model.Value.ArrayValue>(src.Array),
-                ProdCom.Protobuf.Value.ValueTypeOneofCase.Axis => ctx.Mapper.Map<Types.Model.Value.AxisValue>(src.Axis),
-                ProdCom.Protobuf.Value.ValueTypeOneofCase.Bitfield => ctx.Mapper.Map<Types.Model.Value.BitfieldValue>(src.Bitfield),
-                ProdCom.Protobuf.Value.ValueTypeOneofCase.Blob => ctx.Mapper.Map<Types.Model.Value.BlobValue>(src.Blob),
-                ProdCom.Protobuf.Value.ValueTypeOneofCase.Bool=> ctx.Mapper.Map<Types.Model.Value.BoolValue>(src.Bool),
-                ProdCom.Protobuf.Value.ValueTypeOneofCase.Enum=> ctx.Mapper.Map<Types.Model.Value.EnumValue>(src.Enum),
-                ProdCom.Protobuf.Value.ValueTypeOneofCase.Matrix => ctx.Mapper.Map<Types.Model.Value.MatrixValue>(src.Matrix),
-                ProdCom.Protobuf.Value.ValueTypeOneofCase.String => ctx.Mapper.Map<Types.Model.Value.StringValue>(src.String),
-                ProdCom.Protobuf.Value.ValueTypeOneofCase.Struct => ctx.Mapper.Map<Types.Model.Value.StructValue>(src.Struct),
-                ProdCom.Protobuf.Value.ValueTypeOneofCase.Sbyte => ctx.Mapper.Map<Types.Model.Value.SByteValue>(src.Sbyte),
-                ProdCom.Protobuf.Value.ValueTypeOneofCase.Byte => ctx.Mapper.Map<Types.Model.Value.ByteValue>(src.Byte),
-                ProdCom.Protobuf.Value.ValueTypeOneofCase.Ushort => ctx.Mapper.Map<Types.Model.Value.UShortValue>(src.Ushort),
-                ProdCom.Protobuf.Value.ValueTypeOneofCase.Short => ctx.Mapper.Map<Types.Model.Value.ShortValue>(src.Short),
-                ProdCom.Protobuf.Value.ValueTypeOneofCase.Uinteger => ctx.Mapper.Map<Types.Model.Value.UIntegerValue>(src.Uinteger),
-                ProdCom.Protobuf.Value.ValueTypeOneofCase.Integer => ctx.Mapper.Map<Types.Model.Value.IntegerValue>(src.Integer),
-                ProdCom.Protobuf.Value.ValueTypeOneofCase.Ulong => ctx.Mapper.Map<Types.Model.Value.ULongValue>(src.Ulong),
-                ProdCom.Protobuf.Value.ValueTypeOneofCase.Long => ctx.Mapper.Map<Types.Model.Value.LongValue>(src.Long),
-                ProdCom.Protobuf.Value.ValueTypeOneofCase.Float => ctx.Mapper.Map<Types.Model.Value.FloatValue>(src.Float),
-                ProdCom.Protobuf.Value.ValueTypeOneofCase.Double => ctx.Mapper.Map<Types.Model.Value.DoubleValue>(src.Double),
-                ProdCom.Protobuf.Value.ValueTypeOneofCase.None => null,
+                Proto.Value.ValueTypeOneofCase.Array => ctx.Mapper.Map<Types.Model.Value.ArrayValue>(src.Array),
+                Proto.Value.ValueTypeOneofCase.Axis => ctx.Mapper.Map<Types.Model.Value.AxisValue>(src.Axis),
+                Proto.Value.ValueTypeOneofCase.Bitfield => ctx.Mapper.Map<Types.Model.Value.BitfieldValue>(src.Bitfield),
+                Proto.Value.ValueTypeOneofCase.Blob => ctx.Mapper.Map<Types.Model.Value.BlobValue>(src.Blob),
+                Proto.Value.ValueTypeOneofCase.Bool=> ctx.Mapper.Map<Types.Model.Value.BoolValue>(src.Bool),
+                Proto.Value.ValueTypeOneofCase.Enum=> ctx.Mapper.Map<Types.Model.Value.EnumValue>(src.Enum),
+                Proto.Value.ValueTypeOneofCase.Matrix => ctx.Mapper.Map<Types.Model.Value.MatrixValue>(src.Matrix),
+                Proto.Value.ValueTypeOneofCase.String => ctx.Mapper.Map<Types.Model.Value.StringValue>(src.String),
+                Proto.Value.ValueTypeOneofCase.Struct => ctx.Mapper.Map<Types.Model.Value.StructValue>(src.Struct),
+                Proto.Value.ValueTypeOneofCase.Sbyte => ctx.Mapper.Map<Types.Model.Value.SByteValue>(src.Sbyte),
+                Proto.Value.ValueTypeOneofCase.Byte => ctx.Mapper.Map<Types.Model.Value.ByteValue>(src.Byte),
+                Proto.Value.ValueTypeOneofCase.Ushort => ctx.Mapper.Map<Types.Model.Value.UShortValue>(src.Ushort),
+                Proto.Value.ValueTypeOneofCase.Short => ctx.Mapper.Map<Types.Model.Value.ShortValue>(src.Short),
+                Proto.Value.ValueTypeOneofCase.Uinteger => ctx.Mapper.Map<Types.Model.Value.UIntegerValue>(src.Uinteger),
+                Proto.Value.ValueTypeOneofCase.Integer => ctx.Mapper.Map<Types.Model.Value.IntegerValue>(src.Integer),
+                Proto.Value.ValueTypeOneofCase.Ulong => ctx.Mapper.Map<Types.Model.Value.ULongValue>(src.Ulong),
+                Proto.Value.ValueTypeOneofCase.Long => ctx.Mapper.Map<Types.Model.Value.LongValue>(src.Long),
+                Proto.Value.ValueTypeOneofCase.Float => ctx.Mapper.Map<Types.Model.Value.FloatValue>(src.Float),
+                Proto.Value.ValueTypeOneofCase.Double => ctx.Mapper.Map<Types.Model.Value.DoubleValue>(src.Double),
+                Proto.Value.ValueTypeOneofCase.None => null,
                 _ => throw new ArgumentOutOfRangeException(nameof(src.ValueTypeCase), $"{src.ValueTypeCase}")
             };
         }
@@ -675,7 +673,7 @@ namespace Dordera.ProdCom.Proto.AutoMapper.Profiles;
         /// Resolves the routine architecture oneof. A null message gives null, and an unset case
         /// throws.
         /// </summary>
-        private static Types.Model.Routine.IRoutineSpecification ConvertRoutineSpecification(ProdCom.Protobuf.RoutineInput src, Types.Model.Routine.IRoutineSpecification dest, ResolutionContext ctx)
+        private static Types.Model.Routine.IRoutineSpecification ConvertRoutineSpecification(Proto.RoutineInput src, Types.Model.Routine.IRoutineSpecification dest, ResolutionContext ctx)
         {
             if (src is null)
                 return null;
@@ -683,8 +681,8 @@ namespace Dordera.ProdCom.Proto.AutoMapper.Profiles;
             return src.ArchitectureCase
             switch
             {
-                ProdCom.Protobuf.RoutineInput.ArchitectureOneofCase.Iso14229 => ctx.Mapper.Map<Types.Model.Routine.Iso14229RoutineSpecification>(src.Iso14229),
-                ProdCom.Protobuf.RoutineInput.ArchitectureOneofCase.J1587 => ctx.Mapper.Map<Types.Model.Routine.J1587RoutineSpecification>(src.J1587),
+                Proto.RoutineInput.ArchitectureOneofCase.Iso14229 => ctx.Mapper.Map<Types.Model.Routine.Iso14229RoutineSpecification>(src.Iso14229),
+                Proto.RoutineInput.ArchitectureOneofCase.J1587 => ctx.Mapper.Map<Types.Model.Routine.J1587RoutineSpecification>(src.J1587),
                 _ => throw new ArgumentOutOfRangeException(nameof(src.ArchitectureCase))
             };
         }
@@ -692,15 +690,15 @@ namespace Dordera.ProdCom.Proto.AutoMapper.Profiles;
         /// <summary>
         /// Maps a single readout flag. The repeated-field converter ORs these results together.
         /// </summary>
-        private static FaultReadoutType ConvertFaultReadoutType(ProdCom.Protobuf.FaultReadoutType src, FaultReadoutType dest)
+        private static FaultReadoutType ConvertFaultReadoutType(Proto.FaultReadoutType src, FaultReadoutType dest)
         {
             return src switch
             {
-                ProdCom.Protobuf.FaultReadoutType.NoFilter => FaultReadoutType.NoFilter,
-                ProdCom.Protobuf.FaultReadoutType.IncludeActive => FaultReadoutType.IncludeActive,
-                ProdCom.Protobuf.FaultReadoutType.IncludeInactive => FaultReadoutType.IncludeInactive,
-                ProdCom.Protobuf.FaultReadoutType.IncludeInactiveHealed => FaultReadoutType.IncludeInactiveHealed,
-                ProdCom.Protobuf.FaultReadoutType.IncludeVerifiedOk => FaultReadoutType.IncludeVerifiedOk,
+                Proto.FaultReadoutType.NoFilter => FaultReadoutType.NoFilter,
+                Proto.FaultReadoutType.IncludeActive => FaultReadoutType.IncludeActive,
+                Proto.FaultReadoutType.IncludeInactive => FaultReadoutType.IncludeInactive,
+                Proto.FaultReadoutType.IncludeInactiveHealed => FaultReadoutType.IncludeInactiveHealed,
+                Proto.FaultReadoutType.IncludeVerifiedOk => FaultReadoutType.IncludeVerifiedOk,
                 _ => throw new ArgumentOutOfRangeException(nameof(src), $"{src}"),
             };
         }
@@ -708,14 +706,14 @@ namespace Dordera.ProdCom.Proto.AutoMapper.Profiles;
         /// <summary>
         /// The four J1587 fault kinds map one to one. Any other value throws.
         /// </summary>
-        private static J1587FaultType ConvertJ1587FaultType(ProdCom.Protobuf.J1587FaultType src, J1587FaultType dest)
+        private static J1587FaultType ConvertJ1587FaultType(Proto.J1587FaultType src, J1587FaultType dest)
         {
             return src switch
             {
-                ProdCom.Protobuf.J1587FaultType.Ppid => J1587FaultType.Ppid,
-                ProdCom.Protobuf.J1587FaultType.Pid => J1587FaultType.Pid,
-                ProdCom.Protobuf.J1587FaultType.Psid => J1587FaultType.Psid,
-                ProdCom.Protobuf.J1587FaultType.Sid => J1587FaultType.Sid,
+                Proto.J1587FaultType.Ppid => J1587FaultType.Ppid,
+                Proto.J1587FaultType.Pid => J1587FaultType.Pid,
+                Proto.J1587FaultType.Psid => J1587FaultType.Psid,
+                Proto.J1587FaultType.Sid => J1587FaultType.Sid,
                 _ => throw new ArgumentOutOfRangeException(nameof(src), $"{src}")
             };
         }
@@ -725,7 +723,7 @@ namespace Dordera.ProdCom.Proto.AutoMapper.Profiles;
         /// check instead of an unchecked cast.
         /// </summary>
         private static Types.Model.Fault.Iso14229FaultIdentifier ConvertIso14229FaultIdentifier(
-            ProdCom.Protobuf.Iso14229FaultIdentifier src, Types.Model.Fault.Iso14229FaultIdentifier dest)
+            Proto.Iso14229FaultIdentifier src, Types.Model.Fault.Iso14229FaultIdentifier dest)
         {
             return new Types.Model.Fault.Iso14229FaultIdentifier
             {
@@ -738,7 +736,7 @@ namespace Dordera.ProdCom.Proto.AutoMapper.Profiles;
         /// <summary>
         /// Folds the repeated readout types into one flag value.
         /// </summary>
-        private static FaultReadoutType ConvertFaultReadoutTypes(RepeatedField<ProdCom.Protobuf.FaultReadoutType> src, FaultReadoutType dest,
+        private static FaultReadoutType ConvertFaultReadoutTypes(RepeatedField<Proto.FaultReadoutType> src, FaultReadoutType dest,
             ResolutionContext ctx)
         {
             // A null field gives the default flag value. An empty field reaches the same result
@@ -762,7 +760,7 @@ namespace Dordera.ProdCom.Proto.AutoMapper.Profiles;
             return returnFlags;
         }
         
-        private static ReadParameterType ConvertParameterType(IEnumerable<ProdCom.Protobuf.ReadParameterType> src, ReadParameterType dest, ResolutionContext ctx)
+        private static ReadParameterType ConvertParameterType(IEnumerable<Proto.ReadParameterType> src, ReadParameterType dest, ResolutionContext ctx)
         {
             // Null and empty both give the default flag value, so callers cannot tell "no types
             // requested" from "field absent".
@@ -785,7 +783,7 @@ namespace Dordera.ProdCom.Proto.AutoMapper.Profiles;
         /// <summary>
         /// Resolves the parameter identifier oneof. Null messages and unset cases both give null.
         /// </summary>
-        private static Types.Model.Parameter.IParameterIdentifier ConvertParameterIdentifier(ProdCom.Protobuf.ParameterIdentifier src, Types.Model.Parameter.IParameterIdentifier dest, ResolutionContext ctx)
+        private static Types.Model.Parameter.IParameterIdentifier ConvertParameterIdentifier(Proto.ParameterIdentifier src, Types.Model.Parameter.IParameterIdentifier dest, ResolutionContext ctx)
         {
             if (src is null)
                 return null;
@@ -795,11 +793,11 @@ namespace Dordera.ProdCom.Proto.AutoMapper.Profiles;
             {
                 // An unset identifier gives null, matching the null-message case, so callers must
                 // handle a null identifier.
-                ProdCom.Protobuf.ParameterIdentifier.ParameterIdentifierOneofCase.None => null,
-                ProdCom.Protobuf.ParameterIdentifier.ParameterIdentifierOneofCase.Code => ctx.Mapper.Map<Types.Model.Parameter.CodeParameterIdentifier>(src.Code),
-                ProdCom.Protobuf.ParameterIdentifier.ParameterIdentifierOneofCase.Pid => ctx.Mapper.Map<Types.Model.Parameter.PidParameterIdentifier>(src.Pid),
-                ProdCom.Protobuf.ParameterIdentifier.ParameterIdentifierOneofCase.Ppid => ctx.Mapper.Map<Types.Model.Parameter.PpidParameterIdentifier>(src.Ppid),
-                ProdCom.Protobuf.ParameterIdentifier.ParameterIdentifierOneofCase.Pgn => ctx.Mapper.Map<Types.Model.Parameter.PgnParameterIdentifier>(src.Pgn),
+                Proto.ParameterIdentifier.ParameterIdentifierOneofCase.None => null,
+                Proto.ParameterIdentifier.ParameterIdentifierOneofCase.Code => ctx.Mapper.Map<Types.Model.Parameter.CodeParameterIdentifier>(src.Code),
+                Proto.ParameterIdentifier.ParameterIdentifierOneofCase.Pid => ctx.Mapper.Map<Types.Model.Parameter.PidParameterIdentifier>(src.Pid),
+                Proto.ParameterIdentifier.ParameterIdentifierOneofCase.Ppid => ctx.Mapper.Map<Types.Model.Parameter.PpidParameterIdentifier>(src.Ppid),
+                Proto.ParameterIdentifier.ParameterIdentifierOneofCase.Pgn => ctx.Mapper.Map<Types.Model.Parameter.PgnParameterIdentifier>(src.Pgn),
                 _ => throw new ArgumentOutOfRangeException(nameof(src.ParameterIdentifierCase))
             };
         }
@@ -807,7 +805,7 @@ namespace Dordera.ProdCom.Proto.AutoMapper.Profiles;
         /// <summary>
         /// Resolves the adapter oneof. Null messages and unset cases give null.
         /// </summary>
-        private static Types.Model.Device.IAdapter ConvertAdapter(ProdCom.Protobuf.Adapter src, Types.Model.Device.IAdapter dest, ResolutionContext ctx)
+        private static Types.Model.Device.IAdapter ConvertAdapter(Proto.Adapter src, Types.Model.Device.IAdapter dest, ResolutionContext ctx)
         {
             if (src is null)
                 return null;
@@ -816,10 +814,10 @@ namespace Dordera.ProdCom.Proto.AutoMapper.Profiles;
             switch
             {
                 // An adapter message with no branch set maps to null instead of throwing.
-                ProdCom.Protobuf.Adapter.AdapterTypeOneofCase.None => null,
-                ProdCom.Protobuf.Adapter.AdapterTypeOneofCase.Vocom2Adapter => ctx.Mapper.Map<Types.Model.Device.Vocom2Adapter>(src.Vocom2Adapter),
-                ProdCom.Protobuf.Adapter.AdapterTypeOneofCase.GenericRp1210Adapter => ctx.Mapper.Map<Types.Model.Device.GenericRp1210Adapter>(src.GenericRp1210Adapter),
-                ProdCom.Protobuf.Adapter.AdapterTypeOneofCase.SovdAdapter => ctx.Mapper.Map<Types.Model.Device.SovdAdapter>(src.SovdAdapter),
+                Proto.Adapter.AdapterTypeOneofCase.None => null,
+                Proto.Adapter.AdapterTypeOneofCase.Vocom2Adapter => ctx.Mapper.Map<Types.Model.Device.Vocom2Adapter>(src.Vocom2Adapter),
+                Proto.Adapter.AdapterTypeOneofCase.GenericRp1210Adapter => ctx.Mapper.Map<Types.Model.Device.GenericRp1210Adapter>(src.GenericRp1210Adapter),
+                Proto.Adapter.AdapterTypeOneofCase.SovdAdapter => ctx.Mapper.Map<Types.Model.Device.SovdAdapter>(src.SovdAdapter),
                 _ => throw new ArgumentOutOfRangeException(nameof(src.AdapterTypeCase))
             };
         }
@@ -828,7 +826,7 @@ namespace Dordera.ProdCom.Proto.AutoMapper.Profiles;
         /// Resolves the node identifier oneof with explicit source and destination types. Null
         /// gives null, and an unset case throws.
         /// </summary>
-        private static Types.Model.Node.INodeIdentifier ConvertNodeIdentifier(ProdCom.Protobuf.NodeIdentifier src, Types.Model.Node.INodeIdentifier dest, ResolutionContext ctx)
+        private static Types.Model.Node.INodeIdentifier ConvertNodeIdentifier(Proto.NodeIdentifier src, Types.Model.Node.INodeIdentifier dest, ResolutionContext ctx)
         {
             if (src is null)
                 return null;
@@ -836,9 +834,9 @@ namespace Dordera.ProdCom.Proto.AutoMapper.Profiles;
             return src.NodeTypeCase
             switch
             {
-                ProdCom.Protobuf.NodeIdentifier.NodeTypeOneofCase.J1587 => ctx.Mapper.Map<ProdCom.Protobuf.J1587NodeIdentifier, Types.Model.Node.J1587NodeIdentifier>(src.J1587),
-                ProdCom.Protobuf.NodeIdentifier.NodeTypeOneofCase.Iso14229 => ctx.Mapper.Map<ProdCom.Protobuf.Iso14229NodeIdentifier, Types.Model.Node.Iso14229NodeIdentifier>(src.Iso14229),
-                ProdCom.Protobuf.NodeIdentifier.NodeTypeOneofCase.J1939 => ctx.Mapper.Map<ProdCom.Protobuf.J1939NodeIdentifier, Types.Model.Node.J1939NodeIdentifier>(src.J1939),
+                Proto.NodeIdentifier.NodeTypeOneofCase.J1587 => ctx.Mapper.Map<Proto.J1587NodeIdentifier, Types.Model.Node.J1587NodeIdentifier>(src.J1587),
+                Proto.NodeIdentifier.NodeTypeOneofCase.Iso14229 => ctx.Mapper.Map<Proto.Iso14229NodeIdentifier, Types.Model.Node.Iso14229NodeIdentifier>(src.Iso14229),
+                Proto.NodeIdentifier.NodeTypeOneofCase.J1939 => ctx.Mapper.Map<Proto.J1939NodeIdentifier, Types.Model.Node.J1939NodeIdentifier>(src.J1939),
                 _ => throw new ArgumentOutOfRangeException(nameof(src.NodeTypeCase))
             };
         }
@@ -847,7 +845,7 @@ namespace Dordera.ProdCom.Proto.AutoMapper.Profiles;
         /// Resolves the fault identifier oneof per protocol. Null gives null, and an unset case
         /// throws.
         /// </summary>
-        private static IFaultIdentifier ConvertFaultIdentifier(ProdCom.Protobuf.FaultIdentifier src, IFaultIdentifier dest, ResolutionContext ctx)
+        private static IFaultIdentifier ConvertFaultIdentifier(Proto.FaultIdentifier src, IFaultIdentifier dest, ResolutionContext ctx)
         {
             if (src is null)
                 return null;
@@ -855,9 +853,9 @@ namespace Dordera.ProdCom.Proto.AutoMapper.Profiles;
             return src.IdentifierCase
             switch
             {
-                ProdCom.Protobuf.FaultIdentifier.IdentifierOneofCase.J1587FaultIdentifier => ctx.Mapper.Map<ProdCom.Protobuf.J1587FaultIdentifier, Types.Model.Fault.J1587FaultIdentifier>(src.J1587FaultIdentifier),
-                ProdCom.Protobuf.FaultIdentifier.IdentifierOneofCase.Iso14229FaultIdentifier => ctx.Mapper.Map<ProdCom.Protobuf.Iso14229FaultIdentifier, Types.Model.Fault.Iso14229FaultIdentifier>(src.Iso14229FaultIdentifier),
-                ProdCom.Protobuf.FaultIdentifier.IdentifierOneofCase.J1939FaultIdentifier => ctx.Mapper.Map<ProdCom.Protobuf.J1939FaultIdentifier, Types.Model.Fault.J1939FaultIdentifier>(src.J1939FaultIdentifier),
+                Proto.FaultIdentifier.IdentifierOneofCase.J1587FaultIdentifier => ctx.Mapper.Map<Proto.J1587FaultIdentifier, Types.Model.Fault.J1587FaultIdentifier>(src.J1587FaultIdentifier),
+                Proto.FaultIdentifier.IdentifierOneofCase.Iso14229FaultIdentifier => ctx.Mapper.Map<Proto.Iso14229FaultIdentifier, Types.Model.Fault.Iso14229FaultIdentifier>(src.Iso14229FaultIdentifier),
+                Proto.FaultIdentifier.IdentifierOneofCase.J1939FaultIdentifier => ctx.Mapper.Map<Proto.J1939FaultIdentifier, Types.Model.Fault.J1939FaultIdentifier>(src.J1939FaultIdentifier),
                 _ => throw new ArgumentOutOfRangeException(nameof(src.IdentifierCase))
             };
         }
@@ -866,7 +864,7 @@ namespace Dordera.ProdCom.Proto.AutoMapper.Profiles;
         /// Resolves the connection speed oneof per protocol. Null gives null, and an unset case
         /// throws.
         /// </summary>
-        private static IConnectionSpeed ConvertConnectionSpeed(ProdCom.Protobuf.ConnectionSpeed src, IConnectionSpeed dest, ResolutionContext ctx)
+        private static IConnectionSpeed ConvertConnectionSpeed(Proto.ConnectionSpeed src, IConnectionSpeed dest, ResolutionContext ctx)
         {
             if (src is null)
                 return null;
@@ -874,14 +872,14 @@ namespace Dordera.ProdCom.Proto.AutoMapper.Profiles;
             return src.ConnectionSpeedCase
                 switch
                 {
-                    ProdCom.Protobuf.ConnectionSpeed.ConnectionSpeedOneofCase.Iso14229ConnectionSpeed => ctx
-                        .Mapper.Map<ProdCom.Protobuf.Iso14229ConnectionSpeed, Types.Model.Connection.Iso14229ConnectionSpeed>(
+                    Proto.ConnectionSpeed.ConnectionSpeedOneofCase.Iso14229ConnectionSpeed => ctx
+                        .Mapper.Map<Proto.Iso14229ConnectionSpeed, Types.Model.Connection.Iso14229ConnectionSpeed>(
                             src.Iso14229ConnectionSpeed),
-                    ProdCom.Protobuf.ConnectionSpeed.ConnectionSpeedOneofCase.J1587ConnectionSpeed => ctx
-                        .Mapper.Map<ProdCom.Protobuf.J1587ConnectionSpeed, Types.Model.Connection.J1587ConnectionSpeed>(
+                    Proto.ConnectionSpeed.ConnectionSpeedOneofCase.J1587ConnectionSpeed => ctx
+                        .Mapper.Map<Proto.J1587ConnectionSpeed, Types.Model.Connection.J1587ConnectionSpeed>(
                             src.J1587ConnectionSpeed),
-                    ProdCom.Protobuf.ConnectionSpeed.ConnectionSpeedOneofCase.J1939ConnectionSpeed => ctx
-                        .Mapper.Map<ProdCom.Protobuf.J1939ConnectionSpeed, Types.Model.Connection.J1939ConnectionSpeed>(
+                    Proto.ConnectionSpeed.ConnectionSpeedOneofCase.J1939ConnectionSpeed => ctx
+                        .Mapper.Map<Proto.J1939ConnectionSpeed, Types.Model.Connection.J1939ConnectionSpeed>(
                             src.J1939ConnectionSpeed),
                     _ => throw new ArgumentOutOfRangeException(nameof(src.ConnectionSpeedCase))
                 };
