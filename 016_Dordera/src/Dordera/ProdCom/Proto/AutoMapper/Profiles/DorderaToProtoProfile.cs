@@ -501,9 +501,9 @@ public class DorderaToProtoProfile : Profile
 	{
 		return src switch
 		{
-			Dordera.ProdCom.Types.Model.Sovd.VehicleUpdate.ExecutePhase.PhasePrepare =>
+			Dordera.ProdCom.Types.Model.Sovd.VehicleUpdate.ExecutePhase.Prepare =>
 				ExecutePhase.PhasePrepare,
-			Dordera.ProdCom.Types.Model.Sovd.VehicleUpdate.ExecutePhase.PhaseExecute =>
+			Dordera.ProdCom.Types.Model.Sovd.VehicleUpdate.ExecutePhase.Execute =>
 				ExecutePhase.PhaseExecute,
 			_ => throw new ArgumentOutOfRangeException(nameof(src), $"{src}")
 		};
@@ -515,13 +515,13 @@ public class DorderaToProtoProfile : Profile
 	{
 		return src switch
 		{
-			Dordera.ProdCom.Types.Model.Sovd.VehicleUpdate.ExecuteStatusType.StatusPending => 
+			Dordera.ProdCom.Types.Model.Sovd.VehicleUpdate.ExecuteStatusType.Pending => 
 				ExecuteStatusType.StatusPending,
-			Dordera.ProdCom.Types.Model.Sovd.VehicleUpdate.ExecuteStatusType.StatusInProgress =>
+			Dordera.ProdCom.Types.Model.Sovd.VehicleUpdate.ExecuteStatusType.InProgress =>
 				ExecuteStatusType.StatusInProgress,
-			Dordera.ProdCom.Types.Model.Sovd.VehicleUpdate.ExecuteStatusType.StatusFailed =>
+			Dordera.ProdCom.Types.Model.Sovd.VehicleUpdate.ExecuteStatusType.Failed =>
 				ExecuteStatusType.StatusFailed,
-			Dordera.ProdCom.Types.Model.Sovd.VehicleUpdate.ExecuteStatusType.StatusCompleted =>
+			Dordera.ProdCom.Types.Model.Sovd.VehicleUpdate.ExecuteStatusType.Completed =>
 				ExecuteStatusType.StatusCompleted,
 			_ => throw new ArgumentOutOfRangeException(nameof(src), $"{src}")
 		};
@@ -533,52 +533,52 @@ public class DorderaToProtoProfile : Profile
 	{
 		return src switch
 		{
-			Dordera.ProdCom.Types.Model.Sovd.VehicleUpdate.ExecuteState.StatePending => 
+			Dordera.ProdCom.Types.Model.Sovd.VehicleUpdate.ExecuteState.Pending => 
 				ExecuteState.StatePending,
 			
-			Dordera.ProdCom.Types.Model.Sovd.VehicleUpdate.ExecuteState.StateDelivered =>
+			Dordera.ProdCom.Types.Model.Sovd.VehicleUpdate.ExecuteState.Delivered =>
 				ExecuteState.StateDelivered,
 			
-			Dordera.ProdCom.Types.Model.Sovd.VehicleUpdate.ExecuteState.StateRegistered =>
+			Dordera.ProdCom.Types.Model.Sovd.VehicleUpdate.ExecuteState.Registered =>
 				ExecuteState.StateRegistered,
 			
-			Dordera.ProdCom.Types.Model.Sovd.VehicleUpdate.ExecuteState.StateDownloading =>
+			Dordera.ProdCom.Types.Model.Sovd.VehicleUpdate.ExecuteState.Downloading =>
 				ExecuteState.StateDownloading,
 			
-			Dordera.ProdCom.Types.Model.Sovd.VehicleUpdate.ExecuteState.StateDownloaded =>
+			Dordera.ProdCom.Types.Model.Sovd.VehicleUpdate.ExecuteState.Downloaded =>
 				ExecuteState.StateDownloaded,
 			
-			Dordera.ProdCom.Types.Model.Sovd.VehicleUpdate.ExecuteState.StatePreparing =>
+			Dordera.ProdCom.Types.Model.Sovd.VehicleUpdate.ExecuteState.Preparing =>
 				ExecuteState.StatePreparing,
 			
-			Dordera.ProdCom.Types.Model.Sovd.VehicleUpdate.ExecuteState.StatePrepared =>
+			Dordera.ProdCom.Types.Model.Sovd.VehicleUpdate.ExecuteState.Prepared =>
 				ExecuteState.StatePrepared,
 			
-			Dordera.ProdCom.Types.Model.Sovd.VehicleUpdate.ExecuteState.StateExecuting =>
+			Dordera.ProdCom.Types.Model.Sovd.VehicleUpdate.ExecuteState.Executing =>
 				ExecuteState.StateExecuting,
 			
-			Dordera.ProdCom.Types.Model.Sovd.VehicleUpdate.ExecuteState.StateInstalling =>
+			Dordera.ProdCom.Types.Model.Sovd.VehicleUpdate.ExecuteState.Installing =>
 				ExecuteState.StateInstalling,
 			
-			Dordera.ProdCom.Types.Model.Sovd.VehicleUpdate.ExecuteState.StateDeployed =>
+			Dordera.ProdCom.Types.Model.Sovd.VehicleUpdate.ExecuteState.Deployed =>
 				ExecuteState.StateDeployed,
 			
-			Dordera.ProdCom.Types.Model.Sovd.VehicleUpdate.ExecuteState.StateFailed =>
+			Dordera.ProdCom.Types.Model.Sovd.VehicleUpdate.ExecuteState.Failed =>
 				ExecuteState.StateFailed,
 			
-			Dordera.ProdCom.Types.Model.Sovd.VehicleUpdate.ExecuteState.StateSkipped =>
+			Dordera.ProdCom.Types.Model.Sovd.VehicleUpdate.ExecuteState.Skipped =>
 				ExecuteState.StateSkipped,
 			
-			Dordera.ProdCom.Types.Model.Sovd.VehicleUpdate.ExecuteState.StateScrapped =>
+			Dordera.ProdCom.Types.Model.Sovd.VehicleUpdate.ExecuteState.Scrapped =>
 				ExecuteState.StateScrapped,
 			
-			Dordera.ProdCom.Types.Model.Sovd.VehicleUpdate.ExecuteState.StateRollingBack =>
+			Dordera.ProdCom.Types.Model.Sovd.VehicleUpdate.ExecuteState.RollingBack =>
 				ExecuteState.StateRollingBack,
 			
-			Dordera.ProdCom.Types.Model.Sovd.VehicleUpdate.ExecuteState.StateRollbackOk =>
+			Dordera.ProdCom.Types.Model.Sovd.VehicleUpdate.ExecuteState.RollbackOk =>
 				ExecuteState.StateRollbackOk,
 			
-			Dordera.ProdCom.Types.Model.Sovd.VehicleUpdate.ExecuteState.StateRollbackFailed =>
+			Dordera.ProdCom.Types.Model.Sovd.VehicleUpdate.ExecuteState.RollbackFailed =>
 				ExecuteState.StateRollbackFailed,
 			
 			_ => throw new ArgumentOutOfRangeException(nameof(src), $"{src}")
@@ -589,8 +589,8 @@ public class DorderaToProtoProfile : Profile
 	{
 		return src switch
 		{
-			Dordera.ProdCom.Types.Model.Sovd.CertificateHandler.CertificateStatusEnum.CertOk => CertificateStatusEnum.CertOk,
-			Dordera.ProdCom.Types.Model.Sovd.CertificateHandler.CertificateStatusEnum.CertNok => CertificateStatusEnum.CertNok,
+			Dordera.ProdCom.Types.Model.Sovd.CertificateHandler.CertificateStatusEnum.Ok => CertificateStatusEnum.CertOk,
+			Dordera.ProdCom.Types.Model.Sovd.CertificateHandler.CertificateStatusEnum.Nok => CertificateStatusEnum.CertNok,
 			_ => throw new ArgumentOutOfRangeException(nameof(src), $"{src}")
 		};
 	}
@@ -848,7 +848,7 @@ public class DorderaToProtoProfile : Profile
 			ResolutionContext ctx)
 	{
 		return src switch {
-			Dordera.ProdCom.Types.Model.Device.Vocom2ConnectionType.Ap => Vocom2ConnectionType.Ap,
+			Dordera.ProdCom.Types.Model.Device.Vocom2ConnectionType.AP => Vocom2ConnectionType.Ap,
 			Dordera.ProdCom.Types.Model.Device.Vocom2ConnectionType.Direct => Vocom2ConnectionType.Direct,
 			Dordera.ProdCom.Types.Model.Device.Vocom2ConnectionType.Infra => Vocom2ConnectionType.Infra,
 			Dordera.ProdCom.Types.Model.Device.Vocom2ConnectionType.Usb => Vocom2ConnectionType.Usb,

@@ -19,6 +19,7 @@ using Dordera.ProdCom.Types.Model.Software;
 using Dordera.ProdCom.Types.Model.Sovd.CertificateHandler;
 using Dordera.ProdCom.Types.Model.Sovd.VehicleUpdate;
 using Dordera.ProdCom.Types.Model.Value;
+using Dordera.ProdCom.Types.Model.Vswd;
 using ICertificateStatus = Dordera.ProdCom.Types.Model.Sovd.CertificateHandler.ICertificateStatus;
 using ICertificateStatusDetails = Dordera.ProdCom.Types.Model.Sovd.CertificateHandler.ICertificateStatusDetails;
 using IOperation = Dordera.ProdCom.Types.Model.Vswd.IOperation;
@@ -30,6 +31,18 @@ using CertificateStatusDetails = Dordera.ProdCom.Types.Model.Sovd.CertificateHan
 using ProductType = Dordera.ProdCom.Types.Model.Product.ProductType;
 
 namespace Dordera.ProdCom.Proto.AutoMapper.Profiles;
+
+// Inside the namespace these names mean the domain types, not the generated ones of Dordera.ProdCom.Proto.
+using AdapterType = Dordera.ProdCom.Types.Model.Device.AdapterType;
+using CertificateStatusEnum = Dordera.ProdCom.Types.Model.Sovd.CertificateHandler.CertificateStatusEnum;
+using ConnectionType = Dordera.ProdCom.Types.Model.Connection.ConnectionType;
+using FaultReadoutType = Dordera.ProdCom.Types.Model.Fault.FaultReadoutType;
+using FilePushFileType = Dordera.ProdCom.Types.Model.Sovd.VehicleUpdate.FilePushFileType;
+using J1587FaultType = Dordera.ProdCom.Types.Model.Fault.J1587FaultType;
+using NodeResetType = Dordera.ProdCom.Types.Model.Node.NodeResetType;
+using ProductType = Dordera.ProdCom.Types.Model.Product.ProductType;
+using ReadParameterType = Dordera.ProdCom.Types.Model.Parameter.ReadParameterType;
+using VehiclePowerState = Dordera.ProdCom.Types.Model.Parameter.VehiclePowerState;
 
     /// <summary>
     /// AutoMapper profile that configures mappings from protobuf-generated Proto model types to DORDERA ProdCom domain types.
@@ -271,8 +284,8 @@ namespace Dordera.ProdCom.Proto.AutoMapper.Profiles;
         {
             return src switch
             {
-                Proto.CertificateStatusEnum.CertOk => CertificateStatusEnum.CertOk,
-                Proto.CertificateStatusEnum.CertNok => CertificateStatusEnum.CertNok,
+                Proto.CertificateStatusEnum.CertOk => CertificateStatusEnum.Ok,
+                Proto.CertificateStatusEnum.CertNok => CertificateStatusEnum.Nok,
                 _ => throw new ArgumentOutOfRangeException(nameof(src), $"{src}")
             };
         }
@@ -513,9 +526,9 @@ namespace Dordera.ProdCom.Proto.AutoMapper.Profiles;
         {
             return src switch
             {
-                Proto.NodeResetType.SoftReset => NodeResetType.SoftReset,
-                Proto.NodeResetType.HardReset => NodeResetType.HardReset,
-                Proto.NodeResetType.KeyOffOnReset => NodeResetType.KeyOffOnReset,
+                Proto.NodeResetType.SoftReset => NodeResetType.Soft,
+                Proto.NodeResetType.HardReset => NodeResetType.Hard,
+                Proto.NodeResetType.KeyOffOnReset => NodeResetType.KeyOffOn,
                 _ => throw new ArgumentOutOfRangeException(nameof(src), $"{src}")
             };
         }
@@ -537,13 +550,13 @@ namespace Dordera.ProdCom.Proto.AutoMapper.Profiles;
         }
 
         /// <summary>
-        /// Only ParameterValue is accepted. Every other value throws.
+        /// Only Transferable is accepted. Every other value throws.
         /// </summary>
         private static ReadParameterType ConvertReadParameterType(Proto.ReadParameterType src, ReadParameterType dest, ResolutionContext ctx)
         {
             return src switch
             {
-                Proto.ReadParameterType.ParameterValue => ReadParameterType.ParameterValue,
+                Proto.ReadParameterType.Transferable => ReadParameterType.Transferable,
                 _ => throw new ArgumentOutOfRangeException(nameof(src), $"{src}")
             };
         }
@@ -694,11 +707,11 @@ namespace Dordera.ProdCom.Proto.AutoMapper.Profiles;
         {
             return src switch
             {
-                Proto.FaultReadoutType.NoFilter => FaultReadoutType.NoFilter,
-                Proto.FaultReadoutType.IncludeActive => FaultReadoutType.IncludeActive,
-                Proto.FaultReadoutType.IncludeInactive => FaultReadoutType.IncludeInactive,
-                Proto.FaultReadoutType.IncludeInactiveHealed => FaultReadoutType.IncludeInactiveHealed,
-                Proto.FaultReadoutType.IncludeVerifiedOk => FaultReadoutType.IncludeVerifiedOk,
+                Proto.FaultReadoutType.NoFilter => FaultReadoutType.All,
+                Proto.FaultReadoutType.IncludeActive => FaultReadoutType.Active,
+                Proto.FaultReadoutType.IncludeInactive => FaultReadoutType.Inactive,
+                Proto.FaultReadoutType.IncludeInactiveHealed => FaultReadoutType.InactiveHealed,
+                Proto.FaultReadoutType.IncludeVerifiedOk => FaultReadoutType.VerifiedOk,
                 _ => throw new ArgumentOutOfRangeException(nameof(src), $"{src}"),
             };
         }
@@ -773,7 +786,7 @@ namespace Dordera.ProdCom.Proto.AutoMapper.Profiles;
             {
                 var flag = ctx.Mapper.Map<ReadParameterType>(parameterType);
                 // The flags are ORed across the sequence. With the single defined member only
-                // ParameterValue or the default can result, and any other element throws.
+                // Transferable or the default can result, and any other element throws.
                 returnFlags |= flag;
             }
 
