@@ -8,4 +8,9 @@ public static class FileLocation
     /// Fixed Windows location of the RP1210 driver list file.
     /// </summary>
     public const string Rp1210IniFilePath = @"C:\Windows\RP121032.INI";
+
+    /// <summary>
+    /// Folder of the RP1210 list file, where each vendor's own INI file stands too.
+    /// </summary>
+    public const string WindowsFolderPath = @"C:\Windows";
 }

@@ -28,9 +28,9 @@ public class TgwLocate : NetworkLocateBase<ITgwNetworkProtocol, IVocom2Info>, IT
             {
                 DeviceName = dnsRecord.DisplayName,
                 IpAddress = dnsRecord.IPAddress,
-                DeviceVariant = Vocom2Type.AutEnet,
-                AuthenticationMethod = AuthenticationMethod.Unknown,
-                DeviceStatus = VocomStatus.Accessible
+                DeviceVariant = Vocom2Type.Tgw,
+                AuthenticationMethod = AuthenticationMethod.None,
+                DeviceStatus = VocomStatus.Idle
             });
         }
 

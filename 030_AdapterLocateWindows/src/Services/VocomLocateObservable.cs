@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
+using System.Reactive.Linq;
 using AdapterLocate.Commons.Exceptions;
 using AdapterLocate.Commons.Interfaces;
 using AdapterLocate.Windows.Interfaces;

@@ -106,36 +106,36 @@ public class SlpParser: ISlpParser
     }
 
     /// <summary>
-    /// Blank text or an unknown name gives None; matching ignores case.
+    /// Blank text or an unknown name gives Infra; matching ignores case.
     /// </summary>
     public Vocom2ConnectionType ParseConnectionType(string? connectionType)
     {
         if (string.IsNullOrWhiteSpace(connectionType))
         {
-            return Vocom2ConnectionType.None;
+            return Vocom2ConnectionType.Infra;
         }
 
         if (!Enum.TryParse(connectionType, true, out Vocom2ConnectionType type))
         {
-            return Vocom2ConnectionType.None;
+            return Vocom2ConnectionType.Infra;
         }
 
         return type;
     }
 
     /// <summary>
-    /// Blank text or an unknown name gives NotInitialized; matching ignores case.
+    /// Blank text or an unknown name gives Booting; matching ignores case.
     /// </summary>
     public VocomStatus ParseStatus(string? vocomStatus)
     {
         if (string.IsNullOrWhiteSpace(vocomStatus))
         {
-            return VocomStatus.NotInitialized;
+            return VocomStatus.Booting;
         }
 
         if (!Enum.TryParse(vocomStatus, true, out VocomStatus status))
         {
-            return VocomStatus.NotInitialized;
+            return VocomStatus.Booting;
         }
 
         return status;
@@ -150,9 +150,9 @@ public class SlpParser: ISlpParser
         switch (deviceVariant)
         {
             case "1":
-                return Vocom2Type.VocomII;
+                return Vocom2Type.Tough;
             case "3":
-                return Vocom2Type.Vocom2GW;
+                return Vocom2Type.Tgw;
             default:
                 throw new ArgumentOutOfRangeException(
                     "deviceVariant",
@@ -169,9 +169,9 @@ public class SlpParser: ISlpParser
         switch (deviceVariant)
         {
             case 1:
-                return Vocom2Type.VocomII;
+                return Vocom2Type.Tough;
             case 3:
-                return Vocom2Type.Vocom2GW;
+                return Vocom2Type.Tgw;
             default:
                 throw new ArgumentOutOfRangeException(
                     "deviceVariant",
@@ -264,28 +264,29 @@ public class SlpParser: ISlpParser
     }
 
     /// <summary>
-    /// Only the part before the first '.' matters. For example "100.2" gives Aes256Random, "3.1"
-    /// gives Aes256Fixed, "0.5" gives None, and "abc.1" or "7" gives Md5.
+    /// Only the part before the first '.' matters. For example "100.2" gives Ssl (AES256 with a
+    /// random IV), "3.1" gives SeedAndKey (AES256 with a fixed IV), "0.5" gives None, and "abc.1"
+    /// or "7" gives Basic (MD5).
     /// </summary>
     public AuthenticationMethod? ParseAuthenticationMethod(string? sf2Version)
     {
         if (string.IsNullOrWhiteSpace(sf2Version))
         {
             // 空の場合，認証方式はMD5
-            return AuthenticationMethod.Md5;
+            return AuthenticationMethod.Basic;
         }
 
         if (!sf2Version.Contains('.'))
         {
             // "."を含まない場合，認証方式はMD5
-            return AuthenticationMethod.Md5;
+            return AuthenticationMethod.Basic;
         }
 
         var splittedSf2VersionList = sf2Version.Split('.');
         if (!uint.TryParse(splittedSf2VersionList[0], out var mainVersion))
         {
             // 数字に変換できない場合，認証方式はMD5
-            return AuthenticationMethod.Md5;
+            return AuthenticationMethod.Basic;
         }
 
         // Main番号
@@ -294,12 +295,12 @@ public class SlpParser: ISlpParser
         // - 0: なし
         if (mainVersion == 100)
         {
-            return AuthenticationMethod.Aes256Random;
+            return AuthenticationMethod.Ssl;
         }
         else
         {
             return mainVersion != 0
-                ? AuthenticationMethod.Aes256Fixed
+                ? AuthenticationMethod.SeedAndKey
                 : AuthenticationMethod.None;
         }
     }
