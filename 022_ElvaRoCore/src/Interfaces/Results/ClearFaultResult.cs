@@ -1,4 +1,3 @@
-using ElvaRo.Core.Helpers;
 using ElvaRo.SharedKernel.Exceptions;
 using ElvaRo.Core.ValueObjects.FaultAggregate;
 

@@ -1,4 +1,3 @@
-using ElvaRo.Core.ValueObjects.LinkAggregate;
 using ElvaRo.Core.ValueObjects.NodeAggregate;
 
 namespace ElvaRo.Core.J1939.Engine;

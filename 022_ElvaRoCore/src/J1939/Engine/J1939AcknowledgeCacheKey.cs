@@ -1,5 +1,4 @@
 using System;
-using ElvaRo.SharedKernel.Value;
 
 namespace ElvaRo.Core.J1939.Engine
 {

@@ -1,4 +1,3 @@
-using ElvaRo.Core.Helpers;
 
 namespace ElvaRo.Core.J1939.Engine
 {

@@ -7,7 +7,7 @@ public interface IProductInformation
     /// <summary>
     /// Chassi Identification like GE003156.
     /// </summary>
-    public IChassisIdentifier ChassId { get; }
+    public IChassisIdentifier ChassisId { get; }
 
     /// <summary>
     /// VIN, make and model are plain strings next to the typed chassis id.

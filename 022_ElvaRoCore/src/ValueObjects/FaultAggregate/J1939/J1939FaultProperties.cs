@@ -1,4 +1,3 @@
-using ElvaRo.Core.Gateways;
 
 namespace ElvaRo.Core.ValueObjects.FaultAggregate.J1939;
 

@@ -1,0 +1,8 @@
+namespace ElvaRo.Core.Interfaces.Commands;
+
+/// <summary>
+/// Carries no data; it identifies the product.
+/// </summary>
+public interface IIdentifyProductCommand : ICommand
+{
+}

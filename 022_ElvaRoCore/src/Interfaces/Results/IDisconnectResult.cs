@@ -1,0 +1,8 @@
+namespace ElvaRo.Core.Interfaces.Results;
+
+/// <summary>
+/// Progress and error of a disconnect.
+/// </summary>
+public interface IDisconnectResult : IResult
+{
+}
