@@ -26,3 +26,17 @@ public class GenericError
     [JsonProperty("message")]
     public string Message { get; set; } = default!;
 }
+
+/// <summary>
+/// The same data error under the second name the server's schema gives it.
+/// </summary>
+public class DataError2 : DataError
+{
+}
+
+/// <summary>
+/// The same error under the second name the server's schema gives it.
+/// </summary>
+public class GenericError2 : GenericError
+{
+}

@@ -1,4 +1,4 @@
-namespace Sovd.Types;
+namespace Sovd.Types.Interfaces;
 
 /// <summary>
 /// A certificate signing request taken from the vehicle, passed on to the RA.
