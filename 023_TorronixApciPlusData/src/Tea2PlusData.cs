@@ -14,7 +14,7 @@ using Torronix.ApciPlus.Data.Json;
 using Torronix.ApciPlus.Data.Licensing;
 using Torronix.ApciPlus.Data.TeaCore;
 using Torronix.ApciPlus.Data.TeaCore.Database;
-using Torronix.ApciPlus.Data.TEACoreContext;
+using static Torronix.ApciPlus.Data.TEACoreContext;
 using Torronix.ApciPlus.Data.Util;
 using Torronix.ApciPlus.Logging;
 using Torronix.ApciPlus.Shared;
