@@ -90,7 +90,7 @@ namespace Torronix.ApciPlus.Data
             {
                 // Any overlap is enough here, unlike the policy and presentation filters, so one
                 // shared request-method bit matches.
-                return p => (p.RequestMethods & (ValueRecord.ParameterAccessType)typeFilter.AccessType) > 0;
+                return p => (p.RequestMethods & (Architecture.ValueRecord.ParameterAccessType)typeFilter.AccessType) > 0;
             }
 
             // A filter type with no branch here throws, so each new IParameterFilter type needs a

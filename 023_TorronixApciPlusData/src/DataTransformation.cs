@@ -7,6 +7,7 @@ using Torronix.ApciPlus.Tea2Plus.ValueRecord;
 using Torronix.ApciPlus.Tea2Plus;
 using Torronix.ApciPlus.Data.Entities;
 using Unit = Torronix.ApciPlus.Data.Entities.Unit;
+using DiagnosticObjectGroup = Torronix.ApciPlus.Tea2Plus.DiagnosticObjectGroup;
 
 namespace Torronix.ApciPlus.Data;
 

@@ -9,4 +9,9 @@ namespace Torronix.ApciPlus.Data;
 public class DatabaseStatus
 {
 	public ulong Flags { get; set; }
+
+	/// <summary>
+	/// Flags of a pre-release verification (PRV) database.
+	/// </summary>
+	public const ulong PRV = (ulong)DatabaseFlags.PreReleaseVerification;
 }

@@ -22,6 +22,7 @@ using Torronix.ApciPlus.Shared;
 using Torronix.ApciPlus.Tea2Plus;
 using Torronix.ApciPlus.Tea2Plus.Entities;
 using Torronix.ApciPlus.Utilities;
+using Torronix.ApciPlus.Data.Exceptions;
 
 namespace Torronix.ApciPlus.Data
 {

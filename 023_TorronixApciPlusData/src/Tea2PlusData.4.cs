@@ -32,6 +32,7 @@ using Torronix.ApciPlus.Utilities;
 using Torronix.ApciPlus.Utilities.TeeCoreWrapper;
 using Torronix.ApciPlus.Utilities.TeeCoreWrapper.WrapperClasses;
 using Torronix.ApciPlus.Security;
+using Torronix.ApciPlus.Data.Entities;
 using TeaCoreContext = Torronix.ApciPlus.Data.TEACoreContext;
 
 namespace Torronix.ApciPlus.Data

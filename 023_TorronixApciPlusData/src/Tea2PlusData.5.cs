@@ -20,6 +20,7 @@ using Torronix.ApciPlus.Tea2Plus.Entities;
 using Torronix.ApciPlus.Tea2Plus.Entities.Enums;
 using Torronix.ApciPlus.Tea2Plus.ValueRecord;
 using MainSoftware = Torronix.ApciPlus.Data.Entities.MainSoftware;
+using Routine = Torronix.ApciPlus.Data.Entities.Routine;
 
 namespace Torronix.ApciPlus.Data
 {

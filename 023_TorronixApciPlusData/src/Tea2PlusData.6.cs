@@ -16,6 +16,9 @@ using Torronix.ApciPlus.Tea2Plus.Dtc;
 using Torronix.ApciPlus.Tea2Plus.Entities;
 using Torronix.ApciPlus.Tea2Plus.ValueRecord;
 using Torronix.ApciPlus.Data.Entities;
+using MeasurementSystem = Torronix.ApciPlus.Data.Entities.MeasurementSystem;
+using PhysicalDimension = Torronix.ApciPlus.Data.Entities.PhysicalDimension;
+using Unit = Torronix.ApciPlus.Data.Entities.Unit;
 
 namespace Torronix.ApciPlus.Data
 {

@@ -228,7 +228,7 @@ public partial class Tea2PlusData : IParameterMetadataSource, IDataSource, IDisp
                                               .Select(f => f.FlagName));
         // Names are matched ignoring case. A flag name that is not a member of T makes the parse
         // throw.
-        return Enum.Parse<T>(values, true);
+        return System.Enum.Parse<T>(values, true);
     }
 
     private static string GetText(Dictionary<string, TextPropertyValue> dictionary, string fieldName)

@@ -20,6 +20,8 @@ using Torronix.ApciPlus.Logging;
 using Torronix.ApciPlus.Shared;
 using Torronix.ApciPlus.Tea2Plus;
 using Torronix.ApciPlus.Utilities;
+using Torronix.ApciPlus.Data.Exceptions;
+using Torronix.ApciPlus.Data.Entities;
 using static Torronix.ApciPlus.Data.TEACoreContext.Filenames;
 
 namespace Torronix.ApciPlus.Data;

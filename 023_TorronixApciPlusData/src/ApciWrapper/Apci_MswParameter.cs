@@ -6,6 +6,7 @@ namespace Torronix.ApciPlus.Data.ApciWrapper
     public class Apci_MswParameter
     {
         public int Id { get; set; }
+        public string PartNumber { get; set; } = null!;
         public string ParameterCode { get; set; } = null!;
         public byte MidNumber { get; set; }
         public byte AreaNumber { get; set; }

@@ -18,6 +18,7 @@ using System.Text;
 using System.Security.Cryptography;
 using System.Collections.ObjectModel;
 using Torronix.ApciPlus.Data.Entities;
+using Torronix.ApciPlus.Data.Exceptions;
 
 namespace Torronix.ApciPlus.Data.Cache;
 

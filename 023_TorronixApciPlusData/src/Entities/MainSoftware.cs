@@ -20,4 +20,10 @@ public class MainSoftware
 	public List<DTCImplementationInfoRootCause> DTCImplementationInfoRootCauses { get; set; } = [];
 	public List<DTCImplementationInfoSymptom> DTCImplementationInfoSymptoms { get; set; } = [];
 	public Dictionary<byte, Tuple<byte[], byte[]>> RsaKeys { get; set; } = [];
+	public bool IsBigEndian { get; set; }
+	public byte AddressAlignment2 { get; set; }
+	public byte AddressAlignment4 { get; set; }
+	public byte AddressAlignment8 { get; set; }
+	public byte StructAlignment { get; set; }
+	public string? VapVersion { get; set; }
 }

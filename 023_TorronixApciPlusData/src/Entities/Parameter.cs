@@ -1,4 +1,5 @@
 using System;
+using System.Text.Json.Serialization;
 using Torronix.ApciPlus.Architecture.Entities;
 using Torronix.ApciPlus.Tea2Plus.Entities;
 
@@ -27,4 +28,27 @@ public class Parameter
 	public string MaxParameterRef { get; set; } = null!;
 	public string SovdCategory { get; set; } = null!;
 	public bool LocksAvailable { get; set; }
+
+	/// <summary>
+	/// Held while the data definitions of the parameters are changed (split out before a save).
+	/// </summary>
+	public static readonly Lock DataDefinitionLock = new();
+
+	/// <summary>
+	/// Set on the parameters that a patch brought in (DatabaseMetadata.Merge).
+	/// </summary>
+	[JsonIgnore]
+	public bool IncludedInPatch { get; set; }
+
+	/// <summary>
+	/// The context whose database holds the parameter (set by DatabaseAll.RefreshStuff).
+	/// </summary>
+	[JsonIgnore]
+	internal TEACoreContext? TEACoreContext { get; set; }
+
+	[JsonIgnore]
+	public string DefaultCaptionValue => DefaultCaption;
+
+	[JsonIgnore]
+	public string DefaultDescriptionValue => DefaultDescription;
 }
