@@ -8,7 +8,7 @@ using Torronix.ApciPlus.Rp1210;
 using Torronix.ApciPlus.Tea2Plus;
 using Torronix.ApciPlus.DoIP;
 using Torronix.ApciPlus.Communication.Iso15765.NetworkLayer;
-using Torronix.ApciPlus.ApciWrapper.Apci;
+using static Torronix.ApciPlus.ApciWrapper.Apci;
 using Torronix.ApciPlus.Utilities;
 
 namespace Torronix.ApciPlus.Communication

@@ -1,8 +1,6 @@
 using System;
-using Torronix.ApciPlus.Adx;
-using Torronix.ApciPlus.ApciWrapper.Apci;
+using static Torronix.ApciPlus.ApciWrapper.Apci;
 using Torronix.ApciPlus.Communication;
-using Torronix.ApciPlus.FormattableAPI;
 using Torronix.ApciPlus.Rp1210;
 
 namespace Torronix.ApciPlus.Communication

@@ -13,7 +13,6 @@ using Torronix.ApciPlus.DoIP;
 using Torronix.ApciPlus.Error;
 using Torronix.ApciPlus.Logging;
 using Torronix.ApciPlus.Rp1210;
-using static Torronix.ApciPlus.Communication.AdapterBase;
 
 namespace Torronix.ApciPlus.GenericRp1210
 {

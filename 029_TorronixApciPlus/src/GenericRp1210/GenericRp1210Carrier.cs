@@ -8,7 +8,6 @@ using Torronix.ApciPlus.Handlers.Iso15765.NetworkLayer.Rp1210;
 using Torronix.ApciPlus.Logging;
 using Torronix.ApciPlus.Rp1210;
 using Torronix.ApciPlus.Utilities;
-using static Torronix.ApciPlus.Communication.AdapterBase;
 
 namespace Torronix.ApciPlus.GenericRp1210
 {

@@ -1,4 +1,3 @@
-using Torronix.ApciPlus.Communication.Settings;
 using PassThru;
 
 namespace Torronix.ApciPlus.Communication.Ethernet

@@ -1,4 +1,3 @@
-using Torronix.ApciPlus.Communication.Settings;
 
 namespace Torronix.ApciPlus.Communication.Ethernet
 {

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Torronix.ApciPlus.Checking;
-using Torronix.ApciPlus.DoIP.Schemas.Doip;
 using Torronix.ApciPlus.Logging;
 using Torronix.ApciPlus.Utilities;
 

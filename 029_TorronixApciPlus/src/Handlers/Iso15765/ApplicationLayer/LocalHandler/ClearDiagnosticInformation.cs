@@ -4,11 +4,11 @@ using Torronix.ApciPlus.Communication.ApplicationLayerBase;
 using Torronix.ApciPlus.Communication.Iso14229.ApplicationLayer;
 using Torronix.ApciPlus.Communication.Iso15765.ApplicationLayer;
 using Torronix.ApciPlus.Communication.Iso15765.NetworkLayer;
-using Torronix.ApciPlus.Communication.SessionLayerBase;
 using Torronix.ApciPlus.Error;
 using Torronix.ApciPlus.Handlers.ApplicationLayerBase;
 using Torronix.ApciPlus.Logging;
 using Torronix.ApciPlus.Utilities;
+using Result = Torronix.ApciPlus.Communication.Iso15765.NetworkLayer.Result;
 
 namespace Torronix.ApciPlus.Handlers.Iso15765.ApplicationLayer.LocalHandler
 {

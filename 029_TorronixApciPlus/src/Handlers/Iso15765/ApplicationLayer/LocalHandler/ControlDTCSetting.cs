@@ -14,7 +14,7 @@ namespace Torronix.ApciPlus.Handlers.Iso15765.ApplicationLayer.LocalHandler;
 /// </summary>
 internal class ControlDTCSetting(ICoordinator coordinator) : ServiceBase<ControlDTCSetting>(coordinator, 0x85, 0xC5), IControlDTCSetting
 {
-    internal override BaseConfirmParams HandlePositiveIndication(MessageType messageType, AI ai, byte[] messageData, uint length, NetworkLayer.Result result, uint timestamp)
+    internal override BaseConfirmParams HandlePositiveIndication(MessageType messageType, AI ai, byte[] messageData, uint length, Communication.Iso15765.NetworkLayer.Result result, uint timestamp)
     {
         return new Communication.Iso14229.ApplicationLayer.ControlDTCSetting.ConfirmParams(ai, messageData, (int)length);
     }

@@ -196,7 +196,7 @@ internal class DiagnosticSessionControl : ServiceBase<DiagnosticSessionControl>,
 
     
     // This is the indication result received after the request. If you don't supress positive response ecu's reply is here.
-    internal override void Indication(MessageType messageType, AI ai, byte[] messageData, uint length, NetworkLayer.Result result, uint timestamp)
+    internal override void Indication(MessageType messageType, AI ai, byte[] messageData, uint length, Communication.Iso15765.NetworkLayer.Result result, uint timestamp)
     {
         using var logMethod = baseLog.privateLog.TraceMethod();
 
@@ -205,7 +205,7 @@ internal class DiagnosticSessionControl : ServiceBase<DiagnosticSessionControl>,
         SRKey key = new (ai.SA, true);
         SRKey key2 = new (ai.SA, false);
         
-        if (result == NetworkLayer.Result.Successful)
+        if (result == Communication.Iso15765.NetworkLayer.Result.Ok)
         {
             // Successfull service use
             if (messageData[0] == ConfirmSI)
@@ -326,13 +326,13 @@ internal class DiagnosticSessionControl : ServiceBase<DiagnosticSessionControl>,
     }
 
     // This is the confirm of the request. It tells us the sending result.
-    internal override void Confirm(MessageType messageType, AI ai, NetworkLayer.Result result, uint timestamp, Exception exception)
+    internal override void Confirm(MessageType messageType, AI ai, Communication.Iso15765.NetworkLayer.Result result, uint timestamp, Exception exception)
     {
         using var logMethod = baseLog.privateLog.TraceMethod();
 
         ReqConfirmParams confirm;
 
-        if (result == NetworkLayer.Result.Successful)
+        if (result == Communication.Iso15765.NetworkLayer.Result.Ok)
         {
             Coordinator.DiagnosticSessionControlConfirm(messageType, ai, sessionType, isSuppressPositiveAnswer);
 

@@ -30,7 +30,7 @@ internal class DynamicallyDefineDataIdentifier(ICoordinator coordinator) : Servi
     }
 
 
-    internal override BaseConfirmParams HandlePositiveIndication(MessageType messageType, AI ai, byte[] messageData, uint length, NetworkLayer.Result result, uint timestamp)
+    internal override BaseConfirmParams HandlePositiveIndication(MessageType messageType, AI ai, byte[] messageData, uint length, Communication.Iso15765.NetworkLayer.Result result, uint timestamp)
     {
         // Decoding the reply, length included, is left to ConfirmParams.
         return new Communication.Iso14229.ApplicationLayer.DynamicallyDefineDataIdentifier.ConfirmParams(ai, messageData, (int)length);

@@ -37,9 +37,9 @@ internal class ECUReset : ServiceBase<ECUReset>, IEcuReset
         base.Request(request, null, beforeSendingRequest);
     }
 
-    internal override void Indication(MessageType messageType, AI ai, byte[] messageData, uint length, NetworkLayer.Result result, uint timestamp)
+    internal override void Indication(MessageType messageType, AI ai, byte[] messageData, uint length, Communication.Iso15765.NetworkLayer.Result result, uint timestamp)
     {
-        if (result == NetworkLayer.Result.Successful)
+        if (result == Communication.Iso15765.NetworkLayer.Result.Ok)
         {
                 //Successful service use
             if (messageData[0] == ConfirmSI)
@@ -92,9 +92,9 @@ internal class ECUReset : ServiceBase<ECUReset>, IEcuReset
         }
     }
         
-    internal override void Confirm(MessageType messageType, AI ai, NetworkLayer.Result result, uint timestamp, Exception exception)
+    internal override void Confirm(MessageType messageType, AI ai, Communication.Iso15765.NetworkLayer.Result result, uint timestamp, Exception exception)
     {
-        if (result == NetworkLayer.Result.Successful)
+        if (result == Communication.Iso15765.NetworkLayer.Result.Ok)
         {
             // Only a successful send counts as a reset, so the session and security state is
             // cleared for this address only then.

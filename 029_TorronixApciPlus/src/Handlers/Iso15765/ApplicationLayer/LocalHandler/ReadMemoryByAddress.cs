@@ -6,6 +6,7 @@ using Torronix.ApciPlus.Communication.Iso15765.ApplicationLayer;
 using Torronix.ApciPlus.Communication.Iso15765.NetworkLayer;
 using Torronix.ApciPlus.Utilities;
 using ConfirmParams = Torronix.ApciPlus.Communication.Iso14229.ApplicationLayer.ReadMemoryByAddress.ConfirmParams;
+using Result = Torronix.ApciPlus.Communication.Iso15765.NetworkLayer.Result;
 
 namespace Torronix.ApciPlus.Handlers.Iso15765.ApplicationLayer.LocalHandler;
 

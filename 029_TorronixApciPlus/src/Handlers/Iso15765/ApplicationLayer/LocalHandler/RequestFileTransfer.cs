@@ -8,6 +8,7 @@ using Torronix.ApciPlus.Error;
 using Torronix.ApciPlus.Logging;
 using Torronix.ApciPlus.Utilities;
 using ConfirmParams = Torronix.ApciPlus.Communication.Iso14229.ApplicationLayer.RequestFileTransfer.ConfirmParams;
+using Result = Torronix.ApciPlus.Communication.Iso15765.NetworkLayer.Result;
 
 namespace Torronix.ApciPlus.Handlers.Iso15765.ApplicationLayer.LocalHandler;
 

@@ -3,13 +3,10 @@ using System.Collections.Generic;
 using System.Threading;
 using Torronix.ApciPlus.Communication.Iso14229;
 using Torronix.ApciPlus.Communication.Iso14229.ApplicationLayer;
-using Torronix.ApciPlus.Communication.Iso14229.Service.Common;
 using Torronix.ApciPlus.Communication.Iso15765.ApplicationLayer;
 using Torronix.ApciPlus.Communication.Iso15765.NetworkLayer;
 using Torronix.ApciPlus.Error;
 using Torronix.ApciPlus.Handlers.Common;
-using Torronix.ApciPlus.Handlers.Iso14229.ApplicationLayer.RemoteHandler;
-using Torronix.ApciPlus.Handlers.Iso14229.ApplicationLayer.RemoteHandler.DataTransfer;
 using Torronix.ApciPlus.Logging;
 using Torronix.ApciPlus.Utilities;
 
@@ -24,7 +21,7 @@ namespace Torronix.ApciPlus.Handlers.Iso15765.ApplicationLayer.LocalHandler
         private readonly List<Tuple<ushort, ushort?>> _respondedNodes = new List<Tuple<ushort, ushort?>>();
 
 
-        internal class ChannelStatistics : Common.IIso15765ChannelStatistics
+        internal class ChannelStatistics : IIso15765ChannelStatistics
         {
 
 
@@ -42,7 +39,7 @@ namespace Torronix.ApciPlus.Handlers.Iso15765.ApplicationLayer.LocalHandler
 
             #region Implementation of IIso15765ChannelStatistics
 
-            Common.IIso15765ChannelStatistics Common.IIso15765ChannelStatistics.Clone()
+            IIso15765ChannelStatistics IIso15765ChannelStatistics.Clone()
             {
                 return Clone();
             }

@@ -12,11 +12,9 @@ using Torronix.ApciPlus.Communication.Iso15765.NetworkLayer;
 using Torronix.ApciPlus.Error;
 using Torronix.ApciPlus.Handlers.ApplicationLayerBase;
 using Torronix.ApciPlus.Handlers.Common;
-using Torronix.ApciPlus.Iso15765;
 using Torronix.ApciPlus.Logging;
 using Torronix.ApciPlus.Tea2Plus;
 using Torronix.ApciPlus.Tea2Plus.Sessions;
-using Torronix.ApciPlus.Tea2Plus.Tea2Plus.Application;
 using Torronix.ApciPlus.Utilities;
 
 namespace Torronix.ApciPlus.Handlers.Iso15765.ApplicationLayer.LocalHandler {

@@ -2,7 +2,6 @@ using System.Linq;
 using Torronix.ApciPlus.Communication.Iso11898;
 using Torronix.ApciPlus.Communication.Iso11898.DatalinkLayer;
 using Torronix.ApciPlus.Communication.Iso15765.NetworkLayer;
-using Torronix.ApciPlus.Communication.Iso15765.NetworkLayer.Exceptions;
 using Torronix.ApciPlus.Logging;
 
 namespace Torronix.ApciPlus.Handlers.Iso15765.NetworkLayer.LocalHandler

@@ -6,7 +6,6 @@ using Torronix.ApciPlus.Communication.Iso11898;
 using Torronix.ApciPlus.Communication.Iso11898.DatalinkLayer;
 using Torronix.ApciPlus.Communication.Iso15765;
 using Torronix.ApciPlus.Communication.Iso15765.NetworkLayer;
-using Torronix.ApciPlus.Communication.Iso15765.NetworkLayer.Exceptions;
 using Torronix.ApciPlus.Logging;
 using Torronix.ApciPlus.Utilities;
 using Torronix.ApciPlus.Error;

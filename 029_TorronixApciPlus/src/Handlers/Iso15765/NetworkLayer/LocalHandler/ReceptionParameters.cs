@@ -1,5 +1,3 @@
-using Torronix.ApciPlus.Communication.Iso15765.NetworkLayer.Schemas;
-using Torronix.ApciPlus.Handlers.Iso15765.NetworkLayer.Serivices;
 
 namespace Torronix.ApciPlus.Handlers.Iso15765.NetworkLayer.LocalHandler;
 

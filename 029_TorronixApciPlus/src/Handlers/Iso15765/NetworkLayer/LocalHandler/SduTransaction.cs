@@ -1,6 +1,4 @@
 using Torronix.ApciPlus.Communication.Iso15765.NetworkLayer;
-using Torronix.ApciPlus.Communication.Iso15765.NetworkLayer.Schemas;
-using Torronix.ApciPlus.Handlers.Iso15765.NetworkLayer.Serivices;
 using Torronix.ApciPlus.Logging;
 using Torronix.ApciPlus.Utilities;
 

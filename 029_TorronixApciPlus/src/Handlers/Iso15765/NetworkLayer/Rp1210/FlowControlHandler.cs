@@ -5,7 +5,6 @@ using Torronix.ApciPlus.Checking;
 using Torronix.ApciPlus.Communication;
 using Torronix.ApciPlus.Communication.Iso15765;
 using Torronix.ApciPlus.Communication.Iso15765.NetworkLayer;
-using Torronix.ApciPlus.Communication.Iso15765.NetworkLayer.Rp1210;
 using Torronix.ApciPlus.Error;
 using Torronix.ApciPlus.Logging;
 using Torronix.ApciPlus.Rp1210;
