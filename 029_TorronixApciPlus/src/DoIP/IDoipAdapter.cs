@@ -1,5 +1,6 @@
 using System.Net;
 using Torronix.ApciPlus.Communication;
+using Torronix.ApciPlus.DoIP.Iso13400;
 using Torronix.ApciPlus.DoIP.Iso13400.Messages;
 
 namespace Torronix.ApciPlus.DoIP

@@ -1,4 +1,3 @@
-using PassThru;
 
 namespace Torronix.ApciPlus.Communication.Ethernet
 {

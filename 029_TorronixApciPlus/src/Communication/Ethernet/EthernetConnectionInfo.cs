@@ -1,5 +1,4 @@
 using System;
-using PassThru;
 using Torronix.ApciPlus.Rp1210;
 
 namespace Torronix.ApciPlus.Communication.Ethernet

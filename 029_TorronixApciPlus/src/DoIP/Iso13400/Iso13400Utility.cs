@@ -2,6 +2,7 @@ namespace Torronix.ApciPlus.DoIP.Iso13400;
 
 using System;
 using Torronix.ApciPlus.Communication.Iso15765;
+using NetworkLayer = Torronix.ApciPlus.Communication.Iso15765.NetworkLayer;
 
 internal class Iso13400Utility
 {

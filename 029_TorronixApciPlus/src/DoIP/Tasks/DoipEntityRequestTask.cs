@@ -4,6 +4,7 @@ using Torronix.ApciPlus.DoIP.Entities;
 using Torronix.ApciPlus.DoIP.Iso13400;
 using Torronix.ApciPlus.DoIP.Iso13400.Messages;
 using Torronix.ApciPlus.Tea2Plus.Commands.DoipEntityRequest;
+using Torronix.ApciPlus.Tea2Plus.Tasks;
 using Torronix.ApciPlus.Utilities;
 using Log = Torronix.ApciPlus.Logging;
 

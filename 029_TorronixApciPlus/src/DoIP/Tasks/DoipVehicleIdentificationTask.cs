@@ -5,6 +5,7 @@ using System.Net;
 using System.Text;
 using Torronix.ApciPlus.Architecture.Tasks;
 using Torronix.ApciPlus.DoIP.Entities;
+using Torronix.ApciPlus.DoIP.Iso13400;
 using Torronix.ApciPlus.DoIP.Iso13400.Messages;
 using Torronix.ApciPlus.Logging;
 using Torronix.ApciPlus.Tea2Plus.Commands.DoipEntityRequest;

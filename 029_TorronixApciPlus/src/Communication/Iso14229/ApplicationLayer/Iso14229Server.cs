@@ -12,6 +12,7 @@ using Torronix.ApciPlus.Error;
 using Torronix.ApciPlus.Tools;
 using Torronix.ApciPlus.Utilities;
 using Torronix.ApciPlus.Tea2Plus.Tasks;
+using LocalHandler = Torronix.ApciPlus.Handlers.Iso15765.ApplicationLayer.LocalHandler;
 using System.Threading;
 
 namespace Torronix.ApciPlus.Communication.Iso14229.ApplicationLayer

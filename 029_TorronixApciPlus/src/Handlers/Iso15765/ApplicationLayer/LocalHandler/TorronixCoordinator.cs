@@ -15,6 +15,7 @@ using Torronix.ApciPlus.Handlers.Common;
 using Torronix.ApciPlus.Logging;
 using Torronix.ApciPlus.Tea2Plus;
 using Torronix.ApciPlus.Tea2Plus.Sessions;
+using SessionTarget = Torronix.ApciPlus.Communication.Iso15765.ApplicationLayer.SessionTarget;
 using Torronix.ApciPlus.Utilities;
 
 namespace Torronix.ApciPlus.Handlers.Iso15765.ApplicationLayer.LocalHandler {
