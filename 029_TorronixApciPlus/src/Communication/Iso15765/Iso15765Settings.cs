@@ -9,7 +9,7 @@ namespace Torronix.ApciPlus.Communication.Iso15765
 	/// Settings for the CAN diagnostic transport, split into a network layer and an application
 	/// layer part.
 	/// </summary>
-	public class Iso15765Settings : IIso15765Settings
+	public class Iso15765Settings : IIso15765Settings, IApplicationLayerable
 	{
 		/// <summary>
 		/// Shared instance; the copy constructor clones both layers so changing a copy leaves it

@@ -11,6 +11,7 @@ namespace Torronix.ApciPlus.Communication.Iso14229.ApplicationLayer
     {
         void Request(DiagnosticSessionControl.RequestParams request);
         void Request(DiagnosticSessionControl.RequestParams request, Action beforeSendingRequest);
+        void Request(DiagnosticSessionControl.RequestParams request, TimingParameters tp);
         void Request(DiagnosticSessionControl.RequestParams request, TimingParameters tp, Action? beforeSendingRequest);
         void Request(DiagnosticSessionControl.RequestParams request, TimingParameters? tp, Action? beforeSendingRequest);
     }

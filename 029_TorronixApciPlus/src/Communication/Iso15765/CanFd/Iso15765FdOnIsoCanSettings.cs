@@ -9,7 +9,7 @@ namespace Torronix.ApciPlus.Communication.Iso15765.CanFd
     /// <summary>
     /// ISO15765 specific configuration for a connection. (ISO 15765-4 and ISO 15765-2)
     /// </summary>
-    public class Iso15765FdOnIsoCanSettings : IIso15765Settings
+    public class Iso15765FdOnIsoCanSettings : IIso15765Settings, IApplicationLayerable
     {
         /// <summary>
         /// Clones this instance.
