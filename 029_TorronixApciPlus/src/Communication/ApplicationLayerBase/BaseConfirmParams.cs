@@ -17,7 +17,7 @@ namespace Torronix.ApciPlus.Communication.ApplicationLayerBase
         /// <param name="si">SubFunction.</param>
         /// <param name="result">The result.</param>
         /// <param name="subFunction">The subFunction.</param>
-        public BaseConfirmParams(AI ai, byte si, Result result, byte? subFunction)
+        public BaseConfirmParams(AI ai, byte si, Result result, byte? subFunction = null)
             : base(ai)
         {
             // Stored as given; no range check, so any byte, including zero, is accepted.

@@ -160,12 +160,12 @@ namespace Torronix.ApciPlus.Handlers.ApplicationLayerBase
             Request(request, timingParameters, null);
         }
         /// <inheritdoc/>
-        public virtual void Request(BaseRequestParams request, TimingParameters? timingParameters, Action? beforeSendingRequest)
+        public virtual void Request(BaseRequestParams request, TimingParameters? timingParameters = null, Action? beforeSendingRequest = null)
         {
             var address = request.AddressInfo;
             // Addressing with an extension byte selects the extended physical message type;
             // otherwise normal physical addressing is used.
-            MessageType messageType = address.IsExtensionUsed ? MessageType.ExtendedPhysical : MessageType.NormalPhysical;
+            MessageType messageType = address.IsExtensionUsed ? MessageType.RemoteDiagnostics : MessageType.Diagnostics;
 
             byte[] messageData = request.GetMessage(si);
 

@@ -65,6 +65,15 @@ namespace Torronix.ApciPlus.Communication.Iso11898.DatalinkLayer
 
         public override int GetHashCode() => HashCode.Combine(Value, ExtensionFlag != 0);
 
+        /// <summary>
+        /// The value as four bytes, least significant byte first.
+        /// </summary>
+        public byte[] ToArray()
+        {
+            uint value = Value;
+            return new[] { (byte)value, (byte)(value >> 8), (byte)(value >> 16), (byte)(value >> 24) };
+        }
+
         public string ToString(string format) => Value.ToString(format);
 
         public override string ToString() => "0x" + Value.ToString(ExtensionFlag != 0 ? "X8" : "X3");

@@ -15,6 +15,10 @@ namespace Torronix.ApciPlus.Communication.Iso15765.NetworkLayer
         WftOvrn,
         BufferOvflw,
         Error,
+        /// <summary>
+        /// The transfer has not finished yet.
+        /// </summary>
+        Pending,
     }
 
 }

@@ -11,6 +11,7 @@ using Torronix.ApciPlus.GenericRp1210;
 using Torronix.ApciPlus.Logging;
 using Torronix.ApciPlus.Rp1210;
 using Torronix.ApciPlus.Utilities;
+using Torronix.ApciPlus.VocomII;
 
 namespace Torronix.ApciPlus.Handlers.Common.RP1210
 {

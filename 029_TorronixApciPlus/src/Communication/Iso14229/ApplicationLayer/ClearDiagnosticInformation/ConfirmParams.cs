@@ -9,7 +9,7 @@ namespace Torronix.ApciPlus.Communication.Iso14229.ApplicationLayer.ClearDiagnos
     /// </summary>
     public class ConfirmParams : BaseConfirmParams
     {
-        public ConfirmParams(AI ai, Result result, byte? subFunction)
+        public ConfirmParams(AI ai, Result result, byte? subFunction = null)
             : base(ai,
                    (byte)DataServices.ClearDiagnosticInformation, result, subFunction)
         {

@@ -9,6 +9,6 @@ namespace Torronix.ApciPlus.Communication.Iso14229.ApplicationLayer.GenericServi
     public class ConfirmParams : BaseConfirmParams
     {
         public byte[] GenericData { get; set; }
-        public ConfirmParams(AI ai, byte si, Result result, byte? subFunction) : base(ai, si, result, subFunction) { }
+        public ConfirmParams(AI ai, byte si, Result result, byte? subFunction = null) : base(ai, si, result, subFunction) { }
     }
 }

@@ -9,7 +9,7 @@ namespace Torronix.ApciPlus.Communication.Iso14229.ApplicationLayer.LinkControl
     public class ConfirmParams : BaseConfirmParams
     {
         public ConfirmParams(ApciPlus.Utilities.AI ai, byte[] message, int length) :
-            base(ai, (byte)SI.PositiveResponses.LinkControl, Result.Positive)
+            base(ai, (byte)ServiceIdentifier.LinkControlResponse, Result.Positive)
         {
             if (length < 2)
                 MessageTooShort(length, "ControlType");
@@ -18,7 +18,7 @@ namespace Torronix.ApciPlus.Communication.Iso14229.ApplicationLayer.LinkControl
         }
 
         public ConfirmParams(ApciPlus.Utilities.AI ai, Result result, byte? subFunction) :
-            base(ai, (int)SI.PositiveResponses.LinkControl, result, subFunction)
+            base(ai, (int)ServiceIdentifier.LinkControlResponse, result, subFunction)
         {
 
         }

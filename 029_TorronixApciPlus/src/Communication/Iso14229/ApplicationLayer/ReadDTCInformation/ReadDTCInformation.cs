@@ -24,7 +24,7 @@ namespace Torronix.ApciPlus.Communication.Iso14229.ApplicationLayer.ReadDTCInfor
         }
         public ConfirmParams(ReadDTCSubfunction rt,
             AI ai) :
-            base(ai, (byte)SI.PositiveResponses.ReadDTCInformation,
+            base(ai, (byte)ServiceIdentifier.ReadDTCInformationResponse,
                 ApplicationLayerBase.Result.Positive, (byte)rt) { }
     }
 

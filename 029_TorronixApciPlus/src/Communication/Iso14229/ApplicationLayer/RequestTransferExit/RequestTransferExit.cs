@@ -10,7 +10,7 @@ namespace Torronix.ApciPlus.Communication.Iso14229.ApplicationLayer.RequestTrans
     public class ConfirmParams : BaseConfirmParams
     {
         public ConfirmParams(ApciPlus.Utilities.AI ai) 
-            : base(ai, (int)SI.PositiveResponses.RequestTransferExit, Result.Positive) 
+            : base(ai, (int)ServiceIdentifier.RequestTransferExitResponse, Result.Positive) 
         {
         }
         public byte[] Data { get; set; }

@@ -23,13 +23,13 @@ namespace Torronix.ApciPlus.Communication.Iso14229.ApplicationLayer.RoutineContr
         public byte[] routineStatusRecord { get; set; }
 
         public ConfirmParams(ApciPlus.Utilities.AI ai, byte? subFunction) : 
-            base(ai, (byte)SI.PositiveResponses.RoutineControl, Result.Positive, subFunction) {}
+            base(ai, (byte)ServiceIdentifier.RoutineControlResponse, Result.Positive, subFunction) {}
 
         /// <summary>
         /// Layout is service byte, control type, two-byte identifier, then the status record.
         /// </summary>
         public ConfirmParams(ApciPlus.Utilities.AI ai, byte[] message, int length) :
-            base(ai, (byte)SI.PositiveResponses.RoutineControl, Result.Positive)
+            base(ai, (byte)ServiceIdentifier.RoutineControlResponse, Result.Positive)
         {
             if (length < 2)
                 MessageTooShort(length, "routineControlType");

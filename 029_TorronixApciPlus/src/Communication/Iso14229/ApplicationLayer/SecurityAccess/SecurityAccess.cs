@@ -15,7 +15,7 @@ namespace Torronix.ApciPlus.Communication.Iso14229.ApplicationLayer.SecurityAcce
         /// Parses a positive reply: byte one is the sub-function, everything after it is the seed.
         /// </summary>
         public ConfirmParams(ApciPlus.Utilities.AI ai, byte[] message, int length) :
-            base(ai, (byte)SI.PositiveResponses.SecurityAccess, ApplicationLayerBase.Result.Positive)
+            base(ai, (byte)ServiceIdentifier.SecurityAccessResponse, ApplicationLayerBase.Result.Positive)
         {
             if (length < 2)
                 MessageTooShort(length, "SecurityAccessType");
@@ -37,7 +37,7 @@ namespace Torronix.ApciPlus.Communication.Iso14229.ApplicationLayer.SecurityAcce
         public byte[] SecuritySeed { get; set; }
 
         public ConfirmParams(ApciPlus.Utilities.AI ai, ApplicationLayerBase.Result result, byte? subFunction)
-            : base(ai, (int)SI.PositiveResponses.SecurityAccess, result, subFunction)
+            : base(ai, (int)ServiceIdentifier.SecurityAccessResponse, result, subFunction)
         { }
     };
 

@@ -10,7 +10,7 @@ namespace Torronix.ApciPlus.Communication.Iso14229.ApplicationLayer.TesterPresen
         /// suffice.
         /// </summary>
         public ConfirmParams(ApciPlus.Utilities.AI ai, byte[] message, int length) :
-            base(ai, (byte)SI.PositiveResponses.TesterPresent, ApplicationLayerBase.Result.Positive)
+            base(ai, (byte)ServiceIdentifier.TesterPresentResponse, ApplicationLayerBase.Result.Positive)
         {
             if (length < 2)
                 MessageTooShort(length, "zeroSubFunction");

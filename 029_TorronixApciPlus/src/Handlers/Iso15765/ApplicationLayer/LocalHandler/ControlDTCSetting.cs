@@ -32,6 +32,6 @@ internal class ControlDTCSetting(ICoordinator coordinator) : ServiceBase<Control
     public void Request(Communication.Iso14229.ApplicationLayer.ControlDTCSetting.RequestParams request, Action beforeSendingRequest)
     {
         // Null timing leaves the choice of timing to the base request path.
-        base.Request(request, timing: null, beforeSendingRequest);
+        base.Request(request, timingParameters: null, beforeSendingRequest);
     }
 }

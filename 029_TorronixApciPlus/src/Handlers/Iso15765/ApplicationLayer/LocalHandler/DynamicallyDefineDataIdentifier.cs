@@ -26,7 +26,7 @@ internal class DynamicallyDefineDataIdentifier(ICoordinator coordinator) : Servi
 
     public new void Request(Communication.Iso14229.ApplicationLayer.DynamicallyDefineDataIdentifier.BaseDynamicDidRequestParams request, Action beforeSendingRequest)
     {
-        base.Request(request, timing: null, beforeSendingRequest);
+        base.Request(request, timingParameters: null, beforeSendingRequest);
     }
 
 

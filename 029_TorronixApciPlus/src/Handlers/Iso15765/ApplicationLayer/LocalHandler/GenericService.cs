@@ -40,7 +40,7 @@ namespace Torronix.ApciPlus.Handlers.Iso15765.ApplicationLayer.LocalHandler
         {
             // Any network result other than OK is reported as a network-layer timeout on the
             // pending request, not as a negative response.
-            if (result == NetworkResult.OK)
+            if (result == NetworkResult.Ok)
             {
                 BaseConfirmParams confirmParams = null;
 

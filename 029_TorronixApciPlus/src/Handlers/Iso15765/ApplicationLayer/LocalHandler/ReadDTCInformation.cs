@@ -80,7 +80,7 @@ namespace Torronix.ApciPlus.Handlers.Iso15765.ApplicationLayer.LocalHandler
 
 		private void UnprotectedIndication(AI ai, byte[] messageData, uint length, Result result)
 		{
-			if (result == Result.Positive)
+			if (result == Result.Ok)
 			{
 					if (messageData[0] == ConfirmSI)
 					{

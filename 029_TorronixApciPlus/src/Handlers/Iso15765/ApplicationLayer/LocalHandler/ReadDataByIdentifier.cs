@@ -44,7 +44,7 @@ internal class ReadDataByIdentifier : ServiceBase<ReadDataByIdentifier>, IReadDa
         baseLog.privateLog.Trace("Indication");
 
         // A network layer result other than Positive is reported as a network layer timeout.
-        if (result == Communication.Iso15765.NetworkLayer.Result.Positive)
+        if (result == Communication.Iso15765.NetworkLayer.Result.Ok)
         {
             baseLog.privateLog.Trace("Respons for this service");
             BaseConfirmParams? confirm = null;

@@ -237,7 +237,7 @@ namespace Torronix.ApciPlus.Handlers.Iso15765.ApplicationLayer.LocalHandler
 		internal override void Indication(MessageType messageType, AI ai, byte[] messageData, uint length, Result result, uint timestamp)
 		{
 			baseLog.privateLog.Trace("Indication");
-			if (result == Result.Positive)
+			if (result == Result.Ok)
 			{
 				baseLog.privateLog.Trace("Respons for this service");
 				//-------------------------------------------------------

@@ -46,7 +46,7 @@ namespace Torronix.ApciPlus.Handlers.Iso15765.ApplicationLayer.LocalHandler
         /// </summary>
         internal override void Indication(MessageType messageType, AI ai, byte[] messageData, uint length, Result result, uint timestamp)
         {
-            if (result == Result.OK)
+            if (result == Result.Ok)
             {
                 BaseConfirmParams confirmParams = null;
                 // For a positive reply, the id byte is dropped and the remaining length - 1 bytes

@@ -38,7 +38,7 @@ namespace Torronix.ApciPlus.Handlers.Iso15765.ApplicationLayer.LocalHandler
         /// </summary>
         internal override void Indication(MessageType messageType, AI ai, byte[] messageData, uint length, Result result, uint timestamp)
         {
-            if (result == Result.OK)
+            if (result == Result.Ok)
             {
                 // A reply counts as well formed if it starts with the positive id, or if it is
                 // 0x7F followed by this service's id.

@@ -196,7 +196,7 @@ internal class SessionControl : IReceiver, IDisposable
             if (this.requestHandler != null)
             {
                 // A failed send frees the handler at once, because no reply will follow.
-                if (result != Result.Positive)
+                if (result != Result.Ok)
                 {
                     this.FreeRequestHandler();
                     this.RestartS3();

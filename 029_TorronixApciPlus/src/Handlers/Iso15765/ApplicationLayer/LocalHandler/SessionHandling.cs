@@ -117,7 +117,7 @@ namespace Torronix.ApciPlus.Handlers.Iso15765.ApplicationLayer.LocalHandler
         public void RequestConfirm(MessageType messageType, AI ai, Result result)
         {
             // Only successfully sent requests count as activity that restarts S3 monitoring.
-            if (result != Result.OK)
+            if (result != Result.Ok)
                 return;
 
             GetPhysical(ai.TA)?.RequestConfirm(messageType, ai);

@@ -62,7 +62,7 @@ internal class TransferData : ServiceBase<TransferData>, ITransferData
                           uint timestamp)
     {
         // Network-layer failures are reported as timeouts, not confirmations.
-        if (result != Communication.Iso15765.NetworkLayer.Result.Positive)
+        if (result != Communication.Iso15765.NetworkLayer.Result.Ok)
         {
             var exception = new CommunicationException(
                 CommunicationProblem.NetworkLayerError,

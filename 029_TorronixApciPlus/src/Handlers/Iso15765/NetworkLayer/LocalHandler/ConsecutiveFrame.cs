@@ -9,6 +9,8 @@ namespace Torronix.ApciPlus.Handlers.Iso15765.NetworkLayer.LocalHandler
     /// </summary>
     internal class ConsecutiveFrame : N_PDU
     {
+        private const int CONSECUTIVE_FRAME_PCI_LENGTH = 1;
+
         public ConsecutiveFrame(AI n_ai, byte[] N_Data, byte SN, bool usePadding, IIso15765AddressConverter converter)
             : base(n_ai, N_Data, usePadding, converter)
         {

@@ -9,6 +9,8 @@ namespace Torronix.ApciPlus.Handlers.Iso15765.NetworkLayer.LocalHandler
     /// </summary>
     internal class FirstFrame : N_PDU
     {
+        private const int FIRST_FRAME_PCI_LENGTH = 2;
+
         public FirstFrame(AI n_ai, byte[] N_Data, uint FF_DL, bool usePadding, IIso15765AddressConverter converter)
             : base(n_ai, N_Data, usePadding, converter)
         {

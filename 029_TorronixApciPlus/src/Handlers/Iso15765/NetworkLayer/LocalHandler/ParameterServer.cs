@@ -97,7 +97,7 @@ namespace Torronix.ApciPlus.Handlers.Iso15765.NetworkLayer.LocalHandler
                 {
                     item.m_parameters.BlockSize = parameterValue;
                 }
-                else if (parameter == Parameter.SeparationTimeMinimum)
+                else if (parameter == Parameter.SeparationTimeMin)
                 {
                     //Value - Range
                     //0x00 - 0x7F 0 ms – 127 ms, Bit patterns 128 – 240 are reserved by ISO 15765

@@ -130,7 +130,7 @@ internal class FlowControlHandler : IFlowControl, IChangeFlowControl
 
     private void ConnectionSuspendEvent(SuspendEventType arg)
     {
-        if (arg == SuspendEventType.Resume)
+        if (arg == SuspendEventType.Resumed)
         {
             using (_lock_flowControlList.EnterScope())
             {
@@ -291,7 +291,7 @@ internal class FlowControlHandler : IFlowControl, IChangeFlowControl
 
     private void Rp1210AddFlowControl(AI ai, FlowControlItem item)
     {
-        CanType canType = ai.IsExtensionUsed ? CanType.Extended : CanType.Standard;
+        CanType canType = ai.IsExtensionUsed ? CanType.MixedCanIso15765 : CanType.ExtendedCan;
         log.privateLog.Trace("Set FlowControl from:{0:X2}, to:{1:X2}", ai.SA, ai.TA);
         // Incoming uses the swapped pair, so it is the id the device receives on; outgoing is the
         // id the flow-control frame is sent with.
@@ -313,7 +313,7 @@ internal class FlowControlHandler : IFlowControl, IChangeFlowControl
     private void CreateAddressing(AI ai, out byte[] canId, out byte ae)
     {
         IIso15765AddressConverter converter = settings.NetworkLayerSettings.AddressConverter;
-        MessageType messageType = ai.IsExtensionUsed ? MessageType.Extended : MessageType.Standard;
+        MessageType messageType = ai.IsExtensionUsed ? MessageType.RemoteDiagnostics : MessageType.Diagnostics;
         // The return value is ignored; identifier and aeData are used even when conversion fails.
         converter.TryGetCanIdFromAI(messageType, ai, out Communication.Iso11898.DatalinkLayer.Identifier identifier, out byte[] aeData);
         canId = identifier.ToArray();

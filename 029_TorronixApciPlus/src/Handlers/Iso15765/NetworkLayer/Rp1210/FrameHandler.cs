@@ -321,7 +321,7 @@ namespace Torronix.ApciPlus.Handlers.Iso15765.NetworkLayer.Rp1210
 						new Iso157652MessageReceive(Iso157652MessageReceive.Primitive.Indication, rxMsg.AI,
 							rxMsg.Data, (uint)rxMsg.Data.Length, rxMsg.TimeStamp).ToString());
 					// The message type is derived from whether the AI uses address extension.
-					ReportIndication(rxMsg.AI.IsExtensionUsed ? MessageType.Extended : MessageType.Standard, rxMsg.AI,
+					ReportIndication(rxMsg.AI.IsExtensionUsed ? MessageType.RemoteDiagnostics : MessageType.Diagnostics, rxMsg.AI,
 						rxMsg.Data,
 						(ushort)rxMsg.Data.Length, Result.Ok, rxMsg.TimeStamp);
 					break;
@@ -330,7 +330,7 @@ namespace Torronix.ApciPlus.Handlers.Iso15765.NetworkLayer.Rp1210
 					trafficLog.Traffic(
 						new Iso157652MessageReceive(Iso157652MessageReceive.Primitive.RxErrorIndication, rxMsg.AI,
 							rxMsg.Result.Value, rxMsg.TimeStamp).ToString());
-					ReportIndication(rxMsg.AI.IsExtensionUsed ? MessageType.Extended : MessageType.Standard, rxMsg.AI,
+					ReportIndication(rxMsg.AI.IsExtensionUsed ? MessageType.RemoteDiagnostics : MessageType.Diagnostics, rxMsg.AI,
 						rxMsg.Data,
 						0, rxMsg.Result.Value, rxMsg.TimeStamp);
 					break;
@@ -339,7 +339,7 @@ namespace Torronix.ApciPlus.Handlers.Iso15765.NetworkLayer.Rp1210
 					trafficLog.Traffic(
 						new Iso157652MessageReceive(Iso157652MessageReceive.Primitive.Confirm, rxMsg.AI,
 							rxMsg.Result.Value, rxMsg.TimeStamp).ToString());
-					ReportConfirm(rxMsg.AI.IsExtensionUsed ? MessageType.Extended : MessageType.Standard, rxMsg.AI,
+					ReportConfirm(rxMsg.AI.IsExtensionUsed ? MessageType.RemoteDiagnostics : MessageType.Diagnostics, rxMsg.AI,
 						rxMsg.Result.Value, rxMsg.TimeStamp, null);
 					break;
 
@@ -347,7 +347,7 @@ namespace Torronix.ApciPlus.Handlers.Iso15765.NetworkLayer.Rp1210
 					trafficLog.Traffic(
 						new Iso157652MessageReceive(Iso157652MessageReceive.Primitive.FFIndication, rxMsg.AI,
 							rxMsg.TimeStamp).ToString());
-					ReportFFIndication(rxMsg.AI.IsExtensionUsed ? MessageType.Extended : MessageType.Standard, rxMsg.AI,
+					ReportFFIndication(rxMsg.AI.IsExtensionUsed ? MessageType.RemoteDiagnostics : MessageType.Diagnostics, rxMsg.AI,
 						rxMsg.FFLength.Value
 						,
 						rxMsg.TimeStamp);

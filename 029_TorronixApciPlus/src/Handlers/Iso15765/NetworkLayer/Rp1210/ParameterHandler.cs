@@ -48,14 +48,14 @@ namespace Torronix.ApciPlus.Handlers.Iso15765.NetworkLayer.Rp1210
         {
             // Any parameter other than these two is answered with WrongParameter and never reaches
             // the flow-control handler.
-            if (parameter != Parameter.BlockSize && parameter != Parameter.SeparationTimeMinimum)
+            if (parameter != Parameter.BlockSize && parameter != Parameter.SeparationTimeMin)
             {
                 ReportResult(messageType, ai, parameter, ResultChangeParameter.WrongParameter);
                 return;
             }
 
             // Block size takes any byte, so only the separation time value is range-checked here.
-            if (parameter == Parameter.SeparationTimeMinimum && !ValidateSeparationTimeMinValue(parameterValue))
+            if (parameter == Parameter.SeparationTimeMin && !ValidateSeparationTimeMinValue(parameterValue))
             {
                 ReportResult(messageType, ai, parameter, ResultChangeParameter.WrongValue);
                 return;
