@@ -82,13 +82,13 @@ namespace Torronix.ApciPlus.Communication
             byte mode = (byte)(J1708ModeRaw ? 0 : 1); //"RAW" or "RP1210"
 
 
-            var ret = rp1210.SendCommand((short)Rp1210InternalCommand.SendCommandCmd_SetJ1708Mode, new byte[] { mode }, 1);
+            var ret = rp1210.SendCommand((short)Command.SetJ1708Mode, new byte[] { mode }, 1);
             if (ret != 0)
             {
                 throw new System.Exception(string.Format("SendCommand(SetJ1708Mode) returned {0}", ret));
             }
 
-            ret = rp1210.SendCommand((short)Rp1210InternalCommand.SendCommandCmd_SetMessageReceive, new byte[] { 0x01, 0x00 }, 1);
+            ret = rp1210.SendCommand((short)Command.SetMessageReceive, new byte[] { 0x01, 0x00 }, 1);
 
             if (ret != 0)
             {
@@ -96,7 +96,7 @@ namespace Torronix.ApciPlus.Communication
             }
             
             // Set the blocking timeout so that the UI doesn't block the response thread for too long.
-            ret = rp1210.SendCommand((short)Rp1210InternalCommand.SendCommandCmd_SetBlockingTimeout, new byte[] { 50, 10 }, 2);
+            ret = rp1210.SendCommand((short)Command.SetBlockingTimeout, new byte[] { 50, 10 }, 2);
             if (ret != 0)
             {
                 throw new System.Exception(string.Format("SendCommand(SetBlockingTimeout) returned {0}", ret));

@@ -613,7 +613,7 @@ namespace Torronix.ApciPlus.DoIP
 
         private void DispatchMessage(ReceiveState<UdpClient> receiveState, IPAddress ipAddress)
         {
-            Iso13400.Buffer buffer = receiveState.Buffer;
+            Communication.Ethernet.Buffer buffer = receiveState.Buffer;
             int startIndex = buffer.DataIndex;
             int endIndex = buffer.FreeIndex;
             int index = startIndex;

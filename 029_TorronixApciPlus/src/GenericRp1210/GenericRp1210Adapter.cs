@@ -269,7 +269,7 @@ namespace Torronix.ApciPlus.GenericRp1210
 			Check.NotNull.Require(log, connection.Info.Carrier, "connection.Info");
 
 			var status = carrier.GetHardwareStatus(out var clientInfo, 0);
-			if (status != (short)AdapterStatus.Success)
+			if (status != (short)ErrorCodes.NO_ERROR)
 			{
 				throw log.Error(new Rp1210Exception(Rp1210Function.GetHardwareStatus, status, carrier, this));
 			}
@@ -297,7 +297,7 @@ namespace Torronix.ApciPlus.GenericRp1210
 			{
 				log.privateLog.Debug("DeviceId: {0}, Protocol: {1}", deviceId, protocol);
 
-				Int16 status = rp1210Dll!.ClientConnect(IntPtr.Zero, deviceId, protocol, txBufferSize, rcvBufferSize, isAppPacketizingIncomingMsgs, 27015);
+				Int16 status = rp1210Dll!.ClientConnect(0, deviceId, protocol, txBufferSize, rcvBufferSize, isAppPacketizingIncomingMsgs, 27015);
 
 				if (status < 0 || status > 127)
 				{
@@ -314,7 +314,7 @@ namespace Torronix.ApciPlus.GenericRp1210
 													  int txBufferSize, int rcvBufferSize, short isAppPacketizingIncomingMsgs)
 		{
 
-			short status = rp1210Dll!.ClientConnect(IntPtr.Zero, deviceId, protocol, txBufferSize, rcvBufferSize, isAppPacketizingIncomingMsgs, 27015);
+			short status = rp1210Dll!.ClientConnect(0, deviceId, protocol, txBufferSize, rcvBufferSize, isAppPacketizingIncomingMsgs, 27015);
 
 			if (status < 0 || status > 127)
 			{
@@ -344,7 +344,7 @@ namespace Torronix.ApciPlus.GenericRp1210
 		{
 			var errorString = new StringBuilder(80);
 			Int16 status = rp1210Dll!.GetErrorMsg(errorCode, errorString);
-			if (status == (short)AdapterStatus.Success)
+			if (status == (short)ErrorCodes.NO_ERROR)
 			{
 				description = errorString.ToString();
 			}

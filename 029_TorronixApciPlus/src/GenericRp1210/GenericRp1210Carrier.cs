@@ -3,6 +3,7 @@ using System.Runtime.Versioning;
 using System.Text;
 using System.Threading;
 using Torronix.ApciPlus.Checking;
+using Torronix.ApciPlus.Error;
 using Torronix.ApciPlus.Communication;
 using Torronix.ApciPlus.Handlers.Iso15765.NetworkLayer.Rp1210;
 using Torronix.ApciPlus.Logging;
@@ -54,7 +55,7 @@ namespace Torronix.ApciPlus.GenericRp1210
 				try
 				{
 					status = rp1210Dll.ClientDisconnect(ClientId);
-					if (status != (short)AdapterStatus.Success)
+					if (status != (short)ErrorCodes.NO_ERROR)
 					{
 						log.privateLog.Warn("Client disconnect closed with {0}", status);
 					}
@@ -102,7 +103,7 @@ namespace Torronix.ApciPlus.GenericRp1210
 			var dllVersion = new StringBuilder(17);
 			var fwVersion = new StringBuilder(17);
 			short status = rp1210Dll.ReadDetailedVersion(this.ClientId, apiVersion, dllVersion, fwVersion);
-			if (status == (short)Rp1210Adapter.AdapterStatus.Success)
+			if (status == (short)ErrorCodes.NO_ERROR)
 			{
 				apiVersionInfo = apiVersion.ToString();
 				dllVersionInfo = dllVersion.ToString();
@@ -122,7 +123,7 @@ namespace Torronix.ApciPlus.GenericRp1210
 			clientInfo = new byte[18];
 			short status = rp1210Dll.GetHardwareStatus(this.ClientId, clientInfo, 18, blockOnRequest);
 			// On failure callers get an empty array, never a partly filled 18-byte buffer.
-			clientInfo = status == (short)AdapterStatus.Success ? clientInfo : [];
+			clientInfo = status == (short)ErrorCodes.NO_ERROR ? clientInfo : [];
 			return status;
 		}
 

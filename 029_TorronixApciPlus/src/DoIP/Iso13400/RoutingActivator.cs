@@ -142,7 +142,7 @@ namespace Torronix.ApciPlus.DoIP.Iso13400
                     return;
                 }
 
-                if (response.AuthenticationResult != AuthenticationResult.ConfirmationSuccessful)
+                if (response.AuthenticationResult != AuthenticationResult.Ok)
                 {
                     Stop();
                     return;

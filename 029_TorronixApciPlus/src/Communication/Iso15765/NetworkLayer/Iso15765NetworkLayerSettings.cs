@@ -3,6 +3,7 @@ using Torronix.ApciPlus.Checking;
 using Torronix.ApciPlus.Error;
 using Torronix.ApciPlus.Handlers.Iso15765.NetworkLayer.Rp1210;
 using Torronix.ApciPlus.Logging;
+using Torronix.ApciPlus.Rp1210;
 using Torronix.ApciPlus.Tea2Plus;
 
 namespace Torronix.ApciPlus.Communication.Iso15765.NetworkLayer;
@@ -68,8 +69,8 @@ public class Iso15765NetworkLayerSettings : ISettings, ICloneable
           var frameHandlerApplyFilterRemove = serviceAsFrameHandlerApplyFilterRemove.FrameHandler;
           // All existing adapter filters are set to discard before the new ones are added, so
           // filters from an earlier address setup do not stay active.
-          short sendCommandResult = frameHandlerApplyFilterRemove.Rp1210Connection.SendCommand((short)RP1210_Function_Code.SET_ALL_FILTERS_STATES_TO_DISCARD, Array.Empty<Byte>(), 0);
-          if (sendCommandResult != (short)RP1210_ErrorCode.ERR_NO_ERRORS)
+          short sendCommandResult = frameHandlerApplyFilterRemove.Rp1210Connection.SendCommand((short)Command.SetAllFilterStatesToDiscard, Array.Empty<Byte>(), 0);
+          if (sendCommandResult != (short)ErrorCodes.NO_ERROR)
           {
             throw new Exception(string.Format("SendCommand(SetAllFilterStatesToDiscard) returned {0}",
               sendCommandResult));

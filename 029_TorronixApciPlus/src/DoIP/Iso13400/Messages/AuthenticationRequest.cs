@@ -55,7 +55,7 @@ namespace Torronix.ApciPlus.DoIP.Iso13400.Messages
 
             List<byte> payload = new List<byte>();
             payload.AddRange(ToBytes(sourceAddress));
-            payload.Add((byte)AuthenticationMethod.DevelopmentMethod);
+            payload.Add((byte)AuthenticationMethod.SeedKey);
             payload.Add((byte)securityAccessType);
             if (securityData != null)
             {

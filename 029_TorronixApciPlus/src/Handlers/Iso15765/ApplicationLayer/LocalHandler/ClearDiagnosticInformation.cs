@@ -48,7 +48,7 @@ namespace Torronix.ApciPlus.Handlers.Iso15765.ApplicationLayer.LocalHandler
 				{
 					p = new Communication.Iso14229.ApplicationLayer.ClearDiagnosticInformation.ConfirmParams(ai, Communication.ApplicationLayerBase.Result.Positive);
 				}
-				else if (messageData[0] == NegConfirmSI && messageData[1] == si)
+				else if (messageData[0] == 0x7F && messageData[1] == si)
 				{
 					p = new NegativeConfirmParams(ai, messageData);
 				}

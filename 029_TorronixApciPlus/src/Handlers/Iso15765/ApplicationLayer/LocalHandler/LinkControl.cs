@@ -87,7 +87,7 @@ internal class LinkControl : ServiceBase<LinkControl>, ILinkControl
 
         // When no handler is returned the exception out value is expected to be set, and it is
         // thrown before the callback runs.
-        var requestHandler = Coordinator.GetRequestHandler(req, this, out Exception? exception, forceTargetAddressSelection: true);
+        var requestHandler = Coordinator.GetRequestHandler(req, this, out Exception? exception, blockNewRequests: true);
         if (requestHandler != null)
         {
             beforeSendingRequest?.Invoke();
