@@ -1,3 +1,5 @@
+using System;
+using System.Threading;
 using Torronix.ApciPlus.Communication;
 using Torronix.ApciPlus.Rp1210;
 
@@ -6,10 +8,14 @@ namespace Torronix.ApciPlus.GenericRp1210
     /// <summary>
     /// Connection information of an RP1210 client connection; the carrier is the RP1210 client.
     /// The adapter disconnects the client and then marks the information disconnected.
+    /// Suspending closes the driver client; resuming connects a new one with the connection's
+    /// current settings (e.g. a new bus speed) and gives its client id to the same carrier, so the
+    /// handlers reading from the carrier carry on.
     /// </summary>
-    public class Rp1210Info : IConnectionInfo, IParentConnection
+    public class Rp1210Info : IConnectionInfo, IParentConnection, ISuspendable
     {
         private IRp1210Connection? rp1210Connection;
+        private Connection? suspendedConnection;
 
         public Rp1210Info(IRp1210Connection rp1210Connection)
         {
@@ -57,5 +63,80 @@ namespace Torronix.ApciPlus.GenericRp1210
         {
             rp1210Connection = null;
         }
+
+        #region ISuspendable
+
+        public Lock SyncRoot { get; } = new Lock();
+
+        public bool Suspended { get; private set; }
+
+        public ConnectionState State { get; private set; } = ConnectionState.Connected;
+
+        public event SuspendEvent? Changing;
+
+        public void Suspend(Connection connection)
+        {
+            using (SyncRoot.EnterScope())
+            {
+                if (Suspended || rp1210Connection == null)
+                {
+                    return;
+                }
+                suspendedConnection = connection;
+                Suspended = true;
+                State = ConnectionState.Suspended;
+                Changing?.Invoke(SuspendEventType.Suspended);
+                rp1210Connection.ClientDisconnect();
+            }
+        }
+
+        public bool Resume()
+        {
+            using (SyncRoot.EnterScope())
+            {
+                if (!Suspended)
+                {
+                    return true;
+                }
+                var connection = suspendedConnection ?? Connection;
+                if (rp1210Connection is not IConnectionWithChangableClientId carrier ||
+                    connection?.Adapter is not Rp1210Adapter adapter)
+                {
+                    return false;
+                }
+
+                State = ConnectionState.Reconnecting;
+                IRp1210Connection newClient;
+                try
+                {
+                    using (Rp1210Adapter.SyncObject.EnterScope())
+                    {
+                        var connectionString = adapter.GetConnectionString(connection.Settings.CommunicationSettings, connection.Settings.AdapterSettings);
+                        newClient = adapter.ClientConnect(adapter.DeviceId, connectionString, Rp1210Adapter.DefaultTxBuffer, Rp1210Adapter.DefaultRxBuffer, 0);
+                    }
+                }
+                catch (Exception)
+                {
+                    State = ConnectionState.Suspended;
+                    return false;
+                }
+
+                carrier.SetNewClientId(newClient.ClientId);
+                Suspended = false;
+                State = ConnectionState.Connected;
+                Changing?.Invoke(SuspendEventType.Resumed);
+                return true;
+            }
+        }
+
+        public void ResumeAndApplySettings()
+        {
+            if (Resume())
+            {
+                (suspendedConnection ?? Connection)?.ApplySettings();
+            }
+        }
+
+        #endregion
     }
 }
