@@ -13,7 +13,6 @@ using System.Runtime.InteropServices;
 using Torronix.ApciPlus.Data.ApciWrapper;
 using Torronix.ApciPlus.Data;
 using Torronix.ApciPlus.Data.Json;
-using Torronix.ApciPlus.Data.TeaCore;
 using System.Security.Cryptography;
 using Torronix.ApciPlus.Logging;
 using Torronix.ApciPlus.Utilities;

@@ -13,7 +13,6 @@ using Torronix.ApciPlus.Architecture.Entities;
 using Torronix.ApciPlus.Architecture.ValueRecord;
 using Torronix.ApciPlus.Data.Cache;
 using Torronix.ApciPlus.Data.Entities;
-using Torronix.ApciPlus.Data.Error;
 using Torronix.ApciPlus.Data.Json;
 using Torronix.ApciPlus.Data.Licensing;
 using Torronix.ApciPlus.Error;

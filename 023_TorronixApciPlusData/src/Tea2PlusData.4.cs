@@ -17,7 +17,6 @@ using Torronix.ApciPlus.Checking;
 using Torronix.ApciPlus.Communication.Error;
 using Torronix.ApciPlus.Communication.Iso14229.ApplicationLayer;
 using Torronix.ApciPlus.Data.Cache;
-using Torronix.ApciPlus.Data.CodeParameter;
 using Torronix.ApciPlus.Data.Meta;
 using Torronix.ApciPlus.Data.Text;
 using Torronix.ApciPlus.Data.Xsd;

@@ -11,7 +11,6 @@ using Torronix.ApciPlus.Architecture.ValueRecord;
 using Torronix.ApciPlus.Checking;
 using Torronix.ApciPlus.Communication.Iso14229.ApplicationLayer;
 using Torronix.ApciPlus.Data.Cache;
-using Torronix.ApciPlus.Data.Managers;
 using Torronix.ApciPlus.Error;
 using Torronix.ApciPlus.Extensions;
 using Torronix.ApciPlus.Logging;

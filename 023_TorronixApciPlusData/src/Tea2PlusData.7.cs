@@ -21,7 +21,6 @@ using Torronix.ApciPlus.Contracts.Exceptions;
 using Torronix.ApciPlus.Contracts.Interfaces.Configuration;
 using Torronix.ApciPlus.Data.Cache;
 using Torronix.ApciPlus.Data.Exceptions;
-using Torronix.ApciPlus.Data.Extensions;
 using Torronix.ApciPlus.Logging;
 using Torronix.ApciPlus.Tea2Plus;
 using Torronix.ApciPlus.Tea2Plus.ValueRecord;

@@ -4,7 +4,6 @@ using Torronix.ApciPlus.Architecture;
 using Torronix.ApciPlus.Architecture.Commands.ParameterRequest;
 using Torronix.ApciPlus.Architecture.Commands.OnVehicleTestRequest;
 using Torronix.ApciPlus.Architecture.Entities;
-using Torronix.ApciPlus.Data.Error;
 using Torronix.ApciPlus.Data.Json;
 using Torronix.ApciPlus.Logging;
 using Torronix.ApciPlus.Tea2Plus;
