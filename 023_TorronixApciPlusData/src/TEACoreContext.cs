@@ -1,5 +1,6 @@
 using System.Collections.Concurrent;
 using Torronix.ApciPlus.Shared;
+using Torronix.ApciPlus.Tools;
 using Torronix.ApciPlus.Utilities;
 
 namespace Torronix.ApciPlus.Data;
@@ -35,6 +36,18 @@ public partial class TEACoreContext
 	}
 
 	internal static Dictionary<string, TeaCoreFilter>? FilterUpdates { get; set; }
+
+	/// <summary>
+	/// The sign-in of the application, handed in at start (ServiceProviderExtensions.InitializeApciPlusDependencies).
+	/// </summary>
+	internal static IApciPlusAuthorizationInternal? AuthorizationOffice { get; set; }
+
+	internal IApciPlusAuthorizationInternal? authorizationOffice => AuthorizationOffice;
+
+	/// <summary>
+	/// Whether a user is signed in to the application.
+	/// </summary>
+	internal bool IsLoggedIn() => authorizationOffice?.ApciPlusLogin != null;
 
 	internal string MyKeyName { get; }
 	internal string Language { get; set; } = "en-GB";
