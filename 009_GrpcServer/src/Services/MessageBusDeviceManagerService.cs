@@ -1,4 +1,3 @@
-using Dordera.ProdCom.Types.Exceptions;
 using Dordera.ProdCom.Types.Model.Device;
 using Dordera.ProdCom.Types.Services.DeviceManager;
 using GrpcServer.Domain;

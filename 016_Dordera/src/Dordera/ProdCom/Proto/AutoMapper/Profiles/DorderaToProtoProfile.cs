@@ -275,6 +275,9 @@ public class DorderaToProtoProfile : Profile
 		CreateMap<Dordera.ProdCom.Types.Services.ProductService.ProgressResponse, ProgressResponse>()
 				.ForMember(dest => dest.Error, opt => opt.Ignore());
 
+		CreateMap<IResponse, ClearFaultsResponse>()
+				.Include<Dordera.ProdCom.Types.Services.ProductService.ProgressResponse, ClearFaultsResponse>()
+				.ForMember(dest => dest.Error, opt => opt.Ignore());
 		CreateMap<Dordera.ProdCom.Types.Services.ProductService.ProgressResponse, ClearFaultsResponse>()
 				.ForMember(dest => dest.Error, opt => opt.Ignore());
 
