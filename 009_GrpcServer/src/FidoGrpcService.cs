@@ -13,6 +13,7 @@ using ElvaRo.Core.Interfaces;
 namespace GrpcServer;
 
 using FidoService = Dordera.ProdCom.Proto.FidoService;
+using IFidoService = Dordera.ProdCom.Types.Services.Fido.IFidoService;
 
 /// <summary>
 /// gRPC endpoint for file download, delete and write on a connected device; each call streams

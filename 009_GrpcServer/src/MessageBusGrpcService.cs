@@ -11,6 +11,7 @@ using GrpcServer.Interfaces;
 namespace GrpcServer;
 
 using MessageBusService = Dordera.ProdCom.Proto.MessageBusService;
+using Action = System.Action;
 
 /// <summary>
 /// This class is used to start messages to modules that will be handled in the product handler.

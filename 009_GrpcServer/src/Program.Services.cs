@@ -26,10 +26,12 @@ public static partial class Program
             DorderaSuiteId = dorderaSuiteId,
         };
 
+        var fidoStorageFolder = ConfigureFidoStorage(workFolder);
         var downloadOptions = new DownloadOptions
         {
             FidoServerUrl = fidoEndpointUrl,
-            StorageDirectory = ConfigureFidoStorage(workFolder),
+            StorageDirectory = fidoStorageFolder,
+            CacheBaseDirectory = fidoStorageFolder,
             ConceptsDirectory = ConfigureConceptsDirectory(workFolder),
             ConceptsSchemaVersion = conceptsSchemaVersion,
         };

@@ -9,7 +9,6 @@ using GrpcServer.Services;
 using McMaster.Extensions.CommandLineUtils;
 using Microsoft.Extensions.DependencyInjection;
 using ElvaRo.Core.Domain;
-using ElvaRo.Core.Domain.Concepts.Options;
 using ElvaRo.Core.Interfaces;
 using ElvaRo.Core.Services;
 using ProdCom.DependencyInjection.Windows;
@@ -17,13 +16,14 @@ using System.Diagnostics;
 using System.Globalization;
 using System.Reflection;
 using Figgle;
-using ElvaRo.Core.Domain.Concepts;
 using Torronix.ApciPlus.ApciWrapper;
 using Grpc.Core;
 using Dordera.ProdCom.Types.Services.Fido;
 using Dordera.ProdCom.Types.Services.AdapterLocate;
 
 namespace GrpcServer;
+
+using IFidoService = Dordera.ProdCom.Types.Services.Fido.IFidoService;
 
 public static partial class Program
 {

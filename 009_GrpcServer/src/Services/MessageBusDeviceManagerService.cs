@@ -1,5 +1,6 @@
 using Dordera.ProdCom.Types.Model.Device;
 using Dordera.ProdCom.Types.Services.DeviceManager;
+using IDeviceManagerService = Dordera.ProdCom.Types.Services.DeviceManager.IDeviceManagerService;
 using GrpcServer.Domain;
 using GrpcServer.Interfaces;
 using GrpcServer.MessageBus;

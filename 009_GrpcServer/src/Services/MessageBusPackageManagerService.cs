@@ -3,6 +3,7 @@ using GrpcServer.Interfaces;
 using GrpcServer.MessageBus;
 using ElvaRo.Core.Interfaces;
 using Dordera.ProdCom.Types.Services.PackageManager;
+using IPackageManagerService = Dordera.ProdCom.Types.Services.PackageManager.IPackageManagerService;
 using Dordera.ProdCom.Types.Model.Package;
 using System.Reactive.Linq;
 

@@ -27,6 +27,7 @@ public static class ServiceCollectionExtensions
         self.AddSingleton(backendOptions)
             .AddSingleton(downloadOptions)
             .AddSingleton(logOptions)
+            .AddSingleton(logOptions.File)
             .AddElvaRoSharedKernel()
             .AddProdComOnlineTypes()
             .AddProdComCore()
