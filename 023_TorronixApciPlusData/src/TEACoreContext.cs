@@ -99,6 +99,15 @@ public partial class TEACoreContext
 	}
 
 	/// <summary>
+	/// The SOVD text of the current language for its English text (the key of DatabaseMetadata.SovdTextDict),
+	/// or an empty string when the database does not hold the English text.
+	/// </summary>
+	internal string GetSovdTextTranslation(string englishText)
+	{
+		return CachedDatabaseAll.DatabaseMetadata.SovdTextDict.TryGetValue(englishText, out var text) ? GetCaption(text.CaptionId, englishText) : "";
+	}
+
+	/// <summary>
 	/// Contexts, languages and nodes a database is built or patched with.
 	/// </summary>
 	public class TeaCoreFilter
