@@ -1,10 +1,10 @@
 using Torronix.ApciPlus.Architecture.Commands;
 using Torronix.ApciPlus.Architecture.Tasks;
 using Torronix.ApciPlus.Communication;
-using Torronix.ApciPlus.Communication.Iso11898DataLinkLayer;
+using static Torronix.ApciPlus.Communication.Iso11898DataLinkLayer;
 using Torronix.ApciPlus.Communication.Iso15765.ApplicationLayer;
 using Torronix.ApciPlus.Communication.Iso15765.NetworkLayer;
-using Torronix.ApciPlus.Communication.SaeJ1939;
+using static Torronix.ApciPlus.Communication.SaeJ1939;
 using Torronix.ApciPlus.GenericRp1210;
 
 namespace Torronix.ApciPlus.Tools;

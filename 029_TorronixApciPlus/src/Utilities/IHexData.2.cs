@@ -3,7 +3,7 @@ namespace Torronix.ApciPlus.Utilities;
 /// <summary>
 /// Read only interface for hexdata
 /// </summary>
-public interface IHexData
+public partial interface IHexData
 {
     /// <summary>
     /// Records in the order they were read.

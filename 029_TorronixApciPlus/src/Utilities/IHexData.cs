@@ -6,7 +6,7 @@ namespace Torronix.ApciPlus.Utilities
     /// <seealso cref="System.IDisposable"/>
     /// <seealso cref="Torronix.ApciPlus.Utilities.IHexDataForDecompression"/>
     /// <seealso cref="Torronix.ApciPlus.Utilities.IHexDataForCompression"/>
-    public interface IHexData : IHexDataForDecompression, IHexDataForCompression
+    public partial interface IHexData : IHexDataForDecompression, IHexDataForCompression
     {
     }
 }

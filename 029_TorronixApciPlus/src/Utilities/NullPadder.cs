@@ -1,6 +1,6 @@
 using System;
 using System.Text;
-using Torronix.ApciPlus.ApciWrapper.ApciDb;
+using static Torronix.ApciPlus.ApciWrapper.ApciDb;
 
 namespace Torronix.ApciPlus.Utilities;
 

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Torronix.ApciPlus.Architecture.Results;
-using Torronix.ApciPlus.Utilities.Extensions;
+using static Torronix.ApciPlus.Utilities.Extensions;
 
 namespace Torronix.ApciPlus.Architecture.Entities
 {

@@ -1,0 +1,8 @@
+namespace Torronix.ApciPlus.Architecture.Commands.Fault;
+
+/// <summary>
+/// Progress of the fault clearing of one node.
+/// </summary>
+public interface IFaultClearingProgress : INodable
+{
+}

@@ -1,0 +1,8 @@
+namespace Torronix.ApciPlus.Architecture.Commands;
+
+/// <summary>
+/// Base of the property sets given to requests.
+/// </summary>
+public interface IProperties
+{
+}

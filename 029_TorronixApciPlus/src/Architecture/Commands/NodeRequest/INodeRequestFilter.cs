@@ -1,0 +1,8 @@
+namespace Torronix.ApciPlus.Architecture.Commands.NodeRequest;
+
+/// <summary>
+/// Filter of a node request.
+/// </summary>
+public interface INodeRequestFilter : IFilter
+{
+}

@@ -1,0 +1,8 @@
+namespace Torronix.ApciPlus.Architecture;
+
+/// <summary>
+/// Filter of an on-vehicle test request.
+/// </summary>
+public interface ITestFilter : IFilter
+{
+}

@@ -1,0 +1,8 @@
+namespace Torronix.ApciPlus.Architecture.Results;
+
+/// <summary>
+/// Result of a read periodic data request.
+/// </summary>
+public interface IReadPeriodicDataResult
+{
+}

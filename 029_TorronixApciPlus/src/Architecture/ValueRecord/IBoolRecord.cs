@@ -1,0 +1,7 @@
+namespace Torronix.ApciPlus.Architecture.ValueRecord
+{
+    public interface IBoolRecord
+        : IPrimitiveRecord
+    {
+    }
+}

@@ -1,0 +1,7 @@
+namespace Torronix.ApciPlus.Architecture.ValueRecord
+{
+    internal interface IBoolRecordBuilder
+        : IPrimitiveRecordBuilder
+    {
+    }
+}
