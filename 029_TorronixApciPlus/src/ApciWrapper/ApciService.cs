@@ -14,7 +14,7 @@ using Torronix.ApciPlus.Tea2;
 using Torronix.ApciPlus.Communication.J1587;
 using Torronix.ApciPlus.Communication.J1587.Common;
 using Torronix.ApciPlus.Utilities;
-using static Torronix.ApciPlus.ApciDb;
+using static Torronix.ApciPlus.ApciWrapper.ApciDb;
 using static Torronix.ApciPlus.Communication.J1587.Common.MailboxFilter;
 using Fingerprint = Torronix.ApciPlus.Tea2.Fingerprint;
 

@@ -1,12 +1,10 @@
 using System.Text;
-using Apci;
-using ApciDb;
-using Torronix.ApciPlus.ApciWrapper.Wrappers;
+using static Torronix.ApciPlus.ApciWrapper.Apci;
+using static Torronix.ApciPlus.ApciWrapper.ApciDb;
 using Torronix.ApciPlus.Communication;
 using Torronix.ApciPlus.Communication.J1587;
 using Torronix.ApciPlus.Communication.J1587.Common;
 using Torronix.ApciPlus.Tea2;
-using static Torronix.ApciPlus.ApciWrapper.Wrappers.IApciHandleWrapper;
 
 namespace Torronix.ApciPlus.ApciWrapper;
 

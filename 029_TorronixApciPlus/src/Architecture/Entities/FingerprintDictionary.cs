@@ -1,6 +1,7 @@
 using System.Collections.ObjectModel;
 using Torronix.ApciPlus.Tea2Plus.Commands;
 using Torronix.ApciPlus.Tea2Plus.Entities;
+using FingerprintRequest = Torronix.ApciPlus.Tea2Plus.Commands.FingerprintRequest;
 
 namespace Torronix.ApciPlus.Architecture.Entities;
 

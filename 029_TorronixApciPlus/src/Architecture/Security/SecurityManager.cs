@@ -1,7 +1,9 @@
+using Torronix.ApciPlus.Architecture.Entities;
 using Torronix.ApciPlus.Communication;
 using Torronix.ApciPlus.Communication.Iso15765.ApplicationLayer;
 using Torronix.ApciPlus.Error;
 using Torronix.ApciPlus.Utilities;
+using Torronix.ApciPlus.Tea2Plus;
 
 namespace Torronix.ApciPlus.Architecture.Security;
 

@@ -2,6 +2,7 @@ using Torronix.ApciPlus.Architecture.Entities;
 using Torronix.ApciPlus.Communication;
 using Torronix.ApciPlus.Communication.Iso14229.ApplicationLayer;
 using Torronix.ApciPlus.Handlers.Iso15765.ApplicationLayer;
+using LocalHandler = Torronix.ApciPlus.Handlers.Iso15765.ApplicationLayer.LocalHandler;
 using Torronix.ApciPlus.Utilities;
 using Torronix.ApciPlus.Tea2Plus;
 

@@ -5,11 +5,6 @@ using Torronix.ApciPlus.Utilities;
 
 namespace Torronix.ApciPlus.Architecture.Tasks;
 
-interface IProgress
-{
-    uint EstimatePercentageDone();
-}
-
 /// <summary>
 /// Abstract base class with the functionality a Progress tracker needs; basis points left is updated in parallel with time left.
 /// </summary>

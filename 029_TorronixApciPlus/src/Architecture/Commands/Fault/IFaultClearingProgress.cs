@@ -1,3 +1,5 @@
+using Torronix.ApciPlus.Architecture.Entities;
+
 namespace Torronix.ApciPlus.Architecture.Commands.Fault;
 
 /// <summary>
