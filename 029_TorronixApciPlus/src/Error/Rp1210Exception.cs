@@ -2,7 +2,6 @@ using System;
 using Torronix.ApciPlus.Communication;
 using Torronix.ApciPlus.Rp1210;
 using Torronix.ApciPlus.Uwa0020;
-using Torronix.ApciPlus.Vocom;
 
 namespace Torronix.ApciPlus.Error
 {

@@ -6,9 +6,6 @@ using Torronix.ApciPlus.Architecture.Tasks;
 using Torronix.ApciPlus.Communication;
 using Torronix.ApciPlus.Communication.Iso11898.DatalinkLayer;
 using Torronix.ApciPlus.Communication.Iso15765.ApplicationLayer;
-using Torronix.ApciPlus.Communication.J1587.ApplicationLayer;
-using Torronix.ApciPlus.Communication.J1939.ApplicationLayer.Messages;
-using Torronix.ApciPlus.Communication.J1939.TransportLayer;
 using Torronix.ApciPlus.GenericRp1210;
 
 namespace Torronix.ApciPlus.Tools

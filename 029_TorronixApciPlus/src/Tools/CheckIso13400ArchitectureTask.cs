@@ -1,10 +1,12 @@
 using System;
 using System.Threading;
 using Torronix.ApciPlus.Architecture.Tasks;
+using Task = Torronix.ApciPlus.Architecture.Tasks.Task;
 using Torronix.ApciPlus.Communication;
 using Torronix.ApciPlus.Communication.Ethernet;
 using Torronix.ApciPlus.DoIP.Iso13400.Messages;
 using Torronix.ApciPlus.DoIP;
+using Torronix.ApciPlus.DoIP.Iso13400;
 using Torronix.ApciPlus.GenericRp1210;
 using Torronix.ApciPlus.Logging;
 

@@ -7,6 +7,7 @@ using System.Reflection;
 using System.Threading;
 using Torronix.ApciPlus.Architecture.Entities;
 using Torronix.ApciPlus.Architecture.Tasks;
+using Task = Torronix.ApciPlus.Architecture.Tasks.Task;
 using Torronix.ApciPlus.Communication;
 using Torronix.ApciPlus.Communication.Ethernet;
 using Torronix.ApciPlus.Logging;

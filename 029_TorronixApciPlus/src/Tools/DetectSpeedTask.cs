@@ -2,12 +2,12 @@ using System;
 using System.Linq;
 using System.Threading;
 using Torronix.ApciPlus.Architecture.Tasks;
+using Task = Torronix.ApciPlus.Architecture.Tasks.Task;
 using Torronix.ApciPlus.Communication;
 using Torronix.ApciPlus.Communication.Ethernet;
 using Torronix.ApciPlus.GenericRp1210;
 using Torronix.ApciPlus.Logging;
 using Torronix.ApciPlus.Rp1210;
-using Torronix.ApciPlus.VocomII;
 
 namespace Torronix.ApciPlus.Tools
 {

@@ -3,7 +3,6 @@ using Torronix.ApciPlus.Tea2Plus.Tasks;
 using Torronix.ApciPlus.Architecture.Commands;
 
 
-using static Torronix.ApciPlus.Communication.Iso14229.ApplicationLayer.ApplicationLayerConstants;
 
 namespace Torronix.ApciPlus.Tools;
 

@@ -1,5 +1,4 @@
 using Torronix.ApciPlus.Architecture.Entities;
-using Torronix.ApciPlus.Schemas.Cdd;
 
 namespace Torronix.ApciPlus.Architecture.Commands.ParameterRequest
 {
