@@ -256,7 +256,7 @@ namespace Torronix.ApciPlus.Tools
             }
 
 
-            public Task<ArchitectureResults> ExecuteAsync<T>(CancellationToken cancellationToken, IProgress<(T Progress, object? State)>? progress = null)
+            public Task<ArchitectureResults> ExecuteAsync<T>(CancellationToken cancellationToken, IProgress<(T id, object? progress)>? progress = null)
             {
                 return Task.Run(() => {
                     // The progress is used only when it is this wrapper type; any other progress
