@@ -1340,9 +1340,8 @@ public static class Apci
 
 		public override int GetHashCode()
 		{
-			// The local function returns int? so its result can be assigned straight to
-			// storedHashCode.
-			int? CreateHashCode()
+			// The local function returns int, which ??= stores in storedHashCode.
+			int CreateHashCode()
 			{
 				var hashCode = new HashCode();
 				hashCode.Add(mid);
@@ -1592,7 +1591,7 @@ public static class Apci
 
 		public override int GetHashCode()
 		{
-			int? CreateHashCode()
+			int CreateHashCode()
 			{
 				var hashCode = new HashCode();
 				hashCode.Add(type);
@@ -1786,6 +1785,7 @@ public static class Apci
 	public enum ReturnCode
 	{
 		Success = 0x00,
+		Ok = Success,
 		NoDSR = 0x01,
 		SendTimeout = 0x02,
 		ReceiveTimeout = 0x03,
@@ -1949,7 +1949,11 @@ public static class Apci
 	{
 		NoInfoAvailable = 0x00,
 		OnlyBlockingTimeAvailable = 0x01,
-		AllinfoAvailable = 0x02
+		AllinfoAvailable = 0x02,
+		// Names the callers use: None when the unit has no information, Ok when the fingerprint
+		// and the blocking time are both available.
+		None = NoInfoAvailable,
+		Ok = AllinfoAvailable
 	}
 
 	public enum CacheMode

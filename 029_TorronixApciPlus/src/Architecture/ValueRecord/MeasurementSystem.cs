@@ -9,7 +9,7 @@ namespace Torronix.ApciPlus.Architecture.ValueRecord
     /// between systems of within a system.
     /// Used when presenting measurement system choices to the user, and stored in users settings.
     /// </summary>
-    public class MeasurementSystem
+    public partial class MeasurementSystem
     {
         /// <summary>
         /// Flags of the architectures this system can be used with. Stays at the default (no flags)
