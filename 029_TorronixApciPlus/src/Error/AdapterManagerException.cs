@@ -1,0 +1,15 @@
+using System;
+
+namespace Torronix.ApciPlus.Error
+{
+    /// <summary>
+    /// The adapter manager could not complete the operation.
+    /// </summary>
+    public class AdapterManagerException : Exception
+    {
+        internal AdapterManagerException(string message)
+            : base(message)
+        {
+        }
+    }
+}
