@@ -13,5 +13,6 @@ public enum VehicleModeFlag
 	PreRunning = 0x4,
 	Accessory = 0x8,
 	Parking = 0x10,
-	Cranking = 0x20
+	Cranking = 0x20,
+	NO_MODE_FLAG_IS_SET = 0x0
 }

@@ -24,7 +24,7 @@ namespace Torronix.ApciPlus.Tools
             {
                 foreach (IAdapter adapter in Adapters)
                 {
-                    if( adapter.Ping( out _ ) == PingStatus.Success)
+                    if( adapter.Ping( out _ ) == Availability.Available)
                     {
                         return adapter;
                     }

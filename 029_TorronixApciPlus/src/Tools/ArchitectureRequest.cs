@@ -3,6 +3,7 @@ using System.Linq;
 using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
+using Task = System.Threading.Tasks.Task;
 using System.Collections.Generic;
 using System.ComponentModel;
 using Torronix.ApciPlus.Architecture.Commands;
@@ -353,7 +354,7 @@ namespace Torronix.ApciPlus.Tools
             }
 
 
-            public ArchitectureRequestProperties? Properties { get; set; }
+            public ArchitectureRequestProperties Properties { get; set; }
 
             public IAdapter Adapter { get; set; }
 

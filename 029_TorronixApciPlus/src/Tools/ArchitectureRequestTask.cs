@@ -26,7 +26,7 @@ namespace Torronix.ApciPlus.Tools
 
 
         public ArchitectureRequestTask(IAdapter adapter, ushort sa, int priority, TimingParameters timingParameters,
-            IEnumerable<uint> canIds, ArchitectureRequestProperties? properties, bool autoBaude, TaskExecutionMode executionMode,
+            IEnumerable<uint> canIds, ArchitectureRequestProperties properties, bool autoBaude, TaskExecutionMode executionMode,
             bool detectOnDifferentPinConfiguration) : base(priority)
         {
             this.adapter = adapter;

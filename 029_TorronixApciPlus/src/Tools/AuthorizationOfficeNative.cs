@@ -40,7 +40,7 @@ namespace Torronix.ApciPlus.Tools
                 passwordBase64 = _defaultPassword;
             }
 
-            ApciPlusLogin = new ApciPlusLogin(passwordBase64);
+            ApciPlusLogin = new ApciPlusLogin(passwordBase64, null);
         }
 
         public ApciPlusLogin ApciPlusLogin { get; private set; }

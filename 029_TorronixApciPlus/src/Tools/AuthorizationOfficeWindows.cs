@@ -27,8 +27,8 @@ namespace Torronix.ApciPlus.Tools
             // The AES key passed on is the Base64 text of the current public key blob, so a new
             // seed invalidates earlier encrypted passwords.
             var destination = Convert.ToBase64String(encryptionProvider.GetPublicKeyAsBlob());
-            var plainPassword = CryptoUtility.DecryptStringAES(r, destination);
-            ApciPlusLogin = new ApciPlusLogin(plainPassword);
+            var plainPassword = AuthorizationOfficeNative.Decrypt(r, destination);
+            ApciPlusLogin = new ApciPlusLogin(plainPassword, null);
         }
 
         /// <summary>
@@ -36,7 +36,7 @@ namespace Torronix.ApciPlus.Tools
         /// </summary>
         public void OverrideRandomForBackend(string pwd)
         {
-            ApciPlusLogin = new ApciPlusLogin(pwd);
+            ApciPlusLogin = new ApciPlusLogin(pwd, null);
         }
 
         public byte[] CurrentSeed

@@ -73,10 +73,10 @@ internal class CheckForCanBasedProtocolsTask : AllFinishParallelTaskSet
     {
         // The channel count is read for the ISO 11898 protocol, even though probing may use ISO
         // 15765 or J1939.
-        return rp1210Adapter.GetNumberOfChannels(Communication.Iso11898DataLinkLayer.Iso11898DataLinkLayer.Protocol) > 1;
+        return rp1210Adapter.GetNumberOfChannels(Communication.Iso11898DataLinkLayer.Protocol) > 1;
     }
 
-    private bool HasJ1939  => adapter.Protocols.Contains(Communication.SaeJ1939.SaeJ1939.Protocol);
+    private bool HasJ1939  => adapter.Protocols.Contains(Communication.SaeJ1939.Protocol);
 
     private bool HasIso15765 => adapter.Protocols.Contains(Iso15765NetworkLayer.Protocol);
 

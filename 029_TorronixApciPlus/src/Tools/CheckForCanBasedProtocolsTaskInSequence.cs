@@ -41,7 +41,7 @@ internal class CheckForCanBasedProtocolsTaskInSequence : SequentialTaskSet
             {
                 Add(new Shield<CheckCanbasedProtocolsOnCanChannelAutoBaudTask>(new CheckCanbasedProtocolsOnCanChannelAutoBaudTask(1, rp1210Adapter, sa,
                     timingParameters, canIds, Priority)));
-                if (rp1210Adapter.GetNumberOfChannels(Communication.Iso11898DataLinkLayer.Iso11898DataLinkLayer.Protocol) > 1)
+                if (rp1210Adapter.GetNumberOfChannels(Communication.Iso11898DataLinkLayer.Protocol) > 1)
                 {
                     Add(new Shield<CheckCanbasedProtocolsOnCanChannelAutoBaudTask>(new CheckCanbasedProtocolsOnCanChannelAutoBaudTask(2, rp1210Adapter, sa,
                         timingParameters, canIds, Priority)));
@@ -53,7 +53,7 @@ internal class CheckForCanBasedProtocolsTaskInSequence : SequentialTaskSet
                 // channel is skipped.
                 Add(new Shield<CheckCanbasedProtocolsOnCanChannelNoAutoBaudTask>(new CheckCanbasedProtocolsOnCanChannelNoAutoBaudTask(1, adapter as Rp1210Adapter, sa,
                     timingParameters, properties, canIds, Priority)));
-                if (adapter is Rp1210Adapter rp1210AdapterNoAuto && rp1210AdapterNoAuto.GetNumberOfChannels(Communication.Iso11898DataLinkLayer.Iso11898DataLinkLayer.Protocol) > 1)
+                if (adapter is Rp1210Adapter rp1210AdapterNoAuto && rp1210AdapterNoAuto.GetNumberOfChannels(Communication.Iso11898DataLinkLayer.Protocol) > 1)
                 {
                     Add(new Shield<CheckCanbasedProtocolsOnCanChannelNoAutoBaudTask>(new CheckCanbasedProtocolsOnCanChannelNoAutoBaudTask(2, rp1210AdapterNoAuto, sa,
                         timingParameters, properties, canIds, Priority)));
@@ -62,7 +62,7 @@ internal class CheckForCanBasedProtocolsTaskInSequence : SequentialTaskSet
         }
     }
 
-    private bool HasJ1939  => adapter.Protocols.Contains(Communication.SaeJ1939.SaeJ1939.Protocol);
+    private bool HasJ1939  => adapter.Protocols.Contains(Communication.SaeJ1939.Protocol);
 
     private bool HasIso15765 => adapter.Protocols.Contains(Iso15765NetworkLayer.Protocol);
 

@@ -8,6 +8,7 @@ using Torronix.ApciPlus.Communication.Ethernet;
 using Torronix.ApciPlus.GenericRp1210;
 using Torronix.ApciPlus.Logging;
 using Torronix.ApciPlus.Rp1210;
+using Torronix.ApciPlus.VocomII;
 
 namespace Torronix.ApciPlus.Tools
 {

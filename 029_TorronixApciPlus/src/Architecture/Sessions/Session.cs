@@ -260,7 +260,7 @@ namespace Torronix.ApciPlus.Architecture.Sessions
 
             var ai = new AI(ConnectionToAddress<TesterAddress>.Instance.Get(Tea2PlusContext.CommunicationBroker.GetConnection(iso)), taNodeIdAddr, TAType.Physical);
 
-            var taskInst = new CommunicationControlTask(iso, ai, subFunction, communictationType, false, false);
+            var taskInst = new CommunicationControlTask(iso, ai, subFunction, communictationType, false, false, 0);
 
             var driver = new TaskDriver(taskInst);
 
@@ -310,7 +310,7 @@ namespace Torronix.ApciPlus.Architecture.Sessions
             var taNodeIdAddr = ((NodeSessionTarget)target).nodeId.PhysicalAddress;
 
             var ai = new AI(ConnectionToAddress<TesterAddress>.Instance.Get(Tea2PlusContext.CommunicationBroker.GetConnection(iso)), taNodeIdAddr, TAType.Physical);
-            var taskInst = new ControlDTCSettingTask(iso, ai, false, dtcSetting);
+            var taskInst = new ControlDTCSettingTask(iso, ai, false, dtcSetting, null, false, 0);
             var driver = new TaskDriver(taskInst);
 
             driver.Execute();

@@ -6,6 +6,7 @@ using Torronix.ApciPlus.Checking;
 using Torronix.ApciPlus.Error;
 using Torronix.ApciPlus.Logging;
 using Torronix.ApciPlus.Tea2Plus.ValueRecord;
+using XmlDefinition = Torronix.ApciPlus.Tea2Plus.ValueRecord.XmlDefinition;
 
 namespace Torronix.ApciPlus.Architecture.ValueRecord;
 

@@ -3,6 +3,8 @@ using Org.BouncyCastle.Crypto.Signers;
 
 namespace Torronix.ApciPlus.Utilities.Ed25519
 {
+    using Ed25519Signer = Org.BouncyCastle.Crypto.Signers.Ed25519Signer;
+
     /// <summary>
     /// This class will allow verifing the message key signed with BouncyCastle. with a defined key.
     /// </summary>
