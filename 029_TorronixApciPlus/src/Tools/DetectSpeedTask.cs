@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using System.Threading;
 using Torronix.ApciPlus.Architecture.Tasks;
+using Task = Torronix.ApciPlus.Architecture.Tasks.Task;
 using Torronix.ApciPlus.Communication;
 using Torronix.ApciPlus.Communication.Ethernet;
 using Torronix.ApciPlus.GenericRp1210;
