@@ -13,10 +13,12 @@ using Torronix.ApciPlus.Tea2Plus.Commands.OnVehicleTestRequest;
 using Torronix.ApciPlus.Tea2Plus.Entities;
 using Torronix.ApciPlus.Tea2Plus.ValueRecord;
 using Torronix.ApciPlus.Utilities;
-using Torronix.ApciPlus.Utilities.RSASecurity;
+using static Torronix.ApciPlus.Utilities.RSASecurity;
 using System.Text;
 using System.Security.Cryptography;
 using System.Collections.ObjectModel;
+using Torronix.ApciPlus.Data.Entities;
+using Torronix.ApciPlus.Data.Exceptions;
 
 namespace Torronix.ApciPlus.Data.Cache;
 
