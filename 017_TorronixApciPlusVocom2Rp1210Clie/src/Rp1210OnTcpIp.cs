@@ -146,7 +146,7 @@ namespace Torronix.ApciPlus.Vocom2Rp1210Client
                     bool authResult = await this.secureStream.SendAuthRequestAsync(token, ipAddress, tokenAuthService.HttpMessageBuilder);
                     if (authResult)
                     {
-                        return (int)ErrorCodes.ERR_SUCCESS;
+                        return (int)ErrorCodes.NO_ERROR;
                     }
                 }
                 catch (Exception e)
@@ -187,7 +187,7 @@ namespace Torronix.ApciPlus.Vocom2Rp1210Client
                                                                  Header = new AuthService.Request.AuthMsgHeader()
                                                                  {
                                                                      length = 5,
-                                                                     type = AuthService.Request.AuthIntReqMsgType.AUTH_INIT_REQ,
+                                                                     type = (byte)AuthService.Request.MessageType.Init,
                                                                      version = SupportedDongleProtocolVersion
                                                                  },
                                                                  Mode = (byte) AuthService.Request.AuthIntReqMode.AUTH_MODE_AIC_VPO,
@@ -196,7 +196,7 @@ namespace Torronix.ApciPlus.Vocom2Rp1210Client
             var initAutResponseCode = this.secureStream.InitAuthorization(initAuthSend, out var initAuthResponse);
             // Any nonzero code returns without disconnecting, so secureStream stays set and a
             // retry gets ERR_API_ALREADY_CONNECTED until StreamDisconnect is called.
-            if (initAutResponseCode != (byte)ErrorCodes.ERR_SUCCESS)
+            if (initAutResponseCode != (byte)ErrorCodes.NO_ERROR)
             {
                 return initAutResponseCode;
             }
@@ -218,19 +218,19 @@ namespace Torronix.ApciPlus.Vocom2Rp1210Client
             // is decoded into the reply sent back to the dongle.
             AuthService.Request.AuthRespMsg response = AuthRequestReturn.FromBase64(requestAuthService.Request(AuthRequestReturn.ToArray(initAuthResponse)));
             
-            if (response.status != (byte)ErrorCodes.ERR_SUCCESS)
+            if (response.status != (byte)ErrorCodes.NO_ERROR)
             {
                 return response.status;
             }
             // This switches the stream to Authorized before the dongle confirms, so the next bytes
             // read are treated as RP1210 messages.
             initAutResponseCode = this.secureStream.SendAuthResponse(new AuthTokenSend(response));
-            if (initAutResponseCode != (byte)ErrorCodes.ERR_SUCCESS)
+            if (initAutResponseCode != (byte)ErrorCodes.NO_ERROR)
             {
                 return initAutResponseCode;
             }
             
-            return (byte)ErrorCodes.ERR_SUCCESS;
+            return (byte)ErrorCodes.NO_ERROR;
         }
         /// <summary>
         /// protocol is a comma-separated list of "Key=Value" items. An address key is required.
@@ -285,7 +285,7 @@ namespace Torronix.ApciPlus.Vocom2Rp1210Client
                 ClientConnectReturn? response = msg as ClientConnectReturn;
                 // A transport success can still carry an adapter-side refusal. Both failure paths
                 // undo the registration and release the id.
-                if (status == (int)ErrorCodes.ERR_SUCCESS && response!.ReturnValue != (int)ErrorCodes.ERR_SUCCESS)
+                if (status == (int)ErrorCodes.NO_ERROR && response!.ReturnValue != (int)ErrorCodes.NO_ERROR)
                 {
                     handler.Close();
                     this.RemoveHandler(clientId);
@@ -293,7 +293,7 @@ namespace Torronix.ApciPlus.Vocom2Rp1210Client
                     return (short)response.ReturnValue;
                 }
 
-                if (status != (short)ErrorCodes.ERR_SUCCESS)
+                if (status != (short)ErrorCodes.NO_ERROR)
                 {
                     handler.Close();
                     this.RemoveHandler(clientId);
@@ -353,7 +353,7 @@ namespace Torronix.ApciPlus.Vocom2Rp1210Client
 
             clientIds.FreeClientId(clientID);
             this.RemoveHandler(handler.ClientId);
-            return (short)ErrorCodes.ERR_SUCCESS;
+            return (short)ErrorCodes.NO_ERROR;
         }
 
         public short SendMessage(short clientID, byte[] clientMessage, short messageSize, short notifyStatusOnTx, short blockOnSend)
@@ -452,7 +452,7 @@ namespace Torronix.ApciPlus.Vocom2Rp1210Client
             // Command 0xD7 is answered locally with success and never sent to the adapter.
             if (commandNumber == 0xD7)
             {
-                return (int)ErrorCodes.ERR_SUCCESS;
+                return (int)ErrorCodes.NO_ERROR;
             }
             
             
@@ -468,7 +468,7 @@ namespace Torronix.ApciPlus.Vocom2Rp1210Client
                 return (short)cmd.ReturnValue;
             }
 
-            return (int)ErrorCodes.ERR_SUCCESS;
+            return (int)ErrorCodes.NO_ERROR;
         }
 
         /// <summary>
@@ -513,7 +513,7 @@ namespace Torronix.ApciPlus.Vocom2Rp1210Client
             // Writes the enum name, or the plain number when the code is not a defined ErrorCodes
             // value.
             description.Append((ErrorCodes)errorCode);
-            return (int)ErrorCodes.ERR_SUCCESS;
+            return (int)ErrorCodes.NO_ERROR;
         }
 
         public short GetLastErrorMsg(short errorCode, out int subErrorCode, StringBuilder description, short clientId)
@@ -533,7 +533,7 @@ namespace Torronix.ApciPlus.Vocom2Rp1210Client
             
             var send = new GetHardwareStatusSend(clientId);
             var status = handler.SendReceive(send, out Rp1210Message msg);
-            if (status == (int)ErrorCodes.ERR_SUCCESS)
+            if (status == (int)ErrorCodes.NO_ERROR)
             {
                 GetHardwareStatusReturn? response = msg as GetHardwareStatusReturn;
                 // When the reply is longer than infoSize, nothing is copied and only the error is

@@ -312,7 +312,7 @@ namespace Torronix.ApciPlus.Vocom2Rp1210Client
                 }
 
                 retMessage = this.initAuthResponse;
-                return (int)global::Torronix.ApciPlus.Error.ErrorCodes.ERR_SUCCESS;
+                return (int)global::Torronix.ApciPlus.Error.ErrorCodes.NO_ERROR;
             }
             
             return 1;
@@ -350,12 +350,12 @@ namespace Torronix.ApciPlus.Vocom2Rp1210Client
         public short SendAuthResponse(AuthTokenSend authTokenSend)
         {
             // If we have token data, we assume we have access, otherwise no access.
-            if (authTokenSend.AuthRespMsg.status == (int)global::Torronix.ApciPlus.Error.ErrorCodes.ERR_SUCCESS)
+            if (authTokenSend.AuthRespMsg.status == (int)global::Torronix.ApciPlus.Error.ErrorCodes.NO_ERROR)
             {
                 byte[] tosend = authTokenSend.GetMessageBytes();
                 this.SendData(tosend);
                 state = State.Authorized;
-                return (int)global::Torronix.ApciPlus.Error.ErrorCodes.ERR_SUCCESS;
+                return (int)global::Torronix.ApciPlus.Error.ErrorCodes.NO_ERROR;
             }
             
             return 1;

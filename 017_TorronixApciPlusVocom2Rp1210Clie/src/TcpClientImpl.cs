@@ -21,7 +21,7 @@ namespace Torronix.ApciPlus.Vocom2Rp1210Client
 
         public void Connect(Endpoint ep)
         {
-            IPEndPoint endpoint = new IPEndPoint(IPAddress.Parse(ep.Ip), ep.Port);
+            IPEndPoint endpoint = new IPEndPoint(System.Net.IPAddress.Parse(ep.Ip), ep.Port);
             // The client takes the endpoint's address family so that IPv6 addresses connect as
             // well as IPv4. IPAddress.Parse throws on a malformed Ip string before any socket is
             // created.

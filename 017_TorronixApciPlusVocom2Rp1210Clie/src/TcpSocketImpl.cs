@@ -18,7 +18,7 @@ namespace Torronix.ApciPlus.Vocom2Rp1210Client
 
         public void Connect(Endpoint endpoint)
         {
-            client.Connect(new IPEndPoint(IPAddress.Parse(endpoint.Ip), endpoint.Port));
+            client.Connect(new IPEndPoint(System.Net.IPAddress.Parse(endpoint.Ip), endpoint.Port));
         }
 
         public Endpoint Endpoint

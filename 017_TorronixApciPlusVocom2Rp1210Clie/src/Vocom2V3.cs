@@ -8,6 +8,7 @@ using Torronix.ApciPlus.Checking;
 using Torronix.ApciPlus.Communication;
 using Torronix.ApciPlus.Communication.Iso15765.NetworkLayer;
 using Torronix.ApciPlus.DoIP;
+using Torronix.ApciPlus.DoIP.Iso13400;
 using Torronix.ApciPlus.DoIP.Iso13400.Messages;
 using Torronix.ApciPlus.Error;
 using Torronix.ApciPlus.GenericRp1210;
@@ -240,7 +241,7 @@ public class Vocom2V3 : Rp1210Adapter, IDoipAdapter, IDetailedVersion
 
 			if (status != 0)
 			{
-				throw logBoth.Error(new Rp1210Exception(Rp1210Function.Rp1210_GetHardwareStatus, status, info_Carrier, this));
+				throw logBoth.Error(new Rp1210Exception(Rp1210Function.GetHardwareStatus, status, info_Carrier, this));
 			}
 
 			return new Rp1210HardwareStatus(clientStatus);
@@ -380,7 +381,7 @@ public class Vocom2V3 : Rp1210Adapter, IDoipAdapter, IDetailedVersion
 			if (clientId < 0 || clientId > 127)
 			{
 				GetErrorMsg(clientId, out string? description);
-				return new Rp1210Exception(Rp1210Function.Rp1210_ClientConnect, clientId, this, description);
+				return new Rp1210Exception(Rp1210Function.ClientConnect, clientId, this, description);
 			}
 
 			// DoIPAvailable always returns true, and connection is still null here, so the
@@ -422,7 +423,7 @@ public class Vocom2V3 : Rp1210Adapter, IDoipAdapter, IDetailedVersion
 		if (clientId < 0 || clientId > 127)
 		{
 			GetErrorMsg(clientId, out string? description);
-			return new Rp1210Exception(Rp1210Function.Rp1210_ClientConnect, clientId, this, description);
+			return new Rp1210Exception(Rp1210Function.ClientConnect, clientId, this, description);
 		}
 
 		rp1210Dll.ClientDisconnect(clientId);
@@ -690,7 +691,7 @@ public class Vocom2V3 : Rp1210Adapter, IDoipAdapter, IDetailedVersion
 	public void RequestVehicleIdentification(IpVersion ipVersion)
 	{
 		// IPv6 requests return silently without sending anything. Only IPv4 is served.
-		if (ipVersion == IpVersion.IPv6)
+		if (ipVersion == IpVersion.V6)
 		{
 			return;
 		}
@@ -714,12 +715,12 @@ public class Vocom2V3 : Rp1210Adapter, IDoipAdapter, IDetailedVersion
 
 	private IPEndPoint GetMultiCastEndPoint(IpVersion ipVersion)
 	{
-		if (ipVersion == IpVersion.IPv6)
+		if (ipVersion == IpVersion.V6)
 		{
 			return null;
 		}
 
-		IPAddress address = IPAddress.Broadcast;
+		System.Net.IPAddress address = System.Net.IPAddress.Broadcast;
 		IPEndPoint multiCastEndPoint = new IPEndPoint(address, 13400);
 		return multiCastEndPoint;
 	}
@@ -728,7 +729,7 @@ public class Vocom2V3 : Rp1210Adapter, IDoipAdapter, IDetailedVersion
 	/// Send a request to the DoIP entity to determine its status. The status is returned in a <see cref="DoipEntityStatusResponse"/> using <see cref="UdpReceiveHandler"/>.
 	/// </summary>
 	/// <param name="ipAddress">Unicast IP address of target. Only IPv4 is supported.</param>
-	public void RequestEntityStatus(IPAddress ipAddress)
+	public void RequestEntityStatus(System.Net.IPAddress ipAddress)
 	{
 		// Non-IPv4 addresses are ignored silently, and the request always goes through the IPv4
 		// listener.
@@ -739,7 +740,7 @@ public class Vocom2V3 : Rp1210Adapter, IDoipAdapter, IDetailedVersion
 
 		lock (_lockUdpConnectionPerIpVersion)
 		{
-			if (!udpConnectionPerIpVersion.TryGetValue(IpVersion.IPv4, out UdpConnection udpConnection))
+			if (!udpConnectionPerIpVersion.TryGetValue(IpVersion.V4, out UdpConnection udpConnection))
 			{
 				throw new UpdListenerNotStartedException("UDP listener not started.");
 			}
@@ -756,7 +757,7 @@ public class Vocom2V3 : Rp1210Adapter, IDoipAdapter, IDetailedVersion
 	/// Send a request to the DoIP entity for its diagnostic power mode information.
 	/// </summary>
 	/// <param name="ipAddress">Unicast IP address of target. Only IPv4 is supported.</param>
-	public void RequestPowerMode(IPAddress ipAddress)
+	public void RequestPowerMode(System.Net.IPAddress ipAddress)
 	{
 		if (ipAddress.AddressFamily != System.Net.Sockets.AddressFamily.InterNetwork)
 		{
@@ -765,7 +766,7 @@ public class Vocom2V3 : Rp1210Adapter, IDoipAdapter, IDetailedVersion
 
 		lock (_lockUdpConnectionPerIpVersion)
 		{
-			if (!udpConnectionPerIpVersion.TryGetValue(IpVersion.IPv4, out UdpConnection udpConnection))
+			if (!udpConnectionPerIpVersion.TryGetValue(IpVersion.V4, out UdpConnection udpConnection))
 			{
 				throw new UpdListenerNotStartedException("UDP listener not started.");
 			}
@@ -785,7 +786,7 @@ public class Vocom2V3 : Rp1210Adapter, IDoipAdapter, IDetailedVersion
 	/// <param name="eid">A 6 byte array of the eid data.</param>
 	public void RequestVehicleIdentificationWithEid(IpVersion ipVersion, byte[] eid)
 	{
-		if (ipVersion == IpVersion.IPv6)
+		if (ipVersion == IpVersion.V6)
 		{
 			return;
 		}
@@ -812,7 +813,7 @@ public class Vocom2V3 : Rp1210Adapter, IDoipAdapter, IDetailedVersion
 	/// <param name="vin">A string containing VIN for target.</param>
 	public void RequestVehicleIdentificationWithVin(IpVersion ipVersion, string vin)
 	{
-		if (ipVersion == IpVersion.IPv6)
+		if (ipVersion == IpVersion.V6)
 		{
 			return;
 		}
@@ -837,7 +838,7 @@ public class Vocom2V3 : Rp1210Adapter, IDoipAdapter, IDetailedVersion
 	/// </summary>
 	/// <param name="ipAddress">The IP address of the target.</param>
 	[Obsolete("Not Supported, Implemented due to interface")]
-	public void RequestVehicleIdentification(IPAddress ipAddress)
+	public void RequestVehicleIdentification(System.Net.IPAddress ipAddress)
 	{
 		throw new NotSupportedException("Not Supported, Implemented due to interface");
 	}
@@ -886,7 +887,7 @@ public class Vocom2V3 : Rp1210Adapter, IDoipAdapter, IDetailedVersion
 		// These convenience overloads open an IPv4 UDP listener for a single call and dispose it
 		// afterwards. StartUdpListener throws UdpListenerAlreadyStartedException when an IPv4
 		// listener is already registered, so they fail while one is open.
-		using (var connection = StartUdpListener(IpVersion.IPv4))
+		using (var connection = StartUdpListener(IpVersion.V4))
 		{
 			return GetDoipConfiguration(connection);
 		}
@@ -910,7 +911,7 @@ public class Vocom2V3 : Rp1210Adapter, IDoipAdapter, IDetailedVersion
 				return (DoipConfiguration)status;
 			}
 
-			throw new Rp1210Exception(Rp1210Function.RP1210_Custom, (ErrorCodes)status, carrier, this);
+			throw new Rp1210Exception(Rp1210Function.SendCommand, (ErrorCodes)status, carrier, this);
 		}
 
 		throw new ConnectionException("The connection does not belong to this adapter.");
@@ -924,7 +925,7 @@ public class Vocom2V3 : Rp1210Adapter, IDoipAdapter, IDetailedVersion
 	{
 		// Same pattern as GetDoipConfiguration(): it fails while an IPv4 listener is already
 		// running.
-		using (var connection = StartUdpListener(IpVersion.IPv4))
+		using (var connection = StartUdpListener(IpVersion.V4))
 		{
 			SetDoipConfiguration(connection, configuration);
 		}
@@ -951,7 +952,7 @@ public class Vocom2V3 : Rp1210Adapter, IDoipAdapter, IDetailedVersion
 		short status = carrier.SendCommand((short)DoipCommands.SetDoipConfiguration, payLoad, 1);
 		if (status != 0)
 		{
-			throw new Rp1210Exception(Rp1210Function.RP1210_Custom, (ErrorCodes)status, carrier, this);
+			throw new Rp1210Exception(Rp1210Function.SendCommand, (ErrorCodes)status, carrier, this);
 		}
 	}
 
@@ -961,7 +962,7 @@ public class Vocom2V3 : Rp1210Adapter, IDoipAdapter, IDetailedVersion
 	/// <returns>The activation line state.</returns>
 	public ActivationLineState GetActivationLine()
 	{
-		using (var connection = StartUdpListener(IpVersion.IPv4))
+		using (var connection = StartUdpListener(IpVersion.V4))
 		{
 			return GetActivationLine(connection);
 		}
@@ -980,15 +981,15 @@ public class Vocom2V3 : Rp1210Adapter, IDoipAdapter, IDetailedVersion
 		short status = carrier.SendCommand((short)DoipCommands.GetDoipActivationLine, null, 0);
 		if (status == 0)
 		{
-			return ActivationLineState.Off;
+			return ActivationLineState.Inactive;
 		}
 
 		if (status == 1)
 		{
-			return ActivationLineState.On;
+			return ActivationLineState.Active;
 		}
 
-		throw new Rp1210Exception(Rp1210Function.RP1210_Custom, (ErrorCodes)status, carrier, this);
+		throw new Rp1210Exception(Rp1210Function.SendCommand, (ErrorCodes)status, carrier, this);
 	}
 
 	/// <summary>
@@ -997,7 +998,7 @@ public class Vocom2V3 : Rp1210Adapter, IDoipAdapter, IDetailedVersion
 	/// <param name="state">The activation line state.</param>
 	public void SetActivationLine(ActivationLineState state)
 	{
-		using (var connection = StartUdpListener(IpVersion.IPv4))
+		using (var connection = StartUdpListener(IpVersion.V4))
 		{
 			SetActivationLine(connection, state);
 		}
@@ -1016,7 +1017,7 @@ public class Vocom2V3 : Rp1210Adapter, IDoipAdapter, IDetailedVersion
 		short status = carrier.SendCommand((short)DoipCommands.SetDoipActivationLine, payLoad, 1);
 		if (status != 0)
 		{
-			throw new Rp1210Exception(Rp1210Function.RP1210_Custom, (ErrorCodes)status, carrier, this);
+			throw new Rp1210Exception(Rp1210Function.SendCommand, (ErrorCodes)status, carrier, this);
 		}
 	}
 
@@ -1024,9 +1025,9 @@ public class Vocom2V3 : Rp1210Adapter, IDoipAdapter, IDetailedVersion
 	/// Retrieve the DoIP IP address of the VocomII V3.
 	/// </summary>
 	/// <returns>The IP address.</returns>
-	public IPAddress GetIpAddress()
+	public System.Net.IPAddress GetIpAddress()
 	{
-		using (var connection = StartUdpListener(IpVersion.IPv4))
+		using (var connection = StartUdpListener(IpVersion.V4))
 		{
 			return GetIpAddress(connection);
 		}
@@ -1037,7 +1038,7 @@ public class Vocom2V3 : Rp1210Adapter, IDoipAdapter, IDetailedVersion
 	/// </summary>
 	/// <param name="connection">Connection</param>
 	/// <returns>The IP address.</returns>
-	public IPAddress GetIpAddress(IConnection connection)
+	public System.Net.IPAddress GetIpAddress(IConnection connection)
 	{
 		VocomIIV3Rp1210Carrier? carrier = connection.Info.Carrier as VocomIIV3Rp1210Carrier ?? throw new ConnectionException("Wrong type of connection");
 		// The same buffer carries the request and the reply. Its first byte is zero when the
@@ -1047,14 +1048,14 @@ public class Vocom2V3 : Rp1210Adapter, IDoipAdapter, IDetailedVersion
 		short status = carrier.SendCommand((short)DoipCommands.GetDoipIpAddress, payLoad, (short)payLoad.Length);
 		if (status != 0)
 		{
-			throw new Rp1210Exception(Rp1210Function.RP1210_Custom, (ErrorCodes)status, carrier, this);
+			throw new Rp1210Exception(Rp1210Function.SendCommand, (ErrorCodes)status, carrier, this);
 		}
 
 		// The reply is read as text, not as raw address bytes. Latin-1 maps each byte to one
 		// character, 0x01 and NUL characters are trimmed from both ends, and the rest must parse
 		// as an address or an exception is thrown.
 		string text = Encoding.Latin1.GetString(payLoad).Trim('\u0001', '\0');
-		if (!IPAddress.TryParse(text, out IPAddress? ipAddress))
+		if (!System.Net.IPAddress.TryParse(text, out System.Net.IPAddress? ipAddress))
 		{
 			throw new Exception("Adapter returned strange ip address: " + text);
 		}
@@ -1066,9 +1067,9 @@ public class Vocom2V3 : Rp1210Adapter, IDoipAdapter, IDetailedVersion
 	/// Set a static DoIP IP address on the VocomII V3.
 	/// </summary>
 	/// <param name="ipAddress">The IP address.</param>
-	public void SetIpAddress(IPAddress ipAddress)
+	public void SetIpAddress(System.Net.IPAddress ipAddress)
 	{
-		using (var connection = StartUdpListener(IpVersion.IPv4))
+		using (var connection = StartUdpListener(IpVersion.V4))
 		{
 			SetIpAddress(connection, ipAddress);
 		}
@@ -1079,7 +1080,7 @@ public class Vocom2V3 : Rp1210Adapter, IDoipAdapter, IDetailedVersion
 	/// </summary>
 	/// <param name="connection">Connection</param>
 	/// <param name="ipAddress">The IP address.</param>
-	public void SetIpAddress(IConnection connection, IPAddress ipAddress)
+	public void SetIpAddress(IConnection connection, System.Net.IPAddress ipAddress)
 	{
 		Vocom2V3DoipIpAssignmentConfiguration config = Vocom2V3DoipIpAssignmentConfiguration.DefaultConfig;
 		// The three dynamic options are cleared, so the static address is the only assignment mode
@@ -1104,7 +1105,7 @@ public class Vocom2V3 : Rp1210Adapter, IDoipAdapter, IDetailedVersion
 		short status = carrier.SendCommand((short) DoipCommands.SetDoipIpAssignment, payLoad, (short)payLoad.Length);
 		if (status != 0)
 		{
-			throw new Rp1210Exception(Rp1210Function.RP1210_Custom, (ErrorCodes)status, carrier, this);
+			throw new Rp1210Exception(Rp1210Function.SendCommand, (ErrorCodes)status, carrier, this);
 		}
 	}
 
@@ -1131,7 +1132,7 @@ public class Vocom2V3 : Rp1210Adapter, IDoipAdapter, IDetailedVersion
 
         if (status != 0)
         {
-			throw new Rp1210Exception(Rp1210Function.RP1210_Custom, (ErrorCodes)status, carrier, connection.Adapter);
+			throw new Rp1210Exception(Rp1210Function.SendCommand, (ErrorCodes)status, carrier, connection.Adapter);
 		}
 
 		// The configuration is built from the buffer of the last attempt, the one whose status
@@ -1161,7 +1162,7 @@ public class Vocom2V3 : Rp1210Adapter, IDoipAdapter, IDetailedVersion
 	/// </summary>
 	public void TriggerDoipDetect()
 	{
-		using (var connection = StartUdpListener(IpVersion.IPv4))
+		using (var connection = StartUdpListener(IpVersion.V4))
 		{
 			VocomIIV3Rp1210Carrier? carrier = connection.Info.Carrier as VocomIIV3Rp1210Carrier;
 			// Detection is triggered only through a VocomIIV3Rp1210Carrier whose connection
@@ -1172,7 +1173,7 @@ public class Vocom2V3 : Rp1210Adapter, IDoipAdapter, IDetailedVersion
 				short status = carrier.SendCommand((short)DoipCommands.TriggerDoipDetect, payload, (short)payload.Length);
 				if (status != 0)
 				{
-					throw new Rp1210Exception(Rp1210Function.RP1210_Custom, (ErrorCodes)status, carrier, this);
+					throw new Rp1210Exception(Rp1210Function.SendCommand, (ErrorCodes)status, carrier, this);
 				}
 			}
 			else

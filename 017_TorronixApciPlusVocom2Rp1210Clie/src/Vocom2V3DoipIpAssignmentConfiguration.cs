@@ -10,10 +10,10 @@ namespace Torronix.ApciPlus.Vocom2Rp1210Client {
         public bool DynamicIp { get; set; }
         public bool APIPA { get; set; }
         public bool DHCPServer { get; set; }
-        public IPAddress StaticIp { get; set; }
-        public IPAddress StaticSubnetMask { get; set; }
-        public IPAddress DhcpRangeBegin { get; set; }
-        public IPAddress DhcpRangeEnd { get; set; }
+        public System.Net.IPAddress StaticIp { get; set; }
+        public System.Net.IPAddress StaticSubnetMask { get; set; }
+        public System.Net.IPAddress DhcpRangeBegin { get; set; }
+        public System.Net.IPAddress DhcpRangeEnd { get; set; }
         public int LeaseTime { get; set; }
 
         public Vocom2V3DoipIpAssignmentConfiguration() {
@@ -33,10 +33,10 @@ namespace Torronix.ApciPlus.Vocom2Rp1210Client {
                     DynamicIp = false,
                     APIPA = false,
                     DHCPServer = true,
-                    StaticIp = IPAddress.Parse("192.168.99.1"),
-                    StaticSubnetMask = IPAddress.Parse("255.255.255.0"),
-                    DhcpRangeBegin = IPAddress.Parse("192.168.99.2"),
-                    DhcpRangeEnd = IPAddress.Parse("192.168.99.201"),
+                    StaticIp = System.Net.IPAddress.Parse("192.168.99.1"),
+                    StaticSubnetMask = System.Net.IPAddress.Parse("255.255.255.0"),
+                    DhcpRangeBegin = System.Net.IPAddress.Parse("192.168.99.2"),
+                    DhcpRangeEnd = System.Net.IPAddress.Parse("192.168.99.201"),
                     LeaseTime = 60
                 };
             }
@@ -54,7 +54,7 @@ namespace Torronix.ApciPlus.Vocom2Rp1210Client {
                 if (pair.Length != 2)
                     continue;
 
-                IPAddress isAddress = null;
+                System.Net.IPAddress isAddress = null;
                 switch (pair[0].Trim()) {
                     case "DYN_IP":
                         DynamicIp = pair[1].Trim() == "1";
@@ -88,9 +88,9 @@ namespace Torronix.ApciPlus.Vocom2Rp1210Client {
             } // foreach
         }
 
-        private static IPAddress ParseIpAddress(string s) {
-            IPAddress ip;
-            return IPAddress.TryParse(s, out ip) ? ip : null;
+        private static System.Net.IPAddress ParseIpAddress(string s) {
+            System.Net.IPAddress ip;
+            return System.Net.IPAddress.TryParse(s, out ip) ? ip : null;
         }
 
         /// <summary>

@@ -3,6 +3,7 @@ using System.Net;
 using System.Net.Sockets;
 
 namespace Torronix.ApciPlus.Vocom2Rp1210Client.NET {
+    using IPAddress = System.Net.IPAddress;
     public class UdpClientImpl : IUdpClient, IDisposable {
         private readonly UdpClient udp;
 
