@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Torronix.ApciPlus.ApciWrapper.Apci;
+using static Torronix.ApciPlus.ApciWrapper.Apci;
 using Torronix.ApciPlus.Communication.J1587;
 using Torronix.ApciPlus.Logging;
 using Torronix.ApciPlus.Utilities;

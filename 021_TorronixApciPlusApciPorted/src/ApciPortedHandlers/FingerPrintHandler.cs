@@ -1,7 +1,7 @@
 using System;
 using System.Linq;
 using Torronix.ApciPlus.ApciPorted.Communication;
-using Torronix.ApciPlus.ApciWrapper.Apci;
+using static Torronix.ApciPlus.ApciWrapper.Apci;
 using Torronix.ApciPlus.Communication.J1587;
 using Torronix.ApciPlus.Communication.J1587.Common;
 using Torronix.ApciPlus.Logging;

@@ -4,7 +4,7 @@ using System.Text;
 using System.Threading;
 using Torronix.ApciPlus.ApciPorted.Communication;
 using Torronix.ApciPlus.ApciWrapper;
-using Torronix.ApciPlus.ApciWrapper.Apci;
+using static Torronix.ApciPlus.ApciWrapper.Apci;
 using Torronix.ApciPlus.Communication.J1587;
 using Torronix.ApciPlus.Communication.J1587.Common;
 using Torronix.ApciPlus.Logging;

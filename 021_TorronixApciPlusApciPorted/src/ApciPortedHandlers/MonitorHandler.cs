@@ -1,8 +1,8 @@
 using System.Text;
 using Torronix.ApciPlus.ApciPorted.Communication;
 using Torronix.ApciPlus.ApciPorted.Monitor;
-using Torronix.ApciPlus.ApciWrapper.Apci;
-using Torronix.ApciPlus.ApciWrapper.ApciDb;
+using static Torronix.ApciPlus.ApciWrapper.Apci;
+using static Torronix.ApciPlus.ApciWrapper.ApciDb;
 using Torronix.ApciPlus.Communication.J1587;
 
 namespace Torronix.ApciPlus.ApciPorted.ApciPortedHandlers;

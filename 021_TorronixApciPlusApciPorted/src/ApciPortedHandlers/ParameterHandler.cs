@@ -5,7 +5,7 @@ using System.Linq;
 using System.Text;
 using Torronix.ApciPlus.ApciPorted.Cache;
 using Torronix.ApciPlus.ApciWrapper;
-using Torronix.ApciPlus.ApciWrapper.Apci;
+using static Torronix.ApciPlus.ApciWrapper.Apci;
 using Torronix.ApciPlus.Communication.J1587;
 using Torronix.ApciPlus.Communication.J1587.Common;
 using Torronix.ApciPlus.Logging;

@@ -6,8 +6,8 @@ using Torronix.ApciPlus.Communication.J1587.Common;
 using Torronix.ApciPlus.Logging;
 using Torronix.ApciPlus.Utilities;
 using Torronix.ApciPlus.ApciPorted.Communication;
-using Torronix.ApciPlus.ApciWrapper.Apci;
-using Torronix.ApciPlus.ApciWrapper.ApciDb;
+using static Torronix.ApciPlus.ApciWrapper.Apci;
+using static Torronix.ApciPlus.ApciWrapper.ApciDb;
 
 namespace Torronix.ApciPlus.ApciPorted.ApciPortedHandlers
 {

@@ -1,7 +1,7 @@
 namespace Torronix.ApciPlus.ApciPorted.Cache;
 
 using Torronix.ApciPlus.ApciWrapper;
-using Torronix.ApciPlus.ApciWrapper.Apci;
+using static Torronix.ApciPlus.ApciWrapper.Apci;
 using System;
 
 /// <summary>

@@ -2,7 +2,7 @@ using System;
 using System.Linq;
 using System.Runtime.CompilerServices;
 using System.Threading;
-using Torronix.ApciPlus.ApciWrapper.Apci;
+using static Torronix.ApciPlus.ApciWrapper.Apci;
 using Torronix.ApciPlus.ApciPorted.Swdl;
 using Torronix.ApciPlus.Communication;
 using Torronix.ApciPlus.Communication.J1587;

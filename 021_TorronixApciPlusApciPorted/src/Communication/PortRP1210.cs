@@ -5,7 +5,7 @@ using System.Text;
 using System.Threading;
 using Torronix.ApciPlus.AbstractClass;
 using Torronix.ApciPlus.AbstractClass.Helper;
-using Torronix.ApciPlus.ApciWrapper.Apci;
+using static Torronix.ApciPlus.ApciWrapper.Apci;
 using Torronix.ApciPlus.Communication;
 using Torronix.ApciPlus.Communication.J1587;
 using Torronix.ApciPlus.Communication.J1587.Common;

@@ -1,6 +1,6 @@
 using System.Linq;
-using Torronix.ApciPlus.ApciWrapper.Apci;
-using Torronix.ApciPlus.ApciWrapper.ApciDb;
+using static Torronix.ApciPlus.ApciWrapper.Apci;
+using static Torronix.ApciPlus.ApciWrapper.ApciDb;
 using Torronix.ApciPlus.ApciWrapper.ApciComm;
 using Torronix.ApciPlus.Communication;
 using System.Text;

@@ -4,7 +4,7 @@ using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using Torronix.ApciPlus.ApciPorted.Communication;
-using Torronix.ApciPlus.ApciWrapper.Apci;
+using static Torronix.ApciPlus.ApciWrapper.Apci;
 using Torronix.ApciPlus.Communication.J1587;
 using Torronix.ApciPlus.Logging;
 using Torronix.ApciPlus.Utilities;
