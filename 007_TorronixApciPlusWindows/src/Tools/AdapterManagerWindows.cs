@@ -1,8 +1,8 @@
 using System.Runtime.Versioning;
 using Torronix.ApciPlus.Communication;
 using Torronix.ApciPlus.Communication.Ethernet;
-using Torronix.ApciPlus.Communication.Iso11898DataLinkLayer;
-using Torronix.ApciPlus.Communication.Iso11898FdDataLinkLayer;
+using static Torronix.ApciPlus.Communication.Iso11898DataLinkLayer;
+using static Torronix.ApciPlus.Communication.Iso11898FdDataLinkLayer;
 using Torronix.ApciPlus.Communication.Iso15765.NetworkLayer;
 using Torronix.ApciPlus.DoIP;
 using Torronix.ApciPlus.Error;

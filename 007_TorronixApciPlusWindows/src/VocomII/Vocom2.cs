@@ -8,6 +8,7 @@ using System.Runtime.InteropServices;
 using System.Runtime.Versioning;
 using System.Text;
 using Torronix.ApciPlus.DoIP;
+using Torronix.ApciPlus.DoIP.Iso13400;
 using Torronix.ApciPlus.DoIP.Iso13400.Messages;
 using Torronix.ApciPlus.GenericRp1210;
 using Torronix.ApciPlus.Handlers.Iso13400.NetworkLayer.Rp1210;
@@ -20,7 +21,7 @@ using Torronix.ApciPlus.Logging;
 using Torronix.ApciPlus.Rp1210;
 using Torronix.ApciPlus.Utilities;
 using Torronix.ApciPlus.Windows.VocomII.LocateDllApi;
-using Torronix.ApciPlus.Windows.VocomII.LocateDllApi.Structures;
+using static Torronix.ApciPlus.Windows.VocomII.LocateDllApi.Structures;
 using Lock = System.Threading.Lock;
 
 namespace Torronix.ApciPlus.Windows.VocomII;
@@ -335,7 +336,7 @@ public class Vocom2 : Rp1210Adapter, IDoipAdapter, ITorronixAdapter, IVocom2, IA
     {
         // Id 4 is treated as a Pro unit and answered without opening a connection.
         if (DeviceId == 4)
-            return AdapterType.VocomIIPro;
+            return AdapterType.Vocom2Variant3;
 
         // A temporary IO connection is opened and disposed only for this query.
         using var connection = Connect(Io.Protocol);
@@ -350,10 +351,10 @@ public class Vocom2 : Rp1210Adapter, IDoipAdapter, ITorronixAdapter, IVocom2, IA
         // Only variants 1 to 3 are known; any other value gives None rather than an error.
         switch (ReadDeviceInformation(connection).DeviceVariant)
         {
-            case 1: return AdapterType.VocomII;
-            case 2: return AdapterType.VocomIIWifi;
-            case 3: return AdapterType.VocomIIPro;
-            default: return AdapterType.None;
+            case 1: return AdapterType.Vocom2Variant1;
+            case 2: return AdapterType.Vocom2Variant2;
+            case 3: return AdapterType.Vocom2Variant3;
+            default: return AdapterType.NotDetermined;
         }
     }
 
@@ -593,7 +594,7 @@ public class Vocom2 : Rp1210Adapter, IDoipAdapter, ITorronixAdapter, IVocom2, IA
                 // Empty pieces are dropped, so "A\0\0B\0" becomes ["A", "B"].
                 var stringArray = Encoding.Latin1.GetString(data, 1, data.Length - 1).Split('\0').Where(a => !string.IsNullOrEmpty(a)).ToList();
 
-                return new SmartcableInfo(stringArray);
+                return new SmartcableInfo(stringArray[0], stringArray[1], stringArray[2], stringArray[3], stringArray[4], stringArray[5]);
             }
 
             // Zero covers both a failure and no cable, so the two cannot be told apart here.
@@ -745,7 +746,7 @@ public class Vocom2 : Rp1210Adapter, IDoipAdapter, ITorronixAdapter, IVocom2, IA
             throw new ArgumentException("Wrong type og Connection", nameof(connection));
         }
 
-        var status = rp1210Connection.GetHardwareStatus(out var data);
+        var status = rp1210Connection.GetHardwareStatus(out var data, 0);
 
         if (status == 0)
             return new Vocom2HardwareStatus(data);
@@ -799,7 +800,7 @@ public class Vocom2 : Rp1210Adapter, IDoipAdapter, ITorronixAdapter, IVocom2, IA
     {
         StringBuilder descriptionOut = new StringBuilder(80);
         short retVal = Vocom2Carrier.VCOMII32Dll.GetErrorMsg(errorCode, descriptionOut);
-        if (retVal == (short)ErrorCodes.Success)
+        if (retVal == (short)ErrorCodes.NO_ERROR)
         {
             description = descriptionOut.ToString();
             return retVal;
@@ -918,7 +919,7 @@ public class Vocom2 : Rp1210Adapter, IDoipAdapter, ITorronixAdapter, IVocom2, IA
     {
         // Each call opens an IPv4 listener for its duration, so it throws while another IPv4
         // listener is running.
-        using (IConnection connection = StartUdpListener(IpVersion.Ipv4))
+        using (IConnection connection = StartUdpListener(IpVersion.V4))
         {
             return GetDoipConfiguration(connection);
         }
@@ -928,7 +929,7 @@ public class Vocom2 : Rp1210Adapter, IDoipAdapter, ITorronixAdapter, IVocom2, IA
     {
         if (connection.Info.Carrier is Vocom2Carrier rp1210Connection && connection.Adapter.Equals(this))
         {
-            var retVal = rp1210Connection.SendCommand((short)DoipCommands.GetDoipConfiguration);
+            var retVal = rp1210Connection.SendCommand((short)DoipCommands.GetDoipConfiguration, Array.Empty<byte>(), 0);
 
             // Results below 127 are read as the configuration value, and anything else as an error
             // code.
@@ -945,7 +946,7 @@ public class Vocom2 : Rp1210Adapter, IDoipAdapter, ITorronixAdapter, IVocom2, IA
 
     public void SetDoipConfiguration(DoipConfiguration configuration)
     {
-        using (IConnection connection = StartUdpListener(IpVersion.Ipv4))
+        using (IConnection connection = StartUdpListener(IpVersion.V4))
         {
             SetDoipConfiguration(connection, configuration);
         }
@@ -975,7 +976,7 @@ public class Vocom2 : Rp1210Adapter, IDoipAdapter, ITorronixAdapter, IVocom2, IA
     /// <returns></returns>
     public ActivationLineState GetActivationLine()
     {
-        using (IConnection connection = StartUdpListener(IpVersion.Ipv4))
+        using (IConnection connection = StartUdpListener(IpVersion.V4))
         {
             return GetActivationLine(connection);
         }
@@ -994,19 +995,19 @@ public class Vocom2 : Rp1210Adapter, IDoipAdapter, ITorronixAdapter, IVocom2, IA
             throw new ConnectionException("Wrong type of connection");
 
         // A result of 0 means Off and 1 means On. Any other value is an error code.
-        var commandResult = rp1210Connection.SendCommand((short)DoipCommands.GetDoipActivationLine);
+        var commandResult = rp1210Connection.SendCommand((short)DoipCommands.GetDoipActivationLine, Array.Empty<byte>(), 0);
         if (commandResult == 0)
-            return ActivationLineState.Off;
+            return ActivationLineState.Inactive;
 
         if (commandResult == 1)
-            return ActivationLineState.On;
+            return ActivationLineState.Active;
 
         throw new Rp1210Exception(Rp1210Function.SendCommand, (ErrorCodes)commandResult, rp1210Connection, this);
     }
 
     public void SetActivationLine(ActivationLineState state)
     {
-        using (IConnection connection = StartUdpListener(IpVersion.Ipv4))
+        using (IConnection connection = StartUdpListener(IpVersion.V4))
         {
             SetActivationLine(connection, state);
         }
@@ -1026,7 +1027,7 @@ public class Vocom2 : Rp1210Adapter, IDoipAdapter, ITorronixAdapter, IVocom2, IA
 
     public IPAddress GetIpAddress()
     {
-        using (IConnection connection = StartUdpListener(IpVersion.Ipv4))
+        using (IConnection connection = StartUdpListener(IpVersion.V4))
         {
             return GetIpAddress(connection);
         }
@@ -1054,7 +1055,7 @@ public class Vocom2 : Rp1210Adapter, IDoipAdapter, ITorronixAdapter, IVocom2, IA
 
     public void SetIpAddress(IPAddress ipAddress)
     {
-        using (IConnection connection = StartUdpListener(IpVersion.Ipv4))
+        using (IConnection connection = StartUdpListener(IpVersion.V4))
         {
             SetIpAddress(connection, ipAddress);
         }
@@ -1170,7 +1171,7 @@ public class Vocom2 : Rp1210Adapter, IDoipAdapter, ITorronixAdapter, IVocom2, IA
     {
         // IPv6 requests return without doing anything. This check must stay before the endpoint
         // lookup, which gives null for IPv6.
-        if (ipVersion == IpVersion.Ipv6)
+        if (ipVersion == IpVersion.V6)
         {
             return;
         }
@@ -1190,7 +1191,7 @@ public class Vocom2 : Rp1210Adapter, IDoipAdapter, ITorronixAdapter, IVocom2, IA
 
     private IPEndPoint GetMultiCastEndPoint(IpVersion ipVersion)
     {
-        if (ipVersion == IpVersion.Ipv6)
+        if (ipVersion == IpVersion.V6)
         {
             return null;
         }
@@ -1211,7 +1212,7 @@ public class Vocom2 : Rp1210Adapter, IDoipAdapter, ITorronixAdapter, IVocom2, IA
 
         using (_lockUdpConnectionPerIpVersion.EnterScope())
         {
-            if (!udpConnectionPerIpVersion.TryGetValue(IpVersion.Ipv4, out var udp))
+            if (!udpConnectionPerIpVersion.TryGetValue(IpVersion.V4, out var udp))
                 throw new Exception("UDP listener not started.");
 
             var entityStatusRequest = new DoipEntityStatusRequest();
@@ -1232,7 +1233,7 @@ public class Vocom2 : Rp1210Adapter, IDoipAdapter, ITorronixAdapter, IVocom2, IA
 
         using (_lockUdpConnectionPerIpVersion.EnterScope())
         {
-            if (!udpConnectionPerIpVersion.TryGetValue(IpVersion.Ipv4, out var udp))
+            if (!udpConnectionPerIpVersion.TryGetValue(IpVersion.V4, out var udp))
                 throw new Exception("UDP listener not started.");
 
             var powerModeInfoRequest = new DiagnosticPowerModeInformationRequest();
@@ -1243,7 +1244,7 @@ public class Vocom2 : Rp1210Adapter, IDoipAdapter, ITorronixAdapter, IVocom2, IA
 
     public void RequestVehicleIdentificationWithEid(IpVersion ipVersion, byte[] eid)
     {
-        if (ipVersion == IpVersion.Ipv6)
+        if (ipVersion == IpVersion.V6)
         {
             return;
         }
@@ -1263,7 +1264,7 @@ public class Vocom2 : Rp1210Adapter, IDoipAdapter, ITorronixAdapter, IVocom2, IA
 
     public void RequestVehicleIdentificationWithVin(IpVersion ipVersion, string vin)
     {
-        if (ipVersion == IpVersion.Ipv6)
+        if (ipVersion == IpVersion.V6)
         {
             return;
         }
@@ -1361,7 +1362,7 @@ public class Vocom2 : Rp1210Adapter, IDoipAdapter, ITorronixAdapter, IVocom2, IA
         // timeout. For example, pin X on with timeout 1000 gives 02 01 01 00 00 03 E8, which is 7
         // bytes.
         var bytes = new List<byte>() { 2, (byte)pin, (byte)(state ? 1 : 0) };
-        bytes.AddBytesToListBigEndian(timeout, 4);
+        BitConverterEx.AddBytesToListBigEndian(bytes, timeout, 4);
 
         var data = bytes.ToArray();
 
@@ -1404,7 +1405,7 @@ public class Vocom2 : Rp1210Adapter, IDoipAdapter, ITorronixAdapter, IVocom2, IA
     {
         // An IPv4 listener is held for the duration of the command, so this throws if one is
         // already running.
-        using (IConnection connection = StartUdpListener(IpVersion.Ipv4))
+        using (IConnection connection = StartUdpListener(IpVersion.V4))
         {
             if (connection.Info.Carrier is not Vocom2Carrier rp1210Connection || !connection.Adapter.Equals(this))
                 throw new ConnectionException("The connection does not belong to this adapter.");

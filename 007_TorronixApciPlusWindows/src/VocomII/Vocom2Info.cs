@@ -12,10 +12,10 @@ namespace Torronix.ApciPlus.Windows.VocomII {
         public string DeviceName => Info.DeviceName;
         public string SerialNumber => Info.serialNummber;
         public AdapterType AdpterType => Info.DeviceVariant switch {
-            1 => AdapterType.Vocom2Wifi,
-            2 => AdapterType.Vocom2Usb,
-            3 => AdapterType.Vocom2,
-            _ => AdapterType.Undefined
+            1 => AdapterType.Vocom2Variant1,
+            2 => AdapterType.Vocom2Variant2,
+            3 => AdapterType.Vocom2Variant3,
+            _ => AdapterType.NotDetermined
         };
         public string DeviceStatus => Info.DeviceStatus;
         public bool IpV4Enabled => Info.IPv4Enable > 0;
