@@ -301,6 +301,8 @@ namespace Torronix.ApciPlus.Vocom2Rp1210Client
         public short InitAuthorization(InitAuthSend inintAutMsg, out AuthReqMsg1 retMessage)
         {
             retMessage = null;
+            // The TLS stream does not read until told to; the init reply is parsed by the read loop.
+            StartRead();
             if (this.SendData(inintAutMsg.GetMessageBytes()))
             {
                 // Waits up to 10 seconds. A timeout leaves initAuthResponse null and returns 1.
