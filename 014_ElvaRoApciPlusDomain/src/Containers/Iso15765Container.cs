@@ -2,7 +2,6 @@
 
 using System;
 using System.Collections.Generic;
-using ElvaRo.ApciPlus.Domain.Interfaces;
 using ElvaRo.ApciPlus.Domain.Models.Iso15765;
 
 namespace ElvaRo.ApciPlus.Domain.Containers

@@ -2,7 +2,6 @@
 
 using System.Collections.Generic;
 using Newtonsoft.Json;
-using ElvaRo.ApciPlus.Domain.Interfaces;
 using ElvaRo.ApciPlus.Domain.JsonConverters;
 using ElvaRo.ApciPlus.Domain.Models.J1587;
 

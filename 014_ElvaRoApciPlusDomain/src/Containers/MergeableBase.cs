@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using ElvaRo.ApciPlus.Domain.Interfaces;
 
 namespace ElvaRo.ApciPlus.Domain.Containers
 {

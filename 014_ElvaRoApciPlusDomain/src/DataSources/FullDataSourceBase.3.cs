@@ -3,27 +3,13 @@ using System.Collections.Generic;
 using System.Linq;
 using AutoMapper;
 using Microsoft.Extensions.DependencyInjection;
-using ElvaRo.ApciPlus.Configuration;
-using ElvaRo.ApciPlus.Domain.Builders;
 using ElvaRo.ApciPlus.Domain.Containers;
-using ElvaRo.ApciPlus.Domain.Mapper.Interfaces;
-using ElvaRo.ApciPlus.Domain.Metadata;
 using ElvaRo.ApciPlus.Domain.Models.J1587;
-using ElvaRo.ApciPlus.Exceptions;
 using ElvaRo.ApciPlus.Interfaces;
-using ElvaRo.ApciPlus.Utils.Utils;
 using Torronix.ApciPlus;
-using Torronix.ApciPlus.Architecture.Commands.MessageRequest;
-using Torronix.ApciPlus.Architecture.Commands.ModuleIndentification;
 using Torronix.ApciPlus.Architecture.Commands.ParameterRequest;
-using Torronix.ApciPlus.Architecture.Commands.Security;
-using Torronix.ApciPlus.Architecture.Commands.SingleResetApplication;
-using Torronix.ApciPlus.Architecture.Commands.SnapshotRequest;
-using Torronix.ApciPlus.Architecture.Exceptions.CommandException;
-using Torronix.ApciPlus.Architecture.Exceptions.ModuleIdentificationException;
 using Torronix.ApciPlus.Architecture.ValueRecord;
 using Torronix.ApciPlus.Tea2;
-using Torronix.ExtendedOBD06;
 
 namespace ElvaRo.ApciPlus.Domain.DataSources;
 

@@ -1,6 +1,4 @@
 using ElvaRo.ApciPlus.Domain.Containers;
-using ElvaRo.ApciPlus.Domain.Databinders.Services;
-using ElvaRo.ApciPlus.Domain.Events;
 using ElvaRo.ApciPlus.Domain.Models;
 using ElvaRo.ApciPlus.Domain.Models.J1587;
 using Microsoft.Extensions.DependencyInjection;
@@ -10,7 +8,6 @@ using Torronix.ApciPlus.Architecture.Commands.ParameterRequest;
 using Torronix.ApciPlus.Tea2;
 using Torronix.ApciPlus.Tea2.DataSource;
 using static System.Text.Encoding;
-using static ElvaRo.ApciPlus.Domain.Controllers.IJ1587FileParserController;
 using Models = ElvaRo.ApciPlus.Domain.Models;
 using ModelsJ1587 = ElvaRo.ApciPlus.Domain.Models.J1587;
 using System.Collections.Concurrent;

@@ -1,6 +1,5 @@
 using System;
 using Torronix.ApciPlus.Architecture;
-using Torronix.ApciPlus.Architecture.Diagnostics;
 using Torronix.ApciPlus.Architecture.ValueRecord;
 using Torronix.ApciPlus.Tea2;
 using Torronix.ApciPlus.Tea2.DataSource;

@@ -1,11 +1,10 @@
 using System.Collections.ObjectModel;
 using ElvaRo.ApciPlus.Domain.Containers;
 using ElvaRo.ApciPlus.Domain.Models.VehicleUpdate;
-using ElvaRo.ApciPlus.Exceptions;
 using ElvaRo.ApciPlus.Interfaces;
 using Torronix.ApciPlus;
 using Torronix.ApciPlus.ApciWrapper;
-using Torronix.ApciPlus.ApciWrapper.ApciDb;
+using static Torronix.ApciPlus.ApciWrapper.ApciDb;
 using Torronix.ApciPlus.Architecture;
 using Torronix.ApciPlus.Architecture.Commands.ParameterRequest;
 using Torronix.ApciPlus.Architecture.Entities;

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
-using Torronix.ApciPlus.ApciWrapper.Apci;
+using static Torronix.ApciPlus.ApciWrapper.Apci;
 
 namespace ElvaRo.ApciPlus.Domain.JsonConverters
 {

@@ -3,7 +3,6 @@ using ElvaRo.ApciPlus.Domain.Commands.ParameterRequest;
 using ElvaRo.ApciPlus.Domain.Containers;
 using ElvaRo.ApciPlus.Domain.Models.Iso15765;
 using ElvaRo.ApciPlus.Interfaces;
-using ElvaRo.ApciPlus.ValueRecord;
 using Torronix.ApciPlus.Architecture;
 using Torronix.ApciPlus.Architecture.Commands.ParameterRequest;
 using Torronix.ApciPlus.Architecture.Entities;

@@ -11,26 +11,19 @@ using System.Security.Cryptography;
 using ElvaRo.ApciPlus.Domain.Containers;
 using ElvaRo.ApciPlus.Domain.Models.Iso15765;
 using ElvaRo.ApciPlus.Interfaces;
-using ElvaRo.ApciPlus.Tea2;
-using ElvaRo.ApciPlus.Utilities;
-using ElvaRo.ApciPlus.ValueRecord;
-using Torronix.ApciPlus.ApciWrapper.ApciDb;
+using static Torronix.ApciPlus.ApciWrapper.ApciDb;
 using Torronix.ApciPlus.Architecture;
 using Torronix.ApciPlus.Architecture.Commands.ParameterRequest;
 using Torronix.ApciPlus.Architecture.Entities;
 using Torronix.ApciPlus.Architecture.ValueRecord;
-using Torronix.ApciPlus.Architecture.Values;
 using Torronix.ApciPlus.Data;
 using Torronix.ApciPlus.Tea2;
 using Torronix.ApciPlus.Tea2.DataSource;
 using Torronix.ApciPlus.Tea2Plus;
 using Torronix.ApciPlus.Tea2Plus.Entities;
-using Torronix.ApciPlus.Tea2Plus.Enums;
-using Torronix.ApciPlus.Tea2Plus.Operations.Models.ControllerSecurityAccess;
 using IParameterBinding = Torronix.ApciPlus.Architecture.ValueRecord.IParameterBinding;
 using IParameterMetadata = Torronix.ApciPlus.Architecture.ValueRecord.IParameterMetadata;
 using ParameterAccessType = Torronix.ApciPlus.Architecture.ValueRecord.ParameterAccessType;
-using ParameterBinding = Torronix.ApciPlus.Data.ParameterBinding;
 
 namespace ElvaRo.ApciPlus.Domain.DataSources.Online
 {

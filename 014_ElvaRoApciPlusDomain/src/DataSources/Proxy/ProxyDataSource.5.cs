@@ -1,28 +1,14 @@
-using ElvaRo.ApciPlus.Domain.DTOs;
 using ElvaRo.ApciPlus.Interfaces;
 using System.Collections.Generic;
 using System.Windows.Markup;
 using Torronix.ApciPlus.Architecture;
 using Torronix.ApciPlus.Architecture.Commands;
 using Torronix.ApciPlus.Architecture.Commands.ParameterRequest;
-using Torronix.ApciPlus.Architecture.Commands.Test;
 using Torronix.ApciPlus.Architecture.Entities;
-using Torronix.ApciPlus.Architecture.Entities.Dlog;
-using Torronix.ApciPlus.Architecture.Entities.Evcd;
-using Torronix.ApciPlus.Architecture.Entities.Fsmi;
-using Torronix.ApciPlus.Architecture.Entities.IDH;
-using Torronix.ApciPlus.Architecture.Entities.Psdi;
-using Torronix.ApciPlus.Architecture.Entities.Tp;
-using Torronix.ApciPlus.Architecture.Entities.Tpcu;
 using Torronix.ApciPlus.Architecture.ValueRecord;
-using Torronix.ApciPlus.Authentication.DataSource;
 using Torronix.ApciPlus.Tea2;
 using Torronix.ApciPlus.Tea2.DataSource;
-using Torronix.ApciPlus.Utilities.Language;
-using Torronix.ApciPlus.Utilities.Macro;
-using Torronix.ApciPlus.Utilities.Table;
-using Torronix.ApciPlus.Utilities.Units;
-using Torronix.ApciPlus.ApciWrapper.ApciDb;
+using static Torronix.ApciPlus.ApciWrapper.ApciDb;
 
 namespace ElvaRo.ApciPlus.Domain.DataSources.Proxy
 {

@@ -1,6 +1,5 @@
 using AutoMapper;
 using ElvaRo.ApciPlus.Interfaces;
-using ElvaRo.ApciPlus.Services.Mapper;
 
 namespace ElvaRo.ApciPlus.Services
 {
