@@ -12,6 +12,7 @@ using Torronix.ApciPlus.Tea2Plus.ValueRecord.XmlDefinition;
 using Torronix.ApciPlus.Utilities;
 using ElvaRo.ApciPlus.Domain.DataDefinitions;
 using ElvaRo.ApciPlus.Domain.Models.Iso15765;
+using IParameterMetadata = ElvaRo.ApciPlus.Domain.Models.Iso15765.IParameterMetadata;
 using ElvaRo.ApciPlus.Interfaces;
 using System.Diagnostics.CodeAnalysis;
 using System.Xml;
@@ -204,16 +205,6 @@ internal abstract partial class FullDataSourceBase : DataSourceBase, IElvaRoData
             return KeyValuePair.Create(kvp.Key, (IMainSoftware)filteredMainSoftware);
 
         }).ToDictionary(x => x.Key, x => x.Value);
-    }
-
-    private static IReadOnlyDictionary<string, IParameterMetadata> FilterParameterMetadatasByPolicy(IReadOnlyDictionary<string, IParameterMetadata> parameterMetadatas, PolicyFlags policyFlags)
-    {
-        // A parameter is kept only when it carries every requested flag; metadata with no flags is
-        // dropped. With requested flags of zero, every entry that has flags passes. A null or
-        // empty input is returned as it is.
-        return parameterMetadatas == null || !parameterMetadatas.Any()
-            ? parameterMetadatas
-            : parameterMetadatas.Where(pm => pm.Value.PolicyFlags is not null && ((PolicyFlags)pm.Value.PolicyFlags & policyFlags) == policyFlags).ToDictionary(x => x.Key, x => x.Value);
     }
 
     [return: NotNullIfNotNull(nameof(parameterMetadatas))]

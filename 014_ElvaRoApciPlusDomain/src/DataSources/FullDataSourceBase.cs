@@ -80,9 +80,9 @@ internal abstract partial class FullDataSourceBase : DataSourceBase,
 
     /// <summary>
     /// The explicit getter and setter forward to the inherited Name, so a name set through
-    /// IProdComDataSource and one set through the base class are the same value.
+    /// IElvaRoDataSource and one set through the base class are the same value.
     /// </summary>
-    string IProdComDataSource.Name
+    string IElvaRoDataSource.Name
     {
         get => Name;
         set => Name = value;

@@ -192,7 +192,7 @@ internal partial class ProxyDataSource : DataSourceBase, IElvaRoDataSource, ISig
         return ExecuteDataSourceExpression(s => s.AreDtcsSupportedByMsw(faultCodes, msw));
     }
 
-    public (double value, short deltaNumberOfDecimals) ConvertToUnit(double value, byte quantityCode, byte unitCode,
+    public (double outValue, short deltaNumberOfDecimals) ConvertToUnit(double value, byte quantityCode, byte unitCode,
         byte unitToCode)
     {
         return ExecuteDataSourceExpression(s => s.ConvertToUnit(value, quantityCode, unitCode, unitToCode));

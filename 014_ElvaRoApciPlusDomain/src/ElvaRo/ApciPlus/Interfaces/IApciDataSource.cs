@@ -21,7 +21,7 @@ public interface IApciDataSource : IDataSource, IDisposable, IParameterDataSourc
     /// <param name="unitCode">The valid values for Unit Code are based on the data Tables 60-D .. 69-D.</param>
     /// <param name="unitToCode">Used When TGRT=U unit. <br />Different Demanded unit values for various Unit Types can be chosen for this attribute.</param>
     /// <returns>A Tuple containing the converted value as double and an error code as short.</returns>
-    (double value, short error) ConvertToUnit(double value, byte quantityCode, byte unitCode, byte unitToCode);
+    (double outValue, short deltaNumberOfDecimals) ConvertToUnit(double value, byte quantityCode, byte unitCode, byte unitToCode);
 
     /// <summary>
     /// Gets MinParameterCode and MaxParameterCode values for a SPNCaption with requested ParameterCode
@@ -30,5 +30,5 @@ public interface IApciDataSource : IDataSource, IDisposable, IParameterDataSourc
     /// <param name="mid">Module identification</param>
     /// <param name="partNumber">Partnumber</param>
     /// <returns>Item1 - MinParameterCode, Item2 - MaxParameterCode</returns>
-    (string MinParameterCode, string MaxParameterCode) GetMinAndMaxParameterCodesForParameterCode(string paramCode, byte mid, string partNumber);
+    (string minParam, string maxParam) GetMinAndMaxParameterCodesForParameterCode(string paramCode, byte mid, string partNumber);
 }
