@@ -10,6 +10,7 @@ using Torronix.ApciPlus.Tea2.DataSource;
 using Torronix.ApciPlus.Tea2Plus;
 using Torronix.ApciPlus.Tea2Plus.ValueRecord;
 using Torronix.ApciPlus.Vocom2Rp1210Client;
+using MidMswDst1Tuple = Torronix.ApciPlus.Tea2.MidMswDst1Tuple;
 
 namespace ElvaRo.ApciPlus.Domain.DataSources
 {

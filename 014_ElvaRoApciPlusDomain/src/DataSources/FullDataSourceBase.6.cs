@@ -17,6 +17,8 @@ using IElvaRoDataSource = ElvaRo.ApciPlus.Interfaces.IElvaRoDataSource;
 using ElvaRo.ApciPlus.Domain.Models.Iso15765;
 using ElvaRo.ApciPlus.Domain.Commands.ParameterRequest;
 using ElvaRo.ApciPlus.Domain.Models;
+using IParameterMetadata = ElvaRo.ApciPlus.Domain.Models.Iso15765.IParameterMetadata;
+using PolicyFlags = ElvaRo.ApciPlus.Domain.Models.Iso15765.PolicyFlags;
 
 namespace ElvaRo.ApciPlus.Domain.DataSources;
 

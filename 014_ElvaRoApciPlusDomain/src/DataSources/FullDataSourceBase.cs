@@ -19,6 +19,7 @@ using Torronix.ApciPlus.Tea2Plus.ValueRecord;
 using Torronix.ApciPlus.Tea2Plus.ValueRecord.XmlDefinition;
 using Tea2ParameterDataSource = Torronix.ApciPlus.Tea2.DataSource.IParameterDataSource;
 using ValueRecordParameterDataSource = Torronix.ApciPlus.Architecture.ValueRecord.IParameterDataSource;
+using Assembly = Torronix.ApciPlus.Tea2Plus.Entities.Assembly;
 
 namespace ElvaRo.ApciPlus.Domain.DataSources;
 

@@ -1,4 +1,5 @@
 using ElvaRo.ApciPlus.Domain.Models.Iso15765;
+using Enum = ElvaRo.ApciPlus.Domain.Models.Iso15765.Enum;
 
 namespace ElvaRo.ApciPlus.Domain.JsonConverters
 {

@@ -1,5 +1,6 @@
 using Newtonsoft.Json.Linq;
 using ElvaRo.ApciPlus.Domain.Models.J1587;
+using Enum = ElvaRo.ApciPlus.Domain.Models.J1587.Enum;
 
 namespace ElvaRo.ApciPlus.Domain.JsonConverters
 {

@@ -9,6 +9,9 @@ using Torronix.ApciPlus.Architecture.Entities;
 using Torronix.ApciPlus.Architecture.ValueRecord;
 using Torronix.ApciPlus.Tea2Plus;
 using Torronix.ApciPlus.Utilities;
+using IParameterMetadata = Torronix.ApciPlus.Architecture.ValueRecord.IParameterMetadata;
+using IParameterBinding = Torronix.ApciPlus.Architecture.ValueRecord.IParameterBinding;
+using ParameterAccessType = Torronix.ApciPlus.Architecture.ValueRecord.ParameterAccessType;
 
 namespace ElvaRo.ApciPlus.Domain.DataSources.Odx;
 

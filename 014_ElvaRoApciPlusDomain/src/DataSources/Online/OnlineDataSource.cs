@@ -24,6 +24,8 @@ using Torronix.ApciPlus.Tea2Plus.Entities;
 using IParameterBinding = Torronix.ApciPlus.Architecture.ValueRecord.IParameterBinding;
 using IParameterMetadata = Torronix.ApciPlus.Architecture.ValueRecord.IParameterMetadata;
 using ParameterAccessType = Torronix.ApciPlus.Architecture.ValueRecord.ParameterAccessType;
+using MaximumResetTimes = Torronix.ApciPlus.Tea2Plus.MaximumResetTimes;
+using NodeName = Torronix.ApciPlus.Tea2Plus.Entities.NodeName;
 
 namespace ElvaRo.ApciPlus.Domain.DataSources.Online
 {
