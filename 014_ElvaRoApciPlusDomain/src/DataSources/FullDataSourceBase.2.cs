@@ -12,6 +12,7 @@ using Torronix.ApciPlus.Tea2Plus.ValueRecord.XmlDefinition;
 using Torronix.ApciPlus.Utilities;
 using ElvaRo.ApciPlus.Domain.DataDefinitions;
 using ElvaRo.ApciPlus.Domain.Models.Iso15765;
+using ElvaRo.ApciPlus.Exceptions;
 using IParameterMetadata = ElvaRo.ApciPlus.Domain.Models.Iso15765.IParameterMetadata;
 using ElvaRo.ApciPlus.Interfaces;
 using System.Diagnostics.CodeAnalysis;

@@ -5,6 +5,7 @@ using AutoMapper;
 using Microsoft.Extensions.DependencyInjection;
 using ElvaRo.ApciPlus.Domain.Containers;
 using ElvaRo.ApciPlus.Domain.Models.J1587;
+using ElvaRo.ApciPlus.Exceptions;
 using ElvaRo.ApciPlus.Interfaces;
 using Torronix.ApciPlus;
 using Torronix.ApciPlus.Architecture.Commands.ParameterRequest;

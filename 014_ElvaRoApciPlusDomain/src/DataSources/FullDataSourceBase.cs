@@ -1,6 +1,7 @@
 using System.Collections.ObjectModel;
 using ElvaRo.ApciPlus.Domain.Containers;
 using ElvaRo.ApciPlus.Domain.Models.VehicleUpdate;
+using ElvaRo.ApciPlus.Exceptions;
 using ElvaRo.ApciPlus.Interfaces;
 using Torronix.ApciPlus;
 using Torronix.ApciPlus.ApciWrapper;

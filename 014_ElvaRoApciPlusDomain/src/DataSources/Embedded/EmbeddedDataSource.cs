@@ -1,5 +1,6 @@
 using AutoMapper;
 using ElvaRo.ApciPlus.Domain.Containers;
+using ElvaRo.ApciPlus.Exceptions;
 using ElvaRo.ApciPlus.Interfaces;
 using Torronix.ApciPlus.Architecture.Commands.ParameterRequest;
 using Torronix.ApciPlus.Tea2.DataSource;

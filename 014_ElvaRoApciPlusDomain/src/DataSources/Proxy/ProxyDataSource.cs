@@ -3,6 +3,7 @@ using System.Linq.Expressions;
 using System.Reflection;
 using Microsoft.Extensions.DependencyInjection;
 using ElvaRo.ApciPlus.Domain.Containers;
+using ElvaRo.ApciPlus.Exceptions;
 using ElvaRo.ApciPlus.Interfaces;
 using Torronix.ApciPlus.Architecture;
 using Torronix.ApciPlus.Architecture.ValueRecord;

@@ -3,6 +3,7 @@ using Torronix.ApciPlus.Communication;
 using Torronix.ApciPlus.Communication.Iso14229.ApplicationLayer;
 using Torronix.ApciPlus.Communication.Iso14229.ApplicationLayer.ReadDTCInformation;
 using Torronix.ApciPlus.Utilities;
+using ElvaRo.ApciPlus.Exceptions;
 using ElvaRo.ApciPlus.Interfaces;
 using System;
 using System.Collections.Generic;

@@ -12,6 +12,7 @@ using Torronix.ApciPlus.Architecture.ValueRecord;
 using Torronix.ApciPlus.Communication;
 using Torronix.ApciPlus.Communication.Iso14229.ApplicationLayer;
 using Torronix.ApciPlus.Tea2Plus.Entities;
+using ElvaRo.ApciPlus.Exceptions;
 
 namespace ElvaRo.ApciPlus.Domain.Vendors.Bendix.Requests
 {
