@@ -9,7 +9,7 @@ namespace ElvaRo.ApciPlus.Domain.Communication
         /// <summary>
         /// Two retries, with 1000 for both send and receive timeout.
         /// </summary>
-        private static readonly Torronix.ApciPlus.ApciWrapper.Apci.SaeJ1587Timing defaultTiming = new(NumberOfRetries: 2, SendTimeout: 1000, ReceiveTimeout: 1000);
+        private static readonly Torronix.ApciPlus.ApciWrapper.Apci.SaeJ1587Timing defaultTiming = new(numberOfRetries: 2, sendTimeout: 1000, receiveTimeout: 1000);
         /// <summary>
         /// The default instance is shared; changing its timing through SetTiming changes it for
         /// every user of Default.

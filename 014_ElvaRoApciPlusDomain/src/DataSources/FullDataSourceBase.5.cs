@@ -13,6 +13,8 @@ using ModelsJ1587 = ElvaRo.ApciPlus.Domain.Models.J1587;
 using System.Collections.Concurrent;
 using System.Xml;
 using System.Xml.Serialization;
+using ParameterType = ElvaRo.ApciPlus.Domain.Models.J1587.ParameterType;
+using ParameterBinding = ElvaRo.ApciPlus.Domain.Models.J1587.ParameterBinding;
 
 namespace ElvaRo.ApciPlus.Domain.DataSources;
 

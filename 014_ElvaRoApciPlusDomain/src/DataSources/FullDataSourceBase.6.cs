@@ -19,6 +19,7 @@ using ElvaRo.ApciPlus.Domain.Commands.ParameterRequest;
 using ElvaRo.ApciPlus.Domain.Models;
 using IParameterMetadata = ElvaRo.ApciPlus.Domain.Models.Iso15765.IParameterMetadata;
 using PolicyFlags = ElvaRo.ApciPlus.Domain.Models.Iso15765.PolicyFlags;
+using DiagnosticObjectGroup = Torronix.ApciPlus.Tea2Plus.DiagnosticObjectGroup;
 
 namespace ElvaRo.ApciPlus.Domain.DataSources;
 
@@ -92,7 +93,7 @@ internal abstract partial class FullDataSourceBase : DataSourceBase, IElvaRoData
         // Aggregate without a seed throws InvalidOperationException when Policies is empty or
         // holds only nulls. Two policies with flags 0b01 and 0b10 combine to 0b11.
         var policyFlags = parameterPolicyFilter.Policies.Where(p => p is not null).Select(p => p.Flags).Distinct().Aggregate((ini, aggr) => ini |= aggr);
-        var filteredParameterMetadatas = FilterParameterMetadatasByPolicy(parameterMetadatas, policyFlags);
+        var filteredParameterMetadatas = FilterParameterMetadatasByPolicy(parameterMetadatas, (PolicyFlags)policyFlags);
         var filteredParameterCodes = filteredParameterMetadatas.Select(fpm => fpm.Value.Definition.ParameterCode).Distinct().ToList();
         var mainSoftwareContainersDictionary = new Dictionary<uint, IMainSoftware>(mainSoftwareContainers.Count);
         foreach (var container in mainSoftwareContainers)
