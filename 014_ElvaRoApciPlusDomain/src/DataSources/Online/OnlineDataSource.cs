@@ -1115,7 +1115,7 @@ namespace ElvaRo.ApciPlus.Domain.DataSources.Online
                 var testDefinition = new global::ElvaRo.ApciPlus.Domain.Models.Iso15765.RoutineMetadataTestDefinition
                 {
                     TestCode = routineMetadata.RoutineCode,
-                    ExecutionType = routineMetadata.ExecutionType,
+                    ExecutionType = (Torronix.ApciPlus.Architecture.Entities.ExecutionType)routineMetadata.ExecutionType,
                     IsAutomaticStop = routineMetadata.IsAutomaticStop,
                     EcuSpecificExecutionStatusValues = GetEcuSpecificExecutionStatusValues(routineMetadata.EcuSpecificExecutionStatusValues),
                     InputDataDefinition = ConvertToValueRecord(routineMetadata.InputDataDefinition),

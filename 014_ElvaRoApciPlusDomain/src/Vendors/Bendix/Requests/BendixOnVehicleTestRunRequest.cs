@@ -143,7 +143,7 @@ namespace ElvaRo.ApciPlus.Domain.Vendors.Bendix.Requests
                 else
                 {
                     var onVehicleTestId = new Tea2PlusOnVehicleTestId(TestId);
-                    result.Add(new BendixOnVehicleTestRunResult(onVehicleTestId, TestExecutionStatus.Completed));
+                    result.Add(new BendixOnVehicleTestRunResult(onVehicleTestId, TestExecutionStatus.CompletedNormally));
                     RaiseAsyncOpCompleted(new BendixTestRunAsyncCompletedArgs(result, userState: userState));
                 }
             }
