@@ -107,6 +107,24 @@ namespace ElvaRo.ApciPlus.Domain.DataSources
             });
         }
 
+        /// <summary>
+        /// Keeps the main softwares whose part number one of the tuples names; null stays null.
+        /// </summary>
+        private static IReadOnlyDictionary<uint, IMainSoftware>? FilterMainSoftwareByMidMswDst1(IReadOnlyDictionary<uint, IMainSoftware>? msws, IReadOnlyList<MidMswDst1Tuple> midMswDst1Tuples)
+        {
+            var partNumbers = midMswDst1Tuples.Select(t => t.Msw).Where(msw => !string.IsNullOrEmpty(msw)).ToHashSet();
+            return msws?.Where(msw => partNumbers.Contains(msw.Key.ToString())).ToDictionary(x => x.Key, x => x.Value);
+        }
+
+        /// <summary>
+        /// Keeps the data sets whose part number one of the tuples names; null stays null.
+        /// </summary>
+        private static IReadOnlyDictionary<uint, IDataSet1>? FilterDst1ByMidMswDst1(IReadOnlyDictionary<uint, IDataSet1>? dst1s, IReadOnlyList<MidMswDst1Tuple> midMswDst1Tuples)
+        {
+            var partNumbers = midMswDst1Tuples.Select(t => t.Dst1).Where(dst1 => !string.IsNullOrEmpty(dst1)).ToHashSet();
+            return dst1s?.Where(dst1 => partNumbers.Contains(dst1.Key.ToString())).ToDictionary(x => x.Key, x => x.Value);
+        }
+
 
         /// <summary>
         /// Creates a filtered dictionary of parameters based on the specified main software parameter bindings.

@@ -29,6 +29,13 @@ internal abstract partial class FullDataSourceBase
         return container.Clone<IJ1587Container, J1587Container>(x => x.Ppids = ppids);
     }
 
+    private static IJ1587Container FilterByPid(IReadOnlyList<short> pidCodes, IJ1587Container container)
+    {
+        // As FilterByPpid, for the PIDs.
+        var pids = container.Pids.Where(pid => pidCodes.Contains((short)pid.Key)).ToDictionary(x => x.Key, x => x.Value);
+        return container.Clone<IJ1587Container, J1587Container>(x => x.Pids = pids);
+    }
+
     protected static ModelsJ1587.ParameterPropertiesData? ConvertJ1587ContainerToParameterPropertiesData(IParameterFilter filter, IJ1587Container container)
     {
         // A null container gives null rather than an empty result.
