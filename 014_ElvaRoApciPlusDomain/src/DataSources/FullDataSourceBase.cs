@@ -5,7 +5,7 @@ using ElvaRo.ApciPlus.Exceptions;
 using ElvaRo.ApciPlus.Interfaces;
 using Torronix.ApciPlus;
 using Torronix.ApciPlus.ApciWrapper;
-using Torronix.ApciPlus.ApciWrapper.ApciDb;
+using static Torronix.ApciPlus.ApciWrapper.ApciDb;
 using Torronix.ApciPlus.Architecture;
 using Torronix.ApciPlus.Architecture.Commands.ParameterRequest;
 using Torronix.ApciPlus.Architecture.Entities;
@@ -20,6 +20,7 @@ using Torronix.ApciPlus.Tea2Plus.ValueRecord;
 using Torronix.ApciPlus.Tea2Plus.ValueRecord.XmlDefinition;
 using Tea2ParameterDataSource = Torronix.ApciPlus.Tea2.DataSource.IParameterDataSource;
 using ValueRecordParameterDataSource = Torronix.ApciPlus.Architecture.ValueRecord.IParameterDataSource;
+using Assembly = Torronix.ApciPlus.Tea2Plus.Entities.Assembly;
 
 namespace ElvaRo.ApciPlus.Domain.DataSources;
 
@@ -81,9 +82,9 @@ internal abstract partial class FullDataSourceBase : DataSourceBase,
 
     /// <summary>
     /// The explicit getter and setter forward to the inherited Name, so a name set through
-    /// IProdComDataSource and one set through the base class are the same value.
+    /// IElvaRoDataSource and one set through the base class are the same value.
     /// </summary>
-    string IProdComDataSource.Name
+    string IElvaRoDataSource.Name
     {
         get => Name;
         set => Name = value;

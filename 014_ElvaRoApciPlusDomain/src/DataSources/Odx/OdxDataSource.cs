@@ -3,13 +3,15 @@ using ElvaRo.ApciPlus.Domain.Commands.ParameterRequest;
 using ElvaRo.ApciPlus.Domain.Containers;
 using ElvaRo.ApciPlus.Domain.Models.Iso15765;
 using ElvaRo.ApciPlus.Interfaces;
-using ElvaRo.ApciPlus.ValueRecord;
 using Torronix.ApciPlus.Architecture;
 using Torronix.ApciPlus.Architecture.Commands.ParameterRequest;
 using Torronix.ApciPlus.Architecture.Entities;
 using Torronix.ApciPlus.Architecture.ValueRecord;
 using Torronix.ApciPlus.Tea2Plus;
 using Torronix.ApciPlus.Utilities;
+using IParameterMetadata = Torronix.ApciPlus.Architecture.ValueRecord.IParameterMetadata;
+using IParameterBinding = Torronix.ApciPlus.Architecture.ValueRecord.IParameterBinding;
+using ParameterAccessType = Torronix.ApciPlus.Architecture.ValueRecord.ParameterAccessType;
 
 namespace ElvaRo.ApciPlus.Domain.DataSources.Odx;
 
