@@ -58,9 +58,27 @@ internal class DeviceManagerService
             GetProperties(process, nameof(process))
                 .And(args, nameof(args)));
 
+    public bool StopProcess(Process process)
+        => Execute(
+            process,
+            (p) =>
+            {
+                return this.deviceManagerService.StopProcess(p);
+            },
+            GetProperties(process, nameof(process)));
+
+    public string GetProcessPath(Process process)
+        => Execute(
+            process,
+            (p) =>
+            {
+                return this.deviceManagerService.GetProcessPath(p);
+            },
+            GetProperties(process, nameof(process)));
+
     /// <summary>
     /// The caller attributes capture the public method's file, member and line, so every log entry
-    /// points at GetProcessStatus or StartProcess and not at this helper.
+    /// points at the public method that called it and not at this helper.
     /// </summary>
     private TResult Execute<TInput, TResult>(
         [DisallowNull] TInput input,

@@ -144,6 +144,9 @@ internal class PackageManagerService : ServiceBase, Dordera.ProdCom.Types.Servic
             ).Result;
     }
 
+    public bool CanPrepareOffline()
+        => HandlePackageManagerResponse(() => packageManagerService.CanPrepareOffline());
+
     private IObservable<TResponse> CreateObservable<TResponse, TResult>(
         IObservable<TResult> serviceObservable,
         IHeader? header = null,

@@ -1,6 +1,28 @@
 namespace ElvaRo.Facade;
 
+using System.Collections.Concurrent;
+using System.Diagnostics;
+using System.Reactive.Disposables;
+using System.Reactive.Linq;
+using System.Runtime.CompilerServices;
+using Types = Dordera.ProdCom.Types;
+using Dordera.ProdCom.Types.Model.Connection;
+using Dordera.ProdCom.Types.Model.Fault;
+using Dordera.ProdCom.Types.Model.File;
+using Dordera.ProdCom.Types.Model.Node;
+using Dordera.ProdCom.Types.Model.Parameter;
+using Dordera.ProdCom.Types.Model.Routine;
+using Dordera.ProdCom.Types.Services.ProductService;
+using ElvaRo.Core.Exceptions;
+using ElvaRo.Core.Interfaces;
+using ElvaRo.Core.Interfaces.Commands;
 using ElvaRo.Core.Interfaces.Results;
+using ElvaRo.Core.ValueObjects;
+using ElvaRo.Core.ValueObjects.AdapterAggregate;
+using ElvaRo.Facade.Domain;
+using ElvaRo.Facade.Interfaces;
+using FaultStatusFilter = ElvaRo.Core.ValueObjects.FaultAggregate.FaultStatusFilter;
+using InternetConnectivityType = ElvaRo.Core.ValueObjects.ArchitectureAggregate.InternetConnectivityType;
 using ArrayExtensions = Extensions.ArrayExtensions;
 
 internal class ProdComService : ServiceBase, IProductService
@@ -977,7 +999,7 @@ internal class ProdComService : ServiceBase, IProductService
                 Core.ValueObjects.ProdComAggregate.IHeader coreHeader = mapperService.Map<Core.ValueObjects.ProdComAggregate.IHeader>(header);
                 // The mapped header is stored on every subscription, even for requests that later
                 // fail.
-                _ = headerRepository.AddOrUpdate(coreHeader);
+                headerRepository.AddOrUpdate(coreHeader);
 
                 string serializedProperties = SerializeToJson(properties);
                 logService.Trace($" START: '{id}'{Environment.NewLine}{serializedProperties}", filePath, memberName, lineNumber);

@@ -1,6 +1,5 @@
 using AutoMapper;
 using Dordera.ProdCom.Types.Model.Error;
-using ElvaRo.Facade.Services.Sovd.Converters;
 using ElvaRo.SharedKernel.Exceptions;
 
 namespace ElvaRo.Facade.Services.Mapper;

@@ -44,6 +44,11 @@ using IXmlInputQuery = ElvaRo.Core.ValueObjects.PackageAggregate.IXmlInputQuery;
 using IControlParameterInput = ElvaRo.Core.ValueObjects.ParameterAggregate.IControlParameterInput;
 using ControlAction = ElvaRo.Core.ValueObjects.ParameterAggregate.ControlAction;
 using PcmdType = ElvaRo.Core.ValueObjects.RoutineAggregate.PcmdType;
+using IWriteParameterInput = Dordera.ProdCom.Types.Model.Parameter.IWriteParameterInput;
+using WriteParameterInput = ElvaRo.Core.ValueObjects.ParameterAggregate.WriteParameterInput;
+using HttpMethodType = Dordera.ProdCom.Types.Model.Package.HttpMethodType;
+using GenericRp1210Adapter = Dordera.ProdCom.Types.Model.Device.GenericRp1210Adapter;
+using IGenericRp1210Adapter = ElvaRo.Core.ValueObjects.AdapterAggregate.GenericRp1210.IGenericRp1210Adapter;
 
 namespace ElvaRo.Facade.Services.Mapper;
 

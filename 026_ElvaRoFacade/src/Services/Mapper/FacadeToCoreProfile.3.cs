@@ -1,13 +1,8 @@
 using AutoMapper;
 using Dordera.ProdCom.Types.Model.Value;
 using ElvaRo.Core.ValueObjects.FaultAggregate;
-using ElvaRo.Core.ValueObjects.ValueAggregate.ArrayValueAggregate;
-using ElvaRo.Core.ValueObjects.ValueAggregate.MatrixValueAggregate;
-using ElvaRo.Core.ValueObjects.ValueAggregate.StructValueAggregate;
 using CoreEnumValue = ElvaRo.Core.ValueObjects.ValueAggregate.EnumValue;
-using CoreMatrixValue = ElvaRo.Core.ValueObjects.ValueAggregate.MatrixValueAggregate.MatrixValue;
 using CoreStringValue = ElvaRo.Core.ValueObjects.ValueAggregate.StringValue;
-using CoreStructValue = ElvaRo.Core.ValueObjects.ValueAggregate.StructValueAggregate.StructValue;
 using FaultReadoutType = Dordera.ProdCom.Types.Model.Fault.FaultReadoutType;
 using IEnumValue = Dordera.ProdCom.Types.Model.Value.IEnumValue;
 using IMatrixValue = Dordera.ProdCom.Types.Model.Value.IMatrixValue;
