@@ -17,10 +17,14 @@ using ElvaRo.Core.Exceptions;
 using ElvaRo.Core.Interfaces;
 using ElvaRo.Core.Interfaces.Commands;
 using ElvaRo.Core.Interfaces.Results;
-using ElvaRo.Core.ValueObjects;
 using ElvaRo.Core.ValueObjects.AdapterAggregate;
 using ElvaRo.Facade.Domain;
 using ElvaRo.Facade.Interfaces;
+using ArchitectureAggregate = ElvaRo.Core.ValueObjects.ArchitectureAggregate;
+using FaultAggregate = ElvaRo.Core.ValueObjects.FaultAggregate;
+using NodeAggregate = ElvaRo.Core.ValueObjects.NodeAggregate;
+using RoutineAggregate = ElvaRo.Core.ValueObjects.RoutineAggregate;
+using ValueAggregate = ElvaRo.Core.ValueObjects.ValueAggregate;
 using FaultStatusFilter = ElvaRo.Core.ValueObjects.FaultAggregate.FaultStatusFilter;
 using InternetConnectivityType = ElvaRo.Core.ValueObjects.ArchitectureAggregate.InternetConnectivityType;
 using ArrayExtensions = Extensions.ArrayExtensions;
@@ -419,14 +423,14 @@ internal class ProdComService : ServiceBase, IProductService
         var coreAdapter = mapperService.Map<IAdapter>(header.Adapter);
         var routinePartnerIdentifier = routineSpecification.PartnerIdentifier;
         // Only ISO 14229 routines carry a diagnostic object identifier, and only J1587 routines
-        // carry a PCMD type and a manual-stop flag. Other specifications get null, Unknown and
-        // false.
+        // carry a PCMD type and a manual-stop flag. Other specifications get null, the default
+        // PCMD type and false.
         var routineDiagnosticObjectIdentifier = routineSpecification is IIso14229RoutineSpecification iso14229RoutineSpecification
             ? iso14229RoutineSpecification.DiagnosticObjectIdentifier
             : null;
         var routinePcmdType = routineSpecification is IJ1587RoutineSpecification j1587RoutineSpecification
             ? mapperService.Map<RoutineAggregate.PcmdType>(j1587RoutineSpecification.Pcmd)
-            : RoutineAggregate.PcmdType.Unknown;
+            : default;
         var routineRequiresManualStop = routineSpecification is IJ1587RoutineSpecification j1587RoutineSpecification2 && j1587RoutineSpecification2.RequiresManualStop;
         var routineNodeIdentifier = mapperService.Map<NodeAggregate.INodeId>(routineSpecification.Node.NodeIdentifier);
         var coreValue = mapperService.Map<ValueAggregate.IValue>(routineSpecification.Value);
@@ -437,12 +441,12 @@ internal class ProdComService : ServiceBase, IProductService
         }
 
         ExecuteRoutineCommand command = new ExecuteRoutineCommand(
-            partnerIdentifier: routinePartnerIdentifier,
-            diagnosticObjectIdentifier: routineDiagnosticObjectIdentifier,
-            pcmdType: routinePcmdType,
-            nodeIdentifier: routineNodeIdentifier,
+            partnerId: routinePartnerIdentifier,
+            routineCode: routineDiagnosticObjectIdentifier,
+            pcmd: routinePcmdType,
+            nodeId: routineNodeIdentifier,
             value: coreValue,
-            manualStop: routineRequiresManualStop,
+            requiresManualStop: routineRequiresManualStop,
             cancellationToken: cancellationToken);
 
         return CreateObservable<IExecuteRoutineResponse, IExecuteRoutineResult>(
@@ -489,19 +493,19 @@ internal class ProdComService : ServiceBase, IProductService
                 {
                     switch (response.FaultsReadout.Fault.TorronixFaultStatus)
                     {
-                        case FaultAggregate.TorronixFaultStatus.Undefined:
+                        case TorronixFaultStatus.Undefined:
                             ++undefinedFaults;
                             break;
-                        case FaultAggregate.TorronixFaultStatus.Active:
+                        case TorronixFaultStatus.Active:
                             ++activeFaults;
                             break;
-                        case FaultAggregate.TorronixFaultStatus.Inactive:
+                        case TorronixFaultStatus.Inactive:
                             ++inactiveFaults;
                             break;
-                        case FaultAggregate.TorronixFaultStatus.InactiveHealed:
+                        case TorronixFaultStatus.InactiveHealed:
                             ++inactiveHealedFaults;
                             break;
-                        case FaultAggregate.TorronixFaultStatus.Verified:
+                        case TorronixFaultStatus.VerifiedOk:
                             ++verifiedFaults;
                             break;
                         default:
@@ -1113,7 +1117,7 @@ internal class ProdComService : ServiceBase, IProductService
 
         // Exactly one vehicle package is required. Zero or more than one is rejected with the
         // actual count.
-        int count = filtered.Count(static @file => @file.Type == Types.Model.Sovd.VehicleUpdate.FilePushFileType.SovdVehiclePackage);
+        int count = filtered.Count(static @file => @file.Type == Types.Model.Sovd.VehicleUpdate.FilePushFileType.VehiclePackage);
         if (count != 1)
         {
             throw new SovdVehicleUpdatePushFilesInvalidVehiclePackageCountException(count);
@@ -1124,9 +1128,9 @@ internal class ProdComService : ServiceBase, IProductService
             return (ISovdVehicleUpdatePushFile)new SovdVehicleUpdatePushFile
             {
                 Name = @file.Name!,
-                Type = @file.Type == Types.Model.Sovd.VehicleUpdate.FilePushFileType.SovdEcuPackage
-                    ? SovdVehicleUpdatePushFileType.SovdEcuPackage
-                    : SovdVehicleUpdatePushFileType.SovdVehiclePackage,
+                Type = @file.Type == Types.Model.Sovd.VehicleUpdate.FilePushFileType.Artifact
+                    ? SovdVehicleUpdatePushFileType.Artifact
+                    : SovdVehicleUpdatePushFileType.VehiclePackage,
                 Sha256 = @file.Sha256!
             };
         }).ToArray();
@@ -1148,7 +1152,7 @@ internal class ProdComService : ServiceBase, IProductService
         _ = monitorParameterInputsList.RemoveAll(mpi => mpisWithoutNode.Contains(mpi));
 
         List<IMonitorParameterInput> mpisNotSupported = monitorParameterInputsList
-                          .Where(mpi => mpi.Node!.CommunicationProtocol == CommunicationProtocol.Proprietary && mpi.ParameterIdentifiers.Any(pi => pi.Type == ParameterType.StandardParameterIdentifier))
+                          .Where(mpi => mpi.Node!.CommunicationProtocol == CommunicationProtocol.J1587 && mpi.ParameterIdentifiers.Any(pi => pi.Type == ParameterType.Pid))
                           .ToList();
 
         // Remove from monitorParameterInputsList

@@ -34,7 +34,7 @@ internal abstract class ServiceBase(ISerializer serializer)
             .Select(d => new { d.Key, value = d.d.Value == null ? null : new { type = d.d.d.type, value = d.d.Value } })
             .ToDictionary(x => x.Key, x => x.value);
 
-        var json = serializer.SerializeToJson(props, indent: true);
+        var json = serializer.SerializeToJson(props, isIndented: true);
 
         return json;
     }

@@ -12,6 +12,11 @@ using ElvaRo.Core.ValueObjects.NodeAggregate;
 using CoreValues = ElvaRo.Core.ValueObjects.ValueAggregate;
 using System;
 using System.Linq;
+using INodeName = ElvaRo.Core.ValueObjects.NodeAggregate.INodeName;
+using IJ1587Node = ElvaRo.Core.ValueObjects.NodeAggregate.IJ1587Node;
+using IJ1939Node = ElvaRo.Core.ValueObjects.NodeAggregate.IJ1939Node;
+using J1587Node = Dordera.ProdCom.Types.Model.Node.J1587Node;
+using J1939Node = Dordera.ProdCom.Types.Model.Node.J1939Node;
 
 namespace ElvaRo.Facade.Services.Mapper
 {
@@ -271,7 +276,7 @@ namespace ElvaRo.Facade.Services.Mapper
             
             // Checked only when neither IsActive nor IsInactive is set, so a status that is both
             // inactive and healed is reported as Inactive, never InactiveHealed. Only ISO 15765
-            // statuses carry this flag, and J1587 and J1939 statuses reach Unknown once the two
+            // statuses carry this flag, and J1587 and J1939 statuses reach Undefined once the two
             // generic flags are false.
             if (src is ElvaRo.Core.ValueObjects.FaultAggregate.Iso15765.IIso15765FaultStatus { IsInactiveHealed: true })
                 return TorronixFaultStatus.InactiveHealed;
@@ -280,9 +285,9 @@ namespace ElvaRo.Facade.Services.Mapper
             // healed check comes first. Swapping these two checks changes the result for such
             // statuses.
             if (src is ElvaRo.Core.ValueObjects.FaultAggregate.Iso15765.IIso15765FaultStatus { IsVerifiedOk: true })
-                return TorronixFaultStatus.ActiveVerified;
+                return TorronixFaultStatus.VerifiedOk;
             
-            return TorronixFaultStatus.Unknown;
+            return TorronixFaultStatus.Undefined;
         }
 
 
@@ -294,9 +299,9 @@ namespace ElvaRo.Facade.Services.Mapper
         {
             return src switch
             {
-                SnapshotRecordNumber.ServiceRun => Dordera.ProdCom.Types.Model.Fault.SnapshotRecordType.ServiceRun,
-                SnapshotRecordNumber.NegativeEvent => Dordera.ProdCom.Types.Model.Fault.SnapshotRecordType.NegativeEvent,
-                SnapshotRecordNumber.Other => Dordera.ProdCom.Types.Model.Fault.SnapshotRecordType.Other,
+                SnapshotRecordNumber.StoredWhenConfirmed => Dordera.ProdCom.Types.Model.Fault.SnapshotRecordType.StoredWhenConfirmed,
+                SnapshotRecordNumber.StoredAtPrefailed => Dordera.ProdCom.Types.Model.Fault.SnapshotRecordType.StoredAtPrefailed,
+                SnapshotRecordNumber.All => Dordera.ProdCom.Types.Model.Fault.SnapshotRecordType.All,
                 _ => throw new ArgumentOutOfRangeException(nameof(src), src.GetType().FullName),
             };
 

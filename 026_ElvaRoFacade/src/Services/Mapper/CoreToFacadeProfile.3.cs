@@ -54,12 +54,11 @@ internal partial class CoreToFacadeProfile : Profile
     #endregion Certificate Status
 
     /// <summary>
-    /// Placeholder name for a node with no identity: family and position are Invalid, while Type is
-    /// Ecu because NodeType is given no invalid value here. It is static and shared, so any code
-    /// that changes its properties changes it for every use.
+    /// Placeholder name for a node with no identity: 0.0.0, as the core's empty NodeName. It is
+    /// static and shared, so any code that changes its properties changes it for every use.
     /// </summary>
     private static readonly NodeName EmptyNodeName =
-        new() { Family = NodeFamily.Invalid, Type = NodeType.Ecu, Position = NodePosition.Invalid };
+        new() { Family = 0, Type = 0, Position = 0 };
 
     /// <summary>
     /// Identifier wrapping the placeholder name. It shares the same NodeName instance, so the two

@@ -56,30 +56,29 @@ internal partial class CoreToFacadeProfile : Profile
         // at map time. The message reports the enum type, not the offending value.
         return src switch
         {
-            ProdComPackageState.None => PackageState.None,
-            ProdComPackageState.Open => PackageState.Open,
-            ProdComPackageState.Created => PackageState.Created,
-            ProdComPackageState.InProgress => PackageState.InProgress,
-            ProdComPackageState.Completed => PackageState.Completed,
-            ProdComPackageState.Final => PackageState.Final,
-            ProdComPackageState.Prepared => PackageState.Prepared,
+            ProdComPackageState.DownloadPending => PackageState.DownloadPending,
+            ProdComPackageState.Downloading => PackageState.Downloading,
+            ProdComPackageState.Cached => PackageState.Cached,
+            ProdComPackageState.ReportPending => PackageState.ReportPending,
+            ProdComPackageState.Reporting => PackageState.Reporting,
+            ProdComPackageState.Reported => PackageState.Reported,
+            ProdComPackageState.Failed => PackageState.Failed,
             _ => throw new AutoMapperMappingException($"'{src.GetType().FullName}' can NOT be converted.")
         };
     }
 
     /// <summary>
-    /// Started, Running and Completed all collapse to Done, so the facade cannot tell a connection
-    /// in progress from a finished one; only None stays distinct. Any value outside these four
-    /// throws.
+    /// Connecting shows as Reconnecting and Disconnecting as Disconnected, as the facade has no
+    /// state of its own for them. Any value outside these four throws.
     /// </summary>
     private ConnectionStatus ConvertConnectionStatus(ProdComConnectionStatus src, ConnectionStatus dest)
     {
         return src switch
         {
-            ProdComConnectionStatus.None => ConnectionStatus.None,
-            ProdComConnectionStatus.Started => ConnectionStatus.Done,
-            ProdComConnectionStatus.Running => ConnectionStatus.Done,
-            ProdComConnectionStatus.Completed => ConnectionStatus.Done,
+            ProdComConnectionStatus.Connected => ConnectionStatus.Connected,
+            ProdComConnectionStatus.Connecting => ConnectionStatus.Reconnecting,
+            ProdComConnectionStatus.Disconnected => ConnectionStatus.Disconnected,
+            ProdComConnectionStatus.Disconnecting => ConnectionStatus.Disconnected,
             _ => throw new AutoMapperMappingException($"'{src.GetType().FullName}' can NOT be converted.")
         };
     }

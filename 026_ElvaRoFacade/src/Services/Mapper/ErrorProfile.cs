@@ -17,7 +17,7 @@ internal class ErrorProfile : Profile
     {
         // Every Exception mapped to IProdComError is built as ProdComError through this one
         // converter, so derived exception types need no maps of their own.
-        CreateMap<Exception, IProdComError, ProdComError>()
+        this.CreateMap<Exception, IProdComError, ProdComError>()
             .ConvertUsing(ConvertExceptionToProdComError);
     }
 

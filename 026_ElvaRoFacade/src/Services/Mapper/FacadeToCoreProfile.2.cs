@@ -42,6 +42,7 @@ using IJsonInputQuery = ElvaRo.Core.ValueObjects.PackageAggregate.IJsonInputQuer
 using IGqlInputQuery = ElvaRo.Core.ValueObjects.PackageAggregate.IGqlInputQuery;
 using IXmlInputQuery = ElvaRo.Core.ValueObjects.PackageAggregate.IXmlInputQuery;
 using IControlParameterInput = ElvaRo.Core.ValueObjects.ParameterAggregate.IControlParameterInput;
+using ControlParameterInput = ElvaRo.Core.ValueObjects.ParameterAggregate.ControlParameterInput;
 using ControlAction = ElvaRo.Core.ValueObjects.ParameterAggregate.ControlAction;
 using PcmdType = ElvaRo.Core.ValueObjects.RoutineAggregate.PcmdType;
 using IWriteParameterInput = Dordera.ProdCom.Types.Model.Parameter.IWriteParameterInput;
@@ -88,10 +89,10 @@ internal partial class FacadeToCoreProfile : Profile
     private HttpMethod ConvertHttpMethod(HttpMethodType src, HttpMethod dest)
         => src switch
         {
-            HttpMethodType.Get => HttpMethod.Get,
-            HttpMethodType.Post => HttpMethod.Post,
-            HttpMethodType.Patch => HttpMethod.Patch,
-            HttpMethodType.Delete => HttpMethod.Delete,
+            HttpMethodType.GET => HttpMethod.Get,
+            HttpMethodType.POST => HttpMethod.Post,
+            HttpMethodType.PATCH => HttpMethod.Patch,
+            HttpMethodType.DELETE => HttpMethod.Delete,
             _ => throw new AutoMapperMappingException($"'{src.GetType().FullName}' can NOT be converted.")
         };
 
@@ -232,12 +233,12 @@ internal partial class FacadeToCoreProfile : Profile
     private PcmdType ConvertPcmd(Dordera.ProdCom.Types.Model.Routine.PcmdType src, PcmdType dest, ResolutionContext ctx)
         => src switch
         {
-            Dordera.ProdCom.Types.Model.Routine.PcmdType.Idle => PcmdType.Idle,
-            Dordera.ProdCom.Types.Model.Routine.PcmdType.Running => PcmdType.Running,
-            Dordera.ProdCom.Types.Model.Routine.PcmdType.Start => PcmdType.Start,
-            Dordera.ProdCom.Types.Model.Routine.PcmdType.Stop => PcmdType.Stop,
-            Dordera.ProdCom.Types.Model.Routine.PcmdType.Alter => PcmdType.Alter,
-            Dordera.ProdCom.Types.Model.Routine.PcmdType.Pause => PcmdType.Pause,
+            Dordera.ProdCom.Types.Model.Routine.PcmdType.GetTestResult => PcmdType.GetTestResult,
+            Dordera.ProdCom.Types.Model.Routine.PcmdType.GetStatusInput => PcmdType.GetStatusInput,
+            Dordera.ProdCom.Types.Model.Routine.PcmdType.ControlOutput => PcmdType.ControlOutput,
+            Dordera.ProdCom.Types.Model.Routine.PcmdType.ExecuteTest => PcmdType.ExecuteTest,
+            Dordera.ProdCom.Types.Model.Routine.PcmdType.ExchangeData => PcmdType.ExchangeData,
+            Dordera.ProdCom.Types.Model.Routine.PcmdType.ResetData => PcmdType.ResetData,
             _ => throw new ArgumentOutOfRangeException(nameof(src), $"{src}")
         };
 
@@ -252,10 +253,10 @@ internal partial class FacadeToCoreProfile : Profile
     private J1587FaultType ConvertJ1587FaultType(Dordera.ProdCom.Types.Model.Fault.J1587FaultType src, J1587FaultType dest, ResolutionContext ctx)
         => src switch
         {
-            Dordera.ProdCom.Types.Model.Fault.J1587FaultType.Abort => J1587FaultType.Abort,
-            Dordera.ProdCom.Types.Model.Fault.J1587FaultType.Message => J1587FaultType.Message,
-            Dordera.ProdCom.Types.Model.Fault.J1587FaultType.Sensor => J1587FaultType.Sensor,
-            Dordera.ProdCom.Types.Model.Fault.J1587FaultType.System => J1587FaultType.System,
+            Dordera.ProdCom.Types.Model.Fault.J1587FaultType.Pid => J1587FaultType.Pid,
+            Dordera.ProdCom.Types.Model.Fault.J1587FaultType.Sid => J1587FaultType.Sid,
+            Dordera.ProdCom.Types.Model.Fault.J1587FaultType.Ppid => J1587FaultType.Ppid,
+            Dordera.ProdCom.Types.Model.Fault.J1587FaultType.Psid => J1587FaultType.Psid,
             _ => throw new ArgumentOutOfRangeException(nameof(src), $"{src}"),
         };
 
@@ -414,7 +415,7 @@ internal partial class FacadeToCoreProfile : Profile
 
         if (!src.ReadParameterTypes.IsNullOrEmpty())
         {
-            // Each read parameter type becomes a policy flags filter. The Actual type maps to a
+            // Each read parameter type becomes a policy flags filter. The Unknown type maps to a
             // null flag, so it appears as a filter carrying no flag rather than being dropped.
             IReadOnlyList<IPolicyFlagsFilter> policyFlags =
                 ctx.Mapper.Map<IReadOnlyList<IPolicyFlagsFilter>>(src.ReadParameterTypes);
@@ -482,8 +483,8 @@ internal partial class FacadeToCoreProfile : Profile
     private PolicyFlags? ConvertReadParameterTypeToPolicyFlags(ReadParameterType src, PolicyFlags? dest, ResolutionContext ctx)
         => src switch
         {
-            ReadParameterType.Actual => null,
-            ReadParameterType.Cached => PolicyFlags.Cached,
+            ReadParameterType.Unknown => null,
+            ReadParameterType.Transferable => PolicyFlags.TransferAtReplaceEcu,
             _ => throw new ArgumentOutOfRangeException(nameof(src), $"{src}")
         };
 
@@ -507,9 +508,9 @@ internal partial class FacadeToCoreProfile : Profile
     private static NodeResetType ConvertNodeResetType(Dordera.ProdCom.Types.Model.Node.NodeResetType src, ResolutionContext ctx)
         => src switch
         {
-            Dordera.ProdCom.Types.Model.Node.NodeResetType.NoResponseRequired => NodeResetType.None,
-            Dordera.ProdCom.Types.Model.Node.NodeResetType.HardReset => NodeResetType.Hard,
-            Dordera.ProdCom.Types.Model.Node.NodeResetType.SimulatedKeyInput => NodeResetType.Soft,
+            Dordera.ProdCom.Types.Model.Node.NodeResetType.Hard => NodeResetType.Hard,
+            Dordera.ProdCom.Types.Model.Node.NodeResetType.KeyOffOn => NodeResetType.KeyOffOn,
+            Dordera.ProdCom.Types.Model.Node.NodeResetType.Soft => NodeResetType.Soft,
             _ => throw new ArgumentOutOfRangeException(nameof(src), $"{src}")
         };
 }

@@ -23,76 +23,45 @@ namespace ElvaRo.Facade.Services.Mapper;
 internal partial class FacadeToCoreProfile : Profile
 {
   /// <summary>
-  /// Turns a fault readout selection into a status filter. Single selections and All map directly,
-  /// and combined selections are folded into filter flags.
+  /// Turns a fault readout selection into a status filter. All maps directly, and other selections
+  /// are folded into filter flags.
   /// </summary>
   private static FaultStatusFilter ConvertFaultReaderFilter(FaultReadoutType src,
                                                             ResolutionContext ctx)
   {
-    // quite odd case
-    if(src is FaultReadoutType.Error)
-    {
-      // Error has no filter of its own and is widened to All. It is checked before the flag tests,
-      // so Error never reaches the bit sum.
-      return FaultStatusFilter.All;
-    }
-
-    // quite simple cases
-    if(src is FaultReadoutType.Memory)
-    {
-      return FaultStatusFilter.Memory;
-    }
-
-    if(src is FaultReadoutType.Warning)
-    {
-      return FaultStatusFilter.Warning;
-    }
-
-    if(src is FaultReadoutType.Exception)
-    {
-      return FaultStatusFilter.Exception;
-    }
-
-    if(src is FaultReadoutType.Info)
-    {
-      return FaultStatusFilter.Info;
-    }
-
-    // All is matched as a whole value here. Because it returns early, the sum below only sees
-    // partial combinations.
+    // All is matched as a whole value and reads every fault unfiltered. Because it returns early,
+    // the sum below only sees partial combinations.
     if(src is FaultReadoutType.All)
     {
-      return FaultStatusFilter.All;
+      return FaultStatusFilter.NoFilter;
     }
 
-    // more complex cases
     int faults = 0;
 
-    // Any other combination is rebuilt bit by bit: Memory adds 1, Warning 2, Exception 4 and Info
-    // 8, so Memory | Exception becomes filter value 5. The cast at the end relies on
-    // FaultStatusFilter using these same bit values.
-    if(src.HasFlag(FaultReadoutType.Memory))
+    // Any other combination is rebuilt bit by bit: Active adds 1, Inactive 2, InactiveHealed 4 and
+    // VerifiedOk 8, so Active | InactiveHealed becomes filter value 5. The cast at the end relies
+    // on FaultStatusFilter using these same bit values.
+    if(src.HasFlag(FaultReadoutType.Active))
     {
       faults++;
     }
 
-    if(src.HasFlag(FaultReadoutType.Warning))
+    if(src.HasFlag(FaultReadoutType.Inactive))
     {
       faults += 2;
     }
 
-    if(src.HasFlag(FaultReadoutType.Exception))
+    if(src.HasFlag(FaultReadoutType.InactiveHealed))
     {
       faults += 4;
     }
 
-    if(src.HasFlag(FaultReadoutType.Info))
+    if(src.HasFlag(FaultReadoutType.VerifiedOk))
     {
       faults += 8;
     }
 
-    // No known flag was set, such as an empty selection or bits that only Error or unknown values
-    // carry, so there is nothing to filter on and the input is rejected.
+    // No known flag was set, such as Unknown or bits no readout type defines, so there is nothing to filter on and the input is rejected.
     if(faults == 0)
     {
       throw new ArgumentOutOfRangeException(nameof(src), $"{src}");

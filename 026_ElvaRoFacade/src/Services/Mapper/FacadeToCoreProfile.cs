@@ -280,9 +280,9 @@ internal partial class FacadeToCoreProfile : Profile
 			.ForMember(dest => dest.ProductIdentifier, opt => opt.MapFrom(src => src.ProductIdentifier))
 			.ForMember(dest => dest.ConnectionInformation, opt => opt.MapFrom(src => src.ConnectionInformation));
 
-		// The core Id is taken from the facade Mid, through the J1587 identifier map.
+		// The core Id is taken from the facade NodeIdentifier, through the J1587 identifier map.
 		CreateMap<Dordera.ProdCom.Types.Model.Node.IJ1587Node, ElvaRo.Core.ValueObjects.NodeAggregate.IJ1587Node, ElvaRo.Core.ValueObjects.NodeAggregate.J1587Node>()
-			.ForMember(dest => dest.Id, opt => opt.MapFrom(src => src.Mid))
+			.ForMember(dest => dest.Id, opt => opt.MapFrom(src => src.NodeIdentifier))
 			.ForMember(dest => dest.Downloader, opt => opt.MapFrom(src => src.Downloader))
 			.ForMember(dest => dest.MainSoftware, opt => opt.MapFrom(src => src.MainSoftware))
 			.ForMember(dest => dest.MainHardware, opt => opt.MapFrom(src => src.MainHardware))
