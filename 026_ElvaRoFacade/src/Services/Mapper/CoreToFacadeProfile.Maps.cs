@@ -1,0 +1,241 @@
+// Written for the build: the constructor of CoreToFacadeProfile was missing, so none of the
+// converters of its other pieces was registered. It registers the core-to-facade maps that the
+// facade services ask for (ProdComService.CreateObservable maps every core result to its response),
+// through the converters that the other pieces hold.
+using AutoMapper;
+using Dordera.ProdCom.Types.Model.Connection;
+using Dordera.ProdCom.Types.Model.Error;
+using Dordera.ProdCom.Types.Model.Fault;
+using Dordera.ProdCom.Types.Model.Node;
+using Dordera.ProdCom.Types.Model.Parameter;
+using Dordera.ProdCom.Types.Services.ProductService;
+using ElvaRo.Core.Interfaces.Results;
+using CoreNode = ElvaRo.Core.ValueObjects.NodeAggregate;
+using CoreParameter = ElvaRo.Core.ValueObjects.ParameterAggregate;
+using CoreArchitecture = ElvaRo.Core.ValueObjects.ArchitectureAggregate;
+using ProdComConnectionStatus = ElvaRo.Core.ValueObjects.ProdComAggregate.ConnectionStatus;
+using ProdComPackageState = ElvaRo.Core.ValueObjects.PackageAggregate.PackageState;
+using PackageState = Dordera.ProdCom.Types.Model.Package.PackageState;
+using VehicleUpdate = Dordera.ProdCom.Types.Model.Sovd.VehicleUpdate;
+using CertificateHandler = Dordera.ProdCom.Types.Model.Sovd.CertificateHandler;
+
+namespace ElvaRo.Facade.Services.Mapper;
+
+internal partial class CoreToFacadeProfile
+{
+    public CoreToFacadeProfile()
+    {
+        #region Results that carry progress only
+
+        // Connect, Disconnect, ExecuteSessionPump, ClearFaults, ResetNodes, SetNodeNormalMode,
+        // SetBroadcast, TransferFiles and ForceCsr answer with their progress alone.
+        CreateMap<IResult, IResponse>()
+            .ConvertUsing(src => new ProgressResponse { Progress = src.Progress });
+
+        #endregion
+
+        #region Connection
+
+        CreateMap<ProdComConnectionStatus, ConnectionStatus>()
+            .ConvertUsing(ConvertConnectionStatus);
+
+        CreateMap<IMonitorConnectionResult, IMonitorConnectionResponse>()
+            .ConvertUsing((src, dest, ctx) => new MonitorConnectionResponse
+            {
+                Progress = src.Progress,
+                MonitorConnectionReadout = new MonitorConnectionReadout
+                {
+                    ConnectionStatus = ctx.Mapper.Map<ConnectionStatus>(src.ConnectionStatus)
+                }
+            });
+
+        CreateMap<CoreArchitecture.IConnectionInformation, IConnectionSpeed>()
+            .ConvertUsing(ConvertConnectionInformation);
+
+        this.CreateMap<CoreArchitecture.IIso15765CanConnectionInformation, IIso14229ConnectionSpeed, Iso14229ConnectionSpeed>()
+            .ForMember(dest => dest.CanIdList, opt => opt.MapFrom(src => src.CanIds));
+
+        this.CreateMap<CoreArchitecture.ISovdConnectionInformation, IIso14229ConnectionSpeed, Iso14229ConnectionSpeed>()
+            .ForMember(dest => dest.CanIdList, opt => opt.Ignore());
+
+        this.CreateMap<CoreArchitecture.IJ1587ConnectionInformation, IJ1587ConnectionSpeed, J1587ConnectionSpeed>();
+
+        this.CreateMap<CoreArchitecture.IJ1939ConnectionInformation, IJ1939ConnectionSpeed, J1939ConnectionSpeed>();
+
+        #endregion
+
+        #region Product and nodes
+
+        this.CreateMap<IIdentifyProductResult, IIdentifyProductResponse, IdentifyProductResponse>()
+            .ForMember(dest => dest.IdentifyProductReadout, opt => opt.MapFrom(src => src.ProductInformation));
+
+        this.CreateMap<ElvaRo.Core.ValueObjects.ProductAggregate.IProductInformation, Dordera.ProdCom.Types.Model.Product.IIdentifyProductReadout, Dordera.ProdCom.Types.Model.Product.IdentifyProductReadout>()
+            .ForMember(dest => dest.ChassisIdentifier, opt => opt.MapFrom(src => src.ChassisId))
+            .ForMember(dest => dest.NodeIdentifier, opt => opt.Ignore())
+            .ForMember(dest => dest.ProductIdentifier, opt => opt.Ignore());
+
+        this.CreateMap<CoreNode.IChassisIdentifier, IChassisIdentifier, ChassisIdentifier>();
+
+        this.CreateMap<CoreNode.IProductIdentifier, IProductIdentifier, ProductIdentifier>();
+
+        this.CreateMap<IListNodesResult, INodeResponse, NodeResponse>()
+            .ConvertUsing(ConvertListNodesResult);
+
+        CreateMap<CoreNode.INode, NodeResponse>()
+            .ForMember(dest => dest.Node, opt => opt.MapFrom(src => src))
+            .ForMember(dest => dest.Progress, opt => opt.Ignore());
+
+        CreateMap<uint, NodeResponse>()
+            .ForMember(dest => dest.Progress, opt => opt.MapFrom(src => src))
+            .ForMember(dest => dest.Node, opt => opt.Ignore());
+
+        CreateMap<CoreNode.INode, INode>()
+            .ConvertUsing(ConvertNode);
+
+        CreateMap<CoreNode.IIso15765CanNode, Iso14229Node>()
+            .ForMember(dest => dest.NodeIdentifier, opt => opt.MapFrom(src => src.Id));
+
+        CreateMap<CoreNode.IIso15765SovdNode, Iso14229Node>()
+            .ForMember(dest => dest.NodeIdentifier, opt => opt.MapFrom(src => src.Id));
+
+        CreateMap<CoreNode.IJ1587Node, J1587Node>()
+            .ForMember(dest => dest.NodeIdentifier, opt => opt.MapFrom(src => src.Id));
+
+        CreateMap<CoreNode.IJ1939Node, J1939Node>()
+            .ForMember(dest => dest.NodeIdentifier, opt => opt.MapFrom(src => src.Id));
+
+        CreateMap<CoreNode.INodeId, INodeIdentifier>()
+            .ConvertUsing(ConvertToNodeIdentifier);
+
+        this.CreateMap<CoreNode.IIso15765NodeId, IIso14229NodeIdentifier, Iso14229NodeIdentifier>()
+            .ConvertUsing(ConvertIso15765NodeIdToIso14229NodeIdentifier);
+
+        this.CreateMap<CoreNode.INodeName, INodeName, NodeName>();
+
+        this.CreateMap<CoreNode.IMid, IJ1587NodeIdentifier, J1587NodeIdentifier>()
+            .ForMember(dest => dest.Mid, opt => opt.MapFrom(src => src.Value));
+
+        this.CreateMap<CoreNode.IJ1939NodeId, IJ1939NodeIdentifier, J1939NodeIdentifier>();
+
+        this.CreateMap<CoreNode.ISoftware, ISoftware, Software>()
+            .ConvertUsing(ConvertSoftware);
+
+        this.CreateMap<CoreNode.IHardware, IHardware, Hardware>()
+            .ConvertUsing(ConvertHardware);
+
+        #endregion
+
+        #region Parameters
+
+        this.CreateMap<IListParametersResult, IParameterResponse, ParameterResponse>()
+            .ConvertUsing(ConvertListParametersResultToParameterResponse);
+
+        this.CreateMap<IMonitorParametersResult, IParameterResponse, ParameterResponse>()
+            .ConvertUsing(ConvertMonitorParameterResultToParameterResponse);
+
+        this.CreateMap<CoreParameter.IParameter, IParameterReadout, ParameterReadout>()
+            .ForMember(dest => dest.ParameterIdentifier, opt => opt.MapFrom(src => src.Id))
+            .ForMember(dest => dest.ValueList, opt => opt.MapFrom(src => src.ParameterValues))
+            .ForMember(dest => dest.ReadoutError, opt => opt.Ignore());
+
+        this.CreateMap<CoreParameter.IListParameterOutput, INodeValueParameterReadout, NodeValueParameterReadout>()
+            .ConvertUsing(ConvertListParameterOutputToNodeValueParameterReadout);
+
+        CreateMap<CoreParameter.IParameterId, IParameterIdentifier>()
+            .ConvertUsing(ConvertParameterIdToParameterIdentifier);
+
+        this.CreateMap<CoreParameter.IDoid, ICodeParameterIdentifier, CodeParameterIdentifier>();
+
+        this.CreateMap<CoreParameter.IPid, IPidParameterIdentifier, PidParameterIdentifier>();
+
+        this.CreateMap<CoreParameter.IPpid, IPpidParameterIdentifier, PpidParameterIdentifier>();
+
+        this.CreateMap<CoreParameter.IPgn, IPgnParameterIdentifier, PgnParameterIdentifier>()
+            .ForMember(dest => dest.Pgn, opt => opt.MapFrom(src => src.Number));
+
+        this.CreateMap<IWriteParametersResult, IWriteParameterResponse, WriteParameterResponse>()
+            .ConvertUsing(ConvertWriteParametersResultToWriteParameterResponse);
+
+        this.CreateMap<IControlParametersResult, IControlParameterResponse, ControlParameterResponse>()
+            .ConvertUsing(ConvertControlParametersResultToControlParameterResponse);
+
+        this.CreateMap<IControlParametersResult, IControlParameterReadout, ControlParameterReadout>()
+            .ConvertUsing(ConvertControlParametersResultToControlParameterReadout);
+
+        CreateMap<ElvaRo.Core.ValueObjects.ValueAggregate.IValue, Dordera.ProdCom.Types.Model.Value.IValue>()
+            .ConvertUsing(ConvertValueToValue);
+
+        this.CreateMap<ElvaRo.Core.ValueObjects.ValueAggregate.IStringValue, Dordera.ProdCom.Types.Model.Value.IStringValue, Dordera.ProdCom.Types.Model.Value.StringValue>()
+            .ConvertUsing(ConvertStringValue);
+
+        #endregion
+
+        #region Faults and lamps
+
+        this.CreateMap<IFaultResult, IFaultResponse, FaultResponse>()
+            .ConvertUsing(ConvertFaultResult);
+
+        CreateMap<ElvaRo.Core.ValueObjects.FaultAggregate.IFault, IFaultsReadout>()
+            .ConvertUsing((src, dest, ctx) => new FaultsReadout { Fault = ctx.Mapper.Map<IFault>(src) });
+
+        CreateMap<ElvaRo.Core.ValueObjects.FaultAggregate.IFault, IFault>()
+            .ConvertUsing(ConvertFault);
+
+        CreateMap<ElvaRo.Core.ValueObjects.FaultAggregate.IFaultStatus, TorronixFaultStatus>()
+            .ConvertUsing(ConvertFaultStatus);
+
+        CreateMap<ElvaRo.Core.ValueObjects.FaultAggregate.IFaultIdentifier, IFaultIdentifier>()
+            .ConvertUsing(ConvertFaultIdentifier);
+
+        #endregion
+
+        #region Routines, writing nodes, power state
+
+        this.CreateMap<IExecuteRoutineResult, IExecuteRoutineResponse, RunRoutineResponse>()
+            .ForMember(dest => dest.StatusByte, opt => opt.MapFrom(src => src.ResponseCode));
+
+        CreateMap<IWriteNodeResult, IWriteNodeResponse>()
+            .ConvertUsing(ConvertWriteNodeResult);
+
+        this.CreateMap<IIso15765WriteNodeResult, IIso14229WriteNodeResponse, Iso14229WriteNodeResponse>()
+            .ForMember(dest => dest.BootloaderResult, opt => opt.Ignore());
+
+        this.CreateMap<IJ1587WriteNodeResult, IJ1587WriteNodeResponse, J1587WriteNodeResponse>()
+            .ForMember(dest => dest.UnpatchedParameters, opt => opt.MapFrom(src => src.UnpatchedParameters))
+            .ForMember(dest => dest.ProgrammingResult, opt => opt.Ignore());
+
+        CreateMap<IReadOnlyList<CoreParameter.IWriteParameterInput>, IReadOnlyList<WriteParameterInput>>()
+            .ConvertUsing(ConvertWriteParameterInputList);
+
+        this.CreateMap<IProductPowerStateResult, IVehiclePowerStateResponse, VehiclePowerStateResponse>()
+            .ForMember(dest => dest.VehiclePowerState, opt => opt.MapFrom(src => src.ProductPowerState));
+
+        #endregion
+
+        #region SOVD
+
+        CreateMap<IVehicleUpdateListResult, VehicleUpdate.IUpdatePackageInfo>()
+            .ConvertUsing(src => ConvertVehicleUpdateListResult(src)!);
+
+        CreateMap<IVehicleUpdateExecuteResult, VehicleUpdate.IExecuteStatus>()
+            .ConvertUsing(src => ConvertVehicleUpdateExecuteResult(src)!);
+
+        CreateMap<IVehicleReportResult, VehicleUpdate.IVehicleReport>()
+            .ConvertUsing(src => ConvertVehicleReportResult(src)!);
+
+        CreateMap<IFilePushResult, VehicleUpdate.IFilePushStatus>()
+            .ConvertUsing(src => ConvertFilePushResult(src)!);
+
+        CreateMap<ICertificateStatusResult, CertificateHandler.ICertificateStatus>()
+            .ConvertUsing(src => ConvertCertificateStatusResult(src)!);
+
+        #endregion
+
+        #region Packages
+
+        CreateMap<ProdComPackageState, PackageState>()
+            .ConvertUsing(ConvertPackageState);
+
+        #endregion
+    }
+}
