@@ -12,6 +12,8 @@ using Dordera.ProdCom.Types.Services.ProductService;
 using ElvaRo.Core.Interfaces.Results;
 using CoreNode = ElvaRo.Core.ValueObjects.NodeAggregate;
 using CoreParameter = ElvaRo.Core.ValueObjects.ParameterAggregate;
+using CoreValue = ElvaRo.Core.ValueObjects.ValueAggregate;
+using FacadeValue = Dordera.ProdCom.Types.Model.Value;
 using CoreArchitecture = ElvaRo.Core.ValueObjects.ArchitectureAggregate;
 using ProdComConnectionStatus = ElvaRo.Core.ValueObjects.ProdComAggregate.ConnectionStatus;
 using ProdComPackageState = ElvaRo.Core.ValueObjects.PackageAggregate.PackageState;
@@ -70,9 +72,7 @@ internal partial class CoreToFacadeProfile
             .ForMember(dest => dest.IdentifyProductReadout, opt => opt.MapFrom(src => src.ProductInformation));
 
         this.CreateMap<ElvaRo.Core.ValueObjects.ProductAggregate.IProductInformation, Dordera.ProdCom.Types.Model.Product.IIdentifyProductReadout, Dordera.ProdCom.Types.Model.Product.IdentifyProductReadout>()
-            .ForMember(dest => dest.ChassisIdentifier, opt => opt.MapFrom(src => src.ChassisId))
-            .ForMember(dest => dest.NodeIdentifier, opt => opt.Ignore())
-            .ForMember(dest => dest.ProductIdentifier, opt => opt.Ignore());
+            .ForMember(dest => dest.ChassisIdentifier, opt => opt.MapFrom(src => src.ChassisId));
 
         this.CreateMap<CoreNode.IChassisIdentifier, IChassisIdentifier, ChassisIdentifier>();
 
@@ -162,11 +162,48 @@ internal partial class CoreToFacadeProfile
         this.CreateMap<IControlParametersResult, IControlParameterReadout, ControlParameterReadout>()
             .ConvertUsing(ConvertControlParametersResultToControlParameterReadout);
 
-        CreateMap<ElvaRo.Core.ValueObjects.ValueAggregate.IValue, Dordera.ProdCom.Types.Model.Value.IValue>()
+        CreateMap<CoreValue.IValue, FacadeValue.IValue>()
             .ConvertUsing(ConvertValueToValue);
 
-        this.CreateMap<ElvaRo.Core.ValueObjects.ValueAggregate.IStringValue, Dordera.ProdCom.Types.Model.Value.IStringValue, Dordera.ProdCom.Types.Model.Value.StringValue>()
+        this.CreateMap<CoreValue.IStringValue, FacadeValue.IStringValue, FacadeValue.StringValue>()
             .ConvertUsing(ConvertStringValue);
+
+        // Each value kind has its own map, which ConvertValueToValue picks by the runtime kind.
+        this.CreateMap<CoreValue.IBoolValue, FacadeValue.IBoolValue, FacadeValue.BoolValue>();
+
+        this.CreateMap<CoreValue.IBlobValue, FacadeValue.IBlobValue, FacadeValue.BlobValue>();
+
+        this.CreateMap<CoreValue.IEnumValue, FacadeValue.IEnumValue, FacadeValue.EnumValue>();
+
+        this.CreateMap<CoreValue.IAxisValue, FacadeValue.IAxisValue, FacadeValue.AxisValue>();
+
+        this.CreateMap<CoreValue.IArrayValue, FacadeValue.IArrayValue, FacadeValue.ArrayValue>();
+
+        this.CreateMap<CoreValue.IBitfieldValue, FacadeValue.IBitfieldValue, FacadeValue.BitfieldValue>();
+
+        this.CreateMap<CoreValue.IMatrixValue, FacadeValue.IMatrixValue, FacadeValue.MatrixValue>();
+
+        this.CreateMap<CoreValue.ISByteValue, FacadeValue.ISByteValue, FacadeValue.SByteValue>();
+
+        this.CreateMap<CoreValue.IByteValue, FacadeValue.IByteValue, FacadeValue.ByteValue>();
+
+        this.CreateMap<CoreValue.IShortValue, FacadeValue.IShortValue, FacadeValue.ShortValue>();
+
+        this.CreateMap<CoreValue.IUShortValue, FacadeValue.IUShortValue, FacadeValue.UShortValue>();
+
+        this.CreateMap<CoreValue.IIntegerValue, FacadeValue.IIntegerValue, FacadeValue.IntegerValue>();
+
+        this.CreateMap<CoreValue.IUIntegerValue, FacadeValue.IUIntegerValue, FacadeValue.UIntegerValue>();
+
+        this.CreateMap<CoreValue.ILongValue, FacadeValue.ILongValue, FacadeValue.LongValue>();
+
+        this.CreateMap<CoreValue.IULongValue, FacadeValue.IULongValue, FacadeValue.ULongValue>();
+
+        this.CreateMap<CoreValue.IFloatValue, FacadeValue.IFloatValue, FacadeValue.FloatValue>();
+
+        this.CreateMap<CoreValue.IDoubleValue, FacadeValue.IDoubleValue, FacadeValue.DoubleValue>();
+
+        this.CreateMap<CoreValue.IStructValue, FacadeValue.IStructValue, FacadeValue.StructValue>();
 
         #endregion
 

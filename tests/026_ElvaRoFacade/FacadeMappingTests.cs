@@ -1,0 +1,160 @@
+using Dordera.ProdCom.Types.Model.Connection;
+using Dordera.ProdCom.Types.Model.Device;
+using Dordera.ProdCom.Types.Model.Fault;
+using Dordera.ProdCom.Types.Model.Node;
+using Dordera.ProdCom.Types.Model.Parameter;
+using Dordera.ProdCom.Types.Services.ProductService;
+using ElvaRo.Core.Exceptions;
+using ElvaRo.Core.Interfaces.Results;
+using ElvaRo.Facade.Domain;
+using ElvaRo.Facade.Extensions;
+using ElvaRo.Facade.Services;
+using Xunit;
+using Core = ElvaRo.Core.ValueObjects;
+using FacadeValue = Dordera.ProdCom.Types.Model.Value;
+
+namespace Tests.Facade;
+
+/// <summary>
+/// The facade's mapping of each ProductService input to the core and of each core result back,
+/// one test a job.
+/// </summary>
+public class FacadeMappingTests
+{
+    private readonly MapperService mapper = new();
+
+    [Fact]
+    public void Connection_HeaderAndAdapterGoIn_StatusAndProgressComeBack()
+    {
+        var header = new Header
+        {
+            Adapter = new Vocom2Adapter { SerialNumber = "V2-1", IpAddress = "adapter.local" },
+            SessionId = "s1",
+            UserLanguage = "en"
+        };
+
+        var coreHeader = mapper.Map<Core.ProdComAggregate.IHeader>(header);
+        var coreAdapter = mapper.Map<Core.AdapterAggregate.IAdapter>(header.Adapter);
+
+        Assert.Equal("s1", coreHeader.SessionId);
+        Assert.Equal("adapter.local", Assert.IsAssignableFrom<Core.AdapterAggregate.Vocom2.IVocom2Adapter>(coreAdapter).IpAddress);
+        Assert.Equal(40u, mapper.Map<IResponse>(new ConnectResult { Progress = 40 }).Progress);
+        Assert.Equal(ConnectionStatus.Disconnected,
+            mapper.Map<IMonitorConnectionResponse>(new MonitorConnectionResult(Core.ProdComAggregate.ConnectionStatus.Disconnected))
+                .MonitorConnectionReadout!.ConnectionStatus);
+        Assert.Equal(ConnectionStatus.Reconnecting,
+            mapper.Map<IMonitorConnectionResponse>(new MonitorConnectionResult(Core.ProdComAggregate.ConnectionStatus.Connecting))
+                .MonitorConnectionReadout!.ConnectionStatus);
+    }
+
+    [Fact]
+    public void IdentifyProduct_ProductInformationBecomesTheReadout()
+    {
+        var result = new IdentifyProductResult
+        {
+            Progress = 100,
+            ProductInformation = new Core.ProductAggregate.ProductInformation(new Core.NodeAggregate.ChassisIdentifier("A", "123456"), "VIN1", "Make")
+        };
+
+        var readout = mapper.Map<IIdentifyProductResponse>(result).IdentifyProductReadout!;
+
+        Assert.Equal("VIN1", readout.Vin);
+        Assert.Equal("123456", readout.ChassisIdentifier.Number);
+    }
+
+    [Fact]
+    public void ListNodes_NodeNameGoesIn_NodeAndProgressComeBack()
+    {
+        var identifier = new Iso14229NodeIdentifier { NodeName = new NodeName { Family = 1, Type = 2, Position = 3 } };
+
+        var coreIds = mapper.Map<IReadOnlyList<Core.NodeAggregate.INodeId>>(new INodeIdentifier[] { identifier });
+        var coreName = Assert.IsAssignableFrom<Core.NodeAggregate.INodeName>(Assert.Single(coreIds));
+        Assert.Equal((1, 2, 3), (coreName.Family, coreName.Type, coreName.Position));
+
+        var node = new Core.NodeAggregate.Iso15765CanNode
+        {
+            Id = new Core.NodeAggregate.NodeName { Family = 1, Type = 2, Position = 3 },
+            MainSoftware = new Core.NodeAggregate.Software { PartNumber = "2345" }
+        };
+        var response = mapper.Map<INodeResponse>(new ListNodesResult { Progress = 50, Node = node });
+
+        var facadeNode = Assert.IsType<Iso14229Node>(response.Node);
+        Assert.Equal(50u, response.Progress);
+        Assert.Equal(3, facadeNode.NodeIdentifier.NodeName!.Position);
+        Assert.Equal(2345, facadeNode.MainSoftware!.PartNumber);
+        Assert.Null(mapper.Map<INodeResponse>(new ListNodesResult { Progress = 70 }).Node);
+    }
+
+    [Fact]
+    public void Parameters_InputsGroupPerNode_ReadoutsAndErrorsComeBack()
+    {
+        var node = new Iso14229NodeIdentifier { NodeName = new NodeName { Family = 1, Type = 2, Position = 3 } };
+        var group = new ReadParameterInputGroup
+        {
+            NodeIdentifier = node,
+            ReadParameterTypes = [ReadParameterType.Transferable],
+            ParameterIdentifiers = [new CodeParameterIdentifier { Code = "D1" }],
+            GroupIds = ["G1"]
+        };
+
+        var input = Assert.Single(mapper.Map<IReadOnlyList<Core.ParameterAggregate.IListParameterInput>>(new IReadParameterInputGroup[] { group }));
+        Assert.IsAssignableFrom<Core.NodeAggregate.INodeName>(input.NodeId);
+        Assert.Equal(Core.ParameterAggregate.PolicyFlags.TransferAtReplaceEcu,
+            Assert.IsAssignableFrom<Core.ParameterAggregate.IPolicyFlagsFilter>(input.ParameterFilters![0]).PolicyFlags);
+        Assert.Equal("D1", Assert.IsAssignableFrom<Core.ParameterAggregate.IDoid>(
+            Assert.IsAssignableFrom<Core.ParameterAggregate.IParameterIdFilter>(input.ParameterFilters[1]).ParameterId).Code);
+        Assert.Equal("G1", Assert.IsAssignableFrom<Core.ParameterAggregate.IGroupIdFilter>(input.ParameterFilters[2]).GroupId);
+
+        var written = ArrayExtensions.Group(
+        [
+            new WriteParameterInput { NodeIdentifier = node, ParameterIdentifier = new CodeParameterIdentifier { Code = "D1" }, Value = new FacadeValue.IntegerValue { Value = 7 } },
+            new WriteParameterInput { NodeIdentifier = node, ParameterIdentifier = new CodeParameterIdentifier { Code = "D2" }, Value = new FacadeValue.IntegerValue { Value = 8 } }
+        ]);
+        var coreWrite = Assert.Single(mapper.Map<IReadOnlyList<Core.ParameterAggregate.IWriteParameterInput>>(written));
+        Assert.Equal(2, coreWrite.ParameterFilters!.Count);
+
+        var readout = mapper.Map<IParameterResponse>(new ListParametersResult
+        {
+            Progress = 10,
+            Parameter = new Core.ParameterAggregate.Parameter
+            {
+                Id = new Core.ParameterAggregate.Doid { Code = "D1" },
+                ParameterValues =
+                [
+                    new Core.ParameterAggregate.ListParameterOutput
+                    {
+                        NodeId = new Core.NodeAggregate.NodeName { Family = 1, Type = 2, Position = 3 },
+                        Value = new Core.ValueAggregate.IntegerValue { Value = 7 }
+                    }
+                ]
+            }
+        }).ParameterReadout!;
+        Assert.Equal("D1", Assert.IsAssignableFrom<ICodeParameterIdentifier>(readout.ParameterIdentifier).Code);
+        Assert.Equal(7, Assert.IsAssignableFrom<FacadeValue.IIntegerValue>(Assert.Single(readout.ValueList).Value).Value);
+
+        var failed = mapper.Map<IWriteParameterResponse>(new WriteParametersResult
+        {
+            ParameterId = new Core.ParameterAggregate.Doid { Code = "D2" },
+            Error = new ProdComException("rejected")
+        });
+        Assert.NotNull(failed.WriteParameterError!.Error);
+    }
+
+    [Fact]
+    public void Faults_ReadoutTypeBecomesStatusFilter_FaultErrorComesBack()
+    {
+        Assert.Equal(Core.FaultAggregate.FaultStatusFilter.IncludeActive | Core.FaultAggregate.FaultStatusFilter.IncludeInactive,
+            mapper.Map<Core.FaultAggregate.FaultStatusFilter>(FaultReadoutType.Active | FaultReadoutType.Inactive));
+        Assert.Equal(Core.FaultAggregate.FaultStatusFilter.NoFilter, mapper.Map<Core.FaultAggregate.FaultStatusFilter>(FaultReadoutType.All));
+
+        var identifier = mapper.Map<IReadOnlyList<Core.FaultAggregate.IFaultIdentifier>>(new IFaultIdentifier[]
+        {
+            new Iso14229FaultIdentifier { FailureComponentIdentifierDisplayValue = "P0101", FailureTypeByte = 0x11 }
+        });
+        Assert.Equal(0x11, Assert.IsAssignableFrom<Core.FaultAggregate.Iso15765.IIso15765FaultIdentifier>(Assert.Single(identifier)).FailureTypeByte);
+
+        var response = mapper.Map<IFaultResponse>(new FaultResult { Progress = 30, Error = new ProdComException("lost") });
+        Assert.Equal(30u, response.Progress);
+        Assert.NotNull(response.FaultsReadout!.ReadoutError);
+    }
+}
