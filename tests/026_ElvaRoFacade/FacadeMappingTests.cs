@@ -157,4 +157,88 @@ public class FacadeMappingTests
         Assert.Equal(30u, response.Progress);
         Assert.NotNull(response.FaultsReadout!.ReadoutError);
     }
+
+    [Fact]
+    public void ExecuteRoutine_PcmdAndValueGoIn_StatusByteAndValueComeBack()
+    {
+        Assert.Equal(Core.RoutineAggregate.PcmdType.ExecuteTest,
+            mapper.Map<Core.RoutineAggregate.PcmdType>(Dordera.ProdCom.Types.Model.Routine.PcmdType.ExecuteTest));
+        Assert.Equal(5, Assert.IsAssignableFrom<Core.ValueAggregate.IIntegerValue>(
+            mapper.Map<Core.ValueAggregate.IValue>(new FacadeValue.IntegerValue { Value = 5 })).Value);
+
+        var response = mapper.Map<IExecuteRoutineResponse>(new ExecuteRoutineResult
+        {
+            Progress = 100,
+            ResponseCode = 0x10,
+            Value = new Core.ValueAggregate.StringValue { Value = "done" }
+        });
+
+        var routineResponse = Assert.IsType<RunRoutineResponse>(response);
+        Assert.Equal((byte)0x10, routineResponse.StatusByte);
+        Assert.Equal("done", Assert.IsAssignableFrom<FacadeValue.IStringValue>(routineResponse.Value).Value);
+    }
+
+    [Fact]
+    public void WriteNode_FilesGoIn_ProgrammingResponsesComeBack()
+    {
+        var files = mapper.Map<IReadOnlyList<Core.FileAggregate.IFileInformation>>(new Dordera.ProdCom.Types.Model.File.IFileInformation[]
+        {
+            new Dordera.ProdCom.Types.Model.File.FileInformation { FileIdentifier = "F1", DestinationName = "d.bin" }
+        });
+        Assert.Equal("F1", Assert.Single(files).FileIdentifier);
+
+        Assert.Equal(60u, Assert.IsAssignableFrom<IIso14229WriteNodeResponse>(
+            mapper.Map<IWriteNodeResponse>(new Iso15765WriteNodeResult { Progress = 60 })).Progress);
+
+        var j1587 = Assert.IsAssignableFrom<IJ1587WriteNodeResponse>(mapper.Map<IWriteNodeResponse>(new J1587WriteNodeResult
+        {
+            UnpatchedParameters =
+            [
+                new Core.ParameterAggregate.WriteParameterInput
+                {
+                    NodeId = new Core.NodeAggregate.Mid { Value = 128 },
+                    ParameterFilters = new Dictionary<Core.ParameterAggregate.IParameterId, Core.ValueAggregate.IValue>
+                    {
+                        [new Core.ParameterAggregate.Pid { Number = 84 }] = new Core.ValueAggregate.IntegerValue { Value = 1 },
+                        [new Core.ParameterAggregate.Pid { Number = 85 }] = new Core.ValueAggregate.IntegerValue { Value = 2 }
+                    }
+                }
+            ]
+        }));
+        Assert.Equal(2, j1587.UnpatchedParameters!.Count);
+        Assert.All(j1587.UnpatchedParameters, p => Assert.Equal(128, Assert.IsAssignableFrom<IJ1587NodeIdentifier>(p.NodeIdentifier).Mid));
+    }
+
+    [Fact]
+    public void ResetAndBroadcast_ResetTypeGoesIn_ProgressComesBack()
+    {
+        Assert.Equal(Core.NodeAggregate.NodeResetType.KeyOffOn, mapper.Map<Core.NodeAggregate.NodeResetType>(NodeResetType.KeyOffOn));
+        Assert.Equal(100u, mapper.Map<IResponse>(new ResetNodeResult { Progress = 100 }).Progress);
+    }
+
+    [Fact]
+    public void LampsAndPowerState_ComeBack()
+    {
+        var lamps = mapper.Map<IListLampsResponse>(new ListLampsResult
+        {
+            Lamps = new Core.FaultAggregate.Lamps(0x01)
+        }).Lamps!;
+        Assert.True(lamps.RedStopLamp.IsActive);
+
+        Assert.Equal(VehiclePowerState.On, mapper.Map<IVehiclePowerStateResponse>(
+            new ProductPowerStateResult { ProductPowerState = Core.ProductAggregate.ProductPowerState.On }).VehiclePowerState);
+    }
+
+    [Fact]
+    public void Sovd_UpdatePackagesAndCertificatesComeBack()
+    {
+        var package = mapper.Map<Dordera.ProdCom.Types.Model.Sovd.VehicleUpdate.IUpdatePackageInfo>(new VehicleUpdateListResult
+        {
+            Progress = 20,
+            UpdatePackage = new Core.VehicleUpdateAggregate.UpdatePackage { UpdatePackageId = "U1", UpdateName = "Update", Origins = ["Proximity"] }
+        });
+        Assert.Equal("U1", package.UpdatePackageId);
+
+        Assert.Equal(55u, mapper.Map<IResponse>(new ForceCsrResult { Progress = 55 }).Progress);
+    }
 }

@@ -224,6 +224,13 @@ internal partial class CoreToFacadeProfile
         CreateMap<ElvaRo.Core.ValueObjects.FaultAggregate.IFaultIdentifier, IFaultIdentifier>()
             .ConvertUsing(ConvertFaultIdentifier);
 
+        this.CreateMap<IListLampsResult, IListLampsResponse, ListLampsResponse>();
+
+        this.CreateMap<ElvaRo.Core.ValueObjects.FaultAggregate.ILamps, IJ1939Lamps, J1939Lamps>()
+            .ForMember(dest => dest.NodeIdentifier, opt => opt.Ignore());
+
+        this.CreateMap<ElvaRo.Core.ValueObjects.FaultAggregate.ILamp, IJ1939Lamp, J1939Lamp>();
+
         #endregion
 
         #region Routines, writing nodes, power state
@@ -241,8 +248,8 @@ internal partial class CoreToFacadeProfile
             .ForMember(dest => dest.UnpatchedParameters, opt => opt.MapFrom(src => src.UnpatchedParameters))
             .ForMember(dest => dest.ProgrammingResult, opt => opt.Ignore());
 
-        CreateMap<IReadOnlyList<CoreParameter.IWriteParameterInput>, IReadOnlyList<WriteParameterInput>>()
-            .ConvertUsing(ConvertWriteParameterInputList);
+        CreateMap<IReadOnlyList<CoreParameter.IWriteParameterInput>, IReadOnlyList<IWriteParameterInput>>()
+            .ConvertUsing((src, dest, ctx) => ConvertWriteParameterInputList(src, null!, ctx));
 
         this.CreateMap<IProductPowerStateResult, IVehiclePowerStateResponse, VehiclePowerStateResponse>()
             .ForMember(dest => dest.VehiclePowerState, opt => opt.MapFrom(src => src.ProductPowerState));
