@@ -18,6 +18,8 @@ using CoreArchitecture = ElvaRo.Core.ValueObjects.ArchitectureAggregate;
 using ProdComConnectionStatus = ElvaRo.Core.ValueObjects.ProdComAggregate.ConnectionStatus;
 using ProdComPackageState = ElvaRo.Core.ValueObjects.PackageAggregate.PackageState;
 using PackageState = Dordera.ProdCom.Types.Model.Package.PackageState;
+using CorePackage = ElvaRo.Core.ValueObjects.PackageAggregate;
+using Package = Dordera.ProdCom.Types.Model.Package;
 using VehicleUpdate = Dordera.ProdCom.Types.Model.Sovd.VehicleUpdate;
 using CertificateHandler = Dordera.ProdCom.Types.Model.Sovd.CertificateHandler;
 
@@ -279,6 +281,16 @@ internal partial class CoreToFacadeProfile
 
         CreateMap<ProdComPackageState, PackageState>()
             .ConvertUsing(ConvertPackageState);
+
+        this.CreateMap<CorePackage.IPrepareOfflineOutput, Package.IPrepareOfflineProgress, Package.PrepareOfflineProgress>();
+
+        this.CreateMap<CorePackage.IOfflinePackage, Package.IOfflinePackage, Package.OfflinePackage>();
+
+        this.CreateMap<CorePackage.IOperationPackage, Package.IOperationPackage, Package.OperationPackage>();
+
+        this.CreateMap<CorePackage.IResource, Package.IResource, Package.Resource>();
+
+        this.CreateMap<CorePackage.IPackageManagerOutput, Package.IPackageManagerResponse, Package.PackageManagerResponse>();
 
         #endregion
     }

@@ -12,8 +12,6 @@ using ElvaRo.Facade.Services;
 
 /// <summary>
 /// Registers the facade implementations of the public ProdCom service interfaces.
-/// DiskManagerService is not registered here, so IDiskManagerService cannot be resolved from this
-/// collection.
 /// </summary>
 internal static class ServiceCollectionExtensions
 {
@@ -26,6 +24,7 @@ internal static class ServiceCollectionExtensions
         => self?
             .AddSingleton<IProductService, ProdComService>()
             .AddSingleton<IFidoService, FidoService>()
+            .AddSingleton<IDiskManagerService, DiskManagerService>()
             .AddSingleton<IPackageManagerService, PackageManagerService>()
             .AddSingleton<IMapperService, MapperService>()
             .AddSingleton<IDeviceManagerService, DeviceManagerService>();
