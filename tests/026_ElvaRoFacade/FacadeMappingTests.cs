@@ -10,7 +10,7 @@ using ElvaRo.Facade.Domain;
 using ElvaRo.Facade.Extensions;
 using ElvaRo.Facade.Services;
 using Xunit;
-using Core = ElvaRo.Core.ValueObjects;
+using CoreVo = ElvaRo.Core.ValueObjects;
 using FacadeValue = Dordera.ProdCom.Types.Model.Value;
 
 namespace Tests.Facade;
@@ -33,17 +33,17 @@ public class FacadeMappingTests
             UserLanguage = "en"
         };
 
-        var coreHeader = mapper.Map<Core.ProdComAggregate.IHeader>(header);
-        var coreAdapter = mapper.Map<Core.AdapterAggregate.IAdapter>(header.Adapter);
+        var coreHeader = mapper.Map<CoreVo.ProdComAggregate.IHeader>(header);
+        var coreAdapter = mapper.Map<CoreVo.AdapterAggregate.IAdapter>(header.Adapter);
 
         Assert.Equal("s1", coreHeader.SessionId);
-        Assert.Equal("adapter.local", Assert.IsAssignableFrom<Core.AdapterAggregate.Vocom2.IVocom2Adapter>(coreAdapter).IpAddress);
+        Assert.Equal("adapter.local", Assert.IsAssignableFrom<CoreVo.AdapterAggregate.Vocom2.IVocom2Adapter>(coreAdapter).IpAddress);
         Assert.Equal(40u, mapper.Map<IResponse>(new ConnectResult { Progress = 40 }).Progress);
         Assert.Equal(ConnectionStatus.Disconnected,
-            mapper.Map<IMonitorConnectionResponse>(new MonitorConnectionResult(Core.ProdComAggregate.ConnectionStatus.Disconnected))
+            mapper.Map<IMonitorConnectionResponse>(new MonitorConnectionResult(CoreVo.ProdComAggregate.ConnectionStatus.Disconnected))
                 .MonitorConnectionReadout!.ConnectionStatus);
         Assert.Equal(ConnectionStatus.Reconnecting,
-            mapper.Map<IMonitorConnectionResponse>(new MonitorConnectionResult(Core.ProdComAggregate.ConnectionStatus.Connecting))
+            mapper.Map<IMonitorConnectionResponse>(new MonitorConnectionResult(CoreVo.ProdComAggregate.ConnectionStatus.Connecting))
                 .MonitorConnectionReadout!.ConnectionStatus);
     }
 
@@ -53,7 +53,7 @@ public class FacadeMappingTests
         var result = new IdentifyProductResult
         {
             Progress = 100,
-            ProductInformation = new Core.ProductAggregate.ProductInformation(new Core.NodeAggregate.ChassisIdentifier("A", "123456"), "VIN1", "Make")
+            ProductInformation = new CoreVo.ProductAggregate.ProductInformation(new CoreVo.NodeAggregate.ChassisIdentifier("A", "123456"), "VIN1", "Make")
         };
 
         var readout = mapper.Map<IIdentifyProductResponse>(result).IdentifyProductReadout!;
@@ -67,14 +67,14 @@ public class FacadeMappingTests
     {
         var identifier = new Iso14229NodeIdentifier { NodeName = new NodeName { Family = 1, Type = 2, Position = 3 } };
 
-        var coreIds = mapper.Map<IReadOnlyList<Core.NodeAggregate.INodeId>>(new INodeIdentifier[] { identifier });
-        var coreName = Assert.IsAssignableFrom<Core.NodeAggregate.INodeName>(Assert.Single(coreIds));
+        var coreIds = mapper.Map<IReadOnlyList<CoreVo.NodeAggregate.INodeId>>(new INodeIdentifier[] { identifier });
+        var coreName = Assert.IsAssignableFrom<CoreVo.NodeAggregate.INodeName>(Assert.Single(coreIds));
         Assert.Equal((1, 2, 3), (coreName.Family, coreName.Type, coreName.Position));
 
-        var node = new Core.NodeAggregate.Iso15765CanNode
+        var node = new CoreVo.NodeAggregate.Iso15765CanNode
         {
-            Id = new Core.NodeAggregate.NodeName { Family = 1, Type = 2, Position = 3 },
-            MainSoftware = new Core.NodeAggregate.Software { PartNumber = "2345" }
+            Id = new CoreVo.NodeAggregate.NodeName { Family = 1, Type = 2, Position = 3 },
+            MainSoftware = new CoreVo.NodeAggregate.Software { PartNumber = "2345" }
         };
         var response = mapper.Map<INodeResponse>(new ListNodesResult { Progress = 50, Node = node });
 
@@ -97,34 +97,34 @@ public class FacadeMappingTests
             GroupIds = ["G1"]
         };
 
-        var input = Assert.Single(mapper.Map<IReadOnlyList<Core.ParameterAggregate.IListParameterInput>>(new IReadParameterInputGroup[] { group }));
-        Assert.IsAssignableFrom<Core.NodeAggregate.INodeName>(input.NodeId);
-        Assert.Equal(Core.ParameterAggregate.PolicyFlags.TransferAtReplaceEcu,
-            Assert.IsAssignableFrom<Core.ParameterAggregate.IPolicyFlagsFilter>(input.ParameterFilters![0]).PolicyFlags);
-        Assert.Equal("D1", Assert.IsAssignableFrom<Core.ParameterAggregate.IDoid>(
-            Assert.IsAssignableFrom<Core.ParameterAggregate.IParameterIdFilter>(input.ParameterFilters[1]).ParameterId).Code);
-        Assert.Equal("G1", Assert.IsAssignableFrom<Core.ParameterAggregate.IGroupIdFilter>(input.ParameterFilters[2]).GroupId);
+        var input = Assert.Single(mapper.Map<IReadOnlyList<CoreVo.ParameterAggregate.IListParameterInput>>(new IReadParameterInputGroup[] { group }));
+        Assert.IsAssignableFrom<CoreVo.NodeAggregate.INodeName>(input.NodeId);
+        Assert.Equal(CoreVo.ParameterAggregate.PolicyFlags.TransferAtReplaceEcu,
+            Assert.IsAssignableFrom<CoreVo.ParameterAggregate.IPolicyFlagsFilter>(input.ParameterFilters![0]).PolicyFlags);
+        Assert.Equal("D1", Assert.IsAssignableFrom<CoreVo.ParameterAggregate.IDoid>(
+            Assert.IsAssignableFrom<CoreVo.ParameterAggregate.IParameterIdFilter>(input.ParameterFilters[1]).ParameterId).Code);
+        Assert.Equal("G1", Assert.IsAssignableFrom<CoreVo.ParameterAggregate.IGroupIdFilter>(input.ParameterFilters[2]).GroupId);
 
         var written = ArrayExtensions.Group(
         [
             new WriteParameterInput { NodeIdentifier = node, ParameterIdentifier = new CodeParameterIdentifier { Code = "D1" }, Value = new FacadeValue.IntegerValue { Value = 7 } },
             new WriteParameterInput { NodeIdentifier = node, ParameterIdentifier = new CodeParameterIdentifier { Code = "D2" }, Value = new FacadeValue.IntegerValue { Value = 8 } }
         ]);
-        var coreWrite = Assert.Single(mapper.Map<IReadOnlyList<Core.ParameterAggregate.IWriteParameterInput>>(written));
+        var coreWrite = Assert.Single(mapper.Map<IReadOnlyList<CoreVo.ParameterAggregate.IWriteParameterInput>>(written));
         Assert.Equal(2, coreWrite.ParameterFilters!.Count);
 
         var readout = mapper.Map<IParameterResponse>(new ListParametersResult
         {
             Progress = 10,
-            Parameter = new Core.ParameterAggregate.Parameter
+            Parameter = new CoreVo.ParameterAggregate.Parameter
             {
-                Id = new Core.ParameterAggregate.Doid { Code = "D1" },
+                Id = new CoreVo.ParameterAggregate.Doid { Code = "D1" },
                 ParameterValues =
                 [
-                    new Core.ParameterAggregate.ListParameterOutput
+                    new CoreVo.ParameterAggregate.ListParameterOutput
                     {
-                        NodeId = new Core.NodeAggregate.NodeName { Family = 1, Type = 2, Position = 3 },
-                        Value = new Core.ValueAggregate.IntegerValue { Value = 7 }
+                        NodeId = new CoreVo.NodeAggregate.NodeName { Family = 1, Type = 2, Position = 3 },
+                        Value = new CoreVo.ValueAggregate.IntegerValue { Value = 7 }
                     }
                 ]
             }
@@ -134,7 +134,7 @@ public class FacadeMappingTests
 
         var failed = mapper.Map<IWriteParameterResponse>(new WriteParametersResult
         {
-            ParameterId = new Core.ParameterAggregate.Doid { Code = "D2" },
+            ParameterId = new CoreVo.ParameterAggregate.Doid { Code = "D2" },
             Error = new ProdComException("rejected")
         });
         Assert.NotNull(failed.WriteParameterError!.Error);
@@ -143,15 +143,15 @@ public class FacadeMappingTests
     [Fact]
     public void Faults_ReadoutTypeBecomesStatusFilter_FaultErrorComesBack()
     {
-        Assert.Equal(Core.FaultAggregate.FaultStatusFilter.IncludeActive | Core.FaultAggregate.FaultStatusFilter.IncludeInactive,
-            mapper.Map<Core.FaultAggregate.FaultStatusFilter>(FaultReadoutType.Active | FaultReadoutType.Inactive));
-        Assert.Equal(Core.FaultAggregate.FaultStatusFilter.NoFilter, mapper.Map<Core.FaultAggregate.FaultStatusFilter>(FaultReadoutType.All));
+        Assert.Equal(CoreVo.FaultAggregate.FaultStatusFilter.IncludeActive | CoreVo.FaultAggregate.FaultStatusFilter.IncludeInactive,
+            mapper.Map<CoreVo.FaultAggregate.FaultStatusFilter>(FaultReadoutType.Active | FaultReadoutType.Inactive));
+        Assert.Equal(CoreVo.FaultAggregate.FaultStatusFilter.NoFilter, mapper.Map<CoreVo.FaultAggregate.FaultStatusFilter>(FaultReadoutType.All));
 
-        var identifier = mapper.Map<IReadOnlyList<Core.FaultAggregate.IFaultIdentifier>>(new IFaultIdentifier[]
+        var identifier = mapper.Map<IReadOnlyList<CoreVo.FaultAggregate.IFaultIdentifier>>(new IFaultIdentifier[]
         {
             new Iso14229FaultIdentifier { FailureComponentIdentifierDisplayValue = "P0101", FailureTypeByte = 0x11 }
         });
-        Assert.Equal(0x11, Assert.IsAssignableFrom<Core.FaultAggregate.Iso15765.IIso15765FaultIdentifier>(Assert.Single(identifier)).FailureTypeByte);
+        Assert.Equal(0x11, Assert.IsAssignableFrom<CoreVo.FaultAggregate.Iso15765.IIso15765FaultIdentifier>(Assert.Single(identifier)).FailureTypeByte);
 
         var response = mapper.Map<IFaultResponse>(new FaultResult { Progress = 30, Error = new ProdComException("lost") });
         Assert.Equal(30u, response.Progress);
@@ -161,16 +161,16 @@ public class FacadeMappingTests
     [Fact]
     public void ExecuteRoutine_PcmdAndValueGoIn_StatusByteAndValueComeBack()
     {
-        Assert.Equal(Core.RoutineAggregate.PcmdType.ExecuteTest,
-            mapper.Map<Core.RoutineAggregate.PcmdType>(Dordera.ProdCom.Types.Model.Routine.PcmdType.ExecuteTest));
-        Assert.Equal(5, Assert.IsAssignableFrom<Core.ValueAggregate.IIntegerValue>(
-            mapper.Map<Core.ValueAggregate.IValue>(new FacadeValue.IntegerValue { Value = 5 })).Value);
+        Assert.Equal(CoreVo.RoutineAggregate.PcmdType.ExecuteTest,
+            mapper.Map<CoreVo.RoutineAggregate.PcmdType>(global::Dordera.ProdCom.Types.Model.Routine.PcmdType.ExecuteTest));
+        Assert.Equal(5, Assert.IsAssignableFrom<CoreVo.ValueAggregate.IIntegerValue>(
+            mapper.Map<CoreVo.ValueAggregate.IValue>(new FacadeValue.IntegerValue { Value = 5 })).Value);
 
         var response = mapper.Map<IExecuteRoutineResponse>(new ExecuteRoutineResult
         {
             Progress = 100,
             ResponseCode = 0x10,
-            Value = new Core.ValueAggregate.StringValue { Value = "done" }
+            Value = new CoreVo.ValueAggregate.StringValue { Value = "done" }
         });
 
         var routineResponse = Assert.IsType<RunRoutineResponse>(response);
@@ -181,9 +181,9 @@ public class FacadeMappingTests
     [Fact]
     public void WriteNode_FilesGoIn_ProgrammingResponsesComeBack()
     {
-        var files = mapper.Map<IReadOnlyList<Core.FileAggregate.IFileInformation>>(new Dordera.ProdCom.Types.Model.File.IFileInformation[]
+        var files = mapper.Map<IReadOnlyList<CoreVo.FileAggregate.IFileInformation>>(new global::Dordera.ProdCom.Types.Model.File.IFileInformation[]
         {
-            new Dordera.ProdCom.Types.Model.File.FileInformation { FileIdentifier = "F1", DestinationName = "d.bin" }
+            new global::Dordera.ProdCom.Types.Model.File.FileInformation { FileIdentifier = "F1", DestinationName = "d.bin" }
         });
         Assert.Equal("F1", Assert.Single(files).FileIdentifier);
 
@@ -194,13 +194,13 @@ public class FacadeMappingTests
         {
             UnpatchedParameters =
             [
-                new Core.ParameterAggregate.WriteParameterInput
+                new CoreVo.ParameterAggregate.WriteParameterInput
                 {
-                    NodeId = new Core.NodeAggregate.Mid { Value = 128 },
-                    ParameterFilters = new Dictionary<Core.ParameterAggregate.IParameterId, Core.ValueAggregate.IValue>
+                    NodeId = new CoreVo.NodeAggregate.Mid { Value = 128 },
+                    ParameterFilters = new Dictionary<CoreVo.ParameterAggregate.IParameterId, CoreVo.ValueAggregate.IValue>
                     {
-                        [new Core.ParameterAggregate.Pid { Number = 84 }] = new Core.ValueAggregate.IntegerValue { Value = 1 },
-                        [new Core.ParameterAggregate.Pid { Number = 85 }] = new Core.ValueAggregate.IntegerValue { Value = 2 }
+                        [new CoreVo.ParameterAggregate.Pid { Number = 84 }] = new CoreVo.ValueAggregate.IntegerValue { Value = 1 },
+                        [new CoreVo.ParameterAggregate.Pid { Number = 85 }] = new CoreVo.ValueAggregate.IntegerValue { Value = 2 }
                     }
                 }
             ]
@@ -212,7 +212,7 @@ public class FacadeMappingTests
     [Fact]
     public void ResetAndBroadcast_ResetTypeGoesIn_ProgressComesBack()
     {
-        Assert.Equal(Core.NodeAggregate.NodeResetType.KeyOffOn, mapper.Map<Core.NodeAggregate.NodeResetType>(NodeResetType.KeyOffOn));
+        Assert.Equal(CoreVo.NodeAggregate.NodeResetType.KeyOffOn, mapper.Map<CoreVo.NodeAggregate.NodeResetType>(NodeResetType.KeyOffOn));
         Assert.Equal(100u, mapper.Map<IResponse>(new ResetNodeResult { Progress = 100 }).Progress);
     }
 
@@ -221,21 +221,21 @@ public class FacadeMappingTests
     {
         var lamps = mapper.Map<IListLampsResponse>(new ListLampsResult
         {
-            Lamps = new Core.FaultAggregate.Lamps(0x01)
+            Lamps = new CoreVo.FaultAggregate.Lamps(0x01)
         }).Lamps!;
         Assert.True(lamps.RedStopLamp.IsActive);
 
         Assert.Equal(VehiclePowerState.On, mapper.Map<IVehiclePowerStateResponse>(
-            new ProductPowerStateResult { ProductPowerState = Core.ProductAggregate.ProductPowerState.On }).VehiclePowerState);
+            new ProductPowerStateResult { ProductPowerState = CoreVo.ProductAggregate.ProductPowerState.On }).VehiclePowerState);
     }
 
     [Fact]
     public void Sovd_UpdatePackagesAndCertificatesComeBack()
     {
-        var package = mapper.Map<Dordera.ProdCom.Types.Model.Sovd.VehicleUpdate.IUpdatePackageInfo>(new VehicleUpdateListResult
+        var package = mapper.Map<global::Dordera.ProdCom.Types.Model.Sovd.VehicleUpdate.IUpdatePackageInfo>(new VehicleUpdateListResult
         {
             Progress = 20,
-            UpdatePackage = new Core.VehicleUpdateAggregate.UpdatePackage { UpdatePackageId = "U1", UpdateName = "Update", Origins = ["Proximity"] }
+            UpdatePackage = new CoreVo.VehicleUpdateAggregate.UpdatePackage { UpdatePackageId = "U1", UpdateName = "Update", Origins = ["Proximity"] }
         });
         Assert.Equal("U1", package.UpdatePackageId);
 
