@@ -153,6 +153,18 @@ public class FacadeMappingTests
         });
         Assert.Equal(0x11, Assert.IsAssignableFrom<CoreVo.FaultAggregate.Iso15765.IIso15765FaultIdentifier>(Assert.Single(identifier)).FailureTypeByte);
 
+        var fault = mapper.Map<IFaultResponse>(new FaultResult
+        {
+            Fault = new CoreVo.FaultAggregate.Iso15765.Iso15765Fault
+            {
+                NodeId = new CoreVo.NodeAggregate.NodeName { Family = 1, Type = 2, Position = 3 },
+                Identifier = new CoreVo.FaultAggregate.Iso15765.Iso15765FaultIdentifier("P0101", 0x11),
+                FaultStatus = new CoreVo.FaultAggregate.Iso15765.Iso15765FaultStatus(CoreVo.FaultAggregate.Iso15765.Iso15765StatusByte.TestFailed)
+            }
+        }).FaultsReadout!.Fault;
+        Assert.Equal(TorronixFaultStatus.Active, Assert.IsType<Iso14229Fault>(fault).TorronixFaultStatus);
+        Assert.Equal(0x11, Assert.IsAssignableFrom<IIso14229FaultIdentifier>(fault.Identifier).FailureTypeByte);
+
         var response = mapper.Map<IFaultResponse>(new FaultResult { Progress = 30, Error = new ProdComException("lost") });
         Assert.Equal(30u, response.Progress);
         Assert.NotNull(response.FaultsReadout!.ReadoutError);

@@ -14,6 +14,7 @@ using CoreNode = ElvaRo.Core.ValueObjects.NodeAggregate;
 using CoreParameter = ElvaRo.Core.ValueObjects.ParameterAggregate;
 using CoreValue = ElvaRo.Core.ValueObjects.ValueAggregate;
 using FacadeValue = Dordera.ProdCom.Types.Model.Value;
+using CoreFault = ElvaRo.Core.ValueObjects.FaultAggregate;
 using CoreArchitecture = ElvaRo.Core.ValueObjects.ArchitectureAggregate;
 using ProdComConnectionStatus = ElvaRo.Core.ValueObjects.ProdComAggregate.ConnectionStatus;
 using ProdComPackageState = ElvaRo.Core.ValueObjects.PackageAggregate.PackageState;
@@ -225,6 +226,36 @@ internal partial class CoreToFacadeProfile
 
         CreateMap<ElvaRo.Core.ValueObjects.FaultAggregate.IFaultIdentifier, IFaultIdentifier>()
             .ConvertUsing(ConvertFaultIdentifier);
+
+        // Status bytes, extended data, snapshots and freeze frames have no facade map and stay unset.
+        this.CreateMap<CoreFault.Iso15765.IIso15765Fault, IIso14229Fault, Iso14229Fault>()
+            .ForMember(dest => dest.NodeIdentifier, opt => opt.MapFrom(src => src.NodeId))
+            .ForMember(dest => dest.TorronixFaultStatus, opt => opt.MapFrom(src => src.FaultStatus))
+            .ForMember(dest => dest.StatusByte, opt => opt.Ignore())
+            .ForMember(dest => dest.ExtendedData, opt => opt.Ignore())
+            .ForMember(dest => dest.Snapshots, opt => opt.Ignore());
+
+        this.CreateMap<CoreFault.J1587.IJ1587Fault, IJ1587Fault, J1587Fault>()
+            .ForMember(dest => dest.NodeIdentifier, opt => opt.MapFrom(src => src.NodeId))
+            .ForMember(dest => dest.TorronixFaultStatus, opt => opt.MapFrom(src => src.FaultStatus))
+            .ForMember(dest => dest.StatusByte, opt => opt.Ignore())
+            .ForMember(dest => dest.ExtendedData, opt => opt.Ignore())
+            .ForMember(dest => dest.FreezeFrame, opt => opt.Ignore());
+
+        this.CreateMap<CoreFault.J1939.IJ1939Fault, IJ1939Fault, J1939Fault>()
+            .ForMember(dest => dest.NodeIdentifier, opt => opt.MapFrom(src => src.NodeId))
+            .ForMember(dest => dest.TorronixFaultStatus, opt => opt.MapFrom(src => src.FaultStatus))
+            .ForMember(dest => dest.StatusByte, opt => opt.Ignore())
+            .ForMember(dest => dest.ExtendedData, opt => opt.Ignore());
+
+        this.CreateMap<CoreFault.Iso15765.IIso15765FaultIdentifier, IIso14229FaultIdentifier, Iso14229FaultIdentifier>();
+
+        this.CreateMap<CoreFault.J1587.IJ1587FaultIdentifier, IJ1587FaultIdentifier, J1587FaultIdentifier>()
+            .ForMember(dest => dest.FailureModeIdentifier, opt => opt.MapFrom(src => src.Fmi));
+
+        this.CreateMap<CoreFault.J1939.IJ1939FaultIdentifier, IJ1939FaultIdentifier, J1939FaultIdentifier>()
+            .ForMember(dest => dest.SuspectParameterNumber, opt => opt.MapFrom(src => src.Identifier))
+            .ForMember(dest => dest.FailureModeIdentifier, opt => opt.MapFrom(src => src.Fmi));
 
         this.CreateMap<IListLampsResult, IListLampsResponse, ListLampsResponse>();
 
