@@ -38,6 +38,12 @@ public class FacadeMappingTests
 
         Assert.Equal("s1", coreHeader.SessionId);
         Assert.Equal("adapter.local", Assert.IsAssignableFrom<CoreVo.AdapterAggregate.Vocom2.IVocom2Adapter>(coreAdapter).IpAddress);
+        var connectionInformation = mapper.Map<IConnectionSpeed, IConnectionMode, CoreVo.ArchitectureAggregate.IConnectionInformation>(
+            new Iso14229ConnectionSpeed { CanIdList = [0x18DA00F1], Channel = 1, Speed = 500000 }, new TorronixGroupConnectionMode());
+        var canInformation = Assert.IsAssignableFrom<CoreVo.ArchitectureAggregate.IIso15765CanConnectionInformation>(connectionInformation);
+        Assert.Equal((500000u, 0x18DA00F1u), (canInformation.Speed, Assert.Single(canInformation.CanIds)));
+        Assert.IsAssignableFrom<CoreVo.ArchitectureAggregate.ITorronixGroupConnectionMode>(canInformation.ConnectionMode);
+
         Assert.Equal(40u, mapper.Map<IResponse>(new ConnectResult { Progress = 40 }).Progress);
         Assert.Equal(ConnectionStatus.Disconnected,
             mapper.Map<IMonitorConnectionResponse>(new MonitorConnectionResult(CoreVo.ProdComAggregate.ConnectionStatus.Disconnected))
