@@ -116,6 +116,19 @@ public class FacadeMappingTests
             new WriteParameterInput { NodeIdentifier = node, ParameterIdentifier = new CodeParameterIdentifier { Code = "D1" }, Value = new FacadeValue.IntegerValue { Value = 7 } },
             new WriteParameterInput { NodeIdentifier = node, ParameterIdentifier = new CodeParameterIdentifier { Code = "D2" }, Value = new FacadeValue.IntegerValue { Value = 8 } }
         ]);
+        var control = Assert.Single(mapper.Map<IReadOnlyList<CoreVo.ParameterAggregate.IControlParameterInput>>(new IControlParameterInput[]
+        {
+            new ControlParameterInput { NodeIdentifier = node, ParameterIdentifier = new CodeParameterIdentifier { Code = "IO1" }, Value = new FacadeValue.IntegerValue { Value = 1 }, ControlAction = ControlAction.ShortTermAdjustment }
+        }));
+        Assert.Equal(CoreVo.ParameterAggregate.ControlAction.ShortTermAdjustment, control.ControlAction);
+
+        var monitor = Assert.Single(mapper.Map<IReadOnlyList<CoreVo.ParameterAggregate.IMonitorParameterInput>>(new IMonitorParameterInput[]
+        {
+            new MonitorParameterInput { Node = new Iso14229Node { NodeIdentifier = node }, ParameterIdentifiers = [new CodeParameterIdentifier { Code = "D1" }] }
+        }));
+        Assert.IsAssignableFrom<CoreVo.NodeAggregate.INodeName>(monitor.NodeId);
+        Assert.Single(monitor.ParameterIds);
+
         var coreWrite = Assert.Single(mapper.Map<IReadOnlyList<CoreVo.ParameterAggregate.IWriteParameterInput>>(written));
         Assert.Equal(2, coreWrite.ParameterFilters!.Count);
 
