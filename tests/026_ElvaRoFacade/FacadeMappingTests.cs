@@ -218,6 +218,17 @@ public class FacadeMappingTests
         });
         Assert.Equal("F1", Assert.Single(files).FileIdentifier);
 
+        var writeNodeInput = mapper.Map<CoreVo.NodeAggregate.IWriteNodeInput>(new WriteNodeInput
+        {
+            NodeProgrammingPackage = new global::Dordera.ProdCom.Types.Model.Software.Iso14229NodeProgrammingPackage
+            {
+                Node = new Iso14229Node { NodeIdentifier = new Iso14229NodeIdentifier { NodeName = new NodeName { Family = 1, Type = 2, Position = 3 }, SourceAddress = 0x40 } },
+                ContentReferenceList = ["C1"]
+            }
+        });
+        var package = Assert.IsAssignableFrom<CoreVo.NodeAggregate.IIso15765NodeProgrammingPackage>(writeNodeInput.NodeProgrammingPackage);
+        Assert.Equal((ushort)0x40, package.Node.PhysicalAddress);
+
         Assert.Equal(60u, Assert.IsAssignableFrom<IIso14229WriteNodeResponse>(
             mapper.Map<IWriteNodeResponse>(new Iso15765WriteNodeResult { Progress = 60 })).Progress);
 

@@ -69,6 +69,10 @@ internal partial class FacadeToCoreProfile : Profile
 			.ConvertUsing((src, dest, ctx) => ctx.Mapper.Map<ElvaRo.Core.ValueObjects.NodeAggregate.NodeName>(src.NodeName));
 
 		CreateMap<Dordera.ProdCom.Types.Model.Node.NodeName, ElvaRo.Core.ValueObjects.NodeAggregate.INodeName, ElvaRo.Core.ValueObjects.NodeAggregate.NodeName>();
+
+		// Nodes hold their id as an ISO 15765 id (Iso15765CanNode.Id), which is the same NodeName.
+		CreateMap<Dordera.ProdCom.Types.Model.Node.IIso14229NodeIdentifier, ElvaRo.Core.ValueObjects.NodeAggregate.IIso15765NodeId>()
+			.ConvertUsing((src, dest, ctx) => ctx.Mapper.Map<ElvaRo.Core.ValueObjects.NodeAggregate.NodeName>(src.NodeName));
 		
 		// The core Mid stores the number in Value, while the facade calls it Mid. Without this
 		// rule the name match fails.
