@@ -36,36 +36,6 @@ public class MessageBusServicesTests
         }
     }
 
-    private sealed class Log : ILogService
-    {
-        public List<string> Errors { get; } = [];
-
-        public void Trace(string message, string filePath = "", string memberName = "", int lineNumber = 0) { }
-
-        public void Debug(string message, string filePath = "", string memberName = "", int lineNumber = 0) { }
-
-        public void Info(string message, string filePath = "", string memberName = "", int lineNumber = 0) { }
-
-        public void Warn(string message, string filePath = "", string memberName = "", int lineNumber = 0) { }
-
-        public void Error(string message, string filePath = "", string memberName = "", int lineNumber = 0) => Errors.Add(memberName);
-    }
-
-    private sealed class Serializer : ISerializer
-    {
-        public string SerializeToJson(object obj, bool isIndented = true) => System.Text.Json.JsonSerializer.Serialize(obj);
-
-        public T? DeserializeFromJson<T>(string json) => throw new NotSupportedException();
-
-        public object DeserializeFromJson(Type type, string json) => throw new NotSupportedException();
-
-        public string SerializeToXml(object obj) => throw new NotSupportedException();
-
-        public T? DeserializeFromXml<T>(string xml) => throw new NotSupportedException();
-
-        public object DeserializeFromXml(Type type, string xml) => throw new NotSupportedException();
-    }
-
     [Fact]
     public void DeviceManager_StopAndPathReachTheCoreWithTheMappedProcess()
     {
