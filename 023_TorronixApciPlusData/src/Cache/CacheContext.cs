@@ -4,7 +4,6 @@ using Torronix.ApciPlus.Architecture;
 using Torronix.ApciPlus.Architecture.Commands.ParameterRequest;
 using Torronix.ApciPlus.Architecture.Commands.OnVehicleTestRequest;
 using Torronix.ApciPlus.Architecture.Entities;
-using Torronix.ApciPlus.Data.Error;
 using Torronix.ApciPlus.Data.Json;
 using Torronix.ApciPlus.Logging;
 using Torronix.ApciPlus.Tea2Plus;
@@ -13,10 +12,12 @@ using Torronix.ApciPlus.Tea2Plus.Commands.OnVehicleTestRequest;
 using Torronix.ApciPlus.Tea2Plus.Entities;
 using Torronix.ApciPlus.Tea2Plus.ValueRecord;
 using Torronix.ApciPlus.Utilities;
-using Torronix.ApciPlus.Utilities.RSASecurity;
+using static Torronix.ApciPlus.Utilities.RSASecurity;
 using System.Text;
 using System.Security.Cryptography;
 using System.Collections.ObjectModel;
+using Torronix.ApciPlus.Data.Entities;
+using Torronix.ApciPlus.Data.Exceptions;
 
 namespace Torronix.ApciPlus.Data.Cache;
 
