@@ -12,6 +12,8 @@ using ElvaRo.Facade.Services;
 
 /// <summary>
 /// Registers the facade implementations of the public ProdCom service interfaces.
+/// DiskManagerService is not registered here, so IDiskManagerService cannot be resolved from this
+/// collection.
 /// </summary>
 internal static class ServiceCollectionExtensions
 {
@@ -24,7 +26,6 @@ internal static class ServiceCollectionExtensions
         => self?
             .AddSingleton<IProductService, ProdComService>()
             .AddSingleton<IFidoService, FidoService>()
-            .AddSingleton<IDiskManagerService, DiskManagerService>()
             .AddSingleton<IPackageManagerService, PackageManagerService>()
             .AddSingleton<IMapperService, MapperService>()
             .AddSingleton<IDeviceManagerService, DeviceManagerService>();
