@@ -5,7 +5,7 @@ using Akka.DependencyInjection;
 using ElvaRo.Core.ActorModel.Interfaces;
 using ActorSystemBase = Akka.Actor.ActorSystem;
 
-namespace ElvaRo.Core.ActorModel.System;
+namespace ElvaRo.Core.ActorModel.Services;
 
 internal class ActorSystem : IActorSystem, IDisposable
 {
@@ -24,7 +24,7 @@ internal class ActorSystem : IActorSystem, IDisposable
             log-dead-letters = 10
             logger-async-start = false
             loggers=[
-                "ProdCom.Core.ActorModel.Actors.Logging.LoggingActor, ProdCom.Core.ActorModel"
+                "ElvaRo.Core.ActorModel.Actors.Logging.LoggingActor, ElvaRo.Core.ActorModel"
             ]
             actor.debug.unhandled = on
             actor {

@@ -10,7 +10,7 @@ namespace ElvaRo.Core.ActorModel.Services.Concept
     /// <summary>
     /// Marks this service as the variant used when internet connectivity is online.
     /// </summary>
-    [InternetConnectivity(InternetConnectivityType.ONLINE)]
+    [InternetConnectivity(InternetConnectivityType.Online)]
     internal class OnlineConceptService : ConceptServiceBase
     {
         private readonly DownloadOptions options;
