@@ -19,3 +19,11 @@ internal interface IRequestMessage<in TResult> : IRequestMessage, IMessage where
         Observer.OnError(exception);
     }
 }
+
+/// <summary>
+/// A request that can be refused with an error while the actor is busy.
+/// </summary>
+internal interface IRequestMessage
+{
+    void SendError(Exception exception);
+}

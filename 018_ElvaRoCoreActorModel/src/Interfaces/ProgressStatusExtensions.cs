@@ -9,10 +9,10 @@ namespace ElvaRo.Core.ActorModel.Interfaces;
 internal static class ProgressStatusExtensions
 {
     /// <summary>
-    /// Terminal states: Error, Stopped and Succeeded count as finished, and every other state is
+    /// Terminal states: Completed, Errored and Cancelled count as finished, and every other state is
     /// still running.
     /// </summary>
-    private static readonly IReadOnlyList<ProgressStatus> FinishedList = new List<ProgressStatus>() {ProgressStatus.Error, ProgressStatus.Stopped, ProgressStatus.Succeeded };
+    private static readonly IReadOnlyList<ProgressStatus> FinishedList = new List<ProgressStatus>() {ProgressStatus.Completed, ProgressStatus.Errored, ProgressStatus.Cancelled };
 
     internal static bool IsFinished(this ProgressStatus self) => FinishedList.Contains(self);
 }

@@ -1,4 +1,3 @@
-using ElvaRo.Core.ActorModel.Messages.Base;
 using ElvaRo.Core.ValueObjects.NodeAggregate;
 using System;
 

@@ -16,7 +16,7 @@ using System.Linq;
 
 namespace ElvaRo.Core.ActorModel.Actors.Adapter.ExecuteRoutine;
 
-internal class AdapterRoutineExecutorActor : ElvaRoActorBase
+internal class AdapterRoutineExecutorActor : ProdComActorBase
 {
     public AdapterRoutineExecutorActor()
     {

@@ -12,7 +12,7 @@ using ElvaRo.Core.Interfaces.Results;
 using ElvaRo.Core.ValueObjects.ArchitectureAggregate;
 using ElvaRo.Core.ValueObjects.FaultAggregate;
 
-internal class AdapterLampsListerActor : ElvaRoActorBase
+internal class AdapterLampsListerActor : ProdComActorBase
 {
     private static readonly IReadOnlyList<ProtocolType> supportedProtocols = [ProtocolType.OBD];
     private readonly IMapperService mapperService;

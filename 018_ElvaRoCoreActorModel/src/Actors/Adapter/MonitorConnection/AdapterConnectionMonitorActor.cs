@@ -11,7 +11,7 @@ using System.Collections.Immutable;
 /// <summary>
 /// Represents the adapter connection monitoring process.
 /// </summary>
-internal class AdapterConnectionMonitorActor : ElvaRoActorBase
+internal class AdapterConnectionMonitorActor : ProdComActorBase
 {
     private readonly ILogService logger;
 

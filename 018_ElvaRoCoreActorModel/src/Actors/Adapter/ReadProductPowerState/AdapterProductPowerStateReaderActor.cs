@@ -17,7 +17,7 @@ namespace ElvaRo.Core.ActorModel.Actors.Adapter.ReadProductPowerState
     /// Asks every supported bus for the product power state, keeps the highest-ranked value seen
     /// and finishes on the first bus that completes.
     /// </summary>
-    internal class AdapterProductPowerStateReaderActor : ElvaRoActorBase
+    internal class AdapterProductPowerStateReaderActor : ProdComActorBase
     {
         public AdapterProductPowerStateReaderActor()
         {

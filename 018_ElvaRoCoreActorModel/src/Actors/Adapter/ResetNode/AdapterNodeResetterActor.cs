@@ -15,7 +15,7 @@ namespace ElvaRo.Core.ActorModel.Actors.Adapter.ResetNode
     /// Fans a reset out to every bus actor whose protocol is Sovd or OpcUa and merges their
     /// progress into one composition reported to the requester.
     /// </summary>
-    internal class AdapterNodeResetterActor : ElvaRoActorBase
+    internal class AdapterNodeResetterActor : ProdComActorBase
     {
         /// <summary>
         /// Set only once a request has at least one supported bus; the Busy handlers rely on it

@@ -14,7 +14,7 @@ namespace ElvaRo.Core.ActorModel.Actors.Bus.J1939;
 /// Talks to one RP1210 adapter from a single actor; every read blocks the actor thread, so requests
 /// are handled strictly one after another.
 /// </summary>
-internal class J1939MessengerActor : ElvaRoActorBase
+internal class J1939MessengerActor : ProdComActorBase
 {
     private readonly ILogService log;
 

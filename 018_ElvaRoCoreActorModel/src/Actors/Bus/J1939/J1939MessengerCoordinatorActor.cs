@@ -13,7 +13,7 @@ namespace ElvaRo.Core.ActorModel.Actors.Bus.J1939;
 /// Caches responses by PGN and source so several requesters share one bus read, and tracks
 /// per-requester progress.
 /// </summary>
-internal class J1939MessengerCoordinatorActor : ElvaRoActorBase
+internal class J1939MessengerCoordinatorActor : ProdComActorBase
 {
     private readonly ILogService logService;
     private readonly Dictionary<string, J1939ResponseHandler> parameters = new();

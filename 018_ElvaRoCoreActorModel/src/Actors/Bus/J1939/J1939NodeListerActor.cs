@@ -14,7 +14,7 @@ using System.Text;
 
 namespace ElvaRo.Core.ActorModel.Actors.Bus.J1939;
 
-internal class J1939NodeListerActor : ElvaRoActorBase
+internal class J1939NodeListerActor : ProdComActorBase
 {
     /// <summary>
     /// Shared timeout for every identification request; each request waits this long for replies.

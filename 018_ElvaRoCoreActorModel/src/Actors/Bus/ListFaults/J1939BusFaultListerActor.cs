@@ -8,7 +8,7 @@ using ElvaRo.Core.ValueObjects.FaultAggregate.J1939;
 
 namespace ElvaRo.Core.ActorModel.Actors.Bus.ListFaults;
 
-internal class J1939BusFaultListerActor : ElvaRoActorBase
+internal class J1939BusFaultListerActor : ProdComActorBase
 {
     private IActorRef replyTo;
     private readonly IActorRef j1939Actor;

@@ -16,7 +16,7 @@ using ElvaRo.Core.ValueObjects.FaultAggregate.J1939;
 /// <summary>
 /// Represents an actor that lists the state of indicator lamps on an J1939 bus.
 /// </summary>
-internal class J1939BusLampsListerActor : ElvaRoActorBase
+internal class J1939BusLampsListerActor : ProdComActorBase
 {
     private readonly ILogService logService;
     private readonly SingleProgress singleProgress = new();

@@ -10,7 +10,7 @@ using Sovd.Types.Interfaces;
 using Interfaces;
 using ValueObjects.NodeAggregate;
 
-internal class SovdBusParameterMonitorActor : ElvaRoActorBase
+internal class SovdBusParameterMonitorActor : ProdComActorBase
 {
 	private readonly Core.Interfaces.ILogService logService;
 	private readonly IMapperService mapperService;

@@ -21,7 +21,7 @@ namespace ElvaRo.Core.ActorModel.Actors.Bus.WriteParameters;
 ///     Base actor for writing parameters that implements the CompositionPattern.
 ///     Holds a protected readonly CompositionProgress instance.
 /// </summary>
-internal abstract class BusParameterWriterActorBase : ElvaRoActorBase
+internal abstract class BusParameterWriterActorBase : ProdComActorBase
 {
     // Child messages for broadcast and node writers
     private BusChildWriteParametersMessageBase nodeChildWriteParametersMessage;

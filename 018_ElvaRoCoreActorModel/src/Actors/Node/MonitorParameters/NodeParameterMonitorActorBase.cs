@@ -19,7 +19,7 @@ namespace ElvaRo.Core.ActorModel.Actors.Node.MonitorParameters;
 /// per-value results, errors and completion to the requester. Derived types supply the observable
 /// and the node-id adjustment.
 /// </summary>
-internal abstract class NodeParameterMonitorActorBase<TNode, TResponse> : ElvaRoActorBase where TNode : INode where TResponse : IProgressResponse
+internal abstract class NodeParameterMonitorActorBase<TNode, TResponse> : ProdComActorBase where TNode : INode where TResponse : IProgressResponse
 {
     /// <summary>
     /// One progress tracker per actor instance, shared by every callback of the subscription. Each

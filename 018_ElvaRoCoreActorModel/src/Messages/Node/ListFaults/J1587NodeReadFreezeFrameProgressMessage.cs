@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using ElvaRo.Core.ActorModel.Interfaces;
-using ElvaRo.Core.ActorModel.Messages.Base;
 using ElvaRo.Core.ValueObjects.FaultAggregate.J1587;
 using ElvaRo.SharedKernel.Exceptions;
 

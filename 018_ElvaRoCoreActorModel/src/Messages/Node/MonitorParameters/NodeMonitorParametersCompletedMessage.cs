@@ -1,7 +1,6 @@
 using ElvaRo.ApciPlusWrapper.Domain;
 using ElvaRo.ApciPlusWrapper.Services.Interfaces;
 using ElvaRo.Core.ActorModel.Interfaces;
-using ElvaRo.Core.ActorModel.Messages.Base;
 using ElvaRo.Core.ValueObjects.ArchitectureAggregate;
 using ElvaRo.Core.ValueObjects.NodeAggregate;
 using ElvaRo.Core.ValueObjects.ProductAggregate;

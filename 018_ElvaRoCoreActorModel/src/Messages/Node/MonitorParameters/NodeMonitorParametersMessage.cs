@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Threading;
 using Akka.Actor;
 using ElvaRo.ApciPlusWrapper.Domain;
-using ElvaRo.Core.ActorModel.Messages.Base;
 using ElvaRo.Core.ValueObjects.ArchitectureAggregate;
 using ElvaRo.Core.ValueObjects.NodeAggregate;
 using ElvaRo.Core.ValueObjects.ProductAggregate;

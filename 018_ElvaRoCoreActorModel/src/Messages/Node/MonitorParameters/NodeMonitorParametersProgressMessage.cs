@@ -1,6 +1,5 @@
 using System;
 using ElvaRo.Core.ActorModel.Interfaces;
-using ElvaRo.Core.ActorModel.Messages.Base;
 using ElvaRo.Core.Interfaces.Results;
 using ElvaRo.SharedKernel.Exceptions;
 

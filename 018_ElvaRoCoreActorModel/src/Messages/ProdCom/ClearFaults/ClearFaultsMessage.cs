@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using ElvaRo.Core.ActorModel.Messages.Base;
 using ElvaRo.Core.Interfaces.Results;
 using ElvaRo.Core.ValueObjects.FaultAggregate;
 using ElvaRo.Core.ValueObjects.NodeAggregate;

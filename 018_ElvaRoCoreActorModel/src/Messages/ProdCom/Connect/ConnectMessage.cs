@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 
-using ElvaRo.Core.ActorModel.Messages.Base;
 using ElvaRo.Core.Interfaces.Results;
 using ElvaRo.Core.ValueObjects.AdapterAggregate;
 using ElvaRo.Core.ValueObjects.ArchitectureAggregate;

@@ -1,6 +1,5 @@
 using Akka.Actor;
 using ElvaRo.Core.ActorModel.Interfaces;
-using ElvaRo.Core.ActorModel.Messages.Base;
 using ElvaRo.Core.Interfaces.Results;
 using System.Collections.Generic;
 

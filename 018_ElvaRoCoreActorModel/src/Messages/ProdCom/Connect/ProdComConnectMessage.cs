@@ -3,7 +3,6 @@ using System.Collections.Generic;
 
 using Akka.Actor;
 
-using ElvaRo.Core.ActorModel.Messages.Base;
 using ElvaRo.Core.Interfaces.Results;
 using ElvaRo.Core.ValueObjects.AdapterAggregate;
 using ElvaRo.Core.ValueObjects.ArchitectureAggregate;

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Akka.Actor;
-using ElvaRo.Core.ActorModel.Messages.Base;
 using ElvaRo.Core.Interfaces.Results;
 using ElvaRo.Core.ValueObjects.ParameterAggregate;
 

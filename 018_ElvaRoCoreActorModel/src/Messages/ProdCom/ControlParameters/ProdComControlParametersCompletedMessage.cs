@@ -3,7 +3,6 @@ using Akka.Actor;
 using Akka.Event;
 using ElvaRo.ApciPlusWrapper.Services.Interfaces;
 using ElvaRo.Core.ActorModel.Interfaces;
-using ElvaRo.Core.ActorModel.Messages.Base;
 using ElvaRo.Core.ActorModel.Utilities;
 using ElvaRo.Core.Interfaces.Results;
 using ElvaRo.Core.ValueObjects.ArchitectureAggregate;

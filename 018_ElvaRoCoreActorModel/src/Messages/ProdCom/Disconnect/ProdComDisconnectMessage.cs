@@ -3,7 +3,6 @@ using System.Collections.Generic;
 
 using Akka.Actor;
 
-using ElvaRo.Core.ActorModel.Messages.Base;
 using ElvaRo.Core.Interfaces.Results;
 
 namespace ElvaRo.Core.ActorModel.Messages.ProdCom.Disconnect;

@@ -1,0 +1,7 @@
+namespace ElvaRo.Core.ActorModel.Interfaces;
+
+internal enum ProgressType
+{
+    Single,
+    Composition
+}
