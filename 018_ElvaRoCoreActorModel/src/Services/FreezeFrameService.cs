@@ -8,6 +8,7 @@ using ElvaRo.Core.ValueObjects.NodeAggregate;
 using ElvaRo.Core.ValueObjects.ParameterAggregate;
 using ElvaRo.Core.ValueObjects.ProductAggregate;
 using ElvaRo.Core.ValueObjects.ValueAggregate;
+using IParameter = ElvaRo.Core.ValueObjects.ParameterAggregate.IParameter;
 
 namespace ElvaRo.Core.ActorModel.Services;
 
