@@ -1,3 +1,10 @@
+using Akka.Actor;
+using ElvaRo.Core.ActorModel.Interfaces;
+using ElvaRo.Core.ActorModel.Messages.Adapter.Connect;
+using ElvaRo.Core.ActorModel.Messages.Adapter.MonitorConnection;
+using ElvaRo.Core.Interfaces;
+using System.Collections.Immutable;
+
 namespace ElvaRo.Core.ActorModel.Actors.Adapter;
 
 internal abstract class Rp1210AdapterActorBase<TAdapter, TWrapper, TWrapped> : AdapterActorBase<TWrapper>

@@ -1,3 +1,9 @@
+using Akka.Actor;
+using ElvaRo.Core.ActorModel.Interfaces;
+using ElvaRo.Core.ActorModel.Messages.Adapter.Connect;
+using ElvaRo.Core.Interfaces;
+using ElvaRo.Core.ValueObjects.ArchitectureAggregate;
+
 namespace ElvaRo.Core.ActorModel.Actors.Adapter;
 
 internal class SovdAdapterActor : AdapterActorBase<

@@ -1,3 +1,9 @@
+using Akka.Actor;
+using ElvaRo.Core.ActorModel.Interfaces;
+using ElvaRo.Core.ActorModel.Messages;
+using ElvaRo.Core.ActorModel.Messages.Adapter.Connect;
+using ElvaRo.Core.Interfaces;
+
 namespace ElvaRo.Core.ActorModel.Actors.Adapter;
 
 internal class Vocom2AdapterActor : Rp1210AdapterActorBase<
