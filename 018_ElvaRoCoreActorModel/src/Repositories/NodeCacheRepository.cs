@@ -3,7 +3,6 @@ using System.Collections.Concurrent;
 using ElvaRo.Core.ActorModel.Domain;
 using ElvaRo.Core.ActorModel.Interfaces;
 using ElvaRo.Core.Exceptions;
-using ElvaRo.Core.Extensions.System;
 using ElvaRo.Core.ValueObjects.ArchitectureAggregate;
 using ElvaRo.Core.ValueObjects.NodeAggregate;
 

@@ -2,7 +2,6 @@ using ElvaRo.ApciPlusWrapper.Domain;
 using ElvaRo.Core.ActorModel.Interfaces;
 using ElvaRo.Core.Interfaces;
 using ElvaRo.Core.ValueObjects.ArchitectureAggregate;
-using ElvaRo.Core.ValueObjects.ErrorCodeAggregate;
 using ElvaRo.Core.ValueObjects.FaultAggregate.J1587;
 using ElvaRo.Core.ValueObjects.NodeAggregate;
 using ElvaRo.Core.ValueObjects.ParameterAggregate;

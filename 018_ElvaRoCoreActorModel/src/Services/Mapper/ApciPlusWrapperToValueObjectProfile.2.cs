@@ -29,7 +29,6 @@ using ElvaRo.ApciPlusWrapper.Domain.ValueRecord;
 using ElvaRo.ApciPlusWrapper.Exceptions;
 using ElvaRo.Core.Interfaces.Results;
 using ElvaRo.Core.ValueObjects.ArchitectureAggregate;
-using ElvaRo.Core.ValueObjects.DiagnosticCommunicationAggregate;
 using ElvaRo.Core.ValueObjects.FaultAggregate;
 using ElvaRo.Core.ValueObjects.FaultAggregate.J1587;
 using ElvaRo.Core.ValueObjects.FaultAggregate.Iso15765;

@@ -12,7 +12,6 @@ using ElvaRo.Core.Interfaces.Results;
 using ElvaRo.Core.ValueObjects;
 using ElvaRo.Core.ValueObjects.ProductAggregate;
 using ElvaRo.SharedKernel.Exceptions;
-using ProdCom.Utilities;
 using Akka.Actor;
 using ElvaRo.ApciPlusWrapper.Commands.SoftwareDownload.Tea2;
 using ElvaRo.ApciPlusWrapper.Commands.SoftwareDownload.Tea2Plus;

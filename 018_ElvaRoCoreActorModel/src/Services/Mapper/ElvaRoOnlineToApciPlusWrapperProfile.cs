@@ -1,5 +1,4 @@
 using AutoMapper;
-using ElvaRoOnline.Types;
 
 namespace ElvaRo.Core.ActorModel.Services.Mapper;
 

@@ -15,7 +15,6 @@ using ElvaRo.Core.ValueObjects.NodeAggregate;
 using ElvaRo.Core.ValueObjects.ParameterAggregate;
 using ElvaRo.Core.ValueObjects.RoutineAggregate;
 using ElvaRo.Core.ValueObjects.ValueAggregate;
-using ElvaRo.Core.ValueObjects.ValueRecordAggregate;
 using ElvaRo.Core.ActorModel.Domain.Adapter;
 using ElvaRo.Core.ActorModel.Interfaces;
 using ElvaRo.ApciPlusWrapper.Domain;

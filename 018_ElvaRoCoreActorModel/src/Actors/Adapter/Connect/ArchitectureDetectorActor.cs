@@ -3,7 +3,6 @@ using ElvaRo.ApciPlusWrapper.Commands.Architecture;
 using ElvaRo.ApciPlusWrapper.Domain;
 using ElvaRo.ApciPlusWrapper.Interfaces;
 using ElvaRo.Core.ActorModel.Domain;
-using ElvaRo.Core.ActorModel.Extensions;
 using ElvaRo.Core.ActorModel.Interfaces;
 using ElvaRo.Core.ActorModel.Messages;
 using ElvaRo.Core.ActorModel.Messages.Adapter.Connect;

@@ -2,7 +2,6 @@ using ElvaRo.Core.ActorModel.Domain;
 using ElvaRo.Core.ActorModel.Messages;
 using ElvaRo.Core.ActorModel.Messages.Adapter.Connect;
 using ElvaRo.Core.Exceptions;
-using ElvaRo.Core.ValueObjects.AdapterAggregate.InternetConnection;
 using ElvaRo.Core.ValueObjects.AdapterAggregate.Vocom2;
 using ElvaRo.Core.ValueObjects.ArchitectureAggregate;
 

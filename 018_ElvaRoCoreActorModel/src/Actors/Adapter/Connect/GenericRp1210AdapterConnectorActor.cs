@@ -1,5 +1,3 @@
-using ElvaRo.Core.ValueObjects.AdapterAggregate.Properties;
-using ElvaRo.Core.ValueObjects.AdapterAggregate.Rp1210;
 
 namespace ElvaRo.Core.ActorModel.Actors.Adapter.Connect;
 

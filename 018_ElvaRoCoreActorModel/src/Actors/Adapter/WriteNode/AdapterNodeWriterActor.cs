@@ -6,8 +6,6 @@ using ElvaRo.Core.ActorModel.Interfaces;
 using ElvaRo.Core.ActorModel.Messages;
 using ElvaRo.Core.ActorModel.Messages.Adapter.WriteNode;
 using ElvaRo.Core.ActorModel.Messages.Bus.WriteNode;
-using ElvaRo.Core.ActorModel.Messages.CoreAdmin;
-using ElvaRo.Core.ActorModel.Messages.System;
 using ElvaRo.Core.Exceptions;
 using ElvaRo.Core.ValueObjects.ArchitectureAggregate;
 using ElvaRo.Core.ValueObjects.NodeAggregate;

@@ -8,7 +8,6 @@ using ElvaRo.Core.ActorModel.Messages;
 using ElvaRo.Core.ActorModel.Messages.Adapter.WriteParameters;
 using ElvaRo.Core.ActorModel.Messages.Bus.WriteParameters;
 using ElvaRo.Core.Exceptions;
-using ElvaRo.Core.Utilities;
 using ElvaRo.Core.ValueObjects.ArchitectureAggregate;
 using ElvaRo.Core.ValueObjects.NodeAggregate;
 using ElvaRo.Core.ValueObjects.ParameterAggregate;

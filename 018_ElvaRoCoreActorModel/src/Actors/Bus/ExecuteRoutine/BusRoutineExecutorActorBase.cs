@@ -2,7 +2,6 @@ using Akka.Actor;
 using ElvaRo.Core.ActorModel.Messages;
 using ElvaRo.Core.ActorModel.Messages.Bus.ExecuteRoutine;
 using ElvaRo.Core.ActorModel.Messages.Node.ExecuteRoutine;
-using ElvaRo.Core.ActorModel.Messaging.Handlers;
 using ElvaRo.Core.ValueObjects.NodeAggregate;
 
 namespace ElvaRo.Core.ActorModel.Actors.Bus.ExecuteRoutine;

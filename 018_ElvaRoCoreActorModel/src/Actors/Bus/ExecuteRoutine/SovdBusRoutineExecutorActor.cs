@@ -5,7 +5,6 @@ using ElvaRo.Core.ActorModel.Domain;
 using ElvaRo.Core.ActorModel.Interfaces;
 using ElvaRo.Core.ActorModel.Messages.Bus.ExecuteRoutine;
 using ElvaRo.Core.Exceptions;
-using ElvaRo.Core.Extensions;
 using ElvaRo.Core.Interfaces;
 using ElvaRo.Core.Interfaces.Results;
 using ElvaRo.Core.ValueObjects.ArchitectureAggregate;

@@ -5,7 +5,6 @@ using ElvaRo.Core.ActorModel.Interfaces;
 using ElvaRo.Core.ActorModel.Messages.Bus.IdentifyProduct;
 using ElvaRo.Core.ActorModel.Messages.Bus.J1939.IdentifyProduct;
 using ElvaRo.Core.ActorModel.Messages.ProdCom.IdentifyProduct;
-using ElvaRo.Core.ActorModel.Messaging.Handlers;
 using ElvaRo.Core.ValueObjects.ArchitectureAggregate;
 
 namespace ElvaRo.Core.ActorModel.Actors.Bus.IdentifyProduct;

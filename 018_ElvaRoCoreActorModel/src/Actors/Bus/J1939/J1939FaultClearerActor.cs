@@ -3,7 +3,6 @@ using Akka.Util.Internal;
 using ElvaRo.Core.ActorModel.Messages;
 using ElvaRo.Core.ActorModel.Messages.Bus.J1939;
 using ElvaRo.Core.ActorModel.Messages.Bus.J1939.ClearFaults;
-using ElvaRo.Core.ActorModel.Messages.J1939;
 using ElvaRo.Core.Interfaces;
 using ElvaRo.Core.Interfaces.Results;
 using ElvaRo.Core.ValueObjects.NodeAggregate;

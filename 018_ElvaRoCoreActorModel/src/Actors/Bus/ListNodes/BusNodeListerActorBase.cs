@@ -5,7 +5,6 @@ using ElvaRo.ApciPlusWrapper.Domain;
 using ElvaRo.ApciPlusWrapper.Interfaces;
 using ElvaRo.Core.ActorModel.Domain;
 using ElvaRo.Core.ActorModel.Interfaces;
-using ElvaRo.Core.ActorModel.Messages.Architectures.DiscoverModel;
 using ElvaRo.Core.ActorModel.Messages.Bus.ListNodes;
 using ElvaRo.Core.Interfaces;
 using ElvaRo.Core.ValueObjects.ArchitectureAggregate;

@@ -5,7 +5,6 @@ using Akka.Actor;
 using ElvaRo.ApciPlusWrapper.Domain;
 using ElvaRo.Core.ActorModel.Actors.Bus.Connect;
 using ElvaRo.Core.ActorModel.Actors.Bus.Disconnect;
-using ElvaRo.Core.ActorModel.Bases;
 using ElvaRo.Core.ActorModel.Domain;
 using ElvaRo.Core.ActorModel.Interfaces;
 using ElvaRo.Core.ActorModel.Messages;

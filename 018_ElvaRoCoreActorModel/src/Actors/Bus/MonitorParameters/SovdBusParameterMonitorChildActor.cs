@@ -6,15 +6,9 @@ using AutoMapper;
 using ElvaRo.Core.ActorModel.Domain;
 using ElvaRo.Core.ActorModel.Interfaces;
 using ElvaRo.Core.ActorModel.Messages.Bus.MonitorParameters;
-using ElvaRo.Core.Domain.Builders;
 using ElvaRo.Core.Interfaces;
-using ElvaRo.Core.Interfaces.Events;
-using ElvaRo.Core.ValueObjects.BusAggregate;
 using ElvaRo.Core.ValueObjects.ParameterAggregate;
 using ElvaRo.Core.ValueObjects.ProdComAggregate;
-using ElvaRo.Core.ValueObjects.ScalingAggregate;
-using ElvaRo.Core.ValueObjects.UnitAggregate;
-using ProdComOnline.Types.Enums;
 using Sovd.Types.Interfaces;
 
 namespace ElvaRo.Core.ActorModel.Actors.Bus.MonitorParameters;

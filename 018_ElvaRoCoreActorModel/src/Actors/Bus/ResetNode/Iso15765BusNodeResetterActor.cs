@@ -3,7 +3,6 @@ using Microsoft.Extensions.DependencyInjection;
 using ElvaRo.ApciPlusWrapper.Commands.Node.Tea2Plus;
 using ElvaRo.ApciPlusWrapper.Domain;
 using ElvaRo.ApciPlusWrapper.Interfaces;
-using ElvaRo.Core.ActorModel.Actors.ObservationAndSend.DomainModel;
 using ElvaRo.Core.ActorModel.Domain;
 using ElvaRo.Core.ActorModel.Interfaces;
 using ElvaRo.Core.ActorModel.Messages;

@@ -1,10 +1,7 @@
 using System;
 using Akka.Actor;
 using ElvaRo.Core.ActorModel.Domain;
-using ElvaRo.Core.ActorModel.Exceptions;
-using ElvaRo.Core.ActorModel.Extensions;
 using ElvaRo.Core.ActorModel.Interfaces;
-using ElvaRo.Core.ActorModel.Interfaces.Bus;
 using ElvaRo.Core.ActorModel.Messages.Bus.SovdCertificateStatus;
 using ElvaRo.Core.Interfaces.Results;
 using Sovd.Types.Interfaces;

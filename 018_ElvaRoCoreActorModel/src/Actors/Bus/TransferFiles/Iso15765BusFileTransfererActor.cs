@@ -9,7 +9,6 @@ using ElvaRo.Core.ActorModel.Messages.Bus.TransferFiles;
 using ElvaRo.Core.Exceptions;
 using ElvaRo.Core.Interfaces;
 using ElvaRo.Core.ValueObjects.FileAggregate;
-using ElvaRo.SharedKernel.Pipeline;
 using System.Diagnostics.CodeAnalysis;
 
 namespace ElvaRo.Core.ActorModel.Actors.Bus.TransferFiles;

@@ -11,7 +11,6 @@ using ElvaRo.Core.Interfaces.Results;
 using ElvaRo.Core.ValueObjects.ArchitectureAggregate;
 using ElvaRo.Core.ValueObjects.NodeAggregate;
 using ElvaRo.Core.ValueObjects.ProductAggregate;
-using ElvaRo.Core.ValueObjects.ZipContainerAggregate.DataTransferObjects.DiagnosticBusNodes;
 using System;
 using System.Collections.Generic;
 using System.Collections.Immutable;

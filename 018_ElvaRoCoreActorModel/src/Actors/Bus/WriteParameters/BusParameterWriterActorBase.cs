@@ -4,8 +4,6 @@ using System.Linq;
 using System.Threading;
 using Akka.Actor;
 using Akka.Util.Internal;
-using ElvaRo.Core.AkkaConfiguration;
-using ElvaRo.Core.ActorModel.Attributes;
 using ElvaRo.Core.ActorModel.Domain;
 using ElvaRo.Core.ActorModel.Interfaces;
 using ElvaRo.Core.ActorModel.Messages;
@@ -13,7 +11,6 @@ using ElvaRo.Core.ActorModel.Messages.Bus.WriteParameters;
 using ElvaRo.Core.ActorModel.Messages.Bus.WriteParameters.Child;
 using ElvaRo.Core.ValueObjects.NodeAggregate;
 using ElvaRo.Core.ValueObjects.ParameterAggregate;
-using ElvaRo.Core.ActorModel.Domain.CompositionPattern;
 
 namespace ElvaRo.Core.ActorModel.Actors.Bus.WriteParameters;
 

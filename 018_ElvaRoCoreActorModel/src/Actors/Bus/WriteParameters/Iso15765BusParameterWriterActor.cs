@@ -16,7 +16,6 @@ using ElvaRo.Core.ValueObjects.NodeAggregate;
 using ElvaRo.Core.ValueObjects.ParameterAggregate;
 using ElvaRo.Core.ValueObjects.ProductAggregate;
 using ElvaRo.Core.ValueObjects.ValueAggregate;
-using ProdComOnline.Types.ArchitectureAggregate;
 
 namespace ElvaRo.Core.ActorModel.Actors.Bus.WriteParameters
 {

@@ -5,7 +5,6 @@ using ElvaRo.ApciPlusWrapper.Commands.VehicleParameterUpdate.Tea2;
 using ElvaRo.ApciPlusWrapper.Domain;
 using ElvaRo.ApciPlusWrapper.Interfaces;
 using ElvaRo.Core.ActorModel.Actors.Bus.ListParameters;
-using ElvaRo.Core.ActorModel.Extensions;
 using ElvaRo.Core.ActorModel.Interfaces;
 using ElvaRo.Core.ActorModel.Messages.Bus.ListParameters;
 using ElvaRo.Core.ActorModel.Messages.Bus.WriteParameters;

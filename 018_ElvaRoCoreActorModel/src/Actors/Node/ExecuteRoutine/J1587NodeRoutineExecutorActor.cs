@@ -6,7 +6,6 @@ using ElvaRo.ApciPlusWrapper.Interfaces;
 using ElvaRo.Core.ActorModel.Domain;
 using ElvaRo.Core.ActorModel.Messages;
 using ElvaRo.Core.ActorModel.Messages.Node.ExecuteRoutine;
-using ElvaRo.Core.ActorModel.Messages.Node.Internal;
 using ElvaRo.Core.ActorModel.Interfaces;
 using ElvaRo.Core.Interfaces;
 using ElvaRo.Core.Interfaces.Results;

@@ -10,7 +10,6 @@ using ElvaRo.Core.ValueObjects;
 using ElvaRo.Core.ValueObjects.FaultAggregate;
 using ElvaRo.Core.ValueObjects.FaultAggregate.Iso15765;
 using ElvaRo.Core.ValueObjects.NodeAggregate;
-using ProdComOnline.Types.Communication;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -8,7 +8,6 @@ using ElvaRo.ApciPlusWrapper.Commands.Parameter.Tea2Plus;
 using ElvaRo.ApciPlusWrapper.Domain;
 using ElvaRo.ApciPlusWrapper.Interfaces;
 using ElvaRo.Core.ActorModel.Interfaces;
-using ElvaRo.Core.ActorModel.Subscriptions;
 using ElvaRo.Core.Domain;
 using ElvaRo.Core.Interfaces;
 using ElvaRo.Core.ValueObjects.ArchitectureAggregate;

@@ -9,7 +9,6 @@ using ElvaRo.ApciPlusWrapper.Commands.Parameter.Tea2;
 using ElvaRo.ApciPlusWrapper.Domain;
 using ElvaRo.ApciPlusWrapper.Interfaces;
 using ElvaRo.Core.ActorModel.Interfaces;
-using ElvaRo.Core.Extensions;
 using ElvaRo.Core.Interfaces;
 using ElvaRo.Core.ValueObjects;
 using ElvaRo.Core.ValueObjects.ArchitectureAggregate;

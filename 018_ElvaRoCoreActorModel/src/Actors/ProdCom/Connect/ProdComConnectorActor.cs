@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Diagnostics.CodeAnalysis;
 using Akka.Actor;
 using AutoMapper;
-using ElvaRo.Core.ActorModel.Actors.Adapters;
 using ElvaRo.Core.ActorModel.Actors.ProdCom.Disconnect;
 using ElvaRo.Core.ActorModel.Actors.ProdCom.DownloadMetadata;
 using ElvaRo.Core.ActorModel.Actors.ProdCom.IdentifyProduct;

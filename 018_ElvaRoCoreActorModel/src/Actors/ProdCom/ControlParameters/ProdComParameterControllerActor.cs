@@ -1,7 +1,6 @@
 using Akka.Actor;
 using ElvaRo.Core.ActorModel.Actors.Adapter.ControlParameters;
 using ElvaRo.Core.ActorModel.Domain;
-using ElvaRo.Core.ActorModel.Exceptions;
 using ElvaRo.Core.ActorModel.Interfaces;
 using ElvaRo.Core.ActorModel.Messages;
 using ElvaRo.Core.ActorModel.Messages.Adapter.ControlParameters;

@@ -1,6 +1,5 @@
 using System;
 using Akka.Actor;
-using ElvaRo.Core.ActorModel.Actors.ProdCom.ReadParameterValue;
 using ElvaRo.Core.ActorModel.Domain;
 using ElvaRo.Core.ActorModel.Interfaces;
 using ElvaRo.Core.ActorModel.Messages;

@@ -1,7 +1,6 @@
 using System;
 using Akka.Actor;
 using Akka.Util.Internal;
-using ElvaRo.Core.ActorModel.Actors.ProdCom.ReadParameterValue;
 using ElvaRo.Core.ActorModel.Domain;
 using ElvaRo.Core.ActorModel.Interfaces;
 using ElvaRo.Core.ActorModel.Messages;

@@ -1,5 +1,4 @@
 using ElvaRo.ApciPlusWrapper.Options;
-using ElvaRo.Core.Domain.Configurations;
 using System.Diagnostics.CodeAnalysis;
 
 namespace ElvaRo.Core.Domain;

@@ -2,11 +2,7 @@ using System;
 using Akka.Actor;
 using ElvaRo.Core.ActorModel.Messages.Adapter;
 using ElvaRo.Core.ActorModel.Messages.Adapter.Connect;
-using ElvaRo.Core.Convert_Logic;
-using ElvaRo.Core.Enumerations.ConcurrentQ;
-using ElvaRo.Core.Interfaces.DataProcessing;
 using ElvaRo.Core.Interfaces.Results;
-using ElvaRo.Core.Interop;
 using ElvaRo.SharedKernel.Exceptions;
 using Serilog;
 

@@ -1,10 +1,7 @@
 using Akka.Actor;
 using ElvaRo.Core.ActorModel.Messages.Adapter;
 using ElvaRo.Core.ActorModel.Messages.Adapter.Connect;
-using ElvaRo.Core.Convert_Logic;
-using ElvaRo.Core.Enumerations.ConcurrentQ;
 using ElvaRo.Core.Interfaces.Results;
-using ElvaRo.Core.Interop;
 using ElvaRo.SharedKernel.Exceptions;
 using Serilog;
 

@@ -1,6 +1,5 @@
 using Akka.Actor;
 using ElvaRo.Core.Interfaces.Results;
-using ElvaRo.Core.Interop;
 using ElvaRo.Core.ValueObjects.ArchitectureAggregate;
 
 namespace ElvaRo.Core.ActorModel.Messages.Bus.Connect

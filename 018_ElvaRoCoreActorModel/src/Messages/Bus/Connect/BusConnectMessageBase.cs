@@ -1,7 +1,6 @@
 using System;
 using Akka.Actor;
 using ElvaRo.ApciPlusWrapper.Domain;
-using ElvaRo.Core.Interop;
 using ElvaRo.Core.ValueObjects.ArchitectureAggregate;
 
 namespace ElvaRo.Core.ActorModel.Messages.Bus.Connect

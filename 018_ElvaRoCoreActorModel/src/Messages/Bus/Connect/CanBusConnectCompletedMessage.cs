@@ -1,7 +1,6 @@
 using Akka.Actor;
 using ElvaRo.ApciPlusWrapper.Domain;
 using ElvaRo.Core.Interfaces.Results;
-using ElvaRo.Core.Interop;
 using ElvaRo.Core.ValueObjects.ArchitectureAggregate;
 using Progress = ElvaRo.Core.ActorModel.Interfaces.IProgress;
 

@@ -2,15 +2,8 @@ using System.Reactive.Linq;
 using Akka.Actor;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
-using ElvaRo.Core.Convert_Logic;
-using ElvaRo.Core.Enumerations.ConcurrentQ;
-using ElvaRo.Core.Faults.Fault;
-using ElvaRo.Core.Interop;
-using ElvaRo.Core.Interop.DriverInteraction;
 using ElvaRo.Core.ValueObjects.AdapterAggregate;
 using ElvaRo.Core.ValueObjects.ArchitectureAggregate;
-using ElvaRo.Core.ValueObjects.RoutineAggregate.Iso15765;
-using ProdCom.Iso15765;
 using ElvaRo.SharedKernel.Exceptions;
 using Serilog;
 

@@ -3,10 +3,7 @@ using System.Collections.Generic;
 using System.Reactive.Linq;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
-using ElvaRo.Core.Convert_Logic;
-using ElvaRo.Core.Enumerations.ConcurrentQ;
 using ElvaRo.Core.Interfaces.Results;
-using ElvaRo.Core.Interop;
 using ElvaRo.Core.ValueObjects.ParameterAggregate;
 using Serilog;
 

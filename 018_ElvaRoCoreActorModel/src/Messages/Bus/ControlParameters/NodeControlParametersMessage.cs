@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using Akka.Actor;
 using ElvaRo.ApciPlusWrapper.Domain;
-using ElvaRo.Core.FaultExtensions;
 using ElvaRo.Core.ValueObjects.ArchitectureAggregate;
 using ElvaRo.Core.ValueObjects.NodeAggregate;
 using ElvaRo.Core.ValueObjects.ParameterAggregate;

@@ -1,7 +1,5 @@
 using System;
 using Akka.Actor;
-using ElvaRo.Core.ActorModel.Messages.Hardware.Disconnect;
-using ElvaRo.Core.Interop;
 
 namespace ElvaRo.Core.ActorModel.Messages.Bus.Disconnect
 {

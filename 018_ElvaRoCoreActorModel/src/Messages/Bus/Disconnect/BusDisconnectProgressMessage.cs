@@ -1,6 +1,5 @@
 using System;
 using Akka.Actor;
-using ElvaRo.Core.Interop;
 using Progress = ElvaRo.Core.ActorModel.Interfaces.IProgress;
 
 namespace ElvaRo.Core.ActorModel.Messages.Bus.Disconnect

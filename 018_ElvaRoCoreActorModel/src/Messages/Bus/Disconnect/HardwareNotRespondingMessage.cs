@@ -1,10 +1,5 @@
 using Akka.Actor;
 using AutoMapper;
-using ElvaRo.Core.ActorModel.Commands;
-using ElvaRo.Core.Extensions;
-using ElvaRo.Core.Interop;
-using ElvaRo.Core.Interop.DriverInteraction;
-using static ElvaRo.Core.ActorModel.Commands.SetAsyncDetails;
 
 namespace ElvaRo.Core.ActorModel.Messages.Bus.Disconnect
 {

@@ -1,10 +1,8 @@
 using Akka.Actor;
 using ElvaRo.Core.Interfaces.Results;
-using ElvaRo.Core.Interop;
 using ElvaRo.Core.ValueObjects.ArchitectureAggregate;
 using ElvaRo.Core.ValueObjects.NodeAggregate;
 using ElvaRo.Core.ValueObjects.ProductAggregate;
-using ElvaRo.Core.ValueObjects.RoutineAggregate.Iso15765;
 using ElvaRo.Core.ValueObjects.ValueAggregate;
 using ElvaRo.SharedKernel.Exceptions;
 

@@ -2,8 +2,6 @@ using System.Collections.Generic;
 using Akka.Actor;
 using ElvaRo.ApciPlusWrapper.Domain;
 using ElvaRo.Core.ActorModel.Domain;
-using ElvaRo.Core.ActorModel.Internal.ListNodes;
-using ElvaRo.Core.Helpers;
 using ElvaRo.Core.ValueObjects.ArchitectureAggregate;
 using ElvaRo.Core.ValueObjects.NodeAggregate;
 

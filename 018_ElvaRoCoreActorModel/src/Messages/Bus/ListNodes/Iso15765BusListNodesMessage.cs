@@ -4,8 +4,6 @@ using System.Linq;
 using Akka.Actor;
 using ElvaRo.ApciPlusWrapper.Domain;
 using ElvaRo.Core.ActorModel.Domain;
-using ElvaRo.Core.ActorModel.Internal.ListNodes;
-using ElvaRo.Core.Helpers;
 using ElvaRo.Core.ValueObjects.ArchitectureAggregate;
 using ElvaRo.Core.ValueObjects.NodeAggregate;
 

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using Akka.Actor;
 using ElvaRo.Core.ActorModel.Domain;
-using ElvaRo.Core.ActorModel.Internal.ListNodes;
 using ElvaRo.Core.ValueObjects.ArchitectureAggregate;
 using ElvaRo.Core.ValueObjects.NodeAggregate;
 using ElvaRo.ApciPlusWrapper.Domain;

@@ -6,7 +6,6 @@ using ElvaRo.ApciPlusWrapper.Services.Interfaces;
 using ElvaRo.Core.ValueObjects.ArchitectureAggregate;
 using ElvaRo.Core.ValueObjects.FaultAggregate;
 using ElvaRo.Core.ValueObjects.NodeAggregate;
-using ElvaRo.Core.ValueObjects.NodeAggregate.Contracts.Interfaces;
 using ElvaRo.Core.ValueObjects.ProductAggregate;
 
 namespace ElvaRo.Core.ActorModel.Messages.Node.ListFaults;

@@ -2,7 +2,6 @@ using System;
 using Akka.Actor;
 using Akka.Util;
 using ElvaRo.Core.ActorModel.Interfaces;
-using ElvaRo.Core.ActorModel.Utilities;
 using ElvaRo.Core.Interfaces.Results;
 using ElvaRo.Core.ValueObjects.FaultAggregate;
 

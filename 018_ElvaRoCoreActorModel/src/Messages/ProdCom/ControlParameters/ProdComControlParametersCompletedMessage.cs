@@ -3,12 +3,10 @@ using Akka.Actor;
 using Akka.Event;
 using ElvaRo.ApciPlusWrapper.Services.Interfaces;
 using ElvaRo.Core.ActorModel.Interfaces;
-using ElvaRo.Core.ActorModel.Utilities;
 using ElvaRo.Core.Interfaces.Results;
 using ElvaRo.Core.ValueObjects.ArchitectureAggregate;
 using ElvaRo.Core.ValueObjects.ParameterAggregate;
 using ElvaRo.Core.ValueObjects.ValueAggregate;
-using ElvaRo.Core.ValueObjects.ValueAggregate.Convertible;
 
 namespace ElvaRo.Core.ActorModel.Messages.ProdCom.ControlParameters;
 

@@ -6,7 +6,6 @@ using ElvaRo.ApciPlusWrapper.Domain;
 using ElvaRo.ApciPlusWrapper.Services.Interfaces;
 using ElvaRo.Core.ActorModel.Interfaces;
 using ElvaRo.Core.ValueObjects.ArchitectureAggregate;
-using ElvaRo.Core.ActorModel.Utilities;
 using ElvaRo.Core.ValueObjects.ProductAggregate;
 
 namespace ElvaRo.Core.ActorModel.Messages.ProdCom.Disconnect;

@@ -14,7 +14,6 @@ using ElvaRo.Core.Domain;
 using ElvaRo.Core.Interfaces;
 using ElvaRo.Core.ValueObjects.ArchitectureAggregate;
 using ElvaRo.Core.ValueObjects.NodeAggregate;
-using ElvaRo.Core.ValueObjects.NodeAggregate.Iso15765;
 using ElvaRo.Core.ValueObjects.ParameterAggregate;
 using ElvaRo.Core.ValueObjects.ProductAggregate;
 using IVehicle = ElvaRo.ApciPlusWrapper.Domain.IVehicle;
