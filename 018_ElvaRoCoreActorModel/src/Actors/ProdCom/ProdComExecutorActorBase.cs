@@ -1,3 +1,4 @@
+using Akka.Actor;
 using ElvaRo.Core.ActorModel.Messages.ProdCom;
 using ElvaRo.Core.ActorModel.Messages.ProdCom.MonitorConnection;
 using ElvaRo.Core.Interfaces.Results;

@@ -1,3 +1,4 @@
+using ElvaRo.Core.ActorModel.Interfaces;
 using ElvaRo.ApciPlusWrapper.Domain;
 using CoreAdapter = ElvaRo.Core.ValueObjects.AdapterAggregate.IAdapter;
 using CoreGenericRp1210Adapter = ElvaRo.Core.ValueObjects.AdapterAggregate.GenericRp1210.IGenericRp1210Adapter;

@@ -1,3 +1,4 @@
+using ElvaRo.Core.ActorModel.Interfaces;
 using ElvaRo.ApciPlusWrapper.Domain;
 using ElvaRo.Core.ValueObjects.AdapterAggregate.Vocom2;
 using CoreAdapter = ElvaRo.Core.ValueObjects.AdapterAggregate.IAdapter;

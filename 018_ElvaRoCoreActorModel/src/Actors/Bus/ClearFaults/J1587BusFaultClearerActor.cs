@@ -1,3 +1,4 @@
+using ElvaRo.Core.ValueObjects;
 using Akka.Actor;
 using ElvaRo.ApciPlusWrapper.Commands.FaultClearing.Tea2;
 using ElvaRo.ApciPlusWrapper.Domain;

@@ -5,7 +5,7 @@ using ElvaRo.Core.ActorModel.Messages.Bus.J1939;
 using ElvaRo.Core.Exceptions;
 using ElvaRo.Core.Interfaces;
 using ElvaRo.Core.J1939.Engine;
-using ElvaRo.Core.J1939.Engine.Rp1210Definitions;
+using static ElvaRo.Core.J1939.Engine.Rp1210Definitions;
 using JetBrains.Annotations;
 
 namespace ElvaRo.Core.ActorModel.Actors.Bus.J1939;

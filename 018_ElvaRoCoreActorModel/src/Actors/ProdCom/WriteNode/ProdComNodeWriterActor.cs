@@ -1,3 +1,4 @@
+using Akka.Actor;
 using ElvaRo.Core.ActorModel.Messages;
 using ElvaRo.Core.ActorModel.Messages.Adapter.ListNodes;
 using ElvaRo.Core.ActorModel.Messages.Adapter.WriteNode;

@@ -1,3 +1,4 @@
+using ElvaRo.Core.ValueObjects.RoutineAggregate;
 using Akka.Actor;
 using ElvaRo.Core.Interfaces.Results;
 using ElvaRo.Core.ValueObjects.ArchitectureAggregate;
