@@ -1,3 +1,4 @@
+using INode = ElvaRo.Core.ValueObjects.NodeAggregate.INode;
 using System.Diagnostics;
 using Akka.Actor;
 using ElvaRo.ApciPlusWrapper.Domain;

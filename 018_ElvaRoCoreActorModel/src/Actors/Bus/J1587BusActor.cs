@@ -1,3 +1,4 @@
+using INode = ElvaRo.Core.ValueObjects.NodeAggregate.INode;
 using System;
 using System.Collections.Generic;
 using System.Collections.Immutable;

@@ -1,3 +1,4 @@
+using INode = ElvaRo.Core.ValueObjects.NodeAggregate.INode;
 using ElvaRo.Core.ActorModel.Actors.Node;
 using ElvaRo.Core.ActorModel.Domain;
 using ElvaRo.Core.ActorModel.Interfaces;

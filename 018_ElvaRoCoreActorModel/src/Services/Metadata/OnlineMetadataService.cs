@@ -1,3 +1,4 @@
+using INode = ElvaRo.Core.ValueObjects.NodeAggregate.INode;
 using ElvaRo.ApciPlus.Domain.Containers;
 using ElvaRo.ApciPlusWrapper.Domain;
 using ElvaRo.Core.Exceptions;

@@ -1,3 +1,4 @@
+using INode = ElvaRo.Core.ValueObjects.NodeAggregate.INode;
 using System.Diagnostics.CodeAnalysis;
 using Akka.Actor;
 using Akka.Event;

@@ -1,3 +1,4 @@
+using INode = ElvaRo.Core.ValueObjects.NodeAggregate.INode;
 using Akka.Actor;
 using Akka.DependencyInjection;
 using ElvaRo.ApciPlusWrapper.Commands.Node.Tea2Plus;

@@ -1,5 +1,6 @@
 namespace ElvaRo.Core.ActorModel.Actors.Bus.ListNodes;
 
+using INode = ElvaRo.Core.ValueObjects.NodeAggregate.INode;
 using System;
 using System.Collections.Generic;
 using System.Linq;

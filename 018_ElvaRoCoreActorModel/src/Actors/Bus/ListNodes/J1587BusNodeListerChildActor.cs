@@ -1,3 +1,4 @@
+using INode = ElvaRo.Core.ValueObjects.NodeAggregate.INode;
 using ElvaRo.ApciPlusWrapper.Commands.Node;
 using ElvaRo.ApciPlusWrapper.Commands.Node.Tea2;
 using ElvaRo.ApciPlusWrapper.Domain;

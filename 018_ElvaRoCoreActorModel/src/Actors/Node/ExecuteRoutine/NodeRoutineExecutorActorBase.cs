@@ -1,3 +1,4 @@
+using INode = ElvaRo.Core.ValueObjects.NodeAggregate.INode;
 using System.Diagnostics.CodeAnalysis;
 using System.Reactive.Linq;
 using Akka.Actor;

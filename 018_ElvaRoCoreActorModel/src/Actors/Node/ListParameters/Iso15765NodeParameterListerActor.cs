@@ -1,3 +1,4 @@
+using INode = ElvaRo.Core.ValueObjects.NodeAggregate.INode;
 using System.Collections.Concurrent;
 using Akka.Actor;
 using Akka.DependencyInjection;

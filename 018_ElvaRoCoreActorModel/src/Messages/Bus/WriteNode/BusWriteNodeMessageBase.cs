@@ -1,3 +1,4 @@
+using INode = ElvaRo.Core.ValueObjects.NodeAggregate.INode;
 using Akka.Actor;
 
 using ElvaRo.ApciPlusWrapper.Domain;

@@ -1,3 +1,4 @@
+using INode = ElvaRo.Core.ValueObjects.NodeAggregate.INode;
 using System.Reactive.Linq;
 
 using ElvaRo.ApciPlusWrapper.Commands.Parameter.Tea2;
