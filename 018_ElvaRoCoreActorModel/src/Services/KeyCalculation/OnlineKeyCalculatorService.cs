@@ -10,6 +10,8 @@ using ProdComOnline.Types.Domain.Product;
 using ProdComOnline.Types.Features.CalculateKey;
 
 using CalculateKeyRequest = ProdComOnline.Types.Features.CalculateKey.CalculateKeyRequest;
+using INodeName = ElvaRo.Core.ValueObjects.NodeAggregate.INodeName;
+using INodeId = ProdComOnline.Types.Domain.Node.INodeId;
 
 namespace ElvaRo.Core.ActorModel.Services.KeyCalculation;
 

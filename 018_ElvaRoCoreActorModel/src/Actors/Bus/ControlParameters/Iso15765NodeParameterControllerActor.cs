@@ -1,3 +1,4 @@
+using IParameterId = ElvaRo.Core.ValueObjects.ParameterAggregate.IParameterId;
 using ElvaRo.ApciPlusWrapper.Commands;
 using ElvaRo.ApciPlusWrapper.Commands.ParameterControl.Tea2Plus;
 using ElvaRo.ApciPlusWrapper.Domain;

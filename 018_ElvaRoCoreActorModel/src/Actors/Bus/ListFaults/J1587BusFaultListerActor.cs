@@ -1,3 +1,4 @@
+using IFault = ElvaRo.Core.ValueObjects.FaultAggregate.IFault;
 using Akka.Actor;
 
 using ElvaRo.ApciPlusWrapper.Commands;

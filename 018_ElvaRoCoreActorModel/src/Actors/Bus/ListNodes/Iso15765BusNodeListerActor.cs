@@ -1,3 +1,4 @@
+using INodeName = ElvaRo.Core.ValueObjects.NodeAggregate.INodeName;
 using System.Collections.Immutable;
 using System.Diagnostics.CodeAnalysis;
 using Akka.Actor;

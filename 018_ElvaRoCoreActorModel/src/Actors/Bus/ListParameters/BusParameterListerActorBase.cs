@@ -1,3 +1,4 @@
+using ParameterProperty = ElvaRo.Core.ValueObjects.ParameterAggregate.ParameterProperty;
 using Akka.Actor;
 using Akka.Event;
 using ElvaRo.Core.ActorModel.Interfaces;

@@ -1,3 +1,4 @@
+using INodeName = ElvaRo.Core.ValueObjects.NodeAggregate.INodeName;
 using Akka.Actor;
 using ElvaRo.ApciPlusWrapper.Commands.Parameter.Tea2Plus;
 using ElvaRo.ApciPlusWrapper.Domain;

@@ -1,3 +1,4 @@
+using IParameterId = ElvaRo.Core.ValueObjects.ParameterAggregate.IParameterId;
 using Akka.Actor;
 using Akka.Util.Internal;
 using ElvaRo.ApciPlusWrapper.Commands.ExtendedSession.Tea2Plus;

@@ -1,3 +1,4 @@
+using PcmdType = ElvaRo.Core.ValueObjects.RoutineAggregate.PcmdType;
 using System.Reactive.Linq;
 using System.Reactive.Threading.Tasks;
 using global::ElvaRo.ApciPlusWrapper.Commands.OnVehicleTest.Tea2Plus;

@@ -1,4 +1,5 @@
 using INode = ElvaRo.Core.ValueObjects.NodeAggregate.INode;
+using INodeName = ElvaRo.Core.ValueObjects.NodeAggregate.INodeName;
 using System.Collections.Concurrent;
 using Akka.Actor;
 using Akka.DependencyInjection;

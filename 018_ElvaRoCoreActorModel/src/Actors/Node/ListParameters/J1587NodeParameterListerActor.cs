@@ -1,4 +1,5 @@
 using INode = ElvaRo.Core.ValueObjects.NodeAggregate.INode;
+using IParameter = ElvaRo.Core.ValueObjects.ParameterAggregate.IParameter;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,4 +1,7 @@
 using INode = ElvaRo.Core.ValueObjects.NodeAggregate.INode;
+using IParameter = ElvaRo.Core.ValueObjects.ParameterAggregate.IParameter;
+using IParameterId = ElvaRo.Core.ValueObjects.ParameterAggregate.IParameterId;
+using ParameterProperty = ElvaRo.Core.ValueObjects.ParameterAggregate.ParameterProperty;
 using System.Diagnostics.CodeAnalysis;
 using Akka.Actor;
 using ElvaRo.ApciPlusWrapper.Commands.Parameter;

@@ -1,3 +1,5 @@
+using ControlAction = ElvaRo.Core.ValueObjects.ParameterAggregate.ControlAction;
+using IParameterId = ElvaRo.Core.ValueObjects.ParameterAggregate.IParameterId;
 using System;
 using System.Collections.Generic;
 using Akka.Actor;

@@ -1,3 +1,4 @@
+using INodeName = ElvaRo.Core.ValueObjects.NodeAggregate.INodeName;
 using System.Collections.Generic;
 using Akka.Actor;
 using ElvaRo.Core.ValueObjects.ArchitectureAggregate;

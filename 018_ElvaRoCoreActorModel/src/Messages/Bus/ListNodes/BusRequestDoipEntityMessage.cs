@@ -1,3 +1,4 @@
+using IDoipEntityRequestProperties = ElvaRo.Core.ValueObjects.AdapterAggregate.Vocom2.IDoipEntityRequestProperties;
 using Akka.Actor;
 using ElvaRo.ApciPlusWrapper.Domain;
 using ElvaRo.Core.ValueObjects.AdapterAggregate.Vocom2;

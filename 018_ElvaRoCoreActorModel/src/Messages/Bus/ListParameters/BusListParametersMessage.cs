@@ -1,4 +1,5 @@
 using INode = ElvaRo.Core.ValueObjects.NodeAggregate.INode;
+using ParameterProperty = ElvaRo.Core.ValueObjects.ParameterAggregate.ParameterProperty;
 using Akka.Actor;
 using ElvaRo.ApciPlusWrapper.Domain;
 using ElvaRo.Core.ValueObjects.ArchitectureAggregate;

@@ -1,3 +1,4 @@
+using PcmdType = ElvaRo.Core.ValueObjects.RoutineAggregate.PcmdType;
 using System.Threading;
 using Akka.Actor;
 using ElvaRo.ApciPlusWrapper.Domain;

@@ -1,4 +1,5 @@
 using INode = ElvaRo.Core.ValueObjects.NodeAggregate.INode;
+using ParameterProperty = ElvaRo.Core.ValueObjects.ParameterAggregate.ParameterProperty;
 using System;
 using Akka.Actor;
 using ElvaRo.ApciPlusWrapper.Domain;

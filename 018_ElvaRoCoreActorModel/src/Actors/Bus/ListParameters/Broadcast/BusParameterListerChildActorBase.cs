@@ -1,4 +1,6 @@
 using INode = ElvaRo.Core.ValueObjects.NodeAggregate.INode;
+using IParameter = ElvaRo.Core.ValueObjects.ParameterAggregate.IParameter;
+using ParameterProperty = ElvaRo.Core.ValueObjects.ParameterAggregate.ParameterProperty;
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;

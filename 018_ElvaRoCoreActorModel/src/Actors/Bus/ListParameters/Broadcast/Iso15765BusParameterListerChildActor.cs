@@ -1,4 +1,6 @@
 using INode = ElvaRo.Core.ValueObjects.NodeAggregate.INode;
+using INodeName = ElvaRo.Core.ValueObjects.NodeAggregate.INodeName;
+using IParameter = ElvaRo.Core.ValueObjects.ParameterAggregate.IParameter;
 using System;
 using System.Collections.Generic;
 using System.Linq;
