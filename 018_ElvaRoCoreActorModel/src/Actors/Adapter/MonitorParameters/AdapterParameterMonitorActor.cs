@@ -11,7 +11,6 @@ using global::ElvaRo.Core.ValueObjects.ArchitectureAggregate;
 using global::ElvaRo.Core.ValueObjects.NodeAggregate;
 using global::ElvaRo.Core.ValueObjects.ParameterAggregate;
 using global::ElvaRo.Core.ValueObjects.ProductAggregate;
-using global::ElvaRo.SharedKernel.Extensions;
 
 using global::Akka.Actor;
 

@@ -1,4 +1,5 @@
-using ElvaRo.Core.ValueObjects;
+using ArchitectureAggregate = ElvaRo.Core.ValueObjects.ArchitectureAggregate;
+using ProductAggregate = ElvaRo.Core.ValueObjects.ProductAggregate;
 using Akka.Actor;
 using ElvaRo.ApciPlusWrapper.Commands.FaultClearing.Tea2;
 using ElvaRo.ApciPlusWrapper.Domain;

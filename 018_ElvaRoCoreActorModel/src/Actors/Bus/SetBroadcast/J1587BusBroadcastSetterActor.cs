@@ -15,7 +15,6 @@ using ElvaRo.Core.ActorModel.Messages;
 using ElvaRo.Core.ActorModel.Messages.Bus.SetBroadcast;
 using ElvaRo.Core.Exceptions;
 using ElvaRo.Core.Interfaces;
-using static ElvaRo.Core.ActorModel.Routes;
 
 namespace ElvaRo.Core.ActorModel.Actors.Bus.SetBroadcast
 {

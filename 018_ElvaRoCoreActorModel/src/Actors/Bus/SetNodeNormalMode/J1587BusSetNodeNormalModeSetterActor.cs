@@ -18,7 +18,6 @@ using ElvaRo.Core.ActorModel.Messages.Bus.SetBroadcast;
 using ElvaRo.Core.ActorModel.Messages.Bus.SetNodeNormalMode;
 using ElvaRo.Core.Exceptions;
 using ElvaRo.Core.Interfaces;
-using static ElvaRo.Core.ActorModel.Routes;
 
 namespace ElvaRo.Core.ActorModel.Actors.Bus.SetNodeNormalMode
 {

@@ -11,7 +11,6 @@ using ElvaRo.Core.ValueObjects.NodeAggregate;
 using ElvaRo.Core.ValueObjects.ParameterAggregate;
 using ElvaRo.Core.ValueObjects.ValueAggregate;
 using ElvaRo.Core.Exceptions;
-using AppMessage = ElvaRo.Core.Messages.Message;
 using System;
 using System.Collections.Generic;
 using System.Linq;
