@@ -35,9 +35,9 @@ internal partial class ApciPlusWrapperToValueObjectProfile : Profile
 {
     #region Custom ITea2PlusDoipEntityResponse to DoipEntityResult
 
-    private Interfaces.Results.DoipEntityResult ConvertDoipEntityResult(
+    private Core.Interfaces.Results.DoipEntityResult ConvertDoipEntityResult(
         ITea2PlusDoipEntityResponse src,
-        Interfaces.Results.DoipEntityResult dest,
+        Core.Interfaces.Results.DoipEntityResult dest,
         ResolutionContext ctx)
     {
         // With no response or no discovered entities, the destination passed in by AutoMapper is
@@ -46,7 +46,7 @@ internal partial class ApciPlusWrapperToValueObjectProfile : Profile
         if (src.DoipEntities.IsNullOrEmpty()) return dest;
 
         // Only the first discovered entity's IP is kept; any further entities are ignored.
-        return new Interfaces.Results.DoipEntityResult
+        return new Core.Interfaces.Results.DoipEntityResult
         {
             Ip = src.DoipEntities[0].Ip,
             Progress = src.Progress

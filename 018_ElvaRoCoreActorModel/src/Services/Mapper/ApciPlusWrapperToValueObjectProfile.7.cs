@@ -39,13 +39,9 @@ using ElvaRo.Core.ValueObjects.NodeAggregate;
 using ElvaRo.Core.ValueObjects.ParameterAggregate;
 using ElvaRo.Core.ValueObjects.ValueAggregate;
 using ElvaRo.SharedKernel.Exceptions;
-using CustomValueType = ElvaRo.Core.ValueObjects.ValueAggregate.CustomAggregate.CustomValueType;
-using EventCode = ElvaRo.Core.ValueObjects.EventAggregate.EventHistoryRawDataAggregate.Tea2Event.Tea2SystemEvent.Tea2FieldEvent.EventCode;
 using EventCodeEnum = ElvaRo.ApciPlusWrapper.Exceptions.ParameterMonitoring.Tea2Plus.EventCode;
 using EventHistoryEnum = ElvaRo.ApciPlusWrapper.Commands.Statistic.Common.EventHistory;
-using EventHistoryIdentifier = ElvaRo.Core.ValueObjects.EventAggregate.EventHistoryRawDataAggregate.Tea2Event.Tea2SystemEvent.Tea2FieldEvent.EventHistoryIdentifier;
 using EventHistoryIdentifierEnum = ElvaRo.ApciPlusWrapper.Exceptions.ParameterMonitoring.Tea2Plus.EventHistoryIdentifier;
-using EventHistoryTypeIdentifier = ElvaRo.Core.ValueObjects.EventAggregate.EventHistoryRawDataAggregate.Tea2Event.Tea2SystemEvent.Tea2FieldEvent.EventHistoryTypeIdentifier;
 
 namespace ElvaRo.Core.ActorModel.Services.Mapper;
 

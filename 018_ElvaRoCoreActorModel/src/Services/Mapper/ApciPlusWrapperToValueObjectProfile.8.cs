@@ -12,7 +12,6 @@ using ElvaRo.Core.Interfaces.Results;
 using ElvaRo.Core.ValueObjects;
 using ElvaRo.Core.ValueObjects.NodeAggregate;
 using ElvaRo.Core.ValueObjects.ValueAggregate;
-using Value = ElvaRo.Core.ValueObjects.ValueAggregate.Value;
 using INodeId = ElvaRo.Core.ValueObjects.NodeAggregate.INodeId;
 
 namespace ElvaRo.Core.ActorModel.Services.Mapper
