@@ -1,3 +1,4 @@
+using IParameterId = ElvaRo.Core.ValueObjects.ParameterAggregate.IParameterId;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,3 +1,4 @@
+using IMainSoftware = ElvaRo.ApciPlus.Domain.Models.Iso15765.IMainSoftware;
 using System.Collections;
 using System.Text.RegularExpressions;
 using AutoMapper;

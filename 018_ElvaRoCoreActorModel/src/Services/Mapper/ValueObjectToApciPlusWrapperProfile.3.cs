@@ -1,3 +1,4 @@
+using IProtocol = ElvaRo.ApciPlusWrapper.Domain.IProtocol;
 using System.Collections.Generic;
 using System.Linq;
 using AutoMapper;

@@ -1,4 +1,5 @@
 using IFault = ElvaRo.Core.ValueObjects.FaultAggregate.IFault;
+using IVehicle = ElvaRo.ApciPlusWrapper.Domain.IVehicle;
 using Akka.Actor;
 
 using ElvaRo.ApciPlusWrapper.Commands;

@@ -1,4 +1,5 @@
 using IFault = ElvaRo.Core.ValueObjects.FaultAggregate.IFault;
+using IVehicle = ElvaRo.ApciPlusWrapper.Domain.IVehicle;
 using ElvaRo.ApciPlusWrapper.Commands.Fault;
 using ElvaRo.ApciPlusWrapper.Commands.VehicleFault.Tea2;
 using ElvaRo.ApciPlusWrapper.Domain;
