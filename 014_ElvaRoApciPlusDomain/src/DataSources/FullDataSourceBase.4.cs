@@ -1,26 +1,16 @@
 using Microsoft.Extensions.DependencyInjection;
 using ElvaRo.ApciPlus.Domain.Containers;
-using ElvaRo.ApciPlus.Domain.Mapping;
 using ElvaRo.ApciPlus.Domain.Models.J1587;
-using ElvaRo.ApciPlus.Domain.Services;
-using ElvaRo.ApciPlus.Domain.Utilities;
 using ElvaRo.ApciPlus.Interfaces;
-using ElvaRo.ApciPlus.Interfaces.Containers;
-using ElvaRo.ApciPlus.Interfaces.Models.J1587;
-using ElvaRo.ApciPlus.Interfaces.Models.J1939;
-using ElvaRo.ApciPlus.Interfaces.Models.Parameter;
 using System.Diagnostics.CodeAnalysis;
 using Torronix.ApciPlus.AuthService;
 using Torronix.ApciPlus.Data;
-using Torronix.ApciPlus.Devices;
-using Torronix.ApciPlus.Logger;
-using Torronix.ApciPlus.Structures;
 using Torronix.ApciPlus.Tea2;
-using Torronix.ApciPlus.Tea2.Caching;
 using Torronix.ApciPlus.Tea2.DataSource;
 using Torronix.ApciPlus.Tea2Plus;
 using Torronix.ApciPlus.Tea2Plus.ValueRecord;
 using Torronix.ApciPlus.Vocom2Rp1210Client;
+using MidMswDst1Tuple = Torronix.ApciPlus.Tea2.MidMswDst1Tuple;
 
 namespace ElvaRo.ApciPlus.Domain.DataSources
 {
@@ -115,6 +105,24 @@ namespace ElvaRo.ApciPlus.Domain.DataSources
                     clone.Parameters = parameters;
                 }
             });
+        }
+
+        /// <summary>
+        /// Keeps the main softwares whose part number one of the tuples names; null stays null.
+        /// </summary>
+        private static IReadOnlyDictionary<uint, IMainSoftware>? FilterMainSoftwareByMidMswDst1(IReadOnlyDictionary<uint, IMainSoftware>? msws, IReadOnlyList<MidMswDst1Tuple> midMswDst1Tuples)
+        {
+            var partNumbers = midMswDst1Tuples.Select(t => t.Msw).Where(msw => !string.IsNullOrEmpty(msw)).ToHashSet();
+            return msws?.Where(msw => partNumbers.Contains(msw.Key.ToString())).ToDictionary(x => x.Key, x => x.Value);
+        }
+
+        /// <summary>
+        /// Keeps the data sets whose part number one of the tuples names; null stays null.
+        /// </summary>
+        private static IReadOnlyDictionary<uint, IDataSet1>? FilterDst1ByMidMswDst1(IReadOnlyDictionary<uint, IDataSet1>? dst1s, IReadOnlyList<MidMswDst1Tuple> midMswDst1Tuples)
+        {
+            var partNumbers = midMswDst1Tuples.Select(t => t.Dst1).Where(dst1 => !string.IsNullOrEmpty(dst1)).ToHashSet();
+            return dst1s?.Where(dst1 => partNumbers.Contains(dst1.Key.ToString())).ToDictionary(x => x.Key, x => x.Value);
         }
 
 

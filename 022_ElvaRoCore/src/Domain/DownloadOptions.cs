@@ -1,21 +1,28 @@
 namespace ElvaRo.Core.Domain;
 
 /// <summary>
-/// Where and how files, concepts and caches are downloaded and kept.
+/// Settings of the file downloads (FIDO server, storage and cache folders) and of the concepts,
+/// which are written under ConceptsDirectory.
 /// </summary>
 public class DownloadOptions
 {
-    public DirectoryInfo StorageDirectory { get; set; } = null!;
+    public string FidoServerUrl { get; set; } = default!;
 
-    public DirectoryInfo CacheBaseDirectory { get; set; } = null!;
+    public DirectoryInfo StorageDirectory { get; set; } = default!;
 
-    public DirectoryInfo ConceptsDirectory { get; set; } = null!;
+    public DirectoryInfo CacheBaseDirectory { get; set; } = default!;
 
-    public string ConceptsSchemaVersion { get; set; } = string.Empty;
+    public DirectoryInfo ConceptsDirectory { get; set; } = default!;
 
-    public string FidoServerUrl { get; set; } = string.Empty;
+    public string ConceptsSchemaVersion { get; set; } = default!;
 
-    public TimeSpan Timeout { get; set; }
+    /// <summary>
+    /// Read timeout of a download stream.
+    /// </summary>
+    public TimeSpan Timeout { get; set; } = TimeSpan.FromSeconds(100);
 
-    public int MaxRetryAttempts { get; set; }
+    /// <summary>
+    /// Attempts of a download request; zero sends none.
+    /// </summary>
+    public int MaxRetryAttempts { get; set; } = 3;
 }
