@@ -1,5 +1,4 @@
 using Akka.Actor;
-using ElvaRo.ApciPlusWrapper.Options;
 using ElvaRo.Core.ActorModel.Messages.Bus.StreamDltLogs;
 using ElvaRo.Core.Domain;
 using ElvaRo.Core.Interfaces;
