@@ -30,28 +30,6 @@ namespace ElvaRo.Core.ActorModel.Services.Mapper;
 /// </summary>
 internal partial class ApciPlusWrapperToValueObjectProfile : Profile
 {
-    public ApciPlusWrapperToValueObjectProfile()
-    {
-        CreateMap<IChassisIdentification, Core.ValueObjects.NodeAggregate.ChassisIdentifier>()
-            .ConvertUsing(ConvertChassisIdentifier);
-
-        CreateMap<ITea2VehiclePowerStateResponse, ProductPowerStateResult>()
-            .ConvertUsing(ConvertTea2ProductPowerStateResult);
-        
-        CreateMap<ITea2PlusVehiclePowerStateResponse, ProductPowerStateResult>()
-            .ConvertUsing(ConvertTea2PlusProductPowerStateResult);
-        
-        CreateMap<ITea2ParameterUpdateResponse, IReadOnlyList<WriteParametersResult>>()
-            .ConvertUsing(ConvertTea2ParameterUpdateResponseToWriteParameterResult);
-        
-        // Copies only non-null source members, so existing values on the destination are not
-        // overwritten with null.
-        CreateMap<ProgrammingResult, Core.ValueObjects.NodeAggregate.ProgrammingResult?>()
-            .ForAllMembers(opts => opts.Condition((_, __, srcMember) => srcMember != null));
-        CreateMap<ITea2PlusSoftwareDownloadResult, Core.ValueObjects.NodeAggregate.ProgrammingResult?>().ConvertUsing(ConvertProgrammingResult);
-
-    }
-
     /// <summary>
     /// A missing or whitespace chassis id returns dest unchanged instead of constructing an
     /// identifier from it.
