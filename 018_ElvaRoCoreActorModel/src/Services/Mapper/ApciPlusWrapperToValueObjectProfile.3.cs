@@ -13,16 +13,13 @@ using ElvaRo.ApciPlusWrapper.Exceptions;
 using ElvaRo.Core.Exceptions;
 using ElvaRo.Core.Interfaces.Results;
 using ElvaRo.Core.ValueObjects.ArchitectureAggregate;
-using ElvaRo.Core.ValueObjects.ArchitectureAggregate.Enums;
 using ElvaRo.Core.ValueObjects.FaultAggregate;
 using ElvaRo.Core.ValueObjects.FaultAggregate.J1587;
 using ElvaRo.Core.ValueObjects.FaultAggregate.J1939;
-using ElvaRo.Core.ValueObjects.FaultAggregate.Uds;
 using ElvaRo.Core.ValueObjects.NodeAggregate;
 using ElvaRo.Core.ValueObjects.ParameterAggregate;
 using ElvaRo.Core.ValueObjects.ValueAggregate;
 using ElvaRo.SharedKernel.Exceptions;
-using ProdComOnline.Types.Enums;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -38,9 +35,9 @@ internal partial class ApciPlusWrapperToValueObjectProfile : Profile
 {
     #region Custom ITea2PlusDoipEntityResponse to DoipEntityResult
 
-    private Interfaces.Results.DoipEntityResult ConvertDoipEntityResult(
+    private Core.Interfaces.Results.DoipEntityResult ConvertDoipEntityResult(
         ITea2PlusDoipEntityResponse src,
-        Interfaces.Results.DoipEntityResult dest,
+        Core.Interfaces.Results.DoipEntityResult dest,
         ResolutionContext ctx)
     {
         // With no response or no discovered entities, the destination passed in by AutoMapper is
@@ -49,7 +46,7 @@ internal partial class ApciPlusWrapperToValueObjectProfile : Profile
         if (src.DoipEntities.IsNullOrEmpty()) return dest;
 
         // Only the first discovered entity's IP is kept; any further entities are ignored.
-        return new Interfaces.Results.DoipEntityResult
+        return new Core.Interfaces.Results.DoipEntityResult
         {
             Ip = src.DoipEntities[0].Ip,
             Progress = src.Progress

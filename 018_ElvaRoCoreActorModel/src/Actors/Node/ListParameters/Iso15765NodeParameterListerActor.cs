@@ -1,3 +1,5 @@
+using INode = ElvaRo.Core.ValueObjects.NodeAggregate.INode;
+using INodeName = ElvaRo.Core.ValueObjects.NodeAggregate.INodeName;
 using System.Collections.Concurrent;
 using Akka.Actor;
 using Akka.DependencyInjection;
@@ -8,7 +10,6 @@ using ElvaRo.ApciPlusWrapper.Commands.Parameter.Tea2Plus;
 using ElvaRo.ApciPlusWrapper.Domain;
 using ElvaRo.ApciPlusWrapper.Interfaces;
 using ElvaRo.Core.ActorModel.Interfaces;
-using ElvaRo.Core.ActorModel.Subscriptions;
 using ElvaRo.Core.Domain;
 using ElvaRo.Core.Interfaces;
 using ElvaRo.Core.ValueObjects.ArchitectureAggregate;

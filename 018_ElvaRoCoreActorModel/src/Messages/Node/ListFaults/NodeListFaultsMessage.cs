@@ -1,13 +1,12 @@
+using INode = ElvaRo.Core.ValueObjects.NodeAggregate.INode;
 using System;
 using System.Collections.Generic;
 using Akka.Actor;
 using ElvaRo.ApciPlusWrapper.Domain;
 using ElvaRo.ApciPlusWrapper.Services.Interfaces;
-using ElvaRo.Core.ActorModel.Messages.Base;
 using ElvaRo.Core.ValueObjects.ArchitectureAggregate;
 using ElvaRo.Core.ValueObjects.FaultAggregate;
 using ElvaRo.Core.ValueObjects.NodeAggregate;
-using ElvaRo.Core.ValueObjects.NodeAggregate.Contracts.Interfaces;
 using ElvaRo.Core.ValueObjects.ProductAggregate;
 
 namespace ElvaRo.Core.ActorModel.Messages.Node.ListFaults;
