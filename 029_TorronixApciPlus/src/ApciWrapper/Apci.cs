@@ -32,6 +32,15 @@ public static class Apci
 	{
 		public byte currentDsrStatus;
 		public byte dsrHasBeenDown;
+
+		/// <summary>
+		/// Values of currentDsrStatus: 0 while the adapter's DSR is down, 1 while it is up.
+		/// </summary>
+		public static class CurrentDSRStatus
+		{
+			public const byte DSR_OFF = 0x00;
+			public const byte DSR_ON = 0x01;
+		}
 	};
 
 	/// <summary>

@@ -17,7 +17,7 @@ namespace Torronix.ApciPlus.Error
         /// <param name="currentIndex">The current index.</param>
         /// <param name="problem">The nature of the problem.</param>
         /// <param name="innerException">The wrapped exception.</param>
-        public UnexpectedDidException(DataIdentifier did, byte[] responseData, int currentIndex, string problem, Exception innerException)
+        public UnexpectedDidException(DataIdentifier did, byte[] responseData, int currentIndex, string problem, Exception? innerException = null)
             : base(CreateMessage(did, problem), innerException)
         {
             // The response array is kept by reference, so later changes to the buffer show up in
@@ -35,7 +35,7 @@ namespace Torronix.ApciPlus.Error
         /// <param name="currentIndex">The current index.</param>
         /// <param name="problem">The nature of the problem.</param>
         /// <param name="innerException">The wrapped exception.</param>
-        public UnexpectedDidException(UInt16 did, byte[] responseData, int currentIndex, string problem, Exception innerException)
+        public UnexpectedDidException(UInt16 did, byte[] responseData, int currentIndex, string problem, Exception? innerException = null)
             : base(CreateMessage((DataIdentifier)did, problem), innerException)
         {
             // The raw value is cast to the enum even if it has no named member; the message then

@@ -59,7 +59,7 @@ namespace Torronix.ApciPlus.Tools
             {
                 // SOVD is tried only on a NIC adapter that lists the Ethernet protocol. The task
                 // is added while the set is running, so it runs after the current steps.
-                if (adapter is INicAdapter nicAdapter && nicAdapter.Protocols.Contains(EthernetProtocol.Protocol))
+                if (adapter is INicAdapter nicAdapter && adapter.Protocols.Contains(EthernetProtocol.Protocol))
                 {
                     detectSovdArchitectureTask = new DetectSovdArchitectureTask(nicAdapter, priority);
                     shieldedDetectSovdArchitectureTask = new Shield<DetectSovdArchitectureTask>(detectSovdArchitectureTask);
