@@ -30,6 +30,8 @@ namespace Torronix.ApciPlus.Architecture.Commands
         /// <param name="node">Node</param>
         void SetNode(INode node);
 
+            CancellationToken cancellationToken = default);
+
         /// <summary>
         /// Initializes requests reading and returs immediately
         /// </summary>

@@ -14,6 +14,8 @@ namespace Torronix.ApciPlus.Architecture.Commands
     public interface IEndorsementKeyRequest : ICommand
     {
 
+            CancellationToken cancellationToken = default);
+
         /// <summary>
         /// Initializes requests reading and returns immediately
         /// </summary>
