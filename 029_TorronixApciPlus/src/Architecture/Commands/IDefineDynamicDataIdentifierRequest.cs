@@ -22,7 +22,32 @@ namespace Torronix.ApciPlus.Architecture.Commands
         void SetNode(INode node);
 
         /// <summary>
+        /// Starts reading and returns while doing it
+        /// </summary>
+        [Obsolete("Use ExecuteAsync() instead")]
+        void ExecuteAsync(object userState);
+
+        /// <summary>
+        /// Starts read and waits for the result
+        /// </summary>
+        /// <returns>Define dynamic data identifier result</returns>
+        [Obsolete("Use ExecuteAsync() instead")]
+        IDefineDynamicDataIdentifierResult Execute();
+
+        /// <summary>
         /// Initializes reading and returns immediately
+        /// 
+        /// Use the event ProgressChanged to read the result when reading is finished.
+        /// </summary>
+        /// <param name="progress">The object is called when the command reports progress.</param>
+        /// <param name="cancellationToken">A cancellation token to abort execution.</param>
+        /// <returns>Define dynamic data identifier result.</returns>
+        Task<IDefineDynamicDataIdentifierResult> ExecuteAsync(IProgress<DefineDynamicDataIdentifierProgressChangedEventArgs> progress, CancellationToken cancellationToken = default);
+
+        /// <summary>
+        /// Initializes reading and returns immediately
+        /// 
+        /// Use the event ProgressChanged to read the result when reading is finished.
         /// </summary>
         /// <param name="cancellationToken">A cancellation token to abort execution.</param>
         /// <returns>Define dynamic data identifier result.</returns>
@@ -42,6 +67,20 @@ namespace Torronix.ApciPlus.Architecture.Commands
         /// Define dynamic data identifier that should be defined.
         /// </summary>
         ushort DDDID { get; set; }
+
+        /// <summary>
+        /// <para>Occurs when the command has finished retrieving data</para>
+        /// <para>Use ExecuteAsync() insted</para>
+        /// </summary>
+        [Obsolete("Use ExecuteAsync() instead")]
+        event EventHandler<DefineDynimicDataIdentifierCompletedEventArgs> AsyncOpCompleted;
+
+        /// <summary>
+        /// <para>Occurs when the command reports progress</para>
+        /// <para>Use ExecuteAsync() insted</para>
+        /// </summary>
+        [Obsolete("Use ExecuteAsync() instead")]
+        event EventHandler<DefineDynamicDataIdentifierProgressChangedEventArgs> ProgressChanged;
 
         /// <summary>
         /// Ranged parameter to specify what part of byte representation of the parameter should be read or written.

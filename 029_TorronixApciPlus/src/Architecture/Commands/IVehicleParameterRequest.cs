@@ -40,6 +40,27 @@ using Torronix.ApciPlus.Architecture.Results;
         FilterExpression<ParameterRequest.IParameterFilter> Filter { get; set; }
 
         /// <summary>
+        /// Executes this instance.
+        /// </summary>
+        /// <returns></returns>
+        [Obsolete("Use ExecuteAsync() instead")]
+        IParameterResults Execute();
+
+        /// <summary>
+        /// Starts the read without blocking; the result arrives through AsyncOpCompleted and
+        /// progress through ProgressChanged, and userState is handed back so the caller can match a
+        /// completion to its call.
+        /// </summary>
+        [Obsolete("Use ExecuteAsync() instead")]
+        void ExecuteAsync(object userState);
+
+        /// <summary>
+        /// Task-based read of the parameters selected by Filter; progress goes to the given
+        /// receiver instead of the ProgressChanged event.
+        /// </summary>
+        Task<IParameterResults> ExecuteAsync(IProgress<ParameterRequest.ParameterRequestProgressChangedArgs> progress, CancellationToken cancellationToken = default);
+
+        /// <summary>
         /// Same read with no progress receiver; a token left at its default cannot cancel the
         /// operation.
         /// </summary>
@@ -57,4 +78,15 @@ using Torronix.ApciPlus.Architecture.Results;
         /// <value><c>true</c> if [abort on error]; otherwise, <c>false</c>.</value>
         bool AbortOnError { get; set; }
 
+        /// <summary>
+        /// Occurs when an read parameter request has completed.
+        /// </summary>
+        [Obsolete("Use ExecuteAsync() instead")]
+        event EventHandler<ParameterRequest.ParameterRequestAsyncCompletedArgs> AsyncOpCompleted;
+
+        /// <summary>
+        /// Occurs when an read parameter request has reported current progress.
+        /// </summary>
+        [Obsolete("Use ExecuteAsync() instead")]
+        event EventHandler<ParameterRequest.ParameterRequestProgressChangedArgs> ProgressChanged;
     }

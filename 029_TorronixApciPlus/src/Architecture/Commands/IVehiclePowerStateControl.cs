@@ -36,9 +36,40 @@ using Torronix.ApciPlus.Tea2Plus.Results;
         Torronix.ApciPlus.Communication.IConnection Connection { get; set; }
 
         /// <summary>
+        /// Executes this instance.
+        /// </summary>
+        /// <returns></returns>
+        [Obsolete("Use ExecuteAsync() instead")]
+        IResults Execute();
+
+        /// <summary>
+        /// Starts the power state action without blocking; completion is signalled by
+        /// AsyncOpCompleted, and userState lets the caller match it to the call.
+        /// </summary>
+        [Obsolete("Use ExecuteAsync() instead")]
+        void ExecuteAsync(object userState);
+
+        /// <summary>
+        /// Executes this instance.
+        /// </summary>
+        /// <returns></returns>
+        Task<VehiclePowerStateControlResults> ExecuteAsync(IProgress<VehiclePowerStateControlProgressChangedArgs> progress, CancellationToken cancellationToken = default);
+
+        /// <summary>
         /// Unlike the synchronous Execute, which returns IResults, both task overloads return the
         /// concrete VehiclePowerStateControlResults type.
         /// </summary>
         Task<VehiclePowerStateControlResults> ExecuteAsync(CancellationToken cancellationToken = default);
 
+        /// <summary>
+        /// Occurs when a power state control operation has reported current progress.
+        /// </summary>
+        [Obsolete("Use ExecuteAsync() instead")]
+        event EventHandler<VehiclePowerStateControlProgressChangedArgs> ProgressChanged;
+
+        /// <summary>
+        /// Occurs when a power state control operation is completed.
+        /// </summary>
+        [Obsolete("Use ExecuteAsync() instead")]
+        event EventHandler<VehiclePowerStateControlAsyncCompletedArgs> AsyncOpCompleted;
     }

@@ -27,11 +27,20 @@ namespace Torronix.ApciPlus.Architecture.Commands {
     /// overloads.
     /// </summary>
     public interface IFaultClearing : ICommand {
+        [Obsolete("Use ExecuteAsync() instead")]
+        IFaultClearingResults Execute();
+        [Obsolete("Use ExecuteAsync() instead")]
+        void ExecuteAsync(object userState);
         /// <summary>
         /// The token defaults to an uncancellable one, so omitting it gives a call that cannot be
         /// cancelled.
         /// </summary>
         Task<Torronix.ApciPlus.Architecture.Results.IFaultClearingResults> ExecuteAsync(CancellationToken cancellationToken = default);
+        Task<Torronix.ApciPlus.Architecture.Results.IFaultClearingResults> ExecuteAsync(IProgress<FaultClearingProgressChangedArgs> progress, CancellationToken cancellationToken = default);
+        [Obsolete("Use ExecuteAsync() instead")]
+        event EventHandler<FaultClearingAsyncCompletedArgs> AsyncOpCompleted;
+        [Obsolete("Use ExecuteAsync() instead")]
+        event EventHandler<FaultClearingProgressChangedArgs> ProgressChanged;
         IConnection Connection { get; set; }
         /// <summary>
         /// The list itself cannot be replaced, since only a getter is declared. Callers change the
@@ -54,7 +63,16 @@ namespace Torronix.ApciPlus.Architecture.Commands {
     /// IFaultClearing.
     /// </summary>
     public interface IFaultCountRequest : ICommand {
+        [Obsolete("Use ExecuteAsync() instead")]
+        IFaultCountResults Execute();
+        [Obsolete("Use ExecuteAsync() instead")]
+        void ExecuteAsync(object userState);
+        Task<Torronix.ApciPlus.Architecture.Results.IFaultCountResults> ExecuteAsync(IProgress<FaultCountRequestProgressChangedArgs> progress, CancellationToken cancellationToken = default);
         Task<Torronix.ApciPlus.Architecture.Results.IFaultCountResults> ExecuteAsync(CancellationToken cancellationToken = default);
+        [Obsolete("Use ExecuteAsync() instead")]
+        event EventHandler<FaultCountRequestAsyncCompletedArgs> AsyncOpCompleted;
+        [Obsolete("Use ExecuteAsync() instead")]
+        event EventHandler<FaultCountRequestProgressChangedArgs> ProgressChanged;
         IConnection Connection { get; set; }
         new void SetNode(INode node);
         IFaultFilter Filter { get; set; }
@@ -63,9 +81,19 @@ namespace Torronix.ApciPlus.Architecture.Commands {
     /// Reads faults from one node, narrowed by Filter and shaped by Properties.
     /// </summary>
     public interface IFaultRequest : ICommand {
+        [Obsolete("Use ExecuteAsync() instead")]
+        IFaultResults Execute();
+        [Obsolete("Use ExecuteAsync() instead")]
+        void ExecuteAsync(object userState);
+        Task<Torronix.ApciPlus.Architecture.Results.IFaultResults> ExecuteAsync(IProgress<FaultRequestProgressChangedArgs> progress, CancellationToken cancellationToken = default);
         Task<Torronix.ApciPlus.Architecture.Results.IFaultResults> ExecuteAsync(CancellationToken cancellationToken = default);
+        [Obsolete("Use ExecuteAsync() instead")]
+        event EventHandler<FaultRequestAsyncCompletedArgs> AsyncOpCompleted;
+        [Obsolete("Use ExecuteAsync() instead")]
+        event EventHandler<FaultRequestProgressChangedArgs> ProgressChanged;
         IConnection Connection { get; set; }
         IList<IDataSource> DataSources { get; }
+        new void SetNode(INode node);
         IFaultFilter Filter { get; set; }
         IFaultProperties Properties { get; set; }
     }
@@ -83,13 +111,31 @@ namespace Torronix.ApciPlus.Architecture.Commands {
         bool AbortOnFileError { get; set; }
         IFileTransferSpecification Specification { get; set; }
         IFileTransferControl Control { get; set; }
+        [Obsolete("Use ExecuteAsync() instead")]
+        IFileTransferResults Execute();
+        [Obsolete("Use ExecuteAsync() instead")]
+        void ExecuteAsync(object userState);
+        Task<Torronix.ApciPlus.Architecture.Results.IFileTransferResults> ExecuteAsync(IProgress<FileTransferProgressChangedArgs> progress, CancellationToken cancellationToken = default);
         Task<Torronix.ApciPlus.Architecture.Results.IFileTransferResults> ExecuteAsync(CancellationToken cancellationToken = default);
+        [Obsolete("Use ExecuteAsync() instead")]
+        event EventHandler<FileTransferAsyncCompletedArgs> AsyncOpCompleted;
+        [Obsolete("Use ExecuteAsync() instead")]
+        event EventHandler<FileTransferProgressChangedArgs> ProgressChanged;
     }
     /// <summary>
     /// Reads fingerprints from one node, narrowed by Filter.
     /// </summary>
     public interface IFingerprintRequest : ICommand {
+        [Obsolete("Use ExecuteAsync() instead")]
+        IFingerprintResults Execute();
+        [Obsolete("Use ExecuteAsync() instead")]
+        void ExecuteAsync(object userState);
         Task<Torronix.ApciPlus.Architecture.Results.IFingerprintResults> ExecuteAsync(CancellationToken cancellationToken = default);
+        Task<Torronix.ApciPlus.Architecture.Results.IFingerprintResults> ExecuteAsync(IProgress<FingerprintRequestProgressChangedArgs> progress, CancellationToken cancellationToken = default);
+        [Obsolete("Use ExecuteAsync() instead")]
+        event EventHandler<FingerprintRequestAsyncCompletedArgs> AsyncOpCompleted;
+        [Obsolete("Use ExecuteAsync() instead")]
+        event EventHandler<FingerprintRequestProgressChangedArgs> ProgressChanged;
         IConnection Connection { get; set; }
         new void SetNode(INode node);
         IFingerprintFilter Filter { get; set; }
@@ -99,7 +145,16 @@ namespace Torronix.ApciPlus.Architecture.Commands {
     /// reached is driven by Filter and Properties.
     /// </summary>
     public interface INodeRequest : ICommand {
+        [Obsolete("Use ExecuteAsync() instead")]
+        INodeResults Execute();
+        [Obsolete("Use ExecuteAsync() instead")]
+        void ExecuteAsync(object userState);
+        Task<Torronix.ApciPlus.Architecture.Results.INodeResults> ExecuteAsync(IProgress<NodeRequestProgressChangedArgs> progress, CancellationToken cancellationToken = default);
         Task<Torronix.ApciPlus.Architecture.Results.INodeResults> ExecuteAsync(CancellationToken cancellationToken = default);
+        [Obsolete("Use ExecuteAsync() instead")]
+        event EventHandler<NodeRequestAsyncCompletedArgs> AsyncOpCompleted;
+        [Obsolete("Use ExecuteAsync() instead")]
+        event EventHandler<NodeRequestProgressChangedArgs> ProgressChanged;
         IConnection Connection { get; set; }
         IList<IDataSource> DataSources { get; }
         INodeRequestProperties Properties { get; set; }
@@ -120,8 +175,17 @@ namespace Torronix.ApciPlus.Architecture.Commands {
         /// in the fault requests.
         /// </summary>
         FilterExpression<ITestFilter> Filter { get; set; }
+        [Obsolete("Use ExecuteAsync() instead")]
+        IOnVehicleTestRequestResults Execute();
+        [Obsolete("Use ExecuteAsync() instead")]
+        void ExecuteAsync(object userState);
+        Task<Torronix.ApciPlus.Architecture.Results.IOnVehicleTestRequestResults> ExecuteAsync(IProgress<TestRequestProgressChangedArgs> progress, CancellationToken cancellationToken = default);
         Task<Torronix.ApciPlus.Architecture.Results.IOnVehicleTestRequestResults> ExecuteAsync(CancellationToken cancellationToken = default);
         Torronix.ApciPlus.Architecture.Commands.OnVehicleTestRequest.ITestProperties Properties { get; set; }
+        [Obsolete("Use ExecuteAsync() instead")]
+        event EventHandler<TestRequestAsyncCompletedArgs> AsyncOpCompleted;
+        [Obsolete("Use ExecuteAsync() instead")]
+        event EventHandler<TestRequestProgressChangedArgs> ProgressChanged;
     }
     /// <summary>
     /// The run can be fingerprinted, and it can be stopped while in progress.
@@ -131,12 +195,26 @@ namespace Torronix.ApciPlus.Architecture.Commands {
         IConnection Connection { get; set; }
         new void SetNode(INode node);
         IOnVehicleTestDefinition Test { get; set; }
+        [Obsolete("Use ExecuteAsync() instead")]
+        IOnVehicleTestRunResults Execute();
+        [Obsolete("Use ExecuteAsync() instead")]
+        void ExecuteAsync(object userState);
+        Task<Torronix.ApciPlus.Architecture.Results.IOnVehicleTestRunResults> ExecuteAsync(IProgress<TestRunProgressChangedArgs> progress, CancellationToken cancellationToken = default);
         Task<Torronix.ApciPlus.Architecture.Results.IOnVehicleTestRunResults> ExecuteAsync(CancellationToken cancellationToken = default);
         /// <summary>
         /// Stop ends a running test from outside the awaited task. It is separate from cancelling
         /// the token passed to ExecuteAsync.
         /// </summary>
         void Stop();
+        [Obsolete("Use ExecuteAsync() instead")]
+        event EventHandler<TestRunAsyncCompletedArgs> AsyncOpCompleted;
+        [Obsolete("Use ExecuteAsync() instead")]
+        event EventHandler<TestRunProgressChangedArgs> ProgressChanged;
+        /// <summary>
+        /// Returns a progress snapshot on demand, for callers that do not subscribe to progress
+        /// reports.
+        /// </summary>
+        TestRunProgress GetProgress();
     }
     public interface IParameterControl : ICommand {
         IList<IDataSource> DataSources { get; }
@@ -147,13 +225,25 @@ namespace Torronix.ApciPlus.Architecture.Commands {
         /// </summary>
         ControlAction Action { get; set; }
         IParameter InputOutput { get; set; }
+        [Obsolete("Use ExecuteAsync() instead")]
+        IParameterControlResults Execute();
+        [Obsolete("Use ExecuteAsync() instead")]
+        void ExecuteAsync(object userState);
+        Task<Torronix.ApciPlus.Architecture.Results.IParameterControlResults> ExecuteAsync(IProgress<ParameterControlProgressChangedArgs> progress, CancellationToken cancellationToken = default);
         Task<Torronix.ApciPlus.Architecture.Results.IParameterControlResults> ExecuteAsync(CancellationToken cancellationToken = default);
+        [Obsolete("Use ExecuteAsync() instead")]
+        event EventHandler<ParameterControlAsyncCompletedEventArgs> AsyncOpCompleted;
+        [Obsolete("Use ExecuteAsync() instead")]
+        event EventHandler<ParameterControlProgressChangedArgs> ProgressChanged;
     }
     /// <summary>
     /// Monitoring has no blocking Execute. It runs until Stop is called or the token is cancelled,
     /// and results arrive through progress reports and the final task.
     /// </summary>
     public interface IParameterMonitoring : ICommand {
+        [Obsolete("Use ExecuteAsync() instead")]
+        void ExecuteAsync(object userState);
+        Task<Torronix.ApciPlus.Architecture.Results.IParameterMonitoringResult> ExecuteAsync(IProgress<MonitoringProgressChangedEventArgs> progress, CancellationToken cancellationToken = default);
         Task<Torronix.ApciPlus.Architecture.Results.IParameterMonitoringResult> ExecuteAsync(CancellationToken cancellationToken = default);
         void Stop();
         IConnection Connection { get; set; }
@@ -182,14 +272,27 @@ namespace Torronix.ApciPlus.Architecture.Commands {
         /// still running.
         /// </summary>
         System.Collections.ObjectModel.ReadOnlyCollection<ParameterHistory> GetCurrentParametersHistories();
+        [Obsolete("Use ExecuteAsync() instead")]
+        event EventHandler<MonitoringAsyncCompletedEventArgs> AsyncOpCompleted;
+        [Obsolete("Use ExecuteAsync() instead")]
+        event EventHandler<MonitoringProgressChangedEventArgs> ProgressChanged;
     }
     public interface IParameterRequest : ICommand {
         IList<IDataSource> DataSources { get; }
         IConnection Connection { get; set; }
         new void SetNode(INode node);
         FilterExpression<IParameterFilter> Filter { get; set; }
+        [Obsolete("Use ExecuteAsync() instead")]
+        IParameterResults Execute();
+        [Obsolete("Use ExecuteAsync() instead")]
+        void ExecuteAsync(object userState);
+        Task<Torronix.ApciPlus.Architecture.Results.IParameterResults> ExecuteAsync(IProgress<ParameterRequestProgressChangedArgs> progress, CancellationToken cancellationToken = default);
         Task<Torronix.ApciPlus.Architecture.Results.IParameterResults> ExecuteAsync(CancellationToken cancellationToken = default);
         IParameterProperties Properties { get; set; }
+        [Obsolete("Use ExecuteAsync() instead")]
+        event EventHandler<ParameterRequestAsyncCompletedArgs> AsyncOpCompleted;
+        [Obsolete("Use ExecuteAsync() instead")]
+        event EventHandler<ParameterRequestProgressChangedArgs> ProgressChanged;
         /// <summary>
         /// ParameterContext travels with the request alongside Properties and Filter.
         /// </summary>
@@ -204,6 +307,8 @@ namespace Torronix.ApciPlus.Architecture.Commands {
         /// of addition is kept.
         /// </summary>
         IList<KeyValuePair<INode, IParameter>> Parameters { get; }
+        void AddParameter(INode node, IParameter parameter);
+        void AddParameterRange(INode node, IEnumerable<IParameter> parameters);
         /// <summary>
         /// Empties the pending node/parameter pairs so the same command can be reused for a new
         /// update.
@@ -212,20 +317,42 @@ namespace Torronix.ApciPlus.Architecture.Commands {
         IList<IDataSource> DataSources { get; }
         IConnection Connection { get; set; }
         IParameterUpdateProperties Properties { get; set; }
+        [Obsolete("Use ExecuteAsync() instead")]
+        IParameterUpdateResults Execute();
+        [Obsolete("Use ExecuteAsync() instead")]
+        void ExecuteAsync(object userState);
+        Task<Torronix.ApciPlus.Architecture.Results.IParameterUpdateResults> ExecuteAsync(IProgress<ParameterUpdateProgressChangedArgs> progress, CancellationToken cancellationToken = default);
         Task<Torronix.ApciPlus.Architecture.Results.IParameterUpdateResults> ExecuteAsync(CancellationToken cancellationToken = default);
+        [Obsolete("Use ExecuteAsync() instead")]
+        event EventHandler<ParameterUpdateAsyncCompletedArgs> AsyncOpCompleted;
+        [Obsolete("Use ExecuteAsync() instead")]
+        event EventHandler<ParameterUpdateProgressChangedArgs> ProgressChanged;
     }
     /// <summary>
     /// Reads prefailed DTCs from one node.
     /// </summary>
     public interface IPrefailedDtcsRequest : ICommand {
+        [Obsolete("Use ExecuteAsync() instead")]
+        IPrefailedDtcsResults Execute();
+        [Obsolete("Use ExecuteAsync() instead")]
+        void ExecuteAsync(object userState);
+        Task<Torronix.ApciPlus.Architecture.Results.IPrefailedDtcsResults> ExecuteAsync(IProgress<PrefailedDtcsRequestProgressChangedArgs> progress, CancellationToken cancellationToken = default);
         Task<Torronix.ApciPlus.Architecture.Results.IPrefailedDtcsResults> ExecuteAsync(CancellationToken cancellationToken = default);
+        [Obsolete("Use ExecuteAsync() instead")]
+        event EventHandler<PrefailedDtcsRequestAsyncCompletedArgs> AsyncOpCompleted;
+        [Obsolete("Use ExecuteAsync() instead")]
+        event EventHandler<PrefailedDtcsRequestProgressChangedArgs> ProgressChanged;
         IConnection Connection { get; set; }
+        new void SetNode(INode node);
     }
     /// <summary>
     /// Periodic reads have no blocking Execute; data arrives through progress reports.
     /// </summary>
     public interface IReadPeriodicDataRequest : ICommand {
         new void SetNode(INode node);
+        [Obsolete("Use ExecuteAsync() instead")]
+        void ExecuteAsync(object userState);
+        Task<Torronix.ApciPlus.Architecture.Results.IReadPeriodicDataResult> ExecuteAsync(IProgress<ReadPeriodicDataProgressChangedEventArgs> progress, CancellationToken cancellationToken = default);
         Task<Torronix.ApciPlus.Architecture.Results.IReadPeriodicDataResult> ExecuteAsync(CancellationToken cancellationToken = default);
         IConnection Connection { get; set; }
         /// <summary>
@@ -233,6 +360,10 @@ namespace Torronix.ApciPlus.Architecture.Commands {
         /// </summary>
         byte DDDID { get; set; }
         ReadPeriodicDataSpeed ReadPeriodicDataSpeed { get; set; }
+        [Obsolete("Use ExecuteAsync() instead")]
+        event EventHandler<ReadPeriodicDataCompletedEventArgs> AsyncOpCompleted;
+        [Obsolete("Use ExecuteAsync() instead")]
+        event EventHandler<ReadPeriodicDataProgressChangedEventArgs> ProgressChanged;
     }
     /// <summary>
     /// This interface exposes both a settable Node and SetNode. Either may be used to choose the
@@ -275,17 +406,38 @@ namespace Torronix.ApciPlus.Architecture.Commands {
         event EventHandler<TrafficRequestProgressChangedArgs> ProgressChanged;
     }
     /// <summary>
-    /// No overload here accepts an IProgress.
+    /// No overload here accepts an IProgress. Progress for this request is only available through
+    /// the obsolete ProgressChanged event.
     /// </summary>
     public interface ITrailerFaultRequest : ICommand {
+        [Obsolete("Use ExecuteAsync() instead")]
+        ITrailerFaultResults Execute();
+        [Obsolete("Use ExecuteAsync() instead")]
+        void ExecuteAsync(object userState);
         Task<Torronix.ApciPlus.Architecture.Results.ITrailerFaultResults> ExecuteAsync(CancellationToken cancellationToken = default);
+        [Obsolete("Use ExecuteAsync() instead")]
+        event EventHandler<TrailerFaultRequestAsyncCompletedArgs> AsyncOpCompleted;
+        [Obsolete("Use ExecuteAsync() instead")]
+        event EventHandler<TrailerFaultRequestProgressChangedArgs> ProgressChanged;
         IConnection Connection { get; set; }
+        /// <summary>
+        /// A trailer node is set through this method instead of SetNode.
+        /// </summary>
+        void SetTrailerNode(ITrailerNode trailerNode);
     }
     /// <summary>
     /// Like ITrailerFaultRequest, this request has no progress-taking task overload.
     /// </summary>
     public interface ITrailerNodeRequest : ICommand {
+        [Obsolete("Use ExecuteAsync() instead")]
+        ITrailerNodeResults Execute();
+        [Obsolete("Use ExecuteAsync() instead")]
+        void ExecuteAsync(object userState);
         Task<Torronix.ApciPlus.Architecture.Results.ITrailerNodeResults> ExecuteAsync(CancellationToken cancellationToken = default);
+        [Obsolete("Use ExecuteAsync() instead")]
+        event EventHandler<TrailerNodeRequestAsyncCompletedArgs> AsyncOpCompleted;
+        [Obsolete("Use ExecuteAsync() instead")]
+        event EventHandler<TrailerNodeRequestProgressChangedArgs> ProgressChanged;
         IConnection Connection { get; set; }
     }
     public interface IVceLogRequest : ICommand {
@@ -310,7 +462,16 @@ namespace Torronix.ApciPlus.Architecture.Commands {
     /// IFaultClearing.
     /// </summary>
     public interface IVehicleFaultClearing : ICommand {
+        [Obsolete("Use ExecuteAsync() instead")]
+        IFaultClearingResults Execute();
+        [Obsolete("Use ExecuteAsync() instead")]
+        void ExecuteAsync(object userState);
+        Task<Torronix.ApciPlus.Architecture.Results.IFaultClearingResults> ExecuteAsync(IProgress<VehicleFaultClearingProgressChangedArgs> progress, CancellationToken cancellationToken = default);
         Task<Torronix.ApciPlus.Architecture.Results.IFaultClearingResults> ExecuteAsync(CancellationToken cancellationToken = default);
+        [Obsolete("Use ExecuteAsync() instead")]
+        event EventHandler<VehicleFaultClearingAsyncCompletedArgs> AsyncOpCompleted;
+        [Obsolete("Use ExecuteAsync() instead")]
+        event EventHandler<VehicleFaultClearingProgressChangedArgs> ProgressChanged;
         IConnection Connection { get; set; }
         IFaultFilter Filter { get; set; }
     }
