@@ -7,7 +7,7 @@ namespace Torronix.ApciPlus.Utilities
 {
     internal static class ApiLogger
     {
-        public static string MaybeNull(object item)
+        public static string MaybeNull(this object item)
         {
             return item != null ? item.ToString() : "none";
         }
