@@ -12,7 +12,7 @@ namespace Torronix.ApciPlus.Utilities
             return item != null ? item.ToString() : "none";
         }
 
-        public static string Format(IEnumerable<string> strings, string start, string end)
+        public static string Format(this IEnumerable<string> strings, string start, string end)
         {
             StringBuilder builder = new StringBuilder();
             int count = 0;
@@ -29,7 +29,7 @@ namespace Torronix.ApciPlus.Utilities
             return builder.ToString();
         }
 
-        public static string Format(IEnumerable<string> strings) { return Format(strings, "", ""); }
+        public static string Format(this IEnumerable<string> strings) { return Format(strings, "", ""); }
 
         public static string FormatWithCount(string caption, IEnumerable<string> strings)
         {

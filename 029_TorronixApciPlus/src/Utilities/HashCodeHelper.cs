@@ -36,7 +36,7 @@ internal static class HashCodeHelper
     /// <typeparam name="T">The type of items in the list.</typeparam>
     /// <param name="data">The (optional) contents of the list.</param>
     /// <returns>The combined hash code value.</returns>
-    public static int GetListHashCode<T>(Span<T> data)
+    public static int GetListHashCode<T>(this Span<T> data)
     {
         // An empty span returns 0 rather than the hash of an empty HashCode.
         if (data.IsEmpty)
@@ -55,7 +55,7 @@ internal static class HashCodeHelper
     /// </summary>
     /// <param name="data">The byte array instance to hash</param>
     /// <returns>The calculated hash code based on the content of the array.</returns>
-    public static int GetByteArrayHashCode(byte[] data)
+    public static int GetByteArrayHashCode(this byte[] data)
     {
         // Null and empty arrays both hash to 0, so they are indistinguishable here.
         if (data == null || data.Length == 0)
