@@ -1,4 +1,5 @@
 using System;
+using System.Runtime.CompilerServices;
 using Torronix.ApciPlus.Logging;
 
 namespace Torronix.ApciPlus.Checking
@@ -131,7 +132,7 @@ namespace Torronix.ApciPlus.Checking
             /// fails.</param>
             /// <param name="inputParam">The object being checked.</param>
             /// <param name="inputParamName">Name of the input parameter that fails.</param>
-            internal static void Require(BothLogs log, object inputParam, string inputParamName)
+            internal static void Require(BothLogs log, object inputParam, [CallerArgumentExpression(nameof(inputParam))] string inputParamName = "")
             {
                 if (inputParam == null)
                 {

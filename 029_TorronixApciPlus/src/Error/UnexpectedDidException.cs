@@ -54,7 +54,7 @@ namespace Torronix.ApciPlus.Error
         /// <param name="requestedDids">The list of requested DIDs.</param>
         /// <param name="problem">The nature of the problem.</param>
         /// <param name="innerException">The wrapped exception.</param>
-        public UnexpectedDidException(UInt16 did, byte[] responseData, int currentIndex, IEnumerable<UInt16> requestedDids, string problem, Exception innerException)
+        public UnexpectedDidException(UInt16 did, byte[] responseData, int currentIndex, IEnumerable<UInt16> requestedDids, string problem, Exception? innerException = null)
             : base(CreateMessage((DataIdentifier)did, problem), innerException)
         {
             // Only this constructor fills RequestedDids; in the others it stays null.
