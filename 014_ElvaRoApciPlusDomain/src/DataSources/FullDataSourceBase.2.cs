@@ -2,7 +2,6 @@ using System.Xml.Serialization;
 using Torronix.ApciPlus.Architecture;
 using Torronix.ApciPlus.Architecture.Commands.ParameterRequest;
 using Torronix.ApciPlus.Architecture.Entities;
-using Torronix.ApciPlus.Architecture.Policy;
 using Torronix.ApciPlus.Architecture.ValueRecord;
 using Torronix.ApciPlus.Communication.Iso14229.ApplicationLayer;
 using Torronix.ApciPlus.Tea2.ValueRecord;
@@ -14,8 +13,8 @@ using Torronix.ApciPlus.Utilities;
 using ElvaRo.ApciPlus.Domain.DataDefinitions;
 using ElvaRo.ApciPlus.Domain.Models.Iso15765;
 using ElvaRo.ApciPlus.Exceptions;
+using IParameterMetadata = ElvaRo.ApciPlus.Domain.Models.Iso15765.IParameterMetadata;
 using ElvaRo.ApciPlus.Interfaces;
-using Torronix.ApciPlus.Architecture.Filter;
 using System.Diagnostics.CodeAnalysis;
 using System.Xml;
 using System.Collections.Concurrent;
@@ -207,16 +206,6 @@ internal abstract partial class FullDataSourceBase : DataSourceBase, IElvaRoData
             return KeyValuePair.Create(kvp.Key, (IMainSoftware)filteredMainSoftware);
 
         }).ToDictionary(x => x.Key, x => x.Value);
-    }
-
-    private static IReadOnlyDictionary<string, IParameterMetadata> FilterParameterMetadatasByPolicy(IReadOnlyDictionary<string, IParameterMetadata> parameterMetadatas, PolicyFlags policyFlags)
-    {
-        // A parameter is kept only when it carries every requested flag; metadata with no flags is
-        // dropped. With requested flags of zero, every entry that has flags passes. A null or
-        // empty input is returned as it is.
-        return parameterMetadatas == null || !parameterMetadatas.Any()
-            ? parameterMetadatas
-            : parameterMetadatas.Where(pm => pm.Value.PolicyFlags is not null && ((PolicyFlags)pm.Value.PolicyFlags & policyFlags) == policyFlags).ToDictionary(x => x.Key, x => x.Value);
     }
 
     [return: NotNullIfNotNull(nameof(parameterMetadatas))]

@@ -1,6 +1,4 @@
 using ElvaRo.ApciPlus.Domain.Containers;
-using ElvaRo.ApciPlus.Domain.Databinders.Services;
-using ElvaRo.ApciPlus.Domain.Events;
 using ElvaRo.ApciPlus.Domain.Models;
 using ElvaRo.ApciPlus.Domain.Models.J1587;
 using Microsoft.Extensions.DependencyInjection;
@@ -10,12 +8,13 @@ using Torronix.ApciPlus.Architecture.Commands.ParameterRequest;
 using Torronix.ApciPlus.Tea2;
 using Torronix.ApciPlus.Tea2.DataSource;
 using static System.Text.Encoding;
-using static ElvaRo.ApciPlus.Domain.Controllers.IJ1587FileParserController;
 using Models = ElvaRo.ApciPlus.Domain.Models;
 using ModelsJ1587 = ElvaRo.ApciPlus.Domain.Models.J1587;
 using System.Collections.Concurrent;
 using System.Xml;
 using System.Xml.Serialization;
+using ParameterType = ElvaRo.ApciPlus.Domain.Models.J1587.ParameterType;
+using ParameterBinding = ElvaRo.ApciPlus.Domain.Models.J1587.ParameterBinding;
 
 namespace ElvaRo.ApciPlus.Domain.DataSources;
 
@@ -28,6 +27,13 @@ internal abstract partial class FullDataSourceBase
         // the rest of the container and replaces only Ppids.
         var ppids = container.Ppids.Where(ppid => ppidCodes.Contains((short)ppid.Key)).ToDictionary(x => x.Key, x => x.Value);
         return container.Clone<IJ1587Container, J1587Container>(x => x.Ppids = ppids);
+    }
+
+    private static IJ1587Container FilterByPid(IReadOnlyList<short> pidCodes, IJ1587Container container)
+    {
+        // As FilterByPpid, for the PIDs.
+        var pids = container.Pids.Where(pid => pidCodes.Contains((short)pid.Key)).ToDictionary(x => x.Key, x => x.Value);
+        return container.Clone<IJ1587Container, J1587Container>(x => x.Pids = pids);
     }
 
     protected static ModelsJ1587.ParameterPropertiesData? ConvertJ1587ContainerToParameterPropertiesData(IParameterFilter filter, IJ1587Container container)
