@@ -8,14 +8,10 @@ using ElvaRo.ApciPlusWrapper.Commands.ReadAtvInformation;
 using ElvaRo.ApciPlusWrapper.Enums;
 using ElvaRo.ApciPlusWrapper.Domain;
 using ElvaRo.Core.ValueObjects.ParameterAggregate;
-using ElvaRo.Core.ValueObjects.PlcAggregate;
 using ElvaRo.Core.Interfaces.Results;
 using ElvaRo.Core.ValueObjects;
-using ElvaRo.Core.ValueObjects.CmdResponse;
 using ElvaRo.Core.ValueObjects.NodeAggregate;
-using ElvaRo.Core.ValueObjects.NodeIdAggregate;
 using ElvaRo.Core.ValueObjects.ValueAggregate;
-using Value = ElvaRo.Core.ValueObjects.ValueAggregate.Value;
 using INodeId = ElvaRo.Core.ValueObjects.NodeAggregate.INodeId;
 
 namespace ElvaRo.Core.ActorModel.Services.Mapper

@@ -1,3 +1,4 @@
+using IFault = ElvaRo.Core.ValueObjects.FaultAggregate.IFault;
 using ElvaRo.ApciPlusWrapper.Commands;
 using ElvaRo.ApciPlusWrapper.Commands.Fault;
 using ElvaRo.ApciPlusWrapper.Commands.Fault.Tea2Plus;
@@ -10,7 +11,6 @@ using ElvaRo.Core.ValueObjects;
 using ElvaRo.Core.ValueObjects.FaultAggregate;
 using ElvaRo.Core.ValueObjects.FaultAggregate.Iso15765;
 using ElvaRo.Core.ValueObjects.NodeAggregate;
-using ProdComOnline.Types.Communication;
 using System;
 using System.Collections.Generic;
 using System.Linq;
