@@ -1,5 +1,3 @@
-using ElvaRo.Core.Options;
-
 namespace ElvaRo.Infrastructure.Domain.Fido;
 
 public sealed class FidoFile

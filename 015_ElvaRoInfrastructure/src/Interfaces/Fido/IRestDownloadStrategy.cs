@@ -1,0 +1,5 @@
+namespace ElvaRo.Infrastructure.Interfaces.Fido;
+
+internal interface IRestDownloadStrategy : IDownloadStrategy
+{
+}
