@@ -1,4 +1,3 @@
-using ElvaRo.Core.Extensions;
 using ElvaRo.Core.Interfaces;
 using ElvaRo.Core.ValueObjects.ProdComAggregate;
 using ElvaRo.Infrastructure.Domain.Offiser;

@@ -7,15 +7,11 @@ using System.Text;
 using System.Text.Json;
 using System.Text.Json.Nodes;
 using ElvaRo.Core.Exceptions;
-using ElvaRo.Core.Extensions;
 using ElvaRo.Core.Interfaces.Results;
 using ElvaRo.Core.ValueObjects.ArchitectureAggregate;
 using ElvaRo.SharedKernel.Exceptions;
-using ElvaRo.SharedKernel.Extensions;
 using ElvaRo.SharedKernel.Extensions.IReadOnlyCollection;
-using ElvaRo.SharedKernel.Interfaces;
 using Sovd.Types;
-using Sovd.Types.Enums;
 using Sovd.Types.Interfaces;
 using Exception = System.Exception;
 

@@ -1,4 +1,3 @@
-using ElvaRo.Core.ValueObjects.FlashSequenceAggregate;
 
 namespace ElvaRo.Infrastructure.Domain.Offiser;
 

@@ -1,4 +1,3 @@
-using ElvaRo.Core.ValueObjects.Logging;
 using ElvaRo.Core.ValueObjects.NodeAggregate;
 using ElvaRo.Core.ValueObjects.PackageAggregate;
 using ElvaRo.SharedKernel.Exceptions;

@@ -1,6 +1,5 @@
 using AutoMapper;
 using ElvaRo.Core.ValueObjects;
-using ElvaRo.Core.ValueObjects.FileContainer;
 
 namespace ElvaRo.Infrastructure.Services.Mapper.PackageManager;
 

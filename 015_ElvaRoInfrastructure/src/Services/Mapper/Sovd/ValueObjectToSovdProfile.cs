@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using AutoMapper;
 using ElvaRo.Core.Exceptions;
-using ElvaRo.Core.Utils;
 using ElvaRo.Core.ValueObjects;
 using ElvaRo.Core.ValueObjects.FaultAggregate;
 using ElvaRo.Core.ValueObjects.NodeAggregate;

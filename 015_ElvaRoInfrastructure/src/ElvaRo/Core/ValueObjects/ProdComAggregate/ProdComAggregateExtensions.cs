@@ -1,8 +1,4 @@
 using System.Diagnostics.CodeAnalysis;
-using ElvaRo.Core.Domain.Interfaces;
-using ElvaRo.Core.Extensions;
-using ElvaRo.SharedKernel.Interfaces;
-using ElvaRo.SharedKernel.Validation;
 
 namespace ElvaRo.Core.ValueObjects.ProdComAggregate;
 
