@@ -2,6 +2,7 @@ using System.Diagnostics;
 using ElvaRo.Core.Exceptions;
 using ElvaRo.Core.Interfaces;
 using ElvaRo.Core.ValueObjects.DeviceAggregate;
+using Process = ElvaRo.Core.ValueObjects.DeviceAggregate.Process;
 
 namespace ElvaRo.Infrastructure.Services
 {
