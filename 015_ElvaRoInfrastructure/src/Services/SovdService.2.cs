@@ -10,7 +10,6 @@ using ElvaRo.Core.Exceptions;
 using ElvaRo.Core.Interfaces.Results;
 using ElvaRo.Core.ValueObjects.ArchitectureAggregate;
 using ElvaRo.SharedKernel.Exceptions;
-using ElvaRo.SharedKernel.Extensions.IReadOnlyCollection;
 using Sovd.Types;
 using Sovd.Types.Interfaces;
 using Exception = System.Exception;

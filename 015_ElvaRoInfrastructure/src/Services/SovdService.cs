@@ -11,7 +11,6 @@ using ElvaRo.Core.Interfaces;
 using ElvaRo.Core.Interfaces.Commands;
 using ElvaRo.Core.Interfaces.Results;
 using ElvaRo.Core.ValueObjects.VehicleUpdateAggregate;
-using VehicleUpdateEntities = ElvaRo.Core.Entities.VehicleUpdateAggregate;
 using ElvaRo.SharedKernel.Exceptions;
 using ElvaRo.Infrastructure.Interfaces;
 
