@@ -42,6 +42,6 @@ internal class LogService : ILogService
     private ILogger ForCaller(string filePath, string memberName, int lineNumber)
     {
         var fileName = Path.GetFileNameWithoutExtension(filePath.Replace('\\', '/').Split('/')[^1]);
-        return logger.ForContext(Constants.SourceContextPropertyName, $"{fileName}.{memberName}:{lineNumber}");
+        return logger.ForContext(Serilog.Core.Constants.SourceContextPropertyName, $"{fileName}.{memberName}:{lineNumber}");
     }
 }

@@ -1,6 +1,7 @@
 using System.Diagnostics.CodeAnalysis;
 using ElvaRo.Core.Domain;
 using ElvaRo.SharedKernel.Constants;
+using TimeProvider = ElvaRo.SharedKernel.Constants.TimeProvider;
 using Serilog;
 using Serilog.Configuration;
 using Serilog.Events;
