@@ -4,6 +4,9 @@ using ElvaRo.Core.ValueObjects.NodeAggregate;
 using ElvaRo.Core.ValueObjects.PackageAggregate;
 using ElvaRo.Core.ValueObjects.VswdAggregate;
 using ElvaRo.Infrastructure.Domain.Offiser;
+using NodeName = ElvaRo.Infrastructure.Domain.Offiser.NodeName;
+using Variant = ElvaRo.Infrastructure.Domain.Offiser.Variant;
+using ProductIdentifier = ElvaRo.Infrastructure.Domain.Offiser.ProductIdentifier;
 using System.Collections.Generic;
 using System.Linq;
 
@@ -118,9 +121,9 @@ internal class CoreToOffiserProfile : Profile
 		{
 			VswdAction.Campaign => Domain.Offiser.Action.Campaign,
 			VswdAction.ChangeLanguage => Domain.Offiser.Action.ChangeLanguage,
-			VswdAction.ForceVDA => Domain.Offiser.Action.ForceVDA,
+			VswdAction.ForceVda => Domain.Offiser.Action.ForceVDA,
 			VswdAction.Kit => Domain.Offiser.Action.Kit,
-			VswdAction.PRVUpdate => Domain.Offiser.Action.PRVUpdate,
+			VswdAction.PrvUpdate => Domain.Offiser.Action.PRVUpdate,
 			VswdAction.Refresh => Domain.Offiser.Action.Refresh,
 			VswdAction.Replace => Domain.Offiser.Action.Replace,
 			VswdAction.ResolveNode => Domain.Offiser.Action.ResolveNode,

@@ -11,7 +11,7 @@ internal class OffiserToCoreProfile : Profile
     {
         // The offline package Id is the text form of its chassis id, and State is ignored, so it
         // keeps whatever the OfflinePackage constructor sets.
-        CreateMap<OfflineMetadata, IOfflinePackage, OfflinePackage>()
+        this.CreateMap<OfflineMetadata, IOfflinePackage, OfflinePackage>()
             .ForMember(dest => dest.Id, opt => opt.MapFrom(src => src.ChassisId.ToString()))
             .ForMember(dest => dest.ChassisIdentifier, opt => opt.MapFrom(src => src.ChassisId))
             .ForMember(dest => dest.Operations, opt => opt.MapFrom(src => src.Files))
@@ -19,7 +19,7 @@ internal class OffiserToCoreProfile : Profile
 
         // Each entry in Files becomes one operation, with the request and response bodies carried
         // across as they are.
-        CreateMap<FileMap, IOperationPackage, OperationPackage>()
+        this.CreateMap<FileMap, IOperationPackage, OperationPackage>()
             .ForMember(dest => dest.Id, opt => opt.MapFrom(src => src.Id))
             .ForMember(dest => dest.Request, opt => opt.MapFrom(src => src.RequestBody))
             .ForMember(dest => dest.Response, opt => opt.MapFrom(src => src.ResponseBody))
@@ -27,6 +27,6 @@ internal class OffiserToCoreProfile : Profile
 
         // Needed by the ChassisIdentifier member above, which maps a ChassisId without any
         // explicit member rules.
-        CreateMap<ChassisId, IChassisIdentifier, ChassisIdentifier>();
+        this.CreateMap<ChassisId, IChassisIdentifier, ChassisIdentifier>();
     }
 }

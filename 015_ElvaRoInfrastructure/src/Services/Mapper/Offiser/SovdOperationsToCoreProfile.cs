@@ -9,7 +9,7 @@ internal class SovdOperationsToCoreProfile : Profile
     public SovdOperationsToCoreProfile()
     {
         // Maps the token response onto the core token, keeping its expiry time.
-        CreateMap<SovdTokenResponse, ISovdToken, SovdToken>()
+        this.CreateMap<SovdTokenResponse, ISovdToken, SovdToken>()
             .ForMember(dest => dest.AccessToken, opt => opt.MapFrom(src => src.AccessToken))
             .ForMember(dest => dest.ExpiresAt, opt => opt.MapFrom(src => src.ExpiresAt));
     }
