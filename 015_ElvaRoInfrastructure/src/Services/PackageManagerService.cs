@@ -371,11 +371,11 @@ internal class PackageManagerService : IPackageManagerService
             this.EncryptFile(reportContent, newReport.FullName, reportInput.ChassisIdentifier.ToString());
 
             var metadata = this.GetOfflineMetadata(offlinePackageFolder);
-            // The state moves forward only from Downloaded, so saving more reports never moves the
+            // The state moves forward only from Cached, so saving more reports never moves the
             // state back from a later stage.
-            if (metadata.State == PackageState.Downloaded)
+            if (metadata.State == PackageState.Cached)
             {
-                metadata.State = PackageState.UsageInformationAvailable;
+                metadata.State = PackageState.ReportPending;
                 this.WriteOfflineMetadata(offlinePackageFolder, reportInput.ChassisIdentifier.ToString(), metadata);
             }
         }
@@ -415,7 +415,7 @@ internal class PackageManagerService : IPackageManagerService
             var metadata = GetOfflineMetadata(chassisFolderFound);
             // The state is persisted as uploaded before the upload is attempted. If SendReport
             // throws, the folder keeps that state and its files are not deleted.
-            metadata.State = PackageState.UsageInformationUploaded;
+            metadata.State = PackageState.Reported;
             WriteOfflineMetadata(chassisFolderFound, chassisFolderFound.Name, metadata);
             
             var resportInputs = this.GetReportInputs(chassisFolderFound);
@@ -1135,7 +1135,7 @@ internal class PackageManagerService : IPackageManagerService
             offlinePackage.Value.OfflinePackage.Directory = chassisFolderName;
             // Stored packages expire 28 days after download, measured in UTC.
             offlinePackage.Value.OfflinePackage.ExpirationDate = DateTime.UtcNow.AddDays(28);
-            offlinePackage.Value.OfflinePackage.State = PackageState.Downloaded;
+            offlinePackage.Value.OfflinePackage.State = PackageState.Cached;
 
             // Add extra information to offample package also to stored offline file
             offlinePackage.Value.Files.ForEach(file =>
@@ -1180,7 +1180,7 @@ internal class PackageManagerService : IPackageManagerService
 
         context.CurrentStepName = "Finished";
         context.CurrentProgress = 100;
-        context.State = PackageState.Downloaded;
+        context.State = PackageState.Cached;
         observer.OnNext(context.Clone());
     }
 
