@@ -1,7 +1,7 @@
 namespace ElvaRo.Core.Interfaces;
 
 /// <summary>
-/// Sends HTTP requests to the given URL.
+/// Sends HTTP requests; relative urls are resolved by the implementation.
 /// </summary>
 public interface IHttpService
 {

@@ -2,9 +2,7 @@ using Akka.Actor;
 using ElvaRo.Core.ActorModel.Messages;
 using ElvaRo.Core.ActorModel.Messages.Bus.J1939;
 using ElvaRo.Core.ActorModel.Messages.Bus.J1939.ListNodes;
-using ElvaRo.Core.Enums;
 using ElvaRo.Core.Exceptions;
-using ElvaRo.Core.Extensions;
 using ElvaRo.Core.J1939.Engine;
 using ElvaRo.Core.Interfaces;
 using ElvaRo.Core.Interfaces.Results;
@@ -14,7 +12,7 @@ using System.Text;
 
 namespace ElvaRo.Core.ActorModel.Actors.Bus.J1939;
 
-internal class J1939NodeListerActor : ElvaRoActorBase
+internal class J1939NodeListerActor : ProdComActorBase
 {
     /// <summary>
     /// Shared timeout for every identification request; each request waits this long for replies.

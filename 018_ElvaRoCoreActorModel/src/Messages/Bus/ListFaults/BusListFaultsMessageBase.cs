@@ -1,8 +1,8 @@
+using INode = ElvaRo.Core.ValueObjects.NodeAggregate.INode;
 using System;
 using System.Collections.Generic;
 using Akka.Actor;
 using ElvaRo.ApciPlusWrapper.Domain;
-using ElvaRo.Core.Helpers;
 using ElvaRo.Core.ValueObjects.ArchitectureAggregate;
 using ElvaRo.Core.ValueObjects.FaultAggregate;
 using ElvaRo.Core.ValueObjects.NodeAggregate;
