@@ -9,7 +9,6 @@ using ElvaRo.Core.ValueObjects.NodeAggregate;
 using ElvaRo.Core.ValueObjects.ParameterAggregate;
 using ElvaRo.Core.ValueObjects.ValueAggregate;
 using Sovd.Types;
-using CoreFaultStatus = ElvaRo.Core.ValueObjects.FaultAggregate.FaultStatus;
 using ValueAggregate = ElvaRo.Core.ValueObjects.ValueAggregate;
 
 namespace ElvaRo.Infrastructure.Services.Mapper.Sovd;
