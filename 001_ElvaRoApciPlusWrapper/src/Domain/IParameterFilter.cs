@@ -1,4 +1,3 @@
-using Torronix.ApciPlus.Architecture.Commands.ParameterRequest;
 
 namespace ElvaRo.ApciPlusWrapper.Domain
 {

@@ -1,0 +1,8 @@
+namespace ElvaRo.ApciPlusWrapper.Domain.ValueRecord
+{
+    public class IdentifierAndCaption : IIdentifierAndCaption
+    {
+        public string Identifier { get; set; }
+        public string Caption { get; set; }
+    }
+}
