@@ -1,3 +1,4 @@
+using Torronix.ApciPlus.Architecture.Commands.ParameterRequest;
 
 namespace ElvaRo.ApciPlusWrapper.Domain
 {
