@@ -1,4 +1,5 @@
 using ElvaRo.ApciPlusWrapper.Exceptions;
+using ElvaRo.ApciPlusWrapper.Domain.ValueRecord;
 
 namespace ElvaRo.ApciPlusWrapper.Domain;
 

@@ -1,3 +1,5 @@
+using ElvaRo.ApciPlusWrapper.Domain.ValueRecord;
+
 namespace ElvaRo.ApciPlusWrapper.Domain;
 
 public class OnVehicleTestRunResult : IOnVehicleTestRunResult

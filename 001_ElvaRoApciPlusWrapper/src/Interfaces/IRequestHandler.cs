@@ -10,7 +10,7 @@ namespace ElvaRo.ApciPlusWrapper.Interfaces
     /// </summary>
     /// <typeparam name="TRequest">Request type</typeparam>
     /// <typeparam name="TResponse">Response type</typeparam>
-    public interface IRequestHandler<in TRequest, TResponse>
+    public interface IRequestHandler<in TRequest, TResponse> : MediatR.IRequestHandler<TRequest, IObservable<TResponse>>
         where TRequest : IRequest<TResponse>
         where TResponse : IResponse
     {

@@ -1,3 +1,5 @@
+using ElvaRo.ApciPlusWrapper.Domain;
+
 namespace ElvaRo.ApciPlusWrapper.Commands.ParameterControl;
 
 /// <summary>

@@ -1,4 +1,5 @@
 using Torronix.ApciPlus.Tea2Plus.Commands;
+using ElvaRo.ApciPlusWrapper.Interfaces;
 
 using ApciPlusTea2PlusParameterRequest = Torronix.ApciPlus.Tea2Plus.Commands.Tea2PlusParameterRequest;
 

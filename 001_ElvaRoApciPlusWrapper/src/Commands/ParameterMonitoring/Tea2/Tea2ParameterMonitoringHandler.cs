@@ -1,6 +1,7 @@
 using Torronix.ApciPlus.Architecture.Commands.ParameterMonitoring;
 using Torronix.ApciPlus.Architecture.Results;
 using Torronix.ApciPlus.Tea2;
+using ElvaRo.ApciPlusWrapper.Interfaces;
 
 using ApciPlusParameterMonitoring = Torronix.ApciPlus.Tea2.ParameterMonitoring;
 using IDataSource = ElvaRo.ApciPlusWrapper.Domain.IDataSource;

@@ -1,3 +1,5 @@
+using ElvaRo.ApciPlusWrapper.Domain;
+
 using IDataSource = ElvaRo.ApciPlusWrapper.Domain.IDataSource;
 
 namespace ElvaRo.ApciPlusWrapper.Commands.ParameterMonitoring.Tea2;

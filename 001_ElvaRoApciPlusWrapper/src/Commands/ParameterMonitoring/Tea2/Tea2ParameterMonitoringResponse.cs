@@ -1,3 +1,6 @@
+using ElvaRo.ApciPlusWrapper.Domain;
+using ElvaRo.ApciPlusWrapper.Exceptions;
+
 namespace ElvaRo.ApciPlusWrapper.Commands.ParameterMonitoring.Tea2;
 
 /// <summary>

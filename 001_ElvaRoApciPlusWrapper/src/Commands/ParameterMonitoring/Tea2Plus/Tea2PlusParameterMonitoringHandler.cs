@@ -1,6 +1,7 @@
 using Torronix.ApciPlus.Architecture.Commands.ParameterMonitoring;
 using Torronix.ApciPlus.Architecture.Results;
 using Torronix.ApciPlus.Tea2Plus.Commands;
+using ElvaRo.ApciPlusWrapper.Interfaces;
 
 using IDataSource = ElvaRo.ApciPlusWrapper.Domain.IDataSource;
 

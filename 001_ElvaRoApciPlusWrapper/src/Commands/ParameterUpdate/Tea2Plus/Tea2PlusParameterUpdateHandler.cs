@@ -7,6 +7,7 @@ using Torronix.ApciPlus.Architecture.Results;
 using Torronix.ApciPlus.Architecture;
 using Torronix.ApciPlus.Tea2Plus.Commands;
 using Torronix.ApciPlus.Tea2Plus.Entities;
+using ElvaRo.ApciPlusWrapper.Interfaces;
 
 using IDataSource = ElvaRo.ApciPlusWrapper.Domain.IDataSource;
 

@@ -1,3 +1,6 @@
+using ElvaRo.ApciPlusWrapper.Domain;
+using ElvaRo.ApciPlusWrapper.Exceptions;
+
 namespace ElvaRo.ApciPlusWrapper.Commands.ParameterUpdate.Tea2Plus;
 
 /// <summary>

@@ -1,0 +1,5 @@
+namespace ElvaRo.ApciPlusWrapper.Commands.Node.Tea2Plus;
+
+public interface ITea2PlusResetNodeResponse : IProgressResponse
+{
+}

@@ -1,0 +1,5 @@
+namespace ElvaRo.ApciPlusWrapper.Commands.OnVehicleTest;
+
+public interface IOnVehicleTestResponse : IProgressResponse
+{
+}

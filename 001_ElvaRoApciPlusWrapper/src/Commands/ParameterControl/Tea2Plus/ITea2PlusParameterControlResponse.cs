@@ -1,0 +1,5 @@
+namespace ElvaRo.ApciPlusWrapper.Commands.ParameterControl.Tea2Plus;
+
+public interface ITea2PlusParameterControlResponse : IParameterControlResponse
+{
+}

@@ -1,0 +1,5 @@
+namespace ElvaRo.ApciPlusWrapper.Commands.ParameterUpdate.Tea2;
+
+public interface ITea2ParameterUpdateResponse : IParameterUpdateResponse
+{
+}
