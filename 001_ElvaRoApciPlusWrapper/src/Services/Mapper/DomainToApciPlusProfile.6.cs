@@ -32,12 +32,12 @@ using Torronix.ApciPlus.Utilities.Async;
 
 namespace ElvaRo.ApciPlusWrapper.Services.Mapper;
 
-public class DomainToApciPlusProfile : Profile
+public partial class DomainToApciPlusProfile : Profile
 {
   /// <summary>
   /// This is a class for mapping domain classes to to the classes in the ApciPlusLibrary.
   /// </summary>
-  public DomainToApciPlusProfile()
+  private void CreateMaps6()
   {
     // The wrapped object is returned by a direct cast instead of a member-by-member copy, so the
     // library receives the same instance; a Wrapped value of another type throws

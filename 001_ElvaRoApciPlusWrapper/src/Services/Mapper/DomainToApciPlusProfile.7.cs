@@ -18,9 +18,9 @@ namespace ElvaRo.ApciPlusWrapper.Services.Mapper;
 /// types. Members without an explicit rule are matched by name, so renaming a property on either
 /// side silently changes what gets copied.
 /// </summary>
-public class DomainToApciPlusProfile : Profile
+public partial class DomainToApciPlusProfile : Profile
 {
-   public DomainToApciPlusProfile()
+   private void CreateMaps7()
    {
       _ = CreateMap<ITea2NodeRequestProperties, NodeRequestProperties>()
          .ForMember(opt => opt.SubAssemblyTypes, opt => opt.MapFrom(src => src.SubAssemblyTypes));
