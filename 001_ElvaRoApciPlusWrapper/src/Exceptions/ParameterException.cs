@@ -4,7 +4,7 @@ using ElvaRo.ApciPlusWrapper.Domain;
 using ElvaRo.ApciPlusWrapper.Interfaces;
 using ElvaRo.SharedKernel.Exceptions;
 using Torronix.ApciPlus.ApciWrapper;
-using Torronix.ApciPlus.ApciWrapper.Apci;
+using static Torronix.ApciPlus.ApciWrapper.Apci;
 
 namespace ElvaRo.ApciPlusWrapper.Exceptions
 {

@@ -22,7 +22,7 @@ using Torronix.ApciPlus.Architecture.Commands.NodeRequest;
 using Torronix.ApciPlus.Architecture.Commands.ParameterUpdate;
 using Torronix.ApciPlus.Architecture.Commands.Fault;
 using Torronix.ApciPlus.Architecture.ValueRecord;
-using Torronix.ApciPlus.ApciWrapper.Apci;
+using static Torronix.ApciPlus.ApciWrapper.Apci;
 using Torronix.ApciPlus.Communication;
 using Torronix.ApciPlus.Communication.Iso15765.ApplicationLayer;
 using Torronix.ApciPlus.Tea2;

@@ -1,0 +1,5 @@
+namespace ElvaRo.ApciPlusWrapper.Domain;
+
+public interface ICarrier : IEquatable<ICarrier>
+{
+}

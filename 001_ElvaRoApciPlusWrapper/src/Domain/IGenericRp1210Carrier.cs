@@ -1,0 +1,5 @@
+namespace ElvaRo.ApciPlusWrapper.Domain;
+
+public interface IGenericRp1210Carrier : IRp1210Connection
+{
+}

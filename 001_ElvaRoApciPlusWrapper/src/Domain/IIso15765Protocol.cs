@@ -1,0 +1,5 @@
+namespace ElvaRo.ApciPlusWrapper.Domain;
+
+public interface IIso15765Protocol : IProtocol
+{
+}

@@ -1,0 +1,5 @@
+namespace ElvaRo.ApciPlusWrapper.Domain;
+
+public interface IRp1210BAdapterSettings : IRp1210AdapterSettings
+{
+}

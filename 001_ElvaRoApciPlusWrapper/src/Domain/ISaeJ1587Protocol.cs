@@ -1,0 +1,5 @@
+namespace ElvaRo.ApciPlusWrapper.Domain;
+
+public interface ISaeJ1587Protocol : IProtocol
+{
+}

@@ -1,0 +1,5 @@
+namespace ElvaRo.ApciPlusWrapper.Domain;
+
+public class Tea2SoftwareDownloadResults : ITea2SoftwareDownloadResults
+{
+}
