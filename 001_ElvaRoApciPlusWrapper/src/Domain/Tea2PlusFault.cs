@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Diagnostics.CodeAnalysis;
-using ElvaRo.ApciPlusWrapper.Domain.TypedValueRecords;
 
 namespace ElvaRo.ApciPlusWrapper.Domain
 {

@@ -31,8 +31,6 @@ using Tea2PlusVehicleParameter = Torronix.ApciPlus.Tea2Plus.Commands.VehiclePara
 using System.Linq;
 using System.Collections.Generic;
 using AutoMapper;
-using ElvaRo.ApciPlusWrapper.Commands.ConfigurationSetting.Tea2Plus;
-using ElvaRo.ApciPlusWrapper.Commands.ConfigurationSetting.Tea2;
 using Tea2PlusConfigurationSetting = Torronix.ApciPlus.Tea2Plus.Commands.ConfigurationSetting;
 using Tea2PlusDownloadSpecification = Torronix.ApciPlus.Tea2Plus.Commands.SoftwareDownload;
 using Torronix.ApciPlus.Architecture.Entities;
@@ -40,7 +38,6 @@ using Torronix.ApciPlus.Architecture.FilterTwo.Condition;
 
 using Tea2PlusTea2PlusParameterRequest = Torronix.ApciPlus.Tea2Plus.Commands.Tea2PlusParameterRequest;
 using Torronix.ApciPlus.Architecture.Commands.ParameterRequest;
-using ElvaRo.ApciPlusWrapper.Commands.ConfigurationSetting;
 using Torronix.ApciPlus.Architecture.Commands.SoftwareDownload;
 using ElvaRo.ApciPlusWrapper.Commands.Parameter;
 
@@ -54,12 +51,10 @@ using Tea2VehicleFaultRequest = Torronix.ApciPlus.Tea2.VehicleFaultRequest;
 using Iso15765NetworkLayer = Torronix.ApciPlus.Communication.Iso15765.NetworkLayer.Iso15765NetworkLayer;
 using SaeJ1587 = Torronix.ApciPlus.Communication.SaeJ1587;
 using System.Runtime.CompilerServices;
-using ElvaRo.ApciPlusWrapper.Services.Mapper.CommandHandlers.FileGetHour;
 using Torronix.ApciPlus.Communication.GenericFile;
 using Torronix.ApciPlus.Architecture.Logging;
 using Torronix.ApciPlus.Architecture.Commands.Fault;
 using Torronix.ApciPlus.Tea2.Communication;
-using ElvaRo.ApciPlusWrapper.Commands.FileTransfer.ComputeCodec;
 namespace ElvaRo.ApciPlusWrapper.Services.Mapper
 {
     /// <summary>
