@@ -1,4 +1,5 @@
 using AutoMapper;
+using ElvaRo.ApciPlus.Domain.Vocom2Rp1210Client;
 using ElvaRo.ApciPlusWrapper.Commands.BroadcastControl.Tea2;
 using ElvaRo.ApciPlusWrapper.Commands.ExtendedSession.Tea2Plus;
 using ElvaRo.ApciPlusWrapper.Commands.Node.Tea2Plus;

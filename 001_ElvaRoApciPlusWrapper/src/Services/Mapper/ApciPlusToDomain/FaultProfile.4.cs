@@ -1,4 +1,5 @@
 using AutoMapper;
+using ElvaRo.ApciPlusWrapper.Commands.FaultCount.Tea2;
 using ElvaRo.ApciPlusWrapper.Commands.FaultCount.Tea2Plus;
 using ElvaRo.ApciPlusWrapper.Commands.FaultClearing.Tea2;
 using ElvaRo.ApciPlusWrapper.Commands.FaultClearing.Tea2Plus;
