@@ -28,9 +28,9 @@ namespace ElvaRo.ApciPlusWrapper.Services.Mapper.ApciPlusToDomain;
 /// MemberList.None, so AutoMapper's configuration validation does not report unmapped destination
 /// members; any new destination member stays at its default unless it is listed here.
 /// </summary>
-public partial class FaultProfile : Profile
+public class FaultProfile : Profile
 {
-    private void CreateMaps3()
+    public FaultProfile()
     {
         CreateMap<Torronix.ApciPlus.Tea2Plus.Entities.Tea2PlusFaultId, Domain.Tea2PlusFaultId>(MemberList.None)
             .ForMember(apciPlusObject => apciPlusObject.NodeId,

@@ -62,13 +62,13 @@ namespace ElvaRo.ApciPlusWrapper.Services.Mapper.ApciPlusToDomain;
 /// wrapper's responses. Every response gets Status false here, and ApciPlusException is always
 /// ignored, so neither is ever taken from the library object.
 /// </summary>
-public partial class FaultProfile : Profile
+public class FaultProfile : Profile
 {
     /// <summary>
     /// Maps are registered when the profile is constructed. Adding a second map for the same source
     /// and destination pair would conflict with these.
     /// </summary>
-    private void CreateMaps4()
+    public FaultProfile()
     {
         // Both generations' aliases resolve to the same library types, so each library type here
         // is mapped to two destination types. Callers pick the generation by choosing the

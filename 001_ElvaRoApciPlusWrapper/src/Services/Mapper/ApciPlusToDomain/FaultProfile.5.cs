@@ -19,10 +19,10 @@ namespace ElvaRo.ApciPlusWrapper.Services.Mapper.ApciPlusToDomain
     /// fault progress and result types to the wrapper's response objects. Maps without a ForMember
     /// line rely on AutoMapper matching members by name.
     /// </summary>
-    public partial class FaultProfile
+    public class FaultProfile
         : Profile
     {
-        private void CreateMaps5()
+        public FaultProfile()
         {
             // Both directions apply MapBase, so base members are mapped the same way when mapping
             // to and from the domain type.

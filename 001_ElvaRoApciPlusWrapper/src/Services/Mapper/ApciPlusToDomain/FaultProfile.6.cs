@@ -19,12 +19,12 @@ namespace ElvaRo.ApciPlusWrapper.Services.Mapper.ApciPlusToDomain
     /// Registers the maps that turn diagnostics-library fault types into the wrapper's domain
     /// types, so callers see faults and clearing outcomes in one form.
     /// </summary>
-    public partial class FaultProfile : Profile
+    public class FaultProfile : Profile
     {
         /// <summary>
         /// https://github.com/devlooped-forks/AutoMapper/wiki/Configuration-validation
         /// </summary>
-        private void CreateMaps6()
+        public FaultProfile()
         {
             // A finished fault read carries no progress value, so progress is fixed at 100. The
             // whole result object becomes FaultsResponse. Success stays false here and is left for

@@ -23,7 +23,6 @@ public partial class FaultProfile : Profile
 {
     public FaultProfile()
     {
-        CreateMaps3(); CreateMaps5(); CreateMaps6();
         // Progress objects carry the faults under Result. AutoMapper's expression MapFrom stops at
         // a null Result, so reports sent before completion leave Faults unset instead of throwing.
         this.CreateMap<Torronix.ApciPlus.Architecture.Commands.Fault.FaultCountRequestProgress, ITea2PlusFaultCountResponse, Tea2PlusFaultCountResponse>()
