@@ -1,4 +1,5 @@
 using Torronix.ApciPlus.AuthService;
+using Torronix.ApciPlus.AuthService.Request;
 
 namespace ElvaRo.ApciPlusWrapper.ApciPlusImpl;
 

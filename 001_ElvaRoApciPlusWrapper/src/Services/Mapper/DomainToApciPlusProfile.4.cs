@@ -55,6 +55,7 @@ using Torronix.ApciPlus.Communication.GenericFile;
 using Torronix.ApciPlus.Architecture.Logging;
 using Torronix.ApciPlus.Architecture.Commands.Fault;
 using Torronix.ApciPlus.Tea2.Communication;
+using ElvaRo.ApciPlusWrapper.Extensions;
 namespace ElvaRo.ApciPlusWrapper.Services.Mapper
 {
     /// <summary>

@@ -1,4 +1,5 @@
 using ElvaRo.ApciPlusWrapper.Domain;
+using System.Diagnostics.CodeAnalysis;
 
 using IDataSource = ElvaRo.ApciPlusWrapper.Domain.IDataSource;
 

@@ -8,6 +8,7 @@ using Torronix.ApciPlus.Architecture;
 using Torronix.ApciPlus.Tea2Plus.Commands;
 using Torronix.ApciPlus.Tea2Plus.Entities;
 using ElvaRo.ApciPlusWrapper.Interfaces;
+using ElvaRo.ApciPlusWrapper.Extensions;
 
 using IDataSource = ElvaRo.ApciPlusWrapper.Domain.IDataSource;
 

@@ -8,6 +8,7 @@ using Torronix.ApciPlus.Architecture.Commands.ParameterRequest;
 using Torronix.ApciPlus.Architecture.Commands.ParameterUpdate;
 using Torronix.ApciPlus.Architecture.Results;
 using Torronix.ApciPlus.Tea2Plus.Commands;
+using ElvaRo.ApciPlusWrapper.Extensions;
 
 namespace ElvaRo.ApciPlusWrapper.Commands.VehicleParameterUpdate.Tea2Plus;
 
