@@ -32,6 +32,7 @@ using Torronix.ApciPlus.Tea2Plus.Commands;
 using Torronix.ApciPlus.Tea2Plus.Commands.NodeRequest;
 using Torronix.ApciPlus.Tea2Plus.Commands.ParameterUpdate;
 using Torronix.ApciPlus.Tools;
+using ProdComGenericRp1210Adapter = ElvaRo.ApciPlus.Domain.GenericRp1210.ElvaRoGenericRp1210Adapter;
 
 public partial class DomainToApciPlusProfile : Profile
 {

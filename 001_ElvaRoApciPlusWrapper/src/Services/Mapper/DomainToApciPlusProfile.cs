@@ -64,6 +64,7 @@ using Torronix.ApciPlus.Tea2Plus.Commands.ParameterRequest;
 using Torronix.ApciPlus.Tea2Plus.Commands.Upsat;
 using Torronix.ApciPlus.Tea2Plus.Entities.PropertyFilter;
 using NodeProperties = Torronix.ApciPlus.Tea2Plus.Commands.NodeRequest.NodeProperties;
+using ProdComGenericRp1210Adapter = ElvaRo.ApciPlus.Domain.GenericRp1210.ElvaRoGenericRp1210Adapter;
 
 namespace ElvaRo.ApciPlusWrapper.Services.Mapper
 {
