@@ -14,6 +14,7 @@ using Torronix.ApciPlus.Tea2;
 using Torronix.ApciPlus.Tea2.DataSource;
 using Torronix.ApciPlus.Tea2.Entities;
 using Torronix.ApciPlus.Tea2Plus;
+using IMapperService = ElvaRo.ApciPlusWrapper.Interfaces.IMapperService;
 
 namespace ElvaRo.ApciPlusWrapper.Domain
 {

@@ -2,6 +2,7 @@ using AutoMapper;
 using ElvaRo.ApciPlus.Interfaces;
 using ElvaRo.ApciPlusWrapper.Interfaces;
 using System;
+using IMapperService = ElvaRo.ApciPlusWrapper.Interfaces.IMapperService;
 
 namespace ElvaRo.ApciPlusWrapper.Domain
 {

@@ -35,6 +35,10 @@ using PpidParameter = Torronix.ApciPlus.Tea2.PpidParameter;
 using Relation = Torronix.ApciPlus.Architecture.Entities.Relation;
 using TimingParameters = Torronix.ApciPlus.Communication.Iso15765.ApplicationLayer.TimingParameters;
 using Vehicle = Torronix.ApciPlus.Architecture.Entities.Vehicle;
+using ISecurityData = Torronix.ApciPlus.Tea2Plus.ISecurityData;
+using ParameterMswNodeFamilyFilter = ElvaRo.ApciPlus.Domain.Commands.ParameterRequest.ParameterMswNodeFamilyFilter;
+using ParameterPolicyFilter = Torronix.ApciPlus.Tea2Plus.Commands.ParameterRequest.ParameterPolicyFilter;
+using ParameterPresentationFilter = Torronix.ApciPlus.Tea2Plus.Commands.ParameterRequest.ParameterPresentationFilter;
 namespace ElvaRo.ApciPlusWrapper.Services.Mapper
 {
 public partial class DomainToApciPlusProfile : Profile

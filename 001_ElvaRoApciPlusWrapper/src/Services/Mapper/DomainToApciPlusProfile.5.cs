@@ -33,6 +33,7 @@ using Torronix.ApciPlus.Tea2Plus.Commands.NodeRequest;
 using Torronix.ApciPlus.Tea2Plus.Commands.ParameterUpdate;
 using Torronix.ApciPlus.Tools;
 using ProdComGenericRp1210Adapter = ElvaRo.ApciPlus.Domain.GenericRp1210.ElvaRoGenericRp1210Adapter;
+using NodeName = Torronix.ApciPlus.Tea2Plus.Entities.NodeName;
 
 public partial class DomainToApciPlusProfile : Profile
 {

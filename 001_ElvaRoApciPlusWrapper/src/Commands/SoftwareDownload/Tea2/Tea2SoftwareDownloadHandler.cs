@@ -1,11 +1,7 @@
 using Akka.Util;
 using Microsoft.Extensions.DependencyInjection;
 using ElvaRo.ApciPlus.Domain.Communication;
-using ElvaRo.ApciPlusWrapper.Commands.Filters;
 using ElvaRo.ApciPlusWrapper.Commands.Parameter.Tea2;
-using ElvaRo.ApciPlusWrapper.Commands.SystemSoftware.Filters;
-using ElvaRo.ApciPlusWrapper.Commands.SystemSoftware.Requests;
-using ElvaRo.ApciPlusWrapper.DependencyInjection;
 using ElvaRo.ApciPlusWrapper.Domain;
 using ElvaRo.ApciPlusWrapper.Interfaces;
 using Serilog;
@@ -32,6 +28,8 @@ using AddressParameter = ElvaRo.ApciPlusWrapper.Domain.AddressParameter;
 using ITea2Parameter = ElvaRo.ApciPlusWrapper.Domain.ITea2Parameter;
 using Tea2Parameter = Torronix.ApciPlus.Tea2.Tea2Parameter;
 using ParameterProperty = ElvaRo.ApciPlusWrapper.Domain.ParameterProperty;
+using ProgrammingBusSpeed = Torronix.ApciPlus.Tea2.ProgrammingBusSpeed;
+using IConnection = Torronix.ApciPlus.Communication.IConnection;
 using Torronix.ApciPlus.Shared.Serialize;
 using Torronix.ApciPlus.Tea2.Node;
 

@@ -12,6 +12,7 @@ using Torronix.ApciPlus.Architecture.Commands.NodeRequest;
 using Torronix.ApciPlus.Architecture.Commands.SetEcuNormalMode;
 using Torronix.ApciPlus.Architecture.Results;
 using Torronix.ApciPlus.Tea2Plus.Commands.DoipEntityRequest;
+using IComponent = ElvaRo.ApciPlusWrapper.Domain.IComponent;
 
 namespace ElvaRo.ApciPlusWrapper.Services.Mapper.ApciPlusToDomain;
 
