@@ -26,6 +26,10 @@ internal static class ServiceCollectionExtensions
         services.AddSingleton<RP1210B, RP1210B>();
 
         services.AddSingleton<IMapperService, WindowsMapperService>();
+        services.AddSingleton<IApciPlusService, ApciPlusService>();
+        services.AddSingleton<IConnectorService, ConnectorService>();
+        services.AddSingleton<ITea2PlusExtendedSessionService, Tea2PlusExtendedSessionService>();
+        services.AddSingleton<IDataSourceFactory, DataSourceFactory>();
 
         services.AddSingleton<IWindowsDomainFactory, WindowsDomainFactory>();
         // Both interfaces resolve to the same factory singleton instead of creating a second
