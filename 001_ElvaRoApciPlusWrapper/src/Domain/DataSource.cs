@@ -84,12 +84,12 @@ namespace ElvaRo.ApciPlusWrapper.Domain
         /// <summary>
         /// Materializes the sequence so the caller gets a list that is not enumerated again.
         /// </summary>
-        IReadOnlyList<Torronix.ApciPlus.Architecture.ValueRecord.IParameterMetadata> IDataSource.GetParameterMetadata(FilterExpression<Torronix.ApciPlus.Architecture.Commands.ParameterRequest.IParameterFilter> parameterFilter)
+        IReadOnlyList<Torronix.ApciPlus.Architecture.ValueRecord.IParameterMetadata> IDataSource.GetParameterMetadata(Torronix.ApciPlus.Architecture.FilterExpression<Torronix.ApciPlus.Architecture.Commands.ParameterRequest.IParameterFilter> parameterFilter)
         {
             return wrapped.GetParameterMetadata(parameterFilter).ToList();
         }
 
-        IReadOnlyList<Torronix.ApciPlus.Architecture.ValueRecord.IParameterBinding> IDataSource.GetParameterBindings(FilterExpression<Torronix.ApciPlus.Architecture.Commands.ParameterRequest.IParameterFilter> parameterFilter, Torronix.ApciPlus.Architecture.Entities.INode node, Torronix.ApciPlus.Architecture.ValueRecord.ParameterAccessType preferredReadAccess)
+        IReadOnlyList<Torronix.ApciPlus.Architecture.ValueRecord.IParameterBinding> IDataSource.GetParameterBindings(Torronix.ApciPlus.Architecture.FilterExpression<Torronix.ApciPlus.Architecture.Commands.ParameterRequest.IParameterFilter> parameterFilter, Torronix.ApciPlus.Architecture.Entities.INode node, Torronix.ApciPlus.Architecture.ValueRecord.ParameterAccessType preferredReadAccess)
         {
             return wrapped.GetParameterBindings(parameterFilter, node, preferredReadAccess).ToList();
         }

@@ -51,7 +51,7 @@ namespace ElvaRo.ApciPlusWrapper.Domain
         /// Bindings for the node; preferredReadAccess picks the access type used for reading.
         /// </summary>
         internal IReadOnlyList<Torronix.ApciPlus.Architecture.ValueRecord.IParameterBinding> GetParameterBindings(
-            Torronix.ApciPlus.Architecture.FilterExpression<Torronix.ApciPlus.Architecture.Commands.ParameterRequest.IParameterFilter> parameterFilter, Torronix.ApciPlus.Architecture.Entities.INode node, ParameterAccessType preferredReadAccess);
+            Torronix.ApciPlus.Architecture.FilterExpression<Torronix.ApciPlus.Architecture.Commands.ParameterRequest.IParameterFilter> parameterFilter, Torronix.ApciPlus.Architecture.Entities.INode node, Torronix.ApciPlus.Architecture.ValueRecord.ParameterAccessType preferredReadAccess);
 
         /// <summary>
         /// Freeze frame parameters as pairs of strings.

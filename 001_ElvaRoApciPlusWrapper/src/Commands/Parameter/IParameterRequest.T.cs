@@ -12,4 +12,8 @@ where TFingerprint : IFingerprint
     IFilterExpression<TParameterFilter>? Filter { get; }
 
     new TFingerprint? Fingerprint { get; }
+
+    INode? IParameterRequest.Node => Node;
+
+    IFingerprint? IParameterRequest.Fingerprint => Fingerprint;
 }
