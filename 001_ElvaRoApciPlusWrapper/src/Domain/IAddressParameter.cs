@@ -9,6 +9,6 @@ namespace ElvaRo.ApciPlusWrapper.Domain
     public interface IAddressParameter : ITea2Parameter
     {
         int Level { get; }
-        internal new AddressParameter Wrapped { get; }
+        internal new Torronix.ApciPlus.Tea2.AddressParameter Wrapped { get; }
     }
 }

@@ -11,6 +11,6 @@ namespace ElvaRo.ApciPlusWrapper.Domain
 		/// <summary>
 		/// Underlying PidParameter object; internal, so only this assembly can reach it.
 		/// </summary>
-		internal PidParameter Wrapped { get; }
+		internal Torronix.ApciPlus.Tea2.PidParameter Wrapped { get; }
 	}
 }
