@@ -14,8 +14,8 @@ using Torronix.ApciPlus.Architecture.Entities;
 using Torronix.ApciPlus.Error;
 using Torronix.ApciPlus.Logging;
 using Torronix.ApciPlus.Utilities;
-using Torronix.ApciPlus.Utilities.Async;
-using Torronix.ApciPlus.ApciWrapper.Apci;
+using static Torronix.ApciPlus.Utilities.Async;
+using static Torronix.ApciPlus.ApciWrapper.Apci;
 
 namespace Torronix.ApciPlus.Tea2
 {

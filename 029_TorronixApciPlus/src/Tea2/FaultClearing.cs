@@ -1,6 +1,6 @@
 using System.Text;
 using Torronix.ApciPlus.ApciWrapper;
-using Torronix.ApciPlus.ApciWrapper.Apci;
+using static Torronix.ApciPlus.ApciWrapper.Apci;
 using Torronix.ApciPlus.Architecture;
 using Torronix.ApciPlus.Architecture.Commands;
 using Torronix.ApciPlus.Architecture.Commands.Fault;
@@ -11,7 +11,7 @@ using Torronix.ApciPlus.Communication;
 using Torronix.ApciPlus.Logging;
 using Torronix.ApciPlus.Tea2Plus;
 using Torronix.ApciPlus.Utilities;
-using Torronix.ApciPlus.Utilities.Async;
+using static Torronix.ApciPlus.Utilities.Async;
 using CommandFaultClearingProgress = Torronix.ApciPlus.Architecture.Commands.Fault.FaultClearingProgress;
 
 namespace Torronix.ApciPlus.Tea2;

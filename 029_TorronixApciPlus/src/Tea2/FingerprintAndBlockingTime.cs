@@ -1,4 +1,4 @@
-using Torronix.ApciPlus.ApciWrapper.Apci;
+using static Torronix.ApciPlus.ApciWrapper.Apci;
 using Torronix.ApciPlus.Architecture.Entities;
 using System;
 using System.Collections.Generic;

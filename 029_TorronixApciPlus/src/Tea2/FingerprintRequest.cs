@@ -5,7 +5,7 @@ using Torronix.ApciPlus.Architecture.Results;
 using Torronix.ApciPlus.Communication;
 using Torronix.ApciPlus.Logging;
 using Torronix.ApciPlus.Utilities;
-using Torronix.ApciPlus.Utilities.Async;
+using static Torronix.ApciPlus.Utilities.Async;
 using System.Threading.Tasks;
 using System.Threading;
 using Torronix.ApciPlus.Architecture.Tasks;
@@ -13,7 +13,7 @@ using Torronix.ApciPlus.Tea2Plus;
 using Torronix.ApciPlus.ApciWrapper;
 using System;
 using System.Collections.Generic;
-using Torronix.ApciPlus.ApciWrapper.Apci;
+using static Torronix.ApciPlus.ApciWrapper.Apci;
 using Torronix.ApciPlus.Architecture.Commands.FingerprintRequest;
 using Torronix.ApciPlus.Tea2;
 

@@ -1,5 +1,5 @@
 using Torronix.ApciPlus.Communication;
-using Torronix.ApciPlus.ApciWrapper.ApciDb;
+using static Torronix.ApciPlus.ApciWrapper.ApciDb;
 using Torronix.ApciPlus.Tea2.DataSource;
 
 namespace Torronix.ApciPlus.Tea2

@@ -1,5 +1,5 @@
 using System;
-using Torronix.ApciPlus.ApciWrapper.Apci;
+using static Torronix.ApciPlus.ApciWrapper.Apci;
 using Torronix.ApciPlus.Architecture.Commands.Fault;
 using Torronix.ApciPlus.Architecture.Tasks;
 using Torronix.ApciPlus.Utilities;

@@ -1,6 +1,6 @@
 using System;
 using Torronix.ApciPlus.Checking;
-using Torronix.ApciPlus.ApciWrapper.ApciDb;
+using static Torronix.ApciPlus.ApciWrapper.ApciDb;
 using Torronix.ApciPlus.Logging;
 
 namespace Torronix.ApciPlus.Tea2

@@ -8,7 +8,7 @@ using Torronix.ApciPlus.Communication;
 using Torronix.ApciPlus.Logging;
 using Torronix.ApciPlus.Tea2Plus.Tasks;
 using Torronix.ApciPlus.Utilities;
-using Torronix.ApciPlus.Utilities.Async;
+using static Torronix.ApciPlus.Utilities.Async;
 
 namespace Torronix.ApciPlus.Tea2
 {

@@ -1,4 +1,4 @@
-using Torronix.ApciPlus.ApciWrapper.Apci;
+using static Torronix.ApciPlus.ApciWrapper.Apci;
 
 namespace Torronix.ApciPlus.Tea2
 {

@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using Torronix.ApciPlus.ApciWrapper.Apci;
+using static Torronix.ApciPlus.ApciWrapper.Apci;
 
 namespace Torronix.ApciPlus.Tea2
 {

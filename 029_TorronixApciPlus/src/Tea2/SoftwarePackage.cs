@@ -1,7 +1,7 @@
 using System;
 using System.IO;
 using Torronix.ApciPlus.ApciWrapper;
-using Torronix.ApciPlus.ApciWrapper.Apci;
+using static Torronix.ApciPlus.ApciWrapper.Apci;
 using Torronix.ApciPlus.Communication;
 using Torronix.ApciPlus.Tea2Plus;
 

@@ -1,5 +1,5 @@
 using System;
-using Torronix.ApciPlus.ApciWrapper.Apci;
+using static Torronix.ApciPlus.ApciWrapper.Apci;
 using Torronix.ApciPlus.Communication;
 using Torronix.ApciPlus.Tea2Plus;
 

@@ -17,9 +17,9 @@ using Torronix.ApciPlus.Tea2.Entities;
 using Torronix.ApciPlus.Error;
 using Torronix.ApciPlus.Tea2Plus;
 using Torronix.ApciPlus.Tea2.DataSource;
-using Torronix.ApciPlus.Utilities.Async;
+using static Torronix.ApciPlus.Utilities.Async;
 using Torronix.ApciPlus.Utilities;
-using Torronix.ApciPlus.ApciWrapper.Apci;
+using static Torronix.ApciPlus.ApciWrapper.Apci;
 
 namespace Torronix.ApciPlus.Tea2
 {

@@ -1,6 +1,6 @@
 using System;
-using Torronix.ApciPlus.ApciWrapper.Apci;
-using Torronix.ApciPlus.ApciWrapper.ApciDb;
+using static Torronix.ApciPlus.ApciWrapper.Apci;
+using static Torronix.ApciPlus.ApciWrapper.ApciDb;
 using Torronix.ApciPlus.Communication;
 using Torronix.ApciPlus.Logging;
 using Torronix.ApciPlus.Tea2.DataSource;

@@ -6,10 +6,10 @@ using Torronix.ApciPlus.Architecture.Entities;
 using Torronix.ApciPlus.Architecture.Results;
 using Torronix.ApciPlus.Architecture.Tasks;
 using Torronix.ApciPlus.Communication;
-using Torronix.ApciPlus.ApciWrapper.Apci;
+using static Torronix.ApciPlus.ApciWrapper.Apci;
 using Torronix.ApciPlus.Logging;
 using Torronix.ApciPlus.Utilities;
-using Torronix.ApciPlus.Utilities.Async;
+using static Torronix.ApciPlus.Utilities.Async;
 using Torronix.ApciPlus.Tea2Plus;
 using VceLogRequestProgress = Torronix.ApciPlus.Architecture.Commands.VceLogRequest.VceLogRequestProgress;
 

@@ -17,7 +17,7 @@ using Torronix.ApciPlus.Tea2.Utilities;
 using Torronix.ApciPlus.Tea2Plus;
 using Torronix.ApciPlus.Communication; 
 using Torronix.ApciPlus.Utilities;
-using Torronix.ApciPlus.Utilities.Async;
+using static Torronix.ApciPlus.Utilities.Async;
 
 namespace Torronix.ApciPlus.Tea2
 {

@@ -4,7 +4,7 @@ using Torronix.ApciPlus.Architecture.Commands;
 using Torronix.ApciPlus.Architecture.Entities;
 using Torronix.ApciPlus.Architecture.Results;
 using Torronix.ApciPlus.Communication;
-using Torronix.ApciPlus.Utilities.Async;
+using static Torronix.ApciPlus.Utilities.Async;
 
 namespace Torronix.ApciPlus.Tea2
 {

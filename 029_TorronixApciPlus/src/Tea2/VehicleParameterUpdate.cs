@@ -17,7 +17,7 @@ using Torronix.ApciPlus.Tea2.DataSource.Xml;
 using Torronix.ApciPlus.Tea2Plus;
 using Torronix.ApciPlus.Tea2Plus.Tasks;
 using Torronix.ApciPlus.Utilities;
-using Torronix.ApciPlus.Utilities.Async;
+using static Torronix.ApciPlus.Utilities.Async;
 using Torronix.ApciPlus.Architecture;
 using Torronix.ApciPlus.Logging;
 using Torronix.ApciPlus.Checking;

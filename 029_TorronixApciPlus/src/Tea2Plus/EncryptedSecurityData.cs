@@ -5,7 +5,7 @@ using System.Xml.Linq;
 using Torronix.ApciPlus.Tools;
 using Torronix.ApciPlus.Utilities;
 using Torronix.ApciPlus.Utilities.Ed25519;
-using Torronix.ApciPlus.Utilities.RSASecurity;
+using static Torronix.ApciPlus.Utilities.RSASecurity;
 
 namespace Torronix.ApciPlus.Tea2Plus
 {

@@ -4,7 +4,7 @@ using System.Text;
 
 using Torronix.ApciPlus.Checking;
 using Torronix.ApciPlus.Communication;
-using Torronix.ApciPlus.Communication.Io;
+using static Torronix.ApciPlus.Communication.Io;
 using Torronix.ApciPlus.Communication.Tcp;
 using Torronix.ApciPlus.Configuration;
 using Torronix.ApciPlus.Error;

@@ -1,5 +1,5 @@
 using System;
-using Torronix.ApciPlus.ApciWrapper.ApciDb;
+using static Torronix.ApciPlus.ApciWrapper.ApciDb;
 using Torronix.ApciPlus.Architecture;
 
 namespace Torronix.ApciPlus.Tea2.DataSource

@@ -3,7 +3,7 @@ using System.Linq;
 using Microsoft.Extensions.DependencyInjection;
 using Torronix.ApciPlus.Tea2.Tasks;
 using Torronix.ApciPlus.Tea2.ValueRecord;
-using Torronix.ApciPlus.ApciWrapper.ApciDb;
+using static Torronix.ApciPlus.ApciWrapper.ApciDb;
 using Torronix.ApciPlus.Architecture.ValueRecord;
 
 namespace Torronix.ApciPlus.Tea2.Entities

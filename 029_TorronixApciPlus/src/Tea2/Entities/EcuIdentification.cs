@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using Torronix.ApciPlus.ApciWrapper.Apci;
+using static Torronix.ApciPlus.ApciWrapper.Apci;
 using Torronix.ApciPlus.Error;
 using Torronix.ApciPlus.Logging;
 

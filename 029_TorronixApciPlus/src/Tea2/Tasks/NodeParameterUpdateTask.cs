@@ -5,7 +5,7 @@ using System.Text;
 using System.Threading;
 using Torronix.ApciPlus.Architecture.Tasks;
 using Torronix.ApciPlus.ApciWrapper;
-using Torronix.ApciPlus.ApciWrapper.Apci;
+using static Torronix.ApciPlus.ApciWrapper.Apci;
 using Torronix.ApciPlus.Tea2.DataSource;
 using Torronix.ApciPlus.Error;
 

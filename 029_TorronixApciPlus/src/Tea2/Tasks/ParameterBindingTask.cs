@@ -3,7 +3,7 @@ using System.Collections.Generic;
 
 using Torronix.ApciPlus.Architecture.Tasks;
 using Torronix.ApciPlus.ApciWrapper;
-using Torronix.ApciPlus.ApciWrapper.ApciDb;
+using static Torronix.ApciPlus.ApciWrapper.ApciDb;
 using Torronix.ApciPlus.Error;
 using Torronix.ApciPlus.Logging;
 using Torronix.ApciPlus.Tea2.DataSource;

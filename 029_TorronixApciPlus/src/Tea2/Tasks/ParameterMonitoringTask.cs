@@ -11,7 +11,7 @@ using Torronix.ApciPlus.Architecture.ValueRecord;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Torronix.ApciPlus.ApciWrapper.Apci;
+using static Torronix.ApciPlus.ApciWrapper.Apci;
 
 namespace Torronix.ApciPlus.Tea2.Tasks
 {

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Torronix.ApciPlus.Architecture.Tasks;
-using Torronix.ApciPlus.ApciWrapper.Apci;
+using static Torronix.ApciPlus.ApciWrapper.Apci;
 using Torronix.ApciPlus.ApciWrapper;
 using Torronix.ApciPlus.Tea2.ValueRecord;
 using Torronix.ApciPlus.Tea2.DataSource;

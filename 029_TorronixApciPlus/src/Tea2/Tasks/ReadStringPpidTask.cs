@@ -1,7 +1,7 @@
 using System;
 using Torronix.ApciPlus.Architecture.Tasks;
 using Torronix.ApciPlus.Tea2.DataSource;
-using Torronix.ApciPlus.ApciWrapper.Apci;
+using static Torronix.ApciPlus.ApciWrapper.Apci;
 using Torronix.ApciPlus.ApciWrapper;
 using Torronix.ApciPlus.Error;
 using Torronix.ApciPlus.Tea2.ValueRecord;

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Torronix.ApciPlus.Architecture.Tasks;
 using Torronix.ApciPlus.ApciWrapper;
-using Torronix.ApciPlus.ApciWrapper.Apci;
+using static Torronix.ApciPlus.ApciWrapper.Apci;
 using Torronix.ApciPlus.Checking;
 using Torronix.ApciPlus.Tea2.DataSource;
 using Torronix.ApciPlus.Logging;

@@ -1,5 +1,5 @@
 using Torronix.ApciPlus.ApciWrapper;
-using Torronix.ApciPlus.ApciWrapper.Apci;
+using static Torronix.ApciPlus.ApciWrapper.Apci;
 using Torronix.ApciPlus.Architecture.Tasks;
 using Torronix.ApciPlus.Communication;
 using Torronix.ApciPlus.Communication.Interface;

@@ -1,7 +1,7 @@
 using System;
 using System.Xml;
 using System.Xml.Linq;
-using Torronix.ApciPlus.ApciWrapper.ApciDb;
+using static Torronix.ApciPlus.ApciWrapper.ApciDb;
 using Torronix.ApciPlus.Checking;
 using Torronix.ApciPlus.Logging;
 using Torronix.ApciPlus.Architecture.ValueRecord;

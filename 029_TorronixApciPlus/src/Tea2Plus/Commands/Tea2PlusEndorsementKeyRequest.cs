@@ -11,7 +11,7 @@ using Torronix.ApciPlus.Logging;
 using Torronix.ApciPlus.Tea2Plus.Entities;
 using Torronix.ApciPlus.Tea2Plus.Tasks;
 using Torronix.ApciPlus.Utilities;
-using Torronix.ApciPlus.Utilities.Async;
+using static Torronix.ApciPlus.Utilities.Async;
 using EK = Torronix.ApciPlus.Architecture.Commands.EndorsementKeyRequest;
 
 namespace Torronix.ApciPlus.Tea2Plus.Commands

@@ -18,7 +18,7 @@ using Torronix.ApciPlus.Logging;
 using Torronix.ApciPlus.Tea2Plus.Entities;
 using Torronix.ApciPlus.Tea2Plus.Tasks;
 using Torronix.ApciPlus.Utilities;
-using Torronix.ApciPlus.Utilities.Async;
+using static Torronix.ApciPlus.Utilities.Async;
 using IDataSource = Torronix.ApciPlus.Architecture.IDataSource;
 using Task = System.Threading.Tasks.Task;
 

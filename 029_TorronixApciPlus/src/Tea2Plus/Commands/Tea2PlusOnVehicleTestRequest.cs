@@ -14,7 +14,7 @@ using Torronix.ApciPlus.Tea2Plus.Commands.PdtLookup;
 using Torronix.ApciPlus.Tea2Plus.Results;
 using Torronix.ApciPlus.Tea2Plus.Tasks;
 using Torronix.ApciPlus.Utilities;
-using Torronix.ApciPlus.Utilities.Async;
+using static Torronix.ApciPlus.Utilities.Async;
 using Torronix.ApciPlus.Tea2Plus.Entities;
 using Torronix.ApciPlus.Architecture.Commands.OnVehicleTestRequest;
 

@@ -19,8 +19,8 @@ using Torronix.ApciPlus.Tea2Plus.MessageLayer.UdsMessageLayer;
 using Torronix.ApciPlus.Tea2Plus.MessageLayer.UdsMessageLayer.UdsMessages;
 using Torronix.ApciPlus.Tea2Plus.Tasks;
 using Torronix.ApciPlus.Utilities;
-using Torronix.ApciPlus.Utilities.Async;
-using Torronix.ApciPlus.Utilities.TimeMonitor;
+using static Torronix.ApciPlus.Utilities.Async;
+using static Torronix.ApciPlus.Utilities.TimeMonitor;
 using ParameterControlTask = Torronix.ApciPlus.Tea2Plus.Tasks.ParameterControlTask;
 
 namespace Torronix.ApciPlus.Tea2Plus.Commands

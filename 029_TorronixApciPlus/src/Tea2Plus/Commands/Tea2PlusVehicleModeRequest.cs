@@ -10,7 +10,7 @@ using Torronix.ApciPlus.Tea2Plus.Tasks;
 using Torronix.ApciPlus.Utilities;
 using Torronix.ApciPlus.Logging;
 using Torronix.ApciPlus.Tea2Plus.Results;
-using Torronix.ApciPlus.Utilities.Async;
+using static Torronix.ApciPlus.Utilities.Async;
 using Torronix.ApciPlus.Tea2Plus.Commands.VehicleModeRequest;
 using Torronix.ApciPlus.Architecture.Results;
 

@@ -4,7 +4,7 @@ using Torronix.ApciPlus.Checking;
 using Torronix.ApciPlus.Error;
 using Torronix.ApciPlus.Logging;
 using Torronix.ApciPlus.Utilities;
-using Torronix.ApciPlus.Tea2Plus.Commands.NodeRequest.VehicleAndEcuIdentification;
+using static Torronix.ApciPlus.Tea2Plus.Commands.NodeRequest.VehicleAndEcuIdentification;
 using Torronix.ApciPlus.Tea2Plus.ValueRecord;
 
 namespace Torronix.ApciPlus.Tea2Plus.Entities

@@ -7,7 +7,7 @@ using Torronix.ApciPlus.Checking;
 using Torronix.ApciPlus.Error;
 using Torronix.ApciPlus.Logging;
 using Torronix.ApciPlus.Tea2Plus.Commands.NodeRequest;
-using Torronix.ApciPlus.Tea2Plus.Commands.NodeRequest.VehicleAndEcuIdentification;
+using static Torronix.ApciPlus.Tea2Plus.Commands.NodeRequest.VehicleAndEcuIdentification;
 using Torronix.ApciPlus.Utilities;
 
 namespace Torronix.ApciPlus.Tea2Plus.ExceptionHelper;

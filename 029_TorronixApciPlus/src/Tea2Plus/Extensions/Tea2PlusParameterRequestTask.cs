@@ -8,7 +8,7 @@ using Torronix.ApciPlus.Connector;
 using Torronix.ApciPlus.Error;
 using Torronix.ApciPlus.Tea2Plus.Commands.LinkRequest;
 using Torronix.ApciPlus.Tea2Plus.Commands.NodeRequest;
-using Torronix.ApciPlus.Tea2Plus.Commands.NodeRequest.VehicleAndEcuIdentification;
+using static Torronix.ApciPlus.Tea2Plus.Commands.NodeRequest.VehicleAndEcuIdentification;
 using Torronix.ApciPlus.Tea2Plus.Entities;
 using Torronix.ApciPlus.Tea2Plus.ExceptionHelper;
 using Torronix.ApciPlus.Tea2Plus.Extensions;

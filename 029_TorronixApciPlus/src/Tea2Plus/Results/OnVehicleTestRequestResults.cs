@@ -8,7 +8,7 @@ using Torronix.ApciPlus.Checking;
 using Torronix.ApciPlus.Logging;
 using Torronix.ApciPlus.Tea2Plus.Entities;
 using Torronix.ApciPlus.Utilities;
-using Torronix.ApciPlus.Tea2Plus.Entities.Tea2PlusNodeBase;
+using static Torronix.ApciPlus.Tea2Plus.Entities.Tea2PlusNodeBase;
 
 //TEA2+ protocol
 namespace Torronix.ApciPlus.Tea2Plus.Results

@@ -7,7 +7,7 @@ using Torronix.ApciPlus.Logging;
 using Torronix.ApciPlus.Tea2Plus.Entities;
 using Torronix.ApciPlus.Utilities;
 using Torronix.ApciPlus.Architecture.ValueRecord;
-using Torronix.ApciPlus.Tea2Plus.Entities.Tea2PlusNodeBase;
+using static Torronix.ApciPlus.Tea2Plus.Entities.Tea2PlusNodeBase;
 using Torronix.ApciPlus.Checking;
 using System.Collections;
 

@@ -17,7 +17,7 @@ using Torronix.ApciPlus.Tea2Plus.Commands;
 using Torronix.ApciPlus.Tea2Plus.Entities;
 using Torronix.ApciPlus.Tea2Plus.Results;
 using Torronix.ApciPlus.Tea2Plus.ValueRecord;
-using Torronix.ApciPlus.Tea2Plus.Commands.Tea2PlusParameterUpdate;
+using static Torronix.ApciPlus.Tea2Plus.Commands.Tea2PlusParameterUpdate;
 using Torronix.ApciPlus.Utilities;
 using Torronix.ApciPlus.Communication.Iso15765.TransportLayer;
 using Torronix.ApciPlus.Communication.Iso14229.Codec;

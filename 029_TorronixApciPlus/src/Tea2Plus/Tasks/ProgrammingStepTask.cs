@@ -5,7 +5,7 @@ using Torronix.ApciPlus.Architecture.Commands.SoftwareDownload;
 using Torronix.ApciPlus.Architecture.Tasks;
 using Torronix.ApciPlus.Communication.Iso14229.ApplicationLayer;
 using Torronix.ApciPlus.Tea2Plus.Commands.SoftwareDownload;
-using Torronix.ApciPlus.Tea2Plus.Commands.Tea2PlusSoftwareDownload;
+using static Torronix.ApciPlus.Tea2Plus.Commands.Tea2PlusSoftwareDownload;
 using Torronix.ApciPlus.Tea2Plus.Entities;
 
 namespace Torronix.ApciPlus.Tea2Plus.Tasks;

@@ -6,7 +6,7 @@ namespace Torronix.ApciPlus.Tea2Plus.Tasks
     using Torronix.ApciPlus.Architecture.Tasks;
     using Torronix.ApciPlus.Communication.Iso14229.ApplicationLayer;
     using Torronix.ApciPlus.Communication.Iso15765.ApplicationLayer;
-    using Torronix.ApciPlus.Tea2Plus.Commands.Tea2PlusSoftwareDownload;
+    using static Torronix.ApciPlus.Tea2Plus.Commands.Tea2PlusSoftwareDownload;
     using Torronix.ApciPlus.Tea2Plus.Entities;
     using Torronix.ApciPlus.Tea2Plus.Statistics;
 

@@ -3,7 +3,7 @@ using Torronix.ApciPlus.Communication.Iso14229.ApplicationLayer;
 using Torronix.ApciPlus.Communication.Iso15765.ApplicationLayer;
 using Torronix.ApciPlus.Error;
 using Torronix.ApciPlus.Logging;
-using Torronix.ApciPlus.Tea2Plus.Commands.Tea2PlusSoftwareDownload;
+using static Torronix.ApciPlus.Tea2Plus.Commands.Tea2PlusSoftwareDownload;
 using Torronix.ApciPlus.Tea2Plus.Statistics;
 using Torronix.ApciPlus.Utilities;
 

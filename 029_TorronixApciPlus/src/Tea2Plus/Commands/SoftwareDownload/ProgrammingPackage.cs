@@ -13,7 +13,7 @@ using Torronix.ApciPlus.Tea2Plus.Entities;
 using Torronix.ApciPlus.Tea2Plus.Securities;
 using Torronix.ApciPlus.Utilities;
 using Torronix.ApciPlus.Utilities.Ed25519;
-using Torronix.ApciPlus.Utilities.RSASecurity;
+using static Torronix.ApciPlus.Utilities.RSASecurity;
 
 namespace Torronix.ApciPlus.Tea2Plus.Commands.SoftwareDownload
 {

@@ -8,7 +8,7 @@ using Torronix.ApciPlus.Tea2Plus.Commands.SoftwareDownload;
 using Torronix.ApciPlus.Tea2Plus.Entities;
 using Torronix.ApciPlus.Architecture.Entities;
 using Torronix.ApciPlus.Tea2Plus.Securities;
-using Torronix.ApciPlus.Utilities.RSASecurity;
+using static Torronix.ApciPlus.Utilities.RSASecurity;
 using Torronix.ApciPlus.Error;
 using Torronix.ApciPlus.Schemas;
 
