@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 
 using Torronix.ApciPlus.Architecture.Tasks;
+using Task = Torronix.ApciPlus.Architecture.Tasks.Task;
 using Torronix.ApciPlus.ApciWrapper;
 using static Torronix.ApciPlus.ApciWrapper.ApciDb;
 using Torronix.ApciPlus.Error;

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 
 using Torronix.ApciPlus.Architecture.Commands.ParameterRequest;
 using Torronix.ApciPlus.Architecture.Tasks;
+using Task = Torronix.ApciPlus.Architecture.Tasks.Task;
 using Torronix.ApciPlus.Error;
 using Torronix.ApciPlus.Tea2.DataSource;
 using Torronix.ApciPlus.Architecture;

@@ -1,5 +1,6 @@
 using System;
 using Torronix.ApciPlus.Architecture.Tasks;
+using Task = Torronix.ApciPlus.Architecture.Tasks.Task;
 using Torronix.ApciPlus.Tea2.DataSource;
 using static Torronix.ApciPlus.ApciWrapper.Apci;
 using Torronix.ApciPlus.ApciWrapper;

@@ -4,6 +4,7 @@ using Torronix.ApciPlus.ApciWrapper;
 using static Torronix.ApciPlus.ApciWrapper.Apci;
 using Torronix.ApciPlus.Architecture.Entities;
 using Torronix.ApciPlus.Architecture.Tasks;
+using Task = Torronix.ApciPlus.Architecture.Tasks.Task;
 using Torronix.ApciPlus.Checking;
 using Torronix.ApciPlus.Logging;
 using Torronix.ApciPlus.Tea2.DataSource;

@@ -1,6 +1,7 @@
 using Torronix.ApciPlus.ApciWrapper;
 using static Torronix.ApciPlus.ApciWrapper.Apci;
 using Torronix.ApciPlus.Architecture.Tasks;
+using Task = Torronix.ApciPlus.Architecture.Tasks.Task;
 using Torronix.ApciPlus.Communication;
 using Torronix.ApciPlus.Communication.Interface;
 using Torronix.ApciPlus.Tea2Plus;

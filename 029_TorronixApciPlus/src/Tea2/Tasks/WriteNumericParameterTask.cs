@@ -2,6 +2,7 @@ using System;
 using Torronix.ApciPlus.ApciWrapper;
 using static Torronix.ApciPlus.ApciWrapper.Apci;
 using Torronix.ApciPlus.Architecture.Tasks;
+using Task = Torronix.ApciPlus.Architecture.Tasks.Task;
 using Torronix.ApciPlus.Error;
 using Progress = Torronix.ApciPlus.Architecture.Tasks.Progress;
 

@@ -1,6 +1,7 @@
 using System;
 using Torronix.ApciPlus.Architecture.Entities;
 using Torronix.ApciPlus.Architecture.Tasks;
+using Task = Torronix.ApciPlus.Architecture.Tasks.Task;
 using Torronix.ApciPlus.ApciWrapper;
 using static Torronix.ApciPlus.ApciWrapper.Apci;
 using static Torronix.ApciPlus.ApciWrapper.ApciDb;

@@ -1,5 +1,6 @@
 using Torronix.ApciPlus.Architecture.Commands.ParameterUpdate;
 using Torronix.ApciPlus.Architecture.Tasks;
+using Task = Torronix.ApciPlus.Architecture.Tasks.Task;
 using Torronix.ApciPlus.Architecture.ValueRecord;
 using Torronix.ApciPlus.Communication.Iso15765.ApplicationLayer;
 using Torronix.ApciPlus.Logging;

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using Torronix.ApciPlus.Architecture.Tasks;
+using Task = Torronix.ApciPlus.Architecture.Tasks.Task;
 using Torronix.ApciPlus.Communication.Iso14229.ApplicationLayer;
 
 namespace Torronix.ApciPlus.Tea2Plus.Tasks;

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using Torronix.ApciPlus.Architecture.Tasks;
+using Task = Torronix.ApciPlus.Architecture.Tasks.Task;
 using Torronix.ApciPlus.Communication.Iso14229.ApplicationLayer;
 using Torronix.ApciPlus.Tea2Plus.Commands.Fault;
 using Torronix.ApciPlus.Tea2Plus.Entities;

@@ -1,5 +1,6 @@
 using System;
 using Torronix.ApciPlus.Architecture.Tasks;
+using Task = Torronix.ApciPlus.Architecture.Tasks.Task;
 using Torronix.ApciPlus.Communication;
 using Torronix.ApciPlus.Communication.Iso11898.DatalinkLayer;
 using Torronix.ApciPlus.Communication.Iso15765;

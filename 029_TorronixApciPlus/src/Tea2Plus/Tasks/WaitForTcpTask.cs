@@ -1,6 +1,7 @@
 using System.Diagnostics;
 using System.Threading;
 using Torronix.ApciPlus.Architecture.Tasks;
+using Task = Torronix.ApciPlus.Architecture.Tasks.Task;
 using Torronix.ApciPlus.Communication;
 using Torronix.ApciPlus.DoIP.Iso13400;
 using Torronix.ApciPlus.Logging;

@@ -7,6 +7,7 @@ using Torronix.ApciPlus.Communication.Iso14229.ApplicationLayer;
 using Torronix.ApciPlus.Error;
 using Torronix.ApciPlus.Logging;
 using Torronix.ApciPlus.Tea2Plus.Commands;
+using Torronix.ApciPlus.Tea2Plus.Entities.Memory;
 
 namespace Torronix.ApciPlus.Tea2Plus.Tasks
 {
