@@ -17,6 +17,7 @@ using Torronix.ApciPlus.Tools;
 using Torronix.ApciPlus.Utilities;
 using static Torronix.ApciPlus.Utilities.Async;
 using DoipEntityRequestTask = Torronix.ApciPlus.Tea2Plus.Tasks.DoipEntityRequestTask;
+using Torronix.ApciPlus.DoIP.Tasks;
 
 namespace Torronix.ApciPlus.Tea2Plus.Commands
 {

@@ -21,6 +21,7 @@ using Torronix.ApciPlus.Utilities;
 using static Torronix.ApciPlus.Utilities.Async;
 using IDataSource = Torronix.ApciPlus.Architecture.IDataSource;
 using Task = System.Threading.Tasks.Task;
+using Torronix.ApciPlus.Architecture.Commands;
 
 namespace Torronix.ApciPlus.Tea2Plus.Commands;
 

@@ -17,6 +17,7 @@ using Torronix.ApciPlus.Tea2Plus.Results;
 using Torronix.ApciPlus.Tea2Plus.Tasks;
 using Torronix.ApciPlus.Utilities;
 using static Torronix.ApciPlus.Utilities.Async;
+using Torronix.ApciPlus.Logging;
 
 namespace Torronix.ApciPlus.Tea2Plus.Commands;
 

@@ -22,6 +22,7 @@ using Torronix.ApciPlus.Tea2Plus.Tasks;
 using Torronix.ApciPlus.Tools;
 using Torronix.ApciPlus.Utilities;
 using static Torronix.ApciPlus.Utilities.Async;
+using Torronix.ApciPlus.Tea2Plus.Contracts.Services.Commands;
 
 namespace Torronix.ApciPlus.Tea2Plus.Commands
 {

@@ -9,6 +9,7 @@ using Torronix.ApciPlus.Logging;
 using Torronix.ApciPlus.Tea2Plus.ValueRecord;
 using Torronix.ApciPlus.Tea2Plus.ValueRecord.XmlDefinition;
 using Torronix.ApciPlus.Utilities;
+using XmlDefinition = Torronix.ApciPlus.Tea2Plus.ValueRecord.XmlDefinition;
 
 namespace Torronix.ApciPlus.Tea2Plus.Entities
 {

@@ -7,6 +7,7 @@ using Torronix.ApciPlus.Logging;
 using Torronix.ApciPlus.Tea2Plus.Tasks;
 using Torronix.ApciPlus.Utilities;
 using Task = System.Threading.Tasks.Task;
+using Torronix.ApciPlus.Architecture.Tasks;
 
 namespace Torronix.ApciPlus.Tea2Plus.Sessions;
 

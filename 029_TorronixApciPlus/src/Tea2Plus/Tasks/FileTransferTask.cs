@@ -17,6 +17,7 @@ using Torronix.ApciPlus.Tea2Plus.Commands.DoipEntityRequest;
 using Torronix.ApciPlus.Tea2Plus.Entities;
 using Torronix.ApciPlus.Tea2Plus.Results;
 using Torronix.ApciPlus.Utilities;
+using Torronix.ApciPlus.DoIP.Tasks;
 
 namespace Torronix.ApciPlus.Tea2Plus.Tasks
 {

@@ -24,6 +24,7 @@ using Torronix.ApciPlus.Tea2Plus.Entities;
 using Torronix.ApciPlus.Tea2Plus.Messaging;
 using Torronix.ApciPlus.Tea2Plus.Statistics;
 using Torronix.ApciPlus.Utilities;
+using Torronix.ApciPlus.DoIP.Tasks;
 
 namespace Torronix.ApciPlus.Tea2Plus.Tasks;
 

@@ -3,6 +3,7 @@ using Torronix.ApciPlus.Communication.ApplicationLayerBase;
 using Torronix.ApciPlus.Communication.Iso14229.ApplicationLayer;
 using Torronix.ApciPlus.Communication.Iso15765.ApplicationLayer;
 using Torronix.ApciPlus.Utilities;
+using ReadMemoryByAddress = Torronix.ApciPlus.Communication.Iso14229.ApplicationLayer.ReadMemoryByAddress;
 
 namespace Torronix.ApciPlus.Tea2Plus.Tasks;
 

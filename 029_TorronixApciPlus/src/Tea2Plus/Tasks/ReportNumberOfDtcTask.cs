@@ -6,6 +6,7 @@ using Torronix.ApciPlus.Communication.ApplicationLayerBase;
 using Torronix.ApciPlus.Communication.Iso14229.ApplicationLayer.ReadDTCInformation;
 using Torronix.ApciPlus.Communication.Iso15765.ApplicationLayer;
 using Torronix.ApciPlus.Tea2Plus.Entities;
+using ReadDTCInformation = Torronix.ApciPlus.Communication.Iso14229.ApplicationLayer.ReadDTCInformation;
 
 namespace Torronix.ApciPlus.Tea2Plus.Tasks
 {

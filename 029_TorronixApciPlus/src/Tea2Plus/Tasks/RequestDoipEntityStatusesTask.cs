@@ -5,6 +5,7 @@ using System.Net;
 using Torronix.ApciPlus.DoIP;
 using Torronix.ApciPlus.DoIP.Entities;
 using Torronix.ApciPlus.DoIP.Iso13400.Messages;
+using Torronix.ApciPlus.DoIP.Tasks;
 
 namespace Torronix.ApciPlus.Tea2Plus.Tasks
 {

@@ -2,6 +2,7 @@ using Torronix.ApciPlus.Communication;
 using Torronix.ApciPlus.Communication.Iso14229.ApplicationLayer;
 using Torronix.ApciPlus.Communication.Iso15765.ApplicationLayer;
 using Torronix.ApciPlus.Utilities;
+using ApplicationLayerBase = Torronix.ApciPlus.Communication.ApplicationLayerBase;
 
 namespace Torronix.ApciPlus.Tea2Plus.Tasks;
 

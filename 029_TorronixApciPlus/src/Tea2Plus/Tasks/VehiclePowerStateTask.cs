@@ -11,6 +11,7 @@ using Torronix.ApciPlus.Tea2Plus.Entities;
 using Torronix.ApciPlus.Tea2Plus.Results;
 using Torronix.ApciPlus.Utilities;
 using static Torronix.ApciPlus.Checking.Check;
+using ReadDataByIdentifier = Torronix.ApciPlus.Communication.Iso14229.ApplicationLayer.ReadDataByIdentifier;
 
 namespace Torronix.ApciPlus.Tea2Plus.Tasks
 {

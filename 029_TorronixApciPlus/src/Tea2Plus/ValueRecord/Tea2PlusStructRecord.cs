@@ -7,6 +7,7 @@ using Torronix.ApciPlus.Architecture.ValueRecord;
 using Torronix.ApciPlus.Tea2Plus.ValueRecord.XmlDefinition;
 using Torronix.ApciPlus.Tools;
 using Torronix.ApciPlus.Utilities;
+using Torronix.ApciPlus.Tea2Plus.Entities;
 
 namespace Torronix.ApciPlus.Tea2Plus.ValueRecord
 {

@@ -1,4 +1,5 @@
 using System.Net;
+using Torronix.ApciPlus.Tea2Plus.Commands.SoftwareDownload;
 
 namespace Torronix.ApciPlus.Tea2Plus.Contracts.Services.Commands
 {
