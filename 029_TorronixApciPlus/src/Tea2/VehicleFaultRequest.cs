@@ -13,7 +13,6 @@ using Torronix.ApciPlus.Configuration;
 using Torronix.ApciPlus.Error;
 using Torronix.ApciPlus.Logging;
 using Torronix.ApciPlus.Tea2.DataSource;
-using Torronix.ApciPlus.Tea2.Utilities;
 using Torronix.ApciPlus.Tea2Plus;
 using Torronix.ApciPlus.Communication; 
 using Torronix.ApciPlus.Utilities;

@@ -13,7 +13,6 @@ using Torronix.ApciPlus.Communication;
 using Torronix.ApciPlus.Error;
 using Torronix.ApciPlus.Architecture.Results;
 using Torronix.ApciPlus.Tea2.DataSource;
-using Torronix.ApciPlus.Tea2.DataSource.Xml;
 using Torronix.ApciPlus.Tea2Plus;
 using Torronix.ApciPlus.Tea2Plus.Tasks;
 using Torronix.ApciPlus.Utilities;

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using Torronix.ApciPlus.Architecture;
 using Torronix.ApciPlus.Communication.Iso14229.ApplicationLayer;
 using Torronix.ApciPlus.Tea2Plus.Entities;
-using Torronix.ApciPlus.Tea2Plus.ValueRecord.XmlDefinition.Dds;
 
 namespace Torronix.ApciPlus.Tea2Plus;
 

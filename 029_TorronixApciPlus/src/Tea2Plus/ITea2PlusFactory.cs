@@ -4,7 +4,6 @@ using Torronix.ApciPlus.Architecture.Commands;
 using Torronix.ApciPlus.Architecture.Commands.SecurityAccess;
 using Torronix.ApciPlus.Architecture.Entities;
 using Torronix.ApciPlus.Communication;
-using Torronix.ApciPlus.Tea2Plus.Commands.SecurityAccess;
 using Torronix.ApciPlus.Tea2Plus.Commands.SoftwareDownload;
 
 /// <include file="Documentation/ProjectDocumentation.xml" path="ProjectDocumentation/ITea2PlusFactory/*" />

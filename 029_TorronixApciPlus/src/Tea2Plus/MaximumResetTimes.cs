@@ -5,7 +5,6 @@ using Torronix.ApciPlus.Communication.Iso15765.ApplicationLayer;
 using Torronix.ApciPlus.Communication.Iso15765.NetworkLayer;
 using Torronix.ApciPlus.Communication.Iso14229.ApplicationLayer;
 using Torronix.ApciPlus.Logging;
-using Torronix.ApciPlus.Tea2Plus.Commands.ResetSupport;
 
 namespace Torronix.ApciPlus.Tea2Plus
 {

@@ -4,7 +4,6 @@ using Torronix.ApciPlus.Architecture.Tasks;
 using Torronix.ApciPlus.Communication;
 using Torronix.ApciPlus.Error;
 using Torronix.ApciPlus.Logging;
-using Torronix.ApciPlus.Tea2.Configuration;
 using Torronix.ApciPlus.Tea2.DataSource;
 using Torronix.ApciPlus.Tea2.ValueRecord;
 using Torronix.ApciPlus.Utilities;

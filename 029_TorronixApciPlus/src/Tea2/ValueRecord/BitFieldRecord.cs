@@ -1,5 +1,4 @@
 using Torronix.ApciPlus.Architecture.ValueRecord;
-using Torronix.ApciPlus.Tea2.CommunicationService;
 using Torronix.ApciPlus.Tea2.DataSource;
 using System;
 using System.Collections;

@@ -1,4 +1,3 @@
-using Torronix.ApciPlus.Tea2.Utilities;
 
 namespace Torronix.ApciPlus.Tea2.ValueRecord;
 

@@ -16,8 +16,7 @@ using Torronix.ApciPlus.Tea2Plus.Tasks;
 using Torronix.ApciPlus.Tools;
 using Torronix.ApciPlus.Utilities;
 using static Torronix.ApciPlus.Utilities.Async;
-using DoipEntityRequestTask = Torronix.ApciPlus.Tea2Plus.Tasks.DoipEntityRequestTask;
-using Torronix.ApciPlus.DoIP.Tasks;
+using DoipEntityRequestTask = Torronix.ApciPlus.DoIP.Tasks.DoipEntityRequestTask;
 
 namespace Torronix.ApciPlus.Tea2Plus.Commands
 {

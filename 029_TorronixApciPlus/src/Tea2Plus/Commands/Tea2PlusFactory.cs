@@ -5,7 +5,6 @@ using Torronix.ApciPlus.Architecture.Entities;
 using Torronix.ApciPlus.Architecture.Sessions;
 using Torronix.ApciPlus.Architecture.ValueRecord;
 using Torronix.ApciPlus.Communication;
-using Torronix.ApciPlus.Tea2Plus.Commands.SecurityAccess;
 using Torronix.ApciPlus.Tea2Plus.Commands.SoftwareDownload;
 using Torronix.ApciPlus.Tea2Plus.ValueRecord;
 

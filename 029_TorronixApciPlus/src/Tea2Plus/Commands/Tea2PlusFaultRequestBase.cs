@@ -12,7 +12,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
-using Torronix.ApciPlus.Tea2Plus.Utilities.DoidUtilities;
 using Torronix.ApciPlus.Architecture.Tasks;
 using Torronix.ApciPlus.Utilities;
 using Torronix.ApciPlus.Logging;

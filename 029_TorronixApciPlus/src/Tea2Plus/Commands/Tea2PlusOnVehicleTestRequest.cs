@@ -10,7 +10,6 @@ using Torronix.ApciPlus.Architecture.Results;
 using Torronix.ApciPlus.Architecture.Tasks;
 using Torronix.ApciPlus.Logging;
 using Torronix.ApciPlus.Tea2Plus.Commands.OnVehicleTestRequest;
-using Torronix.ApciPlus.Tea2Plus.Commands.PdtLookup;
 using Torronix.ApciPlus.Tea2Plus.Results;
 using Torronix.ApciPlus.Tea2Plus.Tasks;
 using Torronix.ApciPlus.Utilities;

@@ -17,7 +17,6 @@ using Torronix.ApciPlus.Communication;
 using Torronix.ApciPlus.Logging;
 using Torronix.ApciPlus.Utilities;
 using static Torronix.ApciPlus.Utilities.Async;
-using Torronix.ApciPlus.Tea2Plus.Security;
 
 namespace Torronix.ApciPlus.Tea2Plus.Commands
 {

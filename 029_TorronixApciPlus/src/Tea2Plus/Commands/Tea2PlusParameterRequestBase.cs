@@ -15,24 +15,14 @@ using Torronix.ApciPlus.Communication;
 using Torronix.ApciPlus.Error;
 using Torronix.ApciPlus.Licensing;
 using Torronix.ApciPlus.Logging;
-using Torronix.ApciPlus.Tea2Plus.Architecture.CommandRequest;
 using Torronix.ApciPlus.Tea2Plus.Commands.ParameterRequest;
-using Torronix.ApciPlus.Tea2Plus.Constants;
-using Torronix.ApciPlus.Tea2Plus.ECUData.DataAccess;
-using Torronix.ApciPlus.Tea2Plus.EXSD;
-using Torronix.ApciPlus.Tea2Plus.EXSD.DataAccess;
-using Torronix.ApciPlus.Tea2Plus.EXSD.TableEntities;
 using Torronix.ApciPlus.Tea2Plus.Entities;
 using Torronix.ApciPlus.Tea2Plus.Results;
 using Torronix.ApciPlus.Utilities;
 using static Torronix.ApciPlus.Utilities.Async;
-using Torronix.ApciPlus.Tea2Plus.Utilities;
 using Torronix.ApciPlus.Tea2Plus.ValueRecord;
-using Torronix.ApciPlus.Tea2Plus.Architecture.ValueRecord;
 using Torronix.ApciPlus.OptimizationProfile;
 using System.Runtime.CompilerServices;
-using Torronix.ApciPlus.Tea2Plus.Architecture.Data;
-using Torronix.ApciPlus.Tea2Plus.Commands.OptimizedParameterRequest;
 using Torronix.ApciPlus.Tools;
 
 

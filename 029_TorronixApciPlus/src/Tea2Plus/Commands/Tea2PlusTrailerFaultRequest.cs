@@ -8,7 +8,6 @@ using Torronix.ApciPlus.Architecture.Entities;
 using Torronix.ApciPlus.Architecture.Results;
 using Torronix.ApciPlus.Communication;
 using Torronix.ApciPlus.Logging;
-using Torronix.ApciPlus.Tea2Plus.Architecture;
 using Torronix.ApciPlus.Tea2Plus.Entities;
 using Torronix.ApciPlus.Tea2Plus.Tasks;
 using Torronix.ApciPlus.Utilities;

@@ -2,7 +2,6 @@ using Torronix.ApciPlus.Communication.Iso14229.ApplicationLayer;
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using Torronix.ApciPlus.Tea2Plus.Sovd.VehicleStates;
 
 namespace Torronix.ApciPlus.Tea2Plus.Entities;
 

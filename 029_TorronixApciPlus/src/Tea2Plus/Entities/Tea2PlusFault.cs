@@ -7,7 +7,7 @@ namespace Torronix.ApciPlus.Tea2Plus.Entities
     /// <summary>
     /// Identifies a fault for Tea2Plus nodes.
     /// </summary>
-    public class Tea2PlusFault : IFaultEx, Contracts.Data.IDataTea2PlusFault
+    public class Tea2PlusFault : IFaultEx, Torronix.ApciPlus.Contracts.Data.IDataTea2PlusFault
     {
         /// <summary>
         /// Holds the node and DTC pair; equality, hashing and ToString all start from this id.

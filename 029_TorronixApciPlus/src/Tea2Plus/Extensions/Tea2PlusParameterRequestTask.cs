@@ -6,7 +6,6 @@ using Torronix.ApciPlus.Architecture.Entities;
 using Torronix.ApciPlus.Architecture.Tasks;
 using Torronix.ApciPlus.Connector;
 using Torronix.ApciPlus.Error;
-using Torronix.ApciPlus.Tea2Plus.Commands.LinkRequest;
 using Torronix.ApciPlus.Tea2Plus.Commands.NodeRequest;
 using static Torronix.ApciPlus.Tea2Plus.Commands.NodeRequest.VehicleAndEcuIdentification;
 using Torronix.ApciPlus.Tea2Plus.Entities;

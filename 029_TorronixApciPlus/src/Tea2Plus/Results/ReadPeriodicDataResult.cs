@@ -1,6 +1,5 @@
 using Torronix.ApciPlus.Architecture.Entities;
 using Torronix.ApciPlus.Architecture.Results;
-using Torronix.ApciPlus.Tea2Plus.Commands.ReadData;
 
 namespace Torronix.ApciPlus.Tea2Plus.Results
 {

@@ -2,7 +2,6 @@ using System.Numerics;
 using System.Xml.Serialization;
 using Torronix.ApciPlus.Architecture;
 using Torronix.ApciPlus.Communication.Iso14229.ApplicationLayer;
-using Torronix.ApciPlus.Tea2Plus.Commands.SecurityAccess;
 using Torronix.ApciPlus.Utilities;
 
 namespace Torronix.ApciPlus.Tea2Plus.Securities

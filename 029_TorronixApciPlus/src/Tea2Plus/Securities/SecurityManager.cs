@@ -6,7 +6,6 @@ using Torronix.ApciPlus.Communication.Iso15765.ApplicationLayer;
 using Torronix.ApciPlus.Error;
 using Torronix.ApciPlus.Logging;
 using Torronix.ApciPlus.Tea2Plus.Entities;
-using Torronix.ApciPlus.Tea2Plus.Error;
 using Torronix.ApciPlus.Utilities;
 
 namespace Torronix.ApciPlus.Tea2Plus.Securities

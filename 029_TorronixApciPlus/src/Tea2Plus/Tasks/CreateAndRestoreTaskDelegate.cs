@@ -5,7 +5,6 @@ using Torronix.ApciPlus.Communication.Iso14229.ApplicationLayer;
 using Torronix.ApciPlus.Tea2Plus.Commands;
 using Torronix.ApciPlus.Tea2Plus.Results;
 using Torronix.ApciPlus.Schemas;
-using Torronix.ApciPlus.Tea2Plus.Tasks.Request;
 using Torronix.ApciPlus.Utilities.DebugRelated;
 
 namespace Torronix.ApciPlus.Tea2Plus.Tasks;

@@ -10,8 +10,6 @@ using System.Collections.Generic;
 using Torronix.ApciPlus.Tea2Plus.ValueRecord;
 using Torronix.ApciPlus.Tea2Plus.Entities;
 using System.Linq;
-using Torronix.ApciPlus.Tea2Plus.CommandHandling;
-using Torronix.ApciPlus.Tea2Plus.Error;
 using Torronix.ApciPlus.Architecture;
 using Torronix.ApciPlus.Tea2Plus.Extensions;
 using Torronix.ApciPlus.Architecture.Entities.Utilities;

@@ -21,7 +21,6 @@ using Torronix.ApciPlus.Tea2Plus.Commands;
 using Torronix.ApciPlus.Tea2Plus.Commands.DoipEntityRequest;
 using Torronix.ApciPlus.Tea2Plus.Commands.SoftwareDownload;
 using Torronix.ApciPlus.Tea2Plus.Entities;
-using Torronix.ApciPlus.Tea2Plus.Messaging;
 using Torronix.ApciPlus.Tea2Plus.Statistics;
 using Torronix.ApciPlus.Utilities;
 using Torronix.ApciPlus.DoIP.Tasks;

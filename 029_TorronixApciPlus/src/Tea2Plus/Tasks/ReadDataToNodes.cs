@@ -15,7 +15,6 @@ using Torronix.ApciPlus.Logging;
 using Torronix.ApciPlus.Schemas.Tea2Plus;
 using Torronix.ApciPlus.Tea2Plus.Commands;
 using Torronix.ApciPlus.Tea2Plus.Commands.NodeRequest;
-using Torronix.ApciPlus.Tea2Plus.Commands.ReadVehicleRelatedData;
 using Torronix.ApciPlus.Tea2Plus.Entities;
 using Torronix.ApciPlus.Utilities;
 namespace Torronix.ApciPlus.Tea2Plus.Tasks

@@ -11,11 +11,6 @@ using Torronix.ApciPlus.Error;
 using Torronix.ApciPlus.Logging;
 using Torronix.ApciPlus.SupportClasses.Conversion;
 using Torronix.ApciPlus.Tea2Plus.Entities;
-using Torronix.ApciPlus.Tea2Plus.Entities.R2HR.DataStructureIdentifier;
-using Torronix.ApciPlus.Tea2Plus.Services;
-using Torronix.ApciPlus.Tea2Plus.Services.R2HR;
-using Torronix.ApciPlus.Tea2Plus.Services.R2HR.MemoryRanges;
-using Torronix.ApciPlus.Tea2Plus.Tasks.R2HR;
 using Torronix.ApciPlus.Utilities;
 
 namespace Torronix.ApciPlus.Tea2Plus.Tasks;

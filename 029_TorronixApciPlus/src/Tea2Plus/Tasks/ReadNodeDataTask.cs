@@ -9,7 +9,6 @@ using Torronix.ApciPlus.Communication.Iso15765.ApplicationLayer;
 using Torronix.ApciPlus.Error;
 using Torronix.ApciPlus.Logging;
 using Torronix.ApciPlus.Tea2Plus.Entities;
-using Torronix.ApciPlus.Tea2Plus.Tasks.ExceptionHelper;
 using Torronix.ApciPlus.Tea2Plus.Commands;
 using Torronix.ApciPlus.Architecture.Security;
 using Torronix.ApciPlus.Utilities;

@@ -10,8 +10,6 @@ using Torronix.ApciPlus.Communication.Iso14229.ApplicationLayer;
 using Torronix.ApciPlus.Communication.Iso15765.ApplicationLayer;
 using Torronix.ApciPlus.Logging;
 using Torronix.ApciPlus.Tea2Plus;
-using Torronix.ApciPlus.Tea2Plus.Callback;
-using Torronix.ApciPlus.Tea2Plus.Communication;
 using Torronix.ApciPlus.Utilities;
 
 namespace Torronix.ApciPlus.Tea2Plus.Tasks

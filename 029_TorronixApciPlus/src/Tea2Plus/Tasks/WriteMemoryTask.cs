@@ -9,7 +9,6 @@ using Torronix.ApciPlus.Tea2Plus.Commands.SoftwareDownload;
 using Torronix.ApciPlus.Tea2Plus.Entities;
 using Torronix.ApciPlus.Tea2Plus.Entities.Memory;
 using Torronix.ApciPlus.Utilities;
-using Torronix.ApciPlus.Tea2Plus.Conditions;
 
 namespace Torronix.ApciPlus.Tea2Plus.Tasks;
 

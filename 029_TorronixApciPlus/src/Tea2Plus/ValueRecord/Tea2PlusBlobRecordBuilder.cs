@@ -1,9 +1,7 @@
 using Torronix.ApciPlus.Entities;
 using Torronix.ApciPlus.Logging;
-using Torronix.ApciPlus.Tea2Plus.Interfaces;
 using Torronix.ApciPlus.Tea2Plus.ValueRecord.XmlDefinition;
 using Torronix.ApciPlus.Utilities;
-using c = Torronix.ApciPlus.Tea2Plus.Entities.Constants;
 using Torronix.ApciPlus.Architecture.ValueRecord;
 
 namespace Torronix.ApciPlus.Tea2Plus.ValueRecord

@@ -5,7 +5,6 @@ using Torronix.ApciPlus.Architecture.ValueRecord;
 using Torronix.ApciPlus.Tea2Plus.Entities;
 using Torronix.ApciPlus.Tea2Plus.ValueRecord.XmlDefinition;
 using Torronix.ApciPlus.Utilities;
-using tr = Torronix.ApciPlus.Tea2Plus.Resources.Tea2PlusResources;
 
 namespace Torronix.ApciPlus.Tea2Plus.ValueRecord
 {

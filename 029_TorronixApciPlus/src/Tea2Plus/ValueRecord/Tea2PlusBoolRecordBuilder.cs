@@ -1,10 +1,8 @@
 using System;
 using Torronix.ApciPlus.Architecture.ValueRecord;
 using Torronix.ApciPlus.Entities;
-using Torronix.ApciPlus.Tea2Plus.Interfaces;
 using Torronix.ApciPlus.Tea2Plus.ValueRecord.XmlDefinition;
 using Torronix.ApciPlus.Utilities;
-using c = Torronix.ApciPlus.Tea2Plus.Entities.Constants;
 
 namespace Torronix.ApciPlus.Tea2Plus.ValueRecord
 {

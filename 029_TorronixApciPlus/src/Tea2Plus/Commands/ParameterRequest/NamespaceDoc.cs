@@ -1,4 +1,3 @@
-using Torronix.ApciPlus.Tea2Plus.Transport;
 
 namespace Torronix.ApciPlus.Tea2Plus.Commands.ParameterRequest
 {
