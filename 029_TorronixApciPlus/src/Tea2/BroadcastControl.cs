@@ -16,6 +16,7 @@ using Torronix.ApciPlus.Logging;
 using Torronix.ApciPlus.Utilities;
 using static Torronix.ApciPlus.Utilities.Async;
 using static Torronix.ApciPlus.ApciWrapper.Apci;
+using Progress = Torronix.ApciPlus.Architecture.Tasks.Progress;
 
 namespace Torronix.ApciPlus.Tea2
 {

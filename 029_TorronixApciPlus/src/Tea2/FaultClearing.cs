@@ -13,6 +13,7 @@ using Torronix.ApciPlus.Tea2Plus;
 using Torronix.ApciPlus.Utilities;
 using static Torronix.ApciPlus.Utilities.Async;
 using CommandFaultClearingProgress = Torronix.ApciPlus.Architecture.Commands.Fault.FaultClearingProgress;
+using Progress = Torronix.ApciPlus.Architecture.Tasks.Progress;
 
 namespace Torronix.ApciPlus.Tea2;
 

@@ -18,6 +18,7 @@ using Torronix.ApciPlus.Tea2Plus;
 using Torronix.ApciPlus.Tea2Plus.Tasks;
 using Torronix.ApciPlus.Utilities;
 using static Torronix.ApciPlus.Utilities.Async;
+using ParameterMonitoringTask = Torronix.ApciPlus.Tea2.Tasks.ParameterMonitoringTask;
 
 namespace Torronix.ApciPlus.Tea2
 {

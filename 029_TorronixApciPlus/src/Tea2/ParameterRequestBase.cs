@@ -257,7 +257,7 @@ namespace Torronix.ApciPlus.Tea2
             /// Runs the whole request on the thread pool. If the token is already cancelled,
             /// Task.Run returns a cancelled task without running the body.
             /// </summary>
-            public Task<IParameterResults> ExecuteAsync<T>(CancellationToken cancellationToken, IProgress<(T progress, object partialResults)> progress = null)
+            public Task<IParameterResults> ExecuteAsync<T>(CancellationToken cancellationToken, IProgress<(T, object)> progress = null)
             {
                 return Task.Run<IParameterResults>(() =>
                 {

@@ -445,7 +445,7 @@ namespace Torronix.ApciPlus.Tea2
             internal Dictionary<Tea2Node, List<Tea2Parameter>> parameters = new Dictionary<Tea2Node, List<Tea2Parameter>>();
 
             public Task<IParameterUpdateResults> ExecuteAsync<T>(CancellationToken cancellationToken,
-                IProgress<(T progress, object details)> progress = null)
+                IProgress<(T, object)> progress = null)
             {
                 // The same token is passed to Task.Run, so a token cancelled before the work
                 // starts leaves the task cancelled without running the body.

@@ -151,7 +151,7 @@ namespace Torronix.ApciPlus.Tea2 {
         private sealed class Executable : IExecutable<ISetEcuNormalModeResults, INode>
         {
             private Executor<ISetEcuNormalModeResults, INode> executor;
-            public Task<ISetEcuNormalModeResults> ExecuteAsync<T>(CancellationToken cancellationToken, IProgress<(T progress, object status)> progress = null)
+            public Task<ISetEcuNormalModeResults> ExecuteAsync<T>(CancellationToken cancellationToken, IProgress<(T, object)> progress = null)
             {
                 // The cancellation token passed to Task.Run means a token already cancelled before
                 // the task starts yields a cancelled task without running the body.

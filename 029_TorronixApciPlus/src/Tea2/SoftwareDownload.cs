@@ -15,6 +15,7 @@ using Torronix.ApciPlus.Tea2Plus;
 using Torronix.ApciPlus.Tea2Plus.Tasks;
 using Torronix.ApciPlus.Utilities;
 using static Torronix.ApciPlus.Utilities.Async;
+using Progress = Torronix.ApciPlus.Architecture.Tasks.Progress;
 
 namespace Torronix.ApciPlus.Tea2
 {
@@ -358,7 +359,7 @@ namespace Torronix.ApciPlus.Tea2
             internal bool DisableBroadcast;
             internal IList<Tea2Node> ListOfNodesToDisable;
 
-            public Task<ISoftwareDownloadResults> ExecuteAsync<T>(CancellationToken cancellationToken, IProgress<(T Progress, object Report)> progress = null)
+            public Task<ISoftwareDownloadResults> ExecuteAsync<T>(CancellationToken cancellationToken, IProgress<(T, object)> progress = null)
             {
                 // Passing cancellationToken to Task.Run means that if it is already cancelled, the
                 // delegate never runs and LogCompletion is not called.

@@ -20,6 +20,7 @@ using Torronix.ApciPlus.Tea2.DataSource;
 using static Torronix.ApciPlus.Utilities.Async;
 using Torronix.ApciPlus.Utilities;
 using static Torronix.ApciPlus.ApciWrapper.Apci;
+using Progress = Torronix.ApciPlus.Architecture.Tasks.Progress;
 
 namespace Torronix.ApciPlus.Tea2
 {
@@ -193,7 +194,7 @@ namespace Torronix.ApciPlus.Tea2
 				internal byte[] midsToExclude;
 				internal SaeJ1587Timing customSubAssemblyTiming;
 
-				public Task<INodeResults> ExecuteAsync<T>(CancellationToken cancellationToken, IProgress<(T progress, object customData)> progress = null)
+				public Task<INodeResults> ExecuteAsync<T>(CancellationToken cancellationToken, IProgress<(T, object)> progress = null)
                 {
                     return Task.Run<INodeResults>(() =>
                     {

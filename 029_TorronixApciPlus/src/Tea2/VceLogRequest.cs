@@ -12,6 +12,7 @@ using Torronix.ApciPlus.Utilities;
 using static Torronix.ApciPlus.Utilities.Async;
 using Torronix.ApciPlus.Tea2Plus;
 using VceLogRequestProgress = Torronix.ApciPlus.Architecture.Commands.VceLogRequest.VceLogRequestProgress;
+using Progress = Torronix.ApciPlus.Architecture.Tasks.Progress;
 
 namespace Torronix.ApciPlus.Tea2
 {

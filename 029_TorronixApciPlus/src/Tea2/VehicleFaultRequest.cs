@@ -251,7 +251,7 @@ namespace Torronix.ApciPlus.Tea2
             internal IVehicle vehicle;
 
             public Task<IFaultResults> ExecuteAsync<T>(CancellationToken cancellationToken,
-                IProgress<(T progress, object parameters)> progress = null)
+                IProgress<(T, object)> progress = null)
             {
                 // The token is passed to Task.Run too, so cancellation before the task starts
                 // cancels it without running the body or the completion log.

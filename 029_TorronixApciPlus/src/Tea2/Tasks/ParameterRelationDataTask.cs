@@ -1,3 +1,4 @@
+using IParameterDataSource = Torronix.ApciPlus.Tea2.DataSource.IParameterDataSource;
 namespace Torronix.ApciPlus.Tea2.Tasks;
 
 using System;

@@ -9,6 +9,7 @@ using Torronix.ApciPlus.Tea2.DataSource;
 using Torronix.ApciPlus.Architecture.Entities;
 using Torronix.ApciPlus.Checking;
 using Torronix.ApciPlus.Logging;
+using Progress = Torronix.ApciPlus.Architecture.Tasks.Progress;
 
 namespace Torronix.ApciPlus.Tea2.Tasks
 {

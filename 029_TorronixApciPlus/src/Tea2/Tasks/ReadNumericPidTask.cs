@@ -7,6 +7,7 @@ using Torronix.ApciPlus.Tea2.DataSource;
 using Torronix.ApciPlus.Error;
 using Torronix.ApciPlus.Tea2.ValueRecord;
 using Torronix.ApciPlus.Architecture.Entities;
+using Progress = Torronix.ApciPlus.Architecture.Tasks.Progress;
 
 namespace Torronix.ApciPlus.Tea2.Tasks
 {

@@ -9,6 +9,7 @@ using Torronix.ApciPlus.Tea2.DataSource;
 using Torronix.ApciPlus.Logging;
 using Torronix.ApciPlus.Tea2.ValueRecord;
 using Torronix.ApciPlus.Error;
+using Progress = Torronix.ApciPlus.Architecture.Tasks.Progress;
 
 namespace Torronix.ApciPlus.Tea2.Tasks
 {

@@ -6,6 +6,7 @@ using Torronix.ApciPlus.Architecture.Entities;
 using Torronix.ApciPlus.Architecture.Tasks;
 using Task = Torronix.ApciPlus.Architecture.Tasks.Task;
 using Torronix.ApciPlus.Error;
+using Progress = Torronix.ApciPlus.Architecture.Tasks.Progress;
 
 namespace Torronix.ApciPlus.Tea2.Tasks
 {

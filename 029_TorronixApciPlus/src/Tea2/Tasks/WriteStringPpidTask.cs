@@ -8,6 +8,7 @@ using static Torronix.ApciPlus.ApciWrapper.Apci;
 using static Torronix.ApciPlus.ApciWrapper.ApciDb;
 using Torronix.ApciPlus.Error;
 using Torronix.ApciPlus.Logging;
+using Progress = Torronix.ApciPlus.Architecture.Tasks.Progress;
 
 
 namespace Torronix.ApciPlus.Tea2.Tasks

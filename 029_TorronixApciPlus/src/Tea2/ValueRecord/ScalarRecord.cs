@@ -7,6 +7,7 @@ using Torronix.ApciPlus.Logging;
 using Torronix.ApciPlus.Tea2.ValueRecord.XmlDefinition;
 using Torronix.ApciPlus.Tea2Plus.ValueRecord;
 using Torronix.ApciPlus.Utilities;
+using RecordType = Torronix.ApciPlus.Architecture.ValueRecord.RecordType;
 
 namespace Torronix.ApciPlus.Tea2.ValueRecord
 {

@@ -44,7 +44,7 @@ public class PrefailedDtcsRequest : ICommand
             this.request = request;
         }
 
-        public Task<IPrefailedDtcsResults> ExecuteAsync<T>(CancellationToken cancellationToken, IProgress<(T Progress, object Result)> progress = null)
+        public Task<IPrefailedDtcsResults> ExecuteAsync<T>(CancellationToken cancellationToken, IProgress<(T, object)> progress = null)
         {
             // The token is passed to Task.Run as well, so a run cancelled before it starts never
             // enters the body and logs no completion line.

@@ -42,7 +42,7 @@ namespace Torronix.ApciPlus.Tea2Plus.Commands
             public Tea2Plus.Entities.Fingerprint fingerprint;
             public IConnection Connection;
 
-            public Task<IDefineDynamicDataIdentifierResult> ExecuteAsync<T>(CancellationToken cancellationToken, IProgress<(T Progress, object Result)> progress = null)
+            public Task<IDefineDynamicDataIdentifierResult> ExecuteAsync<T>(CancellationToken cancellationToken, IProgress<(T, object)> progress = null)
             {
                 return Task.Run(() =>
                 {

@@ -32,7 +32,7 @@ namespace Torronix.ApciPlus.Tea2Plus.Commands
             public Executor<IFaultResults, IList<IFault>> executor;
             public Executor<IFaultResults, IList<IFault>> Executor { set { executor = value; } }
 
-            public Task<IFaultResults> ExecuteAsync<T>(System.Threading.CancellationToken cancellationToken, IProgress<(T progress, object sender)> progress = null)
+            public Task<IFaultResults> ExecuteAsync<T>(System.Threading.CancellationToken cancellationToken, IProgress<(T, object)> progress = null)
             {
                 // API logging for error handling, difficult to test automatically
                 return Task.Run(() =>

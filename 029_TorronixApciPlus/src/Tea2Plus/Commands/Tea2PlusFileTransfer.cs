@@ -300,7 +300,7 @@ namespace Torronix.ApciPlus.Tea2Plus.Commands
                 Tea2PlusContext.SessionManager.SessionCoordinators[Connection].Unreserve(request);
             }
 
-            public Task<IFileTransferResults> ExecuteAsync<T>(CancellationToken cancellationToken, IProgress<(T progress, object)> progress = null)
+            public Task<IFileTransferResults> ExecuteAsync<T>(CancellationToken cancellationToken, IProgress<(T, object)> progress = null)
             {
                 // Task.Run is passed the token. If cancellation is requested before the delegate
                 // starts, the task is cancelled and the connection is never reserved.

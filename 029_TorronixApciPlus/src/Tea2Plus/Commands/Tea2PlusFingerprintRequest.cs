@@ -242,7 +242,7 @@ namespace Torronix.ApciPlus.Tea2Plus.Commands
                 set { executor = value; }
             }
 
-            public Task<IFingerprintResults> ExecuteAsync<T>(CancellationToken cancellationToken, IProgress<(T progress, object)> progress = null)
+            public Task<IFingerprintResults> ExecuteAsync<T>(CancellationToken cancellationToken, IProgress<(T, object)> progress = null)
             {
                 // This command does not reserve the connection, unlike the file transfer, and only
                 // logs completion in the finally block.

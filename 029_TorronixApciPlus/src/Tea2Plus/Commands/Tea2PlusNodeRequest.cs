@@ -170,7 +170,7 @@ namespace Torronix.ApciPlus.Tea2Plus.Commands {
             /// Task.Run gets the token too, so a token already cancelled yields a cancelled task
             /// without running the body, and nothing is logged for completion.
             /// </summary>
-            public Task<INodeResults> ExecuteAsync<T>(CancellationToken cancellationToken, IProgress<(T progress, object results)> progress = null) {
+            public Task<INodeResults> ExecuteAsync<T>(CancellationToken cancellationToken, IProgress<(T, object)> progress = null) {
                 return Task.Run(() => {
                     INodeResults nodeResults = null;
                     Exception taskException = null;

@@ -142,7 +142,7 @@ namespace Torronix.ApciPlus.Tea2Plus.Commands
             internal IOnVehicleTestDataSource TestDataSource => DataSources.FirstOrDefault(d => d is IOnVehicleTestDataSource) as IOnVehicleTestDataSource;
             internal ISecuritySource SecuritySource => DataSources.FirstOrDefault(d => d is ISecuritySource) as ISecuritySource;
 
-            public Task<IOnVehicleTestRequestResults> ExecuteAsync<T>(CancellationToken cancellationToken, IProgress<(T progress, object results)> progress = null)
+            public Task<IOnVehicleTestRequestResults> ExecuteAsync<T>(CancellationToken cancellationToken, IProgress<(T, object)> progress = null)
             {
                 // With the token also given to Task.Run, an already cancelled token yields a
                 // cancelled task and no completion log.

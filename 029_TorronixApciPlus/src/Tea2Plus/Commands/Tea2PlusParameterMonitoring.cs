@@ -443,7 +443,7 @@ public class Tea2PlusParameterMonitoring : IMonitorable, IFingerprintable, IComm
 
         internal Fingerprint? Fingerprint { get; set; }
 
-        public Task<IParameterMonitoringResult?> ExecuteAsync<T>(CancellationToken cancellationToken, IProgress<(T progress, object? data)>? progress = null)
+        public Task<IParameterMonitoringResult?> ExecuteAsync<T>(CancellationToken cancellationToken, IProgress<(T, object?)>? progress = null)
         {
             return System.Threading.Tasks.Task.Run<IParameterMonitoringResult?>(() =>
             {

@@ -49,7 +49,7 @@ namespace Torronix.ApciPlus.Tea2Plus.Commands
             /// </summary>
             internal IParameterDataSource ParameterDataSource { get { return DataSources.FirstOrDefault(d => d is IParameterDataSource) as IParameterDataSource; } }
             internal ISecuritySource SecuritySource { get { return DataSources.FirstOrDefault(d => d is ISecuritySource) as ISecuritySource; } }
-            public Task<IParameterResults> ExecuteAsync<T>(CancellationToken cancellationToken, IProgress<(T progress, object value)> progress = null)
+            public Task<IParameterResults> ExecuteAsync<T>(CancellationToken cancellationToken, IProgress<(T, object)> progress = null)
             {
                 // The token goes to Task.Run as well, so a token already cancelled gives a
                 // cancelled task without calling execute.

@@ -312,7 +312,7 @@ public class Tea2PlusParameterUpdate : IMonitorable, IFingerprintable, ICommand
                 => new KeyValuePair<Tea2PlusNode, Tea2PlusParameter>(nodeParams.Key, param))).
                 Aggregate((a, b) => a.Union(b));
         public Task<IParameterUpdateResults> ExecuteAsync<T>(CancellationToken cancellationToken
-            , IProgress<(T Progress, object? Data)>? progress = null)
+            , IProgress<(T, object?)>? progress = null)
         {
             // The token is passed to Task.Run as well. If it is already cancelled, the delegate
             // never runs, so nothing is reserved or logged.

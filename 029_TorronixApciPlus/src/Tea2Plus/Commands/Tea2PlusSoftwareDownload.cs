@@ -682,7 +682,7 @@ namespace Torronix.ApciPlus.Tea2Plus.Commands
             }
 
             /// <inheritdoc />
-            public Task<ISoftwareDownloadResults> ExecuteAsync<T>(CancellationToken cancellationToken, IProgress<(T progress, object additionalData)>? progress = null)
+            public Task<ISoftwareDownloadResults> ExecuteAsync<T>(CancellationToken cancellationToken, IProgress<(T, object)>? progress = null)
             {
                 return Task.Run<ISoftwareDownloadResults>(() =>
                 {

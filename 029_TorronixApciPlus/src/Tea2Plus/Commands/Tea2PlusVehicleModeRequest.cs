@@ -129,7 +129,7 @@ public class Tea2PlusVehicleModeRequest : IMonitorable, ICommand
 		public int Priority { get; set; }
 		public IConnection Connection { get; set; }
 
-		public Task<IResults> ExecuteAsync<T>(CancellationToken cancellationToken, IProgress<(T progress, object data)> progress = null)
+		public Task<IResults> ExecuteAsync<T>(CancellationToken cancellationToken, IProgress<(T, object)> progress = null)
 		{
 			// Passing the token to Task.Run means a token already cancelled skips the work
 			// entirely and the finally block never logs.

@@ -7,6 +7,7 @@ using Torronix.ApciPlus.Error;
 using Torronix.ApciPlus.Logging;
 using Torronix.ApciPlus.Tea2Plus.Entities;
 using Torronix.ApciPlus.Utilities;
+using Security = Torronix.ApciPlus.Architecture.Security.Security;
 
 namespace Torronix.ApciPlus.Tea2Plus.Securities
 {

@@ -8,6 +8,7 @@ using Torronix.ApciPlus.Tea2Plus.Entities;
 using Torronix.ApciPlus.Tea2Plus.ValueRecord.XmlDefinition;
 using Torronix.ApciPlus.Tools;
 using Torronix.ApciPlus.Utilities;
+using RecordType = Torronix.ApciPlus.Architecture.ValueRecord.RecordType;
 
 namespace Torronix.ApciPlus.Tea2Plus.ValueRecord
 {

@@ -6,6 +6,7 @@ using Torronix.ApciPlus.Logging;
 using Torronix.ApciPlus.Tea2Plus.Entities;
 using Torronix.ApciPlus.Tea2Plus.ValueRecord.XmlDefinition;
 using Torronix.ApciPlus.Utilities;
+using RecordType = Torronix.ApciPlus.Architecture.ValueRecord.RecordType;
 
 namespace Torronix.ApciPlus.Tea2Plus.ValueRecord
 {
