@@ -8,6 +8,7 @@ using Torronix.ApciPlus.Tea2Plus.Commands;
 using Torronix.ApciPlus.Tea2Plus.Entities;
 using Torronix.ApciPlus.Tea2Plus.Results;
 using Torronix.ApciPlus.Utilities;
+using DefineDynamicDataIdentifierRequest = Torronix.ApciPlus.Tea2Plus.Commands.DefineDynamicDataIdentifierRequest;
 
 namespace Torronix.ApciPlus.Tea2Plus.Tasks;
 
