@@ -54,6 +54,6 @@ namespace Torronix.ApciPlus.Tea2.DataSource
         /// <summary>
         /// Null when the data source does not provide signal sources.
         /// </summary>
-        public Architecture.ValueRecord.ISignalSource? SignalSource => (dataSource as ISignalSourceProvider)?.SignalSource;
+        public ISignalSource? SignalSource => (dataSource as ISignalSourceProvider)?.SignalSource;
     }
 }

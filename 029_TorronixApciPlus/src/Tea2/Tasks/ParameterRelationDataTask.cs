@@ -1,4 +1,3 @@
-using IParameterDataSource = Torronix.ApciPlus.Tea2.DataSource.IParameterDataSource;
 namespace Torronix.ApciPlus.Tea2.Tasks;
 
 using System;
@@ -14,6 +13,7 @@ using Architecture.MeasurementTags;
 using Architecture.Entities;
 using Architecture.Commands.ParameterRequest;
 using Architecture.ValueRecord;
+using IParameterDataSource = Torronix.ApciPlus.Tea2.DataSource.IParameterDataSource;
 
 /// <summary>
 /// Gets relatives of a parameter from the data source through a request.

@@ -153,7 +153,7 @@ namespace Torronix.ApciPlus.Tea2.ValueRecord
         }
 
         /// <inheritdoc />
-        public bool IsValid(PrimitiveValue value, Architecture.Entities.ParameterContext context, out ValidationResult validationResult)
+        public bool IsValid(PrimitiveValue value, Torronix.ApciPlus.Architecture.Entities.ParameterContext context, out ValidationResult validationResult)
         {
             return IsValid(value, out validationResult);
         }

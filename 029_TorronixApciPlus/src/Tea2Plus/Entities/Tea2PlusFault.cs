@@ -447,7 +447,7 @@ namespace Torronix.ApciPlus.Tea2Plus.Entities
         /// <summary>
         /// Gets or sets the snapshot data which is the pure Dtc snapshot data
         /// </summary>
-        public Iso14229.ApplicationLayer.Snapshots Snapshots
+        public Snapshots Snapshots
         {
             get;
             internal set;
@@ -458,7 +458,7 @@ namespace Torronix.ApciPlus.Tea2Plus.Entities
         /// <summary>
         /// Gets or sets the extended data which is the pure Dtc extended data
         /// </summary>
-        public Iso14229.ApplicationLayer.ExtendedDatas ExtendedDatas
+        public ExtendedDatas ExtendedDatas
         {
             get;
             internal set;

@@ -6,6 +6,7 @@ using Torronix.ApciPlus.Communication.Iso15765.ApplicationLayer;
 using Torronix.ApciPlus.Error;
 using Torronix.ApciPlus.Tea2Plus.Entities;
 using System.Diagnostics;
+using Stopwatch = System.Diagnostics.Stopwatch;
 
 namespace Torronix.ApciPlus.Tea2Plus.Tasks
 {

@@ -6,6 +6,7 @@ using Torronix.ApciPlus.DoIP;
 using Torronix.ApciPlus.DoIP.Entities;
 using Torronix.ApciPlus.DoIP.Iso13400.Messages;
 using Torronix.ApciPlus.DoIP.Tasks;
+using Torronix.ApciPlus.DoIP.Iso13400;
 
 namespace Torronix.ApciPlus.Tea2Plus.Tasks
 {

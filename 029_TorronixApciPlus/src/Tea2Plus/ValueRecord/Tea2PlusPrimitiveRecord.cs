@@ -10,7 +10,7 @@ namespace Torronix.ApciPlus.Tea2Plus.ValueRecord {
     internal abstract class Tea2PlusPrimitiveRecord : Tea2PlusValueRecord, IPrimitiveRecord {
 		public abstract PrimitiveRecordType PrimitiveRecordType { get; }
 		public abstract bool IsValid(PrimitiveValue value, out ValidationResult validationResult);
-		public abstract bool IsValid(PrimitiveValue value, Architecture.Entities.ParameterContext context, out ValidationResult validationResult);
+		public abstract bool IsValid(PrimitiveValue value, Torronix.ApciPlus.Architecture.Entities.ParameterContext context, out ValidationResult validationResult);
 
 		public Tea2PlusPrimitiveRecord() : base() {
 		}
