@@ -6,7 +6,6 @@ using Torronix.ApciPlus.Architecture.Results;
 using Torronix.ApciPlus.Checking;
 using Torronix.ApciPlus.Communication;
 using Torronix.ApciPlus.Error;
-using Torronix.ApciPlus.GlobalSupport;
 using Torronix.ApciPlus.Logging;
 using Torronix.ApciPlus.Tea2Plus;
 using Torronix.ApciPlus.Utilities;

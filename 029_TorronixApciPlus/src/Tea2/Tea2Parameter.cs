@@ -17,7 +17,6 @@ namespace Torronix.ApciPlus.Tea2
   using Torronix.ApciPlus.Checking;
   using Torronix.ApciPlus.Error;
   using Torronix.ApciPlus.Tools;
-  using Torronix.ApciPlus.Tools.Interfaces;
   using Torronix.ApciPlus.Utilities;
   using IParameterEx = Torronix.ApciPlus.Tea2.Entities.IParameterEx;
 

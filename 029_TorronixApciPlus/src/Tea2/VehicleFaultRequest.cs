@@ -9,7 +9,6 @@ using Torronix.ApciPlus.Architecture.Commands.Fault;
 using Torronix.ApciPlus.Architecture.Entities;
 using Torronix.ApciPlus.Architecture.Results;
 using Torronix.ApciPlus.Architecture.Tasks;
-using Torronix.ApciPlus.Configuration;
 using Torronix.ApciPlus.Error;
 using Torronix.ApciPlus.Logging;
 using Torronix.ApciPlus.Tea2.DataSource;

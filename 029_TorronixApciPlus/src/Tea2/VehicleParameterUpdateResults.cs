@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Torronix.ApciPlus.Architecture.Entities;
-using Torronix.ApciPlus.Architecture.Commands.Communication;
 using Torronix.ApciPlus.Utilities;
 using Torronix.ApciPlus.Error;
 using Torronix.ApciPlus.Architecture.Results;

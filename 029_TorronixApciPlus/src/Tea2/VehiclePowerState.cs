@@ -1,4 +1,3 @@
-using Torronix.ApciPlus.Architecture.Commands.Communication;
 using Torronix.ApciPlus.Architecture.Entities;
 using Torronix.ApciPlus.ApciWrapper;
 using System;

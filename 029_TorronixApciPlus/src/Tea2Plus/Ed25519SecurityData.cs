@@ -2,7 +2,6 @@ using System;
 using System.Text;
 using Torronix.ApciPlus.Checking;
 using Torronix.ApciPlus.Communication;
-using Torronix.ApciPlus.Communication.Diagnostics;
 using Torronix.ApciPlus.Error;
 using Torronix.ApciPlus.Logging;
 using Torronix.ApciPlus.Utilities;

@@ -1,7 +1,6 @@
 using System;
 using Torronix.ApciPlus.Architecture;
 using Torronix.ApciPlus.Architecture.Commands;
-using Torronix.ApciPlus.Architecture.Commands.SecurityAccess;
 using Torronix.ApciPlus.Architecture.Entities;
 using Torronix.ApciPlus.Communication;
 using Torronix.ApciPlus.Tea2Plus.Commands.SoftwareDownload;

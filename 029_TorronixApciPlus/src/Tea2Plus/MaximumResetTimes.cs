@@ -1,5 +1,4 @@
 using Torronix.ApciPlus.Checking;
-using Torronix.ApciPlus.Communication.Diagnostics.Iso14229.ApplicationLayer;
 using Torronix.ApciPlus.Communication.Iso15765;
 using Torronix.ApciPlus.Communication.Iso15765.ApplicationLayer;
 using Torronix.ApciPlus.Communication.Iso15765.NetworkLayer;

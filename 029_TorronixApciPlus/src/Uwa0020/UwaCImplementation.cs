@@ -5,8 +5,6 @@ using System.Text;
 using Torronix.ApciPlus.Checking;
 using Torronix.ApciPlus.Communication;
 using static Torronix.ApciPlus.Communication.Io;
-using Torronix.ApciPlus.Communication.Tcp;
-using Torronix.ApciPlus.Configuration;
 using Torronix.ApciPlus.Error;
 using Torronix.ApciPlus.GenericRp1210;
 using Torronix.ApciPlus.Logging;

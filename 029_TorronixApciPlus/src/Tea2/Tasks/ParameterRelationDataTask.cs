@@ -9,7 +9,6 @@ using Tea2.DataSource;
 using Error;
 using Logging;
 using Tea2Plus.Tasks;
-using Architecture.MeasurementTags;
 using Architecture.Entities;
 using Architecture.Commands.ParameterRequest;
 using Architecture.ValueRecord;

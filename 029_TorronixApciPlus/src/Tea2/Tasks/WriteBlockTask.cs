@@ -3,7 +3,6 @@ using static Torronix.ApciPlus.ApciWrapper.Apci;
 using Torronix.ApciPlus.Architecture.Tasks;
 using Task = Torronix.ApciPlus.Architecture.Tasks.Task;
 using Torronix.ApciPlus.Communication;
-using Torronix.ApciPlus.Communication.Interface;
 using Torronix.ApciPlus.Tea2Plus;
 using Progress = Torronix.ApciPlus.Architecture.Tasks.Progress;
 

@@ -6,7 +6,6 @@ using System.Threading.Tasks;
 using Torronix.ApciPlus.Architecture.Commands;
 using Torronix.ApciPlus.Architecture.Commands.AcivateDtco;
 using Torronix.ApciPlus.Architecture.Entities;
-using Torronix.ApciPlus.Architecture.NationalSecurityPackage.NsRequestResponse.BaseClasses;
 using Torronix.ApciPlus.Architecture.Results;
 using Torronix.ApciPlus.Architecture.Tasks;
 using Torronix.ApciPlus.Communication;

@@ -8,7 +8,6 @@ using Torronix.ApciPlus.DoIP;
 using Torronix.ApciPlus.DoIP.Entities;
 using Torronix.ApciPlus.DoIP.Iso13400;
 using Torronix.ApciPlus.Logging;
-using Torronix.ApciPlus.Network;
 using Torronix.ApciPlus.Tea2Plus;
 using Torronix.ApciPlus.Tea2Plus.Commands.DoipEntityRequest;
 using Torronix.ApciPlus.Tea2Plus.Entities;

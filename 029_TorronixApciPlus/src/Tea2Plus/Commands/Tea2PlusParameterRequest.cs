@@ -9,7 +9,6 @@ using Torronix.ApciPlus.Architecture.Results;
 using Torronix.ApciPlus.Architecture.Tasks;
 using Torronix.ApciPlus.Communication;
 using Torronix.ApciPlus.Communication.Iso15765;
-using Torronix.ApciPlus.Communication.Iso15765.ApidoClient;
 using Torronix.ApciPlus.Tea2Plus.Entities;
 using Torronix.ApciPlus.Tea2Plus.Extensions;
 using Torronix.ApciPlus.Tea2Plus.Results;

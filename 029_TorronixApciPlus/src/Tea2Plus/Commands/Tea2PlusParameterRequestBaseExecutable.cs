@@ -3,17 +3,14 @@ using System.Collections.Generic;
 using System.Threading.Tasks;
 using System.Linq;
 using System.Threading;
-using CommU = Torronix.ApciPlus.Utilities.CommUtility;
 using Torronix.ApciPlus.Architecture;
 using Torronix.ApciPlus.Architecture.Commands.ParameterRequest;
-using Torronix.ApciPlus.Architecture.Descriptor;
 using Torronix.ApciPlus.Architecture.Entities;
 using Torronix.ApciPlus.Architecture.Results;
 using Torronix.ApciPlus.Architecture.Tasks;
 using Torronix.ApciPlus.Architecture.ValueRecord;
 using Torronix.ApciPlus.Communication;
 using Torronix.ApciPlus.Error;
-using Torronix.ApciPlus.Licensing;
 using Torronix.ApciPlus.Logging;
 using Torronix.ApciPlus.Tea2Plus.Commands.ParameterRequest;
 using Torronix.ApciPlus.Tea2Plus.Entities;
@@ -21,7 +18,6 @@ using Torronix.ApciPlus.Tea2Plus.Results;
 using Torronix.ApciPlus.Utilities;
 using static Torronix.ApciPlus.Utilities.Async;
 using Torronix.ApciPlus.Tea2Plus.ValueRecord;
-using Torronix.ApciPlus.OptimizationProfile;
 
 
 namespace Torronix.ApciPlus.Tea2Plus.Commands

@@ -6,7 +6,6 @@ using Torronix.ApciPlus.Architecture.Commands;
 using Torronix.ApciPlus.Architecture.Commands.VehiclePowerStateRequest;
 using Torronix.ApciPlus.Architecture.Results;
 using Torronix.ApciPlus.Architecture.Tasks;
-using Torronix.ApciPlus.Architecture.Utilities;
 using Torronix.ApciPlus.Communication;
 using Torronix.ApciPlus.Communication.Iso15765.ApplicationLayer;
 using Torronix.ApciPlus.Logging;

@@ -9,8 +9,6 @@ using Torronix.ApciPlus.Architecture.Results;
 using Torronix.ApciPlus.Architecture.ValueRecord;
 using Torronix.ApciPlus.Checking;
 using Torronix.ApciPlus.Communication.Iso14229.ApplicationLayer;
-using Torronix.ApciPlus.Communication.Iso14229.Security;
-using Torronix.ApciPlus.Communication.Iso14229.Security.Mock;
 using Torronix.ApciPlus.Logging;
 using TestExecutionStatus = Torronix.ApciPlus.Architecture.Results.TestExecutionStatus;
 

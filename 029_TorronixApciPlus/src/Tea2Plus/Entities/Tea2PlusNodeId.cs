@@ -1,5 +1,4 @@
 using System;
-using Torronix.ApciPlus.Communication.Iso14229.Security;
 
 namespace Torronix.ApciPlus.Tea2Plus.Entities
 {

@@ -4,7 +4,6 @@ using System.IO.Compression;
 using System.Linq;
 using Torronix.ApciPlus.Architecture.Entities;
 using Torronix.ApciPlus.Architecture.Tasks;
-using Torronix.ApciPlus.Connector;
 using Torronix.ApciPlus.Error;
 using Torronix.ApciPlus.Tea2Plus.Commands.NodeRequest;
 using static Torronix.ApciPlus.Tea2Plus.Commands.NodeRequest.VehicleAndEcuIdentification;

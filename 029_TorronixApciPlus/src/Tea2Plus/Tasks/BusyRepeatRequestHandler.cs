@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using Torronix.ApciPlus.Architecture.Security;
-using Torronix.ApciPlus.Communication.Broker;
 using Torronix.ApciPlus.Communication.Iso14229.ApplicationLayer;
 using Torronix.ApciPlus.Tea2Plus.Entities;
 

@@ -1,11 +1,9 @@
 using Torronix.ApciPlus.Architecture;
-using Torronix.ApciPlus.Architecture.Logging;
 using Torronix.ApciPlus.Architecture.Tasks;
 using Torronix.ApciPlus.Communication.Iso14229.ApplicationLayer;
 using Torronix.ApciPlus.Tea2Plus.Commands;
 using Torronix.ApciPlus.Tea2Plus.Results;
 using Torronix.ApciPlus.Schemas;
-using Torronix.ApciPlus.Utilities.DebugRelated;
 
 namespace Torronix.ApciPlus.Tea2Plus.Tasks;
 

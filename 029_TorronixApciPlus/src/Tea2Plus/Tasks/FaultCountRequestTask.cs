@@ -10,9 +10,9 @@ using Torronix.ApciPlus.Tea2Plus.Results;
 using Torronix.ApciPlus.Utilities;
 using Driver = Torronix.ApciPlus.Tea2Plus;
 using Torronix.ApciPlus.Architecture.Commands.Fault;
-using Torronix.ApciPlus.Checking.Client;
 using Torronix.ApciPlus.Checking;
 using Torronix.ApciPlus.Tea2Plus;
+using Torronix.ApciPlus.Communication.Iso14229.ApplicationLayer;
 
 
 namespace Torronix.ApciPlus.Tea2Plus.Tasks

@@ -13,7 +13,6 @@ using Torronix.ApciPlus.Tea2Plus.Entities;
 using ITextDataSource = Torronix.ApciPlus.Architecture.ITextDataSource;
 using IParameterDataSource = Torronix.ApciPlus.Architecture.ValueRecord.IParameterDataSource;
 using TextPropertyValue = Torronix.ApciPlus.Tea2Plus.ValueRecord.TextPropertyValue;
-using Torronix.ApciPlus.Checking.Client;
 using Torronix.ApciPlus.Checking;
 using Torronix.ApciPlus.Logging;
 using Torronix.ApciPlus.Error;

@@ -1,7 +1,6 @@
 using System.Linq;
 using System.Net;
 using Torronix.ApciPlus.Architecture.Commands.FileTransfer;
-using Torronix.ApciPlus.Architecture.DiagServices;
 using Torronix.ApciPlus.Architecture.Results;
 using Torronix.ApciPlus.Architecture.Sessions;
 using Torronix.ApciPlus.Architecture.Tasks;

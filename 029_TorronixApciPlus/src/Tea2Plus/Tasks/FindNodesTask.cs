@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Torronix.ApciPlus.Architecture.DiagServices;
 using Torronix.ApciPlus.Communication;
 using Torronix.ApciPlus.Communication.ApplicationLayerBase;
 using Torronix.ApciPlus.Communication.Iso14229.ApplicationLayer;

@@ -12,7 +12,6 @@ using Torronix.ApciPlus.Tea2Plus.Entities;
 using System.Linq;
 using Torronix.ApciPlus.Architecture;
 using Torronix.ApciPlus.Tea2Plus.Extensions;
-using Torronix.ApciPlus.Architecture.Entities.Utilities;
 using Torronix.ApciPlus.Tea2Plus.Commands;
 
 namespace Torronix.ApciPlus.Tea2Plus.Tasks;

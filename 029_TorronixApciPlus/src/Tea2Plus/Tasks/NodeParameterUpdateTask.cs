@@ -19,8 +19,6 @@ using Torronix.ApciPlus.Tea2Plus.Results;
 using Torronix.ApciPlus.Tea2Plus.ValueRecord;
 using static Torronix.ApciPlus.Tea2Plus.Commands.Tea2PlusParameterUpdate;
 using Torronix.ApciPlus.Utilities;
-using Torronix.ApciPlus.Communication.Iso15765.TransportLayer;
-using Torronix.ApciPlus.Communication.Iso14229.Codec;
 
 
 #nullable enable

@@ -2,27 +2,11 @@ using Torronix.ApciPlus.Architecture.Entities;
 using Torronix.ApciPlus.Architecture.Tasks;
 using Torronix.ApciPlus.Checking;
 using Torronix.ApciPlus.Communication.Iso15765.ApplicationLayer;
-using Torronix.ApciPlus.Schemas.Architecture.Commands;
-using Torronix.ApciPlus.Schemas.Architecture.Entities;
-using Torronix.ApciPlus.Schemas.Architecture.ParameterConfig;
-using Torronix.ApciPlus.Schemas.Architecture.Sessions.Tea2;
-using Torronix.ApciPlus.Schemas.DTO;
-using Torronix.ApciPlus.Schemas.DTO.Architecture.Entities;
-using Torronix.ApciPlus.Schemas.DTO.Architecture.ValueRecord;
-using Torronix.ApciPlus.Schemas.DTO.Iso14229.UDS;
-using Torronix.ApciPlus.Schemas.DTO.Tea2.Entities;
-using Torronix.ApciPlus.Schemas.DTO.Tea2.Parameters;
-using Torronix.ApciPlus.Schemas.DTO.Tea2.ValueRecord;
-using Torronix.ApciPlus.Schemas.DTO.Topology.Entities;
-using Torronix.ApciPlus.Schemas.Topology.Entities;
-using Torronix.ApciPlus.Schemas.Topology.Protocols.Tea2;
 using Torronix.ApciPlus.Tea2Plus.Entities;
 using Torronix.ApciPlus.Tea2Plus.ValueRecord;
 using Torronix.ApciPlus.Architecture.Commands.ParameterMonitoring;
-using Torronix.ApciPlus.Utilities.TimeUtilities;
 using IParameter = Torronix.ApciPlus.Architecture.Entities.IParameter;
 using Torronix.ApciPlus.Architecture.ValueRecord;
-using Torronix.ApciPlus.Schemas.Entities;
 
 namespace Torronix.ApciPlus.Tea2Plus.Tasks
 {

@@ -4,7 +4,6 @@ using Torronix.ApciPlus.Architecture.Commands.ParameterRequest;
 using Torronix.ApciPlus.Architecture.Entities;
 using Torronix.ApciPlus.Architecture.Tasks;
 using Torronix.ApciPlus.Architecture.ValueRecord;
-using Torronix.ApciPlus.Communication.Iso15765.Abstraction;
 using Torronix.ApciPlus.Communication.Iso15765.ApplicationLayer;
 using Torronix.ApciPlus.Tea2Plus.Commands;
 using Torronix.ApciPlus.Tea2Plus.Entities;

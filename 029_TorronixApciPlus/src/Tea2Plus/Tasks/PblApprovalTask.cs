@@ -1,8 +1,6 @@
-using Torronix.ApciPlus.Architecture.Commands.Context;
 using Torronix.ApciPlus.Architecture.Commands.NodeRequest;
 using Torronix.ApciPlus.Architecture.Commands.SoftwareDownload;
 using Torronix.ApciPlus.Architecture.Entities;
-using Torronix.ApciPlus.Architecture.Exception;
 using Torronix.ApciPlus.Architecture.Tasks;
 using Torronix.ApciPlus.Communication;
 using Torronix.ApciPlus.Communication.Iso14229.ApplicationLayer;

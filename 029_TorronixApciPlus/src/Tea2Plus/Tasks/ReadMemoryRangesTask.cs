@@ -7,7 +7,6 @@ using Torronix.ApciPlus.Architecture.Tasks;
 using Torronix.ApciPlus.Communication.Iso14229.ApplicationLayer;
 using Torronix.ApciPlus.Communication.Iso15765.ApplicationLayer;
 using Torronix.ApciPlus.Error;
-using Torronix.ApciPlus.Schemas.Tea2Plus;
 using Torronix.ApciPlus.Tea2Plus.ExceptionHelper;
 using Torronix.ApciPlus.Utilities;
 

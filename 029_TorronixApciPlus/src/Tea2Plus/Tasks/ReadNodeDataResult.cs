@@ -4,12 +4,9 @@ using Torronix.ApciPlus.Architecture.Tasks;
 using Torronix.ApciPlus.Checking;
 using Torronix.ApciPlus.Communication.Iso14229.ApplicationLayer;
 using Torronix.ApciPlus.Communication.Iso14229.ApplicationLayer.ReadDTCInformation;
-using Torronix.ApciPlus.Communication.Iso14229.ApplicationLayer.ReadDTCInformation.SupportFunctions;
 using Torronix.ApciPlus.Communication.Iso14229.ApplicationLayer.RoutineControl;
-using Torronix.ApciPlus.Communication.Iso14229.ApplicationLayer.RoutineControl.Parameters;
 using Torronix.ApciPlus.Error;
 using Torronix.ApciPlus.Logging;
-using Torronix.ApciPlus.SupportClasses.Conversion;
 using Torronix.ApciPlus.Tea2Plus.Entities;
 using Torronix.ApciPlus.Utilities;
 

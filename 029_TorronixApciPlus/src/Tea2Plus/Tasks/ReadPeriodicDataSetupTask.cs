@@ -3,7 +3,6 @@ using Torronix.ApciPlus.Architecture;
 using Torronix.ApciPlus.Tea2Plus;
 using Torronix.ApciPlus.Utilities;
 using Torronix.ApciPlus.Architecture.Tasks;
-using Torronix.ApciPlus.Types;
 using Torronix.ApciPlus.Communication.Iso15765.ApplicationLayer;
 using Torronix.ApciPlus.Logging;
 using Torronix.ApciPlus.Communication.Iso14229.ApplicationLayer;

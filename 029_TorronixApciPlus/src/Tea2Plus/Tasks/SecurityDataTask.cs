@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Torronix.ApciPlus.Architecture.Data;
 using Torronix.ApciPlus.Architecture.Entities;
 using Torronix.ApciPlus.Error;
 using Torronix.ApciPlus.Logging;

@@ -5,7 +5,6 @@ namespace Torronix.ApciPlus.Tea2Plus.Tasks
     using Torronix.ApciPlus.Architecture.Tasks;
     using Torronix.ApciPlus.Communication;
     using Torronix.ApciPlus.Communication.Iso15765.ApplicationLayer;
-    using Torronix.ApciPlus.Communication.Iso14229.Services.TesterPresent;
     using Torronix.ApciPlus.Error;
     using Torronix.ApciPlus.Tea2Plus.Entities;    
     using Torronix.ApciPlus.Tea2Plus.Statistics;

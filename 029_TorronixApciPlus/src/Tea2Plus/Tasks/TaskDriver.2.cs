@@ -3,7 +3,6 @@ using System.Threading;
 using Torronix.ApciPlus.Architecture.Entities;
 using Torronix.ApciPlus.Architecture.Tasks;
 using Torronix.ApciPlus.Checking;
-using Torronix.ApciPlus.DataModels.Common;
 using Torronix.ApciPlus.Logging;
 using Torronix.ApciPlus.Tea2Plus.Entities;
 using Torronix.ApciPlus.Utilities;

@@ -2,7 +2,6 @@ using Torronix.ApciPlus.Architecture;
 using Torronix.ApciPlus.Error;
 using Torronix.ApciPlus.Logging;
 using Torronix.ApciPlus.Utilities;
-using IApplicationLayer = Torronix.ApciPlus.Communication.Iso15765.ApplicationLayer.IApplicationLayer;
 using INode = Torronix.ApciPlus.Architecture.Entities.INode;
 
 namespace Torronix.ApciPlus.Tea2Plus.Tasks;

@@ -3,7 +3,6 @@ using Torronix.ApciPlus.Error;
 using Torronix.ApciPlus.Logging;
 using Torronix.ApciPlus.Tea2Plus.Entities;
 using Torronix.ApciPlus.Utilities;
-using IApplicationLayer = Torronix.ApciPlus.Communication.Iso15765.ApplicationLayer.IApplicationLayer;
 using INode = Torronix.ApciPlus.Architecture.Entities.INode;
 
 namespace Torronix.ApciPlus.Tea2Plus.Tasks;

@@ -5,7 +5,6 @@ using Torronix.ApciPlus.Architecture;
 using Torronix.ApciPlus.Architecture.Commands.ParameterRequest;
 using Torronix.ApciPlus.Architecture.Tasks;
 using Torronix.ApciPlus.Checking;
-using Torronix.ApciPlus.Descriptions.Caesar2.PerformanceLevels.ApciControl;
 using Torronix.ApciPlus.Error;
 using Torronix.ApciPlus.Logging;
 

@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using Torronix.ApciPlus.Communication.Iso14229.ApplicationLayer;
 using Torronix.ApciPlus.Communication.Iso14229.ApplicationLayer.ReadDataByIdentifier;
 using Torronix.ApciPlus.Communication.Iso15765.ApplicationLayer;
-using Torronix.ApciPlus.Configuration;
-using Torronix.ApciPlus.Diagnostics;
 using Torronix.ApciPlus.Error;
 using Torronix.ApciPlus.Logging;
 using Torronix.ApciPlus.Tea2Plus.Entities;

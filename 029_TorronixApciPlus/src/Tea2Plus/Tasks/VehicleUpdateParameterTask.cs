@@ -5,7 +5,6 @@ using Torronix.ApciPlus.Architecture;
 using Torronix.ApciPlus.Architecture.Commands.ParameterRequest;
 using Torronix.ApciPlus.Architecture.Commands.ParameterUpdate;
 using Torronix.ApciPlus.Architecture.Entities;
-using Torronix.ApciPlus.Architecture.Properties;
 using Torronix.ApciPlus.Architecture.Tasks;
 using Task = Torronix.ApciPlus.Architecture.Tasks.Task;
 using Torronix.ApciPlus.Architecture.ValueRecord;

@@ -1,4 +1,3 @@
-using Torronix.ApciPlus.Architecture.Parameters;
 using Torronix.ApciPlus.Architecture.Tasks;
 using Torronix.ApciPlus.Checking;
 using Torronix.ApciPlus.Communication.ApplicationLayerBase;

@@ -2,7 +2,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Xml.Linq;
 using Torronix.ApciPlus.Architecture.ValueRecord;
-using Torronix.ApciPlus.Utilities.ReturnObjects;
 
 namespace Torronix.ApciPlus.Tea2Plus.ValueRecord
 {

@@ -1,4 +1,3 @@
-using Torronix.ApciPlus.Entities;
 using Torronix.ApciPlus.Logging;
 using Torronix.ApciPlus.Tea2Plus.ValueRecord.XmlDefinition;
 using Torronix.ApciPlus.Utilities;

@@ -1,6 +1,5 @@
 using System;
 using Torronix.ApciPlus.Architecture.ValueRecord;
-using Torronix.ApciPlus.Entities;
 using Torronix.ApciPlus.Tea2Plus.ValueRecord.XmlDefinition;
 using Torronix.ApciPlus.Utilities;
 

@@ -1,5 +1,4 @@
 using Torronix.ApciPlus.Architecture.Commands;
-using Torronix.ApciPlus.Utilities.HelperFunctions;
 
 namespace Torronix.ApciPlus.Tea2Plus.Commands.DoipEntityRequest
 {

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Diagnostics.CodeAnalysis;
-using Torronix.ApciPlus.Architecture.Result;
 using Torronix.ApciPlus.DoIP;
 using Torronix.ApciPlus.DoIP.Entities;
 
