@@ -17,6 +17,7 @@ using Torronix.ApciPlus.Utilities;
 using static Torronix.ApciPlus.Utilities.Async;
 using static Torronix.ApciPlus.ApciWrapper.Apci;
 using Progress = Torronix.ApciPlus.Architecture.Tasks.Progress;
+using Task = System.Threading.Tasks.Task;
 
 namespace Torronix.ApciPlus.Tea2
 {

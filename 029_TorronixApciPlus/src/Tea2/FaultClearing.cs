@@ -14,6 +14,7 @@ using Torronix.ApciPlus.Utilities;
 using static Torronix.ApciPlus.Utilities.Async;
 using CommandFaultClearingProgress = Torronix.ApciPlus.Architecture.Commands.Fault.FaultClearingProgress;
 using Progress = Torronix.ApciPlus.Architecture.Tasks.Progress;
+using Task = System.Threading.Tasks.Task;
 
 namespace Torronix.ApciPlus.Tea2;
 

@@ -16,6 +16,8 @@ using System.Collections.Generic;
 using static Torronix.ApciPlus.ApciWrapper.Apci;
 using Torronix.ApciPlus.Architecture.Commands.FingerprintRequest;
 using Torronix.ApciPlus.Tea2;
+using Task = System.Threading.Tasks.Task;
+using Progress = Torronix.ApciPlus.Architecture.Tasks.Progress;
 
 namespace Torronix.ApciPlus.Tea2
 {

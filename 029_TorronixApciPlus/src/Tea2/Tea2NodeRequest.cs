@@ -21,6 +21,7 @@ using static Torronix.ApciPlus.Utilities.Async;
 using Torronix.ApciPlus.Utilities;
 using static Torronix.ApciPlus.ApciWrapper.Apci;
 using Progress = Torronix.ApciPlus.Architecture.Tasks.Progress;
+using Task = System.Threading.Tasks.Task;
 
 namespace Torronix.ApciPlus.Tea2
 {

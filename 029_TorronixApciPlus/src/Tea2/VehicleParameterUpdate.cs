@@ -22,6 +22,7 @@ using Torronix.ApciPlus.Logging;
 using Torronix.ApciPlus.Checking;
 using Torronix.ApciPlus.Tea2.Tasks;
 using Torronix.ApciPlus.Architecture.Tasks;
+using Task = System.Threading.Tasks.Task;
 
 
 namespace Torronix.ApciPlus.Tea2

@@ -17,6 +17,7 @@ using Torronix.ApciPlus.Tea2Plus.Tasks;
 using Torronix.ApciPlus.Tools;
 using Torronix.ApciPlus.Utilities;
 using static Torronix.ApciPlus.Utilities.Async;
+using Task = System.Threading.Tasks.Task;
 
 namespace Torronix.ApciPlus.Tea2Plus.Commands
 {

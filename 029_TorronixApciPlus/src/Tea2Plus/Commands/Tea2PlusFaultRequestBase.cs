@@ -15,6 +15,7 @@ using System.Threading.Tasks;
 using Torronix.ApciPlus.Architecture.Tasks;
 using Torronix.ApciPlus.Utilities;
 using Torronix.ApciPlus.Logging;
+using Task = System.Threading.Tasks.Task;
 
 
 namespace Torronix.ApciPlus.Tea2Plus.Commands

@@ -16,6 +16,7 @@ using Torronix.ApciPlus.Utilities;
 using static Torronix.ApciPlus.Utilities.Async;
 using Torronix.ApciPlus.Tea2Plus.Entities;
 using Torronix.ApciPlus.Architecture.Commands.OnVehicleTestRequest;
+using Task = System.Threading.Tasks.Task;
 
 namespace Torronix.ApciPlus.Tea2Plus.Commands
 {

@@ -19,6 +19,7 @@ using Torronix.ApciPlus.Utilities;
 using static Torronix.ApciPlus.Utilities.Async;
 using static Torronix.ApciPlus.Utilities.TimeMonitor;
 using ParameterControlTask = Torronix.ApciPlus.Tea2Plus.Tasks.ParameterControlTask;
+using Task = System.Threading.Tasks.Task;
 
 namespace Torronix.ApciPlus.Tea2Plus.Commands
 {

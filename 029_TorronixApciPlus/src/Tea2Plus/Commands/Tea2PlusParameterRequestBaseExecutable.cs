@@ -18,6 +18,7 @@ using Torronix.ApciPlus.Tea2Plus.Results;
 using Torronix.ApciPlus.Utilities;
 using static Torronix.ApciPlus.Utilities.Async;
 using Torronix.ApciPlus.Tea2Plus.ValueRecord;
+using Task = System.Threading.Tasks.Task;
 
 
 namespace Torronix.ApciPlus.Tea2Plus.Commands

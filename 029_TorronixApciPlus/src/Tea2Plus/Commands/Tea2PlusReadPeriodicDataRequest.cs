@@ -1,3 +1,4 @@
+using Task = System.Threading.Tasks.Task;
 namespace Torronix.ApciPlus.Tea2Plus.Commands
 {
     using System;

@@ -13,6 +13,7 @@ using Torronix.ApciPlus.Tea2Plus.Results;
 using static Torronix.ApciPlus.Utilities.Async;
 using Torronix.ApciPlus.Tea2Plus.Commands.VehicleModeRequest;
 using Torronix.ApciPlus.Architecture.Results;
+using Task = System.Threading.Tasks.Task;
 
 namespace Torronix.ApciPlus.Tea2Plus.Commands
 {

@@ -7,6 +7,7 @@ using Torronix.ApciPlus.Error;
 using Torronix.ApciPlus.Tea2Plus.Entities;
 using Torronix.ApciPlus.Tea2Plus.Results;
 using Torronix.ApciPlus.Utilities;
+using ClearDiagnosticInformation = Torronix.ApciPlus.Communication.Iso14229.ApplicationLayer.ClearDiagnosticInformation;
 
 namespace Torronix.ApciPlus.Tea2Plus.Tasks
 {

@@ -4,6 +4,7 @@ using Torronix.ApciPlus.Communication.Iso15765.ApplicationLayer;
 using Torronix.ApciPlus.Communication.ApplicationLayerBase;
 using Torronix.ApciPlus.Error;
 using Torronix.ApciPlus.Utilities;
+using DiagnosticSessionControl = Torronix.ApciPlus.Communication.Iso14229.ApplicationLayer.DiagnosticSessionControl;
 
 namespace Torronix.ApciPlus.Tea2Plus.Tasks;
 

@@ -3,6 +3,7 @@ using Torronix.ApciPlus.Communication.Iso14229.ApplicationLayer;
 using Torronix.ApciPlus.Communication.Iso14229.ApplicationLayer.RequestDownload;
 using Torronix.ApciPlus.Communication.Iso15765.ApplicationLayer;
 using Torronix.ApciPlus.Utilities;
+using RequestDownload = Torronix.ApciPlus.Communication.Iso14229.ApplicationLayer.RequestDownload;
 
 namespace Torronix.ApciPlus.Tea2Plus.Tasks
 {

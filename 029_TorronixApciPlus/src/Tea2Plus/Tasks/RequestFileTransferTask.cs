@@ -9,6 +9,7 @@ using Torronix.ApciPlus.Logging;
 using Torronix.ApciPlus.Utilities;
 using System.Text;
 using Torronix.ApciPlus.Communication.Iso14229.ApplicationLayer;
+using RequestFileTransfer = Torronix.ApciPlus.Communication.Iso14229.ApplicationLayer.RequestFileTransfer;
 namespace Torronix.ApciPlus.Tea2Plus.Tasks
 {
     /// <summary>

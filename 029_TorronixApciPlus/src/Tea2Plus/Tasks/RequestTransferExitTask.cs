@@ -5,6 +5,7 @@ using Torronix.ApciPlus.Communication.Iso15765.ApplicationLayer;
 using Torronix.ApciPlus.Logging;
 using Torronix.ApciPlus.Utilities;
 using Torronix.ApciPlus.Communication.Iso14229.ApplicationLayer;
+using RequestTransferExit = Torronix.ApciPlus.Communication.Iso14229.ApplicationLayer.RequestTransferExit;
 
 namespace Torronix.ApciPlus.Tea2Plus.Tasks
 {

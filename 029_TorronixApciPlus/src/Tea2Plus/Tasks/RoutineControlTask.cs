@@ -8,6 +8,7 @@ using Torronix.ApciPlus.Error;
 using Torronix.ApciPlus.Logging;
 using Torronix.ApciPlus.Utilities;
 using Torronix.ApciPlus.Communication.Iso14229.ApplicationLayer;
+using RoutineControl = Torronix.ApciPlus.Communication.Iso14229.ApplicationLayer.RoutineControl;
 
 namespace Torronix.ApciPlus.Tea2Plus.Tasks
 {

@@ -7,6 +7,7 @@ using Torronix.ApciPlus.Logging;
 using Torronix.ApciPlus.Utilities;
 using System.Runtime.CompilerServices;
 using Torronix.ApciPlus.Communication.Iso14229.ApplicationLayer;
+using SecurityAccess = Torronix.ApciPlus.Communication.Iso14229.ApplicationLayer.SecurityAccess;
 
 namespace Torronix.ApciPlus.Tea2Plus.Tasks
 {

@@ -18,6 +18,9 @@ using Torronix.ApciPlus.Handlers.ApplicationLayerBase;
 using Torronix.ApciPlus.Logging;
 using Torronix.ApciPlus.Architecture.Sessions;
 using Torronix.ApciPlus.Tea2Plus.Entities;
+using IReservable = Torronix.ApciPlus.Handlers.ApplicationLayerBase.IReservable;
+using Result = Torronix.ApciPlus.Communication.ApplicationLayerBase.Result;
+using NetworkLayerResult = Torronix.ApciPlus.Communication.Iso15765.NetworkLayer.Result;
 
 namespace Torronix.ApciPlus.Tea2Plus.Tasks
 {
@@ -828,7 +831,7 @@ namespace Torronix.ApciPlus.Tea2Plus.Tasks
             var networkLayerException = parameters.Exception as Iso15765NetworkLayerException;
             if (networkLayerException != null && networkLayerException.Primitive == Iso15765NetworkLayerPrimitive.Confirm)
             {
-                if (networkLayerException.Result == Result.TimeoutA || networkLayerException.Result == Result.TimeoutBs)
+                if (networkLayerException.Result == NetworkLayerResult.TimeoutA || networkLayerException.Result == NetworkLayerResult.TimeoutBs)
                 {
                     return new CommunicationException(CommunicationProblem.SendTimeout, networkLayerException);
                 }

@@ -21,6 +21,7 @@ using Torronix.ApciPlus.Tea2Plus.Statistics;
 using Torronix.ApciPlus.Tea2Plus.Tasks;
 using Torronix.ApciPlus.Utilities;
 using LinkControl = Torronix.ApciPlus.Communication.Iso14229.ApplicationLayer.LinkControl;
+using InputOutputControlByIdentifier = Torronix.ApciPlus.Communication.Iso14229.ApplicationLayer.InputOutputControlByIdentifier;
 
 #pragma warning disable CS8632 // The annotation for nullable reference types should only be used in code within a '#nullable' annotations context.
 

@@ -3,6 +3,7 @@ using Torronix.ApciPlus.Communication.Iso14229.ApplicationLayer;
 using Torronix.ApciPlus.Communication.Iso15765.ApplicationLayer;
 using Torronix.ApciPlus.Utilities;
 using ApplicationLayerBase = Torronix.ApciPlus.Communication.ApplicationLayerBase;
+using TesterPresent = Torronix.ApciPlus.Communication.Iso14229.ApplicationLayer.TesterPresent;
 
 namespace Torronix.ApciPlus.Tea2Plus.Tasks;
 

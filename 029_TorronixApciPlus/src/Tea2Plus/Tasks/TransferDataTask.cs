@@ -1,6 +1,7 @@
 using Torronix.ApciPlus.Communication.Iso14229.ApplicationLayer;
 using Torronix.ApciPlus.Communication.Iso15765.ApplicationLayer;
 using Torronix.ApciPlus.Utilities;
+using TransferData = Torronix.ApciPlus.Communication.Iso14229.ApplicationLayer.TransferData;
 
 namespace Torronix.ApciPlus.Tea2Plus.Tasks;
 

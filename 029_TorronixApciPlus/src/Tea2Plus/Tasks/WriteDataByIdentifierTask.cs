@@ -6,6 +6,7 @@ using Torronix.ApciPlus.Error;
 using Torronix.ApciPlus.Logging;
 using Torronix.ApciPlus.Utilities;
 using static Torronix.ApciPlus.Checking.Check;
+using WriteDataByIdentifier = Torronix.ApciPlus.Communication.Iso14229.ApplicationLayer.WriteDataByIdentifier;
 
 namespace Torronix.ApciPlus.Tea2Plus.Tasks
 {

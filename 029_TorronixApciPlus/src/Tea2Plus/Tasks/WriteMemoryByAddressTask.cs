@@ -5,6 +5,7 @@ using Torronix.ApciPlus.Communication.Iso14229.ApplicationLayer;
 using Torronix.ApciPlus.Error;
 using Torronix.ApciPlus.Logging;
 using Torronix.ApciPlus.Utilities;
+using WriteMemoryByAddress = Torronix.ApciPlus.Communication.Iso14229.ApplicationLayer.WriteMemoryByAddress;
 
 namespace Torronix.ApciPlus.Tea2Plus.Tasks
 {
