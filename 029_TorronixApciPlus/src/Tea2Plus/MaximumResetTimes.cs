@@ -45,7 +45,7 @@ namespace Torronix.ApciPlus.Tea2Plus
         /// </summary>
         internal uint GetMaximumResetTime(byte resetType)
         {
-            return EcuResetType.KeyOffOnReset == resetType ? MaximumKeyOffOnResetTime : MaximumHardResetTime;
+            return (byte)ECUResetSubfunction.KeyOffOnReset == resetType ? MaximumKeyOffOnResetTime : MaximumHardResetTime;
         }
     }
 }

@@ -99,8 +99,8 @@ namespace Torronix.ApciPlus.Tea2.Tasks
                 // Polling also refreshes progressStruct, which PopProgressItems reports.
                 ApciWrapper.Apci.Progress progress = service.CheckWriteBlockProgressEx(out progressStruct);
 
-                // An Idle state after the write has started is taken as the end of the download.
-                if (progress.state == ProgState.Idle)
+                // A Done state after the write has started is taken as the end of the download.
+                if (progress.state == ApciWrapper.Apci.State.Done)
                 {
                     Set(TaskState.Completed);
                 }

@@ -213,7 +213,7 @@ namespace Torronix.ApciPlus.Tea2Plus.Commands
             if (!executeAsync && !Test.IsAutomaticStop) throw log.Error(new InvalidOperationException("Manual stop tests must be executed asynchronously"));
             // Any access level other than Null needs security access, so an ISecuritySource must
             // be among DataSources before running.
-            if (executable.test.Binding.AccessLevel != TestDescriptionAccessLevel.Null && executable.SecuritySource == null) throw log.Error(new InvalidOperationException("Security data source is required for security access"));
+            if (executable.test.Binding.AccessLevel != 0 && executable.SecuritySource == null) throw log.Error(new InvalidOperationException("Security data source is required for security access"));
         }
 
         internal class Executable : IExecutable<IOnVehicleTestRunResults, AsyncStartResult> {

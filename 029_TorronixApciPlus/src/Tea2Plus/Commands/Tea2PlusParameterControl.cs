@@ -225,7 +225,7 @@ namespace Torronix.ApciPlus.Tea2Plus.Commands
             // The InputOutput setter has already ensured that ParameterBinding and its DID binding
             // are non-null, so this chain cannot hit a null binding. Any access level other than
             // Open needs a security source among DataSources.
-            if (InputOutput.ParameterBinding.GetDIDBinding().ReadWriteAccessLevel != AccessLevel.Open && SecuritySource == null)
+            if (InputOutput.ParameterBinding.GetDIDBinding().ReadWriteAccessLevel != 0 && SecuritySource == null)
             {
                 throw log.Error(new InvalidOperationException("Security data source is required for security access"));
             }

@@ -560,7 +560,7 @@ namespace Torronix.ApciPlus.Tea2Plus.Commands
             {
                 // A single read-only parameter rejects the whole command; the inner exception
                 // names its code.
-                if (parameter.AccessMode == ParameterAccess.ReadOnly)
+                if (parameter.AccessMode == AccessModeType.ReadOnly)
                 {
                     throw log.Error(new InvalidOperationException("All parameters must be writable",
                         new ParameterNoWriteAccessException(parameter.Id.Code)));

@@ -4,6 +4,7 @@ using DerConverter.Asn.KnownTypes;
 using System;
 using System.Collections;
 using System.Linq;
+using System.Numerics;
 using System.Security.Cryptography;
 using Torronix.ApciPlus.Architecture.Entities;
 using Torronix.ApciPlus.Architecture.Results;
@@ -135,6 +136,26 @@ namespace Torronix.ApciPlus.Tea2Plus.Results
          // Standard curve point format: 0x04 concat X concat Y
          byte[] point = ConvertToByteArray(data.Value).Skip(1).ToArray();
          return ID.Concat(MSLength).Concat(point).ToArray();
+      }
+
+      /// <summary>
+      /// EKData3 holds the signature as DER SEQUENCE[INTEGER r, INTEGER s]; Verify needs r followed
+      /// by s, each as a 48-byte big-endian P-384 coordinate.
+      /// </summary>
+      static byte[] GetSignature(DerAsnType signature)
+      {
+         DerAsnSequence sequence = (DerAsnSequence)signature;
+         byte[] r = ToCoordinate(((DerAsnInteger)sequence.Value[0]).Value);
+         byte[] s = ToCoordinate(((DerAsnInteger)sequence.Value[1]).Value);
+         return r.Concat(s).ToArray();
+      }
+
+      static byte[] ToCoordinate(BigInteger value)
+      {
+         byte[] bytes = value.ToByteArray(isUnsigned: true, isBigEndian: true);
+         byte[] coordinate = new byte[48];
+         bytes.CopyTo(coordinate, coordinate.Length - bytes.Length);
+         return coordinate;
       }
 
       static byte[] ConvertToByteArray(BitArray bits)

@@ -99,7 +99,7 @@ namespace Torronix.ApciPlus.Tea2Plus.Tasks
             if (shieldedClearDtcTask.Shielded.Exception == null)
             {
                 shieldedEcuResetTask = new Shield<EcuResetTask>(new EcuResetTask(appLayer, sa, node.Id.PhysicalAddress,
-                    TAType.Physical, /*suppressPositiveResponse*/ false, (byte)(ResetType.KeyOnOffReset), priority));
+                    TAType.Physical, /*suppressPositiveResponse*/ false, (byte)(ECUResetSubfunction.KeyOffOnReset), priority));
                 Add(shieldedEcuResetTask);
 
                 if (ecuAwakeDetectAfterReset)

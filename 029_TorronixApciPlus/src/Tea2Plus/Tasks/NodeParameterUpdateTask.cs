@@ -117,8 +117,8 @@ namespace Torronix.ApciPlus.Tea2Plus.Tasks
                     this.sa,
                     this.node,
                     TAType.Physical,
-                    awakeVerification: false,
-                    ECUResetType.OffOnReset,
+                    false,
+                    (byte)ECUResetSubfunction.KeyOffOnReset,
                     false,
                     this.Priority);
                 this.Add(resetTask);

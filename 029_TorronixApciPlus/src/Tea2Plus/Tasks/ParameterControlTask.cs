@@ -75,7 +75,7 @@ namespace Torronix.ApciPlus.Tea2Plus.Tasks
 
          // Any access level other than NoAccess brings both an unlock step before the control
          // request and a lock step after it.
-         if (this.inputOutput.ParameterBinding.GetDIDBinding().ReadWriteAccessLevel != SecurityLevel.NoAccess)
+         if (this.inputOutput.ParameterBinding.GetDIDBinding().ReadWriteAccessLevel != 0)
          {
             requiresSecurityControl = true;
 

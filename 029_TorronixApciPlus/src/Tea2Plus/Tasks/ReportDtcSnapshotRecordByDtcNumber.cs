@@ -99,7 +99,7 @@ internal class ReportDtcSnapshotRecordByDtcNumber : SequentialTaskSet
 
     private static bool IsOutOfRange(Iso14229NegativeResponseException? error)
     {
-        return error != null && error.Nrc == Nrc.RequestOutOfRange;
+        return error != null && error.Nrc == (byte)NegativeResponseCode.RequestOutOfRange;
     }
 
     public bool SkipLoggingOfError(Iso14229NegativeResponseException error)
@@ -173,7 +173,7 @@ internal class ReportDtcSnapshotRecordByDtcNumber : SequentialTaskSet
         // If the code is not listed, a RequestOutOfRange error is raised so callers see the same
         // outcome as for a rejected 0xFF request.
         Exception error = new("A requestOutOfRange response was not really received. This code is a temporary fix to cope with ECU deficiency. ROOR would have been received if the original code would have been used.");
-        throw new Iso14229NegativeResponseException(ta, Sid.ReadDTCInformation, Nrc.RequestOutOfRange, error);
+        throw new Iso14229NegativeResponseException(ta, (byte)ServiceIdentifier.ReadDTCInformation, (byte)NegativeResponseCode.RequestOutOfRange, error);
     }
 
     /// <summary>

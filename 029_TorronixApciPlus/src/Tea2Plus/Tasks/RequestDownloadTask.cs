@@ -34,7 +34,7 @@ namespace Torronix.ApciPlus.Tea2Plus.Tasks
         internal ulong MaxBlockLength { get; private set; } = 1;
 
         internal RequestDownloadTask(IApplicationLayerProvider provider, ushort ta, TAType taType, byte dataFormatIdentifier, byte memoryIdentifier, uint address, ulong size, int priority)
-            : base(provider, (byte)UDSServicesEnum.RequestDownload, ta, taType, false, priority)
+            : base(provider, (byte)ServiceIdentifier.RequestDownload, ta, taType, false, priority)
         {            
             this.dataFormatIdentifier = dataFormatIdentifier;
             this.MemoryIdentifier = memoryIdentifier;

@@ -19,7 +19,7 @@ internal class TransferDataTask : ServiceTask
     }
 
     internal TransferDataTask(IApplicationLayerProvider provider, ushort ta, TAType taType, byte sequenceCounter, byte[] data, int priority)
-    : base(provider, (byte)ServiceType.TransferData, ta, taType, false, priority)
+    : base(provider, (byte)ServiceIdentifier.TransferData, ta, taType, false, priority)
     {
         this.sequenceCounter = sequenceCounter;
         this.data = data;

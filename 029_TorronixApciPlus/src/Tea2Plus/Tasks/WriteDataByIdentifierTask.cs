@@ -20,7 +20,7 @@ namespace Torronix.ApciPlus.Tea2Plus.Tasks
 
 		internal WriteDataByIdentifierTask(IDiagnosticServices appLayer, ushort sa, ushort ta, TAType taType, bool suppressPositiveResponse, ushort did, byte[] data, int priority) : this(new ApplicationLayerProvider(appLayer, sa), ta, taType, suppressPositiveResponse, did, data, priority) { }
 
-		internal WriteDataByIdentifierTask(IApplicationLayerProvider provider, ushort ta, TAType taType, bool suppressPositiveResponse, ushort did, byte[] data, int priority) : base(provider, MessageData.WriteDataByIdentifier, ta, taType, suppressPositiveResponse, priority)
+		internal WriteDataByIdentifierTask(IApplicationLayerProvider provider, ushort ta, TAType taType, bool suppressPositiveResponse, ushort did, byte[] data, int priority) : base(provider, (byte)ServiceIdentifier.WriteDataByIdentifier, ta, taType, suppressPositiveResponse, priority)
 		{
 			Did = did;
 			Data = data;
