@@ -250,9 +250,9 @@ public class FaultClearing : ICommand
                         {
                             if (faultId != null)
                             {
-                                // BID and SID faults use the plain single-code clear; every other
+                                // PID and SID faults use the plain single-code clear; every other
                                 // fault type uses the extended clear.
-                                if (faultId.Value.FaultType == FaultType.BID || faultId.Value.FaultType == FaultType.SID)
+                                if (faultId.Value.FaultType == FaultType.PID || faultId.Value.FaultType == FaultType.SID)
                                 {
                                     Fault fault = new(faultId.Value, node.Id);
                                     apciService.ClearSingleFaultCode(node.Mid, fault.FaultCode, comProps);

@@ -73,7 +73,7 @@ namespace Torronix.ApciPlus.Tea2
         public ParameterFilter(int value, GroupOrProductId groupOrProductId)
         {
             // Any value other than GroupId is taken as a product id.
-            if (groupOrProductId == GroupOrProductId.GroupId)
+            if (groupOrProductId == GroupOrProductId.Group)
             {
                 Group = value;
             }

@@ -5,11 +5,12 @@ using Torronix.ApciPlus.Architecture;
 namespace Torronix.ApciPlus.Tea2Plus
 {
     /// <summary>
-    /// A Tea2Plus memory address with a size in bytes. Equal ranges (same identifier, area, address
-    /// and size) are one key in the dictionaries of the memory tasks.
+    /// A Tea2Plus memory address with a size in bytes. A value: equal ranges (same identifier, area,
+    /// address and size) are one key in the dictionaries of the memory tasks, and no range is
+    /// written as null.
     /// </summary>
     [Serializable]
-    public sealed class Tea2PlusMemoryRange : IMemoryRange, IEquatable<Tea2PlusMemoryRange>
+    public readonly struct Tea2PlusMemoryRange : IMemoryRange, IEquatable<Tea2PlusMemoryRange>
     {
         public const int SizeByteLength = 4;
 
@@ -34,8 +35,9 @@ namespace Torronix.ApciPlus.Tea2Plus
 
         public static Tea2PlusMemoryRange GetTea2PlusMemoryRange(IMemoryRange range)
         {
-            return range as Tea2PlusMemoryRange
-                ?? new Tea2PlusMemoryRange(range.MemoryAddress.MemoryIdentifier, range.MemoryAddress.AreaId, range.MemoryAddress.Address, range.Size);
+            return range is Tea2PlusMemoryRange tea2PlusRange
+                ? tea2PlusRange
+                : new Tea2PlusMemoryRange(range.MemoryAddress.MemoryIdentifier, range.MemoryAddress.AreaId, range.MemoryAddress.Address, range.Size);
         }
 
         /// <summary>
@@ -89,12 +91,12 @@ namespace Torronix.ApciPlus.Tea2Plus
 
         public object Clone() => new Tea2PlusMemoryRange(Tea2PlusMemoryAddress, Size);
 
-        public bool Equals(Tea2PlusMemoryRange? other)
+        public bool Equals(Tea2PlusMemoryRange other)
         {
-            return other is not null && Tea2PlusMemoryAddress.Equals(other.Tea2PlusMemoryAddress) && Size == other.Size;
+            return Tea2PlusMemoryAddress.Equals(other.Tea2PlusMemoryAddress) && Size == other.Size;
         }
 
-        public override bool Equals(object? obj) => Equals(obj as Tea2PlusMemoryRange);
+        public override bool Equals(object? obj) => obj is Tea2PlusMemoryRange other && Equals(other);
 
         public override int GetHashCode() => HashCode.Combine(Tea2PlusMemoryAddress, Size);
 

@@ -174,7 +174,7 @@ namespace Torronix.ApciPlus.Uwa0020
 			config.macAdress.bytes = GetMac();
 			// Only the exact string "Master" maps to infrastructure; any other value, including a
 			// different letter case, maps to ad hoc.
-			config.nodeType = Ioctl.GetStringPropertyValue("Wlan.Radio.Infrastructure.NodeType") == "Master" ? UwaNodeType.UWA_INFRASTRUCTURE : UwaNodeType.UWA_ADHOC;
+			config.nodeType = Ioctl.GetStringPropertyValue("Wlan.Radio.Infrastructure.NodeType") == "Master" ? UwaNodeType.NODE_TYPE_MASTER : UwaNodeType.NODE_TYPE_STATION;
 			config.ssid = Ioctl.GetStringPropertyValue("Wlan.Radio.Infrastructure.Ssid");
 			return config;
 		}
@@ -199,7 +199,7 @@ namespace Torronix.ApciPlus.Uwa0020
 			Uwa80211Radio radio = new Uwa80211Radio();
 			radio.freq = (byte)Ioctl.GetUnsigned64BitPropertyValue("Wlan.Radio.AdHoc.Channel");
 			radio.macAdress.bytes = GetMac();
-			radio.nodeType = Ioctl.GetStringPropertyValue("Wlan.Radio.AdHoc.NodeType") == "Master" ? UwaNodeType.UWA_INFRASTRUCTURE : UwaNodeType.UWA_ADHOC;
+			radio.nodeType = Ioctl.GetStringPropertyValue("Wlan.Radio.AdHoc.NodeType") == "Master" ? UwaNodeType.NODE_TYPE_MASTER : UwaNodeType.NODE_TYPE_STATION;
 			radio.ssid = Ioctl.GetStringPropertyValue("Wlan.Radio.AdHoc.Ssid");
 			return radio;
 		}

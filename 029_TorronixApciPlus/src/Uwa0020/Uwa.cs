@@ -519,17 +519,17 @@ public class Uwa : Torronix.ApciPlus.GenericRp1210.Rp1210Adapter, global::Torron
                 if (ret > 127)
                     throw log.Error(new global::Torronix.ApciPlus.Error.UwaAdminException("Admin_FWUpgrade", ret));
                 // The upgrade counts as in progress only while the status lies above OK and at or
-                // below OK_REBOOTING.
-                return new UpgradeUwaFirmwareProgress(firmwareUpgradeStatus, percentDone, (firmwareUpgradeStatus > FirmwareUpgradeStatus.PROG_RESULT_OK) && (firmwareUpgradeStatus <= FirmwareUpgradeStatus.PROG_RESULT_OK_REBOOTING));
+                // below WRITE_OK, the last code that is no error.
+                return new UpgradeUwaFirmwareProgress(firmwareUpgradeStatus, percentDone, (firmwareUpgradeStatus > FirmwareUpgradeStatus.PROG_RESULT_OK) && (firmwareUpgradeStatus <= FirmwareUpgradeStatus.PROG_RESULT_WRITE_OK));
             }
             finally
             {
                 // The handle is closed when command 2 is sent, when the status is OK, when it is
-                // past OK_REBOOTING, or when the driver returns an error code; otherwise it is
+                // past WRITE_OK, or when the driver returns an error code; otherwise it is
                 // kept for the next poll.
                 if (upgradeCommand == 2
                     || firmwareUpgradeStatus == FirmwareUpgradeStatus.PROG_RESULT_OK
-                    || firmwareUpgradeStatus > FirmwareUpgradeStatus.PROG_RESULT_OK_REBOOTING
+                    || firmwareUpgradeStatus > FirmwareUpgradeStatus.PROG_RESULT_WRITE_OK
                     || ret > 127)
                 {
                     Admin.AdminClose(portHandle);

@@ -335,7 +335,7 @@ namespace Torronix.ApciPlus.Tea2Plus.Commands
         {
             // Every Tea2PlusFactory instance returns the same process-wide singleton. This means
             // session state is shared across all connections and across all factory instances.
-            get { return Sessions.SessionManager.Instance; }
+            get { return Tea2PlusContext.SessionManager; }
         }
 
         /// <inheritdoc/>

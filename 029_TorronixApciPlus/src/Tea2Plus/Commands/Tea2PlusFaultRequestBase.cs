@@ -344,7 +344,7 @@ namespace Torronix.ApciPlus.Tea2Plus.Commands
         internal virtual void ValidateCommand()
         {
             // check Connection only if any of it's services is used
-            if ((executable.Properties.Flags != FaultProperty.None) && (executable.Connection == null))
+            if ((executable.Properties.Flags != 0) && (executable.Connection == null))
             {
                 throw log.Fatal(new InvalidOperationException("Connection must not be null."));
             }

@@ -539,7 +539,7 @@ namespace Torronix.ApciPlus.Tea2Plus.Commands
 					// With DoIP, a bus speed can only be requested if it equals the adapter's
 					// current speed, or if it is NoChange. The enum value is compared directly
 					// with the adapter's BusSpeed number.
-					if (sequenceControl.ProgrammingBusSpeed != ProgrammingBusSpeed.NoChange && (uint)sequenceControl.ProgrammingBusSpeed != Connection.Settings.AdapterSettings.BusSpeed)
+					if (sequenceControl.ProgrammingBusSpeed != ProgrammingBusSpeed.DontCare && (uint)sequenceControl.ProgrammingBusSpeed != Connection.Settings.AdapterSettings.BusSpeed)
 						throw new InvalidOperationException($"Bus speed change not possible when transfer is {nameof(DoIP)}. Connection bus speed: {(ProgrammingBusSpeed)Connection.Settings.AdapterSettings.BusSpeed}, specified bus speed: {(sequenceControl.ProgrammingBusSpeed)}.");
 
 					// DoIP is limited to a specification with exactly one package.

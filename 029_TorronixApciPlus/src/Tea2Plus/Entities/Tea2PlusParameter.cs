@@ -964,7 +964,7 @@ namespace Torronix.ApciPlus.Tea2Plus.Entities
                     new XAttribute(ParameterMetadata2_2.Attr.value, "true")
                 ));
             }
-            if ((Audiences & AudienceFlags.LegislatedObd) > 0)
+            if ((Audiences & AudienceFlags.LegislatedODB) > 0)
             {
                 audiences.Add(new XElement(namespaceAppender.Get("Audience"),
                     new XAttribute(ParameterMetadata2_2.Attr.name, "legislatedObd"),

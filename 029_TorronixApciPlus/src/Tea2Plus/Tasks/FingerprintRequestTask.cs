@@ -106,7 +106,7 @@ internal class FingerprintRequestTask : SequentialTaskSet
 								var fingerprint = new Fingerprint(fingerprintMessage);
 								fingerprints.Add(fingerprint);
 							}
-							var tea2PlusFingerprints = new Fingerprints(did == DataIdentifier.applicationDataFingerprint ? FingerprintType.Data : FingerprintType.Software, fingerprints);
+							var tea2PlusFingerprints = new Fingerprints(did == DataIdentifier.applicationDataFingerprint ? FingerprintType.ApplicationData : FingerprintType.ApplicationSoftware, fingerprints);
 							result.Add(tea2PlusFingerprints);
 							// Whatever follows the block is copied to a new array so the next pass
 							// starts at the following DID.

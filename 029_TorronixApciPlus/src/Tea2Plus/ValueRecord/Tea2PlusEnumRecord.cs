@@ -217,7 +217,7 @@ namespace Torronix.ApciPlus.Tea2Plus.ValueRecord {
 		/// </summary>
 		protected override int CalculateRecordOffset() {
 			if(bitFieldParent != null) {
-				return bitFieldParent.RecordOffset;
+				return ((IValueRecordStorageOffset)bitFieldParent).RecordOffset;
 			}
 			return base.CalculateRecordOffset();
 		}

@@ -204,7 +204,7 @@ namespace Torronix.ApciPlus.Tea2Plus.Commands.SoftwareDownload
                     ((IApciPlusXmlSerializable)software).ReadXml(reader);
                     // Software that does not state its module type is taken as SBL in this
                     // position.
-                    if (software.ModuleType == ModuleType.Unknown)
+                    if (software.ModuleType == ModuleType.Invalid)
                     {
                         software.ModuleType = ModuleType.SBL;
                     }
