@@ -21,7 +21,7 @@ using Task = System.Threading.Tasks.Task;
 
 namespace Torronix.ApciPlus.Tea2Plus.Commands
 {
-    public class Tea2PlusDefineDynamicDataIdentifierRequest : ICommand, IFingerprintable
+    public class Tea2PlusDefineDynamicDataIdentifierRequest : ICommand, IFingerprintable, IDefineDynamicDataIdentifierRequest
     {
         private sealed class Executable : IExecutable<IDefineDynamicDataIdentifierResult, object>
         {

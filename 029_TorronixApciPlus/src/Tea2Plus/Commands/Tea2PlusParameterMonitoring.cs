@@ -24,7 +24,7 @@ namespace Torronix.ApciPlus.Tea2Plus.Commands;
 /// <summary>
 /// Parameter Monitoring
 /// </summary>
-public class Tea2PlusParameterMonitoring : IMonitorable, IFingerprintable, ICommand
+public class Tea2PlusParameterMonitoring : IMonitorable, IFingerprintable, ICommand, IParameterMonitoring
 {
     /// <summary>
     /// Instantiate a new ParameterMonitoringCommand
