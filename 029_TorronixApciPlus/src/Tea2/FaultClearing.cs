@@ -18,7 +18,7 @@ using Task = System.Threading.Tasks.Task;
 
 namespace Torronix.ApciPlus.Tea2;
 
-public class FaultClearing : ICommand, IFaultClearing
+public class FaultClearing : ICommand
 {
     private static readonly BothLogs log = new(new DoubleLog(typeof(FaultClearing)));
 

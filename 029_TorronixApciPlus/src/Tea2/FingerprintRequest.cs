@@ -25,7 +25,7 @@ namespace Torronix.ApciPlus.Tea2
     /// Command that reads one fingerprint type from one Tea2 node. Connection, node and a
     /// FingerprintFilter must be set before ExecuteAsync.
     /// </summary>
-    public class FingerprintRequest : ICommand, IFingerprintRequest
+    public class FingerprintRequest : ICommand
     {
         private static readonly BothLogs APILog = new BothLogs(new DoubleLog("API"));
         private static readonly BothLogs log = new BothLogs(new DoubleLog(typeof(FingerprintRequest)));

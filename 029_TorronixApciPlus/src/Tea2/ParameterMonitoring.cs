@@ -23,7 +23,7 @@ using ParameterMonitoringTask = Torronix.ApciPlus.Tea2.Tasks.ParameterMonitoring
 namespace Torronix.ApciPlus.Tea2
 {
 	/// <summary>Command to monitor one or more <see cref="IParameter">Parameters</see>.</summary>
-	public class ParameterMonitoring : ICommand, IParameterMonitoring
+	public class ParameterMonitoring : ICommand
 	{
 		internal static readonly BothLogs APILog = new BothLogs(new DoubleLog("API"));
 		private static readonly BothLogs log = new BothLogs(new DoubleLog(typeof(ParameterMonitoring)));

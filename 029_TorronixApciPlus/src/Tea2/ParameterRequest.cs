@@ -16,7 +16,7 @@ namespace Torronix.ApciPlus.Tea2
     /// A request handles one node at a time; each setter copies its input, so later changes by the
     /// caller do not reach a request that is already set up.
     /// </summary>
-    public class ParameterRequest : ParameterRequestBase, Architecture.Commands.ICommand, Torronix.ApciPlus.Architecture.Commands.IParameterRequest
+    public class ParameterRequest : ParameterRequestBase, Architecture.Commands.ICommand
     {
         private static BothLogs log = new BothLogs(new DoubleLog(typeof(ParameterRequest)));
 

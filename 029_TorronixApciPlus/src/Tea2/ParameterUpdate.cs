@@ -30,7 +30,7 @@ namespace Torronix.ApciPlus.Tea2
     /// A <see cref="ParameterUpdate"/> command always work with one or more Tea2
     /// nodes. It's not possible to exclude some parameters or nodes.
     /// </remarks>
-    public class ParameterUpdate : Architecture.Commands.ICommand, Architecture.Commands.IFingerprintable, Torronix.ApciPlus.Architecture.Commands.IParameterUpdate
+    public class ParameterUpdate : Architecture.Commands.ICommand, Architecture.Commands.IFingerprintable
     {
         /// <summary>
         /// Entries go to a separate "API" log channel, and the class's own log sits on the next

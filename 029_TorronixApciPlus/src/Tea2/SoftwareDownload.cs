@@ -23,7 +23,7 @@ namespace Torronix.ApciPlus.Tea2
     /// <summary>
     /// The software download command.
     /// </summary>
-    public class SoftwareDownload : IMonitorable, IFingerprintable, ICommand, ISoftwareDownload
+    public class SoftwareDownload : IMonitorable, IFingerprintable, ICommand
     {
         /// <summary>
         /// Writes to the log for this type; the API log below gets only the caller-facing record of

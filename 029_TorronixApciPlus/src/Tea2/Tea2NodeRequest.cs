@@ -25,7 +25,7 @@ using Task = System.Threading.Tasks.Task;
 
 namespace Torronix.ApciPlus.Tea2
 {
-	public class Tea2NodeRequest : ICommand, INodeRequest
+	public class Tea2NodeRequest : ICommand
 	{
 		private Executor<INodeResults, List<INode>> executor;
 		private Executable executable;

@@ -22,7 +22,7 @@ namespace Torronix.ApciPlus.Tea2
     /// Command that reads the vehicle power state once on a background task and reports progress 1
     /// then 100.
     /// </summary>
-    public class Tea2VehiclePowerStateRequest : ICommand, IVehiclePowerStateRequest
+    public class Tea2VehiclePowerStateRequest : ICommand
     {
         private static readonly BothLogs Log = new BothLogs(new DoubleLog(typeof(Tea2VehiclePowerStateRequest)));
         static readonly BothLogs APILog = new BothLogs(new DoubleLog("API"));

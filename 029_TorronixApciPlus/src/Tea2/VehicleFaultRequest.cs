@@ -20,7 +20,7 @@ using Task = System.Threading.Tasks.Task;
 
 namespace Torronix.ApciPlus.Tea2
 {
-    public class VehicleFaultRequest : ICommand, IVehicleFaultRequest
+    public class VehicleFaultRequest : ICommand
     {
         private static readonly BothLogs log = new BothLogs(new DoubleLog(typeof(VehicleFaultRequest)));
         private static readonly BothLogs ApiLog = new BothLogs(new DoubleLog("API"));

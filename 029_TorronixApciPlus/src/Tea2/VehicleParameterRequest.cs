@@ -8,7 +8,7 @@ using static Torronix.ApciPlus.Utilities.Async;
 
 namespace Torronix.ApciPlus.Tea2
 {
-    public class VehicleParameterRequest : ParameterRequestBase, ICommand, IVehicleParameterRequest
+    public class VehicleParameterRequest : ParameterRequestBase, ICommand
     {
         /// <summary>
         /// Create a vehicle parameter request command

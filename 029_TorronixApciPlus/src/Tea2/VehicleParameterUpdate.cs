@@ -32,7 +32,7 @@ namespace Torronix.ApciPlus.Tea2
     /// executor. Its properties pass straight through to the executable, so there is only one copy
     /// of the state.
     /// </summary>
-    public class VehicleParameterUpdate : IFingerprintable, ICommand, IVehicleParameterUpdate
+    public class VehicleParameterUpdate : IFingerprintable, ICommand
     {
         /// <summary>
         /// Performs the update on a worker thread. It holds the cloned parameters, not the caller's

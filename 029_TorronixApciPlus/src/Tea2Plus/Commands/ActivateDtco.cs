@@ -22,7 +22,7 @@ namespace Torronix.ApciPlus.Tea2Plus.Commands
     /// Connection, node and PIN must all be set before ExecuteAsync, or it throws
     /// InvalidOperationException.
     /// </summary>
-    public class ActivateDtco : ICommand, IActivateDtco
+    public class ActivateDtco : ICommand
     {
         private static readonly BothLogs APILog = new(new DoubleLog("API"));
         private static readonly BothLogs log = new(new DoubleLog(typeof(ActivateDtco)));

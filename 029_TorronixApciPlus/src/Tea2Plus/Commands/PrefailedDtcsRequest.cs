@@ -19,7 +19,7 @@ namespace Torronix.ApciPlus.Tea2Plus.Commands;
 /// <summary>
 /// Requests prefailed DTCs from a TEA2+ node.
 /// </summary>
-public class PrefailedDtcsRequest : ICommand, IPrefailedDtcsRequest
+public class PrefailedDtcsRequest : ICommand
 {
     /// <summary>
     /// Class-level logger, used for constructor scopes and for validation failures, which are

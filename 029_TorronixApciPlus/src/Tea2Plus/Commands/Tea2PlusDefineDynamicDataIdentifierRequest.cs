@@ -21,7 +21,7 @@ using Task = System.Threading.Tasks.Task;
 
 namespace Torronix.ApciPlus.Tea2Plus.Commands
 {
-    public class Tea2PlusDefineDynamicDataIdentifierRequest : ICommand, IFingerprintable, IDefineDynamicDataIdentifierRequest
+    public class Tea2PlusDefineDynamicDataIdentifierRequest : ICommand, IFingerprintable
     {
         private sealed class Executable : IExecutable<IDefineDynamicDataIdentifierResult, object>
         {

@@ -20,7 +20,7 @@ namespace Torronix.ApciPlus.Tea2Plus.Commands
     /// <summary>
     /// Command to request Endorsement Key for a Tea2Plus module. 
     /// </summary>
-    public class Tea2PlusEndorsementKeyRequest : ICommand, IMonitorable, IEndorsementKeyRequest
+    public class Tea2PlusEndorsementKeyRequest : ICommand, IMonitorable
     {
         /// <summary>
         /// Both logs are static, so every instance writes to the same API and class loggers.

@@ -23,7 +23,7 @@ using Torronix.ApciPlus.Architecture.Commands;
 
 namespace Torronix.ApciPlus.Tea2Plus.Commands;
 
-public class Tea2PlusFaultClearing : ICommand, IFaultClearing
+public class Tea2PlusFaultClearing : ICommand
 {
     private static readonly BothLogs log = new BothLogs(new DoubleLog(typeof(Tea2PlusFaultClearing)));
     private static readonly BothLogs APILog = new BothLogs(new DoubleLog("API"));

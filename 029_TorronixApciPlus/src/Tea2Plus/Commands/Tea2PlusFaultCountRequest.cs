@@ -22,7 +22,7 @@ namespace Torronix.ApciPlus.Tea2Plus.Commands;
 /// must be set before ExecuteAsync runs; Node and Filter are optional, and Filter starts out
 /// matching all status bits.
 /// </summary>
-public class Tea2PlusFaultCountRequest : ICommand, IFaultCountRequest
+public class Tea2PlusFaultCountRequest : ICommand
 {
     /// <summary>
     /// Holds the request state the Executor runs. The outer command's setters write into this

@@ -20,7 +20,7 @@ namespace Torronix.ApciPlus.Tea2Plus.Commands;
 /// Fetches the full fault list with its details. Disposing cancels any run still in progress
 /// through the internal token source.
 /// </summary>
-public class Tea2PlusFaultRequest : Tea2PlusFaultRequestBase, ICommand, IDisposable, IFaultRequest
+public class Tea2PlusFaultRequest : Tea2PlusFaultRequestBase, ICommand, IDisposable
 {
     private static BothLogs log = new(new DoubleLog(typeof(Tea2PlusFaultRequest)));
 

@@ -24,7 +24,7 @@ namespace Torronix.ApciPlus.Tea2Plus.Commands
     /// Command that transfers the files of a specification to a single Tea2Plus node. It reserves
     /// the connection while the work runs and logs its inputs and outcome to the API log.
     /// </summary>
-    public class Tea2PlusFileTransfer : IMonitorable, ICommand, IDisposable, IFileTransfer
+    public class Tea2PlusFileTransfer : IMonitorable, ICommand, IDisposable
     {
         private static readonly BothLogs Log = new BothLogs(new DoubleLog(typeof(Tea2PlusFileTransfer)));
         private static readonly BothLogs ApiLog = new BothLogs(new DoubleLog("API"));

@@ -24,7 +24,7 @@ namespace Torronix.ApciPlus.Tea2Plus.Commands
     /// Command that reads software and data fingerprints from a single Tea2Plus node. Progress
     /// reports include the fingerprints read so far.
     /// </summary>
-    public class Tea2PlusFingerprintRequest : IMonitorable, ICommand, IFingerprintRequest
+    public class Tea2PlusFingerprintRequest : IMonitorable, ICommand
     {
         // Logging
         private static readonly BothLogs APILog = new BothLogs(new DoubleLog("API"));

@@ -25,7 +25,7 @@ namespace Torronix.ApciPlus.Tea2Plus.Commands {
     /// Command that reads the control units reachable over a connection. All settings live on the
     /// inner Executable, which the executor runs, so the properties here only forward to it.
     /// </summary>
-    public class Tea2PlusNodeRequest : IMonitorable, ICommand, IDisposable, INodeRequest {
+    public class Tea2PlusNodeRequest : IMonitorable, ICommand, IDisposable {
         private static readonly BothLogs log = new BothLogs(new DoubleLog(typeof(Tea2PlusNodeRequest)));
         private static readonly BothLogs APILog = new BothLogs(new DoubleLog("API"));
         private Executable executable;

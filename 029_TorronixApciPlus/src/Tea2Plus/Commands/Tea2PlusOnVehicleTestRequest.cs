@@ -23,7 +23,7 @@ namespace Torronix.ApciPlus.Tea2Plus.Commands
     /// <summary>
     /// Command that fetches the on-vehicle tests for one node from the data sources.
     /// </summary>
-    public class Tea2PlusOnVehicleTestRequest : ICommand, IOnVehicleTestRequest
+    public class Tea2PlusOnVehicleTestRequest : ICommand
     {
         private static readonly BothLogs APILog = new BothLogs(new DoubleLog("API"));
         private static BothLogs log = new BothLogs(new DoubleLog(typeof(Tea2PlusOnVehicleTestRequest)));

@@ -20,7 +20,7 @@ using static Torronix.ApciPlus.Utilities.Async;
 
 namespace Torronix.ApciPlus.Tea2Plus.Commands
 {
-    public class Tea2PlusOnVehicleTestRun : IFingerprintable, IMonitorable, ICommand, IOnVehicleTestRun {
+    public class Tea2PlusOnVehicleTestRun : IFingerprintable, IMonitorable, ICommand {
         private static readonly BothLogs APILog = new BothLogs(new DoubleLog("API"));
         private static readonly BothLogs log = new BothLogs(new DoubleLog(typeof(Tea2PlusOnVehicleTestRun)));
 

@@ -29,7 +29,7 @@ namespace Torronix.ApciPlus.Tea2Plus.Commands
     /// Any errors will be an exception to execution and no results will be returned.
     /// </summary>
     /// <seealso cref="Torronix.ApciPlus.Architecture.Commands.IFingerprintable" />
-    public class Tea2PlusParameterControl : IFingerprintable, ICommand, IParameterControl
+    public class Tea2PlusParameterControl : IFingerprintable, ICommand
     {
         private static readonly BothLogs APILog = new BothLogs(new DoubleLog("API"));
         private static readonly BothLogs log = new BothLogs(new DoubleLog(typeof(Tea2PlusParameterControl)));

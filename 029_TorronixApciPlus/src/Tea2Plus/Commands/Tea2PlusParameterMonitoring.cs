@@ -24,7 +24,7 @@ namespace Torronix.ApciPlus.Tea2Plus.Commands;
 /// <summary>
 /// Parameter Monitoring
 /// </summary>
-public class Tea2PlusParameterMonitoring : IMonitorable, IFingerprintable, ICommand, IParameterMonitoring
+public class Tea2PlusParameterMonitoring : IMonitorable, IFingerprintable, ICommand
 {
     /// <summary>
     /// Instantiate a new ParameterMonitoringCommand

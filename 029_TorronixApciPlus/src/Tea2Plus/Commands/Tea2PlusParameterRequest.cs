@@ -22,7 +22,7 @@ namespace Torronix.ApciPlus.Tea2Plus.Commands;
 /// <summary>
 /// ParameterRequestCommand.
 /// </summary>
-public class Tea2PlusParameterRequest : Tea2PlusParameterRequestBase, IFingerprintable, ICommand, IParameterRequest
+public class Tea2PlusParameterRequest : Tea2PlusParameterRequestBase, IFingerprintable, ICommand
 {
     /// <summary>
     /// Initializes a new instance of the <see cref="Tea2PlusParameterRequest"/> class.

@@ -19,7 +19,7 @@ using Task = System.Threading.Tasks.Task;
 
 namespace Torronix.ApciPlus.Tea2Plus.Commands;
 
-public class Tea2PlusParameterUpdate : IMonitorable, IFingerprintable, ICommand, IParameterUpdate
+public class Tea2PlusParameterUpdate : IMonitorable, IFingerprintable, ICommand
 {
     private Executable executable;
     private Executor<IParameterUpdateResults, ParameterUpdateProgressDetails> executor;

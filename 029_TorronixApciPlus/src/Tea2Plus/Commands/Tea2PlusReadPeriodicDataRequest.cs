@@ -21,7 +21,7 @@ namespace Torronix.ApciPlus.Tea2Plus.Commands
     /// <summary>
     /// Command that sets up periodic data reading from a node, with execution support.
     /// </summary>
-    public class Tea2PlusReadPeriodicDataRequest : ICommand, IReadPeriodicDataRequest
+    public class Tea2PlusReadPeriodicDataRequest : ICommand
     {
         private static BothLogs log = new BothLogs(new DoubleLog(typeof(Tea2PlusReadPeriodicDataRequest)));
         private static readonly BothLogs APILog = new BothLogs(new DoubleLog("API"));

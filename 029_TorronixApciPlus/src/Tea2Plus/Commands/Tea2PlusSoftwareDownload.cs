@@ -30,7 +30,7 @@ namespace Torronix.ApciPlus.Tea2Plus.Commands
     /// <summary>
     ///     Programs a set of software packages into a set of nodes.
     /// </summary>
-    public class Tea2PlusSoftwareDownload : IFingerprintable, IMonitorable, ISoftwareDownload
+    public class Tea2PlusSoftwareDownload : IFingerprintable, IMonitorable
     {
 		/// <summary>
 		/// The authorization key required to run a software download.

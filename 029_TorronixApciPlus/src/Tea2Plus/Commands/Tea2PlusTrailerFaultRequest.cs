@@ -18,7 +18,7 @@ namespace Torronix.ApciPlus.Tea2Plus.Commands
     /// <summary>
     /// Fault request command for Tea2Plus (ISO 14229)
     /// </summary>
-    public class Tea2PlusTrailerFaultRequest : IMonitorable, ICommand, ITrailerFaultRequest
+    public class Tea2PlusTrailerFaultRequest : IMonitorable, ICommand
     {
         /// <summary>
         /// Holds the per-request state; it is only ever assigned in Init, which no constructor

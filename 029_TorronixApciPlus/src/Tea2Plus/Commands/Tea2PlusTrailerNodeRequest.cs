@@ -19,7 +19,7 @@ namespace Torronix.ApciPlus.Tea2Plus.Commands
     /// <summary>
     /// Request Trailer node command for Pdu
     /// </summary>
-    public class Tea2PlusTrailerNodeRequest : IMonitorable, ICommand, ITrailerNodeRequest
+    public class Tea2PlusTrailerNodeRequest : IMonitorable, ICommand
     {
         /// <summary>
         /// Per-type log, separate from the shared "API" log used for call tracing.

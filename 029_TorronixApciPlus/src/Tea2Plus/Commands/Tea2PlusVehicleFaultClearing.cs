@@ -19,7 +19,7 @@ namespace Torronix.ApciPlus.Tea2Plus.Commands
     /// <summary>
     /// Fault clearing command for Tea2Plus (ISO 14229)
     /// </summary>
-    public class Tea2PlusVehicleFaultClearing : ICommand, IVehicleFaultClearing
+    public class Tea2PlusVehicleFaultClearing : ICommand
     {
         private static readonly BothLogs Log = new BothLogs(new DoubleLog(typeof(Tea2PlusVehicleFaultClearing)));
 

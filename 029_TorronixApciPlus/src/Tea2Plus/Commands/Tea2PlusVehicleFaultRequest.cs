@@ -20,7 +20,7 @@ namespace Torronix.ApciPlus.Tea2Plus.Commands
     /// <summary>
     /// Fault request command for Tea2Plus (ISO 14229)
     /// </summary>
-    public class Tea2PlusVehicleFaultRequest : Tea2PlusFaultRequestBase, ICommand, IVehicleFaultRequest
+    public class Tea2PlusVehicleFaultRequest : Tea2PlusFaultRequestBase, ICommand
     {
         private static BothLogs log = new BothLogs(new DoubleLog(typeof(Tea2PlusVehicleFaultRequest)));
 

@@ -21,7 +21,7 @@ namespace Torronix.ApciPlus.Tea2Plus.Commands
 /// Command that reads the current operating mode from the control units of one connected vehicle,
 /// running in the background with progress, cancellation, timing and an audit log.
 /// </summary>
-public class Tea2PlusVehicleModeRequest : IMonitorable, ICommand, IVehicleModeRequest
+public class Tea2PlusVehicleModeRequest : IMonitorable, ICommand
 {
 	private static readonly BothLogs APILog = new BothLogs(new DoubleLog("API"));
 	private static readonly BothLogs log = new BothLogs(new DoubleLog(typeof(Tea2PlusVehicleModeRequest)));

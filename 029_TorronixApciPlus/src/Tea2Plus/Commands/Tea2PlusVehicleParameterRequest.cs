@@ -22,7 +22,7 @@ namespace Torronix.ApciPlus.Tea2Plus.Commands
 	/// Command that reads parameter values and bindings for every node of a vehicle; it works on
 	/// copies of the vehicle and the parameter context so later caller edits do not affect a run.
 	/// </summary>
-	public class Tea2PlusVehicleParameterRequest : Tea2PlusParameterRequestBase, IFingerprintable, IVehicleParameterRequest
+	public class Tea2PlusVehicleParameterRequest : Tea2PlusParameterRequestBase, IFingerprintable
 	{
 		private static BothLogs log = new BothLogs(new DoubleLog(typeof(Tea2PlusVehicleParameterRequest)));
 

@@ -79,7 +79,7 @@ namespace Torronix.ApciPlus.Tea2Plus.Commands
     ///  }));
     /// </code>
     /// </summary>
-    public class Tea2PlusVehicleParameterUpdate : IFingerprintable, ICommand, IVehicleParameterUpdate
+    public class Tea2PlusVehicleParameterUpdate : IFingerprintable, ICommand
     {
         private static readonly BothLogs APILog = new(new DoubleLog("API"));
         private static readonly BothLogs log = new(new DoubleLog(typeof(Tea2PlusVehicleParameterUpdate)));

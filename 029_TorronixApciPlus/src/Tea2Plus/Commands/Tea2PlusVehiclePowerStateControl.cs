@@ -21,7 +21,7 @@ namespace Torronix.ApciPlus.Tea2Plus.Commands
     /// <example>
     ///     See the example in Torronix.ApciPlus.Tea2Plus.Commands.VehiclePowerStateControl namespace documentation.
     /// </example>
-    public class Tea2PlusVehiclePowerStateControl : ICommand, IVehiclePowerStateControl
+    public class Tea2PlusVehiclePowerStateControl : ICommand
     {
         /// <summary>
         /// Holds the requested state as validated by the PowerState setter; it is only read when

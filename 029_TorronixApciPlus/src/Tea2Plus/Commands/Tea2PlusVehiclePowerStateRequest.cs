@@ -26,7 +26,7 @@ namespace Torronix.ApciPlus.Tea2Plus.Commands
     /// <example name="VehiclePowerStateRequestAsync">
     ///     This example request the VehiclePowerStateRequest from a target asynchronously.
     /// </example>
-    public class Tea2PlusVehiclePowerStateRequest : IMonitorable, ICommand, IVehiclePowerStateRequest
+    public class Tea2PlusVehiclePowerStateRequest : IMonitorable, ICommand
     {
         /// <summary>
         ///     Initializes a new instance of the <see cref="Tea2PlusVehiclePowerStateRequest"/> class.
