@@ -209,7 +209,7 @@ namespace Torronix.ApciPlus.Tea2Plus.Commands
 
                         // The tester address is looked up from the connection for each run, so
                         // changing Connection between runs changes the source address.
-                        var task = new ActivateDtcoTask(appLayer, ConnectionToAddress<EE.TesterAddress>.Instance.Get(Connection), node, PinCode, Priority);
+                        var task = new ActivateDtcoTask(appLayer, ConnectionToAddress<TesterAddress>.Instance.Get(Connection), node, PinCode, Priority);
                         // The progress cast yields null when the caller passed no progress, and
                         // the driver gets null in that case.
                         using (var driver = new TaskDriver<ActivateDtcoProgress>(task, cancellationToken, progress as ProgressAdapter<ActivateDtcoProgress>))

@@ -169,7 +169,7 @@ namespace Torronix.ApciPlus.Tea2Plus.Commands
                             throw new InvalidOperationException("Failed to get ISO14229 application layer for connection.");
                         }
 
-                        var task = new EndorsementKeyRequestTask(appLayer, ConnectionToAddress<EE.TesterAddress>.Instance.Get(Connection), Node, this.Priority);
+                        var task = new EndorsementKeyRequestTask(appLayer, ConnectionToAddress<TesterAddress>.Instance.Get(Connection), Node, this.Priority);
                         // The task shares the executor's monitor, so timing reported through
                         // Monitor covers the work of this task.
                         task.TimeMonitor = executor.Monitor;

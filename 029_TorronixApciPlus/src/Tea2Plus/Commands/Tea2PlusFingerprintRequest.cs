@@ -17,6 +17,7 @@ using Torronix.ApciPlus.Utilities;
 using static Torronix.ApciPlus.Utilities.Async;
 using Torronix.ApciPlus.Architecture.Commands;
 using Task = System.Threading.Tasks.Task;
+using Torronix.ApciPlus.Tea2Plus.Commands.FingerprintRequest;
 
 namespace Torronix.ApciPlus.Tea2Plus.Commands
 {

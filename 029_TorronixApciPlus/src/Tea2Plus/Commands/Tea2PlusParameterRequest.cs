@@ -16,6 +16,7 @@ using Torronix.ApciPlus.Tea2Plus.Tasks;
 using Torronix.ApciPlus.Utilities;
 using static Torronix.ApciPlus.Utilities.Async;
 using Torronix.ApciPlus.Logging;
+using Torronix.ApciPlus.Communication.Iso15765.ApplicationLayer;
 
 namespace Torronix.ApciPlus.Tea2Plus.Commands;
 

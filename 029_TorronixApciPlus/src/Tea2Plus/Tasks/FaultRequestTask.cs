@@ -17,6 +17,7 @@ using Torronix.ApciPlus.Checking;
 using Torronix.ApciPlus.Logging;
 using Torronix.ApciPlus.Error;
 using System;
+using Torronix.ApciPlus.Communication.Iso14229.ApplicationLayer;
 
 namespace Torronix.ApciPlus.Tea2Plus.Tasks
 {

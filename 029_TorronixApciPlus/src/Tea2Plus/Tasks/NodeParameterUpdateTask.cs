@@ -19,6 +19,7 @@ using Torronix.ApciPlus.Tea2Plus.Results;
 using Torronix.ApciPlus.Tea2Plus.ValueRecord;
 using static Torronix.ApciPlus.Tea2Plus.Commands.Tea2PlusParameterUpdate;
 using Torronix.ApciPlus.Utilities;
+using Torronix.ApciPlus.Tea2Plus.Entities.Memory;
 
 
 #nullable enable
