@@ -144,7 +144,7 @@ namespace Torronix.ApciPlus.Tea2Plus.Tasks
                     sa,
                     node.Id.PhysicalAddress,
                     TAType.Physical,
-                    awakeVerification: false,
+                    false,
                     SessionType.DefaultSession,
                     this.Priority,
                     this.reserver,
@@ -160,7 +160,7 @@ namespace Torronix.ApciPlus.Tea2Plus.Tasks
                     sa,
                     GetBroadcastAddress(),
                     TAType.Functional,
-                    awakeVerification: false,
+                    false,
                     SessionType.DefaultSession,
                     this.Priority,
                     this.reserver,
@@ -192,7 +192,7 @@ namespace Torronix.ApciPlus.Tea2Plus.Tasks
                     sa,
                     GetBroadcastAddress(),
                     TAType.Functional,
-                    awakeVerification: false,
+                    false,
                     SessionType.DefaultSession,
                     this.Priority,
                     this.reserver,
@@ -499,7 +499,7 @@ namespace Torronix.ApciPlus.Tea2Plus.Tasks
                     sa,
                     GetBroadcastAddress(),
                     TAType.Functional,
-                    awakeVerification: false,
+                    false,
                     SessionType.ExtendedDiagnosticSession,
                     priority,
                     reserver,
@@ -522,7 +522,7 @@ namespace Torronix.ApciPlus.Tea2Plus.Tasks
             {
                 // A node-level session change is added only when some write needs a security
                 // level.
-                this.extendedSessionTask = new CoordinatedSessionControlTask(appLayer, sa, ta, taType, awakeVerification: false, SessionType.ExtendedDiagnosticSession, this.priority, this.reserver, true);
+                this.extendedSessionTask = new CoordinatedSessionControlTask(appLayer, sa, ta, taType, false, SessionType.ExtendedDiagnosticSession, this.priority, this.reserver, true);
                 Insert(0, this.extendedSessionTask);
             }
             // The write tasks are initiated only after every parameter has been sorted into them,

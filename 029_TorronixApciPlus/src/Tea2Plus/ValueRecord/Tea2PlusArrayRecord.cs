@@ -444,15 +444,15 @@ namespace Torronix.ApciPlus.Tea2Plus.ValueRecord
             if (dataDefinitionVersion.Equals(DataDefinitionVersion.V12) || string.IsNullOrEmpty(AxisParameterCode))
             {
                 return
-                                new XElement(nu.Get(XmlDefinition.DataDef1_2.Elem.Array),
+                                new XElement(nu.Get(XmlDefinition.DataDef1_2.Element.Array),
                                         new XAttribute(XmlDefinition.DataDef1_2.Attr.length, Size),
-                                        new XElement(nu.Get(XmlDefinition.DataDef1_2.Elem.ArrayElement), ((Tea2PlusValueRecord)ElementType).ExportDefinitionItem(dataDefinitionVersion)));
+                                        new XElement(nu.Get(XmlDefinition.DataDef1_2.Element.ArrayElement), ((Tea2PlusValueRecord)ElementType).ExportDefinitionItem(dataDefinitionVersion)));
             }
             return
-                            new XElement(nu.Get(XmlDefinition.DataDef1_2.Elem.Array),
+                            new XElement(nu.Get(XmlDefinition.DataDef1_2.Element.Array),
                                     new XAttribute(XmlDefinition.DataDef1_2.Attr.length, Size),
                                     new XAttribute(XmlDefinition.DataDef1_2.Attr.axisParameter, AxisParameterCode),
-                                    new XElement(nu.Get(XmlDefinition.DataDef1_2.Elem.ArrayElement), ((Tea2PlusValueRecord)ElementType).ExportDefinitionItem(dataDefinitionVersion)));
+                                    new XElement(nu.Get(XmlDefinition.DataDef1_2.Element.ArrayElement), ((Tea2PlusValueRecord)ElementType).ExportDefinitionItem(dataDefinitionVersion)));
         }
 
         /// <inheritdoc/>

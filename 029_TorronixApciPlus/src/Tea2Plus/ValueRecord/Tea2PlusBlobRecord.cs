@@ -41,8 +41,8 @@ namespace Torronix.ApciPlus.Tea2Plus.ValueRecord
         }
         if (clonedRecord!=null)
         {
-          Tea2PlusArrayRecord ht;
-          int ofst = GetArrayAndOffset(out ht);
+          Tea2PlusArrayRecord ht = null;
+          int ofst = GetArrayAndOffset(ref ht);
           return storage.GetByteInBlobInArray(ht,clonedRecord,ofst+index);
         }
         else return storage.GetByteInBlob(this,index);
@@ -65,8 +65,8 @@ namespace Torronix.ApciPlus.Tea2Plus.ValueRecord
 
         if (clonedRecord!=null)
         {
-          Tea2PlusArrayRecord ht;
-          int ofst = GetArrayAndOffset(out ht);
+          Tea2PlusArrayRecord ht = null;
+          int ofst = GetArrayAndOffset(ref ht);
           storage.SetByteInBlobInArray(ht,clonedRecord,ofst+index,value);
         }
         else storage.SetByteInBlob(this,index,value);
@@ -82,8 +82,8 @@ namespace Torronix.ApciPlus.Tea2Plus.ValueRecord
       {
         if (clonedRecord!=null)
         {
-          Tea2PlusArrayRecord ht;
-          int ofst = GetArrayAndOffset(out ht);
+          Tea2PlusArrayRecord ht = null;
+          int ofst = GetArrayAndOffset(ref ht);
           return storage.GetRawValueInArrayLE(ht,clonedRecord,ofst);
         }
         else return storage.GetRawValueLE(this);
@@ -104,8 +104,8 @@ namespace Torronix.ApciPlus.Tea2Plus.ValueRecord
 
         if (clonedRecord!=null)
         {
-          Tea2PlusArrayRecord ht;
-          int ofst = GetArrayAndOffset(out ht);
+          Tea2PlusArrayRecord ht = null;
+          int ofst = GetArrayAndOffset(ref ht);
           storage.SetRawValueInArrayLE(ht,clonedRecord,value,ofst);
         }
         else storage.SetRawValueLE(this,value);
