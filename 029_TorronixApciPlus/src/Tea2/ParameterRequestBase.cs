@@ -18,6 +18,7 @@ using Torronix.ApciPlus.Tea2Plus.Tasks;
 using Torronix.ApciPlus.Utilities;
 using static Torronix.ApciPlus.Utilities.Async;
 using Task = System.Threading.Tasks.Task;
+using ParameterRequestTask = Torronix.ApciPlus.Tea2.Tasks.ParameterRequestTask;
 
 namespace Torronix.ApciPlus.Tea2
 {

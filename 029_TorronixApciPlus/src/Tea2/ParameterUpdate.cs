@@ -17,6 +17,7 @@ using Torronix.ApciPlus.Tea2Plus.Tasks;
 using Torronix.ApciPlus.Utilities;
 using static Torronix.ApciPlus.Utilities.Async;
 using Task = System.Threading.Tasks.Task;
+using SequentialParameterUpdateTask = Torronix.ApciPlus.Tea2.Tasks.SequentialParameterUpdateTask;
 
 namespace Torronix.ApciPlus.Tea2
 {

@@ -121,7 +121,7 @@ namespace Torronix.ApciPlus.Uwa0020
          // The detailed version read needs a live client, so a temporary client is opened on the
          // I/O protocol with 1000-byte buffers and closed again afterwards.
          short clientId = ClientConnect(0, parent.DeviceId
-            , parent.GetConnectionString(new IoCommunicationSettings(), parent.GetDefaultAdapterSettings(Protocol.Io))
+            , parent.GetConnectionString(new IoCommunicationSettings(), parent.GetDefaultAdapterSettings(Io.Protocol))
             , 1000, 1000, 0);
          // Client ids below 127 count as success. Note that this bound is stricter than the 127
          // used as the admin-session limit elsewhere.
@@ -148,7 +148,7 @@ namespace Torronix.ApciPlus.Uwa0020
          StringBuilder apiVersionInfo = new StringBuilder();
 
          short clientId = ClientConnect(0, parent.DeviceId
-            , parent.GetConnectionString(new IoCommunicationSettings(), parent.GetDefaultAdapterSettings(Protocol.Io))
+            , parent.GetConnectionString(new IoCommunicationSettings(), parent.GetDefaultAdapterSettings(Io.Protocol))
             , 1000, 1000, 0);
          if (clientId < 127)
          {
@@ -275,7 +275,7 @@ namespace Torronix.ApciPlus.Uwa0020
       /// </summary>
       short IIoConnectable.ConnectOnIoProtocol()
       {
-         var connectionString = parent.GetConnectionString(new IoCommunicationSettings(), parent.GetDefaultAdapterSettings(Protocol.Io));
+         var connectionString = parent.GetConnectionString(new IoCommunicationSettings(), parent.GetDefaultAdapterSettings(Io.Protocol));
          return ClientConnect(0, parent.DeviceId, connectionString, 1000, 1000, 0);
       }
 

@@ -96,7 +96,7 @@ namespace Torronix.ApciPlus.Tea2Plus.Commands
         /// </summary>
         internal static void VadidateFingerprintType(IFingerprint value)
         {
-            if (value is not Fingerprint) throw log.Fatal(new ArgumentException("Tea2Plus.Fingerprint expected."));
+            if (value is not Entities.Fingerprint) throw log.Fatal(new ArgumentException("Tea2Plus.Fingerprint expected."));
         }
 
         /// <summary> Specifies the fingerprint of the selected vehicle or installation context. </summary>

@@ -1,4 +1,3 @@
-using Task = System.Threading.Tasks.Task;
 namespace Torronix.ApciPlus.Tea2Plus.Commands
 {
     using System;
@@ -17,6 +16,7 @@ namespace Torronix.ApciPlus.Tea2Plus.Commands
     using Torronix.ApciPlus.Tools;
     using Torronix.ApciPlus.Communication.Iso15765.ApplicationLayer;
     using Torronix.ApciPlus.Utilities;
+    using Task = System.Threading.Tasks.Task;
 
     /// <summary>
     /// Command that sets up periodic data reading from a node, with execution support.

@@ -32,7 +32,7 @@ namespace Torronix.ApciPlus.Tea2Plus.Tasks
         {
             // Progress is time-based over one P2 client window, scaled by 1000, which assumes
             // P2Client is in milliseconds and the tracker works in microseconds.
-            ProgressTracker = new TimeProgressTracker(appLayer.GetTiming().P2Client * 1000UL);
+            ProgressTracker = new TimeProgressTracker((ulong)appLayer.GetTiming().P2Client * 1000UL);
         }
 
         public override Progress GetProgress()

@@ -666,7 +666,7 @@ namespace Torronix.ApciPlus.Tea2Plus.Tasks
         /// <param name="originalException"></param>
         private void EnterSessionIfEntered(Exception originalException)
         {
-            using (this.log.privateLog.Method("EnterSessionIfEntered"))
+            using (log.privateLog.Method("EnterSessionIfEntered"))
             {
                 try
                 {

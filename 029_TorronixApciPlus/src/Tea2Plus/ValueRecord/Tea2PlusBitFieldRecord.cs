@@ -185,7 +185,7 @@ namespace Torronix.ApciPlus.Tea2Plus.ValueRecord
 
         public override Torronix.ApciPlus.Architecture.ValueRecord.RecordType RecordType
         {
-            get { return RecordType.BitField; }
+            get { return Torronix.ApciPlus.Architecture.ValueRecord.RecordType.BitField; }
         }
 
         public override bool IsBitField
