@@ -15,7 +15,7 @@ namespace Torronix.ApciPlus.Tea2.ValueRecord;
 /// Enum parameter value held as a Double in a DataStorage, either as one whole slot or as a bit
 /// range inside a shared storage when it belongs to a bit field.
 /// </summary>
-internal sealed class EnumRecord : IEnumRecord, ValueRecord, IImportExportParameterValueRecord
+internal sealed class EnumRecord : IEnumRecord, ValueRecord, IImportExportParameterValueRecord, IBitFieldMemberable
 {
     private const String InvalidEnumValueText = "_NO_IDENTIFIER_EXISTS_FOR_CURRENT_VALUE_";
     private readonly Byte dataSize;

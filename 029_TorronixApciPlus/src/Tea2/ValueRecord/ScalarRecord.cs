@@ -14,7 +14,7 @@ namespace Torronix.ApciPlus.Tea2.ValueRecord
     /// <summary>
     /// Record for storing scalar data in byte array blob storage in <see cref="Tea2DataSource"/>.
     /// </summary>
-    internal sealed class ScalarRecord : INativeUnitScalarRecord, IBitFieldMemberable
+    internal sealed class ScalarRecord : INativeUnitScalarRecord, IBitFieldMemberable, IScalarRecord, IImportExportParameterValueRecord
     {
         private readonly int noOfBits = BitsNotUsedIndicator;
         private double min;
