@@ -147,7 +147,7 @@ public class Tea2PlusFaultCountRequest : ICommand
     {
         try
         {
-            using (log.privateLog.Method())
+            using (log.privateLog.Method(nameof(ExecuteAsync)))
             {
                 // Wraps the caller's progress so the Executable's cast to ProgressAdapter
                 // succeeds. With a null progress the adapter is still built.

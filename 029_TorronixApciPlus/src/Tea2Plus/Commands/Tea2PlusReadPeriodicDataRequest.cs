@@ -53,7 +53,7 @@ namespace Torronix.ApciPlus.Tea2Plus.Commands
 
         public void StopListeningAsync()
         {
-            using (log.privateLog.Method())
+            using (log.privateLog.Method(nameof(StopListeningAsync)))
             {
                 executable.task.StopListening();
             }

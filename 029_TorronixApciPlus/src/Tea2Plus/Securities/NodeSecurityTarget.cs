@@ -44,7 +44,7 @@ namespace Torronix.ApciPlus.Tea2Plus.Securities
       private static int terminationStart = 0;
       private static int terminationEnd = 0;
       private static int termination = 0;
-      private static TaskDriver<object>.Monitoring driverMonitoring = null;
+      private static TaskDriver<object>.Monitoring driverMonitoring = default;
 
       internal static TimeMonitor Monitor = null;
       internal static bool isMonitoringInitialized = false;

@@ -126,7 +126,7 @@ abstract class SessionTarget : ISessionTarget
         try
         {
             var busSpeed = ServiceTask.Translate(Tea2PlusContext.CommunicationBroker.GetConnection(appLayer).OriginalBusSpeed);
-            subTask = new DefaultBusSpeedTask(sessionTask, false, busSpeed) { TimeMonitor = Monitor };
+            subTask = new DefaultBusSpeedTask(sessionTask, false, busSpeed, sessionTask.Priority) { TimeMonitor = Monitor };
         }
         catch
         {

@@ -545,7 +545,7 @@ namespace Torronix.ApciPlus.Tea2Plus.Tasks
       {
         return null;
       }
-      return definitionsTask.GetResult().ToDictionary(k => k.Key, v => v.Value.Presentation);
+      return definitionsTask.GetResult().ToDictionary(k => k.Key, v => (IParameterPresentation)v.Value.Presentation);
     }
 
     /// <summary>

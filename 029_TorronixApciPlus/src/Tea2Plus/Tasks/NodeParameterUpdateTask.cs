@@ -427,7 +427,7 @@ namespace Torronix.ApciPlus.Tea2Plus.Tasks
                     {
                         throw NodeParameterUpdateTask.log.Error(new ParameterNoWriteAccessException(parameter.Id.Code));
                     }
-                    byte[] data = parameter.GetRawWriteData(this.preferredAccessType, out DataLayout? fld);
+                    byte[] data = parameter.GetRawWriteData(this.preferredAccessType, out DataLayout fld);
                     ParameterAccessType accessType;
                     // The preferred access type is used when the binding allows it as a flag;
                     // otherwise the binding's own write types are used, and a value holding more

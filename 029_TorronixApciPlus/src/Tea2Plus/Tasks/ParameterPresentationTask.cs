@@ -40,7 +40,7 @@ namespace Torronix.ApciPlus.Tea2Plus.Tasks
 			{
 				throw log.Fatal(new DataSourceMissingException(typeof(IParameterDataSource)));
 			}
-			result = [];
+			result = new Dictionary<string, IParameterPresentation>();
 			// Dictionary.Add throws if the source returns two presentations with the same
 			// parameter code.
 			foreach (IParameterPresentation presentation in QueryPresentations())

@@ -222,7 +222,7 @@ internal class ParameterRequestTaskBase : SequentialTaskSet
 
         if (definitionTask.IsNotNullAndComplete())
         {
-            return definitionTask.GetResult().ToDictionary(k => k.Key, v => v.Value.Presentation);
+            return definitionTask.GetResult().ToDictionary(k => k.Key, v => (IParameterPresentation)v.Value.Presentation);
         }
 
         return null;
@@ -1272,7 +1272,7 @@ internal class ParameterRequestTaskBase : SequentialTaskSet
         {
             // Without a presentation task, presentations come from the definitions, so
             // presentation data is still available to fill parameters.
-            unpoppedPresentations = GetMetadataResult().ToDictionary(k => k.Key, v => v.Value.Presentation);
+            unpoppedPresentations = GetMetadataResult().ToDictionary(k => k.Key, v => (IParameterPresentation)v.Value.Presentation);
         }
 
         return unpoppedPresentations;

@@ -72,7 +72,7 @@ internal class TaskDriver<T>(ITask task, CancellationToken cancellationToken, Pr
 
     internal void Execute()
     {
-        using (log.Method())
+        using (log.Method(nameof(Execute)))
         {
             InitMonitoring();
             task.WakeUpFcn = WakeUp;

@@ -14,7 +14,7 @@ namespace Torronix.ApciPlus.Tea2Plus.Tasks
         /// </summary>
         /// <param name="task">The task to execute</param>
         internal TaskDriver(ITask task)
-            : base(task)
+            : base(task, CancellationToken.None)
         {
         }
 
@@ -35,7 +35,7 @@ namespace Torronix.ApciPlus.Tea2Plus.Tasks
         /// <param name="progressDelegate">The progress delegate that will be called when progress handling is enabled in the task.
         /// Default is null, use this only for tasks with backward compatible progress implementations</param>
         internal TaskDriver(ITask task, Action<Progress> progressDelegate)
-            : base(task, progressDelegate: progressDelegate)
+            : base(task, CancellationToken.None, progressDelegate, null)
         {
         }
 
@@ -47,7 +47,7 @@ namespace Torronix.ApciPlus.Tea2Plus.Tasks
         /// When progress handling is enabled in the task.
         /// Default is null.</param>
         internal TaskDriver(ITask task, ProgressWithItemsDelegate progressWithItemsDelegate)
-            : base(task, progressWithItemsDelegate: progressWithItemsDelegate)
+            : base(task, CancellationToken.None, null, progressWithItemsDelegate)
         {
         }
 
@@ -60,7 +60,7 @@ namespace Torronix.ApciPlus.Tea2Plus.Tasks
         /// When progress handling is enabled in the task.
         /// Default is null, use this only for tasks with backward compatible progress implementations</param>
         internal TaskDriver(ITask task, CancellationToken cancellationToken, Action<Progress> progressDelegate)
-            : base(task, cancellationToken, progressDelegate)
+            : base(task, cancellationToken, progressDelegate, null)
         {
         }
 
@@ -71,7 +71,7 @@ namespace Torronix.ApciPlus.Tea2Plus.Tasks
         /// <param name="cancellationToken">Cancellation token for this TaskDriver.</param>
         /// <param name="progressWithItemsDelegate">The progress delegate that will be called. Default is null. When progress handling is enabled in the task.</param>
         internal TaskDriver(ITask task, CancellationToken cancellationToken, ProgressWithItemsDelegate progressWithItemsDelegate)
-            : base(task, cancellationToken, progressWithItemsDelegate: progressWithItemsDelegate)
+            : base(task, cancellationToken, null, progressWithItemsDelegate)
         {
         }
     }
