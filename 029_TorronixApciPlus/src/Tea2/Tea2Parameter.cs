@@ -1089,7 +1089,7 @@ namespace Torronix.ApciPlus.Tea2
         case ParameterType.Pid:
           return new PidParameter(caption, description, null, parameterCode);
         case ParameterType.Ppid:
-          return new PpidParameter(caption, description, null, parameterCode);
+          return new PpidParameter(caption, description, null, parameterCode, null);
         default:
           throw new ArgumentOutOfRangeException(nameof(parameterType));
       }

@@ -455,7 +455,7 @@ namespace Torronix.ApciPlus.Uwa0020
 
          // Bool blocking
          #region Invoke RP1210_GetHardwareStatus
-         errorCode = rp1210Connection.GetHardwareStatus(out hardwareInfo);
+         errorCode = rp1210Connection.GetHardwareStatus(out hardwareInfo, 0);
          if (errorCode != Rp1210Api.RP1210_API_ERR_NONE)
          {
             throw log.Error(new Rp1210Exception(Rp1210Function.GetHardwareStatus, errorCode, rp1210Connection, parent));

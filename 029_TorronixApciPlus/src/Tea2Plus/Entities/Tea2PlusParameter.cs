@@ -160,7 +160,7 @@ namespace Torronix.ApciPlus.Tea2Plus.Entities
         /// <param name="definition"></param>
         /// <param name="binding"></param>
         public Tea2PlusParameter(Tea2PlusParameterId parameterId, IParameterDefinition definition, IParameterBinding binding)
-            : this(parameterId, definition, binding, null)
+            : this(parameterId, definition, binding, (byte[])null)
         {
         }
 
@@ -193,7 +193,7 @@ namespace Torronix.ApciPlus.Tea2Plus.Entities
         /// <param name="parameterId"></param>
         /// <param name="definition"></param>
         internal Tea2PlusParameter(Tea2PlusParameterId parameterId, IParameterDefinition definition)
-            : this(parameterId, definition, null)
+            : this(parameterId, definition, (IParameterBinding)null)
         {
         }
 
@@ -691,7 +691,7 @@ namespace Torronix.ApciPlus.Tea2Plus.Entities
             {
                 if ((definition == null) || !definition.HasValue)
                     throw new System.InvalidOperationException("Parameter has no value");
-                var everything = ((Tea2PlusValueRecord)definition).GetData(out var layout);
+                var everything = ((Tea2PlusValueRecord)definition).GetData(out DataLayout layout);
                 // A copy is returned so callers cannot change the record's buffer through the
                 // array they get back.
                 return (byte[])everything.Clone();
@@ -701,7 +701,7 @@ namespace Torronix.ApciPlus.Tea2Plus.Entities
                 if (definition == null)
                     throw new System.InvalidOperationException("Parameter has no definition");
                 var valueRecord = (Tea2PlusValueRecord)definition!;
-                var everything = valueRecord.GetData(out var layout);
+                var everything = valueRecord.GetData(out DataLayout layout);
                 ArgumentNullException.ThrowIfNull(value);
                 // The new buffer has to match the current data length exactly; a record that
                 // returns null data accepts any length.
@@ -726,7 +726,7 @@ namespace Torronix.ApciPlus.Tea2Plus.Entities
             {
                 if ((definition == null) || !definition.HasValue)
                     throw new System.InvalidOperationException("Parameter has no value");
-                ((Tea2PlusValueRecord)definition).GetData(out var layout);
+                ((Tea2PlusValueRecord)definition).GetData(out DataLayout layout);
                 return layout;
             }
         }

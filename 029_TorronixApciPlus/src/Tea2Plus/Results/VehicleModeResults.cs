@@ -13,7 +13,7 @@ namespace Torronix.ApciPlus.Tea2Plus.Results
 	/// Vehicle mode readings from all nodes. Fill replaces the vehicle's mode with one built from
 	/// this collection.
 	/// </summary>
-	public class VehicleModeResults : GenericResults<VehicleModeResult>
+	public class VehicleModeResults : GenericResults<VehicleModeResult>, IResults
 	{
 		public VehicleModeResults(IList<VehicleModeResult> results)
 			: base(results)
