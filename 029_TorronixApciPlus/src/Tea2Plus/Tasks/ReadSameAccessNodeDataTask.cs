@@ -64,8 +64,8 @@ namespace Torronix.ApciPlus.Tea2Plus.Tasks
 
 			// Created now even when not yet added, so ranges and identifiers can be collected
 			// before the security outcome is known.
-			readMemoryRangesTask = new ReadMemoryRangesTask(appLayer, sa, node.Id.PhysicalAddress, priority: priority, abortOnError: this.abortOnError, abortOnAdapterError: this.abortOnAdapterError, optimizeRanges: optimizeRanges, specificTimingForRead: specificTimingForRead);
-			readDataIdentifiersTask = new ReadDataIdentifiersTask(appLayer, sa, node.Id.PhysicalAddress, TAType.Physical, priority: priority, abortOnError: this.abortOnError, abortOnAdapterError: this.abortOnAdapterError, specificTimingForRead: specificTimingForRead);
+			readMemoryRangesTask = new ReadMemoryRangesTask(appLayer, sa, node.Id.PhysicalAddress, priority: priority, abortOnError: this.abortOnError, abortOnAdapterError: this.abortOnAdapterError, optimizeRanges: optimizeRanges, timingParameters: specificTimingForRead);
+			readDataIdentifiersTask = new ReadDataIdentifiersTask(appLayer, sa, node.Id.PhysicalAddress, TAType.Physical, priority: priority, abortOnError: this.abortOnError, abortOnAdapterError: this.abortOnAdapterError, timingParameters: specificTimingForRead);
 
 			if (securityData != null)
 			{
