@@ -301,6 +301,8 @@ namespace Torronix.ApciPlus.Vocom2Rp1210Client
         public short InitAuthorization(InitAuthSend inintAutMsg, out AuthReqMsg1 retMessage)
         {
             retMessage = null;
+            // The TLS stream does not read until told to; the init reply is parsed by the read loop.
+            StartRead();
             if (this.SendData(inintAutMsg.GetMessageBytes()))
             {
                 // Waits up to 10 seconds. A timeout leaves initAuthResponse null and returns 1.
@@ -312,7 +314,7 @@ namespace Torronix.ApciPlus.Vocom2Rp1210Client
                 }
 
                 retMessage = this.initAuthResponse;
-                return (int)global::Torronix.ApciPlus.Error.ErrorCodes.ERR_SUCCESS;
+                return (int)global::Torronix.ApciPlus.Error.ErrorCodes.NO_ERROR;
             }
             
             return 1;
@@ -350,12 +352,12 @@ namespace Torronix.ApciPlus.Vocom2Rp1210Client
         public short SendAuthResponse(AuthTokenSend authTokenSend)
         {
             // If we have token data, we assume we have access, otherwise no access.
-            if (authTokenSend.AuthRespMsg.status == (int)global::Torronix.ApciPlus.Error.ErrorCodes.ERR_SUCCESS)
+            if (authTokenSend.AuthRespMsg.status == (int)global::Torronix.ApciPlus.Error.ErrorCodes.NO_ERROR)
             {
                 byte[] tosend = authTokenSend.GetMessageBytes();
                 this.SendData(tosend);
                 state = State.Authorized;
-                return (int)global::Torronix.ApciPlus.Error.ErrorCodes.ERR_SUCCESS;
+                return (int)global::Torronix.ApciPlus.Error.ErrorCodes.NO_ERROR;
             }
             
             return 1;

@@ -5,6 +5,9 @@ using Torronix.ApciPlus.Data.Cache;
 using Torronix.ApciPlus.Tea2Plus.Entities;
 using Torronix.ApciPlus.Tea2Plus.ValueRecord;
 using Torronix.ApciPlus.Tea2Plus;
+using Torronix.ApciPlus.Data.Entities;
+using Unit = Torronix.ApciPlus.Data.Entities.Unit;
+using DiagnosticObjectGroup = Torronix.ApciPlus.Tea2Plus.DiagnosticObjectGroup;
 
 namespace Torronix.ApciPlus.Data;
 

@@ -11,7 +11,6 @@ using Torronix.ApciPlus.Architecture.ValueRecord;
 using Torronix.ApciPlus.Checking;
 using Torronix.ApciPlus.Communication.Iso14229.ApplicationLayer;
 using Torronix.ApciPlus.Data.Cache;
-using Torronix.ApciPlus.Data.Managers;
 using Torronix.ApciPlus.Error;
 using Torronix.ApciPlus.Extensions;
 using Torronix.ApciPlus.Logging;
@@ -19,6 +18,8 @@ using Torronix.ApciPlus.Tea2Plus;
 using Torronix.ApciPlus.Tea2Plus.Entities;
 using Torronix.ApciPlus.Tea2Plus.Entities.Enums;
 using Torronix.ApciPlus.Tea2Plus.ValueRecord;
+using MainSoftware = Torronix.ApciPlus.Data.Entities.MainSoftware;
+using Routine = Torronix.ApciPlus.Data.Entities.Routine;
 
 namespace Torronix.ApciPlus.Data
 {

@@ -21,7 +21,6 @@ using Torronix.ApciPlus.Contracts.Exceptions;
 using Torronix.ApciPlus.Contracts.Interfaces.Configuration;
 using Torronix.ApciPlus.Data.Cache;
 using Torronix.ApciPlus.Data.Exceptions;
-using Torronix.ApciPlus.Data.Extensions;
 using Torronix.ApciPlus.Logging;
 using Torronix.ApciPlus.Tea2Plus;
 using Torronix.ApciPlus.Tea2Plus.ValueRecord;
@@ -228,7 +227,7 @@ public partial class Tea2PlusData : IParameterMetadataSource, IDataSource, IDisp
                                               .Select(f => f.FlagName));
         // Names are matched ignoring case. A flag name that is not a member of T makes the parse
         // throw.
-        return Enum.Parse<T>(values, true);
+        return System.Enum.Parse<T>(values, true);
     }
 
     private static string GetText(Dictionary<string, TextPropertyValue> dictionary, string fieldName)

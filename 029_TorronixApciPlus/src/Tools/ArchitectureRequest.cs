@@ -3,6 +3,7 @@ using System.Linq;
 using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
+using Task = System.Threading.Tasks.Task;
 using System.Collections.Generic;
 using System.ComponentModel;
 using Torronix.ApciPlus.Architecture.Commands;
@@ -11,7 +12,7 @@ using Torronix.ApciPlus.Communication;
 using Torronix.ApciPlus.Logging;
 using Torronix.ApciPlus.Communication.Iso15765.ApplicationLayer;
 using Torronix.ApciPlus.Utilities;
-using Torronix.ApciPlus.Utilities.Async;
+using static Torronix.ApciPlus.Utilities.Async;
 using Torronix.ApciPlus.Tea2Plus;
 using Torronix.ApciPlus.Tea2Plus.Tasks;
 using Torronix.ApciPlus.Communication.Ethernet;
@@ -256,7 +257,7 @@ namespace Torronix.ApciPlus.Tools
             }
 
 
-            public Task<ArchitectureResults> ExecuteAsync<T>(CancellationToken cancellationToken, IProgress<(T Progress, object? State)>? progress = null)
+            public Task<ArchitectureResults> ExecuteAsync<T>(CancellationToken cancellationToken, IProgress<(T id, object? progress)>? progress = null)
             {
                 return Task.Run(() => {
                     // The progress is used only when it is this wrapper type; any other progress
@@ -353,7 +354,7 @@ namespace Torronix.ApciPlus.Tools
             }
 
 
-            public ArchitectureRequestProperties? Properties { get; set; }
+            public ArchitectureRequestProperties Properties { get; set; }
 
             public IAdapter Adapter { get; set; }
 

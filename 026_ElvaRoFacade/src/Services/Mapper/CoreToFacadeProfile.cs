@@ -28,9 +28,6 @@ using IJ1939FaultResult = ElvaRo.Core.ValueObjects.FaultAggregate.J1939.IJ1939Fa
 using IListParameterOutput = ElvaRo.Core.ValueObjects.ParameterAggregate.IListParameterOutput;
 using IDoid = ElvaRo.Core.ValueObjects.ParameterAggregate.IDoid;
 using IControlParametersResult = ElvaRo.Core.Interfaces.Results.IControlParametersResult;
-using ICanHardwareNode = ElvaRo.Core.ValueObjects.NodeAggregate.ICanHardwareNode;
-using IDoCanConnection = ElvaRo.Core.ValueObjects.ConnectionAggregate.IDoCanConnection;
-using ILogicalAddressNodeAdministration = ElvaRo.Core.ValueObjects.NodeAggregate.ILogicalAddressNodeAdministration;
 using INodeIdentifier = Dordera.ProdCom.Types.Model.Node.INodeIdentifier;
 using INodeName = ElvaRo.Core.ValueObjects.NodeAggregate.INodeName;
 using IParameterId = ElvaRo.Core.ValueObjects.ParameterAggregate.IParameterId;
@@ -38,18 +35,14 @@ using IPgn = ElvaRo.Core.ValueObjects.ParameterAggregate.IPgn;
 using IPid = ElvaRo.Core.ValueObjects.ParameterAggregate.IPid;
 using IPpid = ElvaRo.Core.ValueObjects.ParameterAggregate.IPpid;
 using IPhysicalAddressNodeId = ElvaRo.Core.ValueObjects.NodeAggregate.IPhysicalAddressNodeId;
-using ISoftwareNode = ElvaRo.Core.ValueObjects.NodeAggregate.ISoftwareNode;
 using IWriteNodeResult = ElvaRo.Core.Interfaces.Results.IWriteNodeResult;
 using IWriteParameterInput = ElvaRo.Core.ValueObjects.ParameterAggregate.IWriteParameterInput;
-using FacadeNodeValue = Dordera.ProdCom.Types.Services.ProductService.NodeValue;
-using Result = ElvaRo.Core.ValueObjects.ResultAggregate.Result;
 using ISovdConnectionInformation = ElvaRo.Core.ValueObjects.ArchitectureAggregate.ISovdConnectionInformation;
 using ConnectionStatus = Dordera.ProdCom.Types.Model.Connection.ConnectionStatus;
 using ProdComConnectionStatus = ElvaRo.Core.ValueObjects.ProdComAggregate.ConnectionStatus;
 using ProdComPackageState = ElvaRo.Core.ValueObjects.PackageAggregate.PackageState;
 using Software = Dordera.ProdCom.Types.Model.Node.Software;
 using ISoftware = ElvaRo.Core.ValueObjects.NodeAggregate.ISoftware;
-using IVin = Dordera.ProdCom.Types.Model.Node.IVin;
 using IValue = ElvaRo.Core.ValueObjects.ValueAggregate.IValue;
 using IStringValue = ElvaRo.Core.ValueObjects.ValueAggregate.IStringValue;
 
@@ -63,30 +56,29 @@ internal partial class CoreToFacadeProfile : Profile
         // at map time. The message reports the enum type, not the offending value.
         return src switch
         {
-            ProdComPackageState.None => PackageState.None,
-            ProdComPackageState.Open => PackageState.Open,
-            ProdComPackageState.Created => PackageState.Created,
-            ProdComPackageState.InProgress => PackageState.InProgress,
-            ProdComPackageState.Completed => PackageState.Completed,
-            ProdComPackageState.Final => PackageState.Final,
-            ProdComPackageState.Prepared => PackageState.Prepared,
+            ProdComPackageState.DownloadPending => PackageState.DownloadPending,
+            ProdComPackageState.Downloading => PackageState.Downloading,
+            ProdComPackageState.Cached => PackageState.Cached,
+            ProdComPackageState.ReportPending => PackageState.ReportPending,
+            ProdComPackageState.Reporting => PackageState.Reporting,
+            ProdComPackageState.Reported => PackageState.Reported,
+            ProdComPackageState.Failed => PackageState.Failed,
             _ => throw new AutoMapperMappingException($"'{src.GetType().FullName}' can NOT be converted.")
         };
     }
 
     /// <summary>
-    /// Started, Running and Completed all collapse to Done, so the facade cannot tell a connection
-    /// in progress from a finished one; only None stays distinct. Any value outside these four
-    /// throws.
+    /// Connecting shows as Reconnecting and Disconnecting as Disconnected, as the facade has no
+    /// state of its own for them. Any value outside these four throws.
     /// </summary>
     private ConnectionStatus ConvertConnectionStatus(ProdComConnectionStatus src, ConnectionStatus dest)
     {
         return src switch
         {
-            ProdComConnectionStatus.None => ConnectionStatus.None,
-            ProdComConnectionStatus.Started => ConnectionStatus.Done,
-            ProdComConnectionStatus.Running => ConnectionStatus.Done,
-            ProdComConnectionStatus.Completed => ConnectionStatus.Done,
+            ProdComConnectionStatus.Connected => ConnectionStatus.Connected,
+            ProdComConnectionStatus.Connecting => ConnectionStatus.Reconnecting,
+            ProdComConnectionStatus.Disconnected => ConnectionStatus.Disconnected,
+            ProdComConnectionStatus.Disconnecting => ConnectionStatus.Disconnected,
             _ => throw new AutoMapperMappingException($"'{src.GetType().FullName}' can NOT be converted.")
         };
     }

@@ -3,14 +3,12 @@ using System.Collections.Generic;
 using System.Linq;
 using AutoMapper;
 using ElvaRo.Core.Exceptions;
-using ElvaRo.Core.Utils;
 using ElvaRo.Core.ValueObjects;
 using ElvaRo.Core.ValueObjects.FaultAggregate;
 using ElvaRo.Core.ValueObjects.NodeAggregate;
 using ElvaRo.Core.ValueObjects.ParameterAggregate;
 using ElvaRo.Core.ValueObjects.ValueAggregate;
 using Sovd.Types;
-using CoreFaultStatus = ElvaRo.Core.ValueObjects.FaultAggregate.FaultStatus;
 using ValueAggregate = ElvaRo.Core.ValueObjects.ValueAggregate;
 
 namespace ElvaRo.Infrastructure.Services.Mapper.Sovd;

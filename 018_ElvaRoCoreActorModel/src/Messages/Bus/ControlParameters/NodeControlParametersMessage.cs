@@ -1,8 +1,9 @@
+using ControlAction = ElvaRo.Core.ValueObjects.ParameterAggregate.ControlAction;
+using IParameterId = ElvaRo.Core.ValueObjects.ParameterAggregate.IParameterId;
 using System;
 using System.Collections.Generic;
 using Akka.Actor;
 using ElvaRo.ApciPlusWrapper.Domain;
-using ElvaRo.Core.FaultExtensions;
 using ElvaRo.Core.ValueObjects.ArchitectureAggregate;
 using ElvaRo.Core.ValueObjects.NodeAggregate;
 using ElvaRo.Core.ValueObjects.ParameterAggregate;

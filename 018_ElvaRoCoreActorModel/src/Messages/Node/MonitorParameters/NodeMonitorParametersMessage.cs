@@ -1,9 +1,9 @@
+using INode = ElvaRo.Core.ValueObjects.NodeAggregate.INode;
 using System;
 using System.Collections.Generic;
 using System.Threading;
 using Akka.Actor;
 using ElvaRo.ApciPlusWrapper.Domain;
-using ElvaRo.Core.ActorModel.Messages.Base;
 using ElvaRo.Core.ValueObjects.ArchitectureAggregate;
 using ElvaRo.Core.ValueObjects.NodeAggregate;
 using ElvaRo.Core.ValueObjects.ProductAggregate;

@@ -1,3 +1,6 @@
+using INode = ElvaRo.Core.ValueObjects.NodeAggregate.INode;
+using INodeName = ElvaRo.Core.ValueObjects.NodeAggregate.INodeName;
+using IParameter = ElvaRo.Core.ValueObjects.ParameterAggregate.IParameter;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -14,7 +17,6 @@ using ElvaRo.Core.Domain;
 using ElvaRo.Core.Interfaces;
 using ElvaRo.Core.ValueObjects.ArchitectureAggregate;
 using ElvaRo.Core.ValueObjects.NodeAggregate;
-using ElvaRo.Core.ValueObjects.NodeAggregate.Iso15765;
 using ElvaRo.Core.ValueObjects.ParameterAggregate;
 using ElvaRo.Core.ValueObjects.ProductAggregate;
 using IVehicle = ElvaRo.ApciPlusWrapper.Domain.IVehicle;
