@@ -10,6 +10,7 @@ using Torronix.ApciPlus.Architecture.Entities;
 using Torronix.ApciPlus.Checking;
 using Torronix.ApciPlus.Logging;
 using Progress = Torronix.ApciPlus.Architecture.Tasks.Progress;
+using Torronix.ApciPlus.Error;
 
 namespace Torronix.ApciPlus.Tea2.Tasks
 {

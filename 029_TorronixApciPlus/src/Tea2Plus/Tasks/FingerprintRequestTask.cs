@@ -89,7 +89,7 @@ internal class FingerprintRequestTask : SequentialTaskSet
 					var did = (DataIdentifier)((dataRecord[0] << 8) | dataRecord[1]);
 					if (dataRecord.Length < 3)
 					{
-						throw log.Error(new DidDataException(did, dataRecord, 0, "Unexpected data length. Expected length: > 2.", null));
+						throw log.Error(new DidDataException((ushort)did, dataRecord, 0, "Unexpected data length. Expected length: > 2.", null));
 					}
 					if (did == DataIdentifier.applicationDataFingerprint || did == DataIdentifier.applicationSoftwareFingerprint)
 					{
@@ -116,7 +116,7 @@ internal class FingerprintRequestTask : SequentialTaskSet
 						}
 						else
 						{
-							throw log.Error(new DidDataException(did, dataRecord, 3, $"Unexpected Length: {dataRecord.Length}, Expected: {expectedLength}.", null));
+							throw log.Error(new DidDataException((ushort)did, dataRecord, 3, $"Unexpected Length: {dataRecord.Length}, Expected: {expectedLength}.", null));
 						}
 					}
 					else
@@ -124,7 +124,7 @@ internal class FingerprintRequestTask : SequentialTaskSet
 						// Only the two fingerprint DIDs are accepted; any other DID aborts parsing
 						// of the whole response.
 						const string error = "Unexpected DID. Expected DID: {0} (0x{1:x4}) or {2} (0x{3:x4}).";
-						throw log.Error(new DidDataException(did, dataRecord, 2, 
+						throw log.Error(new DidDataException((ushort)did, dataRecord, 2, 
 							string.Format(error, DataIdentifier.applicationDataFingerprint, (ushort)DataIdentifier.applicationDataFingerprint , DataIdentifier.applicationSoftwareFingerprint, (ushort) DataIdentifier.applicationSoftwareFingerprint), null));
 					}
 				}

@@ -187,7 +187,7 @@ internal class ReadDataToTrailerNodeTask : SequentialTaskSet
         }
         catch (Exception e)
         {
-            Exceptions.Add(new DidDataException(did, messageData, 0,
+            Exceptions.Add(new DidDataException((ushort)did, messageData, 0,
                 $"Exception when parsing response.", e));
             return [];
         }

@@ -366,7 +366,7 @@ namespace Torronix.ApciPlus.Tea2Plus.Tasks
                 return;
             }
 
-            if (parameters.Result != Result.Success)
+            if (parameters.Result != Result.Positive)
             {
                 var exception = CreateException(parameters);
                 if (ConcludeWithLog(exception))
@@ -522,7 +522,7 @@ namespace Torronix.ApciPlus.Tea2Plus.Tasks
                 return false;
             }
 
-            if (parameters.Result != Result.Success)
+            if (parameters.Result != Result.Positive)
             {
                 var negativeParams = parameters as NegativeConfirmParams;
                 Check.NotNull.Require(log, parameters.Result, "parameters.Result");

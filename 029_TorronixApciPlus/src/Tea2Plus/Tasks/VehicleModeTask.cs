@@ -106,7 +106,7 @@ namespace Torronix.ApciPlus.Tea2Plus.Tasks
           // e.g. bytes 0x12 0x34 0x05 give DID 0x1234 and mode 5.
           if (data.Length != 3)
           {
-            exception = new DidDataException(VehicleModeDid, data, 0,
+            exception = new DidDataException((ushort)VehicleModeDid, data, 0,
               "Unexpected data length. Expected length: 3.");
           }
           else
@@ -116,7 +116,7 @@ namespace Torronix.ApciPlus.Tea2Plus.Tasks
             {
               // A record for another DID is kept as a result with NotAvailable and an exception,
               // so the node still appears in the results.
-              exception = new DidDataException(did, data, 2,
+              exception = new DidDataException((ushort)did, data, 2,
                 string.Format("Unexpected DID. Expected DID: {0} (0x{1:x4}).", VehicleModeDid,
                   (ushort)VehicleModeDid));
             }

@@ -94,7 +94,7 @@ namespace Torronix.ApciPlus.Tea2Plus.Tasks
 					// the state value; any other length yields NotAvailable with an error.
 					if (data.Length != 3)
 					{
-						evaluationException = new DidDataException(VehiclePowerStateDid, data, 0, $"Unexpected data length. Expected length: 3.", null);
+						evaluationException = new DidDataException((ushort)VehiclePowerStateDid, data, 0, $"Unexpected data length. Expected length: 3.", null);
 					}
 					else
 					{
@@ -102,7 +102,7 @@ namespace Torronix.ApciPlus.Tea2Plus.Tasks
 						var receivedId = (DataIdentifier)((data[0] << 8) | data[1]);
 						if (receivedId != VehiclePowerStateDid)
 						{
-							evaluationException = new DidDataException(receivedId, data, 2, $"Unexpected DID. Expected DID: {VehiclePowerStateDid} (0x{(ushort)0x0101:x4}).", null);
+							evaluationException = new DidDataException((ushort)receivedId, data, 2, $"Unexpected DID. Expected DID: {VehiclePowerStateDid} (0x{(ushort)0x0101:x4}).", null);
 						}
 						else
 						{

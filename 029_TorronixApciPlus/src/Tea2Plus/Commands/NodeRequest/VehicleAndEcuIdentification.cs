@@ -131,7 +131,7 @@ internal class VehicleAndEcuIdentification
 							{
 								// A parse failure is recorded but parsing continues with the next
 								// DID.
-								ECUIdentification.Exceptions.Add(new DidDataException(DID, messageData, index, "Failed to extract software components from response.", ECUIdentification.SoftwareComponents.Exception));
+								ECUIdentification.Exceptions.Add(new DidDataException((ushort)DID, messageData, index, "Failed to extract software components from response.", ECUIdentification.SoftwareComponents.Exception));
 							}
 							break;
 						}
@@ -149,7 +149,7 @@ internal class VehicleAndEcuIdentification
 							ECUIdentification.DataComponents = CreateFromApplicationIdentification(messageData, ref index, new[] { ModuleType.Data, ModuleType.DataPatch });
 							if (ECUIdentification.DataComponents.Exception != null)
 							{
-								ECUIdentification.Exceptions.Add(new DidDataException(DID, messageData, index, "Failed to extract data components from response.", ECUIdentification.DataComponents.Exception));
+								ECUIdentification.Exceptions.Add(new DidDataException((ushort)DID, messageData, index, "Failed to extract data components from response.", ECUIdentification.DataComponents.Exception));
 							}
 							break;
 						}
@@ -182,7 +182,7 @@ internal class VehicleAndEcuIdentification
 
 						if (ECUIdentification.HardwareComponents.Exception != null)
 						{
-							ECUIdentification.Exceptions.Add(new DidDataException(DID, messageData, index, "Failed to extract hardware components from response.", ECUIdentification.HardwareComponents.Exception));
+							ECUIdentification.Exceptions.Add(new DidDataException((ushort)DID, messageData, index, "Failed to extract hardware components from response.", ECUIdentification.HardwareComponents.Exception));
 						}
 						break;
 					case DataIdentifier.systemNameOrEngineTypeDataIdentification:
@@ -200,7 +200,7 @@ internal class VehicleAndEcuIdentification
 			{
 				// Any parse exception is recorded with the DID and offset; the DIDs already added
 				// are returned as they are.
-				ECUIdentification.Exceptions.Add(new DidDataException(DID, messageData, index, "Exception when parsing response.", ex));
+				ECUIdentification.Exceptions.Add(new DidDataException((ushort)DID, messageData, index, "Exception when parsing response.", ex));
 				return added;
 			}
 		}
