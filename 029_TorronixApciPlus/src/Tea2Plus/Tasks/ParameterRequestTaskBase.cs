@@ -44,7 +44,7 @@ internal class ParameterRequestTaskBase : SequentialTaskSet
     protected readonly IParameterProperties parameterProperties;
     protected bool abortOnError;
     protected bool abortOnAdapterError;
-    protected static BothLogs log = BothLogs.GetLogger(typeof(ParameterRequestTaskBase));
+    protected static BothLogs log = new BothLogs(new DoubleLog(typeof(ParameterRequestTaskBase)));
 
     protected IVehicle vehicle;
     protected bool shallReadValues;

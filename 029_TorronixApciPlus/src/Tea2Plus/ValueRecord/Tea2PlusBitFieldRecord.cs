@@ -579,7 +579,7 @@ namespace Torronix.ApciPlus.Tea2Plus.ValueRecord
                     break;
                 // An unsupported type logs an assertion and returns before anything is written.
                 default:
-                    log.Assert(false, "Invalid bit field type.");
+                    Check.Assert(log, false, "Invalid bit field type.");
                     return;
             }
 

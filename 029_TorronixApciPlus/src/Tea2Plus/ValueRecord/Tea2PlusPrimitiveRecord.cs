@@ -77,7 +77,7 @@ namespace Torronix.ApciPlus.Tea2Plus.ValueRecord {
 		}
 
 		public override void BuildParameterDefinition() {
-			if(this.PrimitiveDataType == PrimitiveDataType.NotSet) { throw new InvalidOperationException(string.Format("Cannot have primitive record with type {0}", PrimitiveDataType)); }
+			if(this.PrimitiveDataType == PrimitiveDataType.None) { throw new InvalidOperationException(string.Format("Cannot have primitive record with type {0}", PrimitiveDataType)); }
 			base.BuildParameterDefinition();
 		}
 
