@@ -53,8 +53,8 @@ namespace Torronix.ApciPlus.Tea2
             foreach (var coupling in subSet)
             {
                 var recurse = GetSubSet(couplings, coupling.couplingId);
-                // Any operator other than EqualTo is rendered as " != ".
-                result += (recurse == "" ? "" : "(") + coupling.coupledParameterCode + (coupling.bOperator == BinaryOperator.EqualTo ? " == " : " != ") + coupling.coupledValue.ToString() + (recurse != "" ? " && (" + recurse + "))" : "") + (co < count ? " || " : "");
+                // Any operator other than Equal is rendered as " != ".
+                result += (recurse == "" ? "" : "(") + coupling.coupledParameterCode + (coupling.bOperator == BinaryOperator.Equal ? " == " : " != ") + coupling.coupledValue.ToString() + (recurse != "" ? " && (" + recurse + "))" : "") + (co < count ? " || " : "");
                 co++;
             }
             return result;
