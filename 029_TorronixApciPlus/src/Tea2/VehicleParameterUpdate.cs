@@ -13,16 +13,16 @@ using Torronix.ApciPlus.Communication;
 using Torronix.ApciPlus.Error;
 using Torronix.ApciPlus.Architecture.Results;
 using Torronix.ApciPlus.Tea2.DataSource;
-using Torronix.ApciPlus.Tea2.DataSource.Xml;
 using Torronix.ApciPlus.Tea2Plus;
 using Torronix.ApciPlus.Tea2Plus.Tasks;
 using Torronix.ApciPlus.Utilities;
-using Torronix.ApciPlus.Utilities.Async;
+using static Torronix.ApciPlus.Utilities.Async;
 using Torronix.ApciPlus.Architecture;
 using Torronix.ApciPlus.Logging;
 using Torronix.ApciPlus.Checking;
 using Torronix.ApciPlus.Tea2.Tasks;
 using Torronix.ApciPlus.Architecture.Tasks;
+using Task = System.Threading.Tasks.Task;
 
 
 namespace Torronix.ApciPlus.Tea2

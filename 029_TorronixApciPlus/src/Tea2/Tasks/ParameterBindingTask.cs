@@ -2,8 +2,9 @@ using System;
 using System.Collections.Generic;
 
 using Torronix.ApciPlus.Architecture.Tasks;
+using Task = Torronix.ApciPlus.Architecture.Tasks.Task;
 using Torronix.ApciPlus.ApciWrapper;
-using Torronix.ApciPlus.ApciWrapper.ApciDb;
+using static Torronix.ApciPlus.ApciWrapper.ApciDb;
 using Torronix.ApciPlus.Error;
 using Torronix.ApciPlus.Logging;
 using Torronix.ApciPlus.Tea2.DataSource;

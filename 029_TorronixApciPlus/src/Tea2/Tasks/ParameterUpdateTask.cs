@@ -2,13 +2,15 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Torronix.ApciPlus.Architecture.Tasks;
-using Torronix.ApciPlus.ApciWrapper.Apci;
+using static Torronix.ApciPlus.ApciWrapper.Apci;
 using Torronix.ApciPlus.ApciWrapper;
 using Torronix.ApciPlus.Tea2.ValueRecord;
 using Torronix.ApciPlus.Tea2.DataSource;
 using Torronix.ApciPlus.Architecture.Entities;
 using Torronix.ApciPlus.Checking;
 using Torronix.ApciPlus.Logging;
+using Progress = Torronix.ApciPlus.Architecture.Tasks.Progress;
+using Torronix.ApciPlus.Error;
 
 namespace Torronix.ApciPlus.Tea2.Tasks
 {

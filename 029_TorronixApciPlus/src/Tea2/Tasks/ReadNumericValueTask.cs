@@ -1,11 +1,13 @@
 using System;
 using Torronix.ApciPlus.Architecture.Tasks;
+using Task = Torronix.ApciPlus.Architecture.Tasks.Task;
 using Torronix.ApciPlus.ApciWrapper;
-using Torronix.ApciPlus.ApciWrapper.Apci;
+using static Torronix.ApciPlus.ApciWrapper.Apci;
 using Torronix.ApciPlus.Tea2.DataSource;
 using Torronix.ApciPlus.Error;
 using Torronix.ApciPlus.Tea2.ValueRecord;
 using Torronix.ApciPlus.Architecture.Entities;
+using Progress = Torronix.ApciPlus.Architecture.Tasks.Progress;
 
 namespace Torronix.ApciPlus.Tea2.Tasks
 {

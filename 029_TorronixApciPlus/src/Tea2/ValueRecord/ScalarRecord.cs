@@ -7,13 +7,14 @@ using Torronix.ApciPlus.Logging;
 using Torronix.ApciPlus.Tea2.ValueRecord.XmlDefinition;
 using Torronix.ApciPlus.Tea2Plus.ValueRecord;
 using Torronix.ApciPlus.Utilities;
+using RecordType = Torronix.ApciPlus.Architecture.ValueRecord.RecordType;
 
 namespace Torronix.ApciPlus.Tea2.ValueRecord
 {
     /// <summary>
     /// Record for storing scalar data in byte array blob storage in <see cref="Tea2DataSource"/>.
     /// </summary>
-    internal sealed class ScalarRecord : INativeUnitScalarRecord, IBitFieldMemberable
+    internal sealed class ScalarRecord : INativeUnitScalarRecord, IBitFieldMemberable, IScalarRecord, IImportExportParameterValueRecord
     {
         private readonly int noOfBits = BitsNotUsedIndicator;
         private double min;

@@ -11,7 +11,8 @@ using Torronix.ApciPlus.Tea2Plus.Entities;
 using Torronix.ApciPlus.Tea2Plus.Tasks;
 using Torronix.ApciPlus.Tools;
 using Torronix.ApciPlus.Utilities;
-using Torronix.ApciPlus.Utilities.Async;
+using static Torronix.ApciPlus.Utilities.Async;
+using Task = System.Threading.Tasks.Task;
 
 namespace Torronix.ApciPlus.Tea2Plus.Commands;
 
@@ -44,7 +45,7 @@ public class PrefailedDtcsRequest : ICommand
             this.request = request;
         }
 
-        public Task<IPrefailedDtcsResults> ExecuteAsync<T>(CancellationToken cancellationToken, IProgress<(T Progress, object Result)> progress = null)
+        public Task<IPrefailedDtcsResults> ExecuteAsync<T>(CancellationToken cancellationToken, IProgress<(T, object)> progress = null)
         {
             // The token is passed to Task.Run as well, so a run cancelled before it starts never
             // enters the body and logs no completion line.

@@ -13,7 +13,7 @@ using Torronix.ApciPlus.Logging;
 using Torronix.ApciPlus.Tea2Plus.Entities;
 using Torronix.ApciPlus.Tea2Plus.Tasks;
 using Torronix.ApciPlus.Utilities;
-using Torronix.ApciPlus.Utilities.Async;
+using static Torronix.ApciPlus.Utilities.Async;
 
 namespace Torronix.ApciPlus.Tea2Plus.Commands;
 
@@ -147,7 +147,7 @@ public class Tea2PlusFaultCountRequest : ICommand
     {
         try
         {
-            using (log.privateLog.Method())
+            using (log.privateLog.Method(nameof(ExecuteAsync)))
             {
                 // Wraps the caller's progress so the Executable's cast to ProgressAdapter
                 // succeeds. With a null progress the adapter is still built.

@@ -14,8 +14,10 @@ using Torronix.ApciPlus.Communication.Iso14229.ApplicationLayer;
 using Torronix.ApciPlus.Tea2Plus.Entities;
 using Torronix.ApciPlus.Tea2Plus.Tasks;
 using Torronix.ApciPlus.Utilities;
-using Torronix.ApciPlus.Utilities.Async;
+using static Torronix.ApciPlus.Utilities.Async;
 using Torronix.ApciPlus.Architecture.Commands;
+using Task = System.Threading.Tasks.Task;
+using Torronix.ApciPlus.Tea2Plus.Commands.FingerprintRequest;
 
 namespace Torronix.ApciPlus.Tea2Plus.Commands
 {
@@ -242,7 +244,7 @@ namespace Torronix.ApciPlus.Tea2Plus.Commands
                 set { executor = value; }
             }
 
-            public Task<IFingerprintResults> ExecuteAsync<T>(CancellationToken cancellationToken, IProgress<(T progress, object)> progress = null)
+            public Task<IFingerprintResults> ExecuteAsync<T>(CancellationToken cancellationToken, IProgress<(T, object)> progress = null)
             {
                 // This command does not reserve the connection, unlike the file transfer, and only
                 // logs completion in the finally block.

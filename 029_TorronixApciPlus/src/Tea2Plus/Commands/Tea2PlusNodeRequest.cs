@@ -15,9 +15,10 @@ using Torronix.ApciPlus.Tea2Plus.Commands.NodeRequest;
 using Torronix.ApciPlus.Tea2Plus.Results;
 using Torronix.ApciPlus.Tea2Plus.Tasks;
 using Torronix.ApciPlus.Utilities;
-using Torronix.ApciPlus.Utilities.Async;
+using static Torronix.ApciPlus.Utilities.Async;
 using Torronix.ApciPlus.Communication.Iso15765.ApplicationLayer;
 using Torronix.ApciPlus.Tea2Plus.Entities;
+using Task = System.Threading.Tasks.Task;
 
 namespace Torronix.ApciPlus.Tea2Plus.Commands {
     /// <summary>
@@ -170,7 +171,7 @@ namespace Torronix.ApciPlus.Tea2Plus.Commands {
             /// Task.Run gets the token too, so a token already cancelled yields a cancelled task
             /// without running the body, and nothing is logged for completion.
             /// </summary>
-            public Task<INodeResults> ExecuteAsync<T>(CancellationToken cancellationToken, IProgress<(T progress, object results)> progress = null) {
+            public Task<INodeResults> ExecuteAsync<T>(CancellationToken cancellationToken, IProgress<(T, object)> progress = null) {
                 return Task.Run(() => {
                     INodeResults nodeResults = null;
                     Exception taskException = null;

@@ -8,20 +8,18 @@ using Torronix.ApciPlus.Architecture;
 using Torronix.ApciPlus.Architecture.Commands;
 using Torronix.ApciPlus.Architecture.Commands.ParameterControl;
 using Torronix.ApciPlus.Architecture.Entities;
-using Torronix.ApciPlus.Architecture.Exceptions;
 using Torronix.ApciPlus.Architecture.Results;
 using Torronix.ApciPlus.Architecture.Tasks;
 using Torronix.ApciPlus.Communication;
 using Torronix.ApciPlus.Communication.Iso15765.ApplicationLayer;
 using Torronix.ApciPlus.Logging;
 using Torronix.ApciPlus.Tea2Plus.Entities;
-using Torronix.ApciPlus.Tea2Plus.MessageLayer.UdsMessageLayer;
-using Torronix.ApciPlus.Tea2Plus.MessageLayer.UdsMessageLayer.UdsMessages;
 using Torronix.ApciPlus.Tea2Plus.Tasks;
 using Torronix.ApciPlus.Utilities;
-using Torronix.ApciPlus.Utilities.Async;
-using Torronix.ApciPlus.Utilities.TimeMonitor;
+using static Torronix.ApciPlus.Utilities.Async;
+using static Torronix.ApciPlus.Utilities.TimeMonitor;
 using ParameterControlTask = Torronix.ApciPlus.Tea2Plus.Tasks.ParameterControlTask;
+using Task = System.Threading.Tasks.Task;
 
 namespace Torronix.ApciPlus.Tea2Plus.Commands
 {
@@ -227,7 +225,7 @@ namespace Torronix.ApciPlus.Tea2Plus.Commands
             // The InputOutput setter has already ensured that ParameterBinding and its DID binding
             // are non-null, so this chain cannot hit a null binding. Any access level other than
             // Open needs a security source among DataSources.
-            if (InputOutput.ParameterBinding.GetDIDBinding().ReadWriteAccessLevel != AccessLevel.Open && SecuritySource == null)
+            if (InputOutput.ParameterBinding.GetDIDBinding().ReadWriteAccessLevel != 0 && SecuritySource == null)
             {
                 throw log.Error(new InvalidOperationException("Security data source is required for security access"));
             }

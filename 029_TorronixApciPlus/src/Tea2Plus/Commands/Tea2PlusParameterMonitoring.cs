@@ -16,7 +16,8 @@ using Torronix.ApciPlus.Tea2Plus.Entities;
 using Torronix.ApciPlus.Tea2Plus.Results;
 using Torronix.ApciPlus.Tea2Plus.Tasks;
 using Torronix.ApciPlus.Utilities;
-using Torronix.ApciPlus.Utilities.Async;
+using static Torronix.ApciPlus.Utilities.Async;
+using Torronix.ApciPlus.Logging;
 
 namespace Torronix.ApciPlus.Tea2Plus.Commands;
 
@@ -442,7 +443,7 @@ public class Tea2PlusParameterMonitoring : IMonitorable, IFingerprintable, IComm
 
         internal Fingerprint? Fingerprint { get; set; }
 
-        public Task<IParameterMonitoringResult?> ExecuteAsync<T>(CancellationToken cancellationToken, IProgress<(T progress, object? data)>? progress = null)
+        public Task<IParameterMonitoringResult?> ExecuteAsync<T>(CancellationToken cancellationToken, IProgress<(T, object?)>? progress = null)
         {
             return System.Threading.Tasks.Task.Run<IParameterMonitoringResult?>(() =>
             {

@@ -3,33 +3,22 @@ using System.Collections.Generic;
 using System.Threading.Tasks;
 using System.Linq;
 using System.Threading;
-using CommU = Torronix.ApciPlus.Utilities.CommUtility;
 using Torronix.ApciPlus.Architecture;
 using Torronix.ApciPlus.Architecture.Commands.ParameterRequest;
-using Torronix.ApciPlus.Architecture.Descriptor;
 using Torronix.ApciPlus.Architecture.Entities;
 using Torronix.ApciPlus.Architecture.Results;
 using Torronix.ApciPlus.Architecture.Tasks;
 using Torronix.ApciPlus.Architecture.ValueRecord;
 using Torronix.ApciPlus.Communication;
 using Torronix.ApciPlus.Error;
-using Torronix.ApciPlus.Licensing;
 using Torronix.ApciPlus.Logging;
-using Torronix.ApciPlus.Tea2Plus.Architecture.CommandRequest;
 using Torronix.ApciPlus.Tea2Plus.Commands.ParameterRequest;
-using Torronix.ApciPlus.Tea2Plus.Constants;
-using Torronix.ApciPlus.Tea2Plus.ECUData.DataAccess;
-using Torronix.ApciPlus.Tea2Plus.EXSD;
-using Torronix.ApciPlus.Tea2Plus.EXSD.DataAccess;
-using Torronix.ApciPlus.Tea2Plus.EXSD.TableEntities;
 using Torronix.ApciPlus.Tea2Plus.Entities;
 using Torronix.ApciPlus.Tea2Plus.Results;
 using Torronix.ApciPlus.Utilities;
-using Torronix.ApciPlus.Utilities.Async;
-using Torronix.ApciPlus.Tea2Plus.Utilities;
+using static Torronix.ApciPlus.Utilities.Async;
 using Torronix.ApciPlus.Tea2Plus.ValueRecord;
-using Torronix.ApciPlus.Tea2Plus.Architecture.ValueRecord;
-using Torronix.ApciPlus.OptimizationProfile;
+using Task = System.Threading.Tasks.Task;
 
 
 namespace Torronix.ApciPlus.Tea2Plus.Commands
@@ -57,7 +46,7 @@ namespace Torronix.ApciPlus.Tea2Plus.Commands
             /// </summary>
             internal IParameterDataSource ParameterDataSource { get { return DataSources.FirstOrDefault(d => d is IParameterDataSource) as IParameterDataSource; } }
             internal ISecuritySource SecuritySource { get { return DataSources.FirstOrDefault(d => d is ISecuritySource) as ISecuritySource; } }
-            public Task<IParameterResults> ExecuteAsync<T>(CancellationToken cancellationToken, IProgress<(T progress, object value)> progress = null)
+            public Task<IParameterResults> ExecuteAsync<T>(CancellationToken cancellationToken, IProgress<(T, object)> progress = null)
             {
                 // The token goes to Task.Run as well, so a token already cancelled gives a
                 // cancelled task without calling execute.

@@ -14,7 +14,8 @@ using Torronix.ApciPlus.Tea2Plus.Commands.ParameterUpdate;
 using Torronix.ApciPlus.Tea2Plus.Entities;
 using Torronix.ApciPlus.Tea2Plus.Tasks;
 using Torronix.ApciPlus.Utilities;
-using Torronix.ApciPlus.Utilities.Async;
+using static Torronix.ApciPlus.Utilities.Async;
+using Task = System.Threading.Tasks.Task;
 
 namespace Torronix.ApciPlus.Tea2Plus.Commands;
 
@@ -312,7 +313,7 @@ public class Tea2PlusParameterUpdate : IMonitorable, IFingerprintable, ICommand
                 => new KeyValuePair<Tea2PlusNode, Tea2PlusParameter>(nodeParams.Key, param))).
                 Aggregate((a, b) => a.Union(b));
         public Task<IParameterUpdateResults> ExecuteAsync<T>(CancellationToken cancellationToken
-            , IProgress<(T Progress, object? Data)>? progress = null)
+            , IProgress<(T, object?)>? progress = null)
         {
             // The token is passed to Task.Run as well. If it is already cancelled, the delegate
             // never runs, so nothing is reserved or logged.

@@ -12,16 +12,15 @@ using Torronix.ApciPlus.Architecture.Results;
 using Torronix.ApciPlus.Architecture.Tasks;
 using Torronix.ApciPlus.Architecture.ValueRecord;
 using Torronix.ApciPlus.Communication;
-using Torronix.ApciPlus.Communication.Iso14229.Logic;
 using Torronix.ApciPlus.Communication.Iso15765.ApplicationLayer;
 using Torronix.ApciPlus.Error;
 using Torronix.ApciPlus.Logging;
-using Torronix.ApciPlus.Logging.Schemas;
 using Torronix.ApciPlus.Tea2Plus.Entities;
 using Torronix.ApciPlus.Tea2Plus.Results;
 using Torronix.ApciPlus.Tea2Plus.Tasks;
 using Torronix.ApciPlus.Utilities;
-using Torronix.ApciPlus.Utilities.Async;
+using static Torronix.ApciPlus.Utilities.Async;
+using Task = System.Threading.Tasks.Task;
 
 namespace Torronix.ApciPlus.Tea2Plus.Commands
 {
@@ -561,7 +560,7 @@ namespace Torronix.ApciPlus.Tea2Plus.Commands
             {
                 // A single read-only parameter rejects the whole command; the inner exception
                 // names its code.
-                if (parameter.AccessMode == ParameterAccess.ReadOnly)
+                if (parameter.AccessMode == AccessModeType.ReadOnly)
                 {
                     throw log.Error(new InvalidOperationException("All parameters must be writable",
                         new ParameterNoWriteAccessException(parameter.Id.Code)));

@@ -7,6 +7,7 @@ using Torronix.ApciPlus.Logging;
 using Torronix.ApciPlus.Tea2Plus.Tasks;
 using Torronix.ApciPlus.Utilities;
 using Task = System.Threading.Tasks.Task;
+using Torronix.ApciPlus.Architecture.Tasks;
 
 namespace Torronix.ApciPlus.Tea2Plus.Sessions;
 
@@ -125,7 +126,7 @@ abstract class SessionTarget : ISessionTarget
         try
         {
             var busSpeed = ServiceTask.Translate(Tea2PlusContext.CommunicationBroker.GetConnection(appLayer).OriginalBusSpeed);
-            subTask = new DefaultBusSpeedTask(sessionTask, false, busSpeed) { TimeMonitor = Monitor };
+            subTask = new DefaultBusSpeedTask(sessionTask, false, busSpeed, sessionTask.Priority) { TimeMonitor = Monitor };
         }
         catch
         {

@@ -1,7 +1,6 @@
 using System.Linq;
 using System.Net;
 using Torronix.ApciPlus.Architecture.Commands.FileTransfer;
-using Torronix.ApciPlus.Architecture.DiagServices;
 using Torronix.ApciPlus.Architecture.Results;
 using Torronix.ApciPlus.Architecture.Sessions;
 using Torronix.ApciPlus.Architecture.Tasks;
@@ -17,6 +16,7 @@ using Torronix.ApciPlus.Tea2Plus.Commands.DoipEntityRequest;
 using Torronix.ApciPlus.Tea2Plus.Entities;
 using Torronix.ApciPlus.Tea2Plus.Results;
 using Torronix.ApciPlus.Utilities;
+using Torronix.ApciPlus.DoIP.Tasks;
 
 namespace Torronix.ApciPlus.Tea2Plus.Tasks
 {

@@ -11,7 +11,6 @@ using Torronix.ApciPlus.Communication.Iso14229.ApplicationLayer;
 using Torronix.ApciPlus.Communication.Iso15765.ApplicationLayer;
 using Torronix.ApciPlus.Error;
 using Torronix.ApciPlus.Logging;
-using Torronix.ApciPlus.Security;
 using Torronix.ApciPlus.Tea2Plus.Entities;
 using Torronix.ApciPlus.Tea2Plus.Results;
 using Torronix.ApciPlus.Tea2Plus.ValueRecord;
@@ -76,7 +75,7 @@ namespace Torronix.ApciPlus.Tea2Plus.Tasks
 
          // Any access level other than NoAccess brings both an unlock step before the control
          // request and a lock step after it.
-         if (this.inputOutput.ParameterBinding.GetDIDBinding().ReadWriteAccessLevel != SecurityLevel.NoAccess)
+         if (this.inputOutput.ParameterBinding.GetDIDBinding().ReadWriteAccessLevel != 0)
          {
             requiresSecurityControl = true;
 

@@ -9,13 +9,10 @@ using Torronix.ApciPlus.Architecture.Entities;
 using Torronix.ApciPlus.Architecture.Tasks;
 using Torronix.ApciPlus.Communication.Iso14229.ApplicationLayer;
 using Torronix.ApciPlus.Communication.Iso15765.ApplicationLayer;
-using Torronix.Apciplus.Tea2Plus.CaptionAccess.CommandControl;
 using Torronix.ApciPlus.Error;
 using Torronix.ApciPlus.Logging;
-using Torronix.ApciPlus.Schemas.Tea2Plus;
 using Torronix.ApciPlus.Tea2Plus.Commands;
 using Torronix.ApciPlus.Tea2Plus.Commands.NodeRequest;
-using Torronix.ApciPlus.Tea2Plus.Commands.ReadVehicleRelatedData;
 using Torronix.ApciPlus.Tea2Plus.Entities;
 using Torronix.ApciPlus.Utilities;
 namespace Torronix.ApciPlus.Tea2Plus.Tasks

@@ -3,6 +3,7 @@ using Torronix.ApciPlus.Communication.Iso14229.ApplicationLayer;
 using Torronix.ApciPlus.Communication.Iso14229.ApplicationLayer.RequestDownload;
 using Torronix.ApciPlus.Communication.Iso15765.ApplicationLayer;
 using Torronix.ApciPlus.Utilities;
+using RequestDownload = Torronix.ApciPlus.Communication.Iso14229.ApplicationLayer.RequestDownload;
 
 namespace Torronix.ApciPlus.Tea2Plus.Tasks
 {
@@ -33,7 +34,7 @@ namespace Torronix.ApciPlus.Tea2Plus.Tasks
         internal ulong MaxBlockLength { get; private set; } = 1;
 
         internal RequestDownloadTask(IApplicationLayerProvider provider, ushort ta, TAType taType, byte dataFormatIdentifier, byte memoryIdentifier, uint address, ulong size, int priority)
-            : base(provider, (byte)UDSServicesEnum.RequestDownload, ta, taType, false, priority)
+            : base(provider, (byte)ServiceIdentifier.RequestDownload, ta, taType, false, priority)
         {            
             this.dataFormatIdentifier = dataFormatIdentifier;
             this.MemoryIdentifier = memoryIdentifier;

@@ -1,6 +1,7 @@
 using Torronix.ApciPlus.Communication.Iso14229.ApplicationLayer;
 using Torronix.ApciPlus.Communication.Iso15765.ApplicationLayer;
 using Torronix.ApciPlus.Utilities;
+using TransferData = Torronix.ApciPlus.Communication.Iso14229.ApplicationLayer.TransferData;
 
 namespace Torronix.ApciPlus.Tea2Plus.Tasks;
 
@@ -18,7 +19,7 @@ internal class TransferDataTask : ServiceTask
     }
 
     internal TransferDataTask(IApplicationLayerProvider provider, ushort ta, TAType taType, byte sequenceCounter, byte[] data, int priority)
-    : base(provider, (byte)ServiceType.TransferData, ta, taType, false, priority)
+    : base(provider, (byte)ServiceIdentifier.TransferData, ta, taType, false, priority)
     {
         this.sequenceCounter = sequenceCounter;
         this.data = data;

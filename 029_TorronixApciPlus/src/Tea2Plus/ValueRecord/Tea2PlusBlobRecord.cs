@@ -6,6 +6,7 @@ using Torronix.ApciPlus.Logging;
 using Torronix.ApciPlus.Tea2Plus.Entities;
 using Torronix.ApciPlus.Tea2Plus.ValueRecord.XmlDefinition;
 using Torronix.ApciPlus.Utilities;
+using RecordType = Torronix.ApciPlus.Architecture.ValueRecord.RecordType;
 
 namespace Torronix.ApciPlus.Tea2Plus.ValueRecord
 {
@@ -40,8 +41,8 @@ namespace Torronix.ApciPlus.Tea2Plus.ValueRecord
         }
         if (clonedRecord!=null)
         {
-          Tea2PlusArrayRecord ht;
-          int ofst = GetArrayAndOffset(out ht);
+          Tea2PlusArrayRecord ht = null;
+          int ofst = GetArrayAndOffset(ref ht);
           return storage.GetByteInBlobInArray(ht,clonedRecord,ofst+index);
         }
         else return storage.GetByteInBlob(this,index);
@@ -64,8 +65,8 @@ namespace Torronix.ApciPlus.Tea2Plus.ValueRecord
 
         if (clonedRecord!=null)
         {
-          Tea2PlusArrayRecord ht;
-          int ofst = GetArrayAndOffset(out ht);
+          Tea2PlusArrayRecord ht = null;
+          int ofst = GetArrayAndOffset(ref ht);
           storage.SetByteInBlobInArray(ht,clonedRecord,ofst+index,value);
         }
         else storage.SetByteInBlob(this,index,value);
@@ -81,8 +82,8 @@ namespace Torronix.ApciPlus.Tea2Plus.ValueRecord
       {
         if (clonedRecord!=null)
         {
-          Tea2PlusArrayRecord ht;
-          int ofst = GetArrayAndOffset(out ht);
+          Tea2PlusArrayRecord ht = null;
+          int ofst = GetArrayAndOffset(ref ht);
           return storage.GetRawValueInArrayLE(ht,clonedRecord,ofst);
         }
         else return storage.GetRawValueLE(this);
@@ -103,8 +104,8 @@ namespace Torronix.ApciPlus.Tea2Plus.ValueRecord
 
         if (clonedRecord!=null)
         {
-          Tea2PlusArrayRecord ht;
-          int ofst = GetArrayAndOffset(out ht);
+          Tea2PlusArrayRecord ht = null;
+          int ofst = GetArrayAndOffset(ref ht);
           storage.SetRawValueInArrayLE(ht,clonedRecord,value,ofst);
         }
         else storage.SetRawValueLE(this,value);
