@@ -18,7 +18,7 @@ namespace ElvaRo.ApciPlusWrapper.Services.Mapper.ApciPlusToDomain;
 /// <summary>
 /// A <see cref="Profile"/> used by the <see cref="Profile"/> to configure the automatic mappings from ApciPlusLibrary to Domain classes.
 /// </summary>
-public class ArchitectureProfile : Profile
+public partial class ArchitectureProfile : Profile
 {
    /// <summary>
    /// Bit position of the VBat status within the hardware device status.
@@ -124,7 +124,7 @@ public class ArchitectureProfile : Profile
 
       // This map flattens the per family results into one protocol list and is used for the
       // Protocols member of the results map above.
-      _ = CreateMap<Torronix.ApciPlus.Architecture.Commands.IArchitectureResults, IReadOnlyList<IProtocol>> ()
+      CreateMap<Torronix.ApciPlus.Architecture.Commands.IArchitectureResults, IReadOnlyList<IProtocol>> ()
          .ConvertUsing (ConvertProtocolListFromArchitectureResults);
 
       // Name and Description are ignored because the result object has no matching members, and
@@ -176,13 +176,13 @@ public class ArchitectureProfile : Profile
          .ForMember (nameof (IIso13400Protocol.Name), opt => opt.Ignore ())
          .ForMember (nameof (IIso13400Protocol.Description), opt => opt.Ignore ());
 
-      _ = CreateMap<Torronix.ApciPlus.Communication.IAdapter, IAdapter> ()
+      CreateMap<Torronix.ApciPlus.Communication.IAdapter, IAdapter> ()
          .ConvertUsing (ConvertAdapter);
 
-      _ = CreateMap<Vocom2V3, IVocom2V3> ()
+      CreateMap<Vocom2V3, IVocom2V3> ()
          .ConvertUsing (ConvertVocom2V3);
 
-      _ = CreateMap<Torronix.ApciPlus.Communication.IAdapterSettings, IAdapterSettings> ()
+      CreateMap<Torronix.ApciPlus.Communication.IAdapterSettings, IAdapterSettings> ()
          .ConvertUsing (ConvertAdapterSettings);
 
       // Buffer sizes are left unset on the domain settings; only the IP address is copied
@@ -198,10 +198,10 @@ public class ArchitectureProfile : Profile
             dest => dest.IpAddress, opt => opt.MapFrom (src => src.IpAddress)
          );
 
-      _ = CreateMap<GenericRP1210AAdapterSettings, IGenericRP1210AAdapterSettings> ()
+      CreateMap<GenericRP1210AAdapterSettings, IGenericRP1210AAdapterSettings> ()
          .ConvertUsing (ConvertGenericRp1210AAdapterSettings);
 
-      _ = CreateMap<Torronix.ApciPlus.GenericRp1210.GenericRp1210BAdapterSettings, IGenericRP1210BAdapterSettings> ()
+      CreateMap<Torronix.ApciPlus.GenericRp1210.GenericRp1210BAdapterSettings, IGenericRP1210BAdapterSettings> ()
          .ConvertUsing (ConvertGenericRp1210BAdapterSettings);
 
       // Connections are wrapped rather than copied, and they receive the mapper so the wrapper can
@@ -211,7 +211,7 @@ public class ArchitectureProfile : Profile
             (src, _, dest) => new Connection (dest.Mapper, src)
          );
 
-      _ = CreateMap<Torronix.ApciPlus.Communication.IConnectionSettings, IConnectionSettings> ()
+      CreateMap<Torronix.ApciPlus.Communication.IConnectionSettings, IConnectionSettings> ()
          .ConvertUsing (ConvertConnectionSettings);
 
       // The Include calls send a source of a registered derived type to its derived map, so a
@@ -232,7 +232,7 @@ public class ArchitectureProfile : Profile
          .Include<Torronix.ApciPlus.GenericRp1210.GenericRp1210Carrier, IGenericRp1210Carrier> ()
          .Include<Torronix.ApciPlus.Vocom2Rp1210Client.VocomIIV3Rp1210Carrier, IVocomIIV3Rp1210Carrier> ();
 
-      _ = CreateMap<Torronix.ApciPlus.GenericRp1210.Rp1210Info, IRp1210Info> ()
+      CreateMap<Torronix.ApciPlus.GenericRp1210.Rp1210Info, IRp1210Info> ()
          .ConvertUsing (ConvertRp1210Info);
 
       _ = CreateMap<Torronix.ApciPlus.Communication.IConnectionInfo, IConnectionInfo> ()

@@ -8,7 +8,7 @@ using Domain;
 /// <summary>
 /// Maps library transfer types onto the application's response types.
 /// </summary>
-internal class FileTransferProfile : Profile
+internal partial class FileTransferProfile : Profile
 {
     public FileTransferProfile()
     {

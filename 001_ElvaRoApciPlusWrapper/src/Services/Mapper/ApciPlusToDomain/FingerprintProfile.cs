@@ -11,7 +11,7 @@ using Torronix.ApciPlus.Tea2Plus.Results;
 
 namespace ElvaRo.ApciPlusWrapper.Services.Mapper.ApciPlusToDomain
 {
-	public class FingerprintProfile : Profile
+	public partial class FingerprintProfile : Profile
 	{
 		public FingerprintProfile()
 		{

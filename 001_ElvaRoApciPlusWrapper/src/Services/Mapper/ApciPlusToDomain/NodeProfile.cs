@@ -26,9 +26,9 @@ public class NodeProfile : Profile
     /// </summary>
     public NodeProfile()
     {
-        _ = this.CreateMap<DoipEntityRequestProgress, ITea2PlusDoipEntityResponse, Tea2PlusDoipEntityResponse>()
+        this.CreateMap<DoipEntityRequestProgress, ITea2PlusDoipEntityResponse, Tea2PlusDoipEntityResponse>()
             .ConvertUsing(ConvertDoipEntityRequestProgressChangedArgsToDoipEntityResponse);
-        _ = this.CreateMap<IDoipEntityResults, ITea2PlusDoipEntityResponse, Tea2PlusDoipEntityResponse>()
+        this.CreateMap<IDoipEntityResults, ITea2PlusDoipEntityResponse, Tea2PlusDoipEntityResponse>()
             .ConvertUsing(ConvertDoipEntityResultsToDoipEntityResponse);
 
         // Progress reports take their percentage from the event. Cancelled is fixed to false, and
@@ -89,14 +89,14 @@ public class NodeProfile : Profile
             .ForMember(dest => dest.Error,
                 opt => opt.Ignore());
 
-        _ = this.CreateMap<NodeRequestProgress, ITea2PlusNodeResponse, Tea2PlusNodeResponse>().ConvertUsing(
+        this.CreateMap<NodeRequestProgress, ITea2PlusNodeResponse, Tea2PlusNodeResponse>().ConvertUsing(
             ConvertNodeRequestProgressChangedArgsToTea2PlusNodeResponse);
-        _ = this.CreateMap<INodeResults, ITea2PlusNodeResponse, Tea2PlusNodeResponse>().ConvertUsing(
+        this.CreateMap<INodeResults, ITea2PlusNodeResponse, Tea2PlusNodeResponse>().ConvertUsing(
              ConvertNodeResultsToTea2PlusNodeResponse);
 
-        _ = this.CreateMap<NodeRequestProgress, ITea2NodeResponse, Tea2NodeResponse>().ConvertUsing
+        this.CreateMap<NodeRequestProgress, ITea2NodeResponse, Tea2NodeResponse>().ConvertUsing
             (ConvertNodeRequestProgressChangedArgsToTea2NodeResponse);
-        _ = this.CreateMap<INodeResults, ITea2NodeResponse, Tea2NodeResponse>().ConvertUsing
+        this.CreateMap<INodeResults, ITea2NodeResponse, Tea2NodeResponse>().ConvertUsing
             (ConvertNodeResultsToTea2NodeResponse);
 
         // LoginStatusUnknown is only known once the operation completes, so progress reports leave
@@ -125,7 +125,7 @@ public class NodeProfile : Profile
 
         // This map is what the member map above uses for LoginStatusUnknown: mapping the whole
         // results object to bool reads its LoginStatusUnknown flag.
-        _ = CreateMap<ISetEcuNormalModeResults, bool>().ConvertUsing(src => src.LoginStatusUnknown);
+        CreateMap<ISetEcuNormalModeResults, bool>().ConvertUsing(src => src.LoginStatusUnknown);
 
         _ = this.CreateMap<Torronix.ApciPlus.Tea2Plus.Entities.Tea2PlusNode, ITea2PlusNode, Tea2PlusNode>()
             .ForMember(dest => dest.NodeName,
@@ -171,12 +171,12 @@ public class NodeProfile : Profile
                 opt => opt.MapFrom(src => src.ParameterContext));
 
         // Abstract nodes are routed to the Tea2 or Tea2Plus map by runtime type.
-        _ = CreateMap<Torronix.ApciPlus.Architecture.Entities.INode, INode>().ConvertUsing(ConvertNode);
+        CreateMap<Torronix.ApciPlus.Architecture.Entities.INode, INode>().ConvertUsing(ConvertNode);
 
         _ = this.CreateMap<Torronix.ApciPlus.Tea2Plus.Entities.ITea2PlusNodeId, ITea2PlusNodeId, Tea2PlusNodeId>();
         _ = this.CreateMap<Torronix.ApciPlus.Tea2.Tea2NodeId, ITea2NodeId, Tea2NodeId>();
         // Abstract node ids are routed by runtime type, like nodes.
-        _ = CreateMap<Torronix.ApciPlus.Architecture.Entities.INodeId, INodeId>().ConvertUsing(ConvertNodeId);
+        CreateMap<Torronix.ApciPlus.Architecture.Entities.INodeId, INodeId>().ConvertUsing(ConvertNodeId);
         _ = this.CreateMap<Torronix.ApciPlus.Tea2Plus.Entities.NodeName, INodeName, NodeName>();
         _ = this.CreateMap<Torronix.ApciPlus.Tea2Plus.Entities.EcuIdentification, ITea2PlusEcuIdentification, Tea2PlusEcuIdentification>()
             .ForMember(dest => dest.HardwareComponents,
@@ -242,7 +242,7 @@ public class NodeProfile : Profile
         // The value is converted by name, case-insensitively, so the two enums only need members
         // with matching names, not matching numbers. A value with no name in the source enum, or a
         // name missing from Tea2PlusModuleType, makes Enum.Parse throw.
-        _ = CreateMap<Torronix.ApciPlus.Tea2Plus.Entities.ModuleType, Tea2PlusModuleType>().ConvertUsing((src, dest, ctx) =>
+        CreateMap<Torronix.ApciPlus.Tea2Plus.Entities.ModuleType, Tea2PlusModuleType>().ConvertUsing((src, dest, ctx) =>
             (Tea2PlusModuleType) Enum.Parse(typeof(Tea2PlusModuleType), Enum.GetName(typeof(Torronix.ApciPlus.Tea2Plus.Entities.ModuleType), src), true));
         _ = CreateMap<Torronix.ApciPlus.Tea2.Entities.ModuleType, Tea2ModuleType>();
 
@@ -256,20 +256,20 @@ public class NodeProfile : Profile
                 opt => opt.MapFrom(src => src.Exceptions));
 
         // Converts the component collection into a flat read-only list, including sub CSWs.
-        _ = CreateMap<Torronix.ApciPlus.Tea2.Entities.Components, IReadOnlyList<IComponent>>().ConvertUsing(ConvertComponents);
+        CreateMap<Torronix.ApciPlus.Tea2.Entities.Components, IReadOnlyList<IComponent>>().ConvertUsing(ConvertComponents);
 
         _ = this.CreateMap<Torronix.ApciPlus.Tea2.Entities.Component, IComponent, Component>()
             .ForMember(dest => dest.ModuleType,
                 opt => opt.MapFrom(src => src.ModuleType));
 
-        _ = this.CreateMap<Torronix.ApciPlus.Tea2Plus.Entities.ApplicationComponents, IApplicationComponents, ApplicationComponents>()
+        this.CreateMap<Torronix.ApciPlus.Tea2Plus.Entities.ApplicationComponents, IApplicationComponents, ApplicationComponents>()
             .ConvertUsing(ConvertApplicationComponents);
 
         _ = this.CreateMap<Torronix.ApciPlus.Tea2Plus.Entities.ApplicationComponent, IApplicationComponent, ApplicationComponent>()
             .ForMember(dest => dest.ModuleType,
                 opt => opt.MapFrom(src => src.ModuleType));
 
-        _ = this.CreateMap<Torronix.ApciPlus.Tea2Plus.Entities.BuildComponents, IBuildComponents, BuildComponents>()
+        this.CreateMap<Torronix.ApciPlus.Tea2Plus.Entities.BuildComponents, IBuildComponents, BuildComponents>()
             .ConvertUsing(ConvertBuildComponents);
 
         _ = this.CreateMap<Torronix.ApciPlus.Tea2Plus.Entities.BuildComponent, IBuildComponent, BuildComponent>()
@@ -297,7 +297,7 @@ public class NodeProfile : Profile
                 opt => opt.MapFrom(src => src.MaximumResetTimes));
 
         // Results become an ImmutableList, which is exposed as IReadOnlyList to callers.
-        _ = this.CreateMap<IDoipEntityResults, IReadOnlyList<IDoipEntity>, ImmutableList<IDoipEntity>>().ConvertUsing(ConvertDoipEntity);
+        this.CreateMap<IDoipEntityResults, IReadOnlyList<IDoipEntity>, ImmutableList<IDoipEntity>>().ConvertUsing(ConvertDoipEntity);
 
         // The IP address is stored as text from ToString.
         _ = this.CreateMap<Torronix.ApciPlus.DoIP.Entities.IDoipEntity, IDoipEntity, DoipEntity>()

@@ -20,7 +20,7 @@ using Relation = ElvaRo.ApciPlusWrapper.Domain.Relation;
 
 namespace ElvaRo.ApciPlusWrapper.Services.Mapper.ApciPlusToDomain;
 
-public class OnVehicleTestProfile : Profile
+public partial class OnVehicleTestProfile : Profile
 {
     public OnVehicleTestProfile()
     {

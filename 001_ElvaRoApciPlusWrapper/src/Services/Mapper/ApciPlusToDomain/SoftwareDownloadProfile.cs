@@ -17,7 +17,7 @@ namespace ElvaRo.ApciPlusWrapper.Services.Mapper.ApciPlusToDomain
     /// AutoMapper profile that turns the library's download and traffic reports into domain
     /// responses, so callers never see library types.
     /// </summary>
-    public class SoftwareDownloadProfile : Profile
+    public partial class SoftwareDownloadProfile : Profile
     {
 
         public SoftwareDownloadProfile()

@@ -9,7 +9,7 @@ using VRecord = ElvaRo.ApciPlusWrapper.Domain.ValueRecord;
 
 namespace ElvaRo.ApciPlusWrapper.Services.Mapper.ApciPlusToDomain;
 
-public class ValueRecordProfile : Profile
+public partial class ValueRecordProfile : Profile
 {
     public ValueRecordProfile()
     {

@@ -1,0 +1,12 @@
+// Written for the build: the profile's constructor calls the three-type CreateMap of
+// AutoMapperExtensions (011) without a receiver, which only a member of the class can answer.
+using AutoMapper;
+
+namespace ElvaRo.ApciPlusWrapper.Services.Mapper.ApciPlusToDomain;
+
+public partial class ArchitectureProfile
+{
+    private IMappingExpression<TSource, TDestinationClass> CreateMap<TSource, TDestination, TDestinationClass>()
+        where TDestinationClass : class, TDestination
+        => AutoMapperExtensions.CreateMap<TSource, TDestination, TDestinationClass>(this);
+}
