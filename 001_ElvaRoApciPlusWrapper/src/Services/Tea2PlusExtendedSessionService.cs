@@ -5,6 +5,7 @@ using Serilog;
 using System.Diagnostics.CodeAnalysis;
 using Torronix.ApciPlus.Communication;
 using Torronix.ApciPlus.Tea2Plus;
+using Connection = Torronix.ApciPlus.Communication.Connection;
 
 namespace ElvaRo.ApciPlusWrapper.Services
 {

@@ -39,6 +39,8 @@ using ISecurityData = Torronix.ApciPlus.Tea2Plus.ISecurityData;
 using ParameterMswNodeFamilyFilter = ElvaRo.ApciPlus.Domain.Commands.ParameterRequest.ParameterMswNodeFamilyFilter;
 using ParameterPolicyFilter = Torronix.ApciPlus.Tea2Plus.Commands.ParameterRequest.ParameterPolicyFilter;
 using ParameterPresentationFilter = Torronix.ApciPlus.Tea2Plus.Commands.ParameterRequest.ParameterPresentationFilter;
+using TextPropertyValue = Torronix.ApciPlus.Tea2Plus.ValueRecord.TextPropertyValue;
+using IParameterFilter = Torronix.ApciPlus.Architecture.Commands.ParameterRequest.IParameterFilter;
 namespace ElvaRo.ApciPlusWrapper.Services.Mapper
 {
 public partial class DomainToApciPlusProfile : Profile
@@ -486,7 +488,7 @@ private Torronix.ApciPlus.Tea2.VehicleParameterRequest ConvertTea2VehicleParamet
 
     if (src.Filter != null)
     {
-        vehicleParameterRequest.Filter = ctx.Mapper.Map<FilterExpression<IParameterFilter>>(src.Filter);
+        vehicleParameterRequest.Filter = ctx.Mapper.Map<Torronix.ApciPlus.Architecture.FilterExpression<IParameterFilter>>(src.Filter);
     }
 
     if (src.DataSource != null)

@@ -34,6 +34,21 @@ using Torronix.ApciPlus.Tea2Plus.Commands.ParameterUpdate;
 using Torronix.ApciPlus.Tools;
 using ProdComGenericRp1210Adapter = ElvaRo.ApciPlus.Domain.GenericRp1210.ElvaRoGenericRp1210Adapter;
 using NodeName = Torronix.ApciPlus.Tea2Plus.Entities.NodeName;
+using ArchitectureRequestProperties = Torronix.ApciPlus.Tools.ArchitectureRequestProperties;
+using DtcFilter = Torronix.ApciPlus.Tea2Plus.DtcFilter;
+using FaultId = Torronix.ApciPlus.Tea2.FaultId;
+using IConnection = Torronix.ApciPlus.Communication.IConnection;
+using INode = Torronix.ApciPlus.Architecture.Entities.INode;
+using INodeIdFilter = ElvaRo.ApciPlusWrapper.Domain.INodeIdFilter;
+using MidFilter = Torronix.ApciPlus.Tea2.MidFilter;
+using NodeIdFilter = Torronix.ApciPlus.Tea2Plus.Commands.NodeRequest.NodeIdFilter;
+using NodeNameFilter = Torronix.ApciPlus.Tea2Plus.Commands.NodeRequest.NodeNameFilter;
+using NodeRequestCustomTimeouts = Torronix.ApciPlus.Tea2.NodeRequestCustomTimeouts;
+using ParameterAccessType = Torronix.ApciPlus.Architecture.ValueRecord.ParameterAccessType;
+using ParameterUpdateProperties = Torronix.ApciPlus.Tea2.ParameterUpdateProperties;
+using SaeJ1587Timing = Torronix.ApciPlus.ApciWrapper.Apci.SaeJ1587Timing;
+using Tea2PlusNode = Torronix.ApciPlus.Tea2Plus.Entities.Tea2PlusNode;
+using Tea2PlusNodeId = Torronix.ApciPlus.Tea2Plus.Entities.Tea2PlusNodeId;
 
 public partial class DomainToApciPlusProfile : Profile
 {

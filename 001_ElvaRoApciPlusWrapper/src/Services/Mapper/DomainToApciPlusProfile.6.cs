@@ -29,6 +29,16 @@ using Torronix.ApciPlus.Tea2Plus.Commands.ParameterUpdate;
 using Torronix.ApciPlus.Tea2Plus.Entities;
 using Torronix.ApciPlus.Utilities;
 using static Torronix.ApciPlus.Utilities.Async;
+using ExtendedData = Torronix.ApciPlus.Tea2Plus.Entities.ExtendedData;
+using FaultProperties = Torronix.ApciPlus.Tea2.FaultProperties;
+using IParameterPresentation = ElvaRo.ApciPlusWrapper.Domain.IParameterPresentation;
+using IParameterUpdateProperties = ElvaRo.ApciPlusWrapper.Domain.IParameterUpdateProperties;
+using NodeIdFilter = Torronix.ApciPlus.Tea2Plus.Commands.NodeRequest.NodeIdFilter;
+using NodeName = Torronix.ApciPlus.Tea2Plus.Entities.NodeName;
+using NodeNameFilter = Torronix.ApciPlus.Tea2Plus.Commands.NodeRequest.NodeNameFilter;
+using ParameterPolicy = Torronix.ApciPlus.Tea2Plus.Entities.ParameterPolicy;
+using ParameterPresentation = Torronix.ApciPlus.Tea2Plus.Entities.ParameterPresentation;
+using Tea2PlusParameter = Torronix.ApciPlus.Tea2Plus.Entities.Tea2PlusParameter;
 
 namespace ElvaRo.ApciPlusWrapper.Services.Mapper;
 
@@ -124,7 +134,7 @@ public partial class DomainToApciPlusProfile : Profile
     CreateMap<global::ElvaRo.ApciPlusWrapper.Domain.INodeName, NodeName>().ConvertUsing((src, ctx) => (NodeName)src);
 
     // Only Operator is configured here; any other members map by AutoMapper's name convention.
-    CreateMap<IFilterExpression<global::ElvaRo.ApciPlusWrapper.Domain.IComponentFilter>, FilterExpression<Torronix.ApciPlus.Architecture.IComponentFilter>>()
+    CreateMap<IFilterExpression<global::ElvaRo.ApciPlusWrapper.Domain.IComponentFilter>, Torronix.ApciPlus.Architecture.FilterExpression<Torronix.ApciPlus.Architecture.IComponentFilter>>()
       .ForMember(dest => dest.Operator, opt => opt.MapFrom(src => src.Operator));
 
     // The same source interface maps to two destination types, and the requested destination type

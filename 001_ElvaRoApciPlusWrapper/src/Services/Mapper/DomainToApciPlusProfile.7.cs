@@ -10,6 +10,13 @@ using Torronix.ApciPlus.Tea2Plus.Entities;
 using Torronix.ApciPlus.Tea2Plus.ValueRecord;
 using Tea2 = Torronix.ApciPlus.Tea2;
 using Tea2Plus = Torronix.ApciPlus.Tea2Plus;
+using ExtendedData = Torronix.ApciPlus.Tea2Plus.Entities.ExtendedData;
+using FaultProperties = Torronix.ApciPlus.Tea2.FaultProperties;
+using MaximumResetTimes = Torronix.ApciPlus.Tea2Plus.MaximumResetTimes;
+using NodeName = Torronix.ApciPlus.Tea2Plus.Entities.NodeName;
+using NodeRequestProperties = Torronix.ApciPlus.Tea2.NodeRequestProperties;
+using ParameterPolicy = Torronix.ApciPlus.Tea2Plus.Entities.ParameterPolicy;
+using ParameterPresentation = Torronix.ApciPlus.Tea2Plus.Entities.ParameterPresentation;
 
 namespace ElvaRo.ApciPlusWrapper.Services.Mapper;
 

@@ -65,6 +65,10 @@ using Torronix.ApciPlus.Tea2Plus.Commands.Upsat;
 using Torronix.ApciPlus.Tea2Plus.Entities.PropertyFilter;
 using NodeProperties = Torronix.ApciPlus.Tea2Plus.Commands.NodeRequest.NodeProperties;
 using ProdComGenericRp1210Adapter = ElvaRo.ApciPlus.Domain.GenericRp1210.ElvaRoGenericRp1210Adapter;
+using ITea2PlusParameterFilter = ElvaRo.ApciPlusWrapper.Domain.ITea2PlusParameterFilter;
+using MixedParameter = Torronix.ApciPlus.MixedArchitectures.MixedParameter;
+using NodeNameFilter = Torronix.ApciPlus.Tea2Plus.Commands.NodeRequest.NodeNameFilter;
+using NodeRequestProperties = Torronix.ApciPlus.Tea2Plus.Commands.NodeRequest.NodeRequestProperties;
 
 namespace ElvaRo.ApciPlusWrapper.Services.Mapper
 {

@@ -20,6 +20,7 @@ using ElvaRo.ApciPlusWrapper.Exceptions;
 using ElvaRo.ApciPlusWrapper.Domain;
 using ElvaRo.ApciPlusWrapper.Interfaces;
 using Torronix.ApciPlus.Error;
+using ParameterBindingMissingException = Torronix.ApciPlus.Error.ParameterBindingMissingException;
 
 namespace ElvaRo.ApciPlusWrapper.Services.Mapper
 {

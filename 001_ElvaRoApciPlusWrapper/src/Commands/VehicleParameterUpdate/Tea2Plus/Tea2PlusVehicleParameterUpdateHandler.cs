@@ -9,6 +9,7 @@ using Torronix.ApciPlus.Architecture.Commands.ParameterUpdate;
 using Torronix.ApciPlus.Architecture.Results;
 using Torronix.ApciPlus.Tea2Plus.Commands;
 using ElvaRo.ApciPlusWrapper.Extensions;
+using ParameterCodeFilter = Torronix.ApciPlus.Architecture.Commands.ParameterRequest.ParameterCodeFilter;
 
 namespace ElvaRo.ApciPlusWrapper.Commands.VehicleParameterUpdate.Tea2Plus;
 

@@ -13,6 +13,7 @@ using Torronix.ApciPlus.Architecture.Commands.SetEcuNormalMode;
 using Torronix.ApciPlus.Architecture.Results;
 using Torronix.ApciPlus.Tea2Plus.Commands.DoipEntityRequest;
 using IComponent = ElvaRo.ApciPlusWrapper.Domain.IComponent;
+using Component = ElvaRo.ApciPlusWrapper.Domain.Component;
 
 namespace ElvaRo.ApciPlusWrapper.Services.Mapper.ApciPlusToDomain;
 
