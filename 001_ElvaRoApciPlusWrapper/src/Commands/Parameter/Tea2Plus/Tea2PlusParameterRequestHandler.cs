@@ -1,3 +1,5 @@
+using Torronix.ApciPlus.Architecture.Commands.ParameterRequest;
+using Torronix.ApciPlus.Architecture.Results;
 using Torronix.ApciPlus.Tea2Plus.Commands;
 using ElvaRo.ApciPlusWrapper.Interfaces;
 

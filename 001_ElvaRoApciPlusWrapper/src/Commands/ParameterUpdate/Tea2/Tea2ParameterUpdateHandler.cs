@@ -2,6 +2,7 @@ using Torronix.ApciPlus.Architecture.Commands.ParameterUpdate;
 using Torronix.ApciPlus.Architecture.ValueRecord;
 using Torronix.ApciPlus.Architecture.Results;
 using Torronix.ApciPlus.Tea2;
+using ElvaRo.ApciPlusWrapper.Exceptions;
 using ElvaRo.ApciPlusWrapper.Interfaces;
 
 using ApciPlusParameterUpdate = Torronix.ApciPlus.Tea2.ParameterUpdate;

@@ -10,7 +10,10 @@ using Torronix.ApciPlus.Tea2Plus.Entities;
 using ElvaRo.ApciPlusWrapper.Interfaces;
 using ElvaRo.ApciPlusWrapper.Extensions;
 
+using ElvaRo.ApciPlusWrapper.Exceptions;
 using IDataSource = ElvaRo.ApciPlusWrapper.Domain.IDataSource;
+using ITea2PlusParameter = ElvaRo.ApciPlusWrapper.Domain.ITea2PlusParameter;
+using ParameterUpdateResults = ElvaRo.ApciPlusWrapper.Domain.ParameterUpdateResults;
 
 namespace ElvaRo.ApciPlusWrapper.Commands.ParameterUpdate.Tea2Plus;
 

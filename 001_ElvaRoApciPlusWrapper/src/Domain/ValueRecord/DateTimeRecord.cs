@@ -1,0 +1,11 @@
+namespace ElvaRo.ApciPlusWrapper.Domain.ValueRecord
+{
+    public class DateTimeRecord : IDateTimeRecord
+    {
+        public PrimitiveDataType PrimitiveDataType { get; set; }
+        public PrimitiveRecordType PrimitiveRecordType { get; set; }
+        public IPrimitiveValue Value { get; set; }
+        public RecordType RecordType { get; set; }
+        public int DataSize { get; set; }
+    }
+}
