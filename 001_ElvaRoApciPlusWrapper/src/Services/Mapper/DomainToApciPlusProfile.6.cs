@@ -28,26 +28,16 @@ using Torronix.ApciPlus.Tea2Plus.Commands.NodeRequest;
 using Torronix.ApciPlus.Tea2Plus.Commands.ParameterUpdate;
 using Torronix.ApciPlus.Tea2Plus.Entities;
 using Torronix.ApciPlus.Utilities;
-using static Torronix.ApciPlus.Utilities.Async;
-using ExtendedData = Torronix.ApciPlus.Tea2Plus.Entities.ExtendedData;
-using FaultProperties = Torronix.ApciPlus.Tea2.FaultProperties;
-using IParameterPresentation = ElvaRo.ApciPlusWrapper.Domain.IParameterPresentation;
-using IParameterUpdateProperties = ElvaRo.ApciPlusWrapper.Domain.IParameterUpdateProperties;
-using NodeIdFilter = Torronix.ApciPlus.Tea2Plus.Commands.NodeRequest.NodeIdFilter;
-using NodeName = Torronix.ApciPlus.Tea2Plus.Entities.NodeName;
-using NodeNameFilter = Torronix.ApciPlus.Tea2Plus.Commands.NodeRequest.NodeNameFilter;
-using ParameterPolicy = Torronix.ApciPlus.Tea2Plus.Entities.ParameterPolicy;
-using ParameterPresentation = Torronix.ApciPlus.Tea2Plus.Entities.ParameterPresentation;
-using Tea2PlusParameter = Torronix.ApciPlus.Tea2Plus.Entities.Tea2PlusParameter;
+using Torronix.ApciPlus.Utilities.Async;
 
 namespace ElvaRo.ApciPlusWrapper.Services.Mapper;
 
-public partial class DomainToApciPlusProfile : Profile
+public class DomainToApciPlusProfile : Profile
 {
   /// <summary>
   /// This is a class for mapping domain classes to to the classes in the ApciPlusLibrary.
   /// </summary>
-  private void CreateMaps6()
+  public DomainToApciPlusProfile()
   {
     // The wrapped object is returned by a direct cast instead of a member-by-member copy, so the
     // library receives the same instance; a Wrapped value of another type throws
@@ -134,7 +124,7 @@ public partial class DomainToApciPlusProfile : Profile
     CreateMap<global::ElvaRo.ApciPlusWrapper.Domain.INodeName, NodeName>().ConvertUsing((src, ctx) => (NodeName)src);
 
     // Only Operator is configured here; any other members map by AutoMapper's name convention.
-    CreateMap<IFilterExpression<global::ElvaRo.ApciPlusWrapper.Domain.IComponentFilter>, Torronix.ApciPlus.Architecture.FilterExpression<Torronix.ApciPlus.Architecture.IComponentFilter>>()
+    CreateMap<IFilterExpression<global::ElvaRo.ApciPlusWrapper.Domain.IComponentFilter>, FilterExpression<Torronix.ApciPlus.Architecture.IComponentFilter>>()
       .ForMember(dest => dest.Operator, opt => opt.MapFrom(src => src.Operator));
 
     // The same source interface maps to two destination types, and the requested destination type

@@ -10,13 +10,6 @@ using Torronix.ApciPlus.Tea2Plus.Entities;
 using Torronix.ApciPlus.Tea2Plus.ValueRecord;
 using Tea2 = Torronix.ApciPlus.Tea2;
 using Tea2Plus = Torronix.ApciPlus.Tea2Plus;
-using ExtendedData = Torronix.ApciPlus.Tea2Plus.Entities.ExtendedData;
-using FaultProperties = Torronix.ApciPlus.Tea2.FaultProperties;
-using MaximumResetTimes = Torronix.ApciPlus.Tea2Plus.MaximumResetTimes;
-using NodeName = Torronix.ApciPlus.Tea2Plus.Entities.NodeName;
-using NodeRequestProperties = Torronix.ApciPlus.Tea2.NodeRequestProperties;
-using ParameterPolicy = Torronix.ApciPlus.Tea2Plus.Entities.ParameterPolicy;
-using ParameterPresentation = Torronix.ApciPlus.Tea2Plus.Entities.ParameterPresentation;
 
 namespace ElvaRo.ApciPlusWrapper.Services.Mapper;
 
@@ -25,9 +18,9 @@ namespace ElvaRo.ApciPlusWrapper.Services.Mapper;
 /// types. Members without an explicit rule are matched by name, so renaming a property on either
 /// side silently changes what gets copied.
 /// </summary>
-public partial class DomainToApciPlusProfile : Profile
+public class DomainToApciPlusProfile : Profile
 {
-   private void CreateMaps7()
+   public DomainToApciPlusProfile()
    {
       _ = CreateMap<ITea2NodeRequestProperties, NodeRequestProperties>()
          .ForMember(opt => opt.SubAssemblyTypes, opt => opt.MapFrom(src => src.SubAssemblyTypes));

@@ -11,7 +11,7 @@ public partial class DomainToApciPlusProfile : Profile
     /// MemberList.None turns off the unmapped-member check, so a new destination member on those
     /// maps stays unset without any configuration error.
     /// </summary>
-    private void CreateMaps8()
+    public DomainToApciPlusProfile()
     {
         // Unlike the other maps, this one runs from the library type into the domain type, so it
         // serves results coming back from the library rather than requests going out.

@@ -76,7 +76,6 @@ namespace ElvaRo.ApciPlusWrapper.Services.Mapper
     {
         public DomainToApciPlusProfile()
         {
-            CreateMaps6(); CreateMaps7(); CreateMaps8();
             CreateMap<IAdapter, Torronix.ApciPlus.Communication.IAdapter>().ConvertUsing(ConvertAdapter);
 
             CreateMap<IGenericRp1210Adapter, ProdComGenericRp1210Adapter>().ConvertUsing(ConvertGenericRp1210Adapter) ;
