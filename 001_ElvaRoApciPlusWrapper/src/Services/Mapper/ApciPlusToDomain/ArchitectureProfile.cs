@@ -206,7 +206,7 @@ public partial class ArchitectureProfile : Profile
 
       // Connections are wrapped rather than copied, and they receive the mapper so the wrapper can
       // map library objects it reaches later.
-      _ = CreateMap<Torronix.ApciPlus.Communication.IConnection, IConnection, Connection> ()
+      CreateMap<Torronix.ApciPlus.Communication.IConnection, IConnection, Connection> ()
          .ConvertUsing (
             (src, _, dest) => new Connection (dest.Mapper, src)
          );
@@ -222,10 +222,10 @@ public partial class ArchitectureProfile : Profile
 
       // The carrier wrapper keeps the library carrier and the mapper rather than copying its
       // members.
-      _ = CreateMap<Torronix.ApciPlus.GenericRp1210.GenericRp1210Carrier, IGenericRp1210Carrier, Domain.GenericRp1210Carrier> ()
+      CreateMap<Torronix.ApciPlus.GenericRp1210.GenericRp1210Carrier, IGenericRp1210Carrier, Domain.GenericRp1210Carrier> ()
         .ConvertUsing ((Torronix.ApciPlus.GenericRp1210.GenericRp1210Carrier src, Domain.GenericRp1210Carrier dest, ResolutionContext ctx) => new Domain.GenericRp1210Carrier (ctx.Mapper, src));
 
-      _ = CreateMap<Torronix.ApciPlus.Vocom2Rp1210Client.VocomIIV3Rp1210Carrier, IVocomIIV3Rp1210Carrier, Domain.VocomIIV3Rp1210Carrier> ()
+      CreateMap<Torronix.ApciPlus.Vocom2Rp1210Client.VocomIIV3Rp1210Carrier, IVocomIIV3Rp1210Carrier, Domain.VocomIIV3Rp1210Carrier> ()
         .ConvertUsing ((Torronix.ApciPlus.Vocom2Rp1210Client.VocomIIV3Rp1210Carrier src, Domain.VocomIIV3Rp1210Carrier dest, ResolutionContext ctx) => new Domain.VocomIIV3Rp1210Carrier (ctx.Mapper, src));
 
       _ = CreateMap<Torronix.ApciPlus.Communication.ICarrier, ICarrier> ()
@@ -271,7 +271,7 @@ public partial class ArchitectureProfile : Profile
             opt => opt.MapFrom (src => src.ModuleType)
          );
 
-      _ = CreateMap<Torronix.ApciPlus.Communication.IHardwareStatus, Domain.IHardwareStatus, HardwareStatus> ()
+      CreateMap<Torronix.ApciPlus.Communication.IHardwareStatus, Domain.IHardwareStatus, HardwareStatus> ()
          .ConvertUsing (ConvertHardwareStatus);
    }
 

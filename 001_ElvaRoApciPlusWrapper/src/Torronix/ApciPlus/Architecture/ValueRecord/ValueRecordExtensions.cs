@@ -393,41 +393,41 @@ public static class ValueRecordExtensions
         // formats follow the thread culture.
         switch (record.PrimitiveDataType)
         {
-            case PrimitiveDataType.Uint8:
+            case PrimitiveDataType.uInt8:
                 record.Value = (PrimitiveValue)Convert.ToByte(value);
                 return;
-            case PrimitiveDataType.Uint16:
+            case PrimitiveDataType.uInt16:
                 record.Value = (PrimitiveValue)Convert.ToUInt16(value);
                 return;
-            case PrimitiveDataType.Uint32:
+            case PrimitiveDataType.uInt32:
                 record.Value = (PrimitiveValue)Convert.ToUInt32(value);
                 return;
-            case PrimitiveDataType.Uint64:
+            case PrimitiveDataType.uInt64:
                 record.Value = (PrimitiveValue)Convert.ToUInt64(value);
                 return;
-            case PrimitiveDataType.Int8:
+            case PrimitiveDataType.sInt8:
                 record.Value = (PrimitiveValue)Convert.ToSByte(value);
                 return;
-            case PrimitiveDataType.Int16:
+            case PrimitiveDataType.sInt16:
                 record.Value = (PrimitiveValue)Convert.ToInt16(value);
                 return;
-            case PrimitiveDataType.Int32:
+            case PrimitiveDataType.sInt32:
                 record.Value = (PrimitiveValue)Convert.ToInt32(value);
                 return;
-            case PrimitiveDataType.Int64:
+            case PrimitiveDataType.sInt64:
                 record.Value = (PrimitiveValue)Convert.ToInt64(value);
                 return;
-            case PrimitiveDataType.Float32:
+            case PrimitiveDataType.float32:
                 record.Value = (PrimitiveValue)Convert.ToSingle(value);
                 return;
-            case PrimitiveDataType.Float64:
+            case PrimitiveDataType.float64:
                 record.Value = (PrimitiveValue)Convert.ToDouble(value);
                 return;
             case PrimitiveDataType.DateTime:
                 record.Value = (PrimitiveValue)Convert.ToDateTime(value);
                 return;
             // A Booleans type leaves the record unchanged.
-            case PrimitiveDataType.Booleans:
+            case PrimitiveDataType.boolean:
                 break;
             default:
                 // Types without a numeric or date conversion store the text as-is.
