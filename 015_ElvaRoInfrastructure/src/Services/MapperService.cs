@@ -22,8 +22,6 @@ internal class MapperService : IMapperService
             cfg.AddProfile<OffiserToCoreProfile>();
             cfg.AddProfile<SovdOperationsToCoreProfile>();
             cfg.AddProfile<OffiserToPackageManagerDbProfile>();
-            cfg.AddProfile<SovdToValueObjectProfile>();
-            cfg.AddProfile<ValueObjectToSovdProfile>();
             cfg.AddProfile<SovdExceptionsProfile>();
         });
 

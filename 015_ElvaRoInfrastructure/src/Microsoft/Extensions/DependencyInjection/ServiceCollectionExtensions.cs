@@ -43,7 +43,6 @@ internal static class ServiceCollectionExtensions {
             .AddSingleton<ILogService, LogService>()
             .AddSingleton<IDorderaLoggerWrapper, DorderaLoggerWrapper>()
             .AddSingleton<ILogStorageService, LogStorageService>()
-            .AddSingleton<Sovd.Types.Interfaces.ISovdService, SovdService>()
             .AddSingleton<Sovd.Types.Interfaces.ISovdCertificateOperationsService, SovdCertificateOperationsService>();
       
     }
