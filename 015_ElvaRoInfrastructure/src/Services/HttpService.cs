@@ -9,9 +9,10 @@ namespace ElvaRo.Infrastructure.Services;
 public class HttpService : IHttpService
 {
     /// <summary>
-    /// One handler for every client, so connections are pooled across services.
+    /// One handler for every client, so connections are pooled across services. Tests put their
+    /// own handler here before creating a service.
     /// </summary>
-    protected static readonly HttpMessageHandler HttpClientHandler = new SocketsHttpHandler
+    protected internal static HttpMessageHandler HttpClientHandler = new SocketsHttpHandler
     {
         PooledConnectionLifetime = TimeSpan.FromMinutes(5)
     };
