@@ -22,6 +22,8 @@ internal class MapperService : IMapperService
             cfg.AddProfile<OffiserToCoreProfile>();
             cfg.AddProfile<SovdOperationsToCoreProfile>();
             cfg.AddProfile<OffiserToPackageManagerDbProfile>();
+            cfg.AddProfile<SovdToValueObjectProfile>();
+            cfg.AddProfile<ValueObjectToSovdProfile>();
             cfg.AddProfile<SovdExceptionsProfile>();
         });
 

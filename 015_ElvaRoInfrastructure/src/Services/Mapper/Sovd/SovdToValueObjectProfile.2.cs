@@ -269,17 +269,17 @@ internal partial class SovdToValueObjectProfile : Profile
         // bits can result.
         if (src.Pending_dtc == "1" || src.Pending_dtc?.ToLowerInvariant() == "true")
         {
-            status |= DtcStatusByte.StandardsVersion; // Pending DTC
+            status |= DtcStatusByte.PendingDtc; // Pending DTC
         }
 
         if (src.Confirmed_dtc == "1" || src.Confirmed_dtc?.ToLowerInvariant() == "true")
         {
-            status |= DtcStatusByte.StandardsVersion2; // Confirmed DTC
+            status |= DtcStatusByte.ConfirmedDtc; // Confirmed DTC
         }
 
         if (src.Test_failed == "1" || src.Test_failed?.ToLowerInvariant() == "true")
         {
-            status |= DtcStatusByte.MilStatus; // Test Failed
+            status |= DtcStatusByte.TestFailed; // Test Failed
         }
 
         if (src.Test_failed_since_last_clear == "1" || src.Test_failed_since_last_clear?.ToLowerInvariant() == "true")
@@ -290,24 +290,24 @@ internal partial class SovdToValueObjectProfile : Profile
         if (src.Test_failed_this_operation_cycle == "1" ||
             src.Test_failed_this_operation_cycle?.ToLowerInvariant() == "true")
         {
-            status |= DtcStatusByte.TestFailedOnPresentOperationCycle; // Test Failed This Operation Cycle
+            status |= DtcStatusByte.TestFailedThisOperationCycle; // Test Failed This Operation Cycle
         }
 
         if (src.Test_not_completed_since_last_clear == "1" ||
             src.Test_not_completed_since_last_clear?.ToLowerInvariant() == "true")
         {
-            status |= DtcStatusByte.TestNotCompletedDuringCurrentOperationCycle; // Test Not Completed Since Last Clear
+            status |= DtcStatusByte.TestNotCompletedSinceLastClear; // Test Not Completed Since Last Clear
         }
 
         if (src.Test_not_completed_this_operation_cycle == "1" ||
             src.Test_not_completed_this_operation_cycle?.ToLowerInvariant() == "true")
         {
-            status |= DtcStatusByte.SubastActiveState; // Test Not Completed This Operation Cycle
+            status |= DtcStatusByte.TestNotCompletedThisOperationCycle; // Test Not Completed This Operation Cycle
         }
 
         if (src.Warning_indicator_requested == "1" || src.Warning_indicator_requested?.ToLowerInvariant() == "true")
         {
-            status |= DtcStatusByte.MilWaitingState; // Warning Indicator Requested
+            status |= DtcStatusByte.WarningIndicatorRequested; // Warning Indicator Requested
         }
 
         return status;
@@ -321,27 +321,27 @@ internal partial class SovdToValueObjectProfile : Profile
     {
         if (src is null)
         {
-            // A null status yields None rather than dest, matching ConvertToDtcStatusByte.
-            return Iso15765StatusByte.None;
+            // A null status yields no bits rather than dest, matching ConvertToDtcStatusByte.
+            return (Iso15765StatusByte)0;
         }
 
-        Iso15765StatusByte status = Iso15765StatusByte.None;
+        Iso15765StatusByte status = 0;
 
         // Same string rule as ConvertToDtcStatusByte: "1" or case-insensitive "true" sets the bit,
         // and everything else, including null, leaves it clear.
         if (src.Pending_dtc == "1" || src.Pending_dtc?.ToLowerInvariant() == "true")
         {
-            status |= Iso15765StatusByte.StandardsVersion; // Pending DTC
+            status |= Iso15765StatusByte.PendingDtc; // Pending DTC
         }
 
         if (src.Confirmed_dtc == "1" || src.Confirmed_dtc?.ToLowerInvariant() == "true")
         {
-            status |= Iso15765StatusByte.StandardsVersion2; // Confirmed DTC
+            status |= Iso15765StatusByte.ConfirmedDtc; // Confirmed DTC
         }
 
         if (src.Test_failed == "1" || src.Test_failed?.ToLowerInvariant() == "true")
         {
-            status |= Iso15765StatusByte.MilStatus; // Test Failed
+            status |= Iso15765StatusByte.TestFailed; // Test Failed
         }
 
         if (src.Test_failed_since_last_clear == "1" || src.Test_failed_since_last_clear?.ToLowerInvariant() == "true")
@@ -351,22 +351,22 @@ internal partial class SovdToValueObjectProfile : Profile
 
         if (src.Test_failed_this_operation_cycle == "1" || src.Test_failed_this_operation_cycle?.ToLowerInvariant() == "true")
         {
-            status |= Iso15765StatusByte.TestFailedOnPresentOperationCycle; // Test Failed This Operation Cycle
+            status |= Iso15765StatusByte.TestFailedThisOperationCycle; // Test Failed This Operation Cycle
         }
 
         if (src.Test_not_completed_since_last_clear == "1" || src.Test_not_completed_since_last_clear?.ToLowerInvariant() == "true")
         {
-            status |= Iso15765StatusByte.TestNotCompletedDuringCurrentOperationCycle; // Test Not Completed Since Last Clear
+            status |= Iso15765StatusByte.TestNotCompletedSinceLastClear; // Test Not Completed Since Last Clear
         }
 
         if (src.Test_not_completed_this_operation_cycle == "1" || src.Test_not_completed_this_operation_cycle?.ToLowerInvariant() == "true")
         {
-            status |= Iso15765StatusByte.SubastActiveState; // Test Not Completed This Operation Cycle
+            status |= Iso15765StatusByte.TestNotCompletedThisOperationCycle; // Test Not Completed This Operation Cycle
         }
 
         if (src.Warning_indicator_requested == "1" || src.Warning_indicator_requested?.ToLowerInvariant() == "true")
         {
-            status |= Iso15765StatusByte.MilWaitingState; // Warning Indicator Requested
+            status |= Iso15765StatusByte.WarningIndicatorRequested; // Warning Indicator Requested
         }
 
         return status;
@@ -431,7 +431,7 @@ internal partial class SovdToValueObjectProfile : Profile
     private static IValue? ConvertFromSovdDataToValue(global::Sovd.Types.SovdData src, IValue? dest, ResolutionContext ctx)
     {
         // Data marked as type None is ignored even when a Value is present.
-        if (src?.Value is null || src.Type == global::Sovd.Types.SovdDataType.None)
+        if (src?.Value is null || src.Type == global::Sovd.Types.SovdDataType.Unknown)
         {
             return dest;
         }
@@ -512,6 +512,32 @@ internal partial class SovdToValueObjectProfile : Profile
         }
 
         return faultIdentifier;
+    }
+
+    /// <summary>
+    /// One DTC field of a SOVD Fault, read from its mapped fault identifier: 0 high byte, 1 middle
+    /// byte, 2 failure type byte, 3 system category, 4 consecutive number, 5 failure component
+    /// identifier, 6 failure category, 7 failure sub type. Without an identifier every field is 0.
+    /// </summary>
+    private static int MapDtcBytes(global::Sovd.Types.Fault src, Dtc dest, int index, ResolutionContext ctx)
+    {
+        if (ctx.Mapper.Map<IIso15765FaultIdentifier>(src) is not Iso15765FaultIdentifier faultIdentifier)
+        {
+            return 0;
+        }
+
+        return index switch
+        {
+            0 => faultIdentifier.HighByte,
+            1 => faultIdentifier.MiddleByte,
+            2 => faultIdentifier.FailureTypeByte,
+            3 => faultIdentifier.SystemCategory,
+            4 => faultIdentifier.ConsecutiveNumber,
+            5 => faultIdentifier.FailureComponentIdentifier,
+            6 => faultIdentifier.FailureCategory,
+            7 => faultIdentifier.FailureSubType,
+            _ => throw new ArgumentOutOfRangeException(nameof(index), index, null)
+        };
     }
 
     /// <summary>

@@ -35,7 +35,7 @@ internal partial class SovdToValueObjectProfile : Profile
         return new Iso15765Fault
         {
             Identifier = ctx.Mapper.Map<IIso15765FaultIdentifier>(src),
-            FaultStatus = new Iso15765FaultStatus(Iso15765StatusByte.None),
+            FaultStatus = new Iso15765FaultStatus((Iso15765StatusByte)0),
             FaultExtendedData = src.Environment_data != null ? ctx.Mapper.Map<IFaultExtendedData>(src.Environment_data) : null,
             // Set fields not altered by mapping
             Doid = src.Doid,
@@ -142,7 +142,7 @@ internal partial class SovdToValueObjectProfile : Profile
                 {
                     ParameterId = new Doid { Code = kvp.Key },
                     Value = ctx.Mapper.Map<IValue>(kvp.Value),
-                    RecordNumber = SnapshotRecordNumber.Confirmed
+                    RecordNumber = SnapshotRecordNumber.StoredWhenConfirmed
                 };
                 snapshotDataList.Add(snapshot);
             }
@@ -157,7 +157,7 @@ internal partial class SovdToValueObjectProfile : Profile
                 {
                     ParameterId = new Doid { Code = kvp.Key },
                     Value = ctx.Mapper.Map<IValue>(kvp.Value),
-                    RecordNumber = SnapshotRecordNumber.PreFailed
+                    RecordNumber = SnapshotRecordNumber.StoredAtPrefailed
                 };
                 snapshotDataList.Add(snapshot);
             }

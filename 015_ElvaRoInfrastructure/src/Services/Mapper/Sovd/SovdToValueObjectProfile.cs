@@ -241,14 +241,14 @@ internal partial class SovdToValueObjectProfile : Profile
             .ForMember(dest => dest.Id, opt => opt.MapFrom((src, dest) => String.IsNullOrWhiteSpace(src.Id) ? new PhysicalAddressNodeId { PhysicalAddress = Convert.ToUInt16(src.Physical_address) } as IIso15765NodeId: (NodeName)src.Id))
             .ForMember(dest => dest.NodeName, opt => opt.MapFrom(src => src.Id))
             .ForMember(dest => dest.PhysicalAddress, opt => opt.MapFrom(src => Convert.ToUInt16(src.Physical_address)))
-            .ForMember(dest => dest.PrimaryBootloader, opt => opt.MapFrom((src, _, _, ctx) => ctx.Mapper.Map<ISoftware>((src.Software_components ?? Enumerable.Empty<NodeRequestComponent>()).SingleOrDefault(x => x.Module_type == ModuleType.PrimaryBootloader))))
-            .ForMember(dest => dest.SecondaryBootloader, opt => opt.MapFrom((src, _, _, ctx) => ctx.Mapper.Map<ISoftware>((src.Software_components ?? Enumerable.Empty<NodeRequestComponent>()).SingleOrDefault(x => x.Module_type == ModuleType.SecondaryBootloader))))
-            .ForMember(dest => dest.DataPatchList, opt => opt.MapFrom((src, _, _, _) => (src.Software_components ?? Enumerable.Empty<NodeRequestComponent>()).Where(x => x.Module_type == ModuleType.Patch).Select(x => (ISoftware)new Software { PartNumber = x.Part_number }).ToList()))
-            .ForMember(dest => dest.MainSoftware, opt => opt.MapFrom((src, _, _, ctx) => ctx.Mapper.Map<ISoftware>((src.Software_components ?? Enumerable.Empty<NodeRequestComponent>()).SingleOrDefault(x => x.Module_type == ModuleType.Software))))
-            .ForMember(dest => dest.MainHardware, opt => opt.MapFrom((src, _, _, ctx) => ctx.Mapper.Map<IHardware>((src.Hardware_components ?? Enumerable.Empty<NodeRequestComponent>()).SingleOrDefault(x => x.Module_type == ModuleType.Hardware))))
+            .ForMember(dest => dest.PrimaryBootloader, opt => opt.MapFrom((src, _, _, ctx) => ctx.Mapper.Map<ISoftware>((src.Software_components ?? Enumerable.Empty<NodeRequestComponent>()).SingleOrDefault(x => x.Module_type == ModuleType.Pbl))))
+            .ForMember(dest => dest.SecondaryBootloader, opt => opt.MapFrom((src, _, _, ctx) => ctx.Mapper.Map<ISoftware>((src.Software_components ?? Enumerable.Empty<NodeRequestComponent>()).SingleOrDefault(x => x.Module_type == ModuleType.Sbl))))
+            .ForMember(dest => dest.DataPatchList, opt => opt.MapFrom((src, _, _, _) => (src.Software_components ?? Enumerable.Empty<NodeRequestComponent>()).Where(x => x.Module_type == ModuleType.Data_patch).Select(x => (ISoftware)new Software { PartNumber = x.Part_number }).ToList()))
+            .ForMember(dest => dest.MainSoftware, opt => opt.MapFrom((src, _, _, ctx) => ctx.Mapper.Map<ISoftware>((src.Software_components ?? Enumerable.Empty<NodeRequestComponent>()).SingleOrDefault(x => x.Module_type == ModuleType.Msw))))
+            .ForMember(dest => dest.MainHardware, opt => opt.MapFrom((src, _, _, ctx) => ctx.Mapper.Map<IHardware>((src.Hardware_components ?? Enumerable.Empty<NodeRequestComponent>()).SingleOrDefault(x => x.Module_type == ModuleType.Main_hw))))
             .ForMember(dest => dest.DataList, opt => opt.MapFrom((src, _, _, _) => (src.Software_components ?? Enumerable.Empty<NodeRequestComponent>()).Where(x => x.Module_type == ModuleType.Data).Select(x => (ISoftware)new Software { PartNumber = x.Part_number }).ToList()))
-            .ForMember(dest => dest.SubHardwareList, opt => opt.MapFrom((src, _, _, _) => (src.Hardware_components ?? Enumerable.Empty<NodeRequestComponent>()).Where(x => x.Module_type == ModuleType.SubHardware).Select(x => (IHardware)new Hardware { PartNumber = x.Part_number, SerialNumber = x.Serial_number }).ToList()))
-            .ForMember(dest => dest.ComplementarySoftwareList, opt => opt.MapFrom((src, _, _, _) => (src.Software_components ?? Enumerable.Empty<NodeRequestComponent>()).Where(x => x.Module_type == ModuleType.ComplementarySoftware).Select(x => (ISoftware)new Software { PartNumber = x.Part_number, SerialNumber = x.Serial_number }).ToList()))
+            .ForMember(dest => dest.SubHardwareList, opt => opt.MapFrom((src, _, _, _) => (src.Hardware_components ?? Enumerable.Empty<NodeRequestComponent>()).Where(x => x.Module_type == ModuleType.Sub_hw).Select(x => (IHardware)new Hardware { PartNumber = x.Part_number, SerialNumber = x.Serial_number }).ToList()))
+            .ForMember(dest => dest.ComplementarySoftwareList, opt => opt.MapFrom((src, _, _, _) => (src.Software_components ?? Enumerable.Empty<NodeRequestComponent>()).Where(x => x.Module_type == ModuleType.Csw).Select(x => (ISoftware)new Software { PartNumber = x.Part_number }).ToList()))
             .ForMember(dest => dest.ProductIdentifier, opt => opt.MapFrom((src, dest) => dest is Iso15765NodeBase<ISovdConnectionInformation> nodeBase ? nodeBase.ProductIdentifier : null))
             .ForMember(dest => dest.MaximumResetTimes, opt => opt.Ignore())
             .ForMember(dest => dest.ConnectionInformation, opt => opt.Ignore())
@@ -293,7 +293,7 @@ internal partial class SovdToValueObjectProfile : Profile
 
         // String to IParameterId mapping
         CreateMap<string, IParameterId>()
-            .ConvertUsing((src, _, ctx) => ConvertToParameterId(src, ctx));
+            .ConvertUsing((src, dest, ctx) => ConvertToParameterId(src, dest, ctx));
 
         // ComponentInfoRead to IListParameterOutput mapping
         this.CreateMap<ComponentInfoRead, IListParameterOutput, ListParameterOutput>()

@@ -94,25 +94,18 @@ internal class ValueObjectToSovdProfile : Profile
         // Initialize a HashSet to store the resulting AggregatedStatus values
         HashSet<AggregatedStatus> statuses = new(Enum.GetValues<AggregatedStatus>().Length);
 
-        // Check if Failed flag is set and add AggregatedStatus.Failed to the HashSet
-        if (faultStatusFilter.HasFlag(FaultStatusFilter.Failed))
+        // Active faults are the failed ones, verified-OK the passed ones; the core filter has no
+        // flag for the error status, and NoFilter gives an empty set, which reads every status.
+        if (faultStatusFilter.HasFlag(FaultStatusFilter.IncludeActive))
         {
             // An empty filter gives an empty set. Flags set on the filter but never tested here
             // add nothing.
             statuses.Add(AggregatedStatus.failed);
         }
 
-        // Check if Passed flag is set and add AggregatedStatus.Passed to the HashSet
-        if (faultStatusFilter.HasFlag(FaultStatusFilter.Passed))
+        if (faultStatusFilter.HasFlag(FaultStatusFilter.IncludeVerifiedOk))
         {
             statuses.Add(AggregatedStatus.passed);
-        }
-
-        // Add AggregatedStatus.Error if Error is set and Error has not already been added
-        if (!statuses.Contains(AggregatedStatus.error) && faultStatusFilter.HasFlag(FaultStatusFilter.Error))
-        {
-            // Nothing added earlier can be error, so the Contains check never changes the result.
-            statuses.Add(AggregatedStatus.error);
         }
 
         // Return the HashSet of AggregatedStatus values
@@ -128,8 +121,8 @@ internal class ValueObjectToSovdProfile : Profile
         // falling back to a default.
         return src switch
         {
-            NodeResetType.HardReset => ResetType.hard,
-            NodeResetType.SoftReset => ResetType.soft,
+            NodeResetType.Hard => ResetType.hard,
+            NodeResetType.Soft => ResetType.soft,
             _ => throw new InvalidResetTypeException($"Reset type '{src}' is not supported by the SOVD API.")
         };
     }
@@ -139,12 +132,12 @@ internal class ValueObjectToSovdProfile : Profile
     /// </summary>
     internal static Capability ConvertControlActionToCapability(ControlAction src, Capability dest)
     {
-        // Only Execute and Freeze have a capability; every other action throws
-        // ControlParametersException.
+        // Only a short-term adjustment (execute) and freezing the current state have a capability;
+        // every other action throws ControlParametersException.
         return src switch
         {
-            ControlAction.Execute => Capability.execute,
-            ControlAction.Freeze => Capability.freeze,
+            ControlAction.ShortTermAdjustment => Capability.Execute,
+            ControlAction.FreezeCurrentState => Capability.Freeze,
             _ => throw new ControlParametersException($"Unsupported Control Action for Execute Capability: {src}"),
         };
     }
