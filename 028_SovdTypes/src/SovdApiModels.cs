@@ -420,3 +420,8 @@ public class ResponseGetCertStatus
     [JsonProperty("version")] public string? Version { get; set; }
     [JsonProperty("data")] public ICollection<CertificateStatusDetails>? Data { get; set; }
 }
+
+public class WellKnownFactoryRequest
+{
+    [JsonProperty("url")] public string Url { get; set; } = default!;
+}

@@ -13,6 +13,7 @@ using ElvaRo.Core.Interfaces.Results;
 using ElvaRo.Core.ValueObjects.VehicleUpdateAggregate;
 using ElvaRo.SharedKernel.Exceptions;
 using ElvaRo.Infrastructure.Interfaces;
+using ElvaRo.Infrastructure.Domain.Sovd;
 
 namespace ElvaRo.Infrastructure.Services;
 
@@ -161,7 +162,7 @@ internal partial class SovdService : ISovdService
             connection,
             observedResourceUrl,
             0,
-            completionOption: HttpCompletionOption.ResponseHeadersRead).ConfigureAwait(false);
+            httpCompletionOption: HttpCompletionOption.ResponseHeadersRead).ConfigureAwait(false);
 
         if (!response.IsSuccessStatusCode)
         {
@@ -270,7 +271,7 @@ internal partial class SovdService : ISovdService
                 Progress = 0,
                 // Keep SSE diagnostics as error notifications even when data values are present.
                 Error = payload.Errors?.Count > 0
-                    ? new HttpCommunicationException("SSE", eventSourceUrl, new HttpRequestException(payload.Errors[0].Message))
+                    ? new HttpCommunicationException("SSE", eventSourceUrl, new HttpRequestException(payload.Errors[0].Error?.Message))
                     : null
             };
         }
@@ -279,7 +280,7 @@ internal partial class SovdService : ISovdService
     /// <inheritdoc/>
     public async IAsyncEnumerable<IFilePushResult> UploadVehicleUpdateFilesAsync(
         ISovdConnection connection,
-        IVehicleUpdateFilePushInput vehicleUpdate,
+        ISovdVehicleUpdatePushFilesCommand vehicleUpdate,
         [System.Runtime.CompilerServices.EnumeratorCancellation] CancellationToken cancellationToken = default)
     {
         // Only process uploads for connections that support file push
@@ -298,7 +299,7 @@ internal partial class SovdService : ISovdService
         // zero or many.
         var vehiclePackage = artifactFiles.Single(item => item.File.Type == SovdVehicleUpdatePushFileType.VehiclePackage);
         var supplierPackages = artifactFiles
-            .Where(item => item.File.Type == SovdVehicleUpdatePushFileType.SupplierPackage)
+            .Where(item => item.File.Type == SovdVehicleUpdatePushFileType.Artifact)
             .ToList();
 
         var totalBytes = artifactFiles.Sum(item => item.FileInfo.Length);

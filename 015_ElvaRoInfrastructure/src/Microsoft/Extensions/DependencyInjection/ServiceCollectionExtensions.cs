@@ -43,6 +43,7 @@ internal static class ServiceCollectionExtensions {
             .AddSingleton<ILogService, LogService>()
             .AddSingleton<IDorderaLoggerWrapper, DorderaLoggerWrapper>()
             .AddSingleton<ILogStorageService, LogStorageService>()
+            .AddSingleton<Sovd.Types.Interfaces.ISovdService, SovdService>()
             .AddSingleton<Sovd.Types.Interfaces.ISovdCertificateOperationsService, SovdCertificateOperationsService>();
       
     }
