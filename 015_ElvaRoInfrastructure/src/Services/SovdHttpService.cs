@@ -30,7 +30,7 @@ internal class SovdHttpService : HttpService, ISovdHttpService
     /// Client handler whose server certificates are all run through
     /// <see cref="ValidateServerCertificate"/>.
     /// </summary>
-    private readonly SocketsHttpHandler strictHandler;
+    private readonly HttpMessageHandler strictHandler;
 
     public SovdHttpService(ILogService logger, BackendOptions backendOptions)
     {
@@ -43,6 +43,15 @@ internal class SovdHttpService : HttpService, ISovdHttpService
             .GetCaCertificates();
 
         strictHandler = CreateStrictHandler(caCertificates);
+    }
+
+    /// <summary>
+    /// Sends through the given handler instead of the certificate-checking one; tests supply it.
+    /// </summary>
+    internal SovdHttpService(ILogService logger, HttpMessageHandler handler)
+    {
+        this.logger = logger;
+        strictHandler = handler;
     }
 
     private static SocketsHttpHandler CreateStrictHandler(IReadOnlyList<X509Certificate2> caCertificates)
