@@ -239,7 +239,7 @@ internal partial class SovdToValueObjectProfile : Profile
         // an existing destination node when mapping onto one, and is null for a fresh object.
         this.CreateMap<NodeRequestNode, IIso15765SovdNode, Iso15765SovdNode>()
             .ForMember(dest => dest.Id, opt => opt.MapFrom((src, dest) => String.IsNullOrWhiteSpace(src.Id) ? new PhysicalAddressNodeId { PhysicalAddress = Convert.ToUInt16(src.Physical_address) } as IIso15765NodeId: (NodeName)src.Id))
-            .ForMember(dest => dest.NodeName, opt => opt.MapFrom(src => src.Id))
+            .ForMember(dest => dest.NodeName, opt => opt.MapFrom(src => (NodeName)src.Id))
             .ForMember(dest => dest.PhysicalAddress, opt => opt.MapFrom(src => Convert.ToUInt16(src.Physical_address)))
             .ForMember(dest => dest.PrimaryBootloader, opt => opt.MapFrom((src, _, _, ctx) => ctx.Mapper.Map<ISoftware>((src.Software_components ?? Enumerable.Empty<NodeRequestComponent>()).SingleOrDefault(x => x.Module_type == ModuleType.Pbl))))
             .ForMember(dest => dest.SecondaryBootloader, opt => opt.MapFrom((src, _, _, ctx) => ctx.Mapper.Map<ISoftware>((src.Software_components ?? Enumerable.Empty<NodeRequestComponent>()).SingleOrDefault(x => x.Module_type == ModuleType.Sbl))))
