@@ -18,7 +18,7 @@ internal static class ServiceCollectionExtensions
     /// <param name="services">IServiceCollection.</param>
     internal static IServiceCollection AddApciPlusWrapperWindows(this IServiceCollection services)
     {
-        services.AddTorronixApciPlusDependencies();
+        services.AddApciPlus();
 
         // Each RP1210 variant is a singleton, so one instance is shared across the whole
         // container.

@@ -1,4 +1,4 @@
-using ElvaRo.ApciPlus.Domain.Vocom2Rp1210Client;
+using ElvaRo.ApciPlus.Domain.GenericRp1210;
 using AutoMapper;
 using ElvaRo.ApciPlusWrapper.Domain;
 using System.Linq;
@@ -17,9 +17,9 @@ public class WindowsDomainToApciPlusProfile : DomainToApciPlusProfile
     {
     }
 
-    protected override ElvaRo.ApciPlus.Domain.Vocom2Rp1210Client.ElvaRoGenericRp1210Adapter? ConvertGenericRp1210Adapter(
+    protected override ElvaRo.ApciPlus.Domain.GenericRp1210.ElvaRoGenericRp1210Adapter? ConvertGenericRp1210Adapter(
         IGenericRp1210Adapter? src,
-        ElvaRo.ApciPlus.Domain.Vocom2Rp1210Client.ElvaRoGenericRp1210Adapter? dest,
+        ElvaRo.ApciPlus.Domain.GenericRp1210.ElvaRoGenericRp1210Adapter? dest,
         ResolutionContext ctx)
     {
         if (src == null)
