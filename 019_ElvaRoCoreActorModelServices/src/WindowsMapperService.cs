@@ -19,10 +19,10 @@ namespace ElvaRo.Core.ActorModel.Services
                 cfg =>
                 {
                     cfg.AddProfile<ApciPlusWrapperToValueObjectProfile>();
-                    cfg.AddProfile<ValueObjectToElvaRoOnlineProfile>();
+                    cfg.AddProfile<ValueObjectToProdComOnlineProfile>();
                     cfg.AddProfile<SovdToValueObjectProfile>();
-                    cfg.AddProfile<ElvaRoOnlineToApciPlusWrapperProfile>();
-                    cfg.AddProfile<ApciPlusWrapperToElvaRoOnlineProfile>();
+                    cfg.AddProfile<ProdComOnlineToApciPlusWrapperProfile>();
+                    cfg.AddProfile<ApciPlusWrapperToProdComOnlineProfile>();
                     cfg.AddProfile(new WindowsValueObjectToApciPlusWrapperProfile(domainFactory));
                     cfg.AddProfile<FilterExpressionWrapperProfile>();
                     cfg.AddProfile(new ExceptionProfile(this));

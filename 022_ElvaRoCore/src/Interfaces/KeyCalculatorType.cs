@@ -7,4 +7,5 @@ public enum KeyCalculatorType
 {
   Online,
   Cached,
+  Windows,
 }
