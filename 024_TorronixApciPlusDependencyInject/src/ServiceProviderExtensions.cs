@@ -23,7 +23,7 @@ namespace Torronix.ApciPlus.DependencyInjection
             Tea2Plus.Tea2PlusBootstrapper.Initialize(serviceProvider);
             // The internal authorization interface must be registered, or GetRequiredService
             // throws.
-            TEACoreContextClass.AuthorizationOffice = serviceProvider.GetRequiredService<IApciPlusAuthorizationInternal>();
+            TEACoreContext.AuthorizationOffice = serviceProvider.GetRequiredService<IApciPlusAuthorizationInternal>();
 
             // This is optional. If no verifier is registered, the static instance is set to null.
             PrvLicenseVerifier.Instance = serviceProvider.GetService<IPrvLicenseVerifier>();
