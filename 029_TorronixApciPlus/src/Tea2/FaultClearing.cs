@@ -1,6 +1,6 @@
 using System.Text;
 using Torronix.ApciPlus.ApciWrapper;
-using Torronix.ApciPlus.ApciWrapper.Apci;
+using static Torronix.ApciPlus.ApciWrapper.Apci;
 using Torronix.ApciPlus.Architecture;
 using Torronix.ApciPlus.Architecture.Commands;
 using Torronix.ApciPlus.Architecture.Commands.Fault;
@@ -11,8 +11,10 @@ using Torronix.ApciPlus.Communication;
 using Torronix.ApciPlus.Logging;
 using Torronix.ApciPlus.Tea2Plus;
 using Torronix.ApciPlus.Utilities;
-using Torronix.ApciPlus.Utilities.Async;
+using static Torronix.ApciPlus.Utilities.Async;
 using CommandFaultClearingProgress = Torronix.ApciPlus.Architecture.Commands.Fault.FaultClearingProgress;
+using Progress = Torronix.ApciPlus.Architecture.Tasks.Progress;
+using Task = System.Threading.Tasks.Task;
 
 namespace Torronix.ApciPlus.Tea2;
 
@@ -248,9 +250,9 @@ public class FaultClearing : ICommand
                         {
                             if (faultId != null)
                             {
-                                // BID and SID faults use the plain single-code clear; every other
+                                // PID and SID faults use the plain single-code clear; every other
                                 // fault type uses the extended clear.
-                                if (faultId.Value.FaultType == FaultType.BID || faultId.Value.FaultType == FaultType.SID)
+                                if (faultId.Value.FaultType == FaultType.PID || faultId.Value.FaultType == FaultType.SID)
                                 {
                                     Fault fault = new(faultId.Value, node.Id);
                                     apciService.ClearSingleFaultCode(node.Mid, fault.FaultCode, comProps);

@@ -16,7 +16,9 @@ using Torronix.ApciPlus.Tea2.DataSource;
 using Torronix.ApciPlus.Tea2.Tasks;
 using Torronix.ApciPlus.Tea2Plus.Tasks;
 using Torronix.ApciPlus.Utilities;
-using Torronix.ApciPlus.Utilities.Async;
+using static Torronix.ApciPlus.Utilities.Async;
+using Task = System.Threading.Tasks.Task;
+using ParameterRequestTask = Torronix.ApciPlus.Tea2.Tasks.ParameterRequestTask;
 
 namespace Torronix.ApciPlus.Tea2
 {
@@ -257,7 +259,7 @@ namespace Torronix.ApciPlus.Tea2
             /// Runs the whole request on the thread pool. If the token is already cancelled,
             /// Task.Run returns a cancelled task without running the body.
             /// </summary>
-            public Task<IParameterResults> ExecuteAsync<T>(CancellationToken cancellationToken, IProgress<(T progress, object partialResults)> progress = null)
+            public Task<IParameterResults> ExecuteAsync<T>(CancellationToken cancellationToken, IProgress<(T, object)> progress = null)
             {
                 return Task.Run<IParameterResults>(() =>
                 {

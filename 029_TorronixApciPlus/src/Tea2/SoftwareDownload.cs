@@ -4,7 +4,7 @@ using System.IO;
 using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
-using Torronix.ApciPlus.ApciWrapper.Apci;
+using static Torronix.ApciPlus.ApciWrapper.Apci;
 using Torronix.ApciPlus.Architecture.Commands;
 using Torronix.ApciPlus.Architecture.Entities;
 using Torronix.ApciPlus.Architecture.Tasks;
@@ -14,7 +14,9 @@ using Torronix.ApciPlus.Tea2.Tasks;
 using Torronix.ApciPlus.Tea2Plus;
 using Torronix.ApciPlus.Tea2Plus.Tasks;
 using Torronix.ApciPlus.Utilities;
-using Torronix.ApciPlus.Utilities.Async;
+using static Torronix.ApciPlus.Utilities.Async;
+using Progress = Torronix.ApciPlus.Architecture.Tasks.Progress;
+using Task = System.Threading.Tasks.Task;
 
 namespace Torronix.ApciPlus.Tea2
 {
@@ -358,7 +360,7 @@ namespace Torronix.ApciPlus.Tea2
             internal bool DisableBroadcast;
             internal IList<Tea2Node> ListOfNodesToDisable;
 
-            public Task<ISoftwareDownloadResults> ExecuteAsync<T>(CancellationToken cancellationToken, IProgress<(T Progress, object Report)> progress = null)
+            public Task<ISoftwareDownloadResults> ExecuteAsync<T>(CancellationToken cancellationToken, IProgress<(T, object)> progress = null)
             {
                 // Passing cancellationToken to Task.Run means that if it is already cancelled, the
                 // delegate never runs and LogCompletion is not called.

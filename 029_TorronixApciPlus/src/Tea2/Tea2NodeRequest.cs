@@ -17,9 +17,11 @@ using Torronix.ApciPlus.Tea2.Entities;
 using Torronix.ApciPlus.Error;
 using Torronix.ApciPlus.Tea2Plus;
 using Torronix.ApciPlus.Tea2.DataSource;
-using Torronix.ApciPlus.Utilities.Async;
+using static Torronix.ApciPlus.Utilities.Async;
 using Torronix.ApciPlus.Utilities;
-using Torronix.ApciPlus.ApciWrapper.Apci;
+using static Torronix.ApciPlus.ApciWrapper.Apci;
+using Progress = Torronix.ApciPlus.Architecture.Tasks.Progress;
+using Task = System.Threading.Tasks.Task;
 
 namespace Torronix.ApciPlus.Tea2
 {
@@ -193,7 +195,7 @@ namespace Torronix.ApciPlus.Tea2
 				internal byte[] midsToExclude;
 				internal SaeJ1587Timing customSubAssemblyTiming;
 
-				public Task<INodeResults> ExecuteAsync<T>(CancellationToken cancellationToken, IProgress<(T progress, object customData)> progress = null)
+				public Task<INodeResults> ExecuteAsync<T>(CancellationToken cancellationToken, IProgress<(T, object)> progress = null)
                 {
                     return Task.Run<INodeResults>(() =>
                     {

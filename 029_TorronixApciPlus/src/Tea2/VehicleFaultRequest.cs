@@ -9,15 +9,14 @@ using Torronix.ApciPlus.Architecture.Commands.Fault;
 using Torronix.ApciPlus.Architecture.Entities;
 using Torronix.ApciPlus.Architecture.Results;
 using Torronix.ApciPlus.Architecture.Tasks;
-using Torronix.ApciPlus.Configuration;
 using Torronix.ApciPlus.Error;
 using Torronix.ApciPlus.Logging;
 using Torronix.ApciPlus.Tea2.DataSource;
-using Torronix.ApciPlus.Tea2.Utilities;
 using Torronix.ApciPlus.Tea2Plus;
 using Torronix.ApciPlus.Communication; 
 using Torronix.ApciPlus.Utilities;
-using Torronix.ApciPlus.Utilities.Async;
+using static Torronix.ApciPlus.Utilities.Async;
+using Task = System.Threading.Tasks.Task;
 
 namespace Torronix.ApciPlus.Tea2
 {
@@ -252,7 +251,7 @@ namespace Torronix.ApciPlus.Tea2
             internal IVehicle vehicle;
 
             public Task<IFaultResults> ExecuteAsync<T>(CancellationToken cancellationToken,
-                IProgress<(T progress, object parameters)> progress = null)
+                IProgress<(T, object)> progress = null)
             {
                 // The token is passed to Task.Run too, so cancellation before the task starts
                 // cancels it without running the body or the completion log.

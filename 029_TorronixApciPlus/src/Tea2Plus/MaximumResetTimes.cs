@@ -1,11 +1,9 @@
 using Torronix.ApciPlus.Checking;
-using Torronix.ApciPlus.Communication.Diagnostics.Iso14229.ApplicationLayer;
 using Torronix.ApciPlus.Communication.Iso15765;
 using Torronix.ApciPlus.Communication.Iso15765.ApplicationLayer;
 using Torronix.ApciPlus.Communication.Iso15765.NetworkLayer;
 using Torronix.ApciPlus.Communication.Iso14229.ApplicationLayer;
 using Torronix.ApciPlus.Logging;
-using Torronix.ApciPlus.Tea2Plus.Commands.ResetSupport;
 
 namespace Torronix.ApciPlus.Tea2Plus
 {
@@ -47,7 +45,7 @@ namespace Torronix.ApciPlus.Tea2Plus
         /// </summary>
         internal uint GetMaximumResetTime(byte resetType)
         {
-            return EcuResetType.KeyOffOnReset == resetType ? MaximumKeyOffOnResetTime : MaximumHardResetTime;
+            return (byte)ECUResetSubfunction.KeyOffOnReset == resetType ? MaximumKeyOffOnResetTime : MaximumHardResetTime;
         }
     }
 }

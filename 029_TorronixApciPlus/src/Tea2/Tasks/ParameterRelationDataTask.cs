@@ -9,10 +9,10 @@ using Tea2.DataSource;
 using Error;
 using Logging;
 using Tea2Plus.Tasks;
-using Architecture.MeasurementTags;
 using Architecture.Entities;
 using Architecture.Commands.ParameterRequest;
 using Architecture.ValueRecord;
+using IParameterDataSource = Torronix.ApciPlus.Tea2.DataSource.IParameterDataSource;
 
 /// <summary>
 /// Gets relatives of a parameter from the data source through a request.

@@ -1,9 +1,10 @@
 using System.Collections.Generic;
 using System.Linq;
 using Torronix.ApciPlus.ApciWrapper;
-using Torronix.ApciPlus.ApciWrapper.Apci;
+using static Torronix.ApciPlus.ApciWrapper.Apci;
 using Torronix.ApciPlus.Architecture.Entities;
 using Torronix.ApciPlus.Architecture.Tasks;
+using Task = Torronix.ApciPlus.Architecture.Tasks.Task;
 using Torronix.ApciPlus.Checking;
 using Torronix.ApciPlus.Logging;
 using Torronix.ApciPlus.Tea2.DataSource;

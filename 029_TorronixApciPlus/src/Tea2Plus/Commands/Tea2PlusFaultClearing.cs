@@ -11,16 +11,15 @@ using Torronix.ApciPlus.Architecture.Results;
 using Torronix.ApciPlus.Architecture.Tasks;
 using Torronix.ApciPlus.Communication;
 using Torronix.ApciPlus.Communication.Iso14229.ApplicationLayer;
-using Torronix.ApciPlus.Communication.Iso14229.ApplicationLayer.DiagnosticServices.Results;
 using Torronix.ApciPlus.Communication.Iso15765.ApplicationLayer;
-using Torronix.ApciPlus.FaultData.Sources;
 using Torronix.ApciPlus.Logging;
 using Torronix.ApciPlus.Tea2Plus.Entities;
 using Torronix.ApciPlus.Tea2Plus.Tasks;
 using Torronix.ApciPlus.Utilities;
-using Torronix.ApciPlus.Utilities.Async;
+using static Torronix.ApciPlus.Utilities.Async;
 using IDataSource = Torronix.ApciPlus.Architecture.IDataSource;
 using Task = System.Threading.Tasks.Task;
+using Torronix.ApciPlus.Architecture.Commands;
 
 namespace Torronix.ApciPlus.Tea2Plus.Commands;
 

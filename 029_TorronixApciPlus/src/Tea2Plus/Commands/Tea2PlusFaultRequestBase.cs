@@ -7,15 +7,15 @@ using Torronix.ApciPlus.Communication.Iso14229.ApplicationLayer;
 using Torronix.ApciPlus.Communication;
 using Torronix.ApciPlus.Tea2Plus.Entities;
 using Torronix.ApciPlus.Tea2Plus.Commands.Fault;
-using Torronix.ApciPlus.Utilities.Async;
+using static Torronix.ApciPlus.Utilities.Async;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
-using Torronix.ApciPlus.Tea2Plus.Utilities.DoidUtilities;
 using Torronix.ApciPlus.Architecture.Tasks;
 using Torronix.ApciPlus.Utilities;
 using Torronix.ApciPlus.Logging;
+using Task = System.Threading.Tasks.Task;
 
 
 namespace Torronix.ApciPlus.Tea2Plus.Commands
@@ -33,7 +33,7 @@ namespace Torronix.ApciPlus.Tea2Plus.Commands
             public Executor<IFaultResults, IList<IFault>> executor;
             public Executor<IFaultResults, IList<IFault>> Executor { set { executor = value; } }
 
-            public Task<IFaultResults> ExecuteAsync<T>(System.Threading.CancellationToken cancellationToken, IProgress<(T progress, object sender)> progress = null)
+            public Task<IFaultResults> ExecuteAsync<T>(System.Threading.CancellationToken cancellationToken, IProgress<(T, object)> progress = null)
             {
                 // API logging for error handling, difficult to test automatically
                 return Task.Run(() =>
@@ -344,7 +344,7 @@ namespace Torronix.ApciPlus.Tea2Plus.Commands
         internal virtual void ValidateCommand()
         {
             // check Connection only if any of it's services is used
-            if ((executable.Properties.Flags != FaultProperty.None) && (executable.Connection == null))
+            if ((executable.Properties.Flags != 0) && (executable.Connection == null))
             {
                 throw log.Fatal(new InvalidOperationException("Connection must not be null."));
             }

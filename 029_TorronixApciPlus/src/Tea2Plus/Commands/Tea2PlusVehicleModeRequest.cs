@@ -10,9 +10,10 @@ using Torronix.ApciPlus.Tea2Plus.Tasks;
 using Torronix.ApciPlus.Utilities;
 using Torronix.ApciPlus.Logging;
 using Torronix.ApciPlus.Tea2Plus.Results;
-using Torronix.ApciPlus.Utilities.Async;
+using static Torronix.ApciPlus.Utilities.Async;
 using Torronix.ApciPlus.Tea2Plus.Commands.VehicleModeRequest;
 using Torronix.ApciPlus.Architecture.Results;
+using Task = System.Threading.Tasks.Task;
 
 namespace Torronix.ApciPlus.Tea2Plus.Commands
 {
@@ -129,7 +130,7 @@ public class Tea2PlusVehicleModeRequest : IMonitorable, ICommand
 		public int Priority { get; set; }
 		public IConnection Connection { get; set; }
 
-		public Task<IResults> ExecuteAsync<T>(CancellationToken cancellationToken, IProgress<(T progress, object data)> progress = null)
+		public Task<IResults> ExecuteAsync<T>(CancellationToken cancellationToken, IProgress<(T, object)> progress = null)
 		{
 			// Passing the token to Task.Run means a token already cancelled skips the work
 			// entirely and the finally block never logs.

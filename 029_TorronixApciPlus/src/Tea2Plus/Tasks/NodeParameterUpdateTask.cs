@@ -17,10 +17,9 @@ using Torronix.ApciPlus.Tea2Plus.Commands;
 using Torronix.ApciPlus.Tea2Plus.Entities;
 using Torronix.ApciPlus.Tea2Plus.Results;
 using Torronix.ApciPlus.Tea2Plus.ValueRecord;
-using Torronix.ApciPlus.Tea2Plus.Commands.Tea2PlusParameterUpdate;
+using static Torronix.ApciPlus.Tea2Plus.Commands.Tea2PlusParameterUpdate;
 using Torronix.ApciPlus.Utilities;
-using Torronix.ApciPlus.Communication.Iso15765.TransportLayer;
-using Torronix.ApciPlus.Communication.Iso14229.Codec;
+using Torronix.ApciPlus.Tea2Plus.Entities.Memory;
 
 
 #nullable enable
@@ -119,8 +118,8 @@ namespace Torronix.ApciPlus.Tea2Plus.Tasks
                     this.sa,
                     this.node,
                     TAType.Physical,
-                    awakeVerification: false,
-                    ECUResetType.OffOnReset,
+                    false,
+                    (byte)ECUResetSubfunction.KeyOffOnReset,
                     false,
                     this.Priority);
                 this.Add(resetTask);
@@ -145,7 +144,7 @@ namespace Torronix.ApciPlus.Tea2Plus.Tasks
                     sa,
                     node.Id.PhysicalAddress,
                     TAType.Physical,
-                    awakeVerification: false,
+                    false,
                     SessionType.DefaultSession,
                     this.Priority,
                     this.reserver,
@@ -161,7 +160,7 @@ namespace Torronix.ApciPlus.Tea2Plus.Tasks
                     sa,
                     GetBroadcastAddress(),
                     TAType.Functional,
-                    awakeVerification: false,
+                    false,
                     SessionType.DefaultSession,
                     this.Priority,
                     this.reserver,
@@ -193,7 +192,7 @@ namespace Torronix.ApciPlus.Tea2Plus.Tasks
                     sa,
                     GetBroadcastAddress(),
                     TAType.Functional,
-                    awakeVerification: false,
+                    false,
                     SessionType.DefaultSession,
                     this.Priority,
                     this.reserver,
@@ -428,7 +427,7 @@ namespace Torronix.ApciPlus.Tea2Plus.Tasks
                     {
                         throw NodeParameterUpdateTask.log.Error(new ParameterNoWriteAccessException(parameter.Id.Code));
                     }
-                    byte[] data = parameter.GetRawWriteData(this.preferredAccessType, out DataLayout? fld);
+                    byte[] data = parameter.GetRawWriteData(this.preferredAccessType, out DataLayout fld);
                     ParameterAccessType accessType;
                     // The preferred access type is used when the binding allows it as a flag;
                     // otherwise the binding's own write types are used, and a value holding more
@@ -500,7 +499,7 @@ namespace Torronix.ApciPlus.Tea2Plus.Tasks
                     sa,
                     GetBroadcastAddress(),
                     TAType.Functional,
-                    awakeVerification: false,
+                    false,
                     SessionType.ExtendedDiagnosticSession,
                     priority,
                     reserver,
@@ -523,7 +522,7 @@ namespace Torronix.ApciPlus.Tea2Plus.Tasks
             {
                 // A node-level session change is added only when some write needs a security
                 // level.
-                this.extendedSessionTask = new CoordinatedSessionControlTask(appLayer, sa, ta, taType, awakeVerification: false, SessionType.ExtendedDiagnosticSession, this.priority, this.reserver, true);
+                this.extendedSessionTask = new CoordinatedSessionControlTask(appLayer, sa, ta, taType, false, SessionType.ExtendedDiagnosticSession, this.priority, this.reserver, true);
                 Insert(0, this.extendedSessionTask);
             }
             // The write tasks are initiated only after every parameter has been sorted into them,

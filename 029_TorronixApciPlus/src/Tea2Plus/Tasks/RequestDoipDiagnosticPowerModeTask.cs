@@ -5,6 +5,8 @@ using System.Net;
 using Torronix.ApciPlus.DoIP;
 using Torronix.ApciPlus.DoIP.Entities;
 using Torronix.ApciPlus.DoIP.Iso13400.Messages;
+using Torronix.ApciPlus.DoIP.Tasks;
+using Torronix.ApciPlus.DoIP.Iso13400;
 
 namespace Torronix.ApciPlus.Tea2Plus.Tasks
 {

@@ -185,7 +185,7 @@ namespace Torronix.ApciPlus.Tea2Plus.ValueRecord
 
         public override Torronix.ApciPlus.Architecture.ValueRecord.RecordType RecordType
         {
-            get { return RecordType.BitField; }
+            get { return Torronix.ApciPlus.Architecture.ValueRecord.RecordType.BitField; }
         }
 
         public override bool IsBitField
@@ -579,7 +579,7 @@ namespace Torronix.ApciPlus.Tea2Plus.ValueRecord
                     break;
                 // An unsupported type logs an assertion and returns before anything is written.
                 default:
-                    log.Assert(false, "Invalid bit field type.");
+                    Check.Assert(log, false, "Invalid bit field type.");
                     return;
             }
 
