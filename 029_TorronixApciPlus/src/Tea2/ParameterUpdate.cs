@@ -15,7 +15,9 @@ using Torronix.ApciPlus.Tea2.Tasks;
 using Torronix.ApciPlus.Tea2Plus;
 using Torronix.ApciPlus.Tea2Plus.Tasks;
 using Torronix.ApciPlus.Utilities;
-using Torronix.ApciPlus.Utilities.Async;
+using static Torronix.ApciPlus.Utilities.Async;
+using Task = System.Threading.Tasks.Task;
+using SequentialParameterUpdateTask = Torronix.ApciPlus.Tea2.Tasks.SequentialParameterUpdateTask;
 
 namespace Torronix.ApciPlus.Tea2
 {
@@ -445,7 +447,7 @@ namespace Torronix.ApciPlus.Tea2
             internal Dictionary<Tea2Node, List<Tea2Parameter>> parameters = new Dictionary<Tea2Node, List<Tea2Parameter>>();
 
             public Task<IParameterUpdateResults> ExecuteAsync<T>(CancellationToken cancellationToken,
-                IProgress<(T progress, object details)> progress = null)
+                IProgress<(T, object)> progress = null)
             {
                 // The same token is passed to Task.Run, so a token cancelled before the work
                 // starts leaves the task cancelled without running the body.

@@ -4,9 +4,7 @@ using System.Text;
 
 using Torronix.ApciPlus.Checking;
 using Torronix.ApciPlus.Communication;
-using Torronix.ApciPlus.Communication.Io;
-using Torronix.ApciPlus.Communication.Tcp;
-using Torronix.ApciPlus.Configuration;
+using static Torronix.ApciPlus.Communication.Io;
 using Torronix.ApciPlus.Error;
 using Torronix.ApciPlus.GenericRp1210;
 using Torronix.ApciPlus.Logging;
@@ -457,7 +455,7 @@ namespace Torronix.ApciPlus.Uwa0020
 
          // Bool blocking
          #region Invoke RP1210_GetHardwareStatus
-         errorCode = rp1210Connection.GetHardwareStatus(out hardwareInfo);
+         errorCode = rp1210Connection.GetHardwareStatus(out hardwareInfo, 0);
          if (errorCode != Rp1210Api.RP1210_API_ERR_NONE)
          {
             throw log.Error(new Rp1210Exception(Rp1210Function.GetHardwareStatus, errorCode, rp1210Connection, parent));

@@ -1,10 +1,12 @@
 using System;
 using System.Text;
 using Torronix.ApciPlus.ApciWrapper;
-using Torronix.ApciPlus.ApciWrapper.Apci;
+using static Torronix.ApciPlus.ApciWrapper.Apci;
 using Torronix.ApciPlus.Architecture.Entities;
 using Torronix.ApciPlus.Architecture.Tasks;
+using Task = Torronix.ApciPlus.Architecture.Tasks.Task;
 using Torronix.ApciPlus.Error;
+using Progress = Torronix.ApciPlus.Architecture.Tasks.Progress;
 
 namespace Torronix.ApciPlus.Tea2.Tasks
 {

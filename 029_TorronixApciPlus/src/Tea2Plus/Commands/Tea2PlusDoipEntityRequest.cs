@@ -8,15 +8,14 @@ using Torronix.ApciPlus.DoIP;
 using Torronix.ApciPlus.DoIP.Entities;
 using Torronix.ApciPlus.DoIP.Iso13400;
 using Torronix.ApciPlus.Logging;
-using Torronix.ApciPlus.Network;
 using Torronix.ApciPlus.Tea2Plus;
 using Torronix.ApciPlus.Tea2Plus.Commands.DoipEntityRequest;
 using Torronix.ApciPlus.Tea2Plus.Entities;
 using Torronix.ApciPlus.Tea2Plus.Tasks;
 using Torronix.ApciPlus.Tools;
 using Torronix.ApciPlus.Utilities;
-using Torronix.ApciPlus.Utilities.Async;
-using DoipEntityRequestTask = Torronix.ApciPlus.Tea2Plus.Tasks.DoipEntityRequestTask;
+using static Torronix.ApciPlus.Utilities.Async;
+using DoipEntityRequestTask = Torronix.ApciPlus.DoIP.Tasks.DoipEntityRequestTask;
 
 namespace Torronix.ApciPlus.Tea2Plus.Commands
 {

@@ -11,8 +11,9 @@ using Torronix.ApciPlus.Logging;
 using Torronix.ApciPlus.Tea2Plus.Entities;
 using Torronix.ApciPlus.Tea2Plus.Tasks;
 using Torronix.ApciPlus.Utilities;
-using Torronix.ApciPlus.Utilities.Async;
+using static Torronix.ApciPlus.Utilities.Async;
 using EK = Torronix.ApciPlus.Architecture.Commands.EndorsementKeyRequest;
+using Task = System.Threading.Tasks.Task;
 
 namespace Torronix.ApciPlus.Tea2Plus.Commands
 {
@@ -168,7 +169,7 @@ namespace Torronix.ApciPlus.Tea2Plus.Commands
                             throw new InvalidOperationException("Failed to get ISO14229 application layer for connection.");
                         }
 
-                        var task = new EndorsementKeyRequestTask(appLayer, ConnectionToAddress<EE.TesterAddress>.Instance.Get(Connection), Node, this.Priority);
+                        var task = new EndorsementKeyRequestTask(appLayer, ConnectionToAddress<TesterAddress>.Instance.Get(Connection), Node, this.Priority);
                         // The task shares the executor's monitor, so timing reported through
                         // Monitor covers the work of this task.
                         task.TimeMonitor = executor.Monitor;

@@ -5,7 +5,6 @@ using Torronix.ApciPlus.Architecture.Entities;
 using Torronix.ApciPlus.Architecture.Sessions;
 using Torronix.ApciPlus.Architecture.ValueRecord;
 using Torronix.ApciPlus.Communication;
-using Torronix.ApciPlus.Tea2Plus.Commands.SecurityAccess;
 using Torronix.ApciPlus.Tea2Plus.Commands.SoftwareDownload;
 using Torronix.ApciPlus.Tea2Plus.ValueRecord;
 
@@ -336,7 +335,7 @@ namespace Torronix.ApciPlus.Tea2Plus.Commands
         {
             // Every Tea2PlusFactory instance returns the same process-wide singleton. This means
             // session state is shared across all connections and across all factory instances.
-            get { return Sessions.SessionManager.Instance; }
+            get { return Tea2PlusContext.SessionManager; }
         }
 
         /// <inheritdoc/>

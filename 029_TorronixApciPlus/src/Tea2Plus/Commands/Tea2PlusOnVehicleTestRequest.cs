@@ -10,13 +10,13 @@ using Torronix.ApciPlus.Architecture.Results;
 using Torronix.ApciPlus.Architecture.Tasks;
 using Torronix.ApciPlus.Logging;
 using Torronix.ApciPlus.Tea2Plus.Commands.OnVehicleTestRequest;
-using Torronix.ApciPlus.Tea2Plus.Commands.PdtLookup;
 using Torronix.ApciPlus.Tea2Plus.Results;
 using Torronix.ApciPlus.Tea2Plus.Tasks;
 using Torronix.ApciPlus.Utilities;
-using Torronix.ApciPlus.Utilities.Async;
+using static Torronix.ApciPlus.Utilities.Async;
 using Torronix.ApciPlus.Tea2Plus.Entities;
 using Torronix.ApciPlus.Architecture.Commands.OnVehicleTestRequest;
+using Task = System.Threading.Tasks.Task;
 
 namespace Torronix.ApciPlus.Tea2Plus.Commands
 {
@@ -143,7 +143,7 @@ namespace Torronix.ApciPlus.Tea2Plus.Commands
             internal IOnVehicleTestDataSource TestDataSource => DataSources.FirstOrDefault(d => d is IOnVehicleTestDataSource) as IOnVehicleTestDataSource;
             internal ISecuritySource SecuritySource => DataSources.FirstOrDefault(d => d is ISecuritySource) as ISecuritySource;
 
-            public Task<IOnVehicleTestRequestResults> ExecuteAsync<T>(CancellationToken cancellationToken, IProgress<(T progress, object results)> progress = null)
+            public Task<IOnVehicleTestRequestResults> ExecuteAsync<T>(CancellationToken cancellationToken, IProgress<(T, object)> progress = null)
             {
                 // With the token also given to Task.Run, an already cancelled token yields a
                 // cancelled task and no completion log.

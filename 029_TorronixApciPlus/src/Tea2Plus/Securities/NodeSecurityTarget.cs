@@ -13,7 +13,6 @@ using Torronix.ApciPlus.Communication.Iso15765.ApplicationLayer;
 using Torronix.ApciPlus.Error;
 using Torronix.ApciPlus.Logging;
 using Torronix.ApciPlus.Tea2Plus.Entities;
-using Torronix.ApciPlus.Tea2Plus.Error;
 using Torronix.ApciPlus.Tea2Plus.Tasks;
 using Torronix.ApciPlus.Utilities;
 
@@ -45,7 +44,7 @@ namespace Torronix.ApciPlus.Tea2Plus.Securities
       private static int terminationStart = 0;
       private static int terminationEnd = 0;
       private static int termination = 0;
-      private static TaskDriver<object>.Monitoring driverMonitoring = null;
+      private static TaskDriver<object>.Monitoring driverMonitoring = default;
 
       internal static TimeMonitor Monitor = null;
       internal static bool isMonitoringInitialized = false;

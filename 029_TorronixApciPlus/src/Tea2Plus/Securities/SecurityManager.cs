@@ -6,8 +6,8 @@ using Torronix.ApciPlus.Communication.Iso15765.ApplicationLayer;
 using Torronix.ApciPlus.Error;
 using Torronix.ApciPlus.Logging;
 using Torronix.ApciPlus.Tea2Plus.Entities;
-using Torronix.ApciPlus.Tea2Plus.Error;
 using Torronix.ApciPlus.Utilities;
+using Security = Torronix.ApciPlus.Architecture.Security.Security;
 
 namespace Torronix.ApciPlus.Tea2Plus.Securities
 {

@@ -13,11 +13,11 @@ using Torronix.ApciPlus.Tea2Plus.Entities;
 using ITextDataSource = Torronix.ApciPlus.Architecture.ITextDataSource;
 using IParameterDataSource = Torronix.ApciPlus.Architecture.ValueRecord.IParameterDataSource;
 using TextPropertyValue = Torronix.ApciPlus.Tea2Plus.ValueRecord.TextPropertyValue;
-using Torronix.ApciPlus.Checking.Client;
 using Torronix.ApciPlus.Checking;
 using Torronix.ApciPlus.Logging;
 using Torronix.ApciPlus.Error;
 using System;
+using Torronix.ApciPlus.Communication.Iso14229.ApplicationLayer;
 
 namespace Torronix.ApciPlus.Tea2Plus.Tasks
 {

@@ -10,7 +10,7 @@ namespace Torronix.ApciPlus.Tea2Plus.ValueRecord {
     internal abstract class Tea2PlusPrimitiveRecord : Tea2PlusValueRecord, IPrimitiveRecord {
 		public abstract PrimitiveRecordType PrimitiveRecordType { get; }
 		public abstract bool IsValid(PrimitiveValue value, out ValidationResult validationResult);
-		public abstract bool IsValid(PrimitiveValue value, Architecture.Entities.ParameterContext context, out ValidationResult validationResult);
+		public abstract bool IsValid(PrimitiveValue value, Torronix.ApciPlus.Architecture.Entities.ParameterContext context, out ValidationResult validationResult);
 
 		public Tea2PlusPrimitiveRecord() : base() {
 		}
@@ -77,7 +77,7 @@ namespace Torronix.ApciPlus.Tea2Plus.ValueRecord {
 		}
 
 		public override void BuildParameterDefinition() {
-			if(this.PrimitiveDataType == PrimitiveDataType.NotSet) { throw new InvalidOperationException(string.Format("Cannot have primitive record with type {0}", PrimitiveDataType)); }
+			if(this.PrimitiveDataType == PrimitiveDataType.None) { throw new InvalidOperationException(string.Format("Cannot have primitive record with type {0}", PrimitiveDataType)); }
 			base.BuildParameterDefinition();
 		}
 
