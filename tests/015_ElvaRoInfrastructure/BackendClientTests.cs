@@ -102,7 +102,7 @@ public class BackendClientTests
     }
 
     [Fact]
-    public async Task UploadFile_PutsTheZipOnTheSignedUrl()
+    public async Task UploadFile_PostsTheZipToTheSignedUrl()
     {
         var handler = new Handler(request => request.RequestUri!.Host == "backend.test"
             ? Gzip("{\"url\":\"https://store.test/signed?sig=1\",\"fileName\":\"log.zip\"}")
