@@ -23,51 +23,51 @@ public partial class FaultProfile : Profile
 {
     public FaultProfile()
     {
-        // Progress objects carry the faults under Result. AutoMapper's expression MapFrom stops at
-        // a null Result, so reports sent before completion leave Faults unset instead of throwing.
+        // Progress reports carry only a percentage (a count report holds counts, not faults), so
+        // Cancelled is false and errors reach the caller through the handler's error path.
         this.CreateMap<Torronix.ApciPlus.Architecture.Commands.Fault.FaultCountRequestProgress, ITea2PlusFaultCountResponse, Tea2PlusFaultCountResponse>()
-            .ForMember(dest => dest.Progress, opt => opt.MapFrom(src => src.Percentage))
-            .ForMember(dest => dest.Cancelled, opt => opt.MapFrom(src => src.WasCancelled))
-            .ForMember(dest => dest.Faults, opt => opt.MapFrom(src => src.Result.Faults))
-            .ForMember(dest => dest.Error, opt => opt.MapFrom(src => src.Exception));
+            .ForMember(dest => dest.Progress, opt => opt.MapFrom(src => src.ProgressPercentage))
+            .ForMember(dest => dest.Cancelled, opt => opt.MapFrom(_ => false))
+            .ForMember(dest => dest.Faults, opt => opt.Ignore())
+            .ForMember(dest => dest.Error, opt => opt.Ignore());
 
-        // Results objects expose Faults directly. Keep this path distinct from the progress map
-        // above.
+        // A finished result is the list itself, so progress is 100. Keep this path distinct from
+        // the progress map above.
         this.CreateMap<Torronix.ApciPlus.Architecture.Results.IFaultCountResults, ITea2PlusFaultCountResponse, Tea2PlusFaultCountResponse>()
-            .ForMember(dest => dest.Progress, opt => opt.MapFrom(src => src.Percentage))
-            .ForMember(dest => dest.Cancelled, opt => opt.MapFrom(src => src.WasCancelled))
-            .ForMember(dest => dest.Faults, opt => opt.MapFrom(src => src.Faults))
-            .ForMember(dest => dest.Error, opt => opt.MapFrom(src => src.Exception));
+            .ForMember(dest => dest.Progress, opt => opt.MapFrom(_ => 100))
+            .ForMember(dest => dest.Cancelled, opt => opt.MapFrom(_ => false))
+            .ForMember(dest => dest.Faults, opt => opt.Ignore())
+            .ForMember(dest => dest.Error, opt => opt.Ignore());
 
         // The same progress source is mapped to several response types. The caller's requested
         // destination type picks the map, so each pair must be declared on its own.
         this.CreateMap<Torronix.ApciPlus.Architecture.Commands.Fault.FaultClearingProgress, ITea2PlusFaultClearingResponse, Tea2PlusFaultClearingResponse>()
-            .ForMember(dest => dest.Progress, opt => opt.MapFrom(src => src.Percentage))
-            .ForMember(dest => dest.Cancelled, opt => opt.MapFrom(src => src.WasCancelled))
-            .ForMember(dest => dest.Error, opt => opt.MapFrom(src => src.Exception))
-            .ForMember(dest => dest.Result, opt => opt.MapFrom(src => src.Result));
+            .ForMember(dest => dest.Progress, opt => opt.MapFrom(src => src.ProgressPercentage))
+            .ForMember(dest => dest.Cancelled, opt => opt.MapFrom(_ => false))
+            .ForMember(dest => dest.Error, opt => opt.Ignore())
+            .ForMember(dest => dest.Result, opt => opt.Ignore());
 
-        // This is the Tea2 counterpart of the map above. Its Result goes through the
-        // clearing-result includes, which build the Tea2 result type.
+        // This is the Tea2 counterpart of the map above. A progress report holds no clearing
+        // results yet.
         this.CreateMap<Torronix.ApciPlus.Architecture.Commands.Fault.FaultClearingProgress, ITea2FaultClearingResponse, Tea2FaultClearingResponse>()
-            .ForMember(dest => dest.Progress, opt => opt.MapFrom(src => src.Percentage))
-            .ForMember(dest => dest.Cancelled, opt => opt.MapFrom(src => src.WasCancelled))
-            .ForMember(dest => dest.Error, opt => opt.MapFrom(src => src.Exception))
-            .ForMember(dest => dest.Result, opt => opt.MapFrom(src => src.Result));
+            .ForMember(dest => dest.Progress, opt => opt.MapFrom(src => src.ProgressPercentage))
+            .ForMember(dest => dest.Cancelled, opt => opt.MapFrom(_ => false))
+            .ForMember(dest => dest.Error, opt => opt.Ignore())
+            .ForMember(dest => dest.Result, opt => opt.Ignore());
 
-        // Clearing results from a finished run map the same four members as the progress form.
-        // Keep both in step when a member is added.
+        // A finished clearing run is the list of clearing results itself, mapped through the
+        // clearing-result includes.
         this.CreateMap<Torronix.ApciPlus.Architecture.Results.IFaultClearingResults, ITea2PlusFaultClearingResponse, Tea2PlusFaultClearingResponse>()
-            .ForMember(dest => dest.Progress, opt => opt.MapFrom(src => src.Percentage))
-            .ForMember(dest => dest.Cancelled, opt => opt.MapFrom(src => src.WasCancelled))
-            .ForMember(dest => dest.Result, opt => opt.MapFrom(src => src.Result))
-            .ForMember(dest => dest.Error, opt => opt.MapFrom(src => src.Exception));
+            .ForMember(dest => dest.Progress, opt => opt.MapFrom(_ => 100))
+            .ForMember(dest => dest.Cancelled, opt => opt.MapFrom(_ => false))
+            .ForMember(dest => dest.Result, opt => opt.MapFrom(src => src))
+            .ForMember(dest => dest.Error, opt => opt.Ignore());
 
         this.CreateMap<Torronix.ApciPlus.Architecture.Results.IFaultClearingResults, ITea2FaultClearingResponse, Tea2FaultClearingResponse>()
-            .ForMember(dest => dest.Progress, opt => opt.MapFrom(src => src.Percentage))
-            .ForMember(dest => dest.Cancelled, opt => opt.MapFrom(src => src.WasCancelled))
-            .ForMember(dest => dest.Result, opt => opt.MapFrom(src => src.Result))
-            .ForMember(dest => dest.Error, opt => opt.MapFrom(src => src.Exception));
+            .ForMember(dest => dest.Progress, opt => opt.MapFrom(_ => 100))
+            .ForMember(dest => dest.Cancelled, opt => opt.MapFrom(_ => false))
+            .ForMember(dest => dest.Result, opt => opt.MapFrom(src => src))
+            .ForMember(dest => dest.Error, opt => opt.Ignore());
 
         // Enum-to-enum maps rely on AutoMapper's default matching. Domain enum members must keep
         // corresponding to the library's, or values map wrongly.
@@ -75,19 +75,18 @@ public partial class FaultProfile : Profile
         CreateMap<Torronix.ApciPlus.Communication.Iso14229.ApplicationLayer.DtcStatusByte, Domain.DtcStatusByte>();
         CreateMap<Torronix.ApciPlus.Communication.Iso14229.ApplicationLayer.Status, Domain.Status>();
 
-        // This reads the same Result.Faults path as the count progress map, and the same null
-        // handling applies while the request is still running.
+        // Progress reports carry the faults read so far.
         this.CreateMap<Torronix.ApciPlus.Architecture.Commands.Fault.FaultRequestProgress, ITea2PlusFaultResponse, Tea2PlusFaultResponse>()
-            .ForMember(dest => dest.Progress, opt => opt.MapFrom(src => src.Percentage))
-            .ForMember(dest => dest.Cancelled, opt => opt.MapFrom(src => src.WasCancelled))
-            .ForMember(dest => dest.Faults, opt => opt.MapFrom(src => src.Result.Faults))
-            .ForMember(dest => dest.Error, opt => opt.MapFrom(src => src.Exception));
+            .ForMember(dest => dest.Progress, opt => opt.MapFrom(src => src.ProgressPercentage))
+            .ForMember(dest => dest.Cancelled, opt => opt.MapFrom(_ => false))
+            .ForMember(dest => dest.Faults, opt => opt.MapFrom(src => src.Faults))
+            .ForMember(dest => dest.Error, opt => opt.Ignore());
 
         this.CreateMap<Torronix.ApciPlus.Architecture.Results.IFaultResults, ITea2PlusFaultResponse, Tea2PlusFaultResponse>()
-            .ForMember(dest => dest.Progress, opt => opt.MapFrom(src => src.Percentage))
-            .ForMember(dest => dest.Cancelled, opt => opt.MapFrom(src => src.WasCancelled))
-            .ForMember(dest => dest.Faults, opt => opt.MapFrom(src => src.Faults))
-            .ForMember(dest => dest.Error, opt => opt.MapFrom(src => src.Exception));
+            .ForMember(dest => dest.Progress, opt => opt.MapFrom(_ => 100))
+            .ForMember(dest => dest.Cancelled, opt => opt.MapFrom(_ => false))
+            .ForMember(dest => dest.Faults, opt => opt.MapFrom(src => src))
+            .ForMember(dest => dest.Error, opt => opt.Ignore());
 
         // The base map resolves by runtime type: a Tea2PlusFault goes through its own map and a
         // Tea2 Fault through its own. A new fault type in the library needs its own Include here.
@@ -131,44 +130,44 @@ public partial class FaultProfile : Profile
             .ForMember(dest => dest.NodeId, opt => opt.MapFrom(src => src.NodeId));
 
         this.CreateMap<Torronix.ApciPlus.Architecture.Commands.Fault.VehicleFaultClearingProgress, ITea2PlusVehicleFaultClearingResponse, Tea2PlusVehicleFaultClearingResponse>()
-            .ForMember(dest => dest.Progress, opt => opt.MapFrom(src => src.Percentage))
-            .ForMember(dest => dest.Cancelled, opt => opt.MapFrom(src => src.WasCancelled))
-            .ForMember(dest => dest.Error, opt => opt.MapFrom(src => src.Exception))
-            .ForMember(dest => dest.Result, opt => opt.MapFrom(src => src.Result));
+            .ForMember(dest => dest.Progress, opt => opt.MapFrom(src => src.ProgressPercentage))
+            .ForMember(dest => dest.Cancelled, opt => opt.MapFrom(_ => false))
+            .ForMember(dest => dest.Error, opt => opt.Ignore())
+            .ForMember(dest => dest.Result, opt => opt.Ignore());
 
         // Vehicle clearing reuses the plain IFaultClearingResults source. Only the requested
         // destination type separates it from the Tea2 and Tea2Plus clearing maps.
         this.CreateMap<Torronix.ApciPlus.Architecture.Results.IFaultClearingResults, ITea2PlusVehicleFaultClearingResponse, Tea2PlusVehicleFaultClearingResponse>()
-            .ForMember(dest => dest.Progress, opt => opt.MapFrom(src => src.Percentage))
-            .ForMember(dest => dest.Cancelled, opt => opt.MapFrom(src => src.WasCancelled))
-            .ForMember(dest => dest.Result, opt => opt.MapFrom(src => src.Result))
-            .ForMember(dest => dest.Error, opt => opt.MapFrom(src => src.Exception));
+            .ForMember(dest => dest.Progress, opt => opt.MapFrom(_ => 100))
+            .ForMember(dest => dest.Cancelled, opt => opt.MapFrom(_ => false))
+            .ForMember(dest => dest.Result, opt => opt.MapFrom(src => src))
+            .ForMember(dest => dest.Error, opt => opt.Ignore());
 
         // FaultRequestProgress feeds four response types: Tea2, Tea2Plus, and the vehicle forms of
         // each. Any member change must be repeated in all of them.
         this.CreateMap<Torronix.ApciPlus.Architecture.Commands.Fault.FaultRequestProgress, ITea2PlusVehicleFaultResponse, Tea2PlusVehicleFaultResponse>()
-            .ForMember(dest => dest.Progress, opt => opt.MapFrom(src => src.Percentage))
-            .ForMember(dest => dest.Cancelled, opt => opt.MapFrom(src => src.WasCancelled))
-            .ForMember(dest => dest.Error, opt => opt.MapFrom(src => src.Exception))
-            .ForMember(dest => dest.Faults, opt => opt.MapFrom(src => src.Result.Faults));
+            .ForMember(dest => dest.Progress, opt => opt.MapFrom(src => src.ProgressPercentage))
+            .ForMember(dest => dest.Cancelled, opt => opt.MapFrom(_ => false))
+            .ForMember(dest => dest.Error, opt => opt.Ignore())
+            .ForMember(dest => dest.Faults, opt => opt.MapFrom(src => src.Faults));
 
         this.CreateMap<Torronix.ApciPlus.Architecture.Results.IFaultResults, ITea2PlusVehicleFaultResponse, Tea2PlusVehicleFaultResponse>()
-            .ForMember(dest => dest.Progress, opt => opt.MapFrom(src => src.Percentage))
-            .ForMember(dest => dest.Cancelled, opt => opt.MapFrom(src => src.WasCancelled))
-            .ForMember(dest => dest.Error, opt => opt.MapFrom(src => src.Exception))
-            .ForMember(dest => dest.Faults, opt => opt.MapFrom(src => src.Faults));
+            .ForMember(dest => dest.Progress, opt => opt.MapFrom(_ => 100))
+            .ForMember(dest => dest.Cancelled, opt => opt.MapFrom(_ => false))
+            .ForMember(dest => dest.Error, opt => opt.Ignore())
+            .ForMember(dest => dest.Faults, opt => opt.MapFrom(src => src));
 
         this.CreateMap<Torronix.ApciPlus.Architecture.Commands.Fault.FaultRequestProgress, ITea2VehicleFaultResponse, Tea2VehicleFaultResponse>()
-            .ForMember(dest => dest.Progress, opt => opt.MapFrom(src => src.Percentage))
-            .ForMember(dest => dest.Cancelled, opt => opt.MapFrom(src => src.WasCancelled))
-            .ForMember(dest => dest.Error, opt => opt.MapFrom(src => src.Exception))
-            .ForMember(dest => dest.Faults, opt => opt.MapFrom(src => src.Result.Faults));
+            .ForMember(dest => dest.Progress, opt => opt.MapFrom(src => src.ProgressPercentage))
+            .ForMember(dest => dest.Cancelled, opt => opt.MapFrom(_ => false))
+            .ForMember(dest => dest.Error, opt => opt.Ignore())
+            .ForMember(dest => dest.Faults, opt => opt.MapFrom(src => src.Faults));
 
         this.CreateMap<Torronix.ApciPlus.Architecture.Results.IFaultResults, ITea2VehicleFaultResponse, Tea2VehicleFaultResponse>()
-            .ForMember(dest => dest.Progress, opt => opt.MapFrom(src => src.Percentage))
-            .ForMember(dest => dest.Cancelled, opt => opt.MapFrom(src => src.WasCancelled))
-            .ForMember(dest => dest.Error, opt => opt.MapFrom(src => src.Exception))
-            .ForMember(dest => dest.Faults, opt => opt.MapFrom(src => src.Faults));
+            .ForMember(dest => dest.Progress, opt => opt.MapFrom(_ => 100))
+            .ForMember(dest => dest.Cancelled, opt => opt.MapFrom(_ => false))
+            .ForMember(dest => dest.Error, opt => opt.Ignore())
+            .ForMember(dest => dest.Faults, opt => opt.MapFrom(src => src));
 
         // The root-cause and symptom lists map item by item through the IRootCause and ISymptom
         // maps below. Those maps must exist or mapping fails.
@@ -214,16 +213,16 @@ public partial class FaultProfile : Profile
         CreateMap<Torronix.ApciPlus.Tea2Plus.Entities.SnapshotRecordNumber, Domain.SnapshotRecordNumber>();
         
         this.CreateMap<Torronix.ApciPlus.Architecture.Commands.Fault.FaultRequestProgress, ITea2FaultResponse, Tea2FaultResponse>()
-            .ForMember(dest => dest.Progress, opt => opt.MapFrom(src => src.Percentage))
-            .ForMember(dest => dest.Cancelled, opt => opt.MapFrom(src => src.WasCancelled))
-            .ForMember(dest => dest.Faults, opt => opt.MapFrom(src => src.Result.Faults))
-            .ForMember(dest => dest.Error, opt => opt.MapFrom(src => src.Exception));
+            .ForMember(dest => dest.Progress, opt => opt.MapFrom(src => src.ProgressPercentage))
+            .ForMember(dest => dest.Cancelled, opt => opt.MapFrom(_ => false))
+            .ForMember(dest => dest.Faults, opt => opt.MapFrom(src => src.Faults))
+            .ForMember(dest => dest.Error, opt => opt.Ignore());
 
         this.CreateMap<Torronix.ApciPlus.Architecture.Results.IFaultResults, ITea2FaultResponse, Tea2FaultResponse>()
-            .ForMember(dest => dest.Progress, opt => opt.MapFrom(src => src.Percentage))
-            .ForMember(dest => dest.Cancelled, opt => opt.MapFrom(src => src.WasCancelled))
-            .ForMember(dest => dest.Faults, opt => opt.MapFrom(src => src.Faults))
-            .ForMember(dest => dest.Error, opt => opt.MapFrom(src => src.Exception));
+            .ForMember(dest => dest.Progress, opt => opt.MapFrom(_ => 100))
+            .ForMember(dest => dest.Cancelled, opt => opt.MapFrom(_ => false))
+            .ForMember(dest => dest.Faults, opt => opt.MapFrom(src => src))
+            .ForMember(dest => dest.Error, opt => opt.Ignore());
 
         // Only NodeId and Dtc are named. Any other members map by matching names.
         this.CreateMap<Torronix.ApciPlus.Tea2Plus.Entities.Tea2PlusFaultId, ElvaRo.ApciPlusWrapper.Domain.ITea2PlusFaultId, ElvaRo.ApciPlusWrapper.Domain.Tea2PlusFaultId>()
