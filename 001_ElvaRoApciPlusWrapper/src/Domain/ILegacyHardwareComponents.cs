@@ -1,10 +1,5 @@
 namespace ElvaRo.ApciPlusWrapper.Domain;
 
-public interface ILegacyHardwareComponents
+public interface ILegacyHardwareComponents : IHardwareComponents
 {
-    bool IsTea2Plus { get; }
-
-    byte[]? MessageData { get; }
-
-    Exception? Exception { get; }
 }

@@ -1,12 +1,5 @@
 namespace ElvaRo.ApciPlusWrapper.Domain;
 
-public interface IRp1210Info
+public interface IRp1210Info : IConnectionInfo
 {
-    bool IsConnected { get; }
-
-    string Description { get; }
-
-    IConnection Connection { get; }
-
-    ICarrier Carrier { get; }
 }
