@@ -8,7 +8,6 @@ using Torronix.ApciPlus.DoIP.Iso13400;
 using Torronix.ApciPlus.DoIP.Iso13400.Messages;
 using Torronix.ApciPlus.Handlers.Iso15765.ApplicationLayer.LocalHandler;
 using Torronix.ApciPlus.Logging;
-using Torronix.ApciPlus.Logging.Extensions;
 using Log = Torronix.ApciPlus.Logging;
 using Task = Torronix.ApciPlus.Architecture.Tasks.Task;
 
