@@ -1,0 +1,30 @@
+namespace Torronix.ApciPlus.Handlers.Iso13400.NetworkLayer.Rp1210
+{
+    using Torronix.ApciPlus.Communication;
+
+    /// <summary>
+    /// A DoIP UDP connection over an adapter's RP1210 client: the connection and the handler
+    /// that sends and receives its datagrams.
+    /// </summary>
+    internal class UdpConnection
+    {
+        public readonly IConnection connection;
+
+        public UdpConnection(IConnection connection, Iso13400UdpHandler handler)
+        {
+            this.connection = connection;
+            Handler = handler;
+        }
+
+        public Iso13400UdpHandler Handler { get; }
+
+        /// <summary>
+        /// Stops the handler, then closes the connection.
+        /// </summary>
+        public void Close()
+        {
+            Handler.Dispose();
+            connection.Close();
+        }
+    }
+}
