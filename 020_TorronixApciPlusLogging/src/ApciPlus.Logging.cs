@@ -49,7 +49,7 @@ public interface IPrivateLog
     /// <summary>
     /// The returned scope marks the method's extent; dispose it to close the scope.
     /// </summary>
-    IDisposable Method(string methodName);
+    IDisposable Method([CallerMemberName] string methodName = "");
     void Remove(string name);
     void State(string format, params object[] args);
     /// <summary>
@@ -58,7 +58,7 @@ public interface IPrivateLog
     void ThreadEnter();
     void ThreadLeave();
     void Trace(string format, params object[] args);
-    IDisposable TraceMethod(string methodName);
+    IDisposable TraceMethod([CallerMemberName] string methodName = "");
     void Traffic(string format, params object[] args);
     Exception Warn(Exception exception);
     void Warn(string format, params object[] args);

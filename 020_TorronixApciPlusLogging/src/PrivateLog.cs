@@ -197,7 +197,7 @@ namespace Torronix.ApciPlus.Logging
 		/// Returns null when info logging is off, so callers need a null-tolerant using. Disposing
 		/// the result logs the leave line and lowers the nesting.
 		/// </summary>
-		public IDisposable Method(string methodName)
+		public IDisposable Method([System.Runtime.CompilerServices.CallerMemberName] string methodName = "")
 		{
 			if (this.Log.IsInfoEnabled)
 			{
@@ -211,7 +211,7 @@ namespace Torronix.ApciPlus.Logging
 		/// Uses the same info-level context as Method, so at trace level the enter and leave lines
 		/// are still written at information level.
 		/// </summary>
-		public IDisposable TraceMethod(string methodName)
+		public IDisposable TraceMethod([System.Runtime.CompilerServices.CallerMemberName] string methodName = "")
 		{
 			if (this.Log.IsTraceEnabled)
 			{
