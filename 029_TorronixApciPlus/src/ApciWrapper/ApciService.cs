@@ -1221,16 +1221,8 @@ namespace Torronix.ApciPlus.ApciWrapper {
                 if (responseCode == (byte)Apci.ResponseCode.Ok &&
                     Fingerprint.IsVaidApciFingerprint(fingerprintOldApci))
                 {
-                    // Only MSW and CSW fingerprints carry the id, because those types can have
-                    // several instances.
-                    if (type == (byte)FingerprintType.Msw || type == (byte)FingerprintType.Csw)
-                    {
-                        fingerprint = new Fingerprint(fingerprintOldApci, (FingerprintType)type, id);
-                    }
-                    else
-                    {
-                        fingerprint = new Fingerprint(fingerprintOldApci, (FingerprintType)type);
-                    }
+                    // The fingerprint carries the id it was read with.
+                    fingerprint = new Fingerprint(fingerprintOldApci, (FingerprintType)type, id);
                 }
 
                 return (Apci.ResponseCode)responseCode;

@@ -16,8 +16,7 @@ namespace Torronix.ApciPlus.Error
         public const string BaseMessage = "15765-2 error";
 
         /// <summary>
-        /// Unused in this class; the message passed in is used as is. {4:x2} prints the SI as two
-        /// hex digits.
+        /// Message of the constructor that takes none. {4:x2} prints the SI as two hex digits.
         /// </summary>
         private const string DefaultMessage = "{0}. Result: {1}. Primitive: {2}. AI: {3}. SI: {4:x2}.";
 
@@ -44,6 +43,11 @@ namespace Torronix.ApciPlus.Error
             Result = result;
             this.ai = ai;
             this.si = si;
+        }
+
+        public Iso15765NetworkLayerException(Iso15765NetworkLayerPrimitive primitive, Result result, AI ai, byte si, Exception inner)
+            : this(primitive, result, ai, si, string.Format(DefaultMessage, BaseMessage, result, primitive, ai, si), inner)
+        {
         }
 
         public Iso15765NetworkLayerPrimitive Primitive { get; }

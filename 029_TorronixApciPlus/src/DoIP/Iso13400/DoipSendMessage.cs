@@ -61,7 +61,7 @@ class DoipSendMessage : ILogTraffic
 
     private string FormatRoutingActivationRequest()
     {
-        var sourceAddressBytes = (ushort)BitConverterEx.ToUInt64(data!, 8, 2);
+        var sourceAddressBytes = (ushort)BitConverterEx.ToUInt64BigEndian(data!, 8, 2);
         var message = "";
         message += "SND ";
 
@@ -79,8 +79,8 @@ class DoipSendMessage : ILogTraffic
 
     private string FormatDiagnosticMessage()
     {
-        var sourceAddressBytes = (ushort)BitConverterEx.ToUInt64(data!, 8, 2);
-        var targetAddressBytes = (ushort)BitConverterEx.ToUInt64(data!, 10, 2);
+        var sourceAddressBytes = (ushort)BitConverterEx.ToUInt64BigEndian(data!, 8, 2);
+        var targetAddressBytes = (ushort)BitConverterEx.ToUInt64BigEndian(data!, 10, 2);
         var message = "SND ";
         var sAddress = $"{sourceAddressBytes:x4} ";
         message += sAddress;
@@ -151,7 +151,7 @@ class DoipSendMessage : ILogTraffic
 
         // The 4-byte length field at offset 4 must equal the bytes after the 8-byte header; e.g.
         // 20 bytes in total need a length of 12.
-        var messageLength = (int)BitConverterEx.ToUInt64(data!, 4, 4);
+        var messageLength = (int)BitConverterEx.ToUInt64BigEndian(data!, 4, 4);
         var messageData = data!.Skip(8).ToArray();
         var dataLength = messageData.Length;
         var payloadLengthIsOk = dataLength == messageLength;

@@ -305,7 +305,7 @@ internal class FlowControlHandler : IFlowControl, IChangeFlowControl
             short result = Rp1210SendCommand(Command.SetIso15765FlowControl, data);
             if (result != 0)
             {
-                log.Error(new Rp1210Exception(Rp1210Function.SendCommand, result, rp1210info.Carrier as IRp1210Connection));
+                log.Error(new Rp1210Exception(Rp1210Function.SendCommand, result, rp1210info.Carrier as IRp1210Connection, rp1210info.Connection?.Adapter));
             }
         }
     }
