@@ -9,6 +9,7 @@ namespace Torronix.ApciPlus.Communication.Iso14229.ApplicationLayer
         SubFunctionNotSupported = 0x12,
         IncorrectMessageLengthOrInvalidFormat = 0x13,
         ConditionsNotCorrect = 0x22,
+        RequestOutOfRange = 0x31,
         InvalidKey = 0x35,
         ExceedNumberOfAttempts = 0x36,
     }

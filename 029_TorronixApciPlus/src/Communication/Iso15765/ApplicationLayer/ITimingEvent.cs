@@ -65,5 +65,15 @@ namespace Torronix.ApciPlus.Communication.Iso15765.ApplicationLayer
         /// If the time to get the final result of the procedure has reached the timeout for the diag. message, it means that the ECU is force to close all running procedures.
         /// </summary>
         Nrc78Timeout,
+
+        /// <summary>
+        /// The receiver found a parameter of the request out of range; the request is not repeated.
+        /// </summary>
+        MessageParameterOutOfRange,
+
+        /// <summary>
+        /// The request was repeated as often as allowed; it is not repeated again.
+        /// </summary>
+        RepeatedRequestOverflowed,
     }
 }
