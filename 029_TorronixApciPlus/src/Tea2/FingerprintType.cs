@@ -8,6 +8,8 @@ namespace Torronix.ApciPlus.Tea2
         EEPROM,
         OnVehicleTest,
         OffVehicleTest,
-        Calibration
+        Calibration,
+        Msw,
+        Csw
     }
 }

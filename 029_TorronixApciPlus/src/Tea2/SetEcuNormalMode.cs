@@ -156,7 +156,7 @@ namespace Torronix.ApciPlus.Tea2 {
             {
                 // The cancellation token passed to Task.Run means a token already cancelled before
                 // the task starts yields a cancelled task without running the body.
-                return Task.Run(() => {
+                return Task.Run<ISetEcuNormalModeResults>(() => {
                     Exception ex = null;
                     SetEcuNormalModeResults result = null;
                     try {

@@ -120,7 +120,7 @@ namespace Torronix.ApciPlus.Tea2
 			var progress = touple.progress;
 			var nodeResults = touple.customData as NodeResults;
 
-            return new NodeRequestProgress(nodeResults?.ToList(), progress.Percentage);
+            return new NodeRequestProgress(nodeResults?.ToList<INode>(), progress.Percentage);
         }
 
         /// <summary>
@@ -544,7 +544,7 @@ namespace Torronix.ApciPlus.Tea2
 
 				private string LogOutput(string callingMethod, NodeResults result)
 				{
-					return string.Format("{0}: {1}", callingMethod, ApiLogger.FormatWithCount("nodes", result.Select(n => n.ToLongString())));
+					return string.Format("{0}: {1}", callingMethod, ApiLogger.FormatWithCount("nodes", result.Select((Tea2Node n) => n.ToLongString())));
 				}
 
                 public IPartnumberCaptionDataSource PartnumberCaptionDataSource =>

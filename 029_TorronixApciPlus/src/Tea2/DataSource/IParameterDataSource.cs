@@ -44,18 +44,19 @@ namespace Torronix.ApciPlus.Tea2.DataSource
         ParameterStruct GetParameterProperties(string parameterCode, byte mid, string partNumber, string ds1PartNumber);
 
         /// <summary>
-        /// Full search with inclusive and exclusive filter id sets, plus a product id.
+        /// Full search with inclusive and exclusive filter id sets, plus a product id; 0 in any of
+        /// these means no filter on it.
         /// </summary>
         ParameterPropertiesData GetParameterPropertiesData(
             SearchProperties searchProperties, 
             byte mid, 
             string mswPartNumber, 
             string ds1PartNumber, 
-            byte level, 
-            int group, 
-            int inclusiveFilterIds, 
-            int exclusiveFilterIds,
-            int productId);
+            byte level = 0, 
+            int group = 0, 
+            int inclusiveFilterIds = 0, 
+            int exclusiveFilterIds = 0,
+            int productId = 0);
 
         ParameterPropertiesData GetParameterPropertiesData(SearchProperties properties, IParameterFilter filter);
 

@@ -9,9 +9,15 @@ public enum SearchProperties
     /// Codes is zero, so it adds no bit and is always implied by any combination; All sets every
     /// bit in the low byte.
     /// </summary>
+    None = 0,
     Codes = 0,
     Captions = 1,
     Definitions = 2,
+    MswProperties = 4,
     Descriptions = 8,
+    ReturnSearchHelperPidSearchProperty = 16,
+    ReturnMidSpecificPidSearchProperty = 32,
+    ReturnSourceAuthoritySearchProperty = 64,
+    ReturnClusterSearchProperty = 128,
     All = 255
 }

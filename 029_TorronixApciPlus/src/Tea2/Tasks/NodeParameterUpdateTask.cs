@@ -33,7 +33,7 @@ namespace Torronix.ApciPlus.Tea2.Tasks
         /// Creates a task that binds the parameters, writes them to the node
         /// and finally sets the node in normal mode.
         /// </summary>
-        internal NodeParameterUpdateTask( IApciService apciService, ComProps comProps, Tea2Node node,IParameterDataSource parameterDataSource, IList<Tea2Parameter> parameters, bool abortNodeOnFirstFailure, int priority, Fingerprint fingerprint)
+        internal NodeParameterUpdateTask( IApciService apciService, ComProps comProps, Tea2Node node,IParameterDataSource parameterDataSource, IList<Tea2Parameter> parameters, bool abortNodeOnFirstFailure, int priority, ApciWrapper.Apci.Fingerprint fingerprint)
             : base(priority)
         {
             this.apciService = apciService;

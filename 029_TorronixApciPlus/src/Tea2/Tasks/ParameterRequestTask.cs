@@ -42,7 +42,7 @@ namespace Torronix.ApciPlus.Tea2.Tasks
             Add(new Cliff(this, () => { }));
             parameterpropertiesTask = new ParameterPropertiesDataTask(dataSource, props, localFilter, abortOnError, priority);
             Add(parameterpropertiesTask);
-            if (Flag.HasFlag((int)props.Flags, ParameterProperty.Value))
+            if (Flag.HasFlag((int)props.Flags, (int)ParameterProperty.Value))
             {
                 readValueTask = new ReadValuesTask(connection, new GlobalData(dataSource, translate), abortOnError, useParameterCache, priority);
                 Add(new Bridge<ParameterPropertiesDataTask, ReadValuesTask>(
@@ -182,7 +182,7 @@ namespace Torronix.ApciPlus.Tea2.Tasks
         {
             var allCouldBeCoupledCodes = new List<string>();
 
-            Dictionary<string, string> displayConditions = from.GetResult();
+            IDictionary<string, string> displayConditions = from.GetResult();
             foreach (var displayCondition in displayConditions)
             {
                 var code = displayCondition.Key;

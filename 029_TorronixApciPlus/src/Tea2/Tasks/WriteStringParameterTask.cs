@@ -28,10 +28,10 @@ namespace Torronix.ApciPlus.Tea2.Tasks
         /// Passed by ref, so the service may update the stored fingerprint; the out fingerprint is
         /// discarded.
         /// </summary>
-        Fingerprint fingerprint;
+        ApciWrapper.Apci.Fingerprint fingerprint;
         readonly IReportParameter parent;
 
-        internal WriteStringParameterTask(IApciService apciService, ComProps comProps, string parameterCode, Tea2Parameter parameter, StringBuilder value, Fingerprint fingerprint, IReportParameter parent, int priority)
+        internal WriteStringParameterTask(IApciService apciService, ComProps comProps, string parameterCode, Tea2Parameter parameter, StringBuilder value, ApciWrapper.Apci.Fingerprint fingerprint, IReportParameter parent, int priority)
             : base(priority)
         {
             this.apciService = apciService;
@@ -48,7 +48,7 @@ namespace Torronix.ApciPlus.Tea2.Tasks
             // Unlike the PPID tasks, no length limit is checked here before writing.
             try
             {
-                Fingerprint localFingerPrint;
+                ApciWrapper.Apci.Fingerprint localFingerPrint;
                 apciService.WriteStringParameter(parameter.ParameterBinding.ParameterStruct, ref comProps, value, ref fingerprint, out localFingerPrint);
                 parent.Add(parameter);
                 Set(TaskState.Completed);

@@ -107,7 +107,7 @@ namespace Torronix.ApciPlus.Tea2.ValueRecord
             get { return false; }
         }
 
-        public IMatrixRecord ElementType { get { return elementType; } }
+        public IMatrixRecord ElementType { get { return (IMatrixRecord)elementType; } }
 
         public override int NumberOfDimensions
         {

@@ -142,7 +142,7 @@ namespace Torronix.ApciPlus.Tea2Plus.Commands
             /// Defaults to requesting only the status property, so a new request already has a
             /// non-None flag set and needs a Connection to pass validation.
             /// </summary>
-            internal Tea2PlusFaultProperties Properties = new Tea2PlusFaultProperties(FaultProperty.Status);
+            internal Tea2PlusFaultProperties Properties = new Tea2PlusFaultProperties(FaultProperty.Status, null);
             internal bool isUsingScriptBuilderHash = false;
             internal List<byte[]> hashLookup = null;
             internal bool RequestUserDefinedDtc;

@@ -101,7 +101,7 @@ namespace Torronix.ApciPlus.Tea2Plus.Commands {
             var loggedNodes = Array.Empty<string>();
             var res = result as NodeResults;
             if (res != null)
-                loggedNodes = res.Select(n => $"({n.ToLongString()})")
+                loggedNodes = res.Select((Tea2PlusNode n) => $"({n.ToLongString()})")
                                  .ToArray();
             LogApi("{0}: {1}", callingMethod, ApiLogger.FormatWithCount("nodes", loggedNodes));
         }

@@ -109,7 +109,7 @@ namespace Torronix.ApciPlus.Tea2Plus.Commands
             var loggedTestIds = Array.Empty<string>();
             var res = result as OnVehicleTestRequestResults;
             if (res != null)
-                loggedTestIds = res.Select(p => p.Id.Code)
+                loggedTestIds = res.Select((Tea2PlusOnVehicleTest p) => p.Id.Code)
                                    .ToArray();
             LogApi("{0}: {1}", callingMethod, ApiLogger.FormatWithCount("tests", loggedTestIds));
         }

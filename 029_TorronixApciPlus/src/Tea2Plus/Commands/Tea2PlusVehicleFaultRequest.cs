@@ -98,8 +98,9 @@ namespace Torronix.ApciPlus.Tea2Plus.Commands
                                                         executable.ParameterDataSource,
                                                         executable.TextDataSource,
                                                         executable.Priority,
-                                                        pendingAndStored: false,
-                                                        requestUserDefinedDtc: executable.RequestUserDefinedDtc)
+                                                        isUsingScriptBuilderHash: false,
+                                                        requestUserDefinedDtc: executable.RequestUserDefinedDtc,
+                                                        hashLookup: null)
             {
                 TimeMonitor = executable.executor.Monitor,
             };

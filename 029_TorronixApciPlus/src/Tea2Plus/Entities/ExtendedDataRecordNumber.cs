@@ -20,6 +20,11 @@ public enum ExtendedDataRecordNumber
     NumberOperationCyclesWithTestFailed = 0x44,
     NumberOfConsecutiveOperationCyclesWithTestFailed = 0x45,
     NumberOfWarmUpCyclesSinceTheFaultWasLatestDetected = 0x46,
+    // Manufacturer-specific records (range 0x01-0x8F) that are read past and dropped; the numbers
+    // are not given anywhere in the parts and are placed after the standard counters.
+    PendingClear = 0x50,
+    AgingCounter = 0x51,
+    AgingCyclesToHeal = 0x52,
     ObdFailureSpecificB1Counter = 0x90,
     ObdIUMPR = 0x91,
     ObdTestResults = 0x92,

@@ -25,7 +25,7 @@ public class ProgrammingResults : GenericResults<SoftwareDownloadNodeResult>, IP
     /// Copy constructor that also tolerates a null source; that case gives an empty result with
     /// zero total ticks and no step results.
     /// </summary>
-    internal ProgrammingResults(ProgrammingResults other) : this(other?.PreProgrammingStepStatistics, other?.ToList(), other?.PostProgrammingStepStatistics, other?.TotalTicks ?? 0)
+    internal ProgrammingResults(ProgrammingResults other) : this(other?.PreProgrammingStepStatistics, other?.ToList<SoftwareDownloadNodeResult>(), other?.PostProgrammingStepStatistics, other?.TotalTicks ?? 0)
     {
         PreProgrammingResult = other?.PreProgrammingResult;
         PostProgrammingResult = other?.PostProgrammingResult;

@@ -209,7 +209,7 @@ namespace Torronix.ApciPlus.Tea2Plus.Tasks
                 // The exact type match skips subclasses of ParameterDefinitionTask.
                 foreach (ParameterDefinitionTask task in shield.Shielded.Tasks.Where((x) => x.GetType() == typeof(ParameterDefinitionTask)).Cast<ParameterDefinitionTask>())
                 {
-                    Dictionary<string, IParameterMetadata> results = task.GetResult();
+                    IDictionary<string, IParameterMetadata> results = task.GetResult();
                     foreach (var param in results)
                     {
                         textsForTranslation.AddRange(param.Value.Definition.Texts);

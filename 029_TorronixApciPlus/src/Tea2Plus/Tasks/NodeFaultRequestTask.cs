@@ -910,7 +910,7 @@ namespace Torronix.ApciPlus.Tea2Plus.Tasks
           {
             foreach (var snapshot in snapshots)
             {
-              parameterCodes.AddRange(snapshot.Select(s => s.Id.Code));
+              parameterCodes.AddRange(snapshot.Select((Tea2PlusParameter s) => s.Id.Code));
             }
           }
         }

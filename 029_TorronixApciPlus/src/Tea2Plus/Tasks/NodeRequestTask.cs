@@ -394,7 +394,7 @@ namespace Torronix.ApciPlus.Tea2Plus.Tasks
                 // The failure component lookup only happens on the unfiltered and id-filtered
                 // paths, and receives a materialized list of the nodes.
                 if (componentCaptionSource is IFailureComponentDataSource failureComponentDataSource)
-                    failureComponentDataSource.GetFailureComponentDictionary(null, nodeList);
+                    failureComponentDataSource.GetFailureComponentDictionary(default, nodeList);
             }
 
             AssignComponentInfoToNodesNotAlreadyAssigned(result);

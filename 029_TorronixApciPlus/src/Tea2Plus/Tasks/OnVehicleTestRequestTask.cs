@@ -182,7 +182,7 @@ namespace Torronix.ApciPlus.Tea2Plus.Tasks
                 if (bindings.TryGetValue(definition.Key, out ITestBinding? binding))
                 {
                     ITestDefinition childDefinition = definition.Value;
-                    tests.Add(new Tea2PlusOnVehicleTest(id: new Tea2PlusOnVehicleTestId(definition.Key), testDefinition: childDefinition, testBinding: binding, translatedText: translatedTexts));
+                    tests.Add(new Tea2PlusOnVehicleTest(id: new Tea2PlusOnVehicleTestId(definition.Key), definition: childDefinition, binding: binding, translated: translatedTexts));
                 }
                 else
                 {
@@ -200,7 +200,7 @@ namespace Torronix.ApciPlus.Tea2Plus.Tasks
             foreach (KeyValuePair<string, ITestDefinition> definition in definitions)
             {
                 ITestDefinition childDefinition = definition.Value;
-                tests.Add(new Tea2PlusOnVehicleTest(id: new Tea2PlusOnVehicleTestId(definition.Key), testDefinition: childDefinition, translatedText: translatedTexts));
+                tests.Add(new Tea2PlusOnVehicleTest(id: new Tea2PlusOnVehicleTestId(definition.Key), definition: childDefinition, translated: translatedTexts));
             }
         }
 
@@ -208,7 +208,7 @@ namespace Torronix.ApciPlus.Tea2Plus.Tasks
         {
             foreach (KeyValuePair<string, ITestCaption> caption in captions)
             {
-                tests.Add(new Tea2PlusOnVehicleTest(testCaption: caption.Value));
+                tests.Add(new Tea2PlusOnVehicleTest(caption: caption.Value));
             }
         }
     }

@@ -113,12 +113,12 @@ namespace Torronix.ApciPlus.Tea2Plus.Tasks
             }
 
             //Definition tasks
-            definitionTask = new ParameterDefinitionTask(parameterDataSource, GetFilter, Priority, ((parameterProperties.Flags & ParameterProperties.Flag.Conversion) > 0), ((parameterProperties.Flags & ParameterProperties.Flag.Text) > 0), vehicle);
+            definitionTask = new ParameterDefinitionTask(parameterDataSource, GetFilter, Priority, ((parameterProperties.Flags & ParameterProperty.Groups) > 0), ((parameterProperties.Flags & ParameterProperty.TranslatedTexts) > 0), vehicle);
             // The definition task also reads the filter through GetFilter, so it sees whatever the
             // binding steps have widened it to.
             AddSequentialDbTaskInBackground(definitionTask);
 
-            if ((parameterProperties.Flags & ParameterProperties.Flag.Text) > 0)
+            if ((parameterProperties.Flags & ParameterProperty.TranslatedTexts) > 0)
             {
                 areTextsTranslated = true;
                 textsForTranslation = new List<TextPropertyValue>();

@@ -94,8 +94,8 @@ namespace Torronix.ApciPlus.Tea2Plus.Tasks
 		{
 			IEnumerable<ITask> oldTasks = ResetIteration();
 			readDataTask = new ReadDataTask(appLayer, sa, ToVehicle(node),
-				priority, useFixedPhysicalAddress: false, retryIsDesired: false, fingerprint: fingerprint, addOriginIdToTraceData: false,
-				securityData: null, specificTiming: specificTimingForRead);
+				priority, abortOnError: false, abortOnAdapterError: false, fingerprint: fingerprint, optimizeRanges: false,
+				commandControl: null, specificTimingForRead: specificTimingForRead);
 			// Must run before the read task is added, because it fills readDataTask with the
 			// identifiers and ranges to read.
 			InitiateReadingOfValues();

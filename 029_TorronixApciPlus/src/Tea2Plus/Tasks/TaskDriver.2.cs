@@ -205,7 +205,7 @@ internal class TaskDriver<T>(ITask task, CancellationToken cancellationToken, Pr
         idle.idleTotal = total;
         idle.idleFull = total + 1;
 
-        monitor.Extend(points: 2, measurements: 2);
+        monitor.Extend(noOfPoints: 2, noOfMeasurements: 2);
 
         monitor.SetName(idle.idleTotal, nameTotal, idle.idleStart, idle.idleEnd);
         monitor.SetName(idle.idleFull, nameFull, idle.idleStart, idle.idleEnd);
