@@ -287,8 +287,8 @@ namespace Torronix.ApciPlus.Tea2Plus.Tasks
                 switch (info.TimeoutType)
                 {
                     // For all errors below there will be no retransmission of request. 
-                    case Architecture.Communication.TimeoutType.MessageParameterOutOfRange:
-                    case Architecture.Communication.TimeoutType.RepeatedRequestOverflowed:
+                    case TimeoutType.MessageParameterOutOfRange:
+                    case TimeoutType.RepeatedRequestOverflowed:
                         break;
                 }
             }

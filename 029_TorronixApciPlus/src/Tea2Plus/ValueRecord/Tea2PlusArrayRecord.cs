@@ -257,7 +257,7 @@ namespace Torronix.ApciPlus.Tea2Plus.ValueRecord
             {
                 Tea2PlusArrayRecord rootArray = null;
                 var arrayIndex = GetArrayAndOffset(ref rootArray);
-                storage.ResetRecordInArrayChanged(rootArray, clonedRecord, arrayIndex);
+                storage.ResetRecordInArrayChanged(rootArray, clonedRecord, arrayIndex, false);
             }
             else
             {
