@@ -1221,8 +1221,16 @@ namespace Torronix.ApciPlus.ApciWrapper {
                 if (responseCode == (byte)Apci.ResponseCode.Ok &&
                     Fingerprint.IsVaidApciFingerprint(fingerprintOldApci))
                 {
-                    // The fingerprint carries the id it was read with.
-                    fingerprint = new Fingerprint(fingerprintOldApci, (FingerprintType)type, id);
+                    // Only MSW and CSW fingerprints carry the id, because those types can have
+                    // several instances.
+                    if (type == (byte)FingerprintType.Msw || type == (byte)FingerprintType.Csw)
+                    {
+                        fingerprint = new Fingerprint(fingerprintOldApci, (FingerprintType)type, id);
+                    }
+                    else
+                    {
+                        fingerprint = new Fingerprint(fingerprintOldApci, (FingerprintType)type);
+                    }
                 }
 
                 return (Apci.ResponseCode)responseCode;
