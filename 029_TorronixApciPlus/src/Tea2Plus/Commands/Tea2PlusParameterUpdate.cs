@@ -212,9 +212,9 @@ public class Tea2PlusParameterUpdate : IMonitorable, IFingerprintable, ICommand
                 throw log.Error(new InvalidOperationException("Msw partnumber in node must not be empty."));
             }
 
-            // Any parameter with access mode None rejects the whole command before the connection
+            // Any read-only parameter rejects the whole command before the connection
             // is reserved.
-            if (parameter.Value.AccessMode == ParameterAccessType.None)
+            if (parameter.Value.AccessMode == AccessModeType.ReadOnly)
             {
                 throw log.Error(new InvalidOperationException("All parameters must have write access"
                     , new ParameterNoWriteAccessException(parameter.Value.Id.Code)));

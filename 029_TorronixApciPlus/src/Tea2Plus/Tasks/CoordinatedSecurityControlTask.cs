@@ -113,12 +113,12 @@ namespace Torronix.ApciPlus.Tea2Plus.Tasks
 		public ISecurityData SecurityData { get; set; }
 
 		/// <summary>
-		/// A Leave task disposed while still Off never ran, so security is left at disposal
+		/// A Leave task disposed while still Idle never ran, so security is left at disposal
 		/// instead. An Enter task that never ran does nothing here.
 		/// </summary>
 		public override void Dispose()
 		{
-			if (State == TaskState.Off && securityMode == SecurityMode.Leave)
+			if (State == TaskState.Idle && securityMode == SecurityMode.Leave)
 			{
 				Coordinate();
 			}

@@ -95,7 +95,7 @@ internal class GenericParameterRequestTask : ParameterRequestTaskBase, IParamete
     {
         // Text translation runs after the other tasks so the cliff can collect texts they
         // produced.
-        if (((int)parameterProperties.Flags & (int)ParameterProperty.Flags) > 0)
+        if (((int)parameterProperties.Flags & (int)ParameterProperty.TranslatedTexts) > 0)
         {
             areTextsTranslated = true;
             textsForTranslation = new List<TextPropertyValue>();
@@ -110,7 +110,7 @@ internal class GenericParameterRequestTask : ParameterRequestTaskBase, IParamete
     {
         // Presentation only is used when flags are requested without definitions, bindings, values
         // or related values.
-        if (((int)parameterProperties.Flags & (int)ParameterProperty.Flags) > 0 && (parameterProperties.Flags & (ParameterProperty.Definition | ParameterProperty.Binding | ParameterProperty.Value | ParameterProperty.RelatedValues)) == ParameterProperty.NoProperty)
+        if (((int)parameterProperties.Flags & (int)ParameterProperty.TranslatedTexts) > 0 && (parameterProperties.Flags & (ParameterProperty.Definition | ParameterProperty.Binding | ParameterProperty.Value | ParameterProperty.RelatedValues)) == 0)
         {
             this.areTextsTranslated = true;
             this.presentationTask = new ParameterPresentationTask(parameterDataSource, GetFilter, vehicle, Priority);
@@ -122,10 +122,10 @@ internal class GenericParameterRequestTask : ParameterRequestTaskBase, IParamete
     {
         // Groups are queued only when diagnostic objects are requested without definitions,
         // bindings, values or related values.
-        if (((int)parameterProperties.Flags & (int)ParameterProperty.DiagnosticObjects) > 0 && (parameterProperties.Flags & (ParameterProperty.Definition | ParameterProperty.Binding | ParameterProperty.Value | ParameterProperty.RelatedValues)) == ParameterProperty.NoProperty)
+        if (((int)parameterProperties.Flags & (int)ParameterProperty.Groups) > 0 && (parameterProperties.Flags & (ParameterProperty.Definition | ParameterProperty.Binding | ParameterProperty.Value | ParameterProperty.RelatedValues)) == 0)
         {
             diagnosticObjectGroupsTask = new ParameterDiagnosticObjectsGroupsTask(parameterDataSource, GetFilter, Priority, 
-                ((int)parameterProperties.Flags & (int)ParameterProperty.Flags) > 0, vehicle);
+                ((int)parameterProperties.Flags & (int)ParameterProperty.TranslatedTexts) > 0, vehicle);
             AddSequentialDbTaskInBackground(diagnosticObjectGroupsTask);
         }
     }
@@ -138,8 +138,8 @@ internal class GenericParameterRequestTask : ParameterRequestTaskBase, IParamete
             || (parameterProperties.Flags & ParameterProperty.RelatedValues) > 0)
         {
             definitionTask = new ParameterDefinitionTask(parameterDataSource, GetFilter, Priority, 
-                ((int)parameterProperties.Flags & (int)ParameterProperty.DiagnosticObjects) > 0, 
-                ((int)parameterProperties.Flags & (int)ParameterProperty.Flags) > 0, vehicle);
+                ((int)parameterProperties.Flags & (int)ParameterProperty.Groups) > 0, 
+                ((int)parameterProperties.Flags & (int)ParameterProperty.TranslatedTexts) > 0, vehicle);
             AddSequentialDbTaskInBackground(definitionTask);
         }
     }

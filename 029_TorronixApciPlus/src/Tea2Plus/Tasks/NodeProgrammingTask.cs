@@ -179,7 +179,7 @@ internal class NodeProgrammingTask : SequentialTaskSet
       }
       else if (sequenceControl.TcpIpForDoipProgrammingStep == null)
       {
-        DoipEntityRequestTask doipEntityRequestTask = new(programming.DoipAdapter, null, new DoipEntityRequestProperties(EntityRequestProperty.None), Priority);
+        DoipEntityRequestTask doipEntityRequestTask = new(programming.DoipAdapter, null, new DoipEntityRequestProperties(EntityRequestProperty.None), Priority, null);
         Add(doipEntityRequestTask);
         WaitForTcpTask waitTask = new(Priority);
         Add(new Bridge<DoipEntityRequestTask, WaitForTcpTask>(doipEntityRequestTask, waitTask, EvaluateDoIP));
@@ -374,7 +374,7 @@ internal class NodeProgrammingTask : SequentialTaskSet
 
           // A real timeout may mean the node already reset into programming, so it is recorded as
           // programmed alongside the completed case.
-          if (diagnosticSessionControl.Exception is CommunicationTimeoutException communicationTimeoutException && communicationTimeoutException.TimeoutType != CommunicationTimeoutType.NoTimeout)
+          if (diagnosticSessionControl.Exception is CommunicationTimeoutException communicationTimeoutException && communicationTimeoutException.TimeoutType != TimeoutType.OkToSendNextMessage)
             programmingManager.AddProgrammedNode(node);
           break;
         }

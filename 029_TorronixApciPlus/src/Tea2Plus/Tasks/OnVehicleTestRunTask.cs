@@ -301,7 +301,7 @@ namespace Torronix.ApciPlus.Tea2Plus.Tasks
 
             ValidateStartResultLength(task, routineStatusRecord);
             ValidateStartImplementationMethod(task);
-            if (task.ExecutionStatus != TestExecutionStatus.NoFaultFound)
+            if (task.ExecutionStatus != TestExecutionStatus.CompletedNormally)
             {
                 AddFinalTasks();
             }
@@ -530,7 +530,7 @@ namespace Torronix.ApciPlus.Tea2Plus.Tasks
                 Tea2PlusValueRecord? progressValue = GetStartRoutineOutput();
                 asyncStartResult = new AsyncStartResult(startRoutineTask.ExecutionStatus, progressValue);
 
-                if (startRoutineTask.ExecutionStatus != TestExecutionStatus.NoFaultFound)
+                if (startRoutineTask.ExecutionStatus != TestExecutionStatus.CompletedNormally)
                 {
                     OnVehicleTestResult errorResult = new OnVehicleTestResult(
                         test.Id, startRoutineTask.ExecutionStatus, null, asyncStartResult);

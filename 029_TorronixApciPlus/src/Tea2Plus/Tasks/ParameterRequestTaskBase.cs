@@ -150,7 +150,7 @@ internal class ParameterRequestTaskBase : SequentialTaskSet
     /// True only when presentation data is requested alone, without definitions, bindings or
     /// values.
     /// </summary>
-    public bool PresentationOnly => (parameterProperties.Flags & ParameterProperty.Presentation) > 0 &&
+    public bool PresentationOnly => (parameterProperties.Flags & ParameterProperty.TranslatedTexts) > 0 &&
                                     (parameterProperties.Flags & (ParameterProperty.Definition | ParameterProperty.Binding | ParameterProperty.Value | ParameterProperty.RelatedValues)) == 0;
 
     public override TimeMonitor TimeMonitor

@@ -267,7 +267,7 @@ namespace Torronix.ApciPlus.Tea2Plus.Tasks
                 {
                     // Iteration stops at the first pending task, so results are handed out in
                     // creation order. A failed task is skipped but stays in unpopped.
-                    if (task.State == TaskState.Pending)
+                    if (!TaskBase.IsDone(task.State))
                         break;
                     if (task.State == TaskState.Completed)
                     {

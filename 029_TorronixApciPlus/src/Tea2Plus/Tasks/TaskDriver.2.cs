@@ -85,9 +85,9 @@ internal class TaskDriver<T>(ITask task, CancellationToken cancellationToken, Pr
                     break;
                 }
 
-                // Only a Ready task is stepped; any other not-done state waits on the wake-up
+                // Only an Idle task is stepped; any other not-done state waits on the wake-up
                 // event.
-                if (task.State == TaskState.Ready)
+                if (task.State == TaskState.Idle)
                 {
                     task.Execute();
                 }
