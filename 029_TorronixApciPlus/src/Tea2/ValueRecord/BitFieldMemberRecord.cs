@@ -22,8 +22,8 @@ internal class BitFieldMemberRecord : IBitFieldMemberRecord
         if (member is BitFieldScalarMember scalarBitFieldMember)
         {
             // Raw bit values carry no physical unit, so a don't-care dimension and unit are used.
-            var physicalDimension = new PhysicalDimension("0", new TextPropertyValue("N/A"), isDontCare: true);
-            var unit = new Unit("0", new TextPropertyValue("N/A"), physicalDimension, isDontCare: true);
+            var physicalDimension = new PhysicalDimension("0", new TextPropertyValue("N/A"), isApcidbQuantity: true);
+            var unit = new Unit("0", new TextPropertyValue("N/A"), physicalDimension, isTea2: true);
             // Largest unsigned value that fits, e.g. 3 bits give 7.
             double maxValue = Math.Pow(2, member.NoOfBits) - 1;
             ValueRecord = new ScalarRecord(0d,maxValue, physicalSize, unit, 0, storage, (int)member.StartBit, (int)member.NoOfBits, isTableType);

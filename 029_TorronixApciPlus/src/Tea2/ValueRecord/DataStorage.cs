@@ -266,7 +266,7 @@ internal class DataStorage : ICloneable, IEquatable<DataStorage>
 
         // The change flag is only ever raised here, never cleared, so writing the old value back
         // leaves an earlier change still marked.
-        if (!DataArray[index].Approximates(value))
+        if (!FloatingPointComparer.Approximates(DataArray[index], value))
         {
             Changed[index] = true;
         }

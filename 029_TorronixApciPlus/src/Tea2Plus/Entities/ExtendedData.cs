@@ -129,21 +129,21 @@ namespace Torronix.ApciPlus.Tea2Plus.Entities
             rec.SetInternalMinValue(uint.MinValue);
             rec.SetInternalMaxValue(uint.MaxValue);
             // Hour unit; 2.77778E-4 is the factor from seconds to hours (1/3600).
-            var unit = new Unit("Unit_19", new TextPropertyValue("h"), new PhysicalDimension("Dimension_6", new TextPropertyValue("Time")), 2.77778E-4, 0, 5, isExpressedUnit: false);
+            var unit = new Unit("Unit_19", new TextPropertyValue("h"), new PhysicalDimension("Dimension_6", new TextPropertyValue("Time")), 2.77778E-4, 0, 5, invertCalculationSIToUnit: false);
             this.SetInterpretedValueScaledIntType(rec, data, numberOfDecimals, scaleFactor, unit);
         }
 
         private void SetInterpretedValueScaledIntType(Tea2PlusScalarRecord record, byte[] data, int numberOfDecimals, double scaleFactor, Unit unit)
         {
             record.NumberOfDecimals = numberOfDecimals;
-            // Only numerator0 is non-zero, so the physical value is the raw value multiplied by
+            // Both offsets are zero, so the physical value is the raw value multiplied by
             // scaleFactor.
             var compuMethodFormula = new LinearRationalCompuMethodFormula(
-                        numerator0: scaleFactor,
-                        numerator1: 0,
-                        denominator0: 0,
-                        isIdentical: false,
-                        formulaIfIdentical: "0");
+                        resolution: scaleFactor,
+                        preOffset: 0d,
+                        offset: 0d,
+                        invert: false,
+                        globalId: "0");
 
             record.CompuMethod = new CompuMethod(compuMethodFormula, compuMethodFormula.GetReverse());
             record.Unit = unit;
@@ -159,7 +159,7 @@ namespace Torronix.ApciPlus.Tea2Plus.Entities
         {
             record.NumberOfDecimals = 0;
             record.CompuMethod = IdenticalCompuMethod.CreateIdenticalCompuMethod("0");
-            record.Unit = new Unit("Unit_0", new TextPropertyValue("None"), new PhysicalDimension("Dimension_0", new TextPropertyValue("None")), 1, 0, 0, isExpressedUnit: false);
+            record.Unit = new Unit("Unit_0", new TextPropertyValue("None"), new PhysicalDimension("Dimension_0", new TextPropertyValue("None")), 1, 0, 0, invertCalculationSIToUnit: false);
             record.BuildParameterDefinition();
             record.SetData(data, true);
             this.interpretedValue = record;

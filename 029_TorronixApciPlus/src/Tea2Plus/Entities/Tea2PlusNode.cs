@@ -293,13 +293,13 @@ namespace Torronix.ApciPlus.Tea2Plus.Entities
             if (dataProvider != null)
             {
                 // With a null provider the node is returned without captions.
-                NodeNameCaptions nodeNameCaptions = dataProvider.GetCaptions(nodeName);
+                NodeNameCaptions nodeNameCaptions = ((INodeNameCaptionSource)dataProvider).GetCaptions(nodeName);
                 ((EcuIdentification)newNode.Identification).NodeNameCaptions = nodeNameCaptions;
                 PartNumberFilter partNumberFilter = new PartNumberFilter(new List<string> { mswPartNumber });
                 // The constructor above added an MSW component with exactly this part number, so
                 // the lookup by part number below finds it. Only the first returned caption is
                 // applied.
-                IDictionary<string, IComponentCaption> captions = dataProvider.GetCaptions(new SingleExpression<IComponentFilter>(partNumberFilter));
+                IDictionary<string, IComponentCaption> captions = ((IComponentCaptionDataSource)dataProvider).GetCaptions(new SingleExpression<IComponentFilter>(partNumberFilter));
 
                 // Only modify captions if we have at least one caption, we might not have any captions for the action component
                 if (captions.Any())

@@ -99,7 +99,7 @@ namespace Torronix.ApciPlus.Tea2Plus.Tasks
         {
             // Records what this request did not deliver, including identifiers before the failure
             // only if they were not parsed.
-            exception.AddContextData(GetDidsNotFound());
+            DidExceptionHelper.AddContextData(exception, GetDidsNotFound());
             Exception = exception;
         }
 

@@ -351,7 +351,7 @@ namespace Torronix.ApciPlus.Tea2Plus.Tasks
             foreach (var task in FailedReadTasks)
             {
                 // Tags the failure with the identifiers that request was meant to read.
-                task.Exception!.AddContextData(task.Dids);
+                DidExceptionHelper.AddContextData(task.Exception!, task.Dids);
                 ret.Errors.Add(task.Exception!);
             }
             foreach (var task in CompletedReadTasks)
