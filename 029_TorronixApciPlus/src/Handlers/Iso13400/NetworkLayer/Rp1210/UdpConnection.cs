@@ -14,16 +14,17 @@ namespace Torronix.ApciPlus.Handlers.Iso13400.NetworkLayer.Rp1210
         {
             this.connection = connection;
             Handler = handler;
+            // The receive thread stops before the RP1210 client goes, whoever closes the connection.
+            connection.Closing += _ => Handler.Dispose();
         }
 
         public Iso13400UdpHandler Handler { get; }
 
         /// <summary>
-        /// Stops the handler, then closes the connection.
+        /// Closes the connection, which stops the handler first.
         /// </summary>
         public void Close()
         {
-            Handler.Dispose();
             connection.Close();
         }
     }
