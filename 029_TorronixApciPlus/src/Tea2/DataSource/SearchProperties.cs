@@ -15,9 +15,5 @@ public enum SearchProperties
     Definitions = 2,
     MswProperties = 4,
     Descriptions = 8,
-    ReturnSearchHelperPidSearchProperty = 16,
-    ReturnMidSpecificPidSearchProperty = 32,
-    ReturnSourceAuthoritySearchProperty = 64,
-    ReturnClusterSearchProperty = 128,
     All = 255
 }

@@ -66,20 +66,19 @@ namespace Torronix.ApciPlus.Tea2.Tasks
             // searches with none set.
             var searchProps = default(SearchProperties);
 
-            // SearchHelperPids should be included in the search as long as we aren't exclusively requesting Binding
+            // Definitions, bindings and values are built from the parameter properties the data
+            // source returns for the unit's software.
             if (parameterProperties.HasFlag(ParameterProperty.Definition)
                 || parameterProperties.HasFlag(ParameterProperty.Binding)
                 || parameterProperties.HasFlag(ParameterProperty.Value))
             {
-                searchProps |= SearchProperties.ReturnSearchHelperPidSearchProperty;
+                searchProps |= SearchProperties.MswProperties;
             }
 
-            // Translated texts also need the MID-specific, source-authority and cluster data to be
-            // returned.
+            // Translated texts need the captions and descriptions to be returned.
             if (parameterProperties.HasFlag(ParameterProperty.TranslatedTexts))
             {
-                searchProps |= SearchProperties.ReturnMidSpecificPidSearchProperty |
-                               SearchProperties.ReturnSourceAuthoritySearchProperty | SearchProperties.ReturnClusterSearchProperty;
+                searchProps |= SearchProperties.Captions | SearchProperties.Descriptions;
             }
 
             return searchProps;
