@@ -29,7 +29,6 @@ using ElvaRo.ApciPlusWrapper.Commands.SetEcuNormalMode.Tea2;
 using ElvaRo.ApciPlusWrapper.Commands.SoftwareDownload.Tea2;
 using ElvaRo.ApciPlusWrapper.Commands.SoftwareDownload.Tea2Plus;
 using ElvaRo.ApciPlusWrapper.Commands.Traffic.Tea2;
-using ElvaRo.ApciPlusWrapper.Commands.VehicleFaultClearing.Tea2;
 using ElvaRo.ApciPlusWrapper.Commands.VehicleFaultClearing.Tea2Plus;
 using ElvaRo.ApciPlusWrapper.Commands.VehicleFault.Tea2;
 using ElvaRo.ApciPlusWrapper.Commands.VehicleFault.Tea2Plus;
@@ -47,7 +46,6 @@ using ElvaRo.ApciPlusWrapper.Commands.FileTransfer.Tea2Plus;
 using ElvaRo.ApciPlus.Domain.Commands.FileTransfer;
 using IDataSource = ElvaRo.ApciPlusWrapper.Domain.IDataSource;
 using IVehicle = ElvaRo.ApciPlusWrapper.Domain.IVehicle;
-using ElvaRo.ApciPlusWrapper.Commands.ExtendedSession.Tea2;
 using Torronix.ApciPlus.Architecture.Commands.FileTransfer;
 using Torronix.ApciPlus.MixedArchitectures;
 using Torronix.ApciPlus.Tea2Plus.Commands.Fault;
@@ -58,7 +56,6 @@ using Torronix.ApciPlus.GenericRp1210;
 using Torronix.ApciPlus.Communication.Iso15765.NetworkLayer;
 using Torronix.ApciPlus.Communication.Iso15765.ApplicationLayer;
 using Torronix.ApciPlus.Communication.Logging.Enum;
-using ElvaRo.ApciPlusWrapper.Services.Radix;
 using Torronix.ApciPlus.Tea2.Commands;
 using Torronix.ApciPlus.Tea2.Upsat;
 using Torronix.ApciPlus.Tea2Plus.Commands.DoipEntityRequest;
@@ -67,6 +64,11 @@ using Torronix.ApciPlus.Tea2Plus.Commands.ParameterRequest;
 using Torronix.ApciPlus.Tea2Plus.Commands.Upsat;
 using Torronix.ApciPlus.Tea2Plus.Entities.PropertyFilter;
 using NodeProperties = Torronix.ApciPlus.Tea2Plus.Commands.NodeRequest.NodeProperties;
+using ProdComGenericRp1210Adapter = ElvaRo.ApciPlus.Domain.GenericRp1210.ElvaRoGenericRp1210Adapter;
+using ITea2PlusParameterFilter = ElvaRo.ApciPlusWrapper.Domain.ITea2PlusParameterFilter;
+using MixedParameter = Torronix.ApciPlus.MixedArchitectures.MixedParameter;
+using NodeNameFilter = Torronix.ApciPlus.Tea2Plus.Commands.NodeRequest.NodeNameFilter;
+using NodeRequestProperties = Torronix.ApciPlus.Tea2Plus.Commands.NodeRequest.NodeRequestProperties;
 
 namespace ElvaRo.ApciPlusWrapper.Services.Mapper
 {

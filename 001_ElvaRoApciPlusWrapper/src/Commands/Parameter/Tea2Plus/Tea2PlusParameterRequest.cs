@@ -1,3 +1,6 @@
+using ElvaRo.ApciPlusWrapper.Domain;
+using System.Diagnostics.CodeAnalysis;
+
 using IDataSource = ElvaRo.ApciPlusWrapper.Domain.IDataSource;
 
 namespace ElvaRo.ApciPlusWrapper.Commands.Parameter.Tea2Plus;

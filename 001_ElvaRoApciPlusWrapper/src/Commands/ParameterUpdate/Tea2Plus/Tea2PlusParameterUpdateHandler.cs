@@ -7,8 +7,13 @@ using Torronix.ApciPlus.Architecture.Results;
 using Torronix.ApciPlus.Architecture;
 using Torronix.ApciPlus.Tea2Plus.Commands;
 using Torronix.ApciPlus.Tea2Plus.Entities;
+using ElvaRo.ApciPlusWrapper.Interfaces;
+using ElvaRo.ApciPlusWrapper.Extensions;
 
+using ElvaRo.ApciPlusWrapper.Exceptions;
 using IDataSource = ElvaRo.ApciPlusWrapper.Domain.IDataSource;
+using ITea2PlusParameter = ElvaRo.ApciPlusWrapper.Domain.ITea2PlusParameter;
+using ParameterUpdateResults = ElvaRo.ApciPlusWrapper.Domain.ParameterUpdateResults;
 
 namespace ElvaRo.ApciPlusWrapper.Commands.ParameterUpdate.Tea2Plus;
 
