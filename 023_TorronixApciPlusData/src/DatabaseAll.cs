@@ -1,5 +1,4 @@
 using System.Collections.Concurrent;
-using Torronix.ApciPlus.Entities;
 using Torronix.ApciPlus.Logging;
 using Torronix.ApciPlus.Tea2Plus.Entities;
 using Torronix.ApciPlus.Data.Entities;

@@ -14,7 +14,7 @@ namespace Torronix.ApciPlus.Data;
 
 using System.Text;
 using Architecture.ValueRecord;
-using Tea2Plus.DataSource;
+using IParameterDataSource = Torronix.ApciPlus.Tea2.DataSource.IParameterDataSource;
 using Architecture.Commands.ParameterRequest;
 using Error;
 using Checking;

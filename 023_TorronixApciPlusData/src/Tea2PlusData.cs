@@ -10,14 +10,12 @@ using Torronix.ApciPlus.Data.Cache;
 using Torronix.ApciPlus.Data.Json;
 using Torronix.ApciPlus.Data.Licensing;
 using static Torronix.ApciPlus.Data.TEACoreContext;
-using Torronix.ApciPlus.Data.Util;
 using Torronix.ApciPlus.Logging;
 using Torronix.ApciPlus.Shared;
 using Torronix.ApciPlus.Tea2Plus;
 using Torronix.ApciPlus.Utilities;
 using Torronix.ApciPlus.Data.Exceptions;
 using Torronix.ApciPlus.Data.Entities;
-using static Torronix.ApciPlus.Data.TEACoreContext.Filenames;
 
 namespace Torronix.ApciPlus.Data;
 // ReSharper disable once UseNameofExpression
