@@ -55,7 +55,7 @@ namespace Torronix.ApciPlus.Data
                     var policyMask = policy.Flags;
                     // A NONE mask would match every parameter, since x & 0 == 0, so it is skipped
                     // and not allowed to widen the OR.
-                    if (policyMask != PolicyFlags.NONE)
+                    if (policyMask != PolicyFlags.NoFlags)
                     {
                         // A parameter matches when it has every bit of this mask set, for example
                         // mask 0b0110 needs both of those bits, not just one.
@@ -71,7 +71,7 @@ namespace Torronix.ApciPlus.Data
                 foreach (var presentation in presentationFilter.Presentations)
                 {
                     var presentationMask = presentation.Flags;
-                    if (presentationMask != PresentationFlags.NONE)
+                    if (presentationMask != PresentationFlags.NoFlags)
                     {
                         // All bits of the presentation mask must be present on the parameter;
                         // different presentations in the filter are ORed.

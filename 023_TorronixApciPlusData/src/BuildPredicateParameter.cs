@@ -49,7 +49,7 @@ namespace Torronix.ApciPlus.Data
                     var policyMask = policy.Flags;
                     // NONE is left out because a zero mask is satisfied by every parameter and
                     // would make the OR true for all rows.
-                    if (policyMask != PolicyFlags.NONE)
+                    if (policyMask != PolicyFlags.NoFlags)
                     {
                         // Needs every bit of the mask set on the parameter; a parameter with only
                         // some of the bits does not match.
@@ -65,7 +65,7 @@ namespace Torronix.ApciPlus.Data
                 foreach (var presentation in presentationFilter.Presentations)
                 {
                     var presentationMask = presentation.Flags;
-                    if (presentationMask != PresentationFlags.NONE)
+                    if (presentationMask != PresentationFlags.NoFlags)
                     {
                         // Same rule as for policies: all bits of one presentation mask are
                         // required, and masks are ORed with each other.

@@ -89,7 +89,7 @@ public class Tea2Data : IParameterDataSource, Architecture.IDataSource, IDisposa
         {
             // The error is logged and then thrown; outValue and the decimals delta stay 0 on
             // failure.
-            throw log.Error((Exception)new ApcidbException("Error trying to convert data between units", (byte)returnCode, ApciDbFunctions.DBConvertNumericDataToUnit));
+            throw log.Error((Exception)new ApcidbException("Error trying to convert data between units", (byte)returnCode, ApciDbFunctions.DbConvertNumericDataToUnit));
         }
     }
 
@@ -119,7 +119,7 @@ public class Tea2Data : IParameterDataSource, Architecture.IDataSource, IDisposa
 
         if (returnCode != APCIDBReturnCodes.SUCCESS)
         {
-            throw log.Error((Exception)new ApcidbException("", (byte)returnCode, ApciDbFunctions.DBGetFirstUnitCodeForQuantityCode));
+            throw log.Error((Exception)new ApcidbException("", (byte)returnCode, ApciDbFunctions.DbGetFirstUnitCodeForQuantityCode));
         }
 
         list.Add(unit);
@@ -131,7 +131,7 @@ public class Tea2Data : IParameterDataSource, Architecture.IDataSource, IDisposa
             returnCode = Tea2ApciDataContext.DBGetNextUnitCodeForQuantityCode(ref unit.unitCode, ref unit.unitGroup, ref unit.defaultUnit, ref unit.visible);
             if (returnCode != APCIDBReturnCodes.SUCCESS)
             {
-                throw log.Error((Exception)new ApcidbException("", (byte)returnCode, ApciDbFunctions.DBGetNextUnitCodeForQuantityCode));
+                throw log.Error((Exception)new ApcidbException("", (byte)returnCode, ApciDbFunctions.DbGetNextUnitCodeForQuantityCode));
             }
 
             list.Add(unit);
@@ -395,7 +395,7 @@ public class Tea2Data : IParameterDataSource, Architecture.IDataSource, IDisposa
             return null;
         }
 
-        throw new ApcidbException("ApciDb error", (byte)ret, ApciDbFunctions.DBGetPartNumberCaption);
+        throw new ApcidbException("ApciDb error", (byte)ret, ApciDbFunctions.DbGetPartNumberCaption);
     }
 
     private class PartCaptionResults : IPartCaptionResults
@@ -706,14 +706,14 @@ public class Tea2Data : IParameterDataSource, Architecture.IDataSource, IDisposa
             return enumDictionary; // Return an empty one
         }
 
-        CheckReturncode(ret, ApciDbFunctions.DBGetFirstEnumValue);
+        CheckReturncode(ret, ApciDbFunctions.DbGetFirstEnumValue);
         enumDictionary.Add(enumRow, enumValue);
         // The first value is already added, so the pre-decrement reads exactly enumOut-1 more
         // rows; for a count of 3 it makes 2 calls. A count of 0 or 1 makes none.
         while (--enumOut > 0)
         {
             ret = Tea2ApciDataContext.DBGetNextEnumValue(ref enumRow, ref enumValue);
-            CheckReturncode(ret, ApciDbFunctions.DBGetNextEnumValue);
+            CheckReturncode(ret, ApciDbFunctions.DbGetNextEnumValue);
             enumDictionary.Add(enumRow, enumValue);
         }
 
@@ -759,35 +759,35 @@ public class Tea2Data : IParameterDataSource, Architecture.IDataSource, IDisposa
             result.ParameterProperties.Add(mid, new Dictionary<string, ParameterData>());
             APCIDBReturnCodes ret = Tea2ApciDataContext.DBRequest_Create(ref parameterRequestHandle);
 
-            CheckReturncode(ret, ApciDbFunctions.DBRequest_Create);
+            CheckReturncode(ret, ApciDbFunctions.DbRequestCreate);
 
             ret = Tea2ApciDataContext.DBFilter_Create(ref parameterFilterHandle);
-            CheckReturncode(ret, ApciDbFunctions.DBFilter_Create);
+            CheckReturncode(ret, ApciDbFunctions.DbFilterCreate);
 
             ret = Tea2ApciDataContext.DBRequest_AddParameterCode(parameterRequestHandle);
-            CheckReturncode(ret, ApciDbFunctions.DBRequest_AddParameterCode);
+            CheckReturncode(ret, ApciDbFunctions.DbRequestAddParameterCode);
 
             if (Flag.HasFlag((int)searchProperties, (int)SearchProperties.Captions))
             {
                 ret = Tea2ApciDataContext.DBRequest_AddParameterCaption(parameterRequestHandle);
-                CheckReturncode(ret, ApciDbFunctions.DBRequest_AddParameterCaption);
+                CheckReturncode(ret, ApciDbFunctions.DbRequestAddParameterCaption);
             }
             
             if (Flag.HasFlag((int)searchProperties, (int)SearchProperties.Descriptions))
             {
                 ret = Tea2ApciDataContext.DBRequest_AddParameterDescription(parameterRequestHandle);
-                CheckReturncode(ret, ApciDbFunctions.DBRequest_AddParameterDescription);
+                CheckReturncode(ret, ApciDbFunctions.DbRequestAddParameterDescription);
             }
 
             if (Flag.HasFlag((int)searchProperties, (int)SearchProperties.MswProperties))
             {
                 ret = Tea2ApciDataContext.DBRequest_AddParameterProperties(parameterRequestHandle);
-                CheckReturncode(ret, ApciDbFunctions.DBRequest_AddParameterProperties);
+                CheckReturncode(ret, ApciDbFunctions.DbRequestAddParameterProperties);
             }
 
             ret = Tea2ApciDataContext.DBFilter_SetMID(parameterFilterHandle, mid);
 
-            CheckReturncode(ret, ApciDbFunctions.DBFilter_SetMID);
+            CheckReturncode(ret, ApciDbFunctions.DbFilterSetMid);
 
             if (Flag.HasFlag((int)searchProperties, (int)SearchProperties.MswProperties))
             {
@@ -796,16 +796,16 @@ public class Tea2Data : IParameterDataSource, Architecture.IDataSource, IDisposa
                 if (mswPartnumber != null && ds1Partnumber != null)
                 {
                     ret = Tea2ApciDataContext.DBFilter_SetSWPartNumber(parameterFilterHandle, mswPartnumber);
-                    CheckReturncode(ret, ApciDbFunctions.DBFilter_SetSWPartNumber );
+                    CheckReturncode(ret, ApciDbFunctions.DbFilterSetSwPartNumber );
 
                     ret = Tea2ApciDataContext.DBFilter_SetDS1PartNumber(parameterFilterHandle, ds1Partnumber);
-                    CheckReturncode(ret, ApciDbFunctions.DBFilter_SetDS1PartNumber );
+                    CheckReturncode(ret, ApciDbFunctions.DbFilterSetDs1PartNumber );
                 }
             }
             else if (mswPartnumber != null)
             {
                 ret = Tea2ApciDataContext.DBFilter_SetSWPartNumber(parameterFilterHandle, mswPartnumber);
-                CheckReturncode(ret, ApciDbFunctions.DBFilter_SetSWPartNumber);
+                CheckReturncode(ret, ApciDbFunctions.DbFilterSetSwPartNumber);
             }
 
             foreach (byte level in levels)
@@ -815,7 +815,7 @@ public class Tea2Data : IParameterDataSource, Architecture.IDataSource, IDisposa
                 if (level > 0)
                 {
                     ret = Tea2ApciDataContext.DBFilter_AddLevel(parameterFilterHandle, level);
-                    CheckReturncode(ret, ApciDbFunctions.DBFilter_AddLevel );
+                    CheckReturncode(ret, ApciDbFunctions.DbFilterAddLevel );
                 }
             }
 
@@ -826,7 +826,7 @@ public class Tea2Data : IParameterDataSource, Architecture.IDataSource, IDisposa
                 if (inclusiveFilterId > 0)
                 {
                     ret = Tea2ApciDataContext.DBFilter_AddFilterId(parameterFilterHandle, inclusiveFilterId, 0);
-                    CheckReturncode(ret, ApciDbFunctions.DBFilter_AddLevel);
+                    CheckReturncode(ret, ApciDbFunctions.DbFilterAddLevel);
                 }
             }
 
@@ -835,20 +835,20 @@ public class Tea2Data : IParameterDataSource, Architecture.IDataSource, IDisposa
                 if (exclusiveFilterId > 0)
                 {
                     ret = Tea2ApciDataContext.DBFilter_AddFilterId(parameterFilterHandle, exclusiveFilterId, 1);
-                    CheckReturncode(ret, ApciDbFunctions.DBFilter_AddLevel);
+                    CheckReturncode(ret, ApciDbFunctions.DbFilterAddLevel);
                 }
             }
 
             if (productId > 0)
             {
                 ret = Tea2ApciDataContext.DBFilter_SetProductId(parameterFilterHandle, productId);
-                CheckReturncode(ret, ApciDbFunctions.DBFilter_SetProductId);
+                CheckReturncode(ret, ApciDbFunctions.DbFilterSetProductId);
             }
 
             if (group > 0)
             {
                 ret = Tea2ApciDataContext.DBFilter_SetGroup(parameterFilterHandle, group);
-                CheckReturncode(ret, ApciDbFunctions.DBFilter_SetGroup );
+                CheckReturncode(ret, ApciDbFunctions.DbFilterSetGroup );
             }
 
             int parameterOut = 0;
@@ -857,7 +857,7 @@ public class Tea2Data : IParameterDataSource, Architecture.IDataSource, IDisposa
             // expected to stay 0 so the loop below does not run.
             if (ret != APCIDBReturnCodes.WANTED_DATA_NOT_AVAILABLE)
             {
-                CheckReturncode(ret, ApciDbFunctions.DBRequest_Execute);
+                CheckReturncode(ret, ApciDbFunctions.DbRequestExecute);
             }
 
             // The request is a cursor: each read applies to the current row, and MoveNext is
@@ -867,14 +867,14 @@ public class Tea2Data : IParameterDataSource, Architecture.IDataSource, IDisposa
             {
                 StringBuilder sb = new StringBuilder(6);
                 ret = Tea2ApciDataContext.DBRequest_GetParameterCode(parameterRequestHandle, sb);
-                CheckReturncode(ret, ApciDbFunctions.DBGetParameterCaption);
+                CheckReturncode(ret, ApciDbFunctions.DbGetParameterCaption);
                 ParameterStruct parameterStruct = null;
                 ParameterBinding parameterBinding = null;
                 if (Flag.HasFlag((int)searchProperties, (int)SearchProperties.MswProperties))
                 {
                     parameterStruct = new ParameterStruct();
                     ret = Tea2ApciDataContext.DBRequest_GetParameterProperties(parameterRequestHandle, out parameterStruct);
-                    CheckReturncode(ret, ApciDbFunctions.DBGetParameterProperties);
+                    CheckReturncode(ret, ApciDbFunctions.DbGetParameterProperties);
                     parameterBinding = new ParameterBinding(parameterStruct, new MidMswDst1Tuple(mid, mswPartnumber, ds1Partnumber), sb.ToString());
                 }
                 
@@ -885,7 +885,7 @@ public class Tea2Data : IParameterDataSource, Architecture.IDataSource, IDisposa
                     ret = Tea2ApciDataContext.DBRequest_GetParameterCaption(parameterRequestHandle, parameterCaption);
                     if (ret != APCIDBReturnCodes.WANTED_DATA_NOT_AVAILABLE)
                     {
-                        CheckReturncode(ret, ApciDbFunctions.DBGetParameterCaption);
+                        CheckReturncode(ret, ApciDbFunctions.DbGetParameterCaption);
                     }
                     caption = parameterCaption.ToString();
                 }
@@ -902,7 +902,7 @@ public class Tea2Data : IParameterDataSource, Architecture.IDataSource, IDisposa
                         ref parameterDescriptionOut);
                     if (ret != APCIDBReturnCodes.WANTED_DATA_NOT_AVAILABLE)
                     {
-                        CheckReturncode(ret, ApciDbFunctions.DBGetParameterDescription);
+                        CheckReturncode(ret, ApciDbFunctions.DbGetParameterDescription);
                     }
                     description = parameterDescription.ToString();
                 }
@@ -911,7 +911,7 @@ public class Tea2Data : IParameterDataSource, Architecture.IDataSource, IDisposa
                 data.Caption = caption;
                 data.Description = description;
                 data.ParameterBinding = parameterBinding;
-                data.ParameterType = ParameterType.Parameter;
+                data.ParameterType = ParameterType.AddressParameter;
                 // A parameter code that comes back twice makes Add throw, and the request handles
                 // are still released by the finally block.
                 result.ParameterProperties[mid].Add(sb.ToString(), data);
@@ -1004,7 +1004,7 @@ public class Tea2Data : IParameterDataSource, Architecture.IDataSource, IDisposa
             {
                 var pidCaption = new StringBuilder(51);
                 var ret = Tea2ApciDataContext.DBGetPIDCaption(pidCode, pidCaption);
-                CheckReturncode(ret, ApciDbFunctions.DBGetPIDCaption);
+                CheckReturncode(ret, ApciDbFunctions.DbGetPidCaption);
                 caption = pidCaption.ToString();
             }
 
@@ -1017,7 +1017,7 @@ public class Tea2Data : IParameterDataSource, Architecture.IDataSource, IDisposa
             {
                 pidStruct = new PIDStruct();
                 var ret = Tea2ApciDataContext.DBGetPIDProperties(pidCode, out pidStruct);
-                CheckReturncode(ret, ApciDbFunctions.DBGetPIDProperties);
+                CheckReturncode(ret, ApciDbFunctions.DbGetPidProperties);
                 parameterBinding = new ParameterBinding(pidStruct, new MidMswDst1Tuple(mid), signalName);
             }
 
@@ -1041,7 +1041,7 @@ public class Tea2Data : IParameterDataSource, Architecture.IDataSource, IDisposa
             {
                 var pidCaption = new StringBuilder(51);
                 var ret = Tea2ApciDataContext.DBGetPPIDCaption(ppidCode, pidCaption);
-                CheckReturncode(ret, ApciDbFunctions.DBGetPPIDCaption);
+                CheckReturncode(ret, ApciDbFunctions.DbGetPPidCaption);
                 caption = pidCaption.ToString();
             }
 
@@ -1054,7 +1054,7 @@ public class Tea2Data : IParameterDataSource, Architecture.IDataSource, IDisposa
             {
                 ppidStruct = new PPIDStruct();
                 var ret = Tea2ApciDataContext.DBGetPPIDProperties(ppidCode, out ppidStruct);
-                CheckReturncode(ret, ApciDbFunctions.DBGetPPIDProperties);
+                CheckReturncode(ret, ApciDbFunctions.DbGetPPidProperties);
                 parameterBinding = new ParameterBinding(ppidStruct, msw, signalName);
             }
 
@@ -1080,7 +1080,7 @@ public class Tea2Data : IParameterDataSource, Architecture.IDataSource, IDisposa
             return parameterGroups;
         }
 
-        CheckReturncode(ret, ApciDbFunctions.DBGetFirstGroup);
+        CheckReturncode(ret, ApciDbFunctions.DbGetFirstGroup);
         StringBuilder parameterGroupCaption = new StringBuilder(51);
         // The caption buffer is reused for every group; the text is copied out with ToString
         // before the next call.
@@ -1092,7 +1092,7 @@ public class Tea2Data : IParameterDataSource, Architecture.IDataSource, IDisposa
         }
         else
         {
-            CheckReturncode(ret, ApciDbFunctions.DBGetGroupCaption);
+            CheckReturncode(ret, ApciDbFunctions.DbGetGroupCaption);
             caption = parameterGroupCaption.ToString();
         }
         parameterGroups.Add(parameterGroup, caption);
@@ -1101,7 +1101,7 @@ public class Tea2Data : IParameterDataSource, Architecture.IDataSource, IDisposa
         for (int i = 1; i < parameterGroupCount; i++)
         {
             ret = Tea2ApciDataContext.DBGetNextGroup(ref parameterGroup);
-            CheckReturncode(ret, ApciDbFunctions.DBGetNextGroup);
+            CheckReturncode(ret, ApciDbFunctions.DbGetNextGroup);
             ret = Tea2ApciDataContext.DBGetGroupCaption(parameterGroup, parameterGroupCaption);
             if (ret == APCIDBReturnCodes.WANTED_DATA_NOT_AVAILABLE)
             {
@@ -1109,7 +1109,7 @@ public class Tea2Data : IParameterDataSource, Architecture.IDataSource, IDisposa
             }
             else
             {
-                CheckReturncode(ret, ApciDbFunctions.DBGetGroupCaption);
+                CheckReturncode(ret, ApciDbFunctions.DbGetGroupCaption);
                 caption = parameterGroupCaption.ToString();
             }
             parameterGroups.Add(parameterGroup, caption);
@@ -1134,7 +1134,7 @@ public class Tea2Data : IParameterDataSource, Architecture.IDataSource, IDisposa
                 }
                 else
                 {
-                    CheckReturncode(ret, ApciDbFunctions.DBGetParameterCaption);
+                    CheckReturncode(ret, ApciDbFunctions.DbGetParameterCaption);
                     caption = parameterCaption.ToString();
                 }
             }
@@ -1150,7 +1150,7 @@ public class Tea2Data : IParameterDataSource, Architecture.IDataSource, IDisposa
                 }
                 else
                 {
-                    CheckReturncode(ret, ApciDbFunctions.DBGetParameterDescription);
+                    CheckReturncode(ret, ApciDbFunctions.DbGetParameterDescription);
                     description = parameterDescription.ToString();
                 }
             }
@@ -1169,7 +1169,7 @@ public class Tea2Data : IParameterDataSource, Architecture.IDataSource, IDisposa
                     continue;
                 }
 
-                CheckReturncode(ret, ApciDbFunctions.DBGetParameterProperties);
+                CheckReturncode(ret, ApciDbFunctions.DbGetParameterProperties);
                 parameterBinding = new ParameterBinding(parameterStruct, new MidMswDst1Tuple(mid, swPartNumber, ds1PartNumber), parameterCode);
             }
 
@@ -1180,7 +1180,7 @@ public class Tea2Data : IParameterDataSource, Architecture.IDataSource, IDisposa
                     Caption = caption,
                     Description = description,
                     ParameterBinding = parameterBinding,
-                    ParameterType = ParameterType.Parameter,
+                    ParameterType = ParameterType.AddressParameter,
                 });
 
         }
@@ -1206,10 +1206,10 @@ public class Tea2Data : IParameterDataSource, Architecture.IDataSource, IDisposa
     {
         StringBuilder unitCaption = new StringBuilder(51);
         var ret = Tea2ApciDataContext.DBGetUnitCaption(unitId, quantityId, unitCaption);
-        CheckReturncode(ret, ApciDbFunctions.DBGetUnitCaption);
+        CheckReturncode(ret, ApciDbFunctions.DbGetUnitCaption);
         StringBuilder quantityCaption = new StringBuilder(51);
         ret = Tea2ApciDataContext.DBGetQuantityCaption(quantityId, quantityCaption);
-        CheckReturncode(ret, ApciDbFunctions.DBGetQuantityCaption);
+        CheckReturncode(ret, ApciDbFunctions.DbGetQuantityCaption);
         return new Unit(
             unitId.ToString(),
             new Tea2Plus.ValueRecord.TextPropertyValue(unitCaption.ToString()),
@@ -1283,22 +1283,22 @@ public class Tea2Data : IParameterDataSource, Architecture.IDataSource, IDisposa
         try
         {
             APCIDBReturnCodes ret = Tea2ApciDataContext.DBRequest_Create(ref parameterRequestHandle);
-            CheckReturncode(ret, ApciDbFunctions.DBRequest_Create);
+            CheckReturncode(ret, ApciDbFunctions.DbRequestCreate);
             ret = Tea2ApciDataContext.DBFilter_Create(ref parameterFilterHandle);
-            CheckReturncode(ret, ApciDbFunctions.DBFilter_Create);
+            CheckReturncode(ret, ApciDbFunctions.DbFilterCreate);
             ret = Tea2ApciDataContext.DBRequest_AddCoupledParameterData(parameterRequestHandle);
-            CheckReturncode(ret, ApciDbFunctions.DBRequest_AddCoupledParameterData);
+            CheckReturncode(ret, ApciDbFunctions.DbRequestAddCoupledParameterData);
             ret = Tea2ApciDataContext.DBRequest_AddParameterCode(parameterRequestHandle);
-            CheckReturncode(ret, ApciDbFunctions.DBRequest_AddParameterCode);
+            CheckReturncode(ret, ApciDbFunctions.DbRequestAddParameterCode);
 
             ret = Tea2ApciDataContext.DBFilter_SetMID(parameterFilterHandle, mid);
-            CheckReturncode(ret, ApciDbFunctions.DBFilter_SetMID);
+            CheckReturncode(ret, ApciDbFunctions.DbFilterSetMid);
 
             ret = Tea2ApciDataContext.DBFilter_SetSWPartNumber(parameterFilterHandle, msw);
-            CheckReturncode(ret, ApciDbFunctions.DBFilter_SetSWPartNumber);
+            CheckReturncode(ret, ApciDbFunctions.DbFilterSetSwPartNumber);
 
             ret = Tea2ApciDataContext.DBFilter_AddCoupledWith(parameterFilterHandle, parameterCode);
-            CheckReturncode(ret, ApciDbFunctions.DBFilter_AddCoupledWith);
+            CheckReturncode(ret, ApciDbFunctions.DbFilterAddCoupledWith);
 
             int parameterOut = 0;
             ret = Tea2ApciDataContext.DBRequest_Execute(parameterRequestHandle, parameterFilterHandle, ref parameterOut);
@@ -1306,7 +1306,7 @@ public class Tea2Data : IParameterDataSource, Architecture.IDataSource, IDisposa
             // the condition is built from an empty list.
             if (ret != APCIDBReturnCodes.WANTED_DATA_NOT_AVAILABLE)
             {
-                CheckReturncode(ret, ApciDbFunctions.DBRequest_Execute);
+                CheckReturncode(ret, ApciDbFunctions.DbRequestExecute);
             }
 
             // The cursor is read first and moved only between rows, so N couplings make N-1
@@ -1319,10 +1319,10 @@ public class Tea2Data : IParameterDataSource, Architecture.IDataSource, IDisposa
                 double relativeValue = 0;
                 byte operatorType = 0;
                 ret = Tea2ApciDataContext.DBRequest_GetCoupledParameterData(parameterRequestHandle, ref data, ref length, sbForDelta, ref relativeValue, ref operatorType);
-                CheckReturncode(ret, ApciDbFunctions.DBRequest_GetCoupledParameterData);
+                CheckReturncode(ret, ApciDbFunctions.DbRequestGetCoupledParameterData);
                 StringBuilder sb = new StringBuilder(6);
                 ret = Tea2ApciDataContext.DBRequest_GetParameterCode(parameterRequestHandle, sb);
-                CheckReturncode(ret, ApciDbFunctions.DBRequest_GetParameterCode);
+                CheckReturncode(ret, ApciDbFunctions.DbRequestGetParameterCode);
 
                 // The operator byte is cast straight to BinaryOperator, so its values must match
                 // that enum's numbering.
@@ -1330,7 +1330,7 @@ public class Tea2Data : IParameterDataSource, Architecture.IDataSource, IDisposa
                 if (i + 1 < parameterOut)
                 {
                     ret = Tea2ApciDataContext.DBRequest_MoveNext(parameterRequestHandle);
-                    CheckReturncode(ret, ApciDbFunctions.DBRequest_MoveNext);
+                    CheckReturncode(ret, ApciDbFunctions.DbRequestMoveNext);
                 }
             }
         }
@@ -1355,7 +1355,7 @@ public class Tea2Data : IParameterDataSource, Architecture.IDataSource, IDisposa
         smax.Append("");
 
         var ret = Tea2ApciDataContext.DBGetMinAndMaxParameterCodesForParameterCode(paramCode, mid, partNumber, smin, smax);
-        CheckReturncode(ret, ApciDbFunctions.DBGetMinAndMaxParameterCodesForParameterCode);
+        CheckReturncode(ret, ApciDbFunctions.DbGetMinAndMaxParameterCodesForParameterCode);
         minParam = smin.ToString();
         maxParam = smax.ToString();
     }

@@ -530,7 +530,7 @@ namespace Torronix.ApciPlus.Data
                         build_components.AddRange(Encoding.ASCII.GetBytes("P01"));
                         build_components.AddRange(Encoding.ASCII.GetBytes(tempBuildId));
                         int idx = 0;
-                        var temp = new List<ModuleType> { ModuleType.EMS };
+                        var temp = new List<ModuleType> { ModuleType.MSW };
                         newNode.identification.BuildComponents = new BuildComponents(build_components.ToArray(), ref idx, temp.ToArray());
                     }
                     nodes.Add(newNode);

@@ -40,13 +40,13 @@ namespace Torronix.ApciPlus.Data
                 var singleFilter = filter as SingleExpression<IComponentFilter>;
                 if (singleFilter == null)
                 {
-                    result.Add(@"12345679", new ComponentCaption(new TextPropertyValue(@"ERROR1"), @"12345679", ModuleType.Unknown));
+                    result.Add(@"12345679", new ComponentCaption(new TextPropertyValue(@"ERROR1"), @"12345679", ModuleType.Invalid));
                     return result;
                 }
                 var partNumberFilter = singleFilter.FilterObject as PartNumberFilter;
                 if (partNumberFilter == null)
                 {
-                    result.Add(@"12345678", new ComponentCaption(new TextPropertyValue(@"ERROR2"), @"12345678", ModuleType.Unknown));
+                    result.Add(@"12345678", new ComponentCaption(new TextPropertyValue(@"ERROR2"), @"12345678", ModuleType.Invalid));
                     return result;
                 }
                 foreach (string uPartnumber in partNumberFilter.PartNumbers.Where(n => n != null))
@@ -56,7 +56,7 @@ namespace Torronix.ApciPlus.Data
                     TeaCoreLogger.CloudLog.Log(@"GetCaptions.PN: " + uPartnumber);
 
                     string uCaption;
-                    var moduleType = ModuleType.Unknown;
+                    var moduleType = ModuleType.Invalid;
                     {
                         uCaption = @"not found";
                         PartNumber oPartnumber = TEACoreContext.CachedDatabaseAll.GetPartnumber(uPartnumber);

@@ -464,7 +464,7 @@ internal partial class CacheContext
                         continue;
                     }
 
-                    if (npn.ModuleType != ModuleType.MainSoftware)
+                    if (npn.ModuleType != ModuleType.MSW)
                     {
                         TeaCoreLogger.CloudLog.Log($"PreCacheMswsFromTeaCore - partnumber found, but is not an MSW: {mswPartNo} / {mswBuildId}");
                         continue;
@@ -571,7 +571,7 @@ internal partial class CacheContext
             }
 
             var npn = TEACoreContext.CachedDatabaseAll.GetPartnumber(mswPartNumberLookup);
-            if (npn.ModuleType != ModuleType.MainSoftware)
+            if (npn.ModuleType != ModuleType.MSW)
             {
                 return 0;
             }
