@@ -161,7 +161,7 @@ internal static class DataTransformation
                 TestDefinition testDefinition = new(routine.DiagnosticObjectId,
                     new TextPropertyValue(routine.DefaultCaption, routine.CaptionId!),
                     new TextPropertyValue(routine.DefaultDescription!, routine.DescriptionId!),
-                    isAutoStop, null, null, routine.IsSynchronous ? ExecutionType.Synchronous : ExecutionType.Asynchronous);
+                    isAutoStop, null, null, routine.IsSynchronous ? ExecutionType.Synchronous : ExecutionType.Asynchronous, false);
 
                 string outputDataDefinition;
                 string? asyncStartOutputDataDefinition = null;
@@ -224,7 +224,7 @@ internal static class DataTransformation
                 TestDefinition testDefinition = new(routine.DiagnosticObjectId,
                     new TextPropertyValue(routine.DefaultCaption, routine.CaptionId!),
                     new TextPropertyValue(routine.DefaultDescription!, routine.DescriptionId!),
-                    isAutoStop, null, null, routine.IsSynchronous ? ExecutionType.Synchronous : ExecutionType.Asynchronous);
+                    isAutoStop, null, null, routine.IsSynchronous ? ExecutionType.Synchronous : ExecutionType.Asynchronous, false);
 
                 string outputDataDefinition;
                 string? asyncStartOutputDataDefinition = null;
@@ -307,7 +307,7 @@ internal static class DataTransformation
     /// </summary>
     internal static Dictionary<string, DiagnosticObjectGroupCollection> CreateDiagnosticObjectGroups(List<QueryResultObjectGroups> queryResults, List<Parameter> parameters, bool getTranslatedCaptions)
     {
-        Dictionary<string, DiagnosticObjectGroup> dictOfAllDogs = [];
+        Dictionary<string, Torronix.ApciPlus.Tea2Plus.DiagnosticObjectGroup> dictOfAllDogs = [];
         Dictionary<string, DiagnosticObjectGroupCollection> results = [];
 
         // Need to add all parameters, because even if a parameter is not connected to any Dog in the database it still needs a DogCollection
@@ -336,12 +336,12 @@ internal static class DataTransformation
                         caption = record.CaptionTextWanted;
                     }
 
-                    group = new DiagnosticObjectGroup(record.Dog.Id, record.Dog.Type, new(caption, caption, record.Dog.CaptionId));
+                    group = new Torronix.ApciPlus.Tea2Plus.DiagnosticObjectGroup(record.Dog.Id, record.Dog.Type, new(caption, caption, record.Dog.CaptionId));
                     group.AreTextsTranslated = true;
                 }
                 else
                 {
-                    group = new DiagnosticObjectGroup(record.Dog.Id, record.Dog.Type, new(record.Dog.DefaultCaption, record.Dog.CaptionId));
+                    group = new Torronix.ApciPlus.Tea2Plus.DiagnosticObjectGroup(record.Dog.Id, record.Dog.Type, new(record.Dog.DefaultCaption, record.Dog.CaptionId));
                 }
 
                 dictOfAllDogs.Add(record.Dog.Id, group);

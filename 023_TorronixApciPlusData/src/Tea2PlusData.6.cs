@@ -17,6 +17,7 @@ using Torronix.ApciPlus.Data.Entities;
 using MeasurementSystem = Torronix.ApciPlus.Data.Entities.MeasurementSystem;
 using PhysicalDimension = Torronix.ApciPlus.Data.Entities.PhysicalDimension;
 using Unit = Torronix.ApciPlus.Data.Entities.Unit;
+using RelationsResult = Torronix.ApciPlus.Tea2.RelationsResult;
 
 namespace Torronix.ApciPlus.Data
 {

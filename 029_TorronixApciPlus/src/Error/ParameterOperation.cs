@@ -6,6 +6,7 @@ namespace Torronix.ApciPlus.Error
     public enum ParameterOperation
     {
         ParameterDefinitionRequest,
-        ParameterBindingRequest
+        ParameterBindingRequest,
+        GetDidInfo
     }
 }
