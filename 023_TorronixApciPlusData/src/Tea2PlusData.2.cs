@@ -624,12 +624,9 @@ namespace Torronix.ApciPlus.Data
         {
             try
             {
-                // The license is bound to the id of this PC.
-                PcDevice device = new PcDevice();
-                License license = new License(device.GetId(), userName, comment, creationTime, expirationTime);
-
-                license.ToFile(fileName);
-                return true;
+                // The license maker (device id and signed license file) is not part of this build:
+                // no license is made, so the request is refused.
+                return false;
             }
             catch (Exception)
             {

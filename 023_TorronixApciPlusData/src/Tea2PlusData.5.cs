@@ -18,6 +18,7 @@ using Torronix.ApciPlus.Tea2Plus.Entities.Enums;
 using Torronix.ApciPlus.Tea2Plus.ValueRecord;
 using MainSoftware = Torronix.ApciPlus.Data.Entities.MainSoftware;
 using Routine = Torronix.ApciPlus.Data.Entities.Routine;
+using OnVehicleTestRequest = Torronix.ApciPlus.Architecture.Commands.OnVehicleTestRequest;
 
 namespace Torronix.ApciPlus.Data
 {
