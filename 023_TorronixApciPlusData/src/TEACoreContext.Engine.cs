@@ -24,7 +24,7 @@ public partial class TEACoreContext
 	/// <summary>
 	/// The key of the encrypted database files: a hidden value, refused.
 	/// </summary>
-	internal string GetEncryptionKey() => throw Refused(nameof(GetEncryptionKey));
+	internal byte[] GetEncryptionKey(string? password = null) => throw Refused(nameof(GetEncryptionKey));
 
 	/// <summary>
 	/// The random string of the authorized-usage check for a seed: a hidden calculation, refused.
