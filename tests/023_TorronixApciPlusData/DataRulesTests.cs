@@ -76,6 +76,7 @@ public class DataRulesTests
     {
         Assert.Throws<UnauthorizedAccessException>(() => PrvLicenseVerifier.Instance!.CheckLicense());
 
+        Torronix.ApciPlus.Logging.TeaCoreLogger.CloudLog.Initialize(Microsoft.Extensions.Logging.Abstractions.NullLoggerFactory.Instance);
         const string key = "q023-prv";
         string path = Path.Combine(Path.GetTempPath(), "q023-prv.db7");
         var context = TEACoreContext.GetInstance(key);
