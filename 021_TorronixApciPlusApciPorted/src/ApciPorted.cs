@@ -13,6 +13,7 @@ using Torronix.ApciPlus.Communication.J1587.Common;
 using Torronix.ApciPlus.GenericRp1210;
 using Torronix.ApciPlus.Logging;
 using Torronix.ApciPlus.Tea2;
+using Fingerprint = Torronix.ApciPlus.ApciWrapper.Apci.Fingerprint;
 
 namespace Torronix.ApciPlus.ApciPorted
 {

@@ -6,6 +6,7 @@ using Torronix.ApciPlus.Logging;
 using Torronix.ApciPlus.Communication.J1587;
 using Torronix.ApciPlus.Communication.J1587.Common;
 using Torronix.ApciPlus.Tea2;
+using Fingerprint = Torronix.ApciPlus.ApciWrapper.Apci.Fingerprint;
 using static Torronix.ApciPlus.ApciWrapper.ApciDb;
 using static Torronix.ApciPlus.ApciWrapper.Apci;
 using Torronix.ApciPlus.ApciPorted.Communication;
