@@ -1,3 +1,4 @@
+using INode = ElvaRo.Core.ValueObjects.NodeAggregate.INode;
 using Akka.Actor;
 using Akka.DependencyInjection;
 using ElvaRo.ApciPlusWrapper.Commands.Node.Tea2Plus;
@@ -5,7 +6,6 @@ using ElvaRo.ApciPlusWrapper.Domain;
 using ElvaRo.ApciPlusWrapper.Interfaces;
 using ElvaRo.Core.ActorModel.Domain;
 using ElvaRo.Core.ActorModel.Interfaces;
-using ElvaRo.Core.ActorModel.Messages.Architectures.DiscoverModel;
 using ElvaRo.Core.ActorModel.Messages.Bus.ListNodes;
 using ElvaRo.Core.Interfaces;
 using ElvaRo.Core.ValueObjects.ArchitectureAggregate;

@@ -1,3 +1,5 @@
+using INode = ElvaRo.Core.ValueObjects.NodeAggregate.INode;
+using IParameter = ElvaRo.Core.ValueObjects.ParameterAggregate.IParameter;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -9,7 +11,6 @@ using ElvaRo.ApciPlusWrapper.Commands.Parameter.Tea2;
 using ElvaRo.ApciPlusWrapper.Domain;
 using ElvaRo.ApciPlusWrapper.Interfaces;
 using ElvaRo.Core.ActorModel.Interfaces;
-using ElvaRo.Core.Extensions;
 using ElvaRo.Core.Interfaces;
 using ElvaRo.Core.ValueObjects;
 using ElvaRo.Core.ValueObjects.ArchitectureAggregate;
