@@ -123,7 +123,7 @@ namespace Torronix.ApciPlus.Vocom2Rp1210Client
             if (this.secureStream != null)
             {
         		// secureStream will be set to null in the case of a failure
-                return (short)ErrorCodes.ERR_API_ALREADY_CONNECTED;
+                return (short)ErrorCodes.ERR_CLIENT_ALREADY_CONNECTED;
             }
             
             RemoteCertificateValidationCallback certificateValidationCallback = tokenAuthService.GetCertificateValidationCallback();
@@ -132,7 +132,7 @@ namespace Torronix.ApciPlus.Vocom2Rp1210Client
             this.secureStream = this.adapterTcpConnection.Connect(new Endpoint { Ip = ipAddress.ToString(), Port = 15027 }, true, certificateValidationCallback);
 
             // The token is fetched after the TLS connect. If it is empty, the stream stays
-            // assigned and the method returns ERR_CONNECTION_REFUSED.
+            // assigned and the method returns ERR_CONNECT_NOT_ALLOWED.
             string token = await tokenAuthService.GetAuthTokenAsync();
 
             // Check IF we got a token from the acquire token silent request above.
@@ -142,7 +142,7 @@ namespace Torronix.ApciPlus.Vocom2Rp1210Client
                 try
                 {
                     // On success the stream switches to Authorized and starts its read loop. A
-                    // false result falls through to ERR_CONNECTION_REFUSED without disconnecting.
+                    // false result falls through to ERR_CONNECT_NOT_ALLOWED without disconnecting.
                     bool authResult = await this.secureStream.SendAuthRequestAsync(token, ipAddress, tokenAuthService.HttpMessageBuilder);
                     if (authResult)
                     {
@@ -159,7 +159,7 @@ namespace Torronix.ApciPlus.Vocom2Rp1210Client
                 }
             }
 
-            return (int)ErrorCodes.ERR_CONNECTION_REFUSED;
+            return (int)ErrorCodes.ERR_CONNECT_NOT_ALLOWED;
         }
 
         [RequiresDynamicCode("This method uses reflection to access properties dynamically.")]
@@ -174,7 +174,7 @@ namespace Torronix.ApciPlus.Vocom2Rp1210Client
             if (this.secureStream != null)
             {
         		// secureStream will be set to null in the case of a failure
-                return (short)ErrorCodes.ERR_API_ALREADY_CONNECTED;
+                return (short)ErrorCodes.ERR_CLIENT_ALREADY_CONNECTED;
             }
             
             // No certificate callback is passed here. The dongle certificate is instead compared
@@ -195,7 +195,7 @@ namespace Torronix.ApciPlus.Vocom2Rp1210Client
             // Send inits request
             var initAutResponseCode = this.secureStream.InitAuthorization(initAuthSend, out var initAuthResponse);
             // Any nonzero code returns without disconnecting, so secureStream stays set and a
-            // retry gets ERR_API_ALREADY_CONNECTED until StreamDisconnect is called.
+            // retry gets ERR_CLIENT_ALREADY_CONNECTED until StreamDisconnect is called.
             if (initAutResponseCode != (byte)ErrorCodes.NO_ERROR)
             {
                 return initAutResponseCode;
@@ -263,7 +263,7 @@ namespace Torronix.ApciPlus.Vocom2Rp1210Client
                 streamConnection = this.secureStream;
                 if (streamConnection == null)
                 {
-                    return (short)ErrorCodes.ERR_CONNECTION_REFUSED;
+                    return (short)ErrorCodes.ERR_CONNECT_NOT_ALLOWED;
                 }
             }
             
@@ -431,7 +431,7 @@ namespace Torronix.ApciPlus.Vocom2Rp1210Client
                 // of a length.
                 if (bytesRead > bufferSize)
                 {
-                    return (int)ErrorCodes.ERR_RX_BUFFER_TOO_SMALL;
+                    return (int)ErrorCodes.ERR_MESSAGE_TOO_LONG;
                 }
                 Array.Copy(message!, apiMessage, bytesRead);
             }
@@ -519,7 +519,7 @@ namespace Torronix.ApciPlus.Vocom2Rp1210Client
         public short GetLastErrorMsg(short errorCode, out int subErrorCode, StringBuilder description, short clientId)
         {
             subErrorCode = 0;
-            return (short)ErrorCodes.ERR_API_FUNCTION_NOT_SUPPORTED;
+            return (short)ErrorCodes.ERR_COMMAND_NOT_SUPPORTED;
         }
 
         public short GetHardwareStatus(short clientId, byte[] clientInfo, short infoSize, short blockOnRequest)
@@ -540,7 +540,7 @@ namespace Torronix.ApciPlus.Vocom2Rp1210Client
                 // returned.
                 if (response!.ClientInfo.Length > infoSize)
                 {
-                    return (int)ErrorCodes.ERR_RX_BUFFER_TOO_SMALL;
+                    return (int)ErrorCodes.ERR_MESSAGE_TOO_LONG;
                 }
                 Array.Copy(response.ClientInfo, clientInfo, response.ClientInfo.Length);
             }

@@ -770,7 +770,7 @@ public class Vocom2 : Rp1210Adapter, IDoipAdapter, ITorronixAdapter, IVocom2, IA
             {
                 // A device that is not open is logged as a warning rather than an error, and the
                 // exception is still thrown.
-                if (exception is Rp1210Exception rp && rp.ErrorCode ==ErrorCodes.RP1210ErrDevNotOpen)
+                if (exception is Rp1210Exception rp && rp.ErrorCode ==ErrorCodes.ERR_HARDWARE_NOT_RESPONDING)
                     log.Warn(exception);
                 else
                     log.Error(exception);
