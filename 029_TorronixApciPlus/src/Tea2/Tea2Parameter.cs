@@ -17,7 +17,6 @@ namespace Torronix.ApciPlus.Tea2
   using Torronix.ApciPlus.Checking;
   using Torronix.ApciPlus.Error;
   using Torronix.ApciPlus.Tools;
-  using Torronix.ApciPlus.Tools.Interfaces;
   using Torronix.ApciPlus.Utilities;
   using IParameterEx = Torronix.ApciPlus.Tea2.Entities.IParameterEx;
 
@@ -1090,7 +1089,7 @@ namespace Torronix.ApciPlus.Tea2
         case ParameterType.Pid:
           return new PidParameter(caption, description, null, parameterCode);
         case ParameterType.Ppid:
-          return new PpidParameter(caption, description, null, parameterCode);
+          return new PpidParameter(caption, description, null, parameterCode, null);
         default:
           throw new ArgumentOutOfRangeException(nameof(parameterType));
       }

@@ -35,6 +35,12 @@ using PpidParameter = Torronix.ApciPlus.Tea2.PpidParameter;
 using Relation = Torronix.ApciPlus.Architecture.Entities.Relation;
 using TimingParameters = Torronix.ApciPlus.Communication.Iso15765.ApplicationLayer.TimingParameters;
 using Vehicle = Torronix.ApciPlus.Architecture.Entities.Vehicle;
+using ISecurityData = Torronix.ApciPlus.Tea2Plus.ISecurityData;
+using ParameterMswNodeFamilyFilter = ElvaRo.ApciPlus.Domain.Commands.ParameterRequest.ParameterMswNodeFamilyFilter;
+using ParameterPolicyFilter = Torronix.ApciPlus.Tea2Plus.Commands.ParameterRequest.ParameterPolicyFilter;
+using ParameterPresentationFilter = Torronix.ApciPlus.Tea2Plus.Commands.ParameterRequest.ParameterPresentationFilter;
+using TextPropertyValue = Torronix.ApciPlus.Tea2Plus.ValueRecord.TextPropertyValue;
+using IParameterFilter = Torronix.ApciPlus.Architecture.Commands.ParameterRequest.IParameterFilter;
 namespace ElvaRo.ApciPlusWrapper.Services.Mapper
 {
 public partial class DomainToApciPlusProfile : Profile
@@ -482,7 +488,7 @@ private Torronix.ApciPlus.Tea2.VehicleParameterRequest ConvertTea2VehicleParamet
 
     if (src.Filter != null)
     {
-        vehicleParameterRequest.Filter = ctx.Mapper.Map<FilterExpression<IParameterFilter>>(src.Filter);
+        vehicleParameterRequest.Filter = ctx.Mapper.Map<Torronix.ApciPlus.Architecture.FilterExpression<IParameterFilter>>(src.Filter);
     }
 
     if (src.DataSource != null)

@@ -5,7 +5,7 @@ using System.Text;
 using System.Threading;
 using Torronix.ApciPlus.Architecture.Tasks;
 using Torronix.ApciPlus.ApciWrapper;
-using Torronix.ApciPlus.ApciWrapper.Apci;
+using static Torronix.ApciPlus.ApciWrapper.Apci;
 using Torronix.ApciPlus.Tea2.DataSource;
 using Torronix.ApciPlus.Error;
 
@@ -33,7 +33,7 @@ namespace Torronix.ApciPlus.Tea2.Tasks
         /// Creates a task that binds the parameters, writes them to the node
         /// and finally sets the node in normal mode.
         /// </summary>
-        internal NodeParameterUpdateTask( IApciService apciService, ComProps comProps, Tea2Node node,IParameterDataSource parameterDataSource, IList<Tea2Parameter> parameters, bool abortNodeOnFirstFailure, int priority, Fingerprint fingerprint)
+        internal NodeParameterUpdateTask( IApciService apciService, ComProps comProps, Tea2Node node,IParameterDataSource parameterDataSource, IList<Tea2Parameter> parameters, bool abortNodeOnFirstFailure, int priority, ApciWrapper.Apci.Fingerprint fingerprint)
             : base(priority)
         {
             this.apciService = apciService;

@@ -11,7 +11,8 @@ using Torronix.ApciPlus.Architecture.ValueRecord;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Torronix.ApciPlus.ApciWrapper.Apci;
+using static Torronix.ApciPlus.ApciWrapper.Apci;
+using Progress = Torronix.ApciPlus.Architecture.Tasks.Progress;
 
 namespace Torronix.ApciPlus.Tea2.Tasks
 {

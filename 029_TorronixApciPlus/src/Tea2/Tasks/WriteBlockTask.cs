@@ -1,8 +1,8 @@
 using Torronix.ApciPlus.ApciWrapper;
-using Torronix.ApciPlus.ApciWrapper.Apci;
+using static Torronix.ApciPlus.ApciWrapper.Apci;
 using Torronix.ApciPlus.Architecture.Tasks;
+using Task = Torronix.ApciPlus.Architecture.Tasks.Task;
 using Torronix.ApciPlus.Communication;
-using Torronix.ApciPlus.Communication.Interface;
 using Torronix.ApciPlus.Tea2Plus;
 using Progress = Torronix.ApciPlus.Architecture.Tasks.Progress;
 
@@ -99,8 +99,8 @@ namespace Torronix.ApciPlus.Tea2.Tasks
                 // Polling also refreshes progressStruct, which PopProgressItems reports.
                 ApciWrapper.Apci.Progress progress = service.CheckWriteBlockProgressEx(out progressStruct);
 
-                // An Idle state after the write has started is taken as the end of the download.
-                if (progress.state == ProgState.Idle)
+                // A Done state after the write has started is taken as the end of the download.
+                if (progress.state == ApciWrapper.Apci.State.Done)
                 {
                     Set(TaskState.Completed);
                 }

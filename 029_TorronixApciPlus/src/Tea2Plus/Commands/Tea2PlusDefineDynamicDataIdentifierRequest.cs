@@ -16,7 +16,8 @@ using Torronix.ApciPlus.Tea2Plus.Entities;
 using Torronix.ApciPlus.Tea2Plus.Tasks;
 using Torronix.ApciPlus.Tools;
 using Torronix.ApciPlus.Utilities;
-using Torronix.ApciPlus.Utilities.Async;
+using static Torronix.ApciPlus.Utilities.Async;
+using Task = System.Threading.Tasks.Task;
 
 namespace Torronix.ApciPlus.Tea2Plus.Commands
 {
@@ -42,7 +43,7 @@ namespace Torronix.ApciPlus.Tea2Plus.Commands
             public Tea2Plus.Entities.Fingerprint fingerprint;
             public IConnection Connection;
 
-            public Task<IDefineDynamicDataIdentifierResult> ExecuteAsync<T>(CancellationToken cancellationToken, IProgress<(T Progress, object Result)> progress = null)
+            public Task<IDefineDynamicDataIdentifierResult> ExecuteAsync<T>(CancellationToken cancellationToken, IProgress<(T, object)> progress = null)
             {
                 return Task.Run(() =>
                 {

@@ -15,7 +15,8 @@ using Torronix.ApciPlus.Tea2Plus.Tasks;
 using Torronix.ApciPlus.Communication;
 using Torronix.ApciPlus.Communication.Iso15765.ApplicationLayer;
 using Torronix.ApciPlus.Utilities;
-using Torronix.ApciPlus.Utilities.Async;
+using static Torronix.ApciPlus.Utilities.Async;
+using Task = System.Threading.Tasks.Task;
 
 namespace Torronix.ApciPlus.Tea2Plus.Commands
 {
@@ -300,7 +301,7 @@ namespace Torronix.ApciPlus.Tea2Plus.Commands
                 Tea2PlusContext.SessionManager.SessionCoordinators[Connection].Unreserve(request);
             }
 
-            public Task<IFileTransferResults> ExecuteAsync<T>(CancellationToken cancellationToken, IProgress<(T progress, object)> progress = null)
+            public Task<IFileTransferResults> ExecuteAsync<T>(CancellationToken cancellationToken, IProgress<(T, object)> progress = null)
             {
                 // Task.Run is passed the token. If cancellation is requested before the delegate
                 // starts, the task is cancelled and the connection is never reserved.

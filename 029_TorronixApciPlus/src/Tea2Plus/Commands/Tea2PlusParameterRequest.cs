@@ -9,13 +9,14 @@ using Torronix.ApciPlus.Architecture.Results;
 using Torronix.ApciPlus.Architecture.Tasks;
 using Torronix.ApciPlus.Communication;
 using Torronix.ApciPlus.Communication.Iso15765;
-using Torronix.ApciPlus.Communication.Iso15765.ApidoClient;
 using Torronix.ApciPlus.Tea2Plus.Entities;
 using Torronix.ApciPlus.Tea2Plus.Extensions;
 using Torronix.ApciPlus.Tea2Plus.Results;
 using Torronix.ApciPlus.Tea2Plus.Tasks;
 using Torronix.ApciPlus.Utilities;
-using Torronix.ApciPlus.Utilities.Async;
+using static Torronix.ApciPlus.Utilities.Async;
+using Torronix.ApciPlus.Logging;
+using Torronix.ApciPlus.Communication.Iso15765.ApplicationLayer;
 
 namespace Torronix.ApciPlus.Tea2Plus.Commands;
 

@@ -3,36 +3,22 @@ using System.Collections.Generic;
 using System.Threading.Tasks;
 using System.Linq;
 using System.Threading;
-using CommU = Torronix.ApciPlus.Utilities.CommUtility;
 using Torronix.ApciPlus.Architecture;
 using Torronix.ApciPlus.Architecture.Commands.ParameterRequest;
-using Torronix.ApciPlus.Architecture.Descriptor;
 using Torronix.ApciPlus.Architecture.Entities;
 using Torronix.ApciPlus.Architecture.Results;
 using Torronix.ApciPlus.Architecture.Tasks;
 using Torronix.ApciPlus.Architecture.ValueRecord;
 using Torronix.ApciPlus.Communication;
 using Torronix.ApciPlus.Error;
-using Torronix.ApciPlus.Licensing;
 using Torronix.ApciPlus.Logging;
-using Torronix.ApciPlus.Tea2Plus.Architecture.CommandRequest;
 using Torronix.ApciPlus.Tea2Plus.Commands.ParameterRequest;
-using Torronix.ApciPlus.Tea2Plus.Constants;
-using Torronix.ApciPlus.Tea2Plus.ECUData.DataAccess;
-using Torronix.ApciPlus.Tea2Plus.EXSD;
-using Torronix.ApciPlus.Tea2Plus.EXSD.DataAccess;
-using Torronix.ApciPlus.Tea2Plus.EXSD.TableEntities;
 using Torronix.ApciPlus.Tea2Plus.Entities;
 using Torronix.ApciPlus.Tea2Plus.Results;
 using Torronix.ApciPlus.Utilities;
-using Torronix.ApciPlus.Utilities.Async;
-using Torronix.ApciPlus.Tea2Plus.Utilities;
+using static Torronix.ApciPlus.Utilities.Async;
 using Torronix.ApciPlus.Tea2Plus.ValueRecord;
-using Torronix.ApciPlus.Tea2Plus.Architecture.ValueRecord;
-using Torronix.ApciPlus.OptimizationProfile;
 using System.Runtime.CompilerServices;
-using Torronix.ApciPlus.Tea2Plus.Architecture.Data;
-using Torronix.ApciPlus.Tea2Plus.Commands.OptimizedParameterRequest;
 using Torronix.ApciPlus.Tools;
 
 
@@ -110,7 +96,7 @@ namespace Torronix.ApciPlus.Tea2Plus.Commands
         /// </summary>
         internal static void VadidateFingerprintType(IFingerprint value)
         {
-            if (value is not Fingerprint) throw log.Fatal(new ArgumentException("Tea2Plus.Fingerprint expected."));
+            if (value is not Entities.Fingerprint) throw log.Fatal(new ArgumentException("Tea2Plus.Fingerprint expected."));
         }
 
         /// <summary> Specifies the fingerprint of the selected vehicle or installation context. </summary>

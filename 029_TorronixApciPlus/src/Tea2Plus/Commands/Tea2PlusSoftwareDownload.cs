@@ -21,7 +21,9 @@ using Torronix.ApciPlus.Tea2Plus.Results;
 using Torronix.ApciPlus.Tea2Plus.Tasks;
 using Torronix.ApciPlus.Tools;
 using Torronix.ApciPlus.Utilities;
-using Torronix.ApciPlus.Utilities.Async;
+using static Torronix.ApciPlus.Utilities.Async;
+using Torronix.ApciPlus.Tea2Plus.Contracts.Services.Commands;
+using Task = System.Threading.Tasks.Task;
 
 namespace Torronix.ApciPlus.Tea2Plus.Commands
 {
@@ -537,7 +539,7 @@ namespace Torronix.ApciPlus.Tea2Plus.Commands
 					// With DoIP, a bus speed can only be requested if it equals the adapter's
 					// current speed, or if it is NoChange. The enum value is compared directly
 					// with the adapter's BusSpeed number.
-					if (sequenceControl.ProgrammingBusSpeed != ProgrammingBusSpeed.NoChange && (uint)sequenceControl.ProgrammingBusSpeed != Connection.Settings.AdapterSettings.BusSpeed)
+					if (sequenceControl.ProgrammingBusSpeed != ProgrammingBusSpeed.DontCare && (uint)sequenceControl.ProgrammingBusSpeed != Connection.Settings.AdapterSettings.BusSpeed)
 						throw new InvalidOperationException($"Bus speed change not possible when transfer is {nameof(DoIP)}. Connection bus speed: {(ProgrammingBusSpeed)Connection.Settings.AdapterSettings.BusSpeed}, specified bus speed: {(sequenceControl.ProgrammingBusSpeed)}.");
 
 					// DoIP is limited to a specification with exactly one package.
@@ -681,7 +683,7 @@ namespace Torronix.ApciPlus.Tea2Plus.Commands
             }
 
             /// <inheritdoc />
-            public Task<ISoftwareDownloadResults> ExecuteAsync<T>(CancellationToken cancellationToken, IProgress<(T progress, object additionalData)>? progress = null)
+            public Task<ISoftwareDownloadResults> ExecuteAsync<T>(CancellationToken cancellationToken, IProgress<(T, object)>? progress = null)
             {
                 return Task.Run<ISoftwareDownloadResults>(() =>
                 {

@@ -6,14 +6,14 @@ using Torronix.ApciPlus.Architecture.Commands;
 using Torronix.ApciPlus.Architecture.Commands.VehiclePowerStateRequest;
 using Torronix.ApciPlus.Architecture.Results;
 using Torronix.ApciPlus.Architecture.Tasks;
-using Torronix.ApciPlus.Architecture.Utilities;
 using Torronix.ApciPlus.Communication;
 using Torronix.ApciPlus.Communication.Iso15765.ApplicationLayer;
 using Torronix.ApciPlus.Logging;
 using Torronix.ApciPlus.Tea2Plus.Results;
 using Torronix.ApciPlus.Tea2Plus.Tasks;
 using Torronix.ApciPlus.Utilities;
-using Torronix.ApciPlus.Utilities.Async;
+using static Torronix.ApciPlus.Utilities.Async;
+using Task = System.Threading.Tasks.Task;
 
 namespace Torronix.ApciPlus.Tea2Plus.Commands
 {

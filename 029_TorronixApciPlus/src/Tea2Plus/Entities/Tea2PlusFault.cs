@@ -7,7 +7,7 @@ namespace Torronix.ApciPlus.Tea2Plus.Entities
     /// <summary>
     /// Identifies a fault for Tea2Plus nodes.
     /// </summary>
-    public class Tea2PlusFault : IFaultEx, Contracts.Data.IDataTea2PlusFault
+    public class Tea2PlusFault : IFaultEx, Torronix.ApciPlus.Contracts.Data.IDataTea2PlusFault
     {
         /// <summary>
         /// Holds the node and DTC pair; equality, hashing and ToString all start from this id.
@@ -447,7 +447,7 @@ namespace Torronix.ApciPlus.Tea2Plus.Entities
         /// <summary>
         /// Gets or sets the snapshot data which is the pure Dtc snapshot data
         /// </summary>
-        public Iso14229.ApplicationLayer.Snapshots Snapshots
+        public Snapshots Snapshots
         {
             get;
             internal set;
@@ -458,7 +458,7 @@ namespace Torronix.ApciPlus.Tea2Plus.Entities
         /// <summary>
         /// Gets or sets the extended data which is the pure Dtc extended data
         /// </summary>
-        public Iso14229.ApplicationLayer.ExtendedDatas ExtendedDatas
+        public ExtendedDatas ExtendedDatas
         {
             get;
             internal set;

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using Torronix.ApciPlus.Architecture.Tasks;
+using Task = Torronix.ApciPlus.Architecture.Tasks.Task;
 using Torronix.ApciPlus.Communication;
 using Torronix.ApciPlus.Communication.Iso14229.ApplicationLayer;
 using Torronix.ApciPlus.Communication.Iso15765.ApplicationLayer;
@@ -98,7 +99,7 @@ namespace Torronix.ApciPlus.Tea2Plus.Tasks
             if (shieldedClearDtcTask.Shielded.Exception == null)
             {
                 shieldedEcuResetTask = new Shield<EcuResetTask>(new EcuResetTask(appLayer, sa, node.Id.PhysicalAddress,
-                    TAType.Physical, /*suppressPositiveResponse*/ false, (byte)(ResetType.KeyOnOffReset), priority));
+                    TAType.Physical, /*suppressPositiveResponse*/ false, (byte)(ECUResetSubfunction.KeyOffOnReset), priority));
                 Add(shieldedEcuResetTask);
 
                 if (ecuAwakeDetectAfterReset)

@@ -10,11 +10,8 @@ using System.Collections.Generic;
 using Torronix.ApciPlus.Tea2Plus.ValueRecord;
 using Torronix.ApciPlus.Tea2Plus.Entities;
 using System.Linq;
-using Torronix.ApciPlus.Tea2Plus.CommandHandling;
-using Torronix.ApciPlus.Tea2Plus.Error;
 using Torronix.ApciPlus.Architecture;
 using Torronix.ApciPlus.Tea2Plus.Extensions;
-using Torronix.ApciPlus.Architecture.Entities.Utilities;
 using Torronix.ApciPlus.Tea2Plus.Commands;
 
 namespace Torronix.ApciPlus.Tea2Plus.Tasks;
@@ -98,7 +95,7 @@ internal class GenericParameterRequestTask : ParameterRequestTaskBase, IParamete
     {
         // Text translation runs after the other tasks so the cliff can collect texts they
         // produced.
-        if (((int)parameterProperties.Flags & (int)ParameterProperty.Flags) > 0)
+        if (((int)parameterProperties.Flags & (int)ParameterProperty.TranslatedTexts) > 0)
         {
             areTextsTranslated = true;
             textsForTranslation = new List<TextPropertyValue>();
@@ -113,7 +110,7 @@ internal class GenericParameterRequestTask : ParameterRequestTaskBase, IParamete
     {
         // Presentation only is used when flags are requested without definitions, bindings, values
         // or related values.
-        if (((int)parameterProperties.Flags & (int)ParameterProperty.Flags) > 0 && (parameterProperties.Flags & (ParameterProperty.Definition | ParameterProperty.Binding | ParameterProperty.Value | ParameterProperty.RelatedValues)) == ParameterProperty.NoProperty)
+        if (((int)parameterProperties.Flags & (int)ParameterProperty.TranslatedTexts) > 0 && (parameterProperties.Flags & (ParameterProperty.Definition | ParameterProperty.Binding | ParameterProperty.Value | ParameterProperty.RelatedValues)) == 0)
         {
             this.areTextsTranslated = true;
             this.presentationTask = new ParameterPresentationTask(parameterDataSource, GetFilter, vehicle, Priority);
@@ -125,10 +122,10 @@ internal class GenericParameterRequestTask : ParameterRequestTaskBase, IParamete
     {
         // Groups are queued only when diagnostic objects are requested without definitions,
         // bindings, values or related values.
-        if (((int)parameterProperties.Flags & (int)ParameterProperty.DiagnosticObjects) > 0 && (parameterProperties.Flags & (ParameterProperty.Definition | ParameterProperty.Binding | ParameterProperty.Value | ParameterProperty.RelatedValues)) == ParameterProperty.NoProperty)
+        if (((int)parameterProperties.Flags & (int)ParameterProperty.Groups) > 0 && (parameterProperties.Flags & (ParameterProperty.Definition | ParameterProperty.Binding | ParameterProperty.Value | ParameterProperty.RelatedValues)) == 0)
         {
             diagnosticObjectGroupsTask = new ParameterDiagnosticObjectsGroupsTask(parameterDataSource, GetFilter, Priority, 
-                ((int)parameterProperties.Flags & (int)ParameterProperty.Flags) > 0, vehicle);
+                ((int)parameterProperties.Flags & (int)ParameterProperty.TranslatedTexts) > 0, vehicle);
             AddSequentialDbTaskInBackground(diagnosticObjectGroupsTask);
         }
     }
@@ -141,8 +138,8 @@ internal class GenericParameterRequestTask : ParameterRequestTaskBase, IParamete
             || (parameterProperties.Flags & ParameterProperty.RelatedValues) > 0)
         {
             definitionTask = new ParameterDefinitionTask(parameterDataSource, GetFilter, Priority, 
-                ((int)parameterProperties.Flags & (int)ParameterProperty.DiagnosticObjects) > 0, 
-                ((int)parameterProperties.Flags & (int)ParameterProperty.Flags) > 0, vehicle);
+                ((int)parameterProperties.Flags & (int)ParameterProperty.Groups) > 0, 
+                ((int)parameterProperties.Flags & (int)ParameterProperty.TranslatedTexts) > 0, vehicle);
             AddSequentialDbTaskInBackground(definitionTask);
         }
     }

@@ -545,7 +545,7 @@ namespace Torronix.ApciPlus.Tea2Plus.Tasks
       {
         return null;
       }
-      return definitionsTask.GetResult().ToDictionary(k => k.Key, v => v.Value.Presentation);
+      return definitionsTask.GetResult().ToDictionary(k => k.Key, v => (IParameterPresentation)v.Value.Presentation);
     }
 
     /// <summary>
@@ -910,7 +910,7 @@ namespace Torronix.ApciPlus.Tea2Plus.Tasks
           {
             foreach (var snapshot in snapshots)
             {
-              parameterCodes.AddRange(snapshot.Select(s => s.Id.Code));
+              parameterCodes.AddRange(snapshot.Select((Tea2PlusParameter s) => s.Id.Code));
             }
           }
         }

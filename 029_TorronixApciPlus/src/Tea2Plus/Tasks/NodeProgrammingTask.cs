@@ -21,9 +21,9 @@ using Torronix.ApciPlus.Tea2Plus.Commands;
 using Torronix.ApciPlus.Tea2Plus.Commands.DoipEntityRequest;
 using Torronix.ApciPlus.Tea2Plus.Commands.SoftwareDownload;
 using Torronix.ApciPlus.Tea2Plus.Entities;
-using Torronix.ApciPlus.Tea2Plus.Messaging;
 using Torronix.ApciPlus.Tea2Plus.Statistics;
 using Torronix.ApciPlus.Utilities;
+using Torronix.ApciPlus.DoIP.Tasks;
 
 namespace Torronix.ApciPlus.Tea2Plus.Tasks;
 
@@ -179,7 +179,7 @@ internal class NodeProgrammingTask : SequentialTaskSet
       }
       else if (sequenceControl.TcpIpForDoipProgrammingStep == null)
       {
-        DoipEntityRequestTask doipEntityRequestTask = new(programming.DoipAdapter, null, new DoipEntityRequestProperties(EntityRequestProperty.None), Priority);
+        DoipEntityRequestTask doipEntityRequestTask = new(programming.DoipAdapter, null, new DoipEntityRequestProperties(EntityRequestProperty.None), Priority, null);
         Add(doipEntityRequestTask);
         WaitForTcpTask waitTask = new(Priority);
         Add(new Bridge<DoipEntityRequestTask, WaitForTcpTask>(doipEntityRequestTask, waitTask, EvaluateDoIP));
@@ -374,7 +374,7 @@ internal class NodeProgrammingTask : SequentialTaskSet
 
           // A real timeout may mean the node already reset into programming, so it is recorded as
           // programmed alongside the completed case.
-          if (diagnosticSessionControl.Exception is CommunicationTimeoutException communicationTimeoutException && communicationTimeoutException.TimeoutType != CommunicationTimeoutType.NoTimeout)
+          if (diagnosticSessionControl.Exception is CommunicationTimeoutException communicationTimeoutException && communicationTimeoutException.TimeoutType != TimeoutType.OkToSendNextMessage)
             programmingManager.AddProgrammedNode(node);
           break;
         }

@@ -7,7 +7,6 @@ using Torronix.ApciPlus.Architecture.Tasks;
 using Torronix.ApciPlus.Communication.Iso14229.ApplicationLayer;
 using Torronix.ApciPlus.Communication.Iso15765.ApplicationLayer;
 using Torronix.ApciPlus.Error;
-using Torronix.ApciPlus.Schemas.Tea2Plus;
 using Torronix.ApciPlus.Tea2Plus.ExceptionHelper;
 using Torronix.ApciPlus.Utilities;
 
@@ -268,7 +267,7 @@ namespace Torronix.ApciPlus.Tea2Plus.Tasks
                 {
                     // Iteration stops at the first pending task, so results are handed out in
                     // creation order. A failed task is skipped but stays in unpopped.
-                    if (task.State == TaskState.Pending)
+                    if (!TaskBase.IsDone(task.State))
                         break;
                     if (task.State == TaskState.Completed)
                     {

@@ -16,12 +16,12 @@ using Torronix.ApciPlus.Logging;
 using Torronix.ApciPlus.Tea2Plus.Commands;
 using Torronix.ApciPlus.Tea2Plus.Commands.Fault;
 using Torronix.ApciPlus.Tea2Plus.Commands.SoftwareDownload;
-using Torronix.ApciPlus.Tea2Plus.Commands.SoftwareDownload.SecurityData;
 using Torronix.ApciPlus.Tea2Plus.Entities;
-using Torronix.ApciPlus.Tea2Plus.Resources;
 using Torronix.ApciPlus.Tea2Plus.Statistics;
 using Torronix.ApciPlus.Tea2Plus.Tasks;
 using Torronix.ApciPlus.Utilities;
+using LinkControl = Torronix.ApciPlus.Communication.Iso14229.ApplicationLayer.LinkControl;
+using InputOutputControlByIdentifier = Torronix.ApciPlus.Communication.Iso14229.ApplicationLayer.InputOutputControlByIdentifier;
 
 #pragma warning disable CS8632 // The annotation for nullable reference types should only be used in code within a '#nullable' annotations context.
 
@@ -287,8 +287,8 @@ namespace Torronix.ApciPlus.Tea2Plus.Tasks
                 switch (info.TimeoutType)
                 {
                     // For all errors below there will be no retransmission of request. 
-                    case Architecture.Communication.TimeoutType.MessageParameterOutOfRange:
-                    case Architecture.Communication.TimeoutType.RepeatedRequestOverflowed:
+                    case TimeoutType.MessageParameterOutOfRange:
+                    case TimeoutType.RepeatedRequestOverflowed:
                         break;
                 }
             }

@@ -1,4 +1,3 @@
-using Torronix.ApciPlus.Architecture.Parameters;
 using Torronix.ApciPlus.Architecture.Tasks;
 using Torronix.ApciPlus.Checking;
 using Torronix.ApciPlus.Communication.ApplicationLayerBase;
@@ -7,6 +6,7 @@ using Torronix.ApciPlus.Communication.Iso14229.ApplicationLayer;
 using Torronix.ApciPlus.Error;
 using Torronix.ApciPlus.Logging;
 using Torronix.ApciPlus.Tea2Plus.Commands;
+using Torronix.ApciPlus.Tea2Plus.Entities.Memory;
 
 namespace Torronix.ApciPlus.Tea2Plus.Tasks
 {

@@ -1,4 +1,7 @@
+using Torronix.ApciPlus.Architecture.Commands.ParameterRequest;
+using Torronix.ApciPlus.Architecture.Results;
 using Torronix.ApciPlus.Tea2Plus.Commands;
+using ElvaRo.ApciPlusWrapper.Interfaces;
 
 using ApciPlusTea2PlusParameterRequest = Torronix.ApciPlus.Tea2Plus.Commands.Tea2PlusParameterRequest;
 

@@ -18,7 +18,7 @@ internal static class ServiceCollectionExtensions
     /// <param name="services">IServiceCollection.</param>
     internal static IServiceCollection AddApciPlusWrapperWindows(this IServiceCollection services)
     {
-        services.AddTorronixApciPlusDependencies();
+        services.AddApciPlus();
 
         // Each RP1210 variant is a singleton, so one instance is shared across the whole
         // container.
@@ -26,6 +26,10 @@ internal static class ServiceCollectionExtensions
         services.AddSingleton<RP1210B, RP1210B>();
 
         services.AddSingleton<IMapperService, WindowsMapperService>();
+        services.AddSingleton<IApciPlusService, ApciPlusService>();
+        services.AddSingleton<IConnectorService, ConnectorService>();
+        services.AddSingleton<ITea2PlusExtendedSessionService, Tea2PlusExtendedSessionService>();
+        services.AddSingleton<IDataSourceFactory, DataSourceFactory>();
 
         services.AddSingleton<IWindowsDomainFactory, WindowsDomainFactory>();
         // Both interfaces resolve to the same factory singleton instead of creating a second
