@@ -9,7 +9,7 @@ using Torronix.ApciPlus.Communication.J1587;
 using Torronix.ApciPlus.Communication.J1587.Common;
 using Torronix.ApciPlus.Logging;
 using Torronix.ApciPlus.Tea2;
-using static Torronix.ApciPlus.ApciWrapper.ApciAPI;
+using static Torronix.ApciPlus.ApciWrapper.ApciDb;
 
 namespace Torronix.ApciPlus.ApciPorted.ApciPortedHandlers
 {

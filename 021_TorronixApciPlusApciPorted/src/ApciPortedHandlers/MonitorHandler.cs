@@ -1,6 +1,6 @@
 using System.Text;
 using Torronix.ApciPlus.ApciPorted.Communication;
-using Torronix.ApciPlus.ApciPorted.Monitor;
+using Torronix.ApciPlus.ApciPorted.Monitoring;
 using static Torronix.ApciPlus.ApciWrapper.Apci;
 using static Torronix.ApciPlus.ApciWrapper.ApciDb;
 using Torronix.ApciPlus.Communication.J1587;

@@ -1,7 +1,6 @@
 using Torronix.ApciPlus.ApciPorted.Communication;
 using Torronix.ApciPlus.ApciPorted.Swdl;
 using static Torronix.ApciPlus.ApciWrapper.Apci;
-using Torronix.ApciPlus.ApciWrapper.Apci.Native;
 using System;
 using System.Threading;
 using Apci = Torronix.ApciPlus.ApciWrapper.Apci;

@@ -1,7 +1,6 @@
 using System.Linq;
 using static Torronix.ApciPlus.ApciWrapper.Apci;
 using static Torronix.ApciPlus.ApciWrapper.ApciDb;
-using Torronix.ApciPlus.ApciWrapper.ApciComm;
 using Torronix.ApciPlus.Communication;
 using System.Text;
 using Torronix.ApciPlus.Utilities;

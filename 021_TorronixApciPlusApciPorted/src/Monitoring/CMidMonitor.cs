@@ -1,5 +1,4 @@
 using Torronix.ApciPlus.ApciWrapper;
-using Torronix.ApciPlus.Core;
 
 namespace Torronix.ApciPlus.ApciPorted.Monitoring
 {
