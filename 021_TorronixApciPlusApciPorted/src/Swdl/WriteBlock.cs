@@ -6,6 +6,7 @@ using System.Threading.Tasks;
 using Torronix.ApciPlus.ApciPorted.Communication;
 using static Torronix.ApciPlus.ApciWrapper.Apci;
 using Torronix.ApciPlus.Communication.J1587;
+using Common = Torronix.ApciPlus.Communication.J1587.Common;
 using Torronix.ApciPlus.Logging;
 using Torronix.ApciPlus.Utilities;
 
