@@ -141,14 +141,14 @@ namespace Torronix.ApciPlus.ApciPorted.Communication
         #endregion External acces used from Apci (через Port)
 
         #region Internal accessors used from CtcUniWrapBase and CtcUniWrapInternal
-        public void SetLastKnownDsr(bool value)
+        public void SetLastKnownDsr(bool isDSR)
         {
-            bLastKnownDsr = value;
+            bLastKnownDsr = isDSR;
         }
 
-        public void SetDsrHasBeenDown(bool value)
+        public void SetDsrHasBeenDown(bool dsrHasWentLow)
         {
-            bDSRHasBeenDown = value;
+            bDSRHasBeenDown = dsrHasWentLow;
         }
 
         public bool GetDsrHasBeenDown()
