@@ -64,7 +64,7 @@ namespace Torronix.ApciPlus.ApciPorted.ApciPortedHandlers
 
             // The mode table is indexed by [unit address, code]. A flag set through SetModeForCode
             // for this unit selects the brake-supplier command set.
-            if (BModeForCodeList[mid, Defines.APCI_CODE_WABCO])
+            if (BModeForCodeList[mid, ApciDbPorted.APCI_CODE_WABCO])
             {
                 return WabcoExecuteTest(myPort, mid, wComPropStruct, pInFingerPrintStruct, puchInData, uchInDataLength, out puchResponseCode);
             }
@@ -108,7 +108,7 @@ namespace Torronix.ApciPlus.ApciPorted.ApciPortedHandlers
                 wComPropStruct.numberOfRetries++;
             }
 
-            if (BModeForCodeList[mid, Defines.APCI_CODE_WABCO])
+            if (BModeForCodeList[mid, ApciDbPorted.APCI_CODE_WABCO])
             {
                 return ReturnCode.ERROR_OK ;
             }
@@ -145,7 +145,7 @@ namespace Torronix.ApciPlus.ApciPorted.ApciPortedHandlers
             // The off-vehicle mode swaps the first byte of the request, and the same byte is used
             // in the reply filters, so replies are matched on the same command set.
             Byte wTestResultPCMD = Defines.PCMD_TESTER ; 
-            if (BModeForCodeList[mid, Defines.APCI_CODE_OFF_VEHICLE_TEST])
+            if (BModeForCodeList[mid, ApciDbPorted.APCI_CODE_OFF_VEHICLE_TEST])
             {
                 wTestResultPCMD = 0x6f;
             }
@@ -261,7 +261,7 @@ namespace Torronix.ApciPlus.ApciPorted.ApciPortedHandlers
                 wComPropStruct.numberOfRetries++;
             }
 
-            if (!BModeForCodeList[mid, Defines.APCI_CODE_WABCO])
+            if (!BModeForCodeList[mid, ApciDbPorted.APCI_CODE_WABCO])
             {
                 return SendReceiveTestCommand( myLogin, myPort, Defines.RESID_CONTROL_OUTPUT, mid, wComPropStruct, pTestInfo, pInFingerPrintStruct, puchInData, uchInDataLength, out puchResponseCode, out puchOutData, out puchOutDataLength);
             }
@@ -307,7 +307,7 @@ namespace Torronix.ApciPlus.ApciPorted.ApciPortedHandlers
                 wComPropStruct.numberOfRetries++;
             }
 
-            if (!BModeForCodeList[mid, Defines.APCI_CODE_WABCO])
+            if (!BModeForCodeList[mid, ApciDbPorted.APCI_CODE_WABCO])
             {
                 return SendReceiveTestCommand(myLogin, myPort, Defines.RESID_GET_STATUS_INPUT, mid, wComPropStruct, pTestInfo, pInFingerPrintStruct, puchInData, uchInDataLength, out puchResponseCode, out puchOutData, out puchOutDataLength);
             }
@@ -335,7 +335,7 @@ namespace Torronix.ApciPlus.ApciPorted.ApciPortedHandlers
 
             switch (code)
             {
-                case Defines.APCI_CODE_WABCO:
+                case ApciDbPorted.APCI_CODE_WABCO:
                     {
                         if (Authorization.ENABLE_APCI_CODE_WABCO == false)
                         {
@@ -343,7 +343,7 @@ namespace Torronix.ApciPlus.ApciPorted.ApciPortedHandlers
                         }
                         break;
                     }
-                case Defines.APCI_CODE_OFF_VEHICLE_TEST:
+                case ApciDbPorted.APCI_CODE_OFF_VEHICLE_TEST:
                     {
                         if (Authorization.ENABLE_APCI_CODE_OFF_VEHICLE_TEST == false)
                         {
@@ -490,7 +490,7 @@ namespace Torronix.ApciPlus.ApciPorted.ApciPortedHandlers
             // Off-vehicle mode takes the two password bytes straight from the first two buffer
             // bytes and logs in at a different level. The other path runs the checks in
             // GetPasswordsFromTestInfoStruct first.
-            if (BModeForCodeList[uchMID, Defines.APCI_CODE_OFF_VEHICLE_TEST])
+            if (BModeForCodeList[uchMID, ApciDbPorted.APCI_CODE_OFF_VEHICLE_TEST])
             {
                 uchTestPWHigh = pTestInfo.bBuffer[0] ;
                 uchTestPWLow  = pTestInfo.bBuffer[1];
@@ -515,7 +515,7 @@ namespace Torronix.ApciPlus.ApciPorted.ApciPortedHandlers
             List<byte> wMsg;
             // Both the request and the filters must use the same command-set byte; otherwise the
             // reply from the unit would not match.
-            if (BModeForCodeList[uchMID, Defines.APCI_CODE_OFF_VEHICLE_TEST])
+            if (BModeForCodeList[uchMID, ApciDbPorted.APCI_CODE_OFF_VEHICLE_TEST])
             {
                 wFilter = new MailboxFilter[2] { new MailboxFilter(uchMID, Defines.BID_ACTECU, 0x6f, 0xEA, Defines.J1587_INTERMESSAGE_TIMEOUT), new MailboxFilter(uchMID, Defines.BID_ACTECU, 0x6f, Defines.PCMD_NAK, Defines.J1587_INTERMESSAGE_TIMEOUT) };
                 
