@@ -6,13 +6,11 @@ using System.Xml.Linq;
 using Torronix.ApciPlus.Architecture;
 using Torronix.ApciPlus.Architecture.Commands;
 using Torronix.ApciPlus.Architecture.Entities;
-using Torronix.ApciPlus.Architecture.Helpers.Checkpoint.Exceptions;
 using Torronix.ApciPlus.Architecture.ValueRecord;
 using Torronix.ApciPlus.Checking;
 using Torronix.ApciPlus.Communication.Iso14229.ApplicationLayer;
 using Torronix.ApciPlus.Data.Cache;
 using Torronix.ApciPlus.Error;
-using Torronix.ApciPlus.Extensions;
 using Torronix.ApciPlus.Logging;
 using Torronix.ApciPlus.Tea2Plus;
 using Torronix.ApciPlus.Tea2Plus.Entities;
@@ -20,6 +18,7 @@ using Torronix.ApciPlus.Tea2Plus.Entities.Enums;
 using Torronix.ApciPlus.Tea2Plus.ValueRecord;
 using MainSoftware = Torronix.ApciPlus.Data.Entities.MainSoftware;
 using Routine = Torronix.ApciPlus.Data.Entities.Routine;
+using OnVehicleTestRequest = Torronix.ApciPlus.Architecture.Commands.OnVehicleTestRequest;
 
 namespace Torronix.ApciPlus.Data
 {

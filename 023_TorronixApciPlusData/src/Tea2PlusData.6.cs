@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Torronix.ApciPlus.Architecture;
 using Torronix.ApciPlus.Architecture.Commands.ParameterRequest;
-using Torronix.ApciPlus.Architecture.Commands.ParameterRequest.ParameterFilters;
 using Torronix.ApciPlus.Architecture.Entities;
 using Torronix.ApciPlus.Architecture.ValueRecord;
 using Torronix.ApciPlus.Checking;
@@ -12,13 +11,13 @@ using Torronix.ApciPlus.Logging;
 using static Torronix.ApciPlus.Data.TEACoreContext;
 using Torronix.ApciPlus.Contracts.Data;
 using Torronix.ApciPlus.Tea2Plus;
-using Torronix.ApciPlus.Tea2Plus.Dtc;
 using Torronix.ApciPlus.Tea2Plus.Entities;
 using Torronix.ApciPlus.Tea2Plus.ValueRecord;
 using Torronix.ApciPlus.Data.Entities;
 using MeasurementSystem = Torronix.ApciPlus.Data.Entities.MeasurementSystem;
 using PhysicalDimension = Torronix.ApciPlus.Data.Entities.PhysicalDimension;
 using Unit = Torronix.ApciPlus.Data.Entities.Unit;
+using RelationsResult = Torronix.ApciPlus.Tea2.RelationsResult;
 
 namespace Torronix.ApciPlus.Data
 {
