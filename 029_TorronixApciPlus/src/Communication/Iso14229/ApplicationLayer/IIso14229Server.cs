@@ -7,6 +7,10 @@ namespace Torronix.ApciPlus.Communication.Iso14229.ApplicationLayer
     /// </summary>
     public interface IIso14229Server
     {
+        void ClearDiagnosticInformation(Dtc groupOfDtc);
+
+        void DiagnosticSessionControl(SessionType sessionType);
+
         void EcuReset(ECUResetSubfunction subfunction);
 
         byte[] InputOutputControlByIdentifier(ushort identifier, ControlAction controlAction, byte[] data);
@@ -16,5 +20,11 @@ namespace Torronix.ApciPlus.Communication.Iso14229.ApplicationLayer
         ReadDTCInformation.DTCByStatusMaskConfirmParams ReportDtcByStatusMask(DtcStatusByte statusMask);
 
         byte[] RoutineControl(ushort identifier, RoutineControlType routineControlType, byte[] data);
+
+        byte[] SecurityAccessRequestSeed(byte securityLevel);
+
+        void SecurityAccessSendKey(byte securityLevel, byte[] key);
+
+        void WriteDataByIdentifier(ushort identifier, byte[] data);
     }
 }
