@@ -3,6 +3,7 @@ using Newtonsoft.Json;
 using System.Threading.Channels;
 using Torronix.ApciPlus.Architecture;
 using Torronix.ApciPlus.Architecture.Commands;
+using Torronix.ApciPlus.Architecture.Commands.OnVehicleTestRequest;
 using Torronix.ApciPlus.Architecture.Commands.ParameterRequest;
 using Torronix.ApciPlus.Architecture.ValueRecord;
 using Torronix.ApciPlus.Tea2;
@@ -10,6 +11,7 @@ using Torronix.ApciPlus.Tea2.DataSource;
 using Torronix.ApciPlus.Tea2.Entities;
 using Torronix.ApciPlus.Tea2Plus;
 using Torronix.ApciPlus.Tea2Plus.Commands;
+using Torronix.ApciPlus.Tea2Plus.Commands.OnVehicleTestRequest;
 using Torronix.ApciPlus.Tea2Plus.Commands.ParameterRequest;
 using Torronix.ApciPlus.Tea2Plus.Entities;
 using Torronix.ApciPlus.Utilities;
@@ -169,5 +171,61 @@ internal abstract partial class FullDataSourceBase : DataSourceBase, IElvaRoData
             mainSoftwareContainersDictionary.Add(container.Key, msv);
         }
         return mainSoftwareContainersDictionary;
+    }
+    /// <summary>
+    /// Turns a parameter filter expression into the filter method it stands for: And and Or nodes
+    /// combine their sides, True keeps all, False keeps none, and each single filter selects its
+    /// own narrowing.
+    /// </summary>
+    private static Func<IReadOnlyDictionary<uint, IMainSoftware>, IReadOnlyDictionary<string, IParameterMetadata>, IReadOnlyDictionary<uint, IMainSoftware>> GetMethodFromFilterExpression(
+        FilterExpression<IParameterFilter> filterExpression)
+    {
+        return filterExpression switch
+        {
+            null or TrueConstant<IParameterFilter> => (msws, _) => msws,
+            FalseConstant<IParameterFilter> => (_, _) => new Dictionary<uint, IMainSoftware>(),
+            BinaryExpression<IParameterFilter> { OpType: FilterExpression<IParameterFilter>.Operation.And } and => (msws, pms) => ApplyAndFilterExpression(msws, pms, and),
+            BinaryExpression<IParameterFilter> { OpType: FilterExpression<IParameterFilter>.Operation.Or } or => (msws, pms) => ApplyOrFilterExpression(msws, pms, or),
+            SingleExpression<IParameterFilter> single => single.FilterObject switch
+            {
+                ParameterCodeFilter codeFilter => (msws, _) => GetMainSoftwareContainers(msws, codeFilter.ParameterCodes),
+                ParameterPolicyFilter policyFilter => (msws, pms) => FilterParameterMetadatasByPolicy(msws, pms, policyFilter),
+                DiagnosticObjectGroupFilter dogFilter => (msws, pms) => FilterMainSoftwareContainersByDog(msws, pms, dogFilter),
+                // The main softwares named keep their containers; their node names then narrow the parameters.
+                ParameterMswNodeNameFilter nodeNameFilter => (msws, _) => FilterByMswNodeNameFilter(
+                    FilterMainSoftwareContainersByMswPartNumbers(msws, ParseMswPartNumbers(nodeNameFilter.MswsAndNodeNames.Select(pair => pair.first))),
+                    nodeNameFilter),
+                var other => throw new NotSupportedException($"Parameter filter {other.GetType().Name} is not supported by this data source"),
+            },
+            _ => throw new NotSupportedException($"Parameter filter expression {filterExpression.OpType} is not supported by this data source"),
+        };
+    }
+
+    /// <summary>
+    /// Turns a test filter expression into the filter method it stands for: the main software
+    /// filters keep the containers they name, the test code filter narrows each container's routines.
+    /// </summary>
+    private static Func<IReadOnlyDictionary<uint, IMainSoftware>, IReadOnlyDictionary<string, IRoutineMetadata>, IReadOnlyDictionary<uint, IMainSoftware>> GetMethodFromFilterExpression(
+        FilterExpression<ITestFilter>? filterExpression)
+    {
+        return filterExpression switch
+        {
+            null or TrueConstant<ITestFilter> => (msws, _) => msws,
+            FalseConstant<ITestFilter> => (_, _) => new Dictionary<uint, IMainSoftware>(),
+            BinaryExpression<ITestFilter> { OpType: FilterExpression<ITestFilter>.Operation.And } and => (msws, rms) =>
+                GetMethodFromFilterExpression(and.Left).Invoke(GetMethodFromFilterExpression(and.Right).Invoke(msws, rms), rms),
+            BinaryExpression<ITestFilter> { OpType: FilterExpression<ITestFilter>.Operation.Or } or => (msws, rms) =>
+                GetMethodFromFilterExpression(or.Left).Invoke(msws, rms).Concat(GetMethodFromFilterExpression(or.Right).Invoke(msws, rms)).ToDictionary(x => x.Key, x => x.Value),
+            SingleExpression<ITestFilter> single => single.FilterObject switch
+            {
+                TestMswFilter mswFilter => (msws, _) => FilterMainSoftwareContainersByMswPartNumbers(msws, ParseMswPartNumbers(mswFilter.MainSoftwares)),
+                TestMswNodeFamilyFilter familyFilter => (msws, _) => FilterMainSoftwareContainersByMswPartNumbers(msws, ParseMswPartNumbers(familyFilter.MswsAndFamilies.Select(pair => pair.first))),
+                TestCodeFilter codeFilter => (msws, _) => msws.ToDictionary(
+                    x => x.Key,
+                    x => x.Value.Clone<IMainSoftware, MainSoftware>(c => c.Routines = x.Value.Routines.Where(r => codeFilter.OvtCodes.Contains(r.Key)).ToDictionary(r => r.Key, r => r.Value))),
+                var other => throw new NotSupportedException($"Test filter {other.GetType().Name} is not supported by this data source"),
+            },
+            _ => throw new NotSupportedException($"Test filter expression {filterExpression.OpType} is not supported by this data source"),
+        };
     }
 }
