@@ -26,6 +26,7 @@ using IParameterMetadata = Torronix.ApciPlus.Architecture.ValueRecord.IParameter
 using ParameterAccessType = Torronix.ApciPlus.Architecture.ValueRecord.ParameterAccessType;
 using MaximumResetTimes = Torronix.ApciPlus.Tea2Plus.MaximumResetTimes;
 using NodeName = Torronix.ApciPlus.Tea2Plus.Entities.NodeName;
+using ParameterBinding = Torronix.ApciPlus.Data.Entities.ParameterBinding;
 
 namespace ElvaRo.ApciPlus.Domain.DataSources.Online
 {
