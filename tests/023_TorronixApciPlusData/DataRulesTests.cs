@@ -87,4 +87,21 @@ public class DataRulesTests
         Assert.Throws<UnauthorizedAccessException>(() => Tea2PlusData.GetDatasourceDb7(null, path, false, TimeSpan.FromDays(1), key));
         TEACoreContext.ResetInstance(key);
     }
+    [Fact]
+    public void GroupsAreBuiltOnceWithTheWantedLanguageCaptionFirst()
+    {
+        var dog = new Torronix.ApciPlus.Data.DiagnosticObjectGroup { Id = "G1", Type = "T", DefaultCaption = "own", CaptionId = 7 };
+        var rows = new List<QueryResultObjectGroups>
+        {
+            new() { ParameterCode = "P1", Dog = dog, CaptionTextDefault = "default", CaptionTextWanted = "wanted" },
+            new() { ParameterCode = "P2", Dog = dog, CaptionTextDefault = "other", CaptionTextWanted = "" },
+        };
+
+        var groups = DataTransformation.CreateDiagnosticObjectGroups(rows,
+            [new Parameter { ParameterCode = "P1" }, new Parameter { ParameterCode = "P2" }, new Parameter { ParameterCode = "P3" }], true);
+
+        Assert.Equal("wanted", groups["P1"][0].Caption);
+        Assert.Same(groups["P1"][0], groups["P2"][0]);
+        Assert.Equal(0, groups["P3"].Count);
+    }
 }
