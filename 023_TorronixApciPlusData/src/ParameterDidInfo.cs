@@ -7,6 +7,10 @@ namespace Torronix.ApciPlus.Data;
 /// </summary>
 internal class ParameterDidInfo : IParameterDidInfo
 {
+	public ParameterDidInfo()
+	{
+	}
+
 	public ParameterDidInfo(string parameterCode, ushort did, uint dataSize)
 	{
 		ParameterCode = parameterCode;
@@ -14,7 +18,7 @@ internal class ParameterDidInfo : IParameterDidInfo
 		DataSize = dataSize;
 	}
 
-	public string ParameterCode { get; }
-	public ushort DID { get; }
-	public uint DataSize { get; }
+	public string ParameterCode { get; set; }
+	public ushort DID { get; set; }
+	public uint DataSize { get; set; }
 }
