@@ -57,30 +57,41 @@ internal class EncryptionProvider : IEncryptionProvider
         }
     }
 
-    public async Task PersistAsync()
+    public virtual async Task PersistAsync()
     {
-        byte[] blob;
-        using (lockObject.EnterScope())
-        {
-            blob = crypto.ExportCspBlob(true);
-        }
+        byte[] blob = ExportKeyPair();
         Directory.CreateDirectory(Path.GetDirectoryName(PersistedKeyPath)!);
         await File.WriteAllBytesAsync(PersistedKeyPath, blob).ConfigureAwait(false);
     }
 
-    public async Task RestorePersistedAsync()
+    public virtual async Task RestorePersistedAsync()
     {
         if (!File.Exists(PersistedKeyPath))
             return;
-        var blob = await File.ReadAllBytesAsync(PersistedKeyPath).ConfigureAwait(false);
+        ImportKeyPair(await File.ReadAllBytesAsync(PersistedKeyPath).ConfigureAwait(false));
+    }
+
+    public virtual void DeletePersisted()
+    {
+        File.Delete(PersistedKeyPath);
+    }
+
+    /// <summary>
+    /// The key pair, private part included, as a CSP blob.
+    /// </summary>
+    protected byte[] ExportKeyPair()
+    {
+        using (lockObject.EnterScope())
+        {
+            return crypto.ExportCspBlob(true);
+        }
+    }
+
+    protected void ImportKeyPair(byte[] blob)
+    {
         using (lockObject.EnterScope())
         {
             crypto = new AsymmetricCrypto(blob);
         }
-    }
-
-    public void DeletePersisted()
-    {
-        File.Delete(PersistedKeyPath);
     }
 }

@@ -1,22 +1,18 @@
 using System.Runtime.Versioning;
 using System.Security.Cryptography;
-using System.Text;
-using Torronix.ApciPlus.Shared;
 
 namespace Torronix.ApciPlus.Tools;
 
 /// <summary>
 /// The Windows encryption provider (ServiceCollectionExtensionsWindows registers it with
-/// ApciPlusOptions.EncryptionProviderContainerName): the same RSA key pair as
+/// ApciPlusOptions.EncryptionProviderContainerName): the RSA key pair of
 /// <see cref="EncryptionProvider"/>, but PersistAsync stores it in the named key container of the
 /// machine key store, RestorePersistedAsync reads it back and DeletePersisted removes the container.
 /// </summary>
 [SupportedOSPlatform("windows")]
-internal class EncryptionProviderWindows : IEncryptionProvider
+internal class EncryptionProviderWindows : EncryptionProvider
 {
     private readonly string containerName;
-    private readonly Lock lockObject = new();
-    private AsymmetricCrypto crypto = new();
 
     public EncryptionProviderWindows(string containerName)
     {
@@ -24,60 +20,15 @@ internal class EncryptionProviderWindows : IEncryptionProvider
         this.containerName = containerName;
     }
 
-    public byte[] CreateNew()
+    public override Task PersistAsync()
     {
-        using (lockObject.EnterScope())
-        {
-            crypto = new AsymmetricCrypto();
-            return crypto.ExportCspBlob(false);
-        }
-    }
-
-    public byte[] GetPublicKeyAsBlob()
-    {
-        using (lockObject.EnterScope())
-        {
-            return crypto.ExportCspBlob(false);
-        }
-    }
-
-    public byte[] Decrypt(byte[] data)
-    {
-        using (lockObject.EnterScope())
-        {
-            return crypto.Decrypt(data);
-        }
-    }
-
-    /// <summary>
-    /// The text is the Base64 of the encrypted UTF-8 text.
-    /// </summary>
-    public string Decrypt(string xml)
-    {
-        return Encoding.UTF8.GetString(Decrypt(Convert.FromBase64String(xml)));
-    }
-
-    public byte[] Encrypt(byte[] data)
-    {
-        using (lockObject.EnterScope())
-        {
-            return crypto.Encrypt(data);
-        }
-    }
-
-    public Task PersistAsync()
-    {
-        byte[] blob;
-        using (lockObject.EnterScope())
-        {
-            blob = crypto.ExportCspBlob(true);
-        }
+        byte[] blob = ExportKeyPair();
         using var rsa = new RSACryptoServiceProvider(Parameters(CspProviderFlags.UseMachineKeyStore)) { PersistKeyInCsp = true };
         rsa.ImportCspBlob(blob);
         return Task.CompletedTask;
     }
 
-    public Task RestorePersistedAsync()
+    public override Task RestorePersistedAsync()
     {
         byte[] blob;
         try
@@ -90,14 +41,11 @@ internal class EncryptionProviderWindows : IEncryptionProvider
             // No key stored under the container name yet.
             return Task.CompletedTask;
         }
-        using (lockObject.EnterScope())
-        {
-            crypto = new AsymmetricCrypto(blob);
-        }
+        ImportKeyPair(blob);
         return Task.CompletedTask;
     }
 
-    public void DeletePersisted()
+    public override void DeletePersisted()
     {
         try
         {
