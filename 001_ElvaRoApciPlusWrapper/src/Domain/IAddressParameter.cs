@@ -1,4 +1,3 @@
-using Torronix.ApciPlus.Param;
 using Torronix.ApciPlus.Tea2;
 
 namespace ElvaRo.ApciPlusWrapper.Domain

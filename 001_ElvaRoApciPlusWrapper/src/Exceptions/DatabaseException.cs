@@ -7,9 +7,9 @@ namespace ElvaRo.ApciPlusWrapper.Exceptions;
 [ElvaRo.SharedKernel.Exceptions.ErrorCode(20008)]
 public class DatabaseException : ApciPlusWrapperException
 {
-    private readonly Torronix.ApciPlus.Data.Error.DatabaseException innerException;
+    private readonly Torronix.ApciPlus.Data.Exceptions.DatabaseException innerException;
 
-    internal DatabaseException(Torronix.ApciPlus.Data.Error.DatabaseException innerException) : base(innerException)
+    internal DatabaseException(Torronix.ApciPlus.Data.Exceptions.DatabaseException innerException) : base(innerException)
     {
         ArgumentNullException.ThrowIfNull(innerException);
         this.innerException = innerException;

@@ -13,13 +13,13 @@ public class SecurityDataDatabaseException : ApciPlusWrapperException
     /// Held as the wrapped library exception. No member here reads it, so the message comes from
     /// the base class.
     /// </summary>
-    private readonly Torronix.ApciPlus.Data.Error.SecurityDataDatabaseException innerException;
+    private readonly Torronix.ApciPlus.Data.Exceptions.SecurityDataDatabaseException innerException;
 
     /// <summary>
     /// Internal, so only this library creates it. A null inner exception is rejected.
     /// </summary>
     internal SecurityDataDatabaseException
-        (Torronix.ApciPlus.Data.Error.SecurityDataDatabaseException innerException)
+        (Torronix.ApciPlus.Data.Exceptions.SecurityDataDatabaseException innerException)
         : base(innerException)
     {
         ArgumentNullException.ThrowIfNull(innerException);

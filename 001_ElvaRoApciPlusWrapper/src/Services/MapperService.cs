@@ -8,9 +8,7 @@ using ElvaRo.ApciPlusWrapper.Services.Mapper.ApciPlusToDomain;
 using Serilog;
 using Torronix.ApciPlus.Architecture.Entities;
 using Torronix.ApciPlus.Communication;
-using Torronix.ApciPlus.Communication.Doip;
 using Torronix.ApciPlus.Tea2Plus;
-using Torronix.ApciPlus.Tea2Plus.Communication;
 
 namespace ElvaRo.ApciPlusWrapper.Services
 {

@@ -13,8 +13,6 @@ using ElvaRo.ApciPlusWrapper.Commands.Fault.Tea2Plus;
 using ElvaRo.ApciPlusWrapper.Domain;
 using Torronix.ApciPlus.Communication;
 using Torronix.ApciPlus.Communication.Iso14229.ApplicationLayer;
-using Tea2Protocol = Torronix.ApciPlus.Tea2.ProtocolRP1210;
-using Tea2PlusProtocol = Torronix.ApciPlus.Tea2Plus.ProtocolRP1210;
 using Tea2Node = Torronix.ApciPlus.Tea2.Tea2Node;
 using Tea2SoftwareDownload = Torronix.ApciPlus.Tea2.SoftwareDownload;
 using Tea2Fingerprint = Torronix.ApciPlus.Tea2.Fingerprint;
@@ -24,17 +22,12 @@ using Tea2PlusVehicleParameterRequest = Torronix.ApciPlus.Tea2Plus.Commands.Tea2
 using Tea2VehicleParameterRequest = Torronix.ApciPlus.Tea2.VehicleParameterRequest;
 using Tea2PlusSoftwareDownloadRequest = ElvaRo.ApciPlusWrapper.Commands.SoftwareDownload.Tea2Plus.Tea2PlusSoftwareDownloadRequest;
 using Tea2SoftwareDownloadRequest = ElvaRo.ApciPlusWrapper.Commands.SoftwareDownload.Tea2.Tea2SoftwareDownloadRequest;
-using Tea2ConfigurationSetting = Torronix.ApciPlus.Tea2.ConfigurationSetting;
 
-using Tea2VehicleParameter = Torronix.ApciPlus.Tea2.VehicleParameter;
-using Tea2PlusVehicleParameter = Torronix.ApciPlus.Tea2Plus.Commands.VehicleParameter;
 using System.Linq;
 using System.Collections.Generic;
 using AutoMapper;
-using Tea2PlusConfigurationSetting = Torronix.ApciPlus.Tea2Plus.Commands.ConfigurationSetting;
 using Tea2PlusDownloadSpecification = Torronix.ApciPlus.Tea2Plus.Commands.SoftwareDownload;
 using Torronix.ApciPlus.Architecture.Entities;
-using Torronix.ApciPlus.Architecture.FilterTwo.Condition;
 
 using Tea2PlusTea2PlusParameterRequest = Torronix.ApciPlus.Tea2Plus.Commands.Tea2PlusParameterRequest;
 using Torronix.ApciPlus.Architecture.Commands.ParameterRequest;
@@ -51,10 +44,7 @@ using Tea2VehicleFaultRequest = Torronix.ApciPlus.Tea2.VehicleFaultRequest;
 using Iso15765NetworkLayer = Torronix.ApciPlus.Communication.Iso15765.NetworkLayer.Iso15765NetworkLayer;
 using SaeJ1587 = Torronix.ApciPlus.Communication.SaeJ1587;
 using System.Runtime.CompilerServices;
-using Torronix.ApciPlus.Communication.GenericFile;
-using Torronix.ApciPlus.Architecture.Logging;
 using Torronix.ApciPlus.Architecture.Commands.Fault;
-using Torronix.ApciPlus.Tea2.Communication;
 using ElvaRo.ApciPlusWrapper.Extensions;
 namespace ElvaRo.ApciPlusWrapper.Services.Mapper
 {

@@ -4,7 +4,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using AutoMapper;
-using ElvaRo.ApciPlus.Domain.Vocom2Rp1210Client;
 using ElvaRo.ApciPlusWrapper.Commands.Architecture;
 using ElvaRo.ApciPlusWrapper.Commands.FaultClearing.Tea2;
 using ElvaRo.ApciPlusWrapper.Commands.FaultClearing.Tea2Plus;

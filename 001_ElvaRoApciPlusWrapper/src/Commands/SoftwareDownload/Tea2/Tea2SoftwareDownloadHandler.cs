@@ -19,19 +19,14 @@ using static Torronix.ApciPlus.ApciWrapper.Apci;
 using Torronix.ApciPlus.Architecture.ValueRecord;
 using Torronix.ApciPlus.Communication;
 using Torronix.ApciPlus.Data;
-using Torronix.ApciPlus.Shared.Extensions;
-using Torronix.ApciPlus.Software;
 using Torronix.ApciPlus.Tea2;
-using Torronix.ApciPlus.Tea2.Serialize;
-using Torronix.ApciPlus.Utilities.Exceptions;
 using AddressParameter = ElvaRo.ApciPlusWrapper.Domain.AddressParameter;
 using ITea2Parameter = ElvaRo.ApciPlusWrapper.Domain.ITea2Parameter;
 using Tea2Parameter = Torronix.ApciPlus.Tea2.Tea2Parameter;
 using ParameterProperty = ElvaRo.ApciPlusWrapper.Domain.ParameterProperty;
 using ProgrammingBusSpeed = Torronix.ApciPlus.Tea2.ProgrammingBusSpeed;
+using SaeJ1587Timing = Torronix.ApciPlus.ApciWrapper.Apci.SaeJ1587Timing;
 using IConnection = Torronix.ApciPlus.Communication.IConnection;
-using Torronix.ApciPlus.Shared.Serialize;
-using Torronix.ApciPlus.Tea2.Node;
 
 namespace ElvaRo.ApciPlusWrapper.Commands.SoftwareDownload.Tea2
 {
@@ -40,11 +35,11 @@ namespace ElvaRo.ApciPlusWrapper.Commands.SoftwareDownload.Tea2
         private readonly IApciPlusService apciPlusService;
 
         // Reset J1587 timings MaxTime2 and MaxTime3 to allow PC communication with ECU in low speed bus communication during SW download.
-        private static readonly SaeJ1587Timing SaeJ1587Timing = new SaeJ1587Timing(maxTime1: 4, maxTime2: 2500, maxTime3: 2500);
+        private static readonly SaeJ1587Timing SaeJ1587Timing = new SaeJ1587Timing(numberOfRetries: 4, sendTimeout: 2500, receiveTimeout: 2500);
 
 
-        private const ProgrammingBusSpeed MinimumProgrammingBusSpeed = ProgrammingBusSpeed.LowSpeed;
-        private const ProgrammingBusSpeed MaximumProgrammingBusSpeed = ProgrammingBusSpeed.MediumSpeed2;
+        private const ProgrammingBusSpeed MinimumProgrammingBusSpeed = ProgrammingBusSpeed.APCI_BAUDRATE_9600;
+        private const ProgrammingBusSpeed MaximumProgrammingBusSpeed = ProgrammingBusSpeed.APCI_BAUDRATE_19200;
 
         [GeneratedRegex(@"\d+")]
         private static partial Regex NumericRegex();
@@ -85,7 +80,7 @@ namespace ElvaRo.ApciPlusWrapper.Commands.SoftwareDownload.Tea2
             Torronix.ApciPlus.Tea2.SoftwareDownload softwareDownload = MapperService.Map<Torronix.ApciPlus.Tea2.SoftwareDownload>(request);
             // Forcing low speed skips the package check entirely, so CheckPackage is only called
             // when auto-selecting.
-            softwareDownload.ProgrammingBusSpeed = request.ForceLowSpeedProgramming ? ProgrammingBusSpeed.LowSpeed : RetrieveProgrammingBusSpeed(softwareDownload);
+            softwareDownload.ProgrammingBusSpeed = request.ForceLowSpeedProgramming ? ProgrammingBusSpeed.APCI_BAUDRATE_9600 : RetrieveProgrammingBusSpeed(softwareDownload);
 
             // J1587 settings was made not accessible, creating a local copy for a hack to enable modifying the timings.
             var j1587Settings = softwareDownload.GetJ1587Settings();
@@ -136,7 +131,7 @@ namespace ElvaRo.ApciPlusWrapper.Commands.SoftwareDownload.Tea2
             // A package that lists no baud rates is programmed at low speed.
             if (supportedBaudRates.Length == 0)
             {
-                return ProgrammingBusSpeed.LowSpeed;
+                return ProgrammingBusSpeed.APCI_BAUDRATE_9600;
             }
 
             // The adapter ceiling is the baud rate of MaximumProgrammingBusSpeed; First throws if

@@ -10,7 +10,6 @@ using ElvaRo.ApciPlusWrapper.Exceptions;
 using Torronix.ApciPlus.Architecture.Commands.OnVehicleTestRequest;
 using Torronix.ApciPlus.Architecture.Commands.OnVehicleTestRun;
 using Torronix.ApciPlus.Architecture.Results;
-using Torronix.ApciPlus.Architecture.Supplementary;
 using Torronix.ApciPlus.Architecture.ValueRecord;
 using Torronix.ApciPlus.Tea2Plus.Entities;
 using AsyncStartResult = ElvaRo.ApciPlusWrapper.Domain.AsyncStartResult;

@@ -1,7 +1,4 @@
 using ElvaRo.ApciPlusWrapper.Domain.ValueRecord;
-using Torronix.ApciPlus.CommonAssemblyTypes;
-using Torronix.ApciPlus.CommonAssemblyTypes.Data;
-using Torronix.ApciPlus.CommonAssemblyTypes.Device.Model;
 using DomainIValueRecord = ElvaRo.ApciPlusWrapper.Domain.ValueRecord.IValueRecord;
 using DomainIBitFieldRecord = ElvaRo.ApciPlusWrapper.Domain.ValueRecord.IBitFieldRecord;
 using DomainBoolRecord = ElvaRo.ApciPlusWrapper.Domain.ValueRecord.IBoolRecord;
