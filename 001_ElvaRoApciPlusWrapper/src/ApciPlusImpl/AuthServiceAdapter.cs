@@ -1,5 +1,6 @@
 using Torronix.ApciPlus.AuthService;
 using Torronix.ApciPlus.AuthService.Request;
+using Torronix.ApciPlus.Vocom2Rp1210Client;
 
 namespace ElvaRo.ApciPlusWrapper.ApciPlusImpl;
 
@@ -18,10 +19,8 @@ internal class AuthServiceAdapter : IAuthServiceAdapter
     {
         // The raw-byte overload Base64-encodes the reply, so it must be decoded here before
         // parsing; skipping either step would hand text bytes to the message parser.
-        string respData = await Request(request.ToArray());
-        byte[] data = Convert.FromBase64String(respData);
-        var ret = new AuthRespMsg();
-        return ret.FillFromByteArrayData(data);
+        string respData = await Request(AuthRequestReturn.ToArray(request));
+        return AuthRequestReturn.FromBase64(respData)!;
     }
 
     public async Task<string> Request( byte[] request )

@@ -1,5 +1,6 @@
 using ElvaRo.ApciPlusWrapper.Domain;
 using Torronix.ApciPlus.AuthService.Request;
+using Torronix.ApciPlus.Vocom2Rp1210Client;
 
 namespace ElvaRo.ApciPlusWrapper.ApciPlusImpl;
 
@@ -28,11 +29,11 @@ internal class RequestAuthServiceAdapter : IRequestAuthServiceAdapter
     /// <returns>The authentication response message.</returns>
     public async Task<AuthRespMsg> Request(AuthReqMsg1 request)
     {
-        var response = await Request(request.ToArray());
+        var response = await Request(AuthRequestReturn.ToArray(request));
         // The byte overload returns Base64 text, so it is decoded back to raw bytes before
         // AuthRespMsg parses them. The request must not be null, since ToArray is called on it
         // without a check.
-        return new AuthRespMsg().FillFromByteArrayData(Convert.FromBase64String(response));
+        return AuthRequestReturn.FromBase64(response)!;
     }
 
     /// <summary>

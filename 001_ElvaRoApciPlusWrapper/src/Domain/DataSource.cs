@@ -82,11 +82,12 @@ namespace ElvaRo.ApciPlusWrapper.Domain
         }
 
         /// <summary>
-        /// Materializes the sequence so the caller gets a list that is not enumerated again.
+        /// Materializes the sequence so the caller gets a list that is not enumerated again. The
+        /// lookup is by the filter alone: an empty vehicle narrows nothing.
         /// </summary>
         IReadOnlyList<Torronix.ApciPlus.Architecture.ValueRecord.IParameterMetadata> IDataSource.GetParameterMetadata(Torronix.ApciPlus.Architecture.FilterExpression<Torronix.ApciPlus.Architecture.Commands.ParameterRequest.IParameterFilter> parameterFilter)
         {
-            return wrapped.GetParameterMetadata(parameterFilter).ToList();
+            return wrapped.GetParameterMetadata(parameterFilter, false, true, new Torronix.ApciPlus.Architecture.Entities.Vehicle()).ToList();
         }
 
         IReadOnlyList<Torronix.ApciPlus.Architecture.ValueRecord.IParameterBinding> IDataSource.GetParameterBindings(Torronix.ApciPlus.Architecture.FilterExpression<Torronix.ApciPlus.Architecture.Commands.ParameterRequest.IParameterFilter> parameterFilter, Torronix.ApciPlus.Architecture.Entities.INode node, Torronix.ApciPlus.Architecture.ValueRecord.ParameterAccessType preferredReadAccess)
@@ -153,7 +154,7 @@ namespace ElvaRo.ApciPlusWrapper.Domain
                  new Torronix.ApciPlus.Architecture.Commands.ParameterRequest.ParameterCodeFilter(new[] { wrappedParameter.Id.Code }));
 
             // Only the first metadata entry for the code is used.
-            Torronix.ApciPlus.Architecture.ValueRecord.IParameterMetadata parameterMetadata = wrapped.GetParameterMetadata(parameterFilter).FirstOrDefault();
+            Torronix.ApciPlus.Architecture.ValueRecord.IParameterMetadata parameterMetadata = ((IDataSource)this).GetParameterMetadata(parameterFilter).FirstOrDefault();
             if (parameterMetadata is null)
             {
                 return parameter;

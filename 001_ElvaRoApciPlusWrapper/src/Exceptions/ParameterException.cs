@@ -76,9 +76,11 @@ namespace ElvaRo.ApciPlusWrapper.Exceptions
                 FingerprintMissingException = mapperService.Map<FingerprintMissingException>(fingerprintMissingException);
             }
 
-            // Only a timeout return code from SetParameterValues counts as a parameter timeout;
-            // other APCI failures leave this null.
-            if (innerException.InnerException is ApciException apci && apci.Function == Function.SetParameterValues && apci.ReturnCode == ReturnCode.TimeOut)
+            // Only a send or receive timeout of a parameter write (numeric or string) counts as a
+            // parameter timeout; other APCI failures leave this null.
+            if (innerException.InnerException is ApciException apci
+                && (apci.Function == Function.WriteNumericParameter || apci.Function == Function.WriteStringParameter)
+                && (apci.ReturnCode == ReturnCode.SendTimeout || apci.ReturnCode == ReturnCode.ReceiveTimeout))
             {
                 ParameterTimedOutException = new ParameterTimedOutException(apci.Message, apci);
             }

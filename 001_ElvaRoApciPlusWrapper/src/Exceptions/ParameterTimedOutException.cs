@@ -4,7 +4,7 @@ using ElvaRo.SharedKernel.Exceptions;
 namespace ElvaRo.ApciPlusWrapper.Exceptions
 {
     /// <summary>
-    /// Error code 20169; also built by ParameterException for SetParameterValues timeouts.
+    /// Error code 20169; also built by ParameterException for parameter write timeouts.
     /// </summary>
     [Serializable]
     [ErrorCode(20169)]

@@ -15,6 +15,13 @@ public class SessionActiveException<TKey> : ApciPlusWrapperException
     /// </summary>
     private readonly Torronix.ApciPlus.Error.SessionActiveException<TKey> innerException;
 
+    internal SessionActiveException(Torronix.ApciPlus.Error.SessionActiveException<TKey> innerException)
+        : base(innerException)
+    {
+        ArgumentNullException.ThrowIfNull(innerException);
+        this.innerException = innerException;
+    }
+
     /// <inheritdoc />
     public override string Message => innerException.Message;
 }

@@ -92,7 +92,7 @@ namespace ElvaRo.ApciPlusWrapper.Commands.Node.Tea2Plus
                             var node = Nodes[i];
                             // Nodes are reset one at a time in list order; an exception from any
                             // reset stops the loop and is reported through the completed event.
-                            sessions[node.Id].Reset(ECUResetSubfunction, maximumResetTimes: node.MaximumResetTimes);
+                            sessions[node.Id].Reset(ECUResetSubfunction, forceReset: false, maximumResetTimes: node.MaximumResetTimes);
                             progressPerNode += progressTickPerNode;
                             RaiseProgressChanged(progressPerNode, userState);
                         }
@@ -103,7 +103,7 @@ namespace ElvaRo.ApciPlusWrapper.Commands.Node.Tea2Plus
                     }
                     else
                     {
-                        Tea2PlusContext.SessionManager.SessionCoordinators[Connection].ResetAll(ECUResetSubfunction);
+                        Tea2PlusContext.SessionManager.SessionCoordinators[Connection].ResetAll(ECUResetSubfunction, forceReset: false);
                         RaiseProgressChanged(100, userState);
 
                         RaiseCompletedSuccessfully(userState);
@@ -147,12 +147,12 @@ namespace ElvaRo.ApciPlusWrapper.Commands.Node.Tea2Plus
                         }
 
                         var node = Nodes[i];
-                        sessions[node.Id].Reset(ECUResetSubfunction, maximumResetTimes: node.MaximumResetTimes);
+                        sessions[node.Id].Reset(ECUResetSubfunction, forceReset: false, maximumResetTimes: node.MaximumResetTimes);
                     }
                 }
                 else
                 {
-                    Tea2PlusContext.SessionManager.SessionCoordinators[Connection].ResetAll(ECUResetSubfunction);
+                    Tea2PlusContext.SessionManager.SessionCoordinators[Connection].ResetAll(ECUResetSubfunction, forceReset: false);
                 }
 
                 // The result always reports no error and not cancelled, even when the loop stopped

@@ -43,9 +43,9 @@ internal class Tea2PlusParameterControlHandler : RequestHandlerBase<Tea2PlusPara
         // built, so the parameter that wraps this definition carries the value to write.
         metadata.Definition.ValueRecord.SetValue(request.InputOutput.Value);
 
-        // Only a binding with write access is wanted; without one the node cannot take the value,
+        // A binding with DID access (input output control by identifier) is preferred; without a binding the node cannot take the value,
         // so the request throws before anything is sent.
-        var parameterBinding = request.DataSource.GetParameterBindings(parameterFilter, node, Torronix.ApciPlus.Architecture.ValueRecord.ParameterAccessType.Write)
+        var parameterBinding = request.DataSource.GetParameterBindings(parameterFilter, node, Torronix.ApciPlus.Architecture.ValueRecord.ParameterAccessType.DIDParameter)
             .FirstOrDefault();
         if (parameterBinding is null)
         {

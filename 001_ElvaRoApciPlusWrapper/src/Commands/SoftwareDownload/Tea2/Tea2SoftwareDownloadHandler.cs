@@ -27,6 +27,11 @@ using ParameterProperty = ElvaRo.ApciPlusWrapper.Domain.ParameterProperty;
 using ProgrammingBusSpeed = Torronix.ApciPlus.Tea2.ProgrammingBusSpeed;
 using SaeJ1587Timing = Torronix.ApciPlus.ApciWrapper.Apci.SaeJ1587Timing;
 using IConnection = Torronix.ApciPlus.Communication.IConnection;
+using ISoftwareDownloadResults = Torronix.ApciPlus.Tea2.ISoftwareDownloadResults;
+using RecordType = Torronix.ApciPlus.Architecture.ValueRecord.RecordType;
+using MidMswDst1Tuple = ElvaRo.ApciPlusWrapper.Domain.MidMswDst1Tuple;
+using ITea2ParameterFilter = ElvaRo.ApciPlusWrapper.Domain.ITea2ParameterFilter;
+using Enum = System.Enum;
 
 namespace ElvaRo.ApciPlusWrapper.Commands.SoftwareDownload.Tea2
 {

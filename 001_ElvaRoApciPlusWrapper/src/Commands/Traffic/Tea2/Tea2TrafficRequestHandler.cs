@@ -29,7 +29,7 @@ internal class Tea2TrafficRequestHandler(IMapperService mapperService) : Request
 
         // FromApciPlusAsync returns the stream synchronously; Task.FromResult only adapts it to
         // the asynchronous handler signature.
-        return await Task.FromResult(FromApciPlusAsync(
+        return await Task.FromResult(FromApciPlusAsync<Torronix.ApciPlus.Architecture.Commands.TrafficRequest.TrafficRequestProgress, Torronix.ApciPlus.Architecture.Results.ITrafficRequestResults>(
             (progress, ct) => lTrafficRequest.ExecuteAsync(progress, ct),
             cancellationToken));
     }

@@ -30,7 +30,7 @@ internal class Tea2VceLogRequestHandler(IMapperService mapperService) : RequestH
 
         // FromApciPlusAsync returns the stream synchronously; Task.FromResult only adapts it to
         // the asynchronous handler signature, so no work waits here.
-        return await Task.FromResult(FromApciPlusAsync(
+        return await Task.FromResult(FromApciPlusAsync<Torronix.ApciPlus.Architecture.Commands.VceLogRequest.VceLogRequestProgress, Torronix.ApciPlus.Architecture.Results.IVceLogResults>(
             (progress, ct) => lVceLogRequest.ExecuteAsync(progress, ct),
             cancellationToken));
     }

@@ -10,6 +10,7 @@ using Torronix.ApciPlus.Architecture.Results;
 using Torronix.ApciPlus.Tea2Plus.Commands;
 using ElvaRo.ApciPlusWrapper.Extensions;
 using ParameterCodeFilter = Torronix.ApciPlus.Architecture.Commands.ParameterRequest.ParameterCodeFilter;
+using Torronix.ApciPlus.Architecture.ValueRecord;
 
 namespace ElvaRo.ApciPlusWrapper.Commands.VehicleParameterUpdate.Tea2Plus;
 
@@ -55,7 +56,7 @@ internal class Tea2PlusVehicleParameterUpdateHandler : RequestHandlerBase<Tea2Pl
         var filter = new List<ParameterCodeFilter>
         {
             new(request.Parameters.Select(x => x.Id.Code).ToList())
-        }.And();
+        }.And<Torronix.ApciPlus.Architecture.Commands.ParameterRequest.IParameterFilter>();
 
         var metas = request.DataSource.GetParameterMetadata(filter);
 
