@@ -78,7 +78,7 @@ namespace ElvaRo.ApciPlusWrapper.Exceptions
 
             // Only a send or receive timeout of a parameter write (numeric or string) counts as a
             // parameter timeout; other APCI failures leave this null.
-            if (innerException.InnerException is ApciException apci
+            if (innerException.InnerException is Torronix.ApciPlus.ApciWrapper.ApciException apci
                 && (apci.Function == Function.WriteNumericParameter || apci.Function == Function.WriteStringParameter)
                 && (apci.ReturnCode == ReturnCode.SendTimeout || apci.ReturnCode == ReturnCode.ReceiveTimeout))
             {

@@ -363,8 +363,9 @@ public partial class DomainToApciPlusProfile : Profile
         TestProperty src, Torronix.ApciPlus.Architecture.Commands.OnVehicleTestRequest.ITestProperties dest,
         ResolutionContext ctx)
     {
-        // The source properties object is handed to the TEA2+ wrapper as is, without being mapped.
-        return new Torronix.ApciPlus.Tea2Plus.Commands.OnVehicleTestRequest.Tea2PlusTestProperties(src);
+        // The source flags are handed to the TEA2+ wrapper by value (the two enums share their
+        // bits), without being mapped.
+        return new Torronix.ApciPlus.Tea2Plus.Commands.OnVehicleTestRequest.Tea2PlusTestProperties((Torronix.ApciPlus.Architecture.Commands.OnVehicleTestRequest.TestProperty)src);
     }
 
 
@@ -496,7 +497,7 @@ public partial class DomainToApciPlusProfile : Profile
         var p = new Torronix.ApciPlus.Tea2Plus.Entities.ParameterPresentation(caption, description, dest.Id.Code);
         // The rebuilt parameter takes the new value record from src, has no policy flags and is
         // read-only, whatever flags or access mode dest carried.
-        var ret = new Torronix.ApciPlus.Tea2Plus.Entities.Tea2PlusParameter(dest.Id, src, Torronix.ApciPlus.Tea2Plus.Entities.PolicyFlags.None,
+        var ret = new Torronix.ApciPlus.Tea2Plus.Entities.Tea2PlusParameter(dest.Id, src, Torronix.ApciPlus.Tea2Plus.Entities.PolicyFlags.NoFlags,
             p, null, false, false,
             Torronix.ApciPlus.Architecture.Entities.AccessModeType.ReadOnly);
         return ret;

@@ -555,7 +555,7 @@ namespace ElvaRo.ApciPlusWrapper.Services.Mapper
             // The source is read without a null check; callers reach this only through the guarded
             // Properties branches, which skip null values.
             var flags = ctx.Mapper.Map<Torronix.ApciPlus.Tea2Plus.Commands.Fault.FaultProperty>(src.Flags);
-            var dtcFormat = ctx.Mapper.Map<DtcFormat>(src.DtcFormat);
+            var dtcFormat = ctx.Mapper.Map<Torronix.ApciPlus.Communication.Iso14229.ApplicationLayer.DtcFormat>(src.DtcFormat);
             var snapshotRecordNumber = ctx.Mapper.Map<Torronix.ApciPlus.Tea2Plus.Entities.SnapshotRecordNumber>(src.SnapshotRecordNumber);
             var extendedDataNumber = ctx.Mapper.Map<Torronix.ApciPlus.Tea2Plus.Entities.ExtendedDataRecordNumber>(src.ExtendedDataRecordNumber);
             // The four values go to the constructor in the order flags, DTC format, snapshot

@@ -32,6 +32,7 @@ using Torronix.ApciPlus.Tea2Plus.Commands.NodeRequest;
 using Torronix.ApciPlus.Tea2Plus.Commands.ParameterUpdate;
 using Torronix.ApciPlus.Tools;
 using ProdComGenericRp1210Adapter = ElvaRo.ApciPlus.Domain.GenericRp1210.ElvaRoGenericRp1210Adapter;
+using ProdComVocom2V3 = Torronix.ApciPlus.Vocom2Rp1210Client.Vocom2V3;
 using NodeName = Torronix.ApciPlus.Tea2Plus.Entities.NodeName;
 using ArchitectureRequestProperties = Torronix.ApciPlus.Tools.ArchitectureRequestProperties;
 using DtcFilter = Torronix.ApciPlus.Tea2Plus.DtcFilter;

@@ -58,6 +58,8 @@ using Torronix.ApciPlus.Tea2Plus.Commands.NodeRequest;
 using Torronix.ApciPlus.Tea2Plus.Commands.ParameterRequest;
 using NodeProperties = Torronix.ApciPlus.Tea2Plus.Commands.NodeRequest.NodeProperties;
 using ProdComGenericRp1210Adapter = ElvaRo.ApciPlus.Domain.GenericRp1210.ElvaRoGenericRp1210Adapter;
+using ProdComVocom2V3 = Torronix.ApciPlus.Vocom2Rp1210Client.Vocom2V3;
+using Vocom2V3 = ElvaRo.ApciPlusWrapper.Domain.Vocom2V3;
 using ITea2PlusParameterFilter = ElvaRo.ApciPlusWrapper.Domain.ITea2PlusParameterFilter;
 using MixedParameter = Torronix.ApciPlus.MixedArchitectures.MixedParameter;
 using NodeNameFilter = Torronix.ApciPlus.Tea2Plus.Commands.NodeRequest.NodeNameFilter;

@@ -199,7 +199,7 @@ namespace ElvaRo.ApciPlusWrapper.Commands.SoftwareDownload.Tea2
                     object valuesToPatch = null;
                     switch (mappedParameter.Value.RecordType)
                     {
-                        case RecordType.PrimitiveLeaf:
+                        case RecordType.Primitive:
                             if (mappedParameter.PrimitiveValue.IsNumericType)
                             {
                                 // A numeric scalar is patched as a one-element array, so numeric
@@ -218,7 +218,7 @@ namespace ElvaRo.ApciPlusWrapper.Commands.SoftwareDownload.Tea2
                             }
 
                             break;
-                        case RecordType.Matrix:
+                        case RecordType.MatrixDimension:
                             if (mappedParameter.Value is IMatrixDimensionRecord matrix)
                             {
                                 var valuesToPatch2 = new List<double>();
@@ -239,7 +239,7 @@ namespace ElvaRo.ApciPlusWrapper.Commands.SoftwareDownload.Tea2
                                 valuesToPatch = valuesToPatch2.ToArray();
                             }
                             break;
-                        case RecordType.MatrixBaseLeaf:
+                        case RecordType.MatrixDimensionLeaf:
                             if (mappedParameter.Value is IMatrixDimensionLeafRecord mdlr)
                             {
                                 valuesToPatch = mdlr.AsPrimitiveArray;

@@ -12,6 +12,7 @@ using Torronix.ApciPlus.Vocom2Rp1210Client;
 using ElvaRo.ApciPlusWrapper.Commands.Architecture;
 using ElvaRo.ApciPlusWrapper.Domain;
 using ElvaRo.ApciPlusWrapper.Exceptions;
+using Vocom2V3 = Torronix.ApciPlus.Vocom2Rp1210Client.Vocom2V3;
 
 namespace ElvaRo.ApciPlusWrapper.Services.Mapper.ApciPlusToDomain;
 

@@ -95,25 +95,24 @@ public partial class FaultProfile : Profile
             .Include<Torronix.ApciPlus.Tea2Plus.Entities.Tea2PlusFault, ElvaRo.ApciPlusWrapper.Domain.ITea2PlusFault>()
             .Include<Torronix.ApciPlus.Tea2.Fault, ElvaRo.ApciPlusWrapper.Domain.IFault>();
 
-        // Id is mapped whole and also split into NodeId and Dtc. Status data comes from
-        // DtcDetails, so a null DtcDetails leaves all three status members unset.
+        // Id is mapped whole and also split into NodeId and Dtc.
         this.CreateMap<Torronix.ApciPlus.Tea2Plus.Entities.Tea2PlusFault, ElvaRo.ApciPlusWrapper.Domain.ITea2PlusFault, ElvaRo.ApciPlusWrapper.Domain.Tea2PlusFault>()
             .ForMember(dest => dest.Id, opt => opt.MapFrom(src => src.Id))
             .ForMember(dest => dest.NodeId, opt => opt.MapFrom(src => src.Id.NodeId))
             .ForMember(dest => dest.Dtc, opt => opt.MapFrom(src => src.Id.Dtc))
-            .ForMember(dest => dest.DtcStatusByte, opt => opt.MapFrom(src => src.DtcDetails.DtcStatusByte))
-            .ForMember(dest => dest.Status, opt => opt.MapFrom(src => src.DtcDetails.Status))
-            .ForMember(dest => dest.DtcStatusByteCaptions, opt => opt.MapFrom(src => src.DtcDetails.DtcStatusByteCaptions))
+            .ForMember(dest => dest.DtcStatusByte, opt => opt.MapFrom(src => src.DtcStatusByte))
+            .ForMember(dest => dest.Status, opt => opt.MapFrom(src => src.Status))
+            .ForMember(dest => dest.DtcStatusByteCaptions, opt => opt.MapFrom(src => src.DtcStatusByteCaptions))
             .ForMember(dest => dest.ExtendedDatas, opt => opt.MapFrom(src => src.ExtendedDatas))
-            .ForMember(dest => dest.Snapshot, opt => opt.MapFrom(src => src.Snapshot));
+            .ForMember(dest => dest.Snapshot, opt => opt.MapFrom(src => src.Snapshots));
 
-        // The whole id is kept as FaultId, and its type, node and code are also copied flat. Both
-        // copies come from the same src.Id, so they cannot disagree at mapping time.
+        // The whole id is kept as FaultId, and its type and node are also copied flat, with the
+        // raw fault code the library builds from the fault.
         this.CreateMap<Torronix.ApciPlus.Tea2.Fault, ElvaRo.ApciPlusWrapper.Domain.IFault, ElvaRo.ApciPlusWrapper.Domain.Fault>()
-            .ForMember(dest => dest.FaultId, opt => opt.MapFrom(src => src.Id))
-            .ForMember(dest => dest.FaultType, opt => opt.MapFrom(src => src.Id.FaultType))
-            .ForMember(dest => dest.NodeId, opt => opt.MapFrom(src => src.Id.NodeId))
-            .ForMember(dest => dest.FaultCode, opt => opt.MapFrom(src => src.Id.FaultCode));
+            .ForMember(dest => dest.FaultId, opt => opt.MapFrom(src => src.FaultId))
+            .ForMember(dest => dest.FaultType, opt => opt.MapFrom(src => src.FaultId.FaultType))
+            .ForMember(dest => dest.NodeId, opt => opt.MapFrom(src => src.FaultId.NodeId))
+            .ForMember(dest => dest.FaultCode, opt => opt.MapFrom(src => src.FaultCode));
 
         // No members are configured, so every field maps by name between the library fault code
         // and the domain class.

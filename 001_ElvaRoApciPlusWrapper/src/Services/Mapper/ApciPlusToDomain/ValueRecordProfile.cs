@@ -298,7 +298,7 @@ public partial class ValueRecordProfile : Profile
         var members = new List<VRecord.IMatrixRecord>();
         // The source is copied to a list before mapping, so the source is enumerated only once.
         // The member list is then assigned whole, after the loop.
-        foreach (var matrixRecord in src.ToList())
+        foreach (var matrixRecord in src.ToList<IMatrixRecord>())
         {
             // Each child is mapped to the matrix record interface, which lets a dimension hold
             // further dimensions or leaf records. Members keep the source enumeration order, and
@@ -329,7 +329,7 @@ public partial class ValueRecordProfile : Profile
         var members = new List<VRecord.IScalarRecord>();
         // Leaf members are always scalars and keep source order. A leaf with no elements gives an
         // empty Members list, not null.
-        foreach (var scalarRecord in src.ToList())
+        foreach (var scalarRecord in src.ToList<IScalarRecord>())
         {
             var valueRecord = ctx.Mapper.Map<VRecord.IScalarRecord>(scalarRecord);
             members.Add(valueRecord);
