@@ -7,6 +7,8 @@ using ElvaRo.ApciPlusWrapper.Interfaces;
 using ElvaRo.ApciPlusWrapper.Services;
 using Torronix.ApciPlus.DependencyInjection;
 using ElvaRo.ApciPlus.Domain.GenericRp1210;
+using RP1210A = ElvaRo.ApciPlusWrapper.Domain.GenericRP1210AAdapterSettings;
+using RP1210B = ElvaRo.ApciPlusWrapper.Domain.GenericRP1210BAdapterSettings;
 
 namespace Microsoft.Extensions.DependencyInjection;
 
