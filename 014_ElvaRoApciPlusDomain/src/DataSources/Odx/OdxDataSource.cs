@@ -25,6 +25,7 @@ internal partial class OdxDataSource : FullDataSourceBase
 
     private static readonly byte[] Key = GetKey();
     private readonly IMapperService mapperService;
+    private readonly IKeyCalculator keyCalculator;
     #endregion
 
     #region =============== Constructors ===============
@@ -34,7 +35,8 @@ internal partial class OdxDataSource : FullDataSourceBase
     /// </summary>
     /// <param name="resourceService">The resource service.</param>
     /// <param name="mapperService">The mapper service.</param>
-    public OdxDataSource(IResourceService resourceService, IMapperService mapperService)
+    /// <param name="keyCalculator">The key calculator.</param>
+    public OdxDataSource(IResourceService resourceService, IMapperService mapperService, IKeyCalculator keyCalculator)
     {
         ArgumentNullException.ThrowIfNull(resourceService);
         ArgumentNullException.ThrowIfNull(mapperService);
@@ -44,6 +46,7 @@ internal partial class OdxDataSource : FullDataSourceBase
         Container = resourceService.LoadResourceFromJson<DataSourceContainer>("samsung-metadata.json");
         State = DataSourceState.WithData;
         this.mapperService = mapperService;
+        this.keyCalculator = keyCalculator;
     }
     #endregion
 
@@ -126,9 +129,9 @@ internal partial class OdxDataSource : FullDataSourceBase
         
         foreach (var level in accessLevels)
         {
-            // One security entry per access level, all built from the same static Key and the
-            // given main software; an empty level list yields an empty LevelSecurityData.
-            var securityData = new SamsungBatterySecurityData(msw, level, Key);
+            // One security entry per access level for the given main software; an empty level
+            // list yields an empty LevelSecurityData.
+            var securityData = new SamsungBatterySecurityData(keyCalculator, Name, msw, level);
             result.Add(securityData);
         }
 
