@@ -56,7 +56,7 @@ namespace ElvaRo.ApciPlus.Domain.JsonConverters
             // Sequence types other than dictionaries are read as an array. Only object elements
             // reach Deserialize, and other elements are skipped.
             if (objectType.IsGenericType &&
-                typeof(IEnumerable<>).IsAssignableFrom(objectType.GetGenericTypeDefinition()) &&
+                typeof(IEnumerable<T>).IsAssignableFrom(objectType) &&
                 !typeof(IDictionary).IsAssignableFrom(objectType) &&
                 !typeof(IReadOnlyDictionary<,>).IsAssignableFrom(objectType.GetGenericTypeDefinition()))
             {

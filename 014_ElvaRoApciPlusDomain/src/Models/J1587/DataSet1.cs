@@ -27,6 +27,7 @@ namespace ElvaRo.ApciPlus.Domain.Models.J1587
         /// <summary>
         /// Mapping with MID area number as key and associated EEPROM password data as values
         /// </summary>
+        [JsonProperty(ItemConverterType = typeof(DataSet1EepromPasswordConverter))]
         public IReadOnlyDictionary<byte, IDataSet1EepromPassword> EepromPasswords { get; set; } = null!;
     }
 }
