@@ -1,4 +1,5 @@
 using ElvaRo.ApciPlus.Domain.Containers;
+using ElvaRo.ApciPlus.Domain.DataDefinitions;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Converters;
 using Newtonsoft.Json.Serialization;
@@ -23,7 +24,7 @@ public class ContainerJsonTests
         JsonConvert.DeserializeObject<DataSourceContainer>(JsonConvert.SerializeObject(container, Settings), Settings)!;
 
     [Fact]
-    public void Iso15765Container_RoundTripsBindingsMetadataAndFlags()
+    public void Iso15765Container_RoundTripsBindingsMetadataFlagsAndDataDefinition()
     {
         var container = new DataSourceContainer
         {
@@ -57,6 +58,7 @@ public class ContainerJsonTests
                             ParameterCode = "P1",
                             ParameterPolicyFlags = Iso.PolicyFlags.PersistValue | Iso.PolicyFlags.HasPostProcessingRule,
                             ParameterPresentationFlags = Iso.PresentationFlags.OtDToolVisible | Iso.PresentationFlags.PdToolEditable,
+                            DataDefinition = new DataDefinitionType { Item = new ScalarType { maxValue = "250", numberOfDecimals = 1 } },
                         },
                     },
                 },
@@ -74,6 +76,7 @@ public class ContainerJsonTests
         Assert.Equal(Iso.PolicyFlags.ReportValue | Iso.PolicyFlags.Configurable, metadata.Policy);
         Assert.Equal(Iso.PolicyFlags.PersistValue | Iso.PolicyFlags.HasPostProcessingRule, metadata.Definition!.ParameterPolicyFlags);
         Assert.Equal(Iso.PresentationFlags.OtDToolVisible | Iso.PresentationFlags.PdToolEditable, metadata.Definition.ParameterPresentationFlags);
+        Assert.Equal("250", Assert.IsType<ScalarType>(metadata.Definition.DataDefinition.Item).maxValue);
     }
 
     [Fact]
