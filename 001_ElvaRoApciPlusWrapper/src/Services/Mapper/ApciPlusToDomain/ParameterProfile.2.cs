@@ -2,6 +2,8 @@ using AutoMapper;
 using ElvaRo.ApciPlusWrapper.Commands.Parameter.Tea2;
 using ElvaRo.ApciPlusWrapper.Commands.Parameter.Tea2Plus;
 using ElvaRo.ApciPlusWrapper.Commands.ParameterControl.Tea2Plus;
+using ElvaRo.ApciPlusWrapper.Commands.ParameterMonitoring.Tea2;
+using ElvaRo.ApciPlusWrapper.Commands.ParameterMonitoring.Tea2Plus;
 using ElvaRo.ApciPlusWrapper.Commands.ParameterUpdate.Tea2;
 using ElvaRo.ApciPlusWrapper.Commands.ParameterUpdate.Tea2Plus;
 using ElvaRo.ApciPlusWrapper.Domain;
@@ -15,6 +17,9 @@ using ApciParameterResults = Torronix.ApciPlus.Architecture.Results.IParameterRe
 using ApciParameterUpdateResults = Torronix.ApciPlus.Architecture.Results.IParameterUpdateResults;
 using ApciUpdateNode = Torronix.ApciPlus.Architecture.Results.IUpdateNode;
 using ApciVehicleParameterUpdateResults = Torronix.ApciPlus.Architecture.Results.IVehicleParameterUpdateResults;
+using MonitoringProgress = Torronix.ApciPlus.Architecture.Commands.ParameterMonitoring.MonitoringProgress;
+using MonitorSample = Torronix.ApciPlus.Architecture.Commands.ParameterMonitoring.MonitorSample;
+using ApciParameterMonitoringResult = Torronix.ApciPlus.Architecture.Results.IParameterMonitoringResult;
 using ParameterControlProgress = Torronix.ApciPlus.Architecture.Commands.ParameterControl.ParameterControlProgress;
 using ParameterRequestProgress = Torronix.ApciPlus.Architecture.Commands.ParameterRequest.ParameterRequestProgress;
 using ParameterUpdateProgress = Torronix.ApciPlus.Architecture.Commands.ParameterUpdate.ParameterUpdateProgress;
@@ -134,6 +139,33 @@ public partial class ParameterProfile
             .ForMember(dest => dest.Cancelled, opt => opt.MapFrom(_ => false))
             .ForMember(dest => dest.ParameterControlResults, opt => opt.MapFrom((src, _, _, ctx) => ctx.Mapper.Map<ParameterControlResults>(src)))
             .ForMember(dest => dest.Fingerprints, opt => opt.Ignore())
+            .ForMember(dest => dest.Error, opt => opt.Ignore());
+        // A monitoring report carries the values that changed since the last one; the final result
+        // is the history, which the responses do not carry.
+        CreateMap<MonitorSample, IMonitoringValue>().ConvertUsing((src, _, ctx) => new MonitoringValue
+        {
+            Value = src.Value is null ? null : ctx.Mapper.Map<ElvaRo.ApciPlusWrapper.Domain.ValueRecord.IValueRecord>(src.Value),
+            Error = src.Error is null ? null : ctx.Mapper.Map<ApciPlusWrapperException>(src.Error)
+        });
+        this.CreateMap<MonitoringProgress, ITea2ParameterMonitoringResponse, Tea2ParameterMonitoringResponse>()
+            .ForMember(dest => dest.Progress, opt => opt.MapFrom(src => src.ProgressPercentage))
+            .ForMember(dest => dest.Cancelled, opt => opt.MapFrom(_ => false))
+            .ForMember(dest => dest.MonitoringValues, opt => opt.MapFrom((src, _, _, ctx) => src.ChangedValues.ToDictionary(v => (ITea2Parameter)ctx.Mapper.Map<IParameter>(v.Key), v => ctx.Mapper.Map<IMonitoringValue>(v.Value))))
+            .ForMember(dest => dest.Error, opt => opt.Ignore());
+        this.CreateMap<ApciParameterMonitoringResult, ITea2ParameterMonitoringResponse, Tea2ParameterMonitoringResponse>()
+            .ForMember(dest => dest.Progress, opt => opt.MapFrom(_ => 100))
+            .ForMember(dest => dest.Cancelled, opt => opt.MapFrom(_ => false))
+            .ForMember(dest => dest.MonitoringValues, opt => opt.Ignore())
+            .ForMember(dest => dest.Error, opt => opt.Ignore());
+        this.CreateMap<MonitoringProgress, ITea2PlusParameterMonitoringResponse, Tea2PlusParameterMonitoringResponse>()
+            .ForMember(dest => dest.Progress, opt => opt.MapFrom(src => src.ProgressPercentage))
+            .ForMember(dest => dest.Cancelled, opt => opt.MapFrom(_ => false))
+            .ForMember(dest => dest.MonitoringValues, opt => opt.MapFrom((src, _, _, ctx) => src.ChangedValues.ToDictionary(v => (ITea2PlusParameter)ctx.Mapper.Map<IParameter>(v.Key), v => ctx.Mapper.Map<IMonitoringValue>(v.Value))))
+            .ForMember(dest => dest.Error, opt => opt.Ignore());
+        this.CreateMap<ApciParameterMonitoringResult, ITea2PlusParameterMonitoringResponse, Tea2PlusParameterMonitoringResponse>()
+            .ForMember(dest => dest.Progress, opt => opt.MapFrom(_ => 100))
+            .ForMember(dest => dest.Cancelled, opt => opt.MapFrom(_ => false))
+            .ForMember(dest => dest.MonitoringValues, opt => opt.Ignore())
             .ForMember(dest => dest.Error, opt => opt.Ignore());
     }
 }
