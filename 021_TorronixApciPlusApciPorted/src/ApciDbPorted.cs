@@ -15,6 +15,87 @@ namespace Torronix.ApciPlus.ApciPorted
 
         public const byte APCI_CODE_WABCO = 0; 
         public const byte APCI_CODE_OFF_VEHICLE_TEST = 200;
+
+        /// <summary>
+        /// Parameter formats as the database numbers them (0 numeric, 1 string, 2 to 6 tables and
+        /// axes); the element count is X, Y or X*Y as CalculateDataLength takes it.
+        /// </summary>
+        public enum Format : byte
+        {
+            Numeric = 0,
+            String = 1,
+            Characteristic = 2,
+            Characteristic16 = 3,
+            CharacteristicSurface = 4,
+            Bool = 5,
+            Characteristic8 = 6
+        }
+
+        public enum Sign : byte
+        {
+            Unsigned = 0,
+            Signed = 1,
+            Float = 2
+        }
+
+        public enum ByteOrder : byte
+        {
+            HiLo = 0,
+            LoHi = 1
+        }
+
+        /// <summary>
+        /// Edit levels as the database numbers them: read only, read-write, write only.
+        /// </summary>
+        public enum EditLevel : byte
+        {
+            Level0 = 0,
+            Level1 = 1,
+            Level2 = 2
+        }
+
+        /// <summary>
+        /// Area numbers with their own access; 254 (flash) and 255 (RAM) and the other EEPROM
+        /// areas go through the memory-area path.
+        /// </summary>
+        public enum ParameterAccess : byte
+        {
+            AreaNumberEEPROM = 252,
+            AreaNumberSerial = 253
+        }
+
+        /// <summary>
+        /// Memory a login opens and a parameter is read from or written to. Test logins use 6 and 7.
+        /// </summary>
+        public enum MemoryType : byte
+        {
+            EEPROM = 1,
+            MemoryArea = 2,
+            MemoryAreaRead = 3,
+            AciSpace = 4
+        }
+
+        /// <summary>
+        /// Request command bytes of the memory reads and writes.
+        /// </summary>
+        public enum MessageId : byte
+        {
+            ReadNVArea = Tea2.Pcmd.ReadEepromCells,
+            WriteNVArea = Tea2.Pcmd.WriteEeprom,
+            ReadMemArea = Tea2.Pcmd.ReadRam2Byte,
+            WriteMemArea = Tea2.Pcmd.WriteRam2ByteAddress,
+            ReadExtMemArea = Tea2.Pcmd.ReadRamAndFlash3Byte,
+            WriteExtNVArea = Tea2.Pcmd.WriteRam3ByteAddress
+        }
+
+        /// <summary>
+        /// Reply command bytes of the memory-area reads and writes.
+        /// </summary>
+        public enum MemoryMessageId : byte
+        {
+            MemoryAreaDataReadSuccessfully = Tea2.Pcmd.RespRead2ByteRam,
+            MemoryAreaDataWrittenSuccessfully = Tea2.Pcmd.Acknowledge
+        }
         #region Descrambeling datatypes
 
         /// <summary>

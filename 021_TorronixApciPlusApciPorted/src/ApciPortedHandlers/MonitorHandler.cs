@@ -70,7 +70,7 @@ internal static class MonitorHandler
 
         ConversionDefinition conversion = new(pidStruct);
 
-        return myPort.Monitor.CheckPid(mid, pidStruct.sPIDNumber, conversion, readSingleValue: false, out p1Time, pdValue, pszValue: null);
+        return myPort.Monitor.CheckPid(mid, pidStruct.sPIDNumber, conversion, proprietary: false, out p1Time, pdValue, pszValue: null);
     }
 
     internal static ReturnCode CheckMonitoredPid(Port? myPort, byte mid, PIDStruct? pidStruct, out int p1Time, StringBuilder pszValue)
@@ -85,7 +85,7 @@ internal static class MonitorHandler
 
         ConversionDefinition conversion = new(pidStruct);
 
-        return myPort.Monitor.CheckPid(mid, pidStruct.sPIDNumber, conversion, readSingleValue: false, out p1Time, pdValue: null, pszValue);
+        return myPort.Monitor.CheckPid(mid, pidStruct.sPIDNumber, conversion, proprietary: false, out p1Time, pdValue: null, pszValue);
     }
 
     internal static ReturnCode CheckMonitoredPpid(Port? myPort, byte mid, PPIDStruct? ppidStruct, out int p1Time, double[] pdValue)
@@ -99,7 +99,7 @@ internal static class MonitorHandler
         ConversionDefinition conversion = new(ppidStruct);
 
         // PPID reads pass readSingleValue as true, while the PID overloads pass false.
-        return myPort.Monitor.CheckPid(mid, ppidStruct.SPPIDNumber, conversion, readSingleValue: true, out p1Time, pdValue, pszValue: null);
+        return myPort.Monitor.CheckPid(mid, ppidStruct.SPPIDNumber, conversion, proprietary: true, out p1Time, pdValue, pszValue: null);
     }
 
     internal static ReturnCode CheckMonitoredPpid(Port? myPort, byte mid, PPIDStruct? ppidStruct, out int p1Time, StringBuilder pszValue)
@@ -112,7 +112,7 @@ internal static class MonitorHandler
 
         ConversionDefinition conversion = new(ppidStruct);
 
-        return myPort.Monitor.CheckPid(mid, ppidStruct.SPPIDNumber, conversion, readSingleValue: true, out p1Time, pdValue: null, pszValue);
+        return myPort.Monitor.CheckPid(mid, ppidStruct.SPPIDNumber, conversion, proprietary: true, out p1Time, pdValue: null, pszValue);
     }
 
     internal static ReturnCode ApciSendRequestForPid(Port? myPort, byte mid, short pid, ComProps pComStruct)

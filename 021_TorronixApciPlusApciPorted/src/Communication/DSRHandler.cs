@@ -29,6 +29,14 @@ namespace Torronix.ApciPlus.ApciPorted.Communication
 
         private int lDsrHandling;
 
+        /// <summary>
+        /// Values of SetDsrHandling, as Apci.DsrHandling numbers them.
+        /// </summary>
+        public static class DSRHandling
+        {
+            public const int NEVERDSR = (int)Apci.DsrHandling.IgnoreDsr;
+        }
+
         private DSRHandler()
         {
             isInOverrideMode = false;

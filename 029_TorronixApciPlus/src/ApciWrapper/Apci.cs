@@ -1784,7 +1784,9 @@ public static class Apci
 	{
 		CheckDsr = 0,
 		IgnoreDsr = 1,
-		TreatVehiclePowerAsDsr = 2
+		TreatVehiclePowerAsDsr = 2,
+		// The ported layer's name for the default: DSR is checked, so a lost DSR ends communication.
+		DsrLostOnCommLost = CheckDsr
 	}
 
 	/// <summary>
@@ -2145,7 +2147,25 @@ public static class Apci
 		ApciStepWritingCsw = 0x07, // Writing datasection of partial software block.
 		ApciStepCompletingCsw = 0x08, // Writing checksum and possibly torend datasection of partial software block.
 		ApciStepRestartingMsw = 0x09, // Restarting ECU
-		ApciStepWritingDst = 0x0A // Writing datasection of the block following the Main PU block within a PU area.
+		ApciStepWritingDst = 0x0A, // Writing datasection of the block following the Main PU block within a PU area.
+
+		// The ported layer's (ApciPorted) names of the same steps.
+		Connect = ApciStepPreparation,
+		Dsw = ApciStepWritingDsw,
+		DswCheck = ApciStepCompletingDsw,
+		MswErase = ApciStepFlashEraseMsw,
+		Msw = ApciStepWritingMsw,
+		MswCheck = ApciStepCompletingMsw,
+		CswErase = ApciStepFlashEraseCsw,
+		Csw = ApciStepWritingCsw,
+		CswCheck = ApciStepCompletingCsw,
+		MswRestart = ApciStepRestartingMsw,
+		Dst = ApciStepWritingDst,
+		// The ported layer's kinds of downloaded data, counted in the step that writes them.
+		DATASET_WRITE = Dsw,
+		ECU_SW_WRITE = Msw,
+		ECU_SW_CSW_WRITE = Csw,
+		BOOTLOADER_WRITE = Dst
 
 		// See Appendix C and DSW and MSW specifications defining the meaning of the steps for the ECU in question.
 	}
@@ -2181,7 +2201,9 @@ public static class Apci
 		ApciNoDsrReasonKeyOff = 0,
 		ApciNoDsrReasonAxciNotOpen = 1,
 		ApciNoDsrReasonHwNotResponding = 2,
-		ApciNoDsrReasonNoVehiclePower = 3
+		ApciNoDsrReasonNoVehiclePower = 3,
+		// The ported layer's name for key off.
+		IGNOFF = ApciNoDsrReasonKeyOff
 	}
 
 

@@ -96,6 +96,17 @@ namespace Torronix.ApciPlus.Tea2
         /// <summary>
         /// Changes the programming baud rate.
         /// </summary>
-        SetBaudRate = 0xFA
+        SetBaudRate = 0xFA,
+
+        /// <summary>
+        /// The ported layer's (ApciPorted) names. NACK is the reply it takes as success, so it is
+        /// the acknowledge; an access denial is the unit's refusal.
+        /// </summary>
+        NACK = Acknowledge,
+        ACCESSDENIEDEPL = CommandReject,
+        COMPONENT_IDENTIFICATION = SubAssemblyPartnumber,
+        STRING = RespSubAssemblyPartnumber,
+        CSW_IDENTIFICATION = SubCswPartnumber,
+        SUB_CSW_STRING = RespSubCswPartnumber
     }
 }
