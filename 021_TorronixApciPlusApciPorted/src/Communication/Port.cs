@@ -116,6 +116,15 @@ internal abstract class Port
     public const int APCI_NODSRREASON_NO_VEHICLE_POWER = 3;
     private const int MAX_NUMBER_OF_MAILBOXES = 100;
 
+    /// <summary>
+    /// Adapter frame of one J1708 message: the priority byte and up to 255 message bytes, the
+    /// most a J1587SendMessage holds.
+    /// </summary>
+    protected static class Length
+    {
+        public const int MaxLengthJ1708Message = 256;
+    }
+
     protected readonly PrivateLog log = new(typeof(Port));
 
     protected byte uchHigestMailboxNumber;

@@ -12,6 +12,8 @@ using Torronix.ApciPlus.Error;
 using Torronix.ApciPlus.GenericRp1210;
 using Torronix.ApciPlus.Rp1210;
 using static Torronix.ApciPlus.ApciPorted.Communication.Port;
+using RP1210CommandNumber = Torronix.ApciPlus.Rp1210.Command;
+using RP1210GetSetBlockingTimeoutCommandNumber = Torronix.ApciPlus.Rp1210.Command;
 
 namespace Torronix.ApciPlus.ApciPorted.Communication;
 
@@ -23,10 +25,21 @@ internal class PortRP1210 : Port
     {
         CONNECTING = 0,
         OPEN = 1,
+        // Key on: the port is open as usual.
+        OPEN_DSRON = OPEN,
         DISCONNECTING = 2,
         OPEN_DSROFF = 3,
         CONNECTING_CANTSETMODE = 4,
         CLOSING = 5,
+    }
+
+    /// <summary>
+    /// Adapter commands of the ported layer; key control goes through the generic driver command,
+    /// whose first data bytes select the adapter's own function (as EOL mode does).
+    /// </summary>
+    public enum Protocol : short
+    {
+        KEY_CONTROL = RP1210CommandNumber.GenericDriverCommand
     }
 
     #endregion
@@ -380,7 +393,7 @@ internal class PortRP1210 : Port
         // These are the initial blocking timeout bytes. SetSendTimeout later replaces them per
         // request.
         var timeouts = new byte[] { 0x32, 0x0A };
-        result = rp1210Connection.SendCommand((short)RP1210GetSetBlockingTimeoutCommandNumber.SetBlockingTimeout, timeouts, timeouts.Length);
+        result = rp1210Connection.SendCommand((short)RP1210GetSetBlockingTimeoutCommandNumber.SetBlockingTimeout, timeouts, (short)timeouts.Length);
         if (result != 0)
         {
             string errorMessage = $"SendCommand(SetBlockingTimeout) returned {result}";

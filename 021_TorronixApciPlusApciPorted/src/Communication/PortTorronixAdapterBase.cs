@@ -10,6 +10,31 @@ namespace Torronix.ApciPlus.ApciPorted.Communication;
 
 internal partial class PortTorronixAdapterBase : PortRP1210
 {
+    /// <summary>First byte of the baud rate command: change at once, as BaudrateChangeOccation numbers it.</summary>
+    private const byte CHANGE_BAUD_NOW = (byte)Rp1210.BaudrateChangeOccation.ChangeBaudNow;
+
+    protected bool m_bEOLStatus;
+
+    protected int SleepTimePollingThread;
+
+    /// <summary>
+    /// Opens the port as PortRP1210 does and, once open, reports the adapter's DLL, API and
+    /// firmware versions. The recommended firmware version has no source here and stays as given.
+    /// </summary>
+    public PortTorronixAdapterBase(IConnection connection, System.Text.StringBuilder pszRP1210DllVersion,
+        System.Text.StringBuilder pszRP1210APIVersion, System.Text.StringBuilder pszCurrentFWVersion,
+        System.Text.StringBuilder pszRecommendedFWVersion, out ReturnCode uchRet)
+        : base(connection, out uchRet)
+    {
+        if (uchRet == ReturnCode.OK && connection.Info.Carrier is Rp1210.IRp1210Connection rp1210Connection &&
+            rp1210Connection.ReadDetailedVersion(out var apiVersion, out var dllVersion, out var fwVersion) == 0)
+        {
+            pszRP1210DllVersion.Append(dllVersion);
+            pszRP1210APIVersion.Append(apiVersion);
+            pszCurrentFWVersion.Append(fwVersion);
+        }
+    }
+
     public override ReturnCode EnterEOLMode()
     {
         if (State.OPEN != CurrentState)

@@ -6,12 +6,13 @@ using System.Threading.Tasks;
 using Torronix.ApciPlus.ApciPorted.Communication;
 using static Torronix.ApciPlus.ApciWrapper.Apci;
 using Torronix.ApciPlus.Communication.J1587;
-using Common = Torronix.ApciPlus.Communication.J1587.Common;
 using Torronix.ApciPlus.Logging;
 using Torronix.ApciPlus.Utilities;
 
 namespace Torronix.ApciPlus.ApciPorted.Swdl
 {
+    // Inside the namespace, so that the alias is not taken for the global Common namespace of a referenced library.
+    using Common = Torronix.ApciPlus.Communication.J1587.Common;
     class WriteBlock
     {
         private const int MaxIntelHexRow       = 0x020C;
@@ -178,7 +179,7 @@ namespace Torronix.ApciPlus.ApciPorted.Swdl
             // This sets the default erase and restart delay, which parameter lines may override
             // later. For example, 3 retries with a 500 ms receive timeout gives (3 + 3) * 500 =
             // 3000.
-            uint ulDelay = (MyComStruct.numberOfRetries + 3) * MyComStruct.receiveTimeout;
+            uint ulDelay = (uint)(MyComStruct.numberOfRetries + 3) * MyComStruct.receiveTimeout;
             MyWriteBlockStruct.ulFLASHEraseDelay = ulDelay;
             MyWriteBlockStruct.ulMSWRestartDelay = ulDelay;
 

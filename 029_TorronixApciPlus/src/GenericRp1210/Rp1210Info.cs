@@ -38,6 +38,12 @@ namespace Torronix.ApciPlus.GenericRp1210
         public string Description => rp1210Connection?.ToString() ?? "Rp1210Connection[none]";
 
         /// <summary>
+        /// Told by the ported APCI layer's port when its client connects (0 with the client id),
+        /// stops responding (1) or closes (2).
+        /// </summary>
+        public ApciWrapper.Apci.Rp1210ConnectionCallbackDelegate? Rp1210ConnectionCallback { get; set; }
+
+        /// <summary>
         /// Asks the adapter whether the client runs over a wireless link.
         /// </summary>
         public WirelessState IsWireless()
