@@ -12,7 +12,7 @@ using Torronix.ApciPlus.Utilities;
 
 namespace Torronix.ApciPlus.ApciPorted.Swdl
 {
-    class WriteBlock
+    partial class WriteBlock
     {
         private const int MaxIntelHexRow       = 0x020C;
         private const uint COMPRESSION_OFFSET  = 0x80000;
@@ -142,7 +142,7 @@ namespace Torronix.ApciPlus.ApciPorted.Swdl
         * Returns: ReturnCode                                                   *
         *************************************************************************/
 
-        public ReturnCode Parse(byte[] pMyBlock, bool bcanChangeBaud)
+        public ReturnCode Parse(byte[] pMyBlock, bool bcanChangeBaud, bool bStartWrite = true)
         {
             m_progress.Enable(true);
 
@@ -821,6 +821,7 @@ namespace Torronix.ApciPlus.ApciPorted.Swdl
 
                 }
 
+                m_rowStates.Add((i1, i2, nOperationState));
                 i1 = i2 + 1;
                 i2 = Array.IndexOf(pMyBlock, (byte)'\n', i1);
 
@@ -905,6 +906,12 @@ namespace Torronix.ApciPlus.ApciPorted.Swdl
             {
                 m_progress.EndFail(uchRet);
                 return uchRet;
+            }
+
+            // A check of the block ends here, before the port is used.
+            if (!bStartWrite)
+            {
+                return ReturnCode.OK;
             }
 
             // An unsupported station maximum is lowered to the highest standard rate the port

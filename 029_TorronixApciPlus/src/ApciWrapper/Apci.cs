@@ -1949,7 +1949,25 @@ public static class Apci
 		ApciStepWritingCsw = 0x07, // Writing datasection of partial software block.
 		ApciStepCompletingCsw = 0x08, // Writing checksum and possibly torend datasection of partial software block.
 		ApciStepRestartingMsw = 0x09, // Restarting ECU
-		ApciStepWritingDst = 0x0A // Writing datasection of the block following the Main PU block within a PU area.
+		ApciStepWritingDst = 0x0A, // Writing datasection of the block following the Main PU block within a PU area.
+
+		// Names the ported software download uses for the same steps; the parse names the four
+		// writing steps after what each block carries.
+		Connect = ApciStepPreparation,
+		Dsw = ApciStepWritingDsw,
+		BOOTLOADER_WRITE = ApciStepWritingDsw,
+		DswCheck = ApciStepCompletingDsw,
+		MswErase = ApciStepFlashEraseMsw,
+		Msw = ApciStepWritingMsw,
+		ECU_SW_WRITE = ApciStepWritingMsw,
+		MswCheck = ApciStepCompletingMsw,
+		CswErase = ApciStepFlashEraseCsw,
+		Csw = ApciStepWritingCsw,
+		ECU_SW_CSW_WRITE = ApciStepWritingCsw,
+		CswCheck = ApciStepCompletingCsw,
+		MswRestart = ApciStepRestartingMsw,
+		Dst = ApciStepWritingDst,
+		DATASET_WRITE = ApciStepWritingDst
 
 		// See Appendix C and DSW and MSW specifications defining the meaning of the steps for the ECU in question.
 	}
