@@ -1784,7 +1784,9 @@ public static class Apci
 	{
 		CheckDsr = 0,
 		IgnoreDsr = 1,
-		TreatVehiclePowerAsDsr = 2
+		TreatVehiclePowerAsDsr = 2,
+		// The ported layer's name for the default: DSR is checked, so a lost DSR ends communication.
+		DsrLostOnCommLost = CheckDsr
 	}
 
 	/// <summary>
@@ -2199,7 +2201,9 @@ public static class Apci
 		ApciNoDsrReasonKeyOff = 0,
 		ApciNoDsrReasonAxciNotOpen = 1,
 		ApciNoDsrReasonHwNotResponding = 2,
-		ApciNoDsrReasonNoVehiclePower = 3
+		ApciNoDsrReasonNoVehiclePower = 3,
+		// The ported layer's name for key off.
+		IGNOFF = ApciNoDsrReasonKeyOff
 	}
 
 
