@@ -2149,23 +2149,23 @@ public static class Apci
 		ApciStepRestartingMsw = 0x09, // Restarting ECU
 		ApciStepWritingDst = 0x0A, // Writing datasection of the block following the Main PU block within a PU area.
 
-		// The ported layer's (ApciPorted) names of the same steps.
+		// Names the ported software download uses for the same steps; the parse names the four
+		// writing steps after what each block carries.
 		Connect = ApciStepPreparation,
 		Dsw = ApciStepWritingDsw,
+		BOOTLOADER_WRITE = ApciStepWritingDsw,
 		DswCheck = ApciStepCompletingDsw,
 		MswErase = ApciStepFlashEraseMsw,
 		Msw = ApciStepWritingMsw,
+		ECU_SW_WRITE = ApciStepWritingMsw,
 		MswCheck = ApciStepCompletingMsw,
 		CswErase = ApciStepFlashEraseCsw,
 		Csw = ApciStepWritingCsw,
+		ECU_SW_CSW_WRITE = ApciStepWritingCsw,
 		CswCheck = ApciStepCompletingCsw,
 		MswRestart = ApciStepRestartingMsw,
 		Dst = ApciStepWritingDst,
-		// The ported layer's kinds of downloaded data, counted in the step that writes them.
-		DATASET_WRITE = Dsw,
-		ECU_SW_WRITE = Msw,
-		ECU_SW_CSW_WRITE = Csw,
-		BOOTLOADER_WRITE = Dst
+		DATASET_WRITE = ApciStepWritingDst
 
 		// See Appendix C and DSW and MSW specifications defining the meaning of the steps for the ECU in question.
 	}
