@@ -65,14 +65,16 @@ namespace Torronix.ApciPlus.ApciPorted
         }
 
         /// <summary>
-        /// Memory a login opens and a parameter is read from or written to. Test logins use 6 and 7.
+        /// Memory a parameter is read from or written to, given to Login as the login level: the
+        /// EEPROM is opened read-write (3), the memory area for reading (4, flash read) or writing
+        /// (5, RAM and flash write), the serial area by the master read (1). Test logins use 6 and 7.
         /// </summary>
         public enum MemoryType : byte
         {
-            EEPROM = 1,
-            MemoryArea = 2,
-            MemoryAreaRead = 3,
-            AciSpace = 4
+            AciSpace = 1,
+            EEPROM = 3,
+            MemoryAreaRead = 4,
+            MemoryArea = 5
         }
 
         /// <summary>
