@@ -65,14 +65,16 @@ namespace Torronix.ApciPlus.ApciPorted
         }
 
         /// <summary>
-        /// Memory a login opens and a parameter is read from or written to. Test logins use 6 and 7.
+        /// Memory a login opens and a parameter is read from or written to. The values are Login's
+        /// levels, the ones the download passes as numbers: 1 EEPROM master, 3 EEPROM area
+        /// read/write, 5 RAM and flash write; test logins use 6 and 7.
         /// </summary>
         public enum MemoryType : byte
         {
-            EEPROM = 1,
-            MemoryArea = 2,
-            MemoryAreaRead = 3,
-            AciSpace = 4
+            EEPROM = 3,
+            MemoryArea = 5,
+            MemoryAreaRead = 4,
+            AciSpace = 2
         }
 
         /// <summary>
