@@ -18,8 +18,8 @@ namespace Torronix.ApciPlus.ApciPorted
     /// dropped for one unit by ClearLoginState (after a reset) and for all units when the port
     /// reports that DSR has been down since the last login.
     ///
-    /// Levels, as the callers pass them: 1 EEPROM master, 2 EEPROM area read, 3 EEPROM area
-    /// read/write, 4 memory read, 5 RAM read/write and flash write, 6 test, 7 off-vehicle test
+    /// Levels, as the callers pass them: 1 EEPROM master read, 3 EEPROM area read/write, 4 memory
+    /// read, 5 RAM read/write and flash write, 6 test, 7 off-vehicle test
     /// (sent with 0x6F in place of 0xAC, like the off-vehicle test commands).
     ///
     /// Written from its callers: the request layout [0xAC, 0xFE, MID, count, login command, area,
@@ -85,7 +85,6 @@ namespace Torronix.ApciPlus.ApciPorted
             switch (level)
             {
                 case 1: loginCommand = Pcmd.LoginMasterReadEeprom.ToByte(); break;
-                case 2: loginCommand = Pcmd.LoginReadEepromArea.ToByte(); break;
                 case 3: loginCommand = Pcmd.LoginReadWriteEepromArea.ToByte(); break;
                 case 4: loginCommand = Pcmd.LoginReadFlash.ToByte(); break;
                 case 5:
