@@ -37,6 +37,7 @@ using ElvaRo.Core.ValueObjects.NodeAggregate;
 using ElvaRo.Core.ValueObjects.ParameterAggregate;
 using ElvaRo.Core.ValueObjects.ProductAggregate;
 using ElvaRo.SharedKernel.Exceptions;
+using INodeId = ElvaRo.Core.ValueObjects.NodeAggregate.INodeId;
 
 namespace ElvaRo.Core.ActorModel.Actors.Bus;
 

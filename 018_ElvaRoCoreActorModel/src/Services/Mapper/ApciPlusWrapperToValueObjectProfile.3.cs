@@ -6,7 +6,6 @@ using ElvaRo.ApciPlusWrapper.Commands.Node.Tea2Plus;
 using ElvaRo.ApciPlusWrapper.Commands.ParameterControl;
 using ElvaRo.ApciPlusWrapper.Commands.ParameterControl.Tea2Plus;
 using ElvaRo.ApciPlusWrapper.Commands.VehicleFaultClearing.Tea2Plus;
-using ElvaRo.ApciPlusWrapper.Commands.WakeUp;
 using ElvaRo.ApciPlusWrapper.Domain;
 using ElvaRo.ApciPlusWrapper.Domain.ValueRecord;
 using ElvaRo.ApciPlusWrapper.Exceptions;

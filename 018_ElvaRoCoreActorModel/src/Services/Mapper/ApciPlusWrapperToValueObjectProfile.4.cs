@@ -1,6 +1,5 @@
 using AutoMapper;
 
-using ElvaRo.ApciPlusWrapper.Commands.FlashData;
 using ElvaRo.Core.Interfaces.Results;
 using ElvaRo.Core.ValueObjects.FaultAggregate;
 using ElvaRo.Core.ValueObjects.FaultAggregate.Iso15765;

@@ -1,6 +1,4 @@
 using AutoMapper;
-using ElvaRo.ApciPlus.Domain.ElvaRo;
-using ElvaRo.ApciPlus.Exceptions.Mapper;
 using ElvaRo.ApciPlusWrapper.Domain;
 using ElvaRo.ApciPlusWrapper.Exceptions;
 using ElvaRo.Core.Interfaces.Results;
@@ -8,14 +6,7 @@ using ElvaRo.Core.ValueObjects;
 using ElvaRo.Core.ValueObjects.ParameterAggregate;
 using ElvaRo.SharedKernel;
 using ElvaRo.SharedKernel.Exceptions;
-using EntryAddress = ElvaRo.ApciPlusWrapper.Domain.EntryAddress;
 using ExceptionBase = ElvaRo.SharedKernel.Exceptions.ExceptionBase;
-using IEntryPoint = ElvaRo.ApciPlusWrapper.Domain.IEntryPoint;
-using Parameter = ElvaRo.ApciPlusWrapper.Domain.Parameter;
-using ApciPlusWrapperGeneratedRecord = ElvaRo.ApciPlusWrapper.Domain.ElvaRo.GeneratedRecord;
-using ElvaRoFileId = ElvaRo.ApciPlus.Domain.ElvaRo.FileId;
-using Response = ElvaRo.ApciPlusWrapper.Commands.Response;
-using NodeAggregate = ElvaRo.ApciPlusWrapper.Domain.NodeAggregate;
 
 namespace ElvaRo.Core.ActorModel.Services.Mapper
 {

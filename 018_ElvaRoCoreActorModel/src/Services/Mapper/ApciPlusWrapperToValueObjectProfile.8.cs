@@ -4,8 +4,6 @@ using System.Linq;
 using AutoMapper;
 using ElvaRo.ApciPlusWrapper.Commands.ParameterMonitoring;
 using ElvaRo.ApciPlusWrapper.Commands.ParameterMonitoring.Tea2;
-using ElvaRo.ApciPlusWrapper.Commands.ReadAtvInformation;
-using ElvaRo.ApciPlusWrapper.Enums;
 using ElvaRo.ApciPlusWrapper.Domain;
 using ElvaRo.Core.ValueObjects.ParameterAggregate;
 using ElvaRo.Core.Interfaces.Results;

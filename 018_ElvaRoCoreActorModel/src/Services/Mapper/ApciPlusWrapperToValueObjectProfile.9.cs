@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using AutoMapper;
 using ElvaRo.ApciPlusWrapper.Commands;
-using ElvaRo.ApciPlusWrapper.Commands.Ping;
 using ElvaRo.ApciPlusWrapper.Commands.VehiclePowerState;
 using ElvaRo.ApciPlusWrapper.Commands.VehiclePowerState.Tea2;
 using ElvaRo.ApciPlusWrapper.Commands.VehiclePowerState.Tea2Plus;
@@ -18,8 +17,6 @@ using ElvaRo.ApciPlusWrapper.Commands.SoftwareDownload.Tea2Plus;
 
 using ElvaRo.ApciPlusWrapper.Commands.ParameterUpdate;
 using ElvaRo.ApciPlusWrapper.Commands.ParameterUpdate.Tea2;
-using ElvaRo.ApciPlusWrapper.Commands.DataSetDownload;
-using ElvaRo.ApciPlusWrapper.Commands.DataSetDownload.Tea2Plus;
 using ElvaRo.ApciPlusWrapper.Exceptions;
 using ElvaRo.Core.ValueObjects.ParameterAggregate;
 

@@ -12,6 +12,7 @@ using ElvaRo.Core.ValueObjects.ValueAggregate;
 using ElvaRo.SharedKernel.Exceptions;
 using INode = ElvaRo.Core.ValueObjects.NodeAggregate.INode;
 using INodeId = ElvaRo.Core.ValueObjects.NodeAggregate.INodeId;
+using IParameterId = ElvaRo.Core.ValueObjects.ParameterAggregate.IParameterId;
 
 namespace ElvaRo.Core.ActorModel.Services.Mapper;
 

@@ -7,6 +7,7 @@ using ElvaRo.Core.ActorModel.Messages.Adapter.Disconnect;
 using ElvaRo.Core.ActorModel.Messages.Bus.Disconnect;
 using ElvaRo.Core.ValueObjects.AdapterAggregate;
 using ElvaRo.Core.ValueObjects.ArchitectureAggregate;
+using IAdapter = ElvaRo.Core.ValueObjects.AdapterAggregate.IAdapter;
 
 
 namespace ElvaRo.Core.ActorModel.Actors.Adapter.Disconnect;

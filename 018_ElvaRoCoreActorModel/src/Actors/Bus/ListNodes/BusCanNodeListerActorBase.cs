@@ -13,6 +13,7 @@ using ElvaRo.Core.Interfaces;
 using ElvaRo.Core.Interfaces.Results;
 using ElvaRo.Core.ValueObjects.ArchitectureAggregate;
 using ElvaRo.Core.ValueObjects.NodeAggregate;
+using INodeId = ElvaRo.Core.ValueObjects.NodeAggregate.INodeId;
 
 namespace ElvaRo.Core.ActorModel.Actors.Bus.ListNodes;
 

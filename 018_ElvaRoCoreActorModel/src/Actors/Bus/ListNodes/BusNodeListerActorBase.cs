@@ -10,6 +10,7 @@ using ElvaRo.Core.ActorModel.Messages.Bus.ListNodes;
 using ElvaRo.Core.Interfaces;
 using ElvaRo.Core.ValueObjects.ArchitectureAggregate;
 using ElvaRo.Core.ValueObjects.NodeAggregate;
+using INodeId = ElvaRo.Core.ValueObjects.NodeAggregate.INodeId;
 
 namespace ElvaRo.Core.ActorModel.Actors.Bus.ListNodes;
 

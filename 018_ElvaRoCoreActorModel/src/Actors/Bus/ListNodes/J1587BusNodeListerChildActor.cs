@@ -2,7 +2,6 @@ using INode = ElvaRo.Core.ValueObjects.NodeAggregate.INode;
 using ElvaRo.ApciPlusWrapper.Commands.Node;
 using ElvaRo.ApciPlusWrapper.Commands.Node.Tea2;
 using ElvaRo.ApciPlusWrapper.Domain;
-using ElvaRo.ApciPlusWrapper.Enums;
 using ElvaRo.ApciPlusWrapper.Interfaces;
 using ElvaRo.Core.ActorModel.Interfaces;
 using ElvaRo.Core.ValueObjects.NodeAggregate;

@@ -15,6 +15,7 @@ using ElvaRo.SharedKernel.Exceptions;
 using ElvaRo.ApciPlusWrapper.Commands.Parameter;
 using ElvaRo.ApciPlusWrapper.Domain;
 using ElvaRo.Core.ActorModel.Domain;
+using INodeId = ElvaRo.Core.ValueObjects.NodeAggregate.INodeId;
 
 namespace ElvaRo.Core.ActorModel.Actors.Bus.ListParameters;
 

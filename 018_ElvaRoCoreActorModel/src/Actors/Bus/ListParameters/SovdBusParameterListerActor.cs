@@ -12,6 +12,7 @@ using ElvaRo.Core.ValueObjects.NodeAggregate;
 using ElvaRo.Core.ValueObjects.ParameterAggregate;
 using ElvaRo.SharedKernel.Exceptions;
 using Sovd.Types.Interfaces;
+using INodeId = ElvaRo.Core.ValueObjects.NodeAggregate.INodeId;
 
 namespace ElvaRo.Core.ActorModel.Actors.Bus.ListParameters;
 

@@ -15,7 +15,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Akka.DependencyInjection;
-using ElvaRo.ApciPlusWrapper.Commands.ParameterReader;
 using System.Threading.Tasks;
 using System.Threading;
 

@@ -16,7 +16,6 @@ using ElvaRo.Core.ValueObjects.ArchitectureAggregate;
 using ElvaRo.Core.ValueObjects.NodeAggregate;
 using ElvaRo.Core.ValueObjects.ParameterAggregate;
 using ElvaRo.Core.ValueObjects.ProductAggregate;
-using HandlerExtensions = ElvaRo.ApciPlusWrapper.Commands.Parameter.Tea2Plus.HandlerExtensions;
 using IParameter = ElvaRo.Core.ValueObjects.ParameterAggregate.IParameter;
 using ParameterProperty = ElvaRo.Core.ValueObjects.ParameterAggregate.ParameterProperty;
 using ApciParameterProperty = ElvaRo.ApciPlusWrapper.Domain.ParameterProperty;

@@ -2,7 +2,6 @@ using System.Reactive.Linq;
 using Akka.Actor;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
-using ElvaRo.ApciPlusWrapper.Enumerations;
 using ElvaRo.Core.ValueObjects.ArchitectureAggregate;
 using ElvaRo.SharedKernel.Exceptions;
 using Serilog;

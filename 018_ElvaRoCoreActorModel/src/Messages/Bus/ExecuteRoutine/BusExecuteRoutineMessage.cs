@@ -10,6 +10,7 @@ using ElvaRo.Core.ValueObjects.ProductAggregate;
 using ElvaRo.Core.ValueObjects.RoutineAggregate;
 using ElvaRo.Core.ValueObjects.ValueAggregate;
 using ElvaRo.SharedKernel.Exceptions;
+using INodeId = ElvaRo.Core.ValueObjects.NodeAggregate.INodeId;
 
 namespace ElvaRo.Core.ActorModel.Messages.Bus.ExecuteRoutine
 {

@@ -2,6 +2,7 @@ using INode = ElvaRo.Core.ValueObjects.NodeAggregate.INode;
 using Akka.Actor;
 using ElvaRo.ApciPlusWrapper.Domain;
 using ElvaRo.Core.ValueObjects.NodeAggregate;
+using INodeId = ElvaRo.Core.ValueObjects.NodeAggregate.INodeId;
 
 namespace ElvaRo.Core.ActorModel.Messages.Bus.SetBroadcast;
 

@@ -7,6 +7,7 @@ using ElvaRo.Core.ValueObjects.NodeAggregate;
 
 using System;
 using System.Collections.Generic;
+using INodeId = ElvaRo.Core.ValueObjects.NodeAggregate.INodeId;
 
 namespace ElvaRo.Core.ActorModel.Messages.Bus.TransferFiles;
 

@@ -3,7 +3,6 @@ using System;
 using System.Collections.Generic;
 using Akka.Actor;
 using ElvaRo.ApciPlusWrapper.Domain;
-using ElvaRo.ApciPlusWrapper.Services.Interfaces;
 using ElvaRo.Core.ValueObjects.ArchitectureAggregate;
 using ElvaRo.Core.ValueObjects.FaultAggregate;
 using ElvaRo.Core.ValueObjects.NodeAggregate;

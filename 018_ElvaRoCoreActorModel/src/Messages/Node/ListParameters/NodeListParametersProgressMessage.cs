@@ -1,6 +1,5 @@
 using System;
 using ElvaRo.ApciPlusWrapper.Domain;
-using ElvaRo.ApciPlusWrapper.Services.Interfaces;
 using ElvaRo.Core.ActorModel.Interfaces;
 using ElvaRo.Core.Interfaces.Results;
 using ElvaRo.SharedKernel.Exceptions;

@@ -1,5 +1,4 @@
 using ElvaRo.ApciPlusWrapper.Domain;
-using ElvaRo.ApciPlusWrapper.Services.Interfaces;
 using ElvaRo.Core.ActorModel.Interfaces;
 using ElvaRo.Core.ValueObjects.ArchitectureAggregate;
 using ElvaRo.Core.ValueObjects.NodeAggregate;

@@ -1,7 +1,6 @@
 using Akka;
 using Akka.Actor;
 using Akka.Event;
-using ElvaRo.ApciPlusWrapper.Services.Interfaces;
 using ElvaRo.Core.ActorModel.Interfaces;
 using ElvaRo.Core.Interfaces.Results;
 using ElvaRo.Core.ValueObjects.ArchitectureAggregate;

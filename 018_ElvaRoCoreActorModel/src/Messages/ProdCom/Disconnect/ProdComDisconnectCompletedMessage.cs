@@ -3,7 +3,6 @@ using Akka;
 using Akka.Actor;
 using Akka.Util;
 using ElvaRo.ApciPlusWrapper.Domain;
-using ElvaRo.ApciPlusWrapper.Services.Interfaces;
 using ElvaRo.Core.ActorModel.Interfaces;
 using ElvaRo.Core.ValueObjects.ArchitectureAggregate;
 using ElvaRo.Core.ValueObjects.ProductAggregate;
