@@ -31,6 +31,7 @@ public static class ServiceCollectionExtensions
             .AddElvaRoSharedKernel()
             .AddProdComOnlineTypes()
             .AddProdComCore()
+            .AddProdComCoreActorModelWindows()
             .AddProdComLog(logOptions)!
             .AddProdComInfrastructure()
             .ConfigureApciPlusLogging(logOptions.ConvertLogOptions())!

@@ -1,3 +1,4 @@
+using Akka.Actor;
 using ElvaRo.ApciPlusWrapper.Domain;
 using ElvaRo.Core.ActorModel.Domain;
 using ElvaRo.Core.ActorModel.Interfaces;
@@ -40,6 +41,7 @@ internal class Vocom2SslUnlockActor : ProdComActorBase
 
             try
             {
+                OnUnlockStarted(message, progress);
                 await mapperService.Map<IVocom2V3>(message.Adapter).ReserveAdapterAsync(authService);
 
                 progress.MarkAsCompleted();
@@ -74,6 +76,13 @@ internal class Vocom2SslUnlockActor : ProdComActorBase
                 $"{nameof(Vocom2SslUnlockActor)} only accepts {nameof(Vocom2UnlockMessage)}. {message.GetType().Name}"
                 ))
             );
+    }
+
+    /// <summary>
+    /// Called when an unlock starts, before the reservation.
+    /// </summary>
+    protected virtual void OnUnlockStarted(Vocom2UnlockMessage message, SingleProgress progress)
+    {
     }
 
     private void FailedToUnlock()

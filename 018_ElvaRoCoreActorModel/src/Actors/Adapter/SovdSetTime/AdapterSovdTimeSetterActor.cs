@@ -1,3 +1,4 @@
+using Akka.Actor;
 namespace ElvaRo.Core.ActorModel.Actors.Adapter.SovdSetTime;
 
 using Messages.Adapter.SovdSetTime;

@@ -1,3 +1,4 @@
+using Akka.Actor;
 using System;
 using System.Collections.Generic;
 using System.Linq;

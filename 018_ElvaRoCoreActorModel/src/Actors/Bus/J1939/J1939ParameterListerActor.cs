@@ -1,3 +1,4 @@
+using Akka.Actor;
 using ElvaRo.Core.ActorModel.Messages;
 using ElvaRo.Core.ActorModel.Messages.Bus.J1939;
 using ElvaRo.Core.ActorModel.Messages.Bus.J1939.ListParameters;

@@ -1,3 +1,4 @@
+using Akka.Actor;
 using System.Text;
 using ElvaRo.Core.ActorModel.Messages;
 using ElvaRo.Core.ActorModel.Messages.Bus.J1939;

@@ -1,3 +1,4 @@
+using Akka.Actor;
 using System;
 using System.Linq;
 using ElvaRo.Core.ActorModel.Domain;

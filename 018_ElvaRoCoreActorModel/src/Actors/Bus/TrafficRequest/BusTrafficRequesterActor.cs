@@ -1,3 +1,4 @@
+using Akka.Actor;
 using System.Diagnostics.CodeAnalysis;
 using System.Runtime.CompilerServices;
 

@@ -1,3 +1,4 @@
+using Akka.Actor;
 using PcmdType = ElvaRo.Core.ValueObjects.RoutineAggregate.PcmdType;
 using System.Reactive.Linq;
 using System.Reactive.Threading.Tasks;

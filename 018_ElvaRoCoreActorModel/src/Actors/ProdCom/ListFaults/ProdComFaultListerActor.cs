@@ -1,3 +1,4 @@
+using Akka.Actor;
 using System.Diagnostics.CodeAnalysis;
 using ElvaRo.Core.ActorModel.Domain;
 using ElvaRo.Core.ActorModel.Interfaces;

@@ -1,3 +1,4 @@
+using Akka.Actor;
 using System.Collections.Immutable;
 using System.Diagnostics.CodeAnalysis;
 using ElvaRo.Core.ActorModel.Domain;
