@@ -25,6 +25,11 @@ internal abstract class ProdComActorBase : ReceiveActor, ElvaRo.Core.ActorModel.
    public IStash Stash { get; set; } = null!;
 
    /// <summary>
+   /// The actor that created this one.
+   /// </summary>
+   protected static IActorRef Parent => Context.Parent;
+
+   /// <summary>
    /// The expression is compiled on every call, so each Become pays that cost.
    /// </summary>
    protected void Become(Expression<Action> configure) {

@@ -244,6 +244,26 @@ internal abstract partial class AdapterActorBase<TAdapter> : ProdComActorBase wh
 		this.Stash.UnstashAll();
 	}
 
+	/// <summary>
+	/// While a blocking worker runs, other requests are stashed (Idle replays them) and a
+	/// disconnect also stops the worker. The worker's first Completed or Errored reply stops it and
+	/// returns to Idle.
+	/// </summary>
+	private void Busy(IActorRef busyWorkingActor)
+	{
+		RegisterDisconnectMessage(busyWorkingActor);
+
+		Receive<CompletedMessage>(_ => BusyWorkerFinished(busyWorkingActor), _ => Sender.Equals(busyWorkingActor));
+		Receive<ErroredMessage>(_ => BusyWorkerFinished(busyWorkingActor), _ => Sender.Equals(busyWorkingActor));
+		Receive<IMessage>(StashMessage);
+	}
+
+	private void BusyWorkerFinished(IActorRef busyWorkingActor)
+	{
+		Become(() => Idle());
+		busyWorkingActor.Tell(PoisonPill.Instance);
+	}
+
 	protected void Disconnecting(IActorRef adapterDisconnectorActor)
 	{
 		Receive<AdapterDisconnectCompletedMessage>(message =>

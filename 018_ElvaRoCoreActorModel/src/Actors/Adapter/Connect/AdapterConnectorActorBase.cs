@@ -19,7 +19,7 @@ internal abstract class AdapterConnectorActorBase : ProdComActorBase
     private IActorRef? connectionCreatorActor;
     private bool isInitialized;
 
-    private void NotConnected()
+    protected void NotConnected()
     {
         this.Receive<AdapterConnectMessageBase>(message =>
         {
@@ -35,7 +35,7 @@ internal abstract class AdapterConnectorActorBase : ProdComActorBase
                 // message is handled by the new state rather than rejected by NotConnected.
                 this.Become(() => this.DetectArchitecture(message.ReplyTo, message.InternetConnectivity));
 
-                var detectMessage = new DetectArchitectureMessage(message.Adapter, this.Context.Self);
+                var detectMessage = new DetectArchitectureMessage(message.Adapter, Context.Self);
 
                 this.Self.Tell(detectMessage);
             }
@@ -45,7 +45,7 @@ internal abstract class AdapterConnectorActorBase : ProdComActorBase
 
                 var selectMessage = new SelectConnectionMessage(message.Adapter,
                     message.ConnectionInformations,
-                    this.Context.Self,
+                    Context.Self,
                     message.InternetConnectivity);
 
                 this.Self.Tell(selectMessage);
@@ -93,7 +93,7 @@ internal abstract class AdapterConnectorActorBase : ProdComActorBase
             // original request.
             var selectMessage = new SelectConnectionMessage(this.adapter!,
                 message.ConnectionInformations,
-                this.Context.Self,
+                Context.Self,
                 internetConnectivity);
 
             this.Self.Tell(selectMessage);
@@ -114,7 +114,7 @@ internal abstract class AdapterConnectorActorBase : ProdComActorBase
             var erroredMessage = new ErroredMessage(message.Exception, this.CompositionProgress);
 
             replyTo.Tell(erroredMessage);
-            this.Context.Parent.Tell(erroredMessage);
+            Context.Parent.Tell(erroredMessage);
 
             this.architectureDetectorActor.Tell(PoisonPill.Instance);
         });
@@ -155,7 +155,7 @@ internal abstract class AdapterConnectorActorBase : ProdComActorBase
             this.Become(() => this.CreateConnections(replyTo));
 
             var createMessage =
-                new CreateBusConnectionActorsMessage(message.SelectedConnections, this.Context.Self);
+                new CreateBusConnectionActorsMessage(message.SelectedConnections, Context.Self);
 
 
             this.Self.Tell(createMessage);
@@ -170,7 +170,7 @@ internal abstract class AdapterConnectorActorBase : ProdComActorBase
             var erroredMessage = new ErroredMessage(message.Exception, this.CompositionProgress);
 
             replyTo.Tell(erroredMessage);
-            this.Context.Parent.Tell(erroredMessage);
+            Context.Parent.Tell(erroredMessage);
 
             this.connectionSelectorActor.Tell(PoisonPill.Instance);
         });
@@ -189,7 +189,7 @@ internal abstract class AdapterConnectorActorBase : ProdComActorBase
                                             k.Key is IIso15765CanConnectionInformation { IsDoipSupported: true });
 
             this.connectionCreatorActor.Tell(
-                new CreateConnectionsMessage(this.adapter!, message.BusConnectionActors, this.Context.Self,
+                new CreateConnectionsMessage(this.adapter!, message.BusConnectionActors, Context.Self,
                     waitBeforeConnecting));
         });
     }
@@ -214,10 +214,10 @@ internal abstract class AdapterConnectorActorBase : ProdComActorBase
             var completedMessage = new AdapterConnectCompletedMessage(this.CompositionProgress,
                 this.adapter!,
                 message.BusActors,
-                this.Context.Parent,
+                Context.Parent,
                 replyTo);
 
-            this.Context.Parent.Tell(completedMessage);
+            Context.Parent.Tell(completedMessage);
 
             // The behavior is switched before the completed message is sent to Self, so Connected
             // receives it and discards it instead of NotConnected answering with
@@ -241,7 +241,7 @@ internal abstract class AdapterConnectorActorBase : ProdComActorBase
             var erroredMessage = new ErroredMessage(message.Exception, this.CompositionProgress);
 
             replyTo.Tell(erroredMessage);
-            this.Context.Parent.Tell(erroredMessage);
+            Context.Parent.Tell(erroredMessage);
 
             this.connectionCreatorActor.Tell(PoisonPill.Instance);
         });
@@ -268,18 +268,18 @@ internal abstract class AdapterConnectorActorBase : ProdComActorBase
 
         if (ShouldDetectArchitecture(connectionInformations))
         {
-            this.architectureDetectorActor = this.Context.CreateActor<ArchitectureDetectorActor>();
+            this.architectureDetectorActor = Context.CreateActor<ArchitectureDetectorActor>();
 
             // Each child is registered with an empty progress first, so the overall progress
             // covers every step from the start.
             this.CompositionProgress.AddProgress(this.architectureDetectorActor, EmptyProgress.Instance);
         }
 
-        this.connectionSelectorActor = this.Context.CreateActor<ConnectionSelectorActor>();
+        this.connectionSelectorActor = Context.CreateActor<ConnectionSelectorActor>();
 
         this.CompositionProgress.AddProgress(this.connectionSelectorActor, EmptyProgress.Instance);
 
-        this.connectionCreatorActor = this.Context.CreateActor<ConnectionCreatorActor>();
+        this.connectionCreatorActor = Context.CreateActor<ConnectionCreatorActor>();
 
         this.CompositionProgress.AddProgress(this.connectionCreatorActor, EmptyProgress.Instance);
 
