@@ -33,6 +33,7 @@ using ElvaRo.Core.ValueObjects.ProductAggregate;
 using ElvaRo.Core.ValueObjects.RoutineAggregate;
 using ElvaRo.Core.ValueObjects.FaultAggregate.Iso15765;
 using ElvaRo.Core.Interfaces;
+using INodeName = ElvaRo.Core.ValueObjects.NodeAggregate.INodeName;
 
 namespace ElvaRo.Core.ActorModel.Actors.Bus
 {

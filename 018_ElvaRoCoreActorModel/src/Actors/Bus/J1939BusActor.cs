@@ -30,6 +30,7 @@ using Akka.Actor;
 using ElvaRo.ApciPlusWrapper.Domain;
 using ElvaRo.Core.ActorModel.Actors.Bus.ListLamps;
 using ElvaRo.Core.ValueObjects.RoutineAggregate;
+using IProtocol = ElvaRo.ApciPlusWrapper.Domain.IProtocol;
 
 namespace ElvaRo.Core.ActorModel.Actors.Bus;
 

@@ -57,6 +57,7 @@ using ElvaRo.Core.ValueObjects.ArchitectureAggregate;
 using ElvaRo.Core.ValueObjects.NodeAggregate;
 using ElvaRo.Core.ValueObjects.ParameterAggregate;
 using ElvaRo.Core.ValueObjects.ProductAggregate;
+using INodeName = ElvaRo.Core.ValueObjects.NodeAggregate.INodeName;
 
 namespace ElvaRo.Core.ActorModel.Actors.Bus;
 

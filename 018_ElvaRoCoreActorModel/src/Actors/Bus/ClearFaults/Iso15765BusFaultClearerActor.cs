@@ -25,6 +25,7 @@ using ElvaRo.SharedKernel.ValueObjects;
 using ElvaRo.ApciPlusWrapper.Domain;
 using ElvaRo.ApciPlusWrapper.Interfaces;
 using ElvaRo.SharedKernel.Exceptions;
+using Dtc = ElvaRo.ApciPlusWrapper.Domain.Dtc;
 
 namespace ElvaRo.Core.ActorModel.Actors.Bus.ClearFaults;
 

@@ -9,6 +9,7 @@ using ElvaRo.Core.Interfaces;
 using ElvaRo.Core.ValueObjects.ArchitectureAggregate;
 using System;
 using System.Diagnostics.CodeAnalysis;
+using IProtocol = ElvaRo.ApciPlusWrapper.Domain.IProtocol;
 
 namespace ElvaRo.Core.ActorModel.Actors.Bus.Connect
 {

@@ -12,6 +12,7 @@ using ElvaRo.Core.ValueObjects.AdapterAggregate;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using IProtocol = ElvaRo.ApciPlusWrapper.Domain.IProtocol;
 
 namespace ElvaRo.Core.ActorModel.Actors.Bus.Connect
 {

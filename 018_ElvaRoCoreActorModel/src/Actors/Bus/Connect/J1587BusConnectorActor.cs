@@ -7,6 +7,7 @@ using ElvaRo.Core.ActorModel.Messages.Bus.Connect;
 using ElvaRo.Core.Exceptions;
 using ElvaRo.Core.Interfaces;
 using ElvaRo.Core.ValueObjects.ArchitectureAggregate;
+using IProtocol = ElvaRo.ApciPlusWrapper.Domain.IProtocol;
 
 namespace ElvaRo.Core.ActorModel.Actors.Bus.Connect
 {

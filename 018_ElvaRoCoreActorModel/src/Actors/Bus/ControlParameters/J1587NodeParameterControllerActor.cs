@@ -20,6 +20,7 @@ using ElvaRo.Core.Interfaces;
 using ElvaRo.Core.ValueObjects.NodeAggregate;
 using ElvaRo.Core.ValueObjects.ParameterAggregate;
 using ControlAction = ElvaRo.Core.ValueObjects.ParameterAggregate.ControlAction;
+using IParameterId = ElvaRo.Core.ValueObjects.ParameterAggregate.IParameterId;
 
 namespace ElvaRo.Core.ActorModel.Actors.Bus.ControlParameters;
 

@@ -13,6 +13,9 @@ using System.Reactive.Linq;
 using ElvaRo.Core.Interfaces;
 using ElvaRo.Core.ValueObjects.FaultAggregate;
 using ElvaRo.Core.ValueObjects.FaultAggregate.Iso15765;
+using Dtc = ElvaRo.ApciPlusWrapper.Domain.Dtc;
+using INodeName = ElvaRo.Core.ValueObjects.NodeAggregate.INodeName;
+using SnapshotRecordNumber = ElvaRo.ApciPlusWrapper.Domain.SnapshotRecordNumber;
 
 namespace ElvaRo.Core.ActorModel.Actors.Bus.ListFaults;
 

@@ -13,6 +13,7 @@ using ElvaRo.Core.ValueObjects.FaultAggregate.J1587;
 using ElvaRo.Core.ValueObjects.NodeAggregate;
 using ElvaRo.Core.ValueObjects.ParameterAggregate;
 using ElvaRo.Core.ValueObjects.ProductAggregate;
+using INode = ElvaRo.Core.ValueObjects.NodeAggregate.INode;
 
 namespace ElvaRo.Core.ActorModel.Actors.Bus.ListFaults;
 

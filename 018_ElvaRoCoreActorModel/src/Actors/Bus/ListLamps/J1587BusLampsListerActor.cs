@@ -14,6 +14,7 @@ using ElvaRo.Core.ValueObjects.ParameterAggregate;
 using ElvaRo.Core.ValueObjects.ValueAggregate;
 using System.Diagnostics.CodeAnalysis;
 using Akka.Actor;
+using ParameterProperty = ElvaRo.ApciPlusWrapper.Domain.ParameterProperty;
 
 namespace ElvaRo.Core.ActorModel.Actors.Bus.ListLamps;
 

@@ -13,6 +13,7 @@ using ElvaRo.Core.ActorModel.Interfaces;
 using ElvaRo.Core.Interfaces;
 using ElvaRo.Core.ValueObjects.ArchitectureAggregate;
 using ElvaRo.Core.ValueObjects.NodeAggregate;
+using NodeName = ElvaRo.ApciPlusWrapper.Domain.NodeName;
 
 internal class Iso13400BusNodeListerChildActor : BusCanNodeListerActorBase<IIso15765CanNode, IIso15765NodeId,
     ITea2PlusNodeResponse, IIso13400ConnectionInformation, IConnection>

@@ -17,6 +17,7 @@ using ElvaRo.Core.Interfaces;
 using ElvaRo.Core.Interfaces.Results;
 using ElvaRo.Core.ValueObjects.ArchitectureAggregate;
 using ElvaRo.Core.ValueObjects.NodeAggregate;
+using NodeName = ElvaRo.Core.ValueObjects.NodeAggregate.NodeName;
 
 namespace ElvaRo.Core.ActorModel.Actors.Bus.ListNodes;
 

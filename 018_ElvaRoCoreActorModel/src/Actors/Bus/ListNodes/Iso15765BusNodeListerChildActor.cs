@@ -7,6 +7,7 @@ using ElvaRo.Core.ActorModel.Messages.Bus.ListNodes;
 using ElvaRo.Core.Interfaces;
 using ElvaRo.Core.ValueObjects.ArchitectureAggregate;
 using ElvaRo.Core.ValueObjects.NodeAggregate;
+using NodeName = ElvaRo.ApciPlusWrapper.Domain.NodeName;
 
 namespace ElvaRo.Core.ActorModel.Actors.Bus.ListNodes
 {

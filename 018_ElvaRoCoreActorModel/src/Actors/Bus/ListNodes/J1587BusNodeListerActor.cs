@@ -17,6 +17,7 @@ using ElvaRo.Core.ValueObjects.ValueAggregate;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using ParameterProperty = ElvaRo.ApciPlusWrapper.Domain.ParameterProperty;
 
 namespace ElvaRo.Core.ActorModel.Actors.Bus.ListNodes;
 

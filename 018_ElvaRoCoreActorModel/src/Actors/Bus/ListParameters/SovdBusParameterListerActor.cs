@@ -13,6 +13,7 @@ using ElvaRo.Core.ValueObjects.ParameterAggregate;
 using ElvaRo.SharedKernel.Exceptions;
 using Sovd.Types.Interfaces;
 using INodeId = ElvaRo.Core.ValueObjects.NodeAggregate.INodeId;
+using INode = ElvaRo.Core.ValueObjects.NodeAggregate.INode;
 
 namespace ElvaRo.Core.ActorModel.Actors.Bus.ListParameters;
 

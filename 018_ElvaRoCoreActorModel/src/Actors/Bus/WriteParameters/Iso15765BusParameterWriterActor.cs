@@ -16,6 +16,9 @@ using ElvaRo.Core.ValueObjects.NodeAggregate;
 using ElvaRo.Core.ValueObjects.ParameterAggregate;
 using ElvaRo.Core.ValueObjects.ProductAggregate;
 using ElvaRo.Core.ValueObjects.ValueAggregate;
+using INodeId = ElvaRo.Core.ValueObjects.NodeAggregate.INodeId;
+using IParameterId = ElvaRo.Core.ValueObjects.ParameterAggregate.IParameterId;
+using ParameterAccessType = ElvaRo.ApciPlusWrapper.Domain.ParameterAccessType;
 
 namespace ElvaRo.Core.ActorModel.Actors.Bus.WriteParameters
 {

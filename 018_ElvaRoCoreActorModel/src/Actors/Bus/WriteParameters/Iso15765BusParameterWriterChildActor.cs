@@ -28,6 +28,8 @@ using System.Linq;
 using System.Reactive.Linq;
 using System.Threading;
 using System.Threading.Tasks;
+using INodeId = ElvaRo.Core.ValueObjects.NodeAggregate.INodeId;
+using ParameterAccessType = ElvaRo.ApciPlusWrapper.Domain.ParameterAccessType;
 
 namespace ElvaRo.Core.ActorModel.Actors.Bus.WriteParameters
 {

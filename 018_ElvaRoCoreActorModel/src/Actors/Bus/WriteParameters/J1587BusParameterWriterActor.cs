@@ -13,6 +13,9 @@ using ElvaRo.Core.ValueObjects.NodeAggregate;
 using ElvaRo.Core.ValueObjects.ParameterAggregate;
 using ElvaRo.Core.ValueObjects.ValueAggregate;
 using System.Reactive.Linq;
+using INodeId = ElvaRo.Core.ValueObjects.NodeAggregate.INodeId;
+using IParameterId = ElvaRo.Core.ValueObjects.ParameterAggregate.IParameterId;
+using ParameterProperty = ElvaRo.ApciPlusWrapper.Domain.ParameterProperty;
 
 namespace ElvaRo.Core.ActorModel.Actors.Bus.WriteParameters
 {

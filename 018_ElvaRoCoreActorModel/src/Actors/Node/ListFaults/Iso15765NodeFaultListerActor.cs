@@ -17,6 +17,9 @@ using System.Linq;
 using System.Reactive.Linq;
 using System.Threading;
 using System.Threading.Tasks;
+using Dtc = ElvaRo.ApciPlusWrapper.Domain.Dtc;
+using INodeName = ElvaRo.Core.ValueObjects.NodeAggregate.INodeName;
+using SnapshotRecordNumber = ElvaRo.ApciPlusWrapper.Domain.SnapshotRecordNumber;
 
 namespace ElvaRo.Core.ActorModel.Actors.Node.ListFaults;
 

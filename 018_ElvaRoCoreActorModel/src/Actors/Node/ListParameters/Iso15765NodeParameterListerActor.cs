@@ -19,6 +19,8 @@ using ElvaRo.Core.ValueObjects.ProductAggregate;
 using IParameter = ElvaRo.Core.ValueObjects.ParameterAggregate.IParameter;
 using ParameterProperty = ElvaRo.Core.ValueObjects.ParameterAggregate.ParameterProperty;
 using ApciParameterProperty = ElvaRo.ApciPlusWrapper.Domain.ParameterProperty;
+using INodeId = ElvaRo.Core.ValueObjects.NodeAggregate.INodeId;
+using ParameterAccessType = ElvaRo.ApciPlusWrapper.Domain.ParameterAccessType;
 
 namespace ElvaRo.Core.ActorModel.Actors.Node.ListParameters;
 

@@ -22,6 +22,9 @@ using ElvaRo.Core.ValueObjects.ProductAggregate;
 using IVehicle = ElvaRo.ApciPlusWrapper.Domain.IVehicle;
 using ParameterProperty = ElvaRo.Core.ValueObjects.ParameterAggregate.ParameterProperty;
 using ApciParameterProperty = ElvaRo.ApciPlusWrapper.Domain.ParameterProperty;
+using INodeId = ElvaRo.Core.ValueObjects.NodeAggregate.INodeId;
+using NodeName = ElvaRo.Core.ValueObjects.NodeAggregate.NodeName;
+using ParameterAccessType = ElvaRo.ApciPlusWrapper.Domain.ParameterAccessType;
 
 // ReSharper disable PossibleMultipleEnumeration
 
