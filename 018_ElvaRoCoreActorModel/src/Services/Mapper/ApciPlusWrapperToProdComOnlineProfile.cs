@@ -2,6 +2,9 @@ using AutoMapper;
 using ElvaRo.ApciPlusWrapper.Domain;
 using ProdComOnline.Types.Domain.Node;
 using ProdComOnline.Types.Domain.Product;
+using INodeName = ElvaRo.ApciPlusWrapper.Domain.INodeName;
+using INodeId = ProdComOnline.Types.Domain.Node.INodeId;
+using NodeName = ProdComOnline.Types.Domain.Node.NodeName;
 
 namespace ElvaRo.Core.ActorModel.Services.Mapper;
 

@@ -37,6 +37,9 @@ using ElvaRo.Core.ValueObjects.ParameterAggregate;
 using ElvaRo.Core.ValueObjects.ValueAggregate;
 using ElvaRo.SharedKernel.Exceptions;
 using ProdComOnline.Types;
+using Dtc = ElvaRo.Core.ValueObjects.FaultAggregate.Dtc;
+using MaximumResetTimes = ElvaRo.Core.ValueObjects.NodeAggregate.MaximumResetTimes;
+using NodeName = ElvaRo.Core.ValueObjects.NodeAggregate.NodeName;
 
 namespace ElvaRo.Core.ActorModel.Services.Mapper
 {

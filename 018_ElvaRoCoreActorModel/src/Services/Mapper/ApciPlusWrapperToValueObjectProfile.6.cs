@@ -7,6 +7,7 @@ using ElvaRo.Core.ValueObjects.ParameterAggregate;
 using ElvaRo.SharedKernel;
 using ElvaRo.SharedKernel.Exceptions;
 using ExceptionBase = ElvaRo.SharedKernel.Exceptions.ExceptionBase;
+using IParameterId = ElvaRo.Core.ValueObjects.ParameterAggregate.IParameterId;
 
 namespace ElvaRo.Core.ActorModel.Services.Mapper
 {

@@ -10,6 +10,7 @@ using ElvaRo.Core.ValueObjects.NodeAggregate;
 using ElvaRo.Core.ValueObjects.ParameterAggregate;
 using ElvaRo.Core.ValueObjects.ValueAggregate;
 using ElvaRo.SharedKernel.Exceptions;
+using IParameterId = ElvaRo.Core.ValueObjects.ParameterAggregate.IParameterId;
 
 namespace ElvaRo.Core.ActorModel.Services.Mapper;
 

@@ -11,6 +11,7 @@ using ElvaRo.Core.ValueObjects;
 using ElvaRo.Core.ValueObjects.NodeAggregate;
 using ElvaRo.Core.ValueObjects.ValueAggregate;
 using INodeId = ElvaRo.Core.ValueObjects.NodeAggregate.INodeId;
+using IParameterId = ElvaRo.Core.ValueObjects.ParameterAggregate.IParameterId;
 
 namespace ElvaRo.Core.ActorModel.Services.Mapper
 {

@@ -19,6 +19,7 @@ using ElvaRo.ApciPlusWrapper.Commands.ParameterUpdate;
 using ElvaRo.ApciPlusWrapper.Commands.ParameterUpdate.Tea2;
 using ElvaRo.ApciPlusWrapper.Exceptions;
 using ElvaRo.Core.ValueObjects.ParameterAggregate;
+using IParameterId = ElvaRo.Core.ValueObjects.ParameterAggregate.IParameterId;
 
 namespace ElvaRo.Core.ActorModel.Services.Mapper;
 

@@ -20,6 +20,8 @@ using EnumValue = ProdComOnline.Types.Domain.Value.EnumerationType;
 using ScalarType = ProdComOnline.Types.Domain.Value.ScalarType;
 using StringType = ProdComOnline.Types.Domain.Value.StringType;
 using StructType = ProdComOnline.Types.Domain.Value.StructType;
+using IEnumValue = ElvaRo.ApciPlus.Domain.Models.Iso15765.IEnumValue;
+using IParameterBinding = ElvaRo.ApciPlus.Domain.Models.Iso15765.IParameterBinding;
 
 namespace ElvaRo.Core.ActorModel.Services.Mapper;
 

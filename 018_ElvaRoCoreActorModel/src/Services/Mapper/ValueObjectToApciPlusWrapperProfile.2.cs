@@ -37,6 +37,11 @@ using IMaximumResetTimes=ElvaRo.Core.ValueObjects.NodeAggregate.IMaximumResetTim
 using INodeId=ElvaRo.Core.ValueObjects.NodeAggregate.INodeId;
 using INode=ElvaRo.Core.ValueObjects.NodeAggregate.INode;
 using IParameterId=ElvaRo.Core.ValueObjects.ParameterAggregate.IParameterId;
+using DoipEntityRequestProperties = ElvaRo.ApciPlusWrapper.Domain.DoipEntityRequestProperties;
+using Iso13400Protocol = ElvaRo.ApciPlusWrapper.Domain.Iso13400Protocol;
+using Iso15765Protocol = ElvaRo.ApciPlusWrapper.Domain.Iso15765Protocol;
+using MaximumResetTimes = ElvaRo.ApciPlusWrapper.Domain.MaximumResetTimes;
+using NodeName = ElvaRo.ApciPlusWrapper.Domain.NodeName;
 
 namespace ElvaRo.Core.ActorModel.Services.Mapper
 {

@@ -27,6 +27,7 @@ using IParameter = ElvaRo.ApciPlusWrapper.Domain.IParameter;
 using IParameterId = ElvaRo.ApciPlusWrapper.Domain.IParameterId;
 using NodeName = ElvaRo.ApciPlusWrapper.Domain.NodeName;
 using ValueType = ElvaRo.Core.ValueObjects.ValueAggregate.ValueType;
+using INodeName = ElvaRo.Core.ValueObjects.NodeAggregate.INodeName;
 
 namespace ElvaRo.Core.ActorModel.Services.Mapper
 {
