@@ -86,10 +86,10 @@ internal abstract class ProdComActorBase : ReceiveActor, ElvaRo.Core.ActorModel.
       // The first matching interface wins. A node implementing several of them takes the earliest
       // protocol listed.
       return node switch {
-         IIso15765CanNode => ProtocolType.Uds,
+         IIso15765CanNode => ProtocolType.Iso15765,
          IIso15765SovdNode => ProtocolType.Sovd,
          IJ1587Node => ProtocolType.J1587,
-         IJ1939Node => ProtocolType.J1939Uds,
+         IJ1939Node => ProtocolType.J1939,
          _ => throw new ArgumentOutOfRangeException(node.GetType().Name + " is NOT supported.")
       };
    }

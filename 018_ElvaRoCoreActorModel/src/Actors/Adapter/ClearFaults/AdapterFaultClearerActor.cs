@@ -49,7 +49,7 @@ internal class AdapterFaultClearerActor : ProdComActorBase
 				// Count the number of nodes that match the current bus's protocol type
 				int matchingNodesCount = message.Nodes.Count(node =>
 						node.Protocol == busConnection.Key.ProtocolType ||
-						(busConnection.Key.ProtocolType == ProtocolType.SOVD && node.Protocol == ProtocolType.Iso15765));
+						(busConnection.Key.ProtocolType == ProtocolType.Sovd && node.Protocol == ProtocolType.Iso15765));
 				
 				// Check if there are any nodes given in the message or the given nodes can be assigned to an bus actor
 				// If not ignore the current bus connection
@@ -226,7 +226,7 @@ internal class AdapterFaultClearerActor : ProdComActorBase
 					);
 				}
 
-			case ProtocolType.SOVD:
+			case ProtocolType.Sovd:
                 // Unlike the other protocols, SOVD always receives a list, empty when no fault
                 // filter was given, never null.
                 var sovdFaultIdentifiers = adapterMessage.FaultIdentifiers?.OfType<IIso15765FaultIdentifier>().ToList() ?? new List<IIso15765FaultIdentifier>();
@@ -305,7 +305,7 @@ internal class AdapterFaultClearerActor : ProdComActorBase
 				ProtocolType.J1587,
 				ProtocolType.J1939,
                 ProtocolType.Iso13400,
-				ProtocolType.SOVD
+				ProtocolType.Sovd
 			};
 	}
 
@@ -332,7 +332,7 @@ internal class AdapterFaultClearerActor : ProdComActorBase
 
 		// SOVD clears Iso15765 faults, so an Iso15765 fault filter must also let the SOVD bus
 		// through; without this mapping a filter holding only Iso15765 faults would skip SOVD.
-		ProtocolType checkProtocol = protocolType == ProtocolType.SOVD ? ProtocolType.Iso15765 : protocolType;
+		ProtocolType checkProtocol = protocolType == ProtocolType.Sovd ? ProtocolType.Iso15765 : protocolType;
 		return faultIdentifiersByProtocol.ContainsKey(checkProtocol);
 	}
 

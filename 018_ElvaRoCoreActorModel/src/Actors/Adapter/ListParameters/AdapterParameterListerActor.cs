@@ -122,7 +122,7 @@ namespace ElvaRo.Core.ActorModel.Actors.Adapter.ListParameters
             // same parameter id type. A SOVD bus is therefore included whenever ISO15765 inputs
             // are present.
             var busActors = message.BusActors
-                .Where(ba => protocols.Contains(ba.Key.ProtocolType == ProtocolType.SOVD ? ProtocolType.ISO15765 : ba.Key.ProtocolType))
+                .Where(ba => protocols.Contains(ba.Key.ProtocolType == ProtocolType.Sovd ? ProtocolType.Iso15765 : ba.Key.ProtocolType))
                 .ToList();
             // Matching no bus, including the case of no usable filters, is reported straight to
             // the requester, and the actor stays Idle.
@@ -137,7 +137,7 @@ namespace ElvaRo.Core.ActorModel.Actors.Adapter.ListParameters
             // above has a key in the grouped input.
             var busMessages = busActors.Select(ba => (BusProtocolType: ba.Key.ProtocolType,
                     BusActor: ba.Value,
-                    Message: new BusListParametersMessage(Self, message.PartnerId, message.ProductInformation, groupedListParameterInput[ba.Key.ProtocolType == ProtocolType.SOVD ? ProtocolType.ISO15765 : ba.Key.ProtocolType], message.DisableDtcControl, false)))
+                    Message: new BusListParametersMessage(Self, message.PartnerId, message.ProductInformation, groupedListParameterInput[ba.Key.ProtocolType == ProtocolType.Sovd ? ProtocolType.Iso15765 : ba.Key.ProtocolType], message.DisableDtcControl, false)))
                 .Where(ba => ba.Message is not null)
                 .ToList();
             var remainingBusMessages = busMessages
@@ -203,7 +203,7 @@ namespace ElvaRo.Core.ActorModel.Actors.Adapter.ListParameters
             var iso15765ListParameterInputs = FilterIso15765ListParameters(listParameterInputs);
             if (!iso15765ListParameterInputs.IsNullOrEmpty())
             {
-                result.Add(ProtocolType.ISO15765, iso15765ListParameterInputs);
+                result.Add(ProtocolType.Iso15765, iso15765ListParameterInputs);
             }
 
             var j1587ListParameterInputs = FilterJ1587ListParameters(listParameterInputs);
@@ -223,7 +223,7 @@ namespace ElvaRo.Core.ActorModel.Actors.Adapter.ListParameters
                 var sovdListParameterInputs = FilterSovdListParameters(listParameterInputs);
                 if (!sovdListParameterInputs.IsNullOrEmpty())
                 {
-                    result.Add(ProtocolType.SOVD, sovdListParameterInputs);
+                    result.Add(ProtocolType.Sovd, sovdListParameterInputs);
                 }
             }
 

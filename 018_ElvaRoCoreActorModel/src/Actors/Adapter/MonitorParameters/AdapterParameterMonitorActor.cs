@@ -191,7 +191,7 @@ internal class AdapterParameterMonitorActor : ProdComActorBase
         IReadOnlyList<IMonitorParameterInput> sovdMonitorParameterInputs = FilterSovdMonitorParameters(monitorParameterInputs);
         if (!sovdMonitorParameterInputs.IsNullOrEmpty())
         {
-            groupedMonitorParameterInput.Add(ProtocolType.SOVD, sovdMonitorParameterInputs);
+            groupedMonitorParameterInput.Add(ProtocolType.Sovd, sovdMonitorParameterInputs);
         }
 
         return groupedMonitorParameterInput;

@@ -60,7 +60,7 @@ internal class AdapterSovdCertificateStatusActor : ProdComActorBase
 		{
 			// Only the first bus whose protocol is SOVD is used; any further SOVD buses are
 			// ignored.
-			var busKv = message.BusActors?.FirstOrDefault(kv => kv.Key.ProtocolType == ProtocolType.SOVD);
+			var busKv = message.BusActors?.FirstOrDefault(kv => kv.Key.ProtocolType == ProtocolType.Sovd);
 			// busKv is a nullable pair, so a missing entry and an entry with a null actor both end
 			// here.
 			if (busKv == null || busKv.Value.Value == null)

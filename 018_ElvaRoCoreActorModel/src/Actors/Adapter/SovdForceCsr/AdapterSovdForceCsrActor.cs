@@ -67,7 +67,7 @@ internal class AdapterSovdForceCsrActor : ProdComActorBase
     {
         try
         {
-            System.Collections.Generic.KeyValuePair<IConnectionInformation, Akka.Actor.IActorRef>? sovdBus = message.BusActors?.FirstOrDefault(static kv => kv.Key.ProtocolType == ProtocolType.OverTheAirSovd);
+            System.Collections.Generic.KeyValuePair<IConnectionInformation, Akka.Actor.IActorRef>? sovdBus = message.BusActors?.FirstOrDefault(static kv => kv.Key.ProtocolType == ProtocolType.Sovd);
 
             // A missing BusActors, no over-the-air SOVD entry, or a null actor all give the same
             // not-supported error.

@@ -71,7 +71,7 @@ internal class AdapterSovdTimeSetterActor : ProdComActorBase
         {
             // Only the first over-the-air SOVD entry is used; a null BusActors or no match leaves
             // sovdBus null.
-            System.Collections.Generic.KeyValuePair<IConnectionInformation, Akka.Actor.IActorRef>? sovdBus = message.BusActors?.FirstOrDefault(static kv => kv.Key.ProtocolType == ProtocolType.OverTheAirSovd);
+            System.Collections.Generic.KeyValuePair<IConnectionInformation, Akka.Actor.IActorRef>? sovdBus = message.BusActors?.FirstOrDefault(static kv => kv.Key.ProtocolType == ProtocolType.Sovd);
 
             // A matching entry whose actor is null is treated the same as no entry at all.
             if (sovdBus == null || sovdBus.Value.Value == null)

@@ -33,7 +33,7 @@ namespace ElvaRo.Core.ActorModel.Actors.Adapter.SovdVehicleUpdateExecute
             {
                 try
                 {
-                    var busActor = message.BusActors?.FirstOrDefault(kv => kv.Key.ProtocolType == ProtocolType.SOVD);
+                    var busActor = message.BusActors?.FirstOrDefault(kv => kv.Key.ProtocolType == ProtocolType.Sovd);
                     if (busActor == null || busActor.Value.Value == null)
                     {
                         var _compositionProgress = new SingleProgress();

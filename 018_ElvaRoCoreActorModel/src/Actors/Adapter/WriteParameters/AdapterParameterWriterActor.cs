@@ -187,7 +187,7 @@ internal class AdapterParameterWriterActor : ProdComActorBase
         // be sent to several bus actors, one per matching connection.
         List<KeyValuePair<IConnectionInformation , IActorRef>> busActors =
             message.BusActors
-                .Where(ba => protocols.Contains(ba.Key.ProtocolType == ProtocolType.Iso15765_2 ? ProtocolType.Iso15765 : ba.Key.ProtocolType))
+                .Where(ba => protocols.Contains(ba.Key.ProtocolType == ProtocolType.Sovd ? ProtocolType.Iso15765 : ba.Key.ProtocolType))
                 .ToList();
 
         // When no connected bus supports any grouped protocol, the requester is told at once and
@@ -207,7 +207,7 @@ internal class AdapterParameterWriterActor : ProdComActorBase
 
         foreach ((IActorRef BusActor , BusWriteParametersMessage Message) busActor in busActors
                      .Select(ba => new
-                     { ba , busProtocolType = ba.Key.ProtocolType == ProtocolType.Iso15765_2 ? ProtocolType.Iso15765 : ba.Key.ProtocolType})
+                     { ba , busProtocolType = ba.Key.ProtocolType == ProtocolType.Sovd ? ProtocolType.Iso15765 : ba.Key.ProtocolType})
                      .Select(bawpi => new
                      {
                          bawpi ,
