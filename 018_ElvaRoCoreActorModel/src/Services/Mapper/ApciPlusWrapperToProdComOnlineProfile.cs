@@ -12,13 +12,13 @@ internal class ApciPlusWrapperToProdComOnlineProfile : Profile
 {
     public ApciPlusWrapperToProdComOnlineProfile()
     {
-        CreateMap<IChassisIdentification, IChassisId, ChassisId>()
+        this.CreateMap<IChassisIdentification, IChassisId, ChassisId>()
             .ConvertUsing(ConvertChassisId);
 
-        CreateMap<IChassisIdentification, IProductId, ProductId>()
+        this.CreateMap<IChassisIdentification, IProductId, ProductId>()
             .ForMember(dest => dest.ChassisId, opt => opt.MapFrom(src => src));
 
-        CreateMap<INodeName, INodeId, NodeName>()
+        this.CreateMap<INodeName, INodeId, NodeName>()
             .ForMember(dest => dest.Family, opt => opt.MapFrom(src => src.NodeFamily))
             .ForMember(dest => dest.Type, opt => opt.MapFrom(src => src.NodeType))
             .ForMember(dest => dest.Position, opt => opt.MapFrom(src => src.NodePosition));

@@ -20,14 +20,14 @@ namespace ElvaRo.Core.ActorModel.Services.Mapper
         #region Constructors and destructor
         public FilterExpressionWrapperProfile() : base()
         {
-            CreateMap<IListParameterInput, IFilterExpression<ITea2ParameterFilter>, FilterExpression<ITea2ParameterFilter>>()
+            this.CreateMap<IListParameterInput, IFilterExpression<ITea2ParameterFilter>, FilterExpression<ITea2ParameterFilter>>()
                 .ConvertUsing(ConvertListParameterInputToTea2ParameterFilterExpression);
-            CreateMap<IListParameterInput, IFilterExpression<ITea2PlusParameterFilter>, FilterExpression<ITea2PlusParameterFilter>>()
+            this.CreateMap<IListParameterInput, IFilterExpression<ITea2PlusParameterFilter>, FilterExpression<ITea2PlusParameterFilter>>()
                 .ConvertUsing(ConvertListParameterInputToTea2PlusParameterFilterExpression);
 
-            CreateMap<IReadOnlyList<IListParameterFilter>, IFilterExpression<ITea2ParameterFilter>, FilterExpression<ITea2ParameterFilter>>()
+            this.CreateMap<IReadOnlyList<IListParameterFilter>, IFilterExpression<ITea2ParameterFilter>, FilterExpression<ITea2ParameterFilter>>()
                 .ConvertUsing(ConvertListParameterFilterToTea2ParameterFilterExpression);
-            CreateMap<IReadOnlyList<IListParameterFilter>, IFilterExpression<ITea2PlusParameterFilter>, FilterExpression<ITea2PlusParameterFilter>>()
+            this.CreateMap<IReadOnlyList<IListParameterFilter>, IFilterExpression<ITea2PlusParameterFilter>, FilterExpression<ITea2PlusParameterFilter>>()
                 .ConvertUsing(ConvertListParameterFilterToTea2PlusParameterFilterExpression);
 
             CreateMap<IParameterId, ITea2ParameterFilter>()
@@ -47,25 +47,25 @@ namespace ElvaRo.Core.ActorModel.Services.Mapper
                 .ConvertUsing(ConvertPolicyFlags);
             // Only the first DataList entry is used as Dst1. If the list is empty, Dst1 gets the
             // default value.
-            CreateMap<IJ1587Node, IMidMswDst1Tuple, MidMswDst1Tuple>()
+            this.CreateMap<IJ1587Node, IMidMswDst1Tuple, MidMswDst1Tuple>()
                 .ForMember(dest => dest.Mid, opt => opt.MapFrom(src => src.Id))
                 .ForMember(dest => dest.Msw, opt => opt.MapFrom(src => src.MainSoftware))
                 .ForMember(dest => dest.Dst1, opt => opt.MapFrom(src => src.DataList.FirstOrDefault()));
 
             // -------------------- J1587 --------------------
-            CreateMap<IReadOnlyList<IJ1587Node>, IFilterExpression<ITea2ParameterFilter>, FilterExpression<ITea2ParameterFilter>>()
+            this.CreateMap<IReadOnlyList<IJ1587Node>, IFilterExpression<ITea2ParameterFilter>, FilterExpression<ITea2ParameterFilter>>()
                 .ConvertUsing(ConvertJ1587NodesToTea2ParameterFilterExpression);
-            CreateMap<IReadOnlyList<IIso15765CanNode>, IFilterExpression<ITea2PlusParameterFilter>, FilterExpression<ITea2PlusParameterFilter>>()
+            this.CreateMap<IReadOnlyList<IIso15765CanNode>, IFilterExpression<ITea2PlusParameterFilter>, FilterExpression<ITea2PlusParameterFilter>>()
                 .ConvertUsing(ConvertIso15765NodesToTea2ParameterFilterExpression);
 
             #region ISO15765
-            CreateMap<IReadOnlyList<IIso15765CanNode>, IParameterMswNodeFamilyFilter, ParameterMswNodeFamilyFilter>()
+            this.CreateMap<IReadOnlyList<IIso15765CanNode>, IParameterMswNodeFamilyFilter, ParameterMswNodeFamilyFilter>()
                 .ForMember(dest => dest.MswsAndFamilies, opt => opt.MapFrom(src => src));
 
-            CreateMap<IIso15765CanNode, IParameterMswNodeFamilyFilter, ParameterMswNodeFamilyFilter>()
+            this.CreateMap<IIso15765CanNode, IParameterMswNodeFamilyFilter, ParameterMswNodeFamilyFilter>()
                 .ForMember(dest => dest.MswsAndFamilies, opt => opt.MapFrom(src => src));
 
-            CreateMap<IIso15765CanNode, IFilterExpression<ITea2PlusParameterFilter>, FilterExpression<ITea2PlusParameterFilter>>()
+            this.CreateMap<IIso15765CanNode, IFilterExpression<ITea2PlusParameterFilter>, FilterExpression<ITea2PlusParameterFilter>>()
                 .ConvertUsing(ConvertIso15765NodeToTea2ParameterFilterExpression);
 
             CreateMap<IIso15765CanNode, IReadOnlyList<Tuple<string, ushort>>>()

@@ -6,6 +6,7 @@ using System.Linq;
 using global::ElvaRo.Core.ValueObjects.NodeAggregate;
 using ProdComOnline.Types.Domain.Product;
 using ProdComOnline.Types.Features.NodeInformation;
+using global::AutoMapper;
 using AutoMapperProfile = global::AutoMapper.Profile;
 using OnlineNode = ProdComOnline.Types.Domain.Node;
 
