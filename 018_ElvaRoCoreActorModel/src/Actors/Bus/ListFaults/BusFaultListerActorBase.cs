@@ -129,7 +129,7 @@ internal abstract class BusFaultListerActorBase<TNode, TNodeId, TResponse>
         {
             // Each errored node marks its own part, and the caller hears of it only once the
             // combined status turns Errored, not on every single node failure.
-            _ = this.nodeProgress.MarkAsErrored();
+            this.nodeProgress.MarkAsErrored();
             if (this.nodeProgress.Status is ProgressStatus.Errored)
             {
                 ErroredMessage erroredMessage = new(message.Exception, this.nodeProgress);
@@ -144,13 +144,13 @@ internal abstract class BusFaultListerActorBase<TNode, TNodeId, TResponse>
 
         this.Receive<NodeListFaultsProgressMessage>(message =>
         {
-            _ = this.nodeProgress.UpdateProgress(this.Sender, message.Progress);
+            this.nodeProgress.UpdateProgress(this.Sender, message.Progress);
             replyTo.Tell(new BusListFaultsProgressMessage(this.nodeProgress, message.Value));
         });
 
         this.Receive<NodeListFaultsCompletedMessage>(message =>
         {
-            _ = this.nodeProgress.UpdateProgress(this.Sender, message.Progress);
+            this.nodeProgress.UpdateProgress(this.Sender, message.Progress);
             if (this.nodeProgress.Status.IsFinished())
             {
                 BusListFaultsCompletedMessage completedMessage = new(this.nodeProgress);
@@ -227,9 +227,9 @@ internal abstract class BusFaultListerActorBase<TNode, TNodeId, TResponse>
             {
                 this.vehicleProgress = new(2);
                 this.freezeFrameReaderActor = UntypedActor.Context.CreateActor<J1587BusFreezeFrameReaderActor>();
-                _ = this.vehicleProgress.AddProgress(this.freezeFrameReaderActor, EmptyProgress.Instance);
+                this.vehicleProgress.AddProgress(this.freezeFrameReaderActor, EmptyProgress.Instance);
             }
-            _ = this.vehicleProgress.AddProgress(this.Self, EmptyProgress.Instance);
+            this.vehicleProgress.AddProgress(this.Self, EmptyProgress.Instance);
             message1.ReplyTo!.Tell(new BusListFaultsProgressMessage(this.vehicleProgress), self);
 
             IObservable<TResponse>? observable = await this.CreateFaultRequestObservable(message1, cancellationTokenSource);
@@ -240,8 +240,8 @@ internal abstract class BusFaultListerActorBase<TNode, TNodeId, TResponse>
                 try
                 {
                     this.LogService.Info($"Progress: {onNext.Progress}");
-                    _ = singleProgress.UpdateProgress(onNext.Progress);
-                    _ = this.vehicleProgress.UpdateProgress(self, singleProgress);
+                    singleProgress.UpdateProgress(onNext.Progress);
+                    this.vehicleProgress.UpdateProgress(self, singleProgress);
 
                     IReadOnlyList<IFaultResult> faultResults = this.MapperService.Map<IReadOnlyList<IFaultResult>>(onNext);
                     List<IFault> faultList = [.. faultResults.Where(r => r.Fault is not null).Select(r => r.Fault)];
@@ -309,7 +309,7 @@ internal abstract class BusFaultListerActorBase<TNode, TNodeId, TResponse>
                 this.LogService.Info($"{this.GetType().Name} Completed.");
 
                 singleProgress.MarkAsCompleted();
-                _ = this.vehicleProgress.UpdateProgress(self, singleProgress);
+                this.vehicleProgress.UpdateProgress(self, singleProgress);
                 // Completion is posted to this actor instead of being handled here, so the state
                 // change and the freeze-frame step run inside the actor's own message handling.
                 self.Tell(new FaultProcessingCompleted(message1,
@@ -341,7 +341,7 @@ internal abstract class BusFaultListerActorBase<TNode, TNodeId, TResponse>
     {
         this.Receive<J1587BusReadFreezeFrameProgressMessage>(message =>
         {
-            _ = this.vehicleProgress.UpdateProgress(this.Sender, message.Progress);
+            this.vehicleProgress.UpdateProgress(this.Sender, message.Progress);
             // A progress message without faults still reaches the caller so that its progress
             // display moves on.
             if (message.Value is not null)
@@ -368,7 +368,7 @@ internal abstract class BusFaultListerActorBase<TNode, TNodeId, TResponse>
 
         this.Receive<J1587BusReadFreezeFrameCompletedMessage>(message =>
         {
-            _ = this.vehicleProgress.UpdateProgress(this.Sender, message.Progress);
+            this.vehicleProgress.UpdateProgress(this.Sender, message.Progress);
             // Completion is reported only once every progress part, the request and the reader,
             // has finished.
             if (this.vehicleProgress.Status.IsFinished())

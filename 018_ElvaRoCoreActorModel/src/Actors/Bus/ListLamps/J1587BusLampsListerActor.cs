@@ -57,7 +57,7 @@ internal class J1587BusLampsListerActor : ProdComActorBase
 
     private void Idle()
     {
-        _ = ReceiveAsync<BusListLampsMessage>(async message =>
+        ReceiveAsync<BusListLampsMessage>(async message =>
            {
                var replyTo = message.ReplyTo;
                var self = Self;

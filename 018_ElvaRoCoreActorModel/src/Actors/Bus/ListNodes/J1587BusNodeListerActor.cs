@@ -62,8 +62,8 @@ internal class J1587BusNodeListerActor : ProdComActorBase
 			CompositionProgress compositionProgress = new();
 			// Both children are registered up front so the first progress report already covers
 			// the node listing and the chassis number read.
-			_ = compositionProgress.AddProgress(nodeListerActor, EmptyProgress.Instance);
-			_ = compositionProgress.AddProgress(parameterListerActor, EmptyProgress.Instance);
+			compositionProgress.AddProgress(nodeListerActor, EmptyProgress.Instance);
+			compositionProgress.AddProgress(parameterListerActor, EmptyProgress.Instance);
 
 			message.ReplyTo.Tell(
 				new BusListNodesProgressMessage(compositionProgress));
