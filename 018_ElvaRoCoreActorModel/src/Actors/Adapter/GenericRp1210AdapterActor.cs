@@ -1,4 +1,5 @@
 using Akka.Actor;
+using ElvaRo.Core.ActorModel.Domain.Adapter;
 using ElvaRo.Core.ActorModel.Interfaces;
 using ElvaRo.Core.ActorModel.Messages;
 using ElvaRo.Core.ActorModel.Messages.Adapter.Connect;

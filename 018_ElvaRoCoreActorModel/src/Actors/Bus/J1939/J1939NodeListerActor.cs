@@ -80,7 +80,7 @@ internal class J1939NodeListerActor : ProdComActorBase
         {
             logger.Info($"Errored: {message.Exception.CreateReport()}");
 
-            ErroredMessage errorMessage = new (new ElvaRoException(message.Exception), message.Progress);
+            ErroredMessage errorMessage = new (new ProdComException(message.Exception), message.Progress);
             replyTo!.Tell(errorMessage);
         });
 
@@ -101,7 +101,7 @@ internal class J1939NodeListerActor : ProdComActorBase
                     }
                     catch (Exception ex)
                     {
-                        ErroredMessage errorMessage = new(new ElvaRoException(ex), message.Progress);
+                        ErroredMessage errorMessage = new(new ProdComException(ex), message.Progress);
                         replyTo!.Tell(errorMessage);
                     }
                     break;
@@ -125,7 +125,7 @@ internal class J1939NodeListerActor : ProdComActorBase
                     }
                     catch (Exception ex)
                     {
-                        ErroredMessage errorMessage = new(new ElvaRoException(ex), message.Progress);
+                        ErroredMessage errorMessage = new(new ProdComException(ex), message.Progress);
                         replyTo!.Tell(errorMessage);
                     }
                     break;

@@ -39,8 +39,8 @@ internal class SovdBusParameterMonitorActor : ProdComActorBase
 			// Two children (lister and monitor child), each weighted by its own SingleProgress
 			// within a two-level composition.
 			CompositionProgress compositionProgress = new(progressLevel: 2);
-			IActorRef listerActor = this.Context.CreateActor<ListParameters.SovdBusParameterListerActor>();
-			IActorRef childActor = this.Context.CreateActor<SovdBusParameterMonitorChildActor>();
+			IActorRef listerActor = Context.CreateActor<ListParameters.SovdBusParameterListerActor>();
+			IActorRef childActor = Context.CreateActor<SovdBusParameterMonitorChildActor>();
 			compositionProgress.AddProgress(listerActor,
 				new SingleProgress());
 			compositionProgress.AddProgress(childActor,
@@ -98,10 +98,10 @@ internal class SovdBusParameterMonitorActor : ProdComActorBase
 			// Items with an error, or with at least one value carrying an exception, are reported
 			// to ReplyTo here, before the filter below. An item with one failed and one good value
 			// is reported and still goes on to monitoring.
-			foreach (Core.Interfaces.Results.IListParametersResult resultItem in results.Where(r => r.Error != null || r.Parameter?.ParameterValues?.Any(pv => pv.ElvaRoException != null) == true).ToList())
+			foreach (Core.Interfaces.Results.IListParametersResult resultItem in results.Where(r => r.Error != null || r.Parameter?.ParameterValues?.Any(pv => pv.ProdComException != null) == true).ToList())
 			{
 				var exception = resultItem.Error
-						?? resultItem.Parameter?.ParameterValues?.FirstOrDefault(pv => pv.ElvaRoException != null)?.ElvaRoException;
+						?? resultItem.Parameter?.ParameterValues?.FirstOrDefault(pv => pv.ProdComException != null)?.ProdComException;
 
 				Core.Interfaces.Results.MonitorParametersResult monitorResult = new()
 				{
@@ -115,7 +115,7 @@ internal class SovdBusParameterMonitorActor : ProdComActorBase
 			// Only results with no error and at least one value without an exception reach the
 			// monitor child.
 			results = [.. results.Where(r => r.Error == null && r.Parameter != null && !r.Parameter.ParameterValues.IsNullOrEmpty()
-				&& r.Parameter.ParameterValues.Any(pv => pv.ElvaRoException == null))];
+				&& r.Parameter.ParameterValues.Any(pv => pv.ProdComException == null))];
 			// Switch behaviour before the empty check, so an early completion already leaves the
 			// actor in the monitoring state.
 			Become(() => MonitoringParameters(monitorMessage, childActor, compositionProgress));

@@ -126,8 +126,8 @@ internal abstract class NodeParameterMonitorActorBase<TNode, TResponse> : ProdCo
                         var parameterErrorMessages = results
                         .Where(r => r is not null && r.Error is null && r.Parameter is not null)
                         .SelectMany(result => result.Parameter!.ParameterValues.ToEmptyIfNull(), (result, parameter) => new { result, parameter })
-                        .Where(a => a.parameter.ElvaRoException is not null)
-                        .Select(a => new { newResult = a.result, updatedResult = new MonitorParametersResult() { Parameter = a.result.Parameter, Progress = progress.Value, Error = a.parameter.ElvaRoException } })
+                        .Where(a => a.parameter.ProdComException is not null)
+                        .Select(a => new { newResult = a.result, updatedResult = new MonitorParametersResult() { Parameter = a.result.Parameter, Progress = progress.Value, Error = a.parameter.ProdComException } })
                         .Select(a => new NodeMonitorParametersProgressMessage(progress, a.newResult))
                         .ToList();
 
@@ -139,7 +139,7 @@ internal abstract class NodeParameterMonitorActorBase<TNode, TResponse> : ProdCo
                         var errors =  results
                         .Where(r => r is not null && r.Error is null && r.Parameter is not null)
                         .SelectMany(result => result.Parameter!.ParameterValues.ToEmptyIfNull(), (result, parameter) => new { result, parameter })
-                        .Where(a => a.parameter.ElvaRoException is null)
+                        .Where(a => a.parameter.ProdComException is null)
                         .Select(a => new { newResult = a.result, updatedResult = new MonitorParametersResult() { Parameter = a.result.Parameter, Progress = progress.Value } })
                         .Select(a => new NodeMonitorParametersProgressMessage(progress, a.newResult))
                         .ToList();
