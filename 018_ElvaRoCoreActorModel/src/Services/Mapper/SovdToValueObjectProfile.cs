@@ -38,27 +38,27 @@ internal class SovdToValueObjectProfile : Profile
             .ForMember(dest => dest.PhysicalAddress, opt => opt.MapFrom(src => Convert.ToUInt16(src.Physical_address)))
             .ForMember(dest => dest.PrimaryBootloader,
                   opt => opt.MapFrom<ISoftware>((src, dest, _, ctx) => ctx.Mapper.Map<ISoftware>(src.Software_components
-                      .ToEmptyIfNull().SingleOrDefault(x => x.Module_type == ModuleType.PrimaryBootloadSoftware))))
+                      .ToEmptyIfNull().SingleOrDefault(x => x.Module_type == ModuleType.Pbl))))
             .ForMember(dest => dest.SecondaryBootloader,
                 opt => opt.MapFrom<ISoftware>((src, dest, _, ctx) => ctx.Mapper.Map<ISoftware>(src.Software_components
-                   .ToEmptyIfNull().SingleOrDefault(x => x.Module_type == ModuleType.SecondaryBootloadSoftware))))
+                   .ToEmptyIfNull().SingleOrDefault(x => x.Module_type == ModuleType.Sbl))))
             .ForMember(dest => dest.DataPatchList,
-                opt => opt.MapFrom<List<ISoftware>>((src, dest, _, ctx) => src.Software_components.ToEmptyIfNull().Where(x => x.Module_type == ModuleType.SoftwarePatch)
+                opt => opt.MapFrom<List<ISoftware>>((src, dest, _, ctx) => src.Software_components.ToEmptyIfNull().Where(x => x.Module_type == ModuleType.Data_patch)
                       .Select(ctx.Mapper.Map<ISoftware>).ToList()))
             .ForMember(dest => dest.MainSoftware,
                 opt => opt.MapFrom<ISoftware>((src, dest, _, ctx) => ctx.Mapper.Map<ISoftware>(src.Software_components
-                    .ToEmptyIfNull().SingleOrDefault(x => x.Module_type == ModuleType.ApplicativeSoftware))))
+                    .ToEmptyIfNull().SingleOrDefault(x => x.Module_type == ModuleType.Msw))))
             .ForMember(dest => dest.MainHardware,
                 opt => opt.MapFrom<IHardware>((src, dest, _, ctx) => ctx.Mapper.Map<IHardware>(src.Hardware_components
-                    .ToEmptyIfNull().SingleOrDefault(x => x.Module_type == ModuleType.Ecu))))
+                    .ToEmptyIfNull().SingleOrDefault(x => x.Module_type == ModuleType.Main_hw))))
             .ForMember(dest => dest.DataList,
                 opt => opt.MapFrom<List<ISoftware>>((src, dest, _, ctx) => src.Software_components.ToEmptyIfNull().Where(x => x.Module_type == ModuleType.Data)
                     .Select(ctx.Mapper.Map<ISoftware>).ToList()))
             .ForMember(dest => dest.SubHardwareList,
-                opt => opt.MapFrom<List<IHardware>>((src, dest, _, ctx) => src.Hardware_components.ToEmptyIfNull().Where(x => x.Module_type == ModuleType.Sub_Ecu)
+                opt => opt.MapFrom<List<IHardware>>((src, dest, _, ctx) => src.Hardware_components.ToEmptyIfNull().Where(x => x.Module_type == ModuleType.Sub_hw)
                     .Select(ctx.Mapper.Map<IHardware>).ToList()))
             .ForMember(dest => dest.ComplementarySoftwareList,
-                opt => opt.MapFrom<List<ISoftware>>((src, dest, _, ctx) => src.Software_components.ToEmptyIfNull().Where(x => x.Module_type == ModuleType.ComplementarySoftware)
+                opt => opt.MapFrom<List<ISoftware>>((src, dest, _, ctx) => src.Software_components.ToEmptyIfNull().Where(x => x.Module_type == ModuleType.Csw)
                     .Select(ctx.Mapper.Map<ISoftware>).ToList()))
             .ForMember(dest => dest.ProductIdentifier, opt => opt.MapFrom((src, dest) => dest?.ProductIdentifier))
             .ForMember(dest => dest.MaximumResetTimes, opt => opt.Ignore())
