@@ -475,6 +475,15 @@ internal abstract class BusCanActorBase<TNode, TNodeId, TConnectionInformation, 
             productInformation, partnerId, monitorParameterInputs, monitoringInterval, nodeActors, cancellationToken);
     }
 
+    /// <summary>
+    /// Workers that need the bus to themselves pause the connection monitor, and resume it when done.
+    /// </summary>
+    private void RegisterMonitorConnectionMessages()
+    {
+        Receive<BusPauseMonitorConnectionMessage>(message => connectionMonitorActor.Forward(message));
+        Receive<BusResumeMonitorConnectionMessage>(message => connectionMonitorActor.Forward(message));
+    }
+
     private void RegisterMonitorParametersMessages()
     {
         Receive<BusMonitorParametersMessage<TNode>>(message =>
