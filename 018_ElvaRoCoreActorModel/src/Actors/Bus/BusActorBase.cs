@@ -6,6 +6,7 @@ using ElvaRo.Core.ActorModel.Actors.Bus.ListNodes;
 using ElvaRo.Core.ActorModel.Domain;
 using ElvaRo.Core.ActorModel.Interfaces;
 using ElvaRo.Core.ActorModel.Messages;
+using ElvaRo.Core.ActorModel.Messages.Bus.MonitorParameters;
 using ElvaRo.Core.ActorModel.Messages.Bus.Connect;
 using ElvaRo.Core.ActorModel.Messages.Bus.ControlParameters;
 using ElvaRo.Core.ActorModel.Messages.Bus.Disconnect;
@@ -285,6 +286,31 @@ internal abstract class BusActorBase<TNode, TNodeId, TConnectionInformation, TCo
     /// </summary>
     protected bool IsMonitoringParameters() => monitorParametersActor is not null &&
                                                WorkingActors.Contains(monitorParametersActor);
+
+    /// <summary>
+    /// Monitoring runs alongside other work: its actor is tracked as a working actor (and as the
+    /// monitor) from the moment it is told to start until it reports back.
+    /// </summary>
+    protected void MonitorParameters(BusMonitorParametersMessageBase<TNode> message)
+    {
+        try
+        {
+            var nodeActors = NodeRepository.GetAll()
+                .ToDictionary(na => na.Node, na => na.ActorRef);
+            MessageBase nodeMessage = CreateBusMonitorParametersMessage(message.ReplyTo, Connection,
+                ConnectionInformation, message.ProductInformation, message.PartnerId,
+                message.MonitorParameterInputs, message.MonitoringInterval, nodeActors, message.CancellationToken);
+
+            monitorParametersActor = CreateBusParameterMonitorActor();
+            WorkingActors.Add(monitorParametersActor);
+            monitorParametersActor.Tell(nodeMessage);
+        }
+        catch (Exception exception)
+        {
+            LogService.Error(exception.CreateReport());
+            HandleError(exception, MapperService, message.ReplyTo, Self);
+        }
+    }
     #endregion
 
     #region ControlParameter
