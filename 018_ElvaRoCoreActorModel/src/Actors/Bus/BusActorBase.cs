@@ -350,7 +350,8 @@ internal abstract class BusActorBase<TNode, TNodeId, TConnectionInformation, TCo
 
     private void AddNode(BusAddNodeToCacheMessage<TNode> message)
     {
-        NodeRepository.Add(message.Node, message.ActorRef);
+        var nodeAndActor = CreateKeyValuePairOfNodeAndActor(message.Node);
+        NodeRepository.Add(nodeAndActor.Key, nodeAndActor.Value);
     }
 
     /// <summary>

@@ -236,7 +236,7 @@ internal class SovdBusActor : BusActorBase<IIso15765SovdNode, IIso15765NodeId, I
                 // replaced.
                 var busExecuteRoutineMessage = new SovdBusExecuteRoutineMessage(
                     replyTo: message.ReplyTo,
-                    connection: Connection,
+                    sovdConnection: Connection,
                     message.ConnectionInformation,
                     message.ProductInformation,
                     message.PartnerId,
@@ -441,7 +441,7 @@ internal class SovdBusActor : BusActorBase<IIso15765SovdNode, IIso15765NodeId, I
         {
             // Identify answers from the cache only (OnlyCached). No new discovery is started on
             // the bus.
-            ListCachedNodes(new SovdBusListNodesMessage(message.ReplyTo, ListNodesMode.OnlyCached, nodeIds: null));
+            ListCachedNodes(new SovdBusListNodesMessage(message.ReplyTo, ListNodesMode.OnlyCached, nodeIdList: null));
         });
         Receive<ErroredMessage>(message =>
         {
