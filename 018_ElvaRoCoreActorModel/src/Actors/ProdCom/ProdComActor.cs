@@ -1,5 +1,6 @@
 using Akka.Actor;
 using ElvaRo.Core.ActorModel.Actors.Adapter;
+using ElvaRo.Core.ActorModel.Domain;
 using ElvaRo.Core.ActorModel.Actors.ProdCom.Connect;
 using ElvaRo.Core.ActorModel.Actors.ProdCom.ClearFaults;
 using ElvaRo.Core.ActorModel.Actors.ProdCom.Disconnect;
@@ -175,7 +176,7 @@ internal sealed class ProdComActor : ProdComCoordinatorActorBase
         {
             ProdComException innerException = new(
                 $"State:'{message.State}'. Message: '{message.Message}'.");
-            Self.Tell(new ErroredMessage(innerException));
+            Self.Tell(new ErroredMessage(innerException, ErroredProgress.Instance));
         });
         Receive<DisconnectMessage>(message =>
         {

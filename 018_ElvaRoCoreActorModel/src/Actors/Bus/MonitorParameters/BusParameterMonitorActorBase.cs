@@ -156,7 +156,7 @@ internal abstract class BusParameterMonitorActorBase<TNode, TResponse> : ProdCom
             if (!parametersOk.IsNullOrEmpty())
             {
                 // Start monitoring, state 1, children ready to monitor parameters
-                Become(Busy, replyTo);
+                Become(() => Busy(replyTo));
                 // Create a monitoring message for each node
                 monitorParametersMessage.NodeActors.ForEach(nodeActor =>
                 {
@@ -340,7 +340,7 @@ internal abstract class BusParameterMonitorActorBase<TNode, TResponse> : ProdCom
             parameterProperty);
         // The state switches before the list request is sent, so the list actor's first reply is
         // handled by ReadingParameters instead of falling through to Idle.
-        Become(ReadingParameters, message);
+        Become(() => ReadingParameters(message));
         listActor.Tell(listParametersMessage);
     }
 

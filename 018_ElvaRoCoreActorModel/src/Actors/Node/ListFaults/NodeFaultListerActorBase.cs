@@ -20,7 +20,7 @@ internal abstract class NodeFaultListerActorBase<TNode, TNodeId, TResponse>
 	where TNodeId : INodeId
 	where TResponse : IFaultResponse
 {
-	private CompositionProgress compositionProgress = new(expectedNumberOfResponses: 1);
+	private CompositionProgress compositionProgress = new(numberOfChildActors: 1);
 	private IActorRef? freezeFrameReaderActor;
 
 	protected NodeFaultListerActorBase(
@@ -79,7 +79,7 @@ internal abstract class NodeFaultListerActorBase<TNode, TNodeId, TResponse>
 			// so the J1587 faults are handed to the freeze-frame reader and the completed message
 			// waits until that reader finishes. If no J1587 fault was found, listing completes
 			// here.
-			if (completed.Message.ShouldReadFreezeFrames && resultFaultList.IsNotNullOrEmpty())
+			if (completed.Message.ShouldReadFreezeFrames && !resultFaultList.IsNullOrEmpty())
 			{
 				freezeFrameReaderActor!.Tell(new J1587NodeReadFreezeFrameMessage<TNode>(Self, completed.Message.Node,
 					completed.Message.Connection, completed.Message.ConnectionInformation,
@@ -129,7 +129,7 @@ internal abstract class NodeFaultListerActorBase<TNode, TNodeId, TResponse>
 			{
 				// Two contributors, this actor and the freeze-frame reader, so the composite
 				// status is finished only after both report completion.
-				compositionProgress = new CompositionProgress(expectedNumberOfResponses: 2);
+				compositionProgress = new CompositionProgress(numberOfChildActors: 2);
 				freezeFrameReaderActor = Context.CreateActor<J1587NodeFreezeFrameReaderActor>();
 				compositionProgress.AddProgress(freezeFrameReaderActor, EmptyProgress.Instance);
 			}
