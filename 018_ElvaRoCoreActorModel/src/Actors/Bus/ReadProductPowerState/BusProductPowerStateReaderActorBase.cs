@@ -8,6 +8,7 @@ using ElvaRo.Core.ActorModel.Messages.Bus.ReadProductPowerState;
 using ElvaRo.Core.Exceptions;
 using ElvaRo.Core.ActorModel.Messages;
 using ElvaRo.Core.Interfaces;
+using ElvaRo.Core.Interfaces.Results;
 
 namespace ElvaRo.Core.ActorModel.Actors.Bus.ReadProductPowerState
 {
@@ -72,6 +73,10 @@ namespace ElvaRo.Core.ActorModel.Actors.Bus.ReadProductPowerState
 			var replyTo = message.ReplyTo;
 			var self = Context.Self;
 			IDisposable? nodeRequestDisposable = null;
+
+			// Each power state the bus reports goes to the requester as progress with its result.
+			void OnNodeReceived(TResponse response) =>
+				replyTo.Tell(new BusReadProductPowerStateProgressMessage(progress, MapperService.Map<IProductPowerStateResult>(response)), self);
 
 			try
 			{
