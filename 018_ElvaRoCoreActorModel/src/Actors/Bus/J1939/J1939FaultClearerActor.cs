@@ -1,3 +1,4 @@
+using ElvaRo.Core.J1939.Engine;
 using Akka.Actor;
 using Akka.Util.Internal;
 using ElvaRo.Core.ActorModel.Messages;
@@ -67,8 +68,8 @@ internal class J1939FaultClearerActor : ProdComActorBase
         // example 3 nodes give 6 messages.
         nodes.ForEach(node =>
         {
-            var clearDtcFaults = CreatePgnRequestMessage(node.Id.SourceAddress, J1939ApplicationLayerConstants.PG_65228);
-            var clearJ1939Faults = CreatePgnRequestMessage(node.Id.SourceAddress, J1939ApplicationLayerConstants.PG_65235);
+            var clearDtcFaults = CreatePgnRequestMessage(node.Id.SourceAddress, J1939Definitions.PgnDm3);
+            var clearJ1939Faults = CreatePgnRequestMessage(node.Id.SourceAddress, J1939Definitions.PgnDm11);
 
             messages.AddRange(new List<J1939PgnMessage>() { clearDtcFaults, clearJ1939Faults });
         });
