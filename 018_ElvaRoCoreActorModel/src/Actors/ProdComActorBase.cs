@@ -25,6 +25,11 @@ internal abstract class ProdComActorBase : ReceiveActor, ElvaRo.Core.ActorModel.
    public IStash Stash { get; set; } = null!;
 
    /// <summary>
+   /// The actor that created this one.
+   /// </summary>
+   protected static IActorRef Parent => Context.Parent;
+
+   /// <summary>
    /// The expression is compiled on every call, so each Become pays that cost.
    /// </summary>
    protected void Become(Expression<Action> configure) {
@@ -81,10 +86,10 @@ internal abstract class ProdComActorBase : ReceiveActor, ElvaRo.Core.ActorModel.
       // The first matching interface wins. A node implementing several of them takes the earliest
       // protocol listed.
       return node switch {
-         IIso15765CanNode => ProtocolType.Uds,
+         IIso15765CanNode => ProtocolType.Iso15765,
          IIso15765SovdNode => ProtocolType.Sovd,
          IJ1587Node => ProtocolType.J1587,
-         IJ1939Node => ProtocolType.J1939Uds,
+         IJ1939Node => ProtocolType.J1939,
          _ => throw new ArgumentOutOfRangeException(node.GetType().Name + " is NOT supported.")
       };
    }

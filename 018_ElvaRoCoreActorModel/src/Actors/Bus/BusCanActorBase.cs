@@ -37,6 +37,7 @@ using ElvaRo.Core.ValueObjects.NodeAggregate;
 using ElvaRo.Core.ValueObjects.ParameterAggregate;
 using ElvaRo.Core.ValueObjects.ProductAggregate;
 using ElvaRo.SharedKernel.Exceptions;
+using INodeId = ElvaRo.Core.ValueObjects.NodeAggregate.INodeId;
 
 namespace ElvaRo.Core.ActorModel.Actors.Bus;
 
@@ -472,6 +473,15 @@ internal abstract class BusCanActorBase<TNode, TNodeId, TConnectionInformation, 
     {
         return CreateBusMonitorParametersMessage(replyTo, connection, (IConnectionInformation)connectionInformation,
             productInformation, partnerId, monitorParameterInputs, monitoringInterval, nodeActors, cancellationToken);
+    }
+
+    /// <summary>
+    /// Workers that need the bus to themselves pause the connection monitor, and resume it when done.
+    /// </summary>
+    private void RegisterMonitorConnectionMessages()
+    {
+        Receive<BusPauseMonitorConnectionMessage>(message => connectionMonitorActor.Forward(message));
+        Receive<BusResumeMonitorConnectionMessage>(message => connectionMonitorActor.Forward(message));
     }
 
     private void RegisterMonitorParametersMessages()
