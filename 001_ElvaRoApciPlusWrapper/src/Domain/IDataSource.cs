@@ -73,6 +73,6 @@ namespace ElvaRo.ApciPlusWrapper.Domain
         /// <summary>
         /// Interprets raw routine output using the routine code.
         /// </summary>
-        internal ElvaRo.ApciPlusWrapper.Domain.ValueRecord.IValueRecord EnrichRoutineOutputValue(ElvaRo.ApciPlusWrapper.Domain.ValueRecord.IValueRecord rawValue, string routineCode);
+        ElvaRo.ApciPlusWrapper.Domain.ValueRecord.IValueRecord EnrichRoutineOutputValue(ElvaRo.ApciPlusWrapper.Domain.ValueRecord.IValueRecord rawValue, string routineCode);
     }
 }

@@ -4,7 +4,7 @@ namespace ElvaRo.ApciPlusWrapper.Domain;
 /// This object holds settings for the Vocom 2 RP1210 client adapter (the domain side of the
 /// library's Vocom2Rp1210ClienAdapterSettings).
 /// </summary>
-internal class Vocom2Rp1210ClientAdapterSettings : IVocom2Rp1210ClientAdapterSettings
+public class Vocom2Rp1210ClientAdapterSettings : IVocom2Rp1210ClientAdapterSettings
 {
     /// <inheritdoc/>
     public string IpAddress { get; set; }
