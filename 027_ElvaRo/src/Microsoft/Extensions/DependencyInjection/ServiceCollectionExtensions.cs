@@ -7,6 +7,12 @@ using ElvaRo.ApciPlusWrapper.Interfaces;
 using ElvaRo.ApciPlusWrapper.Services;
 using Torronix.ApciPlus.DependencyInjection;
 using ElvaRo.ApciPlus.Domain.GenericRp1210;
+using ElvaRo.ApciPlus.Domain.Containers;
+using ElvaRo.ApciPlus.Domain.DataSources;
+using ElvaRo.ApciPlus.Domain.DataSources.Embedded;
+using ElvaRo.ApciPlus.Domain.DataSources.Odx;
+using ElvaRo.ApciPlus.Domain.DataSources.Online;
+using Domain = ElvaRo.ApciPlus.Interfaces;
 using RP1210A = ElvaRo.ApciPlusWrapper.Domain.GenericRP1210AAdapterSettings;
 using RP1210B = ElvaRo.ApciPlusWrapper.Domain.GenericRP1210BAdapterSettings;
 
@@ -32,6 +38,16 @@ internal static class ServiceCollectionExtensions
         services.AddSingleton<IConnectorService, ConnectorService>();
         services.AddSingleton<ITea2PlusExtendedSessionService, Tea2PlusExtendedSessionService>();
         services.AddSingleton<IDataSourceFactory, DataSourceFactory>();
+        // The factory's proxies query every registered IElvaRoDataSource whose attribute matches,
+        // and rename them: one shared instance per source.
+        services.AddSingleton<Domain.IProdComDataSourceFactory, ProdComDataSourceFactory>();
+        services.AddSingleton<Domain.IElvaRoDataSource, EmbeddedDataSource>();
+        services.AddSingleton<Domain.IElvaRoDataSource, OdxDataSource>();
+        services.AddSingleton<Domain.IElvaRoDataSource, OnlineDataSource>();
+        services.AddSingleton<Domain.IResourceService, ElvaRo.ApciPlus.Services.ResourceService>();
+        services.AddSingleton<Domain.IMapperService, ElvaRo.ApciPlus.Services.MapperService>();
+        services.AddSingleton<Domain.IKeyCalculator, KeyCalculator>();
+        services.AddSingleton<IDataSourceContainerCache, DataSourceContainerCache>();
 
         services.AddSingleton<IWindowsDomainFactory, WindowsDomainFactory>();
         // Both interfaces resolve to the same factory singleton instead of creating a second
