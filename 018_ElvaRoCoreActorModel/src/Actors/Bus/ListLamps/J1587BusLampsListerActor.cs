@@ -14,6 +14,7 @@ using ElvaRo.Core.ValueObjects.ParameterAggregate;
 using ElvaRo.Core.ValueObjects.ValueAggregate;
 using System.Diagnostics.CodeAnalysis;
 using Akka.Actor;
+using ParameterProperty = ElvaRo.ApciPlusWrapper.Domain.ParameterProperty;
 
 namespace ElvaRo.Core.ActorModel.Actors.Bus.ListLamps;
 
@@ -56,7 +57,7 @@ internal class J1587BusLampsListerActor : ProdComActorBase
 
     private void Idle()
     {
-        _ = ReceiveAsync<BusListLampsMessage>(async message =>
+        ReceiveAsync<BusListLampsMessage>(async message =>
            {
                var replyTo = message.ReplyTo;
                var self = Self;
