@@ -39,6 +39,6 @@ internal class SovdAdapterActor : AdapterActorBase<
         // Behaviour switches before the connector is told, so its replies reach the connecting
         // state.
         Become(() => Connecting(connectorActor, message.ReplyTo));
-        connectorActor.Tell(new SovdAdapterConnectMessage(Adapter, new Optional<IConnectionInformation>(connectionInformations), Self, message.InternetConnectivity, message.ChassisIdentifier));
+        connectorActor.Tell(new SovdAdapterConnectMessage(Adapter, [connectionInformations], Self, message.InternetConnectivity, message.ChassisIdentifier));
     }
 }

@@ -7,7 +7,12 @@ namespace ElvaRo.Core.ValueObjects.FaultAggregate
         Fast = 1,
 
         /// <summary>
-        /// Off is 3, not 2; the value 2 has no name.
+        /// No known flash status.
+        /// </summary>
+        Unknown = 2,
+
+        /// <summary>
+        /// Off is 3, not 2.
         /// </summary>
         Off = 3,
     }

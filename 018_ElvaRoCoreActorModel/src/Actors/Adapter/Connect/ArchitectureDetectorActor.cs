@@ -190,7 +190,7 @@ internal class ArchitectureDetectorActor : ProdComActorBase
             AutoBaude = true,             
             ParallelExecution = true,            
             CanIds = new List<uint>() { 0x18DA0000, 0x1F400000 },
-            Properties = ArchitectureRequestProperties.EcuId | ArchitectureRequestProperties.SimpleIdentification
+            Properties = ArchitectureRequestProperties.DoNothing
         };
         return architectureRequest;
     }

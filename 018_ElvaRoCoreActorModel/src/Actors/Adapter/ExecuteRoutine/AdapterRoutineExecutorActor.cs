@@ -48,11 +48,9 @@ internal class AdapterRoutineExecutorActor : ProdComActorBase
                 .Where(ba => IsProtocolSupported(ba.Key, message.RoutineCode))
                 .ToList();
 
-            // A J1939 node may also be served by a connection whose protocol type is All. Any
-            // other node needs a connection of exactly its own protocol.
+            // A node needs a connection of exactly its own protocol.
             var hasMatchingProtocol = BusActors.Exists(ba =>
-                ba.Key.ProtocolType == message.NodeId.Protocol ||
-                (ba.Key.ProtocolType == ProtocolType.All && message.NodeId.Protocol == ProtocolType.J1939));
+                ba.Key.ProtocolType == message.NodeId.Protocol);
 
             if (BusActors is null || !hasMatchingProtocol)
             {
@@ -70,8 +68,7 @@ internal class AdapterRoutineExecutorActor : ProdComActorBase
             // This uses the same test as hasMatchingProtocol, so a match exists here. If several
             // connections fit, the first one in the bus actor order wins.
             var BusActor = BusActors.FirstOrDefault(ba =>
-                (ba.Key.ProtocolType == message.NodeId.Protocol ||
-                (ba.Key.ProtocolType == ProtocolType.All && message.NodeId.Protocol == ProtocolType.J1939)) &&
+                ba.Key.ProtocolType == message.NodeId.Protocol &&
                 IsProtocolSupported(ba.Key, message.RoutineCode));
 
             IMessage busMessage = CreateBusExecuteRoutineMessage(message, BusActor.Key, message.ProductInformation);
@@ -209,7 +206,7 @@ internal class AdapterRoutineExecutorActor : ProdComActorBase
     [
         ProtocolType.J1939,
         ProtocolType.J1587,
-        ProtocolType.All
+        ProtocolType.Iso15765
     ];
 
 

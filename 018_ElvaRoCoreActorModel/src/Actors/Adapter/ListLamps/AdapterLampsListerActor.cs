@@ -14,7 +14,7 @@ using ElvaRo.Core.ValueObjects.FaultAggregate;
 
 internal class AdapterLampsListerActor : ProdComActorBase
 {
-    private static readonly IReadOnlyList<ProtocolType> supportedProtocols = [ProtocolType.OBD];
+    private static readonly IReadOnlyList<ProtocolType> supportedProtocols = [ProtocolType.J1939, ProtocolType.J1587];
     private readonly IMapperService mapperService;
     private readonly ILogService logService;
     private CompositionProgress? compositionProgress;

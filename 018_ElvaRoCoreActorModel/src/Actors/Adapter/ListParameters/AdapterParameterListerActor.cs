@@ -313,7 +313,7 @@ namespace ElvaRo.Core.ActorModel.Actors.Adapter.ListParameters
             {
                 var policyFlagFilters = listParameterFilters
                     .OfType<IPolicyFlagsFilter>()
-                    .Where(pff => pff?.PolicyFlags is not null && pff.PolicyFlags != PolicyFlags.None)
+                    .Where(pff => pff?.PolicyFlags is not null && pff.PolicyFlags != PolicyFlags.NoFlags)
                     .ToList();
                 if (!policyFlagFilters.IsNullOrEmpty())
                 {

@@ -40,7 +40,7 @@ internal class AdapterConnectionMonitorActor : ProdComActorBase
     /// can tell that apart from the first enum value.
     /// </summary>
     private static IImmutableList<ProtocolType?> GetPrioritizedProtocol()
-        => [ProtocolType.OpcUa, ProtocolType.OpcDa, ProtocolType.Siemens];
+        => [ProtocolType.Iso15765, ProtocolType.J1939, ProtocolType.J1587];
 
     private void HandleMonitorConnection(AdapterMonitorConnectionMessage message)
     {
@@ -56,8 +56,8 @@ internal class AdapterConnectionMonitorActor : ProdComActorBase
             return;
         }
 
-        // Priority order decides, not the bus list order: OpcUa beats OpcDa beats Siemens. With
-        // buses for Siemens and OpcDa, OpcDa is chosen.
+        // Priority order decides, not the bus list order: Iso15765 beats J1939 beats J1587. With
+        // buses for J1587 and J1939, J1939 is chosen.
         var protocol = GetPrioritizedProtocol().FirstOrDefault(x => message.BusActorList.Any(y => y.Key.ProtocolType.Equals(x)));
         if (!protocol.HasValue)
         {

@@ -110,7 +110,7 @@ namespace ElvaRo.Core.ActorModel.Actors.Adapter.ReadProductPowerState
 
         /// <summary>
         /// A null on either side keeps the other value; otherwise the higher rank wins and ties
-        /// keep the new value, e.g. End (1) against Start (2) gives Start.
+        /// keep the new value, e.g. Off (1) against On (2) gives On.
         /// </summary>
         private static ProductPowerState? SelectValidProductPowerState(ProductPowerState? currentProductPowerState, ProductPowerState? newProductPowerState)
         {
@@ -129,21 +129,22 @@ namespace ElvaRo.Core.ActorModel.Actors.Adapter.ReadProductPowerState
 
         private static readonly IReadOnlyList<ProtocolType> SupportedProtocols = new List<ProtocolType>
         {
-            ProtocolType.OpcUa,
+            ProtocolType.Iso15765,
             ProtocolType.Sovd,
-            ProtocolType.OpcUaNative
+            ProtocolType.J1939,
+            ProtocolType.J1587
         };
 
         /// <summary>
-        /// Ranking for combining results across buses: Blocked outweighs Start, which outweighs
-        /// End, which outweighs Undefined.
+        /// Ranking for combining results across buses: On outweighs Off, which outweighs
+        /// Unknown and NotAvailable.
         /// </summary>
         private static readonly IReadOnlyDictionary<ProductPowerState, byte> PowerStateValues = new Dictionary<ProductPowerState, byte>
         {
-            { ProductPowerState.Undefined, 0 },
-            { ProductPowerState.End, 1 },
-            { ProductPowerState.Start, 2 },
-            { ProductPowerState.Blocked, 3 }
+            { ProductPowerState.Unknown, 0 },
+            { ProductPowerState.Off, 1 },
+            { ProductPowerState.On, 2 },
+            { ProductPowerState.NotAvailable, 0 }
         };
 
         private void AdapterReadProductPowerStateMessageHandler(AdapterReadProductPowerStateMessage message)

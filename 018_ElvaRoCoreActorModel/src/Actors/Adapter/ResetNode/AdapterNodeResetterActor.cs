@@ -82,7 +82,7 @@ namespace ElvaRo.Core.ActorModel.Actors.Adapter.ResetNode
             });
         }
 
-        private static readonly List<ProtocolType> supportedProtocols = new List<ProtocolType> { ProtocolType.Sovd, ProtocolType.OpcUa};
+        private static readonly List<ProtocolType> supportedProtocols = new List<ProtocolType> { ProtocolType.Sovd, ProtocolType.Iso15765};
 
         private void AdapterResetNodeMessageHandler(AdapterResetNodeMessage message)
         {

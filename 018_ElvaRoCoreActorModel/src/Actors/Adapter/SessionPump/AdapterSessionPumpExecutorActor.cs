@@ -12,7 +12,7 @@ namespace ElvaRo.Core.ActorModel.Actors.Adapter.SessionPump;
 
 internal class AdapterSessionPumpExecutorActor : ProdComActorBase
 {
-    private static readonly List<ProtocolType> supportedProtocols = [ProtocolType.Vehicle];
+    private static readonly List<ProtocolType> supportedProtocols = [ProtocolType.Iso15765];
     private CompositionProgress compositionProgress = null!;
 
     public AdapterSessionPumpExecutorActor()

@@ -10,7 +10,7 @@ namespace ElvaRo.Core.ActorModel.Actors.Adapter.SetBroadcast;
 
 internal class AdapterBroadcastSetterActor : ProdComActorBase
 {
-    private static readonly List<ProtocolType> supportedProtocols = [ProtocolType.Apci];
+    private static readonly List<ProtocolType> supportedProtocols = [ProtocolType.J1587];
 
     public AdapterBroadcastSetterActor()
     {

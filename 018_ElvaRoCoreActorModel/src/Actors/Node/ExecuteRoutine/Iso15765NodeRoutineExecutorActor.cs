@@ -175,7 +175,7 @@ internal class Iso15765NodeRoutineExecutorActor : NodeRoutineExecutorActorBase<I
         {
             Node = MapperService.Map<ITea2PlusNode>(node),
             Connection = connection,
-            Properties = TestProperty.TestValue,
+            Properties = TestProperty.All,
             Filter = new TestCodeFilter
             {
                 OvtCodes = new List<string> { routineCode },

@@ -141,7 +141,7 @@ internal class Iso15765NodeParameterListerActor : NodeParameterListerActorBase<I
             Connection = connection,
             Node = MapperService.Map<ITea2PlusNode>(node),
             Filter = MapperService.Map<IFilterExpression<ITea2PlusParameterFilter>>(input, node),
-            Properties = ApciParameterProperty.ListParameterOutput,
+            Properties = ApciParameterProperty.TranslatedTexts | ApciParameterProperty.Definition | ApciParameterProperty.Binding | ApciParameterProperty.Value,
             DataSource = dataSourceFactory.CreateDataSource(connectionInformation, productInformation),
             AbortOnError = false,
             PreferredAccessType = MapperService.Map<ParameterAccessType>(internalOptions.PreferredAccessType)

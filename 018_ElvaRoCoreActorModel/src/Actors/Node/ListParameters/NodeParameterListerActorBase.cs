@@ -133,9 +133,9 @@ internal abstract class NodeParameterListerActorBase<TNodeId, TResponse> : ProdC
 
                     if (onNext.ParameterResults?.Errors != null)
                     {
-                        foreach (var error in onNext.ParameterResults.Errors.Where(e => e != null))
+                        foreach (var parameterError in onNext.ParameterResults.Errors.Where(e => e != null))
                         {
-                            LogService.Warn(error.CreateReport() ?? "");
+                            LogService.Warn(parameterError.CreateReport() ?? "");
                         }
                     }
 

@@ -514,7 +514,7 @@ internal class ProdComConnectorActor : ProdComActorBase
     {
         // The message type depends on the adapter's interface. Only the SOVD adapter also receives
         // the chassis identifier from the request.
-        var adapterConnectMessage = adapter switch
+        AdapterConnectMessageBase adapterConnectMessage = adapter switch
         {
             IVocom2Adapter vocomAdapter => new Vocom2AdapterConnectMessage(vocomAdapter, connectionInformations, replyTo, internetConnectivity),
             IGenericRp1210Adapter genericRp1210Adapter => new GenericRp1210AdapterConnectMessage(genericRp1210Adapter, connectionInformations, replyTo, internetConnectivity),

@@ -188,7 +188,7 @@ namespace ElvaRo.Core.ActorModel.Actors.ProdCom.IdentifyProduct
             // used, and with no majority group the chassis stays null.
             var chassisIdentifier = this.requestedChassisIdentifier ?? groupedChassis
                 ?.FirstOrDefault(x => x.Majority)
-                ?.ChassisId;
+                .ChassisId;
 
             logService.Info($"Valid Chassis: {chassisIdentifier}");
             logService.Info($"Nodes ({nodes.Count}): {string.Join(", ", nodes.Select(node => node.Id.ToString()!))}");
@@ -213,8 +213,8 @@ namespace ElvaRo.Core.ActorModel.Actors.ProdCom.IdentifyProduct
 
             // This reports an error but does not stop processing, so a progress message with a
             // result is still sent to the parent afterwards.
-            if (this.requestedChassisIdentifier != null && productType is not ProductType.SingleEcu
-                    and not ProductType.Sovd)
+            if (this.requestedChassisIdentifier != null && productType is not ProductType.Standalone
+                    and not ProductType.Tea2PlusT3)
             {
                 var exception = new InvalidRequestException(
                     "ChassisIdentifier is only allowed for standalone connections.");
@@ -326,7 +326,7 @@ namespace ElvaRo.Core.ActorModel.Actors.ProdCom.IdentifyProduct
         {
             if (nodes.IsNullOrEmpty())
             {
-                return ProductType.Unknown;
+                return ProductType.Unidentified;
             }
 
             var isTorronix = nodes.Any(n =>
@@ -339,12 +339,12 @@ namespace ElvaRo.Core.ActorModel.Actors.ProdCom.IdentifyProduct
 
             if (this.connectionInformationList.IsNullOrEmpty())
             {
-                return ProductType.Unknown;
+                return ProductType.Unidentified;
             }
 
             if (nodes.Count == 1)
             {
-                return isTorronix ? ProductType.SingleEcu : ProductType.ThirdPartyEcu;
+                return isTorronix ? ProductType.Standalone : ProductType.NonTorronixGroup;
             }
 
             if (this.connectionInformationList.Count == 1)
@@ -356,42 +356,42 @@ namespace ElvaRo.Core.ActorModel.Actors.ProdCom.IdentifyProduct
                 return connection switch
                 {
                     IIso13400ConnectionInformation =>
-                        ProductType.Passenger,
+                        ProductType.Tea2PlusT3,
                     IIso15765CanConnectionInformation { IsDoipSupported: false } =>
-                        ProductType.Car,
+                        ProductType.Tea2PlusT2,
                     IIso15765CanConnectionInformation { IsDoipSupported: true } =>
-                        ProductType.Passenger,
+                        ProductType.Tea2PlusT3,
                     IJ1587ConnectionInformation =>
-                        ProductType.Truck,
+                        ProductType.Tea2PlusT1,
                     IJ1939ConnectionInformation =>
                         ProductType.Standalone,
                     ISovdConnectionInformation =>
-                        ProductType.Sovd,
-                    _ => ProductType.Unknown
+                        ProductType.Tea2PlusT3,
+                    _ => ProductType.Unidentified
                 };
             }
 
             if (HasSovd)
             {
-                return ProductType.Sovd;
+                return ProductType.Tea2PlusT3;
             }
 
             if (HasIso15765 && HasJ1587)
             {
-                return ProductType.Bus;
+                return ProductType.Tea2PlusT2;
             }
 
             if (HasJ1587 && HasJ1939)
             {
-                return isTorronix ? ProductType.Truck : ProductType.Standalone;
+                return isTorronix ? ProductType.Tea2PlusT1 : ProductType.Standalone;
             }
 
             if (HasIso15765 && HasJ1939)
             {
-                return isTorronix ? ProductType.Bus : ProductType.Standalone;
+                return isTorronix ? ProductType.Tea2PlusT2 : ProductType.Standalone;
             }
 
-            return ProductType.Unknown;
+            return ProductType.Unidentified;
         }
     }
 }
