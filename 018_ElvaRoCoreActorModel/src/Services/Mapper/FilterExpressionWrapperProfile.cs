@@ -87,13 +87,10 @@ namespace ElvaRo.Core.ActorModel.Services.Mapper
                 return dest;
             }
             var policyFlags = src.PolicyFlags.Value;
-            // OBDII_ONLY is the only flag that has a level list. Every other flag throws, which
-            // means any policy filter except that one fails on TEA2.
+            // No flag of these policy flags has a level list, so every flag throws, which means
+            // any policy filter fails on TEA2.
             switch (policyFlags)
             {
-                case PolicyFlags.OBDII_ONLY:
-                    // These are the two levels that OBDII_ONLY stands for.
-                    return new List<byte>() {0x04, 0x06 };
                 default:
                     throw new ArgumentOutOfRangeException(nameof(policyFlags), $"{policyFlags} can NOT be converted.");
             }
@@ -101,10 +98,10 @@ namespace ElvaRo.Core.ActorModel.Services.Mapper
 
         private ApciPlusWrapper.Domain.PolicyFlags ConvertPolicyFlags(PolicyFlags? src, ApciPlusWrapper.Domain.PolicyFlags dest)
         {
-            // A null flag maps to NONE instead of throwing.
+            // A null flag maps to NoFlags instead of throwing.
             if (src is null)
             {
-                return ApciPlusWrapper.Domain.PolicyFlags.NONE;
+                return ApciPlusWrapper.Domain.PolicyFlags.NoFlags;
             }
             ApciPlusWrapper.Domain.PolicyFlags flag;
 
@@ -112,44 +109,44 @@ namespace ElvaRo.Core.ActorModel.Services.Mapper
             // either side must be added here too, or it will throw.
             switch (src)
             {
-                case ElvaRo.Core.ValueObjects.ParameterAggregate.PolicyFlags.NONE:
-                    flag = ApciPlusWrapper.Domain.PolicyFlags.NONE;
+                case ElvaRo.Core.ValueObjects.ParameterAggregate.PolicyFlags.NoFlags:
+                    flag = ApciPlusWrapper.Domain.PolicyFlags.NoFlags;
                     break;
-                case ElvaRo.Core.ValueObjects.ParameterAggregate.PolicyFlags.SPN_33_OBSOLETE:
-                    flag = ApciPlusWrapper.Domain.PolicyFlags.SPN_33_OBSOLETE;
+                case ElvaRo.Core.ValueObjects.ParameterAggregate.PolicyFlags.ReportUpdates:
+                    flag = ApciPlusWrapper.Domain.PolicyFlags.ReportUpdates;
                     break;
-                case ElvaRo.Core.ValueObjects.ParameterAggregate.PolicyFlags.SPN_33_OPTIONAL:
-                    flag = ApciPlusWrapper.Domain.PolicyFlags.SPN_33_OPTIONAL;
+                case ElvaRo.Core.ValueObjects.ParameterAggregate.PolicyFlags.ReportValue:
+                    flag = ApciPlusWrapper.Domain.PolicyFlags.ReportValue;
                     break;
-                case ElvaRo.Core.ValueObjects.ParameterAggregate.PolicyFlags.SPN_33_MANDATORY:
-                    flag = ApciPlusWrapper.Domain.PolicyFlags.SPN_33_MANDATORY;
+                case ElvaRo.Core.ValueObjects.ParameterAggregate.PolicyFlags.SumAllOccurrences:
+                    flag = ApciPlusWrapper.Domain.PolicyFlags.SumAllOccurrences;
                     break;
-                case ElvaRo.Core.ValueObjects.ParameterAggregate.PolicyFlags.PID_44_OBSOLETE:
-                    flag = ApciPlusWrapper.Domain.PolicyFlags.PID_44_OBSOLETE;
+                case ElvaRo.Core.ValueObjects.ParameterAggregate.PolicyFlags.NotChecked:
+                    flag = ApciPlusWrapper.Domain.PolicyFlags.NotChecked;
                     break;
-                case ElvaRo.Core.ValueObjects.ParameterAggregate.PolicyFlags.PID_44_OPTIONAL:
-                    flag = ApciPlusWrapper.Domain.PolicyFlags.PID_44_OPTIONAL;
+                case ElvaRo.Core.ValueObjects.ParameterAggregate.PolicyFlags.NotIncludedInDownloadable:
+                    flag = ApciPlusWrapper.Domain.PolicyFlags.NotIncludedInDownloadable;
                     break;
-                case ElvaRo.Core.ValueObjects.ParameterAggregate.PolicyFlags.PID_44_MANDATORY:
-                    flag = ApciPlusWrapper.Domain.PolicyFlags.PID_44_MANDATORY;
+                case ElvaRo.Core.ValueObjects.ParameterAggregate.PolicyFlags.Configurable:
+                    flag = ApciPlusWrapper.Domain.PolicyFlags.Configurable;
                     break;
-                case ElvaRo.Core.ValueObjects.ParameterAggregate.PolicyFlags.SPN_237_OPTIONAL:
-                    flag = ApciPlusWrapper.Domain.PolicyFlags.SPN_237_OPTIONAL;
+                case ElvaRo.Core.ValueObjects.ParameterAggregate.PolicyFlags.PersistValue:
+                    flag = ApciPlusWrapper.Domain.PolicyFlags.PersistValue;
                     break;
-                case ElvaRo.Core.ValueObjects.ParameterAggregate.PolicyFlags.SPN_237_MANDATORY:
-                    flag = ApciPlusWrapper.Domain.PolicyFlags.SPN_237_MANDATORY;
+                case ElvaRo.Core.ValueObjects.ParameterAggregate.PolicyFlags.ValueAvailableImmediately:
+                    flag = ApciPlusWrapper.Domain.PolicyFlags.ValueAvailableImmediately;
                     break;
-                case ElvaRo.Core.ValueObjects.ParameterAggregate.PolicyFlags.SPN_639_OPTIONAL_ISO15765:
-                    flag = ApciPlusWrapper.Domain.PolicyFlags.SPN_639_OPTIONAL_ISO15765;
+                case ElvaRo.Core.ValueObjects.ParameterAggregate.PolicyFlags.TransferAtReplaceEcu:
+                    flag = ApciPlusWrapper.Domain.PolicyFlags.TransferAtReplaceEcu;
                     break;
-                case ElvaRo.Core.ValueObjects.ParameterAggregate.PolicyFlags.SPN_639_MANDATORY_ISO15765:
-                    flag = ApciPlusWrapper.Domain.PolicyFlags.SPN_639_MANDATORY_ISO15765;
+                case ElvaRo.Core.ValueObjects.ParameterAggregate.PolicyFlags.ElementwiseAssignmentAllowed:
+                    flag = ApciPlusWrapper.Domain.PolicyFlags.ElementwiseAssignmentAllowed;
                     break;
-                case ElvaRo.Core.ValueObjects.ParameterAggregate.PolicyFlags.OBDII_ONLY:
-                    flag = ApciPlusWrapper.Domain.PolicyFlags.OBDII_ONLY;
+                case ElvaRo.Core.ValueObjects.ParameterAggregate.PolicyFlags.RemoteUpdateAllowedAnytime:
+                    flag = ApciPlusWrapper.Domain.PolicyFlags.RemoteUpdateAllowedAnytime;
                     break;
-                case ElvaRo.Core.ValueObjects.ParameterAggregate.PolicyFlags.ISO15765_ONLY:
-                    flag = ApciPlusWrapper.Domain.PolicyFlags.ISO15765_ONLY;
+                case ElvaRo.Core.ValueObjects.ParameterAggregate.PolicyFlags.HasPostProcessingRule:
+                    flag = ApciPlusWrapper.Domain.PolicyFlags.HasPostProcessingRule;
                     break;
                 default:
                     throw new ArgumentOutOfRangeException(nameof(src), $"{src.Value} can NOT be converted.");
@@ -190,12 +187,12 @@ namespace ElvaRo.Core.ActorModel.Services.Mapper
             // so the meaning of the expression is never silently changed.
             switch (dest.OpType)
             {
-                case FilterOperation.AND:
+                case FilterOperation.And:
                     // A copy of the existing filters is made and the node filter is appended,
                     // giving a new AND expression. The original dest is left as it was.
                     var conjunctionFilters = dest.Filters.ToList();
                     conjunctionFilters.Add(ecuFilter);
-                    return new FilterExpression<ITea2PlusParameterFilter>(FilterOperation.AND, conjunctionFilters.ToArray());
+                    return new FilterExpression<ITea2PlusParameterFilter>(FilterOperation.And, conjunctionFilters.ToArray());
                 default:
                     throw new ArgumentOutOfRangeException(nameof(dest.OpType), $"'{dest.OpType}' can NOT be converted.");
             }
@@ -216,10 +213,10 @@ namespace ElvaRo.Core.ActorModel.Services.Mapper
             #endregion
             switch (dest.OpType)
             {
-                case FilterOperation.AND:
+                case FilterOperation.And:
                     var conjunctionFilters = dest.Filters.ToList();
                     conjunctionFilters.Add(ecuFilter);
-                    return new FilterExpression<ITea2PlusParameterFilter>(FilterOperation.AND, conjunctionFilters.ToArray());
+                    return new FilterExpression<ITea2PlusParameterFilter>(FilterOperation.And, conjunctionFilters.ToArray());
                 default:
                     throw new ArgumentOutOfRangeException(nameof(dest.OpType), $"'{dest.OpType}' can NOT be converted.");
             }
@@ -381,7 +378,7 @@ namespace ElvaRo.Core.ActorModel.Services.Mapper
             {
                 return dest;
             }
-            return new FilterExpression<ITea2ParameterFilter>(FilterOperation.AND, filters.ToArray());
+            return new FilterExpression<ITea2ParameterFilter>(FilterOperation.And, filters.ToArray());
         }
 
         private FilterExpression<ITea2PlusParameterFilter> ConvertListParameterFilterToTea2PlusParameterFilterExpression(
@@ -398,7 +395,7 @@ namespace ElvaRo.Core.ActorModel.Services.Mapper
             {
                 return dest;
             }
-            return new FilterExpression<ITea2PlusParameterFilter>(FilterOperation.AND, filters.ToArray());
+            return new FilterExpression<ITea2PlusParameterFilter>(FilterOperation.And, filters.ToArray());
         }
 
         private FilterExpression<ITea2ParameterFilter> ConvertListParameterInputToTea2ParameterFilterExpression(
@@ -414,7 +411,7 @@ namespace ElvaRo.Core.ActorModel.Services.Mapper
             // return the incoming destination, which may be null, and that null is not removed
             // before the AND expression is built.
             var filters = src.ParameterFilters.GroupBy(pf => pf.GetType()).Select(g => ctx.Mapper.Map<ITea2ParameterFilter>(g.ToList())).ToList();
-            return new FilterExpression<ITea2ParameterFilter>(FilterOperation.AND, filters.ToArray());
+            return new FilterExpression<ITea2ParameterFilter>(FilterOperation.And, filters.ToArray());
         }
 
         private FilterExpression<ITea2PlusParameterFilter> ConvertListParameterInputToTea2PlusParameterFilterExpression(
@@ -429,7 +426,7 @@ namespace ElvaRo.Core.ActorModel.Services.Mapper
             // combined with AND. A group that produces no filter can leave a null entry in the
             // array.
             var filters = src.ParameterFilters.GroupBy(pf => pf.GetType()).Select(g => ctx.Mapper.Map<ITea2PlusParameterFilter>(g.ToList())).ToList();
-            return new FilterExpression<ITea2PlusParameterFilter>(FilterOperation.AND, filters.ToArray());
+            return new FilterExpression<ITea2PlusParameterFilter>(FilterOperation.And, filters.ToArray());
         }
         #endregion
     }

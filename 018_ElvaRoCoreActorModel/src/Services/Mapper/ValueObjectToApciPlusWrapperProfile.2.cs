@@ -384,7 +384,7 @@ namespace ElvaRo.Core.ActorModel.Services.Mapper
             this.CreateMap<IStringValue, IStringRecord, StringRecord>()
                 .ForMember(dest => dest.MaxBytes, opt => opt.MapFrom(src => (string.IsNullOrWhiteSpace(src.Value)) ? 0 : src.Value.Count()))
                 .ForMember(dest => dest.PrimitiveDataType, opt => opt.MapFrom(src => src.Type))
-                .ForMember(dest => dest.PrimitiveRecordType, opt => opt.MapFrom(src => PrimitiveRecordType.StringRecord))
+                .ForMember(dest => dest.PrimitiveRecordType, opt => opt.MapFrom(src => PrimitiveRecordType.String))
                 .ForMember(dest => dest.Value, opt => opt.MapFrom(src => src.Value))
                 .ForMember(dest => dest.DataSize, opt => opt.Ignore())
                 .ForMember(dest => dest.InputValidation, opt => opt.Ignore())
@@ -392,21 +392,21 @@ namespace ElvaRo.Core.ActorModel.Services.Mapper
             // Bool record carries the source type as its data type; DataSize stays unset.
             this.CreateMap<IBoolValue, IBoolRecord, BoolRecord>()
                 .ForMember(dest => dest.PrimitiveDataType, opt => opt.MapFrom(src => src.Type))
-                .ForMember(dest => dest.PrimitiveRecordType, opt => opt.MapFrom(src => PrimitiveRecordType.BoolRecord))
+                .ForMember(dest => dest.PrimitiveRecordType, opt => opt.MapFrom(src => PrimitiveRecordType.Boolean))
                 .ForMember(dest => dest.DataSize, opt => opt.Ignore())
             ;
 
             // Blob bytes are copied from the source value.
             this.CreateMap<IBlobValue, IBlobRecord, BlobRecord>()
                 .ForMember(dest => dest.Bytes, opt => opt.MapFrom(src => src.Value))
-                .ForMember(dest => dest.RecordType, opt => opt.MapFrom(src => RecordType.BlobRecord))
+                .ForMember(dest => dest.RecordType, opt => opt.MapFrom(src => RecordType.Blob))
                 .ForMember(dest => dest.DataSize, opt => opt.Ignore())
             ;
             
             // Captions, identifiers and lookup tables have no source and stay empty.
             this.CreateMap<IEnumValue, IEnumRecord, EnumRecord>()
                 .ForMember(dest => dest.PrimitiveDataType, opt => opt.MapFrom(src => src.Type))
-                .ForMember(dest => dest.PrimitiveRecordType, opt => opt.MapFrom(src => PrimitiveRecordType.EnumRecord))
+                .ForMember(dest => dest.PrimitiveRecordType, opt => opt.MapFrom(src => PrimitiveRecordType.Enum))
                 .ForMember(dest => dest.DataSize, opt => opt.Ignore())
                 .ForMember(dest => dest.Caption, opt => opt.Ignore())
                 .ForMember(dest => dest.Identifier, opt => opt.Ignore())
@@ -423,7 +423,7 @@ namespace ElvaRo.Core.ActorModel.Services.Mapper
             // Size is the element count of ValueList, so an empty list gives zero.
             this.CreateMap<IArrayValue, IArrayRecord, ArrayRecord>()
                 .ForMember(dest => dest.Members, opt => opt.MapFrom(src => src.ValueList))
-                .ForMember(dest => dest.RecordType, opt => opt.MapFrom(src => RecordType.ArrayRecord))
+                .ForMember(dest => dest.RecordType, opt => opt.MapFrom(src => RecordType.Array))
                 .ForMember(dest => dest.DataSize, opt => opt.Ignore())
                 .ForMember(dest => dest.Size, opt => opt.MapFrom(src => src.ValueList.Count))
                 .ForMember(dest => dest.AxisParameterCode, opt => opt.Ignore())
@@ -431,7 +431,7 @@ namespace ElvaRo.Core.ActorModel.Services.Mapper
             // Size equals the number of entries in ValueMap. The raw BitField is left unset.
             this.CreateMap<IBitfieldValue, IBitFieldRecord, BitFieldRecord>()
                 .ForMember(dest => dest.Members, opt => opt.MapFrom(src => src.ValueMap))
-                .ForMember(dest => dest.RecordType, opt => opt.MapFrom(src => RecordType.BitfieldRecord))
+                .ForMember(dest => dest.RecordType, opt => opt.MapFrom(src => RecordType.BitField))
                 .ForMember(dest => dest.DataSize, opt => opt.Ignore())
                 .ForMember(dest => dest.BitField, opt => opt.Ignore())
                 .ForMember(dest => dest.Size, opt => opt.MapFrom(src => src.ValueMap.Count))
@@ -452,8 +452,8 @@ namespace ElvaRo.Core.ActorModel.Services.Mapper
             // A bare int enum record is always typed as Int32.
             this.CreateMap<int, IEnumRecord, EnumRecord>()
                 .ForMember(dest => dest.Value, opt => opt.MapFrom(src => src))
-                .ForMember(dest => dest.PrimitiveDataType, opt => opt.MapFrom(_ => PrimitiveDataType.Int32Type))
-                .ForMember(dest => dest.PrimitiveRecordType, opt => opt.MapFrom(_ => PrimitiveRecordType.EnumRecord))
+                .ForMember(dest => dest.PrimitiveDataType, opt => opt.MapFrom(_ => PrimitiveDataType.sInt32))
+                .ForMember(dest => dest.PrimitiveRecordType, opt => opt.MapFrom(_ => PrimitiveRecordType.Enum))
                 .ForMember(dest => dest.DataSize, opt => opt.Ignore())
                 .ForMember(dest => dest.Caption, opt => opt.Ignore())
                 .ForMember(dest => dest.Identifier, opt => opt.Ignore())
@@ -470,7 +470,7 @@ namespace ElvaRo.Core.ActorModel.Services.Mapper
             // Count equals the number of struct members in ValueMap.
             this.CreateMap<IStructValue, IStructRecord, StructRecord>()
                 .ForMember(dest => dest.Members, opt => opt.MapFrom(src => src.ValueMap))
-                .ForMember(dest => dest.RecordType, opt => opt.MapFrom(src => RecordType.StructRecord))
+                .ForMember(dest => dest.RecordType, opt => opt.MapFrom(src => RecordType.Struct))
                 .ForMember(dest => dest.DataSize, opt => opt.Ignore())
                 .ForMember(dest => dest.Count, opt => opt.MapFrom(src => src.ValueMap.Count))
             ;

@@ -42,7 +42,7 @@ namespace ElvaRo.Core.ActorModel.Services.Mapper
 
             // Each id kind is mapped to a concrete wrapper id type; DOIDs go to the Tea2Plus
             // family, PIDs and PPIDs to the Tea2 family.
-            var transformed = src switch
+            IParameterId transformed = src switch
             {
                 IDoid doid => ctx.Mapper.Map<ITea2PlusParameterId>( doid ),
                 IPid pid   => ctx.Mapper.Map<ITea2ParameterId>( pid ),
@@ -88,7 +88,7 @@ namespace ElvaRo.Core.ActorModel.Services.Mapper
 
             // A node name keeps its name form, while ISO 15765 ids and MIDs map to the Tea2Plus
             // and Tea2 id types.
-            var transformed = src switch
+            INodeId transformed = src switch
             {
                 INodeName name => ctx.Mapper.Map<NodeName>( name ),
                 IIso15765NodeId iso15765NodeId => ctx.Mapper.Map<ITea2PlusNodeId>( iso15765NodeId ),
@@ -107,7 +107,7 @@ namespace ElvaRo.Core.ActorModel.Services.Mapper
             // null source.
             if ( src == null ) { return null!; }
 
-            var transformed = src switch
+            INode transformed = src switch
             {
                 IIso15765CanNode v => ctx.Mapper.Map<ITea2PlusNode>( v ),
                 IJ1587Node v       => ctx.Mapper.Map<ITea2Node>( v ),
@@ -126,7 +126,7 @@ namespace ElvaRo.Core.ActorModel.Services.Mapper
 
             // Same dispatch as ConstructNode; this overload serves mapping onto an existing
             // destination and returns dest on null.
-            var transformed = src switch
+            INode transformed = src switch
             {
                 IIso15765CanNode v => ctx.Mapper.Map<ITea2PlusNode>( v ),
                 IJ1587Node v       => ctx.Mapper.Map<ITea2Node>( v ),
@@ -147,7 +147,10 @@ namespace ElvaRo.Core.ActorModel.Services.Mapper
             {
 			    Fmi        = src.Fmi,
                 Identifier = (short) src.Identifier,
-                FaultType  = ctx.Mapper.Map<FaultType>( src.Type )
+                FaultType  = ctx.Mapper.Map<FaultType>( src.Type ),
+                // A J1587 fault identifier names no node; the clearing takes each node's id from
+                // the request's nodes.
+                NodeId     = null!
             };
 
             return transformed;
@@ -162,7 +165,7 @@ namespace ElvaRo.Core.ActorModel.Services.Mapper
 // source is null.
 if ( src == null ) { return null!; }
 
-var transformed = src switch
+IProtocol transformed = src switch
                   {
                       CoreIso15765Protocol v => ctx.Mapper.Map<IIso15765Protocol>( v ),
                       IJ1587Protocol v       => ctx.Mapper.Map<ISaeJ1587Protocol>( v ),
@@ -192,7 +195,7 @@ return transformed;
             {
                 softwareComponents.Add( new ApplicationComponent
                                         {
-                                            ModuleType = global::ElvaRo.ApciPlusWrapper.Domain.Tea2PlusModuleType.PrimaryBootloader,
+                                            ModuleType = global::ElvaRo.ApciPlusWrapper.Domain.Tea2PlusModuleType.PBL,
                                             Revision   = "P01",
                                             PartNumber = src.PrimaryBootloader.PartNumber
                                         } );
@@ -235,25 +238,25 @@ return transformed;
                                                                        ResolutionContext   ctx ) =>
             src switch
             {
-                ValueType.Array     => PrimitiveDataType.Ambiguous,
-                ValueType.Axis      => PrimitiveDataType.Ambiguous,
-                ValueType.Bitfield  => PrimitiveDataType.Unsigned64,
-                ValueType.Blob      => PrimitiveDataType.Unsigned8,
-                ValueType.Bool      => PrimitiveDataType.Boolean,
-                ValueType.Byte      => PrimitiveDataType.Unsigned8,
-                ValueType.Double    => PrimitiveDataType.Double,
-                ValueType.Enum      => PrimitiveDataType.Signed64,
-                ValueType.Float     => PrimitiveDataType.Single,
-                ValueType.Int       => PrimitiveDataType.Signed32,
-                ValueType.Long      => PrimitiveDataType.Signed64,
-                ValueType.Matrix    => PrimitiveDataType.Ambiguous,
-                ValueType.Sbyte     => PrimitiveDataType.Signed8,
-                ValueType.Short     => PrimitiveDataType.Signed16,
-                ValueType.String    => PrimitiveDataType.AsciiString,
-                ValueType.Struct    => PrimitiveDataType.Ambiguous,
-                ValueType.Uint      => PrimitiveDataType.Unsigned32,
-                ValueType.Ulong     => PrimitiveDataType.Unsigned64,
-                ValueType.Ushort    => PrimitiveDataType.Unsigned16,
+                ValueType.Array     => PrimitiveDataType.None,
+                ValueType.Axis      => PrimitiveDataType.None,
+                ValueType.Bitfield  => PrimitiveDataType.uInt64,
+                ValueType.Blob      => PrimitiveDataType.uInt8,
+                ValueType.Bool      => PrimitiveDataType.boolean,
+                ValueType.Byte      => PrimitiveDataType.uInt8,
+                ValueType.Double    => PrimitiveDataType.float64,
+                ValueType.Enum      => PrimitiveDataType.sInt64,
+                ValueType.Float     => PrimitiveDataType.float32,
+                ValueType.Integer      => PrimitiveDataType.sInt32,
+                ValueType.Long      => PrimitiveDataType.sInt64,
+                ValueType.Matrix    => PrimitiveDataType.None,
+                ValueType.SByte     => PrimitiveDataType.sInt8,
+                ValueType.Short     => PrimitiveDataType.sInt16,
+                ValueType.String    => PrimitiveDataType.utf8,
+                ValueType.Struct    => PrimitiveDataType.None,
+                ValueType.UInteger     => PrimitiveDataType.uInt32,
+                ValueType.ULong     => PrimitiveDataType.uInt64,
+                ValueType.UShort    => PrimitiveDataType.uInt16,
                 _                   => throw new ArgumentOutOfRangeException( "Unsupported Value Type " + src )
             };
 
@@ -266,7 +269,7 @@ return transformed;
 
             // Structured kinds go through their own AutoMapper maps, while every scalar kind
             // shares one helper that receives the primitive type mapped from the value's Type.
-            var transformed = src switch
+            IValueRecord transformed = src switch
                               {
                                   IStringValue v       => ctx.Mapper.Map <IStringRecord>( v ),
                                   IBoolValue v         => ctx.Mapper.Map <IBoolRecord>( v ),

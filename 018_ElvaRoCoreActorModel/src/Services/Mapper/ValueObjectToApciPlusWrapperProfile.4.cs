@@ -52,9 +52,9 @@ internal partial class ValueObjectToApciPlusWrapperProfile : Profile
         // default.
         return src switch
         {
-            ElvaRo.Core.ValueObjects.NodeAggregate.NodeResetType.HARD => ElvaRo.ApciPlusWrapper.Domain.ECUResetSubfunction.HARD,
-            ElvaRo.Core.ValueObjects.NodeAggregate.NodeResetType.SOFT => ElvaRo.ApciPlusWrapper.Domain.ECUResetSubfunction.SOFT,
-            ElvaRo.Core.ValueObjects.NodeAggregate.NodeResetType.KEYOFF => ElvaRo.ApciPlusWrapper.Domain.ECUResetSubfunction.KEYOFF,
+            ElvaRo.Core.ValueObjects.NodeAggregate.NodeResetType.Hard => ElvaRo.ApciPlusWrapper.Domain.ECUResetSubfunction.HardReset,
+            ElvaRo.Core.ValueObjects.NodeAggregate.NodeResetType.Soft => ElvaRo.ApciPlusWrapper.Domain.ECUResetSubfunction.SoftReset,
+            ElvaRo.Core.ValueObjects.NodeAggregate.NodeResetType.KeyOffOn => ElvaRo.ApciPlusWrapper.Domain.ECUResetSubfunction.KeyOffOnReset,
             _ => throw new ArgumentOutOfRangeException(nameof(src), $"Can NOT convert from '{src.GetType().FullName}' to '{typeof(ECUResetSubfunction).FullName}'.")
         };
     }
@@ -180,9 +180,9 @@ internal partial class ValueObjectToApciPlusWrapperProfile : Profile
             return dest;
         }
 
-        // The adapter is marked active only for pre-shared authentication. Every other method maps
-        // to inactive.
-        var isActive = src.AuthenticationMethod == AuthenticationMethod.PreShared;
+        // The factory's last argument is useSsl: set only for SSL authentication. Every other method maps
+        // to no SSL.
+        var isActive = src.AuthenticationMethod == AuthenticationMethod.Ssl;
         // The id and caption are fixed for every Vocom2 adapter. Only the IP address and the
         // active flag come from the source.
         return this.domainFactory.CreateVocom2V3(
@@ -210,7 +210,7 @@ internal partial class ValueObjectToApciPlusWrapperProfile : Profile
 
         // The choice between node and leaf depends on every member. A single non-matrix member
         // makes the whole level a leaf, and every member is then cast to IScalarRecord.
-        if (src.ValueList.All(value => value.Type == ElvaRo.Core.ValueObjects.ValueAggregate.ValueType.MatrixValue))
+        if (src.ValueList.All(value => value.Type == ElvaRo.Core.ValueObjects.ValueAggregate.ValueType.Matrix))
         {
             var matrix = new MatrixDimensionRecord()
             {
@@ -275,9 +275,9 @@ internal partial class ValueObjectToApciPlusWrapperProfile : Profile
             {
                 new Component()
                 {
-                    // The identification always holds exactly one FSB component, taken from the
+                    // The identification always holds exactly one HW component, taken from the
                     // node's main hardware.
-                    ModuleType = Tea2ModuleType.FSB,
+                    ModuleType = Tea2ModuleType.HW,
                     PartNumber = node.MainHardware.PartNumber,
                 },
             },
