@@ -89,7 +89,7 @@ namespace ElvaRo.Core.ActorModel.Repositories
         {
             nodeCacheItems.Clear();
             // State is only reset here; adding or removing items never changes it.
-            State = CacheState.Empty;
+            State = CacheState.Dirty;
         }
 
         public void Delete(TNodeId id)
@@ -234,8 +234,7 @@ namespace ElvaRo.Core.ActorModel.Repositories
             {
                 NodeCacheItem<TNodeId, TNode, TConnectionInformation> nodeCacheItem = nodeCacheItems.Values.FirstOrDefault(x => node.Id!.Equals(x.Id));
 
-                if(nodeCacheItem is null ||
-                    nodeCacheItem.Id is null)
+                if(nodeCacheItem.Id is null)
                 {
                     return false;
                 }

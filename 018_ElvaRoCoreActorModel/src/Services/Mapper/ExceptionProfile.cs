@@ -106,7 +106,7 @@ internal class ExceptionProfile : Profile {
       .ConvertUsing(ConvertParameterMetadataNotFoundException);
       
     // Converted by AutoMapper's default member mapping, with no custom converter.
-    CreateMap<ElvaRo.ApciPlusWrapper.Exceptions.FingerprintMissingException, ElvaRo.Core.Exceptions.FingerprintMissingException>();
+    CreateMap<Torronix.ApciPlus.Error.FingerprintMissingException, ElvaRo.Core.Exceptions.FingerprintMissingException>();
   }
 
   private static NotAbleToWriteParameterException ConvertToNotAbleToWriteParameterException(ParameterException? src,

@@ -79,7 +79,7 @@ namespace ElvaRo.Core.ActorModel.Services.Metadata
             }
             // The data source is named by the chassis id string and marked Offline, keeping it
             // apart from the Online one for the same chassis.
-            var dataSource = dataSourceFactory.CreateDataSource(chassisId.ToString(), DataSourceType.Offline);
+            var dataSource = dataSourceFactory.CreateDataSource(chassisId.ToString(), DataSourceType.Cached);
 
             // Every stored operation from every package is applied in turn; each is saved as its
             // own container.

@@ -83,7 +83,7 @@ namespace ElvaRo.Core.ActorModel.Services.Metadata
 
                 var dataSourceContainer = mapperService.Map<IDataSourceContainer>(response);
 
-                dataSourceFactory.CreateDataSource(productInformtion.ChassisId.ToString(), DataSourceType.Online)
+                dataSourceFactory.CreateDataSource(productInformtion.ChassisId.ToString(), DataSourceType.Memory)
                                  .SaveDataSourceContainer(dataSourceContainer);
             }
             catch (ProdComOnlineCommunicationException ex)

@@ -30,7 +30,7 @@ internal static class DataSourceFactoryExtensions
 
     /// <summary>
     /// Precedence matters: the standalone connection mode wins over internet connectivity, and
-    /// anything other than Direct connectivity is treated as offline.
+    /// anything other than Online connectivity is treated as offline.
     /// </summary>
     public static DataSourceType GetDataSourceType([DisallowNull] this IConnectionInformation self)
     {
@@ -38,15 +38,15 @@ internal static class DataSourceFactoryExtensions
 
         if (self.ConnectionMode is IStandaloneNonTorronixGroupConnectionMode)
         {
-            return DataSourceType.PerformanceMonitoring_CPC;
+            return DataSourceType.Odx;
         }
-        else if (self.InternetConnectivity is InternetConnectivityType.Direct)
+        else if (self.InternetConnectivity is InternetConnectivityType.Online)
         {
-            return DataSourceType.PerformanceMonitoring_Connected;
+            return DataSourceType.Memory;
         }
         else
         {
-            return DataSourceType.PerformanceMonitoring_Offline;
+            return DataSourceType.Cached;
         }
     }
 }

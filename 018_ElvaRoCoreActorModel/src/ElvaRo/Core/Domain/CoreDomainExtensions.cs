@@ -35,9 +35,9 @@ internal static class CoreDomainExtensions
         {
             LogSeverity.Debug => ElvaRo.ApciPlusWrapper.Options.LogSeverity.Debug,
             LogSeverity.Error => ElvaRo.ApciPlusWrapper.Options.LogSeverity.Error,
-            LogSeverity.Fatal => ElvaRo.ApciPlusWrapper.Options.LogSeverity.Fatal,
-            LogSeverity.Information => ElvaRo.ApciPlusWrapper.Options.LogSeverity.Information,
-            LogSeverity.Warning => ElvaRo.ApciPlusWrapper.Options.LogSeverity.Warning,
+            LogSeverity.Fatal => ElvaRo.ApciPlusWrapper.Options.LogSeverity.Error,
+            LogSeverity.Information => ElvaRo.ApciPlusWrapper.Options.LogSeverity.Info,
+            LogSeverity.Warning => ElvaRo.ApciPlusWrapper.Options.LogSeverity.Warn,
             _ => ElvaRo.ApciPlusWrapper.Options.LogSeverity.Debug,
         };
 }

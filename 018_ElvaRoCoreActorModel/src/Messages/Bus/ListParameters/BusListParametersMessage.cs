@@ -30,10 +30,10 @@ namespace ElvaRo.Core.ActorModel.Messages.Bus.ListParameters
         public IReadOnlyDictionary<INode, IActorRef> NodeActors { get; }
 
         /// <summary>
-        /// Defaults to ParameterValue; it becomes something else only when the connection
+        /// Defaults to Value; it becomes something else only when the connection
         /// constructor receives a value.
         /// </summary>
-        public ParameterProperty? ParameterProperty { get; } = ValueObjects.ParameterAggregate.ParameterProperty.ParameterValue;
+        public ParameterProperty? ParameterProperty { get; } = ValueObjects.ParameterAggregate.ParameterProperty.Value;
 
         /// <summary>
         /// Both flags default to false and are passed unchanged through the connection constructor.

@@ -29,7 +29,7 @@ namespace ElvaRo.Core.ActorModel.Messages.Bus.ListParameters
         /// <summary>
         /// Defaults to ParameterValue unless the connection constructor is given a value.
         /// </summary>
-        public ParameterProperty? ParameterProperty { get; } = ValueObjects.ParameterAggregate.ParameterProperty.ParameterValue;
+        public ParameterProperty? ParameterProperty { get; } = ValueObjects.ParameterAggregate.ParameterProperty.Value;
 
         public SovdBusListParametersMessage
             (

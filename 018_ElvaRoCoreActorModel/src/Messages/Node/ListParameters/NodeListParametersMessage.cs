@@ -24,10 +24,10 @@ internal class NodeListParametersMessage : MessageBase
 	public IListParameterInput ListParameterInput { get; }
 	public INode? Node { get; }
 	/// <summary>
-	/// Defaults to ParameterLongName. The long constructor only overrides this when a non-null
+	/// Defaults to TranslatedTexts. The long constructor only overrides this when a non-null
 	/// property is passed, so a null argument keeps the default.
 	/// </summary>
-	public ParameterProperty? ParameterProperty { get; } = ValueObjects.ParameterAggregate.ParameterProperty.ParameterLongName;
+	public ParameterProperty? ParameterProperty { get; } = ValueObjects.ParameterAggregate.ParameterProperty.TranslatedTexts;
 	/// <summary>
 	/// False unless the long constructor sets it.
 	/// </summary>
