@@ -179,13 +179,13 @@ namespace ElvaRo.Core.ActorModel.Services.Mapper
 
             // Unlike the Tea2Plus node, the main hardware, software and lists are mapped from the
             // whole Identification, so the ITea2EcuIdentification maps decide their content; only
-            // the downloader and sub lists come from HardwareComponents.
+            // the downloader and sub lists come from the components of their module type.
             this.CreateMap<ITea2Node, IJ1587Node, J1587Node>()
                 .ForMember(dest => dest.Id, opt => opt.MapFrom(src => src.Mid))
-                .ForMember(dest => dest.Downloader, opt => opt.MapFrom(src => src.Identification.HardwareComponents))
-                .ForMember(dest => dest.SubDataList, opt => opt.MapFrom(src => src.Identification.HardwareComponents))
-                .ForMember(dest => dest.SubSoftwareList, opt => opt.MapFrom(src => src.Identification.HardwareComponents))
-                .ForMember(dest => dest.SubComplementarySoftwareList, opt => opt.MapFrom(src => src.Identification.HardwareComponents))
+                .ForMember(dest => dest.Downloader, opt => opt.MapFrom(src => src.Identification.Components.FirstOrDefault(x => x.ModuleType == Tea2ModuleType.bootSw)))
+                .ForMember(dest => dest.SubDataList, opt => opt.MapFrom(src => src.Identification.Components.Where(x => x.ModuleType == Tea2ModuleType.subDst)))
+                .ForMember(dest => dest.SubSoftwareList, opt => opt.MapFrom(src => src.Identification.Components.Where(x => x.ModuleType == Tea2ModuleType.subSW)))
+                .ForMember(dest => dest.SubComplementarySoftwareList, opt => opt.MapFrom(src => src.Identification.Components.Where(x => x.ModuleType == Tea2ModuleType.subCSW)))
                 .ForMember(dest => dest.MainHardware, opt => opt.MapFrom(src => src.Identification))
                 .ForMember(dest => dest.MainSoftware, opt => opt.MapFrom(src => src.Identification))
                 .ForMember(dest => dest.DataList, opt => opt.MapFrom(src => src.Identification))

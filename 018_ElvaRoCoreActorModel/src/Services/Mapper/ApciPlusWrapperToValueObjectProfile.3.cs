@@ -260,9 +260,9 @@ internal partial class ApciPlusWrapperToValueObjectProfile : Profile
         // string as is, without decoding any bytes.
         var encoding = src.PrimitiveDataType switch
         {
-            PrimitiveDataType.Utf8String => Encoding.UTF8,
-            PrimitiveDataType.AsciiString => Encoding.Default,
-            PrimitiveDataType.HexString => Encoding.GetEncoding("ISO-8859-1"),
+            PrimitiveDataType.utf8 => Encoding.UTF8,
+            PrimitiveDataType.utf16 => Encoding.Default,
+            PrimitiveDataType.iso8859_1 => Encoding.GetEncoding("ISO-8859-1"),
             _ => throw new ArgumentOutOfRangeException(nameof(src.PrimitiveDataType),
                 $"{src.PrimitiveDataType}")
         };

@@ -93,7 +93,7 @@ namespace ElvaRo.Core.ActorModel.Services.Mapper
                 utcTimestampLastOccurrence,
                 engineHoursSinceFirstOccurrence,
                 engineHoursSinceLastOccurrence,
-                totalOccurrencesCounter: fault.Counter);
+                occurrenceCount: fault.Counter);
         }
 
         private static string GetRealDateTimeString(int year, int month, int day, int hour, int minute, int second)
@@ -152,23 +152,23 @@ namespace ElvaRo.Core.ActorModel.Services.Mapper
             {
                 switch (extendedData.RecordNumber)
                 {
-                    case ElvaRo.ApciPlusWrapper.Domain.ExtendedDataRecordNumber.FirstOccurrence:
+                    case ElvaRo.ApciPlusWrapper.Domain.ExtendedDataRecordNumber.UtcTimestampDtcFirstFailed:
                         utcTimestampFirstOccurrence = GetDateTime(extendedData.InterpretedValue);
                         break;
-                    case ElvaRo.ApciPlusWrapper.Domain.ExtendedDataRecordNumber.LastOccurrence:
+                    case ElvaRo.ApciPlusWrapper.Domain.ExtendedDataRecordNumber.UtcTimestampDtcEveryTimeFailed:
                         utcTimestampLastOccurrence = GetDateTime(extendedData.InterpretedValue);
                         break;
-                    case ElvaRo.ApciPlusWrapper.Domain.ExtendedDataRecordNumber.AccumulatedEngineHoursSinceFirstOccurrence:
+                    case ElvaRo.ApciPlusWrapper.Domain.ExtendedDataRecordNumber.EngineHoursDtcFirstFailed:
                         var valueFirst = GetEngineHoursValueRecord(extendedData.InterpretedValue);
                         if (valueFirst != null)
                             engineHoursSinceFirstOccurrence = valueFirst.Value;
                         break;
-                    case ElvaRo.ApciPlusWrapper.Domain.ExtendedDataRecordNumber.AccumulatedEngineHoursSinceLastOccurrence:
+                    case ElvaRo.ApciPlusWrapper.Domain.ExtendedDataRecordNumber.EngineHoursDtcEveryTimeFailed:
                         var valueLast = GetEngineHoursValueRecord(extendedData.InterpretedValue);
                         if (valueLast != null)
                             engineHoursSinceLastOccurrence = valueLast.Value;
                         break;
-                    case ElvaRo.ApciPlusWrapper.Domain.ExtendedDataRecordNumber.TotalOccurrencesCounter:
+                    case ElvaRo.ApciPlusWrapper.Domain.ExtendedDataRecordNumber.OccurrenceCounter:
                         if (extendedData.InterpretedValue is ElvaRo.ApciPlusWrapper.Domain.ValueRecord.IScalarRecord record)
                         {
                             if (record.Value?.Value is not null)
@@ -260,7 +260,7 @@ namespace ElvaRo.Core.ActorModel.Services.Mapper
             {
                 ElvaRo.ApciPlusWrapper.Domain.ValueRecord.IDateTimeRecord dateTimeRecord =>
                     dateTimeRecord.Value?.Value is DateTime value ? (DateTime?)value : null,
-                ElvaRo.ApciPlusWrapper.Domain.ValueRecord.IScalarRecord scalarRecord when scalarRecord.IsDateTime =>
+                ElvaRo.ApciPlusWrapper.Domain.ValueRecord.IScalarRecord scalarRecord when scalarRecord.PrimitiveDataType == ElvaRo.ApciPlusWrapper.Domain.ValueRecord.PrimitiveDataType.DateTime =>
                     scalarRecord.Value?.Value is DateTime value1 ? (DateTime?)value1 : null,
                 _ => null,
             };
@@ -301,6 +301,17 @@ namespace ElvaRo.Core.ActorModel.Services.Mapper
             };
         }
 
+        private List<Software>? ConvertSoftwareList(ElvaRo.ApciPlusWrapper.Domain.IApplicationComponents? src, List<Software>? dest, ResolutionContext ctx)
+        {
+            if (src == null)
+            {
+                return dest;
+            }
+
+            // Components without a part number map to no Software and are left out.
+            return src.Select(component => ctx.Mapper.Map<Software>(component)).Where(software => software != null).ToList();
+        }
+
         private Hardware? ConvertTea2EcuIdentificationToHardware(ElvaRo.ApciPlusWrapper.Domain.ITea2EcuIdentification? src, Hardware? dest, ResolutionContext ctx)
         {
             if (src == null)
@@ -310,7 +321,7 @@ namespace ElvaRo.Core.ActorModel.Services.Mapper
 
             return new Hardware()
             {
-                PartNumber = src.Components?.FirstOrDefault(c => c.ModuleType == ElvaRo.ApciPlusWrapper.Domain.Tea2ModuleType.Node)?.PartNumber,
+                PartNumber = src.Components?.FirstOrDefault(c => c.ModuleType == ElvaRo.ApciPlusWrapper.Domain.Tea2ModuleType.HW)?.PartNumber,
                 SerialNumber = src.SerialNumber
             };
         }
@@ -349,9 +360,9 @@ namespace ElvaRo.Core.ActorModel.Services.Mapper
             // it can be mapped.
             return src switch
             {
-                ElvaRo.ApciPlusWrapper.Domain.SnapshotRecordNumber.Triggered_by_a_last_active_DTC_status_change => SnapshotRecordNumber.First, // 16 => 0
-                ElvaRo.ApciPlusWrapper.Domain.SnapshotRecordNumber.Triggered_by_the_first_active_DTC_status_change => SnapshotRecordNumber.Second, // 32 => 1
-                ElvaRo.ApciPlusWrapper.Domain.SnapshotRecordNumber.Triggered_by_a_status_change_of_any_DTC => SnapshotRecordNumber.Overwritten, // 255 => 2
+                ElvaRo.ApciPlusWrapper.Domain.SnapshotRecordNumber.StoredWhenConfirmed => SnapshotRecordNumber.StoredWhenConfirmed, // 16 => 0
+                ElvaRo.ApciPlusWrapper.Domain.SnapshotRecordNumber.StoredAtPrefailed => SnapshotRecordNumber.StoredAtPrefailed, // 32 => 1
+                ElvaRo.ApciPlusWrapper.Domain.SnapshotRecordNumber.All => SnapshotRecordNumber.All, // 255 => 2
                 _ => throw new ArgumentOutOfRangeException(nameof(src), $"{src.GetType().FullName}")
             };
         }

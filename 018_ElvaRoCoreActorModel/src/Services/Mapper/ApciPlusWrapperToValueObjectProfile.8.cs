@@ -94,7 +94,7 @@ namespace ElvaRo.Core.ActorModel.Services.Mapper
                 .Select(a => (a.e, error: a.error,
                     output: new ListParameterOutput
                     {
-                        ElvaRoException = a.error
+                        ProdComException = a.error
                     }))
                 .Select(a => KeyValuePair.Create(a.e.parameterId, (IListParameterOutput)a.output));
 

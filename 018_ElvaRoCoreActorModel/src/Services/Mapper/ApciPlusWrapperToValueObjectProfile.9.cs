@@ -46,7 +46,7 @@ internal partial class ApciPlusWrapperToValueObjectProfile : Profile
     /// Module types treated as data-set related for Tea2.
     /// </summary>
     static readonly IReadOnlyList<Tea2ModuleType> Tea2DataSetModuleTypeList =
-        new List<Tea2ModuleType> { Tea2ModuleType.DataSet, Tea2ModuleType.SoftwareUpdate };
+        new List<Tea2ModuleType> { Tea2ModuleType.DS1, Tea2ModuleType.DS2 };
 
     /// <summary>
     /// A null ReadyToCommunicate maps to a null power state rather than Off, keeping "unknown"

@@ -175,8 +175,8 @@ internal partial class ApciPlusWrapperToValueObjectProfile: Profile
     {
         return src switch
         {
-            EthernetConfiguration.Tea2 => EthernetType.Tea2,
-            EthernetConfiguration.Tea2Plus => EthernetType.Tea2Plus,
+            EthernetConfiguration.A => EthernetType.A,
+            EthernetConfiguration.B => EthernetType.B,
             _ => throw new ArgumentOutOfRangeException( nameof( src ), $"{src}" )
         };
     }
@@ -215,7 +215,7 @@ internal partial class ApciPlusWrapperToValueObjectProfile: Profile
         {
             ITea2PlusHardwareComponents tea2PlusHardwareComponents => ctx.Mapper.Map<Hardware>( tea2PlusHardwareComponents.Components.FirstOrDefault(
                                                                                                     x => x.ModuleType ==
-                                                                                                         Tea2PlusModuleType.Main ) ),
+                                                                                                         Tea2PlusModuleType.MainHW ) ),
             ILegacyHardwareComponents => null,
             _ => throw new ArgumentOutOfRangeException( nameof( src ), $"{src}" )
         };
@@ -235,7 +235,7 @@ internal partial class ApciPlusWrapperToValueObjectProfile: Profile
         {
             ITea2PlusHardwareComponents tea2PlusHardwareComponents => tea2PlusHardwareComponents.Components.Where( component =>
                                                                                                                         component.ModuleType ==
-                                                                                                                        Tea2PlusModuleType.Sub )
+                                                                                                                        Tea2PlusModuleType.SubHW )
                                                                                                 .Select( hardwareList =>
                                                                                                              ctx.Mapper.Map<Hardware>(
                                                                                                                  hardwareList ) )
