@@ -177,9 +177,9 @@ namespace ElvaRo.Core.ActorModel.Services.Mapper
             CreateMap<ITea2PlusNodeId, IIso15765NodeId>().ConvertUsing((src, dest, ctx) => ctx.Mapper.Map<IPhysicalAddressNodeId>(src));
             this.CreateMap<ITea2PlusNodeId, IPhysicalAddressNodeId, PhysicalAddressNodeId>();
 
-            // Unlike the Tea2Plus node, the main hardware, software and lists are mapped from the
-            // whole Identification, so the ITea2EcuIdentification maps decide their content; only
-            // the downloader and sub lists come from the components of their module type.
+            // Unlike the Tea2Plus node, the main hardware and product identifier are mapped from the
+            // whole Identification, so the ITea2EcuIdentification maps decide their content; the
+            // software, downloader and lists come from the components of their module type.
             this.CreateMap<ITea2Node, IJ1587Node, J1587Node>()
                 .ForMember(dest => dest.Id, opt => opt.MapFrom(src => src.Mid))
                 .ForMember(dest => dest.Downloader, opt => opt.MapFrom(src => src.Identification.Components.FirstOrDefault(x => x.ModuleType == Tea2ModuleType.bootSw)))
@@ -187,10 +187,10 @@ namespace ElvaRo.Core.ActorModel.Services.Mapper
                 .ForMember(dest => dest.SubSoftwareList, opt => opt.MapFrom(src => src.Identification.Components.Where(x => x.ModuleType == Tea2ModuleType.subSW)))
                 .ForMember(dest => dest.SubComplementarySoftwareList, opt => opt.MapFrom(src => src.Identification.Components.Where(x => x.ModuleType == Tea2ModuleType.subCSW)))
                 .ForMember(dest => dest.MainHardware, opt => opt.MapFrom(src => src.Identification))
-                .ForMember(dest => dest.MainSoftware, opt => opt.MapFrom(src => src.Identification))
-                .ForMember(dest => dest.DataList, opt => opt.MapFrom(src => src.Identification))
-                .ForMember(dest => dest.SubHardwareList, opt => opt.MapFrom(src => src.Identification))
-                .ForMember(dest => dest.ComplementarySoftwareList, opt => opt.MapFrom(src => src.Identification))
+                .ForMember(dest => dest.MainSoftware, opt => opt.MapFrom(src => src.Identification.Components.FirstOrDefault(x => x.ModuleType == Tea2ModuleType.MSW)))
+                .ForMember(dest => dest.DataList, opt => opt.MapFrom(src => src.Identification.Components.Where(x => Tea2DataSetModuleTypeList.Contains(x.ModuleType))))
+                .ForMember(dest => dest.SubHardwareList, opt => opt.MapFrom(src => src.Identification.Components.Where(x => x.ModuleType == Tea2ModuleType.subHW)))
+                .ForMember(dest => dest.ComplementarySoftwareList, opt => opt.MapFrom(src => src.Identification.Components.Where(x => x.ModuleType == Tea2ModuleType.CSW)))
                 .ForMember(dest => dest.ProductIdentifier, opt => opt.MapFrom(src => src.Identification))
                 .ForMember(dest => dest.ConnectionInformation, opt => opt.Ignore());
 
