@@ -148,4 +148,19 @@ public class ConnectJobTests : TestKit
             Assert.Equal(Completed, disconnect.ExpectMsg<string>(Wait));
         });
     }
+
+    [Fact]
+    public void DisposingTheConnection_FailsTheRunningJobWithDisconnectionOnGoing()
+    {
+        Run(null, connection =>
+        {
+            var connect = CreateTestProbe();
+            connection.Connect(ConnectCommand()).Subscribe(To<IConnectResult>(connect));
+            connect.ExpectMsg<IConnectResult>(Wait);
+
+            connection.Dispose();
+
+            Assert.IsType<DisconnectionOnGoingException>(connect.FishForMessage(message => message is not IConnectResult, Wait));
+        });
+    }
 }
