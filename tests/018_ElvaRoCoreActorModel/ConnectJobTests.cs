@@ -1,5 +1,6 @@
 using System.Reactive;
 using System.Reactive.Linq;
+using Akka.Actor;
 using Akka.TestKit;
 using Akka.TestKit.Xunit2;
 using ElvaRo.ApciPlusWrapper.Commands;
