@@ -189,9 +189,7 @@ internal class J1939BusActor : BusCanActorBase<IJ1939Node, IJ1939NodeId, IJ1939C
                 .Where(nodeCache => nodeCache.Node is not null)
                 .Select(nodeCache =>
                 {
-                    var (_, node, _) = nodeCache;
-
-                    return node;
+                    return nodeCache.Node;
                 })
                 .ToList();
         }

@@ -215,7 +215,7 @@ internal class J1939MessengerActor : ProdComActorBase
         // request, read cycle repeats.
         if (res.Any() || retriesLeft == 0)
         {
-            var response = new J1939PgnResponseMessage(message.Pgn, res, message.SourceAddress, J1939MessageState.Finished);
+            var response = new J1939PgnResponseMessage(message.Pgn, res, message.SourceAddress, J1939MessageState.Processed);
             replyTo.Tell(response);
             return;
         }
@@ -263,7 +263,7 @@ internal class J1939MessengerActor : ProdComActorBase
         mode[0] = Convert.ToByte(echoMode);
         try
         {
-            var succeeded = SendCommand(connection!, CommandType.EchoTransmittedMessages, mode) == 0;
+            var succeeded = SendCommand(connection!, CommandType.SetEchoTransmittedMessages, mode) == 0;
             if (succeeded)
             {
                 // The flag only changes when the adapter accepts the command, so frame parsing
@@ -312,7 +312,7 @@ internal class J1939MessengerActor : ProdComActorBase
 
     private void SetAllFilterStatesToDiscard()
     {
-        SendCommand(connection!, CommandType.SetAllFiltersStatesToDiscard);
+        SendCommand(connection!, CommandType.SetAllFilterStatesToDiscard);
     }
 
     private void ClearRxBuffer()

@@ -32,6 +32,9 @@ internal class J1939MessengerCoordinatorActor : ProdComActorBase
 
     private void Idle()
     {
+        // Every requester hands its connection here first; the messenger sets the adapter up with it.
+        Receive<J1939ConnectionMessage>(message => messengerActor.Tell(message));
+
         Receive<J1939PgnRequestMessage>(message =>
         {
             var toRequest = new List<J1939PgnMessage>();
@@ -43,7 +46,7 @@ internal class J1939MessengerCoordinatorActor : ProdComActorBase
                 // cached answer or wait on the same entry.
                 if (!parameters.TryGetValue(key, out var value))
                 {
-                    parameters.Add(key, new J1939ResponseHandler { ReceiverList = new List<J1939Receiver>(1) { new() { State = J1939MessageState.NotFinished, ReplyTo = message.ReplyTo } } });
+                    parameters.Add(key, new J1939ResponseHandler { ReceiverList = new List<J1939Receiver>(1) { new() { State = J1939MessageState.NotExecuted, ReplyTo = message.ReplyTo } } });
                     toRequest.Add(pgn);
                     continue;
                 }
@@ -51,12 +54,12 @@ internal class J1939MessengerCoordinatorActor : ProdComActorBase
                 if (value.Response != null)
                 {
                     // If the response is already available, we can add it to the receiver list
-                    value.ReceiverList.Add(new J1939Receiver { State = J1939MessageState.Finished, ReplyTo = message.ReplyTo });
+                    value.ReceiverList.Add(new J1939Receiver { State = J1939MessageState.Processed, ReplyTo = message.ReplyTo });
                     toProcess.Add(key);
                 }
                 else
                 {
-                    value.ReceiverList.Add(new J1939Receiver { State = J1939MessageState.NotFinished, ReplyTo = message.ReplyTo });
+                    value.ReceiverList.Add(new J1939Receiver { State = J1939MessageState.NotExecuted, ReplyTo = message.ReplyTo });
                     // A key still waiting is requested again, so the messenger may query the same
                     // PGN twice.
                     toRequest.Add(pgn);
@@ -91,9 +94,9 @@ internal class J1939MessengerCoordinatorActor : ProdComActorBase
             value.Response = message;
 
             /* For all receivers that are waiting for the result, send the response */
-            foreach (var receiver in value.ReceiverList.Where(receiver => receiver.State == J1939MessageState.NotFinished))
+            foreach (var receiver in value.ReceiverList.Where(receiver => receiver.State == J1939MessageState.NotExecuted))
             {
-                receiver.State = J1939MessageState.Finished;
+                receiver.State = J1939MessageState.Processed;
                 SendsResponse(pgn, receiver.ReplyTo);
             }
         });
@@ -198,7 +201,7 @@ internal class J1939MessengerCoordinatorActor : ProdComActorBase
         {
             logService.Warn("No response found for PGN: " + pgnToRespond + ".");
             // Still returns progress with empty data when the key has no answer yet.
-            return new J1939PgnResponseProgressMessage(0, null, 0, progress, J1939MessageState.NotFinished);
+            return new J1939PgnResponseProgressMessage(0, null, 0, progress, J1939MessageState.NotExecuted);
         }
 
         var response = valueToRespond.Response;

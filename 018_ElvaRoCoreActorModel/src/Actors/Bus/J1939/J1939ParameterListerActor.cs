@@ -100,7 +100,7 @@ internal class J1939ParameterListerActor : ProdComActorBase
 
                 this.listParameterInputs.Add(parameterId);
                 parameters.Add(new J1939PgnMessage(nodeAddress, (int)parameterId.Number, 6, DefaultDetectionTimeMs,
-                    isSinglePacketRequest: false, isDirectedRequest: parameterInput.NodeId != null));
+                    shouldAcknowledge: false, shouldStopAfterFirstResponse: parameterInput.NodeId != null));
             }
         }
 

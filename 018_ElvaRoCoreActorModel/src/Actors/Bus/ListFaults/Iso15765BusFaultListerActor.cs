@@ -1,5 +1,6 @@
 using IFault = ElvaRo.Core.ValueObjects.FaultAggregate.IFault;
 using IVehicle = ElvaRo.ApciPlusWrapper.Domain.IVehicle;
+using Vehicle = ElvaRo.ApciPlusWrapper.Domain.Vehicle;
 using Akka.Actor;
 using ElvaRo.ApciPlusWrapper.Commands;
 using ElvaRo.ApciPlusWrapper.Commands.Fault;
@@ -85,6 +86,7 @@ internal partial class Iso15765BusFaultListerActor : BusFaultListerActorBase<IIs
             Properties = GetFaultProperties(message.ShouldReadExtendedData, message.ShouldReadSnapshot),
             Filter = GetFilter(message.FaultsFilter, fault),
             Vehicle = vehicle,
+            DataSource = null!,
         };
 
         // Only snapshot reads need a data source, so it is created only then.
@@ -159,12 +161,12 @@ internal partial class Iso15765BusFaultListerActor : BusFaultListerActorBase<IIs
         // Per-code requests carry a DtcFilter rather than the status filter, so status filtering
         // has to happen here on the results. Without specific codes, the status filter was already
         // sent with the request.
-        if (message.FaultIdentifiers.Count <= 0 || message.FaultsFilter == FaultStatusFilter.Everything)
+        if (message.FaultIdentifiers.Count <= 0 || message.FaultsFilter == FaultStatusFilter.NoFilter)
         {
             return;
         }
 
-        if (results.IsNullOrEmpty() || message.FaultsFilter == FaultStatusFilter.Everything)
+        if (results.IsNullOrEmpty() || message.FaultsFilter == FaultStatusFilter.NoFilter)
         {
             return;
         }
@@ -179,10 +181,10 @@ internal partial class Iso15765BusFaultListerActor : BusFaultListerActorBase<IIs
                     // Faults whose status is not an Iso15765FaultStatus are rejected.
                     // Non-Iso15765Fault entries are dropped too, because OfType removes them
                     // before this check.
-                    return faultStatus.IsActive && message.FaultsFilter.HasFlag(FaultStatusFilter.Active)
-                           || faultStatus.IsInactive && message.FaultsFilter.HasFlag(FaultStatusFilter.Inactive)
-                           || f.FaultStatus.IsVerifiedOk && message.FaultsFilter.HasFlag(FaultStatusFilter.NotVerifiedOk)
-                           || f.FaultStatus.IsInactiveHealed && message.FaultsFilter.HasFlag(FaultStatusFilter.NotYetTested);
+                    return faultStatus.IsActive && message.FaultsFilter.HasFlag(FaultStatusFilter.IncludeActive)
+                           || faultStatus.IsInactive && message.FaultsFilter.HasFlag(FaultStatusFilter.IncludeInactive)
+                           || f.FaultStatus.IsVerifiedOk && message.FaultsFilter.HasFlag(FaultStatusFilter.IncludeVerifiedOk)
+                           || f.FaultStatus.IsInactiveHealed && message.FaultsFilter.HasFlag(FaultStatusFilter.IncludeInactiveHealed);
                 }
 
                 return false;
@@ -197,30 +199,30 @@ internal partial class Iso15765BusFaultListerActor : BusFaultListerActorBase<IIs
     private static Tea2PlusFaultProperties GetFaultProperties(bool shouldReadExtendedData, bool shouldReadSnapshot)
     {
         // Fault status is always read. For example, with both flags true the result is
-        // ReadsFaultStatus | ReadsExtendedDataRecord | ReadsSnapshotRecord.
-        var properties = FaultProperty.ReadsFaultStatus;
+        // Status | ExtendedData | SnapshotData.
+        var properties = FaultProperty.Status;
 
         if (shouldReadExtendedData)
         {
-            properties |= FaultProperty.ReadsExtendedDataRecord;
+            properties |= FaultProperty.ExtendedData;
         }
 
         if (shouldReadSnapshot)
         {
-            properties |= FaultProperty.ReadsSnapshotRecord;
+            properties |= FaultProperty.SnapshotData;
         }
 
         var faultProperties = new Tea2PlusFaultProperties
         {
             Flags = properties,
-            ExtendedDataRecordNumber = ExtendedDataRecordNumber.Everything
+            ExtendedDataRecordNumber = ExtendedDataRecordNumber.All
         };
 
         if (shouldReadSnapshot)
         {
             // A snapshot record number is set only when snapshots are read. Otherwise it keeps its
             // default.
-            faultProperties.SnapshotRecordNumber = SnapshotRecordNumber.Everything;
+            faultProperties.SnapshotRecordNumber = SnapshotRecordNumber.All;
         }
         return faultProperties;
     }
@@ -237,6 +239,41 @@ internal partial class Iso15765BusFaultListerActor : BusFaultListerActorBase<IIs
         var statusFilter = GetStatusFilter(faultsFilter);
 
         return statusFilter;
+    }
+
+    /// <summary>
+    /// NoFilter asks for every status; otherwise each Include flag adds its status, and inactive
+    /// faults that have healed are skipped unless IncludeInactiveHealed is set.
+    /// </summary>
+    internal static StatusFilter GetStatusFilter(FaultStatusFilter faultsFilter)
+    {
+        if (faultsFilter.HasFlag(FaultStatusFilter.NoFilter))
+        {
+            return new StatusFilter { Statuses = [Status.Active, Status.Inactive, Status.VerifiedOk] };
+        }
+
+        List<Status> statuses = [];
+
+        if (faultsFilter.HasFlag(FaultStatusFilter.IncludeActive))
+        {
+            statuses.Add(Status.Active);
+        }
+
+        if (faultsFilter.HasFlag(FaultStatusFilter.IncludeInactive) || faultsFilter.HasFlag(FaultStatusFilter.IncludeInactiveHealed))
+        {
+            statuses.Add(Status.Inactive);
+        }
+
+        if (faultsFilter.HasFlag(FaultStatusFilter.IncludeVerifiedOk))
+        {
+            statuses.Add(Status.VerifiedOk);
+        }
+
+        return new StatusFilter
+        {
+            Statuses = statuses,
+            SkipInactiveHealed = !faultsFilter.HasFlag(FaultStatusFilter.IncludeInactiveHealed),
+        };
     }
 
     private DtcFilter GetDtcFilter(Iso15765FaultIdentifier faultIdentifier)

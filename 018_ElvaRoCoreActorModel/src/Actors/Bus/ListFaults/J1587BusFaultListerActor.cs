@@ -1,5 +1,6 @@
 using IFault = ElvaRo.Core.ValueObjects.FaultAggregate.IFault;
 using IVehicle = ElvaRo.ApciPlusWrapper.Domain.IVehicle;
+using Vehicle = ElvaRo.ApciPlusWrapper.Domain.Vehicle;
 using Akka.Actor;
 
 using ElvaRo.ApciPlusWrapper.Commands;
@@ -37,6 +38,8 @@ namespace ElvaRo.Core.ActorModel.Actors.Bus.ListFaults
             Tea2VehicleFaultRequest request = new()
             {
                 Connection = message.Connection,
+                DataSource = null!,
+                Filter = null!,
                 Properties = (Tea2FaultProperties)GetFaultProperties(message.ShouldReadExtendedData),
                 Vehicle = vehicle
             };
@@ -57,10 +60,10 @@ namespace ElvaRo.Core.ActorModel.Actors.Bus.ListFaults
 
         private static Tea2FaultProperties GetFaultProperties(bool shouldReadExtendedData)
         {
-            // FMI and Active are always requested; ExtData is added only on demand.
-            var tea2FaultProperty = Tea2FaultProperty.FMI | Tea2FaultProperty.Active;
+            // Regular fault codes are always requested; extended ones are added only on demand.
+            var tea2FaultProperty = Tea2FaultProperty.RegularFaultCodes;
             if (shouldReadExtendedData)
-                tea2FaultProperty |= Tea2FaultProperty.ExtData;
+                tea2FaultProperty |= Tea2FaultProperty.ExtendedFaultCodes;
             return new Tea2FaultProperties { Flags = tea2FaultProperty };
         }
 
@@ -80,15 +83,15 @@ namespace ElvaRo.Core.ActorModel.Actors.Bus.ListFaults
             var typedResults = results.OfType<J1587Fault>().ToList();
             var shouldUseTypedResults = false;
 
-            if (message.FaultsFilter is not FaultStatusFilter.None)
+            if (message.FaultsFilter is not FaultStatusFilter.NoFilter)
             {
                 shouldUseTypedResults = true;
 
                 // Filters from all results again rather than from typedResults; the identifier
                 // step below then narrows this list further.
                 typedResults = results.OfType<J1587Fault>()
-                    .Where(f => f is not null && f.FaultStatus.IsActive && message.FaultsFilter.HasFlag(FaultStatusFilter.Active) ||
-                                f is not null && f.FaultStatus.IsInactive && message.FaultsFilter.HasFlag(FaultStatusFilter.Inactive))
+                    .Where(f => f is not null && f.FaultStatus.IsActive && message.FaultsFilter.HasFlag(FaultStatusFilter.IncludeActive) ||
+                                f is not null && f.FaultStatus.IsInactive && message.FaultsFilter.HasFlag(FaultStatusFilter.IncludeInactive))
                     .ToList();
             }
 

@@ -35,7 +35,7 @@ internal class J1939BusFaultListerActor : ProdComActorBase
                 Context.Self,
                 message.MessengerCoordinatorActor,
                 message.AcknowledgeCache,
-                J1939FaultProperties.AuckSpy | J1939FaultProperties.MilOn | J1939FaultProperties.PreviouslyActive | J1939FaultProperties.BroadcastCode | J1939FaultProperties.MalfunctionIndictorLampControl | J1939FaultProperties.RedStopLamp | J1939FaultProperties.ProtectLamp,
+                J1939FaultProperties.AllFaults,
                 message.IsVehicleListFault,
                 message.NodeActors.Keys.ToList(),
                 message.FaultIdentifiers);

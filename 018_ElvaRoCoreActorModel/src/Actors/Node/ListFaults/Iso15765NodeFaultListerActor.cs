@@ -116,14 +116,14 @@ partial class Iso15765NodeFaultListerActor(IDataSourceFactory dataSourceFactory,
     {
         // Only lists asked for by identifier are filtered here. Without identifiers the status
         // filter already went to the node in the request, so the node's answer is used as it is.
-        if (message.FaultIdentifiers.Count > 0 && message.FaultsFilter != FaultStatusFilter.None)
+        if (message.FaultIdentifiers.Count > 0 && message.FaultsFilter != FaultStatusFilter.NoFilter)
         {
-            if (!results.IsNullOrEmpty() && message.FaultsFilter != FaultStatusFilter.None)
+            if (!results.IsNullOrEmpty() && message.FaultsFilter != FaultStatusFilter.NoFilter)
             {
                 // A fault is kept when any of its status bits matches any requested flag, so
                 // asking for active and inactive returns the union. Entries that are not
                 // Iso15765Fault, or whose status is not Iso15765FaultStatus, are dropped.
-                var typedResult = results.OfType<Iso15765Fault>().Where(f => f.FaultStatus is Iso15765FaultStatus && ((f.FaultStatus.IsActive && message.FaultsFilter.HasFlag(FaultStatusFilter.OnlyActive)) || (f.FaultStatus.IsInactive && message.FaultsFilter.HasFlag(FaultStatusFilter.OnlyInactive)) || (f.FaultStatus.IsVerifiedOk && message.FaultsFilter.HasFlag(FaultStatusFilter.OnlyVerifiedOk)) || (f.FaultStatus.IsInactiveHealed && message.FaultsFilter.HasFlag(FaultStatusFilter.OnlyIHealed)))).ToList();
+                var typedResult = results.OfType<Iso15765Fault>().Where(f => f.FaultStatus is Iso15765FaultStatus && ((f.FaultStatus.IsActive && message.FaultsFilter.HasFlag(FaultStatusFilter.IncludeActive)) || (f.FaultStatus.IsInactive && message.FaultsFilter.HasFlag(FaultStatusFilter.IncludeInactive)) || (f.FaultStatus.IsVerifiedOk && message.FaultsFilter.HasFlag(FaultStatusFilter.IncludeVerifiedOk)) || (f.FaultStatus.IsInactiveHealed && message.FaultsFilter.HasFlag(FaultStatusFilter.IncludeInactiveHealed)))).ToList();
                 results.Clear();
                 results.AddRange(typedResult);
             }
@@ -133,7 +133,7 @@ partial class Iso15765NodeFaultListerActor(IDataSourceFactory dataSourceFactory,
     private static Tea2PlusFaultProperties GetFaultProperties(bool shouldReadExtendedData, bool shouldReadSnapshot)
     {
         // This flag is set on every request, whatever the options are.
-        var flags = FaultProperty.QueryTestFailedThisOperationCycle;
+        var flags = FaultProperty.Status;
 
         if(shouldReadExtendedData)
         {
@@ -142,7 +142,7 @@ partial class Iso15765NodeFaultListerActor(IDataSourceFactory dataSourceFactory,
 
         if(shouldReadSnapshot)
         {
-            flags |= FaultProperty.Snapshot;
+            flags |= FaultProperty.SnapshotData;
         }
 
         // The extended data record number is always set to all records, even when the extended
@@ -150,19 +150,21 @@ partial class Iso15765NodeFaultListerActor(IDataSourceFactory dataSourceFactory,
         var tea2props = new Tea2PlusFaultProperties
         {
             Flags = flags,
-            ExtendedDataRecordNumber = ExtendedDataRecordNumber.AllExtendedDataRecords
+            ExtendedDataRecordNumber = ExtendedDataRecordNumber.All
         };
 
         if (shouldReadSnapshot)
         {
             // The snapshot record number is set only when the Snapshot flag is also set.
-            tea2props.SnapshotRecordNumber = SnapshotRecordNumber.AllSnapshotRecords;
+            tea2props.SnapshotRecordNumber = SnapshotRecordNumber.All;
         }
 
         return tea2props;
     }
 
     private IFaultFilter GetFilter(FaultStatusFilter faultsFilter, Iso15765FaultIdentifier faultIdentifier = null) => faultIdentifier != null ? GetDtcFilter(faultIdentifier): GetStatusFilter(faultsFilter);
+
+    private static StatusFilter GetStatusFilter(FaultStatusFilter faultsFilter) => Bus.ListFaults.Iso15765BusFaultListerActor.GetStatusFilter(faultsFilter);
 
     private DtcFilter GetDtcFilter(Iso15765FaultIdentifier faultIdentifier)
         => new()

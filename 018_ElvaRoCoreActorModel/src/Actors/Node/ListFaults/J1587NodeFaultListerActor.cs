@@ -1,5 +1,6 @@
 using IFault = ElvaRo.Core.ValueObjects.FaultAggregate.IFault;
 using IVehicle = ElvaRo.ApciPlusWrapper.Domain.IVehicle;
+using Vehicle = ElvaRo.ApciPlusWrapper.Domain.Vehicle;
 using ElvaRo.ApciPlusWrapper.Commands.Fault;
 using ElvaRo.ApciPlusWrapper.Commands.VehicleFault.Tea2;
 using ElvaRo.ApciPlusWrapper.Domain;
@@ -34,6 +35,8 @@ class J1587NodeFaultListerActor(
         var request = new Tea2VehicleFaultRequest
         {
             Connection = message.Connection,
+            DataSource = null!,
+            Filter = null!,
             Properties = (ITea2FaultProperties)GetFaultProperties(message.ShouldReadExtendedData),
             Vehicle = vehicle
         };
@@ -55,11 +58,11 @@ class J1587NodeFaultListerActor(
     
     private static Tea2FaultProperties GetFaultProperties(bool shouldReadExtendedData)
     {
-        // FLASH and FORCE_SEND are always set; extended data is only added on request.
-        var faultProperty = Tea2FaultProperty.FLASH | Tea2FaultProperty.FORCE_SEND;
+        // Regular fault codes are always read; extended ones are only added on request.
+        var faultProperty = Tea2FaultProperty.RegularFaultCodes;
         if (shouldReadExtendedData)
         {
-            faultProperty |= Tea2FaultProperty.READ_EXP_DATA;
+            faultProperty |= Tea2FaultProperty.ExtendedFaultCodes;
         }
 
         return new Tea2FaultProperties
@@ -86,16 +89,16 @@ class J1587NodeFaultListerActor(
         var filteredResults = results.OfType<J1587Fault>().ToList();
         var shouldApplyFilter = false;
         
-        if (message.FaultsFilter != FaultStatusFilter.All)
+        if (message.FaultsFilter != FaultStatusFilter.NoFilter)
         {
             shouldApplyFilter = true;
             // Starts again from the full results, so a fault is kept when its status matches a
-            // requested flag; with both Active and NonActive set, active and inactive faults both
+            // requested flag; with both IncludeActive and IncludeInactive set, active and inactive faults both
             // pass.
             filteredResults = results.OfType<J1587Fault>().Where(f => 
                     f.FaultStatus is J1587FaultStatus && // Only these faults have status
-                    ((f.FaultStatus.IsActive && message.FaultsFilter.HasFlag(FaultStatusFilter.Active)) ||
-                    (f.FaultStatus.IsInactive && message.FaultsFilter.HasFlag(FaultStatusFilter.NonActive))))
+                    ((f.FaultStatus.IsActive && message.FaultsFilter.HasFlag(FaultStatusFilter.IncludeActive)) ||
+                    (f.FaultStatus.IsInactive && message.FaultsFilter.HasFlag(FaultStatusFilter.IncludeInactive))))
                 .ToList();
         }
         
