@@ -17,6 +17,7 @@ using ElvaRo.Core.ValueObjects.FaultAggregate.Iso15765;
 using Dtc = ElvaRo.ApciPlusWrapper.Domain.Dtc;
 using INodeName = ElvaRo.Core.ValueObjects.NodeAggregate.INodeName;
 using SnapshotRecordNumber = ElvaRo.ApciPlusWrapper.Domain.SnapshotRecordNumber;
+using Status = ElvaRo.ApciPlusWrapper.Domain.Status;
 
 namespace ElvaRo.Core.ActorModel.Actors.Bus.ListFaults;
 
