@@ -254,9 +254,9 @@ namespace ElvaRo.Core.ActorModel.Actors.Bus
                 return false;
             }
 
-            // GF8 products are always reported as not supporting DoIP, without asking the data
+            // Tea2 (offline only) products are always reported as not supporting DoIP, without asking the data
             // source.
-            if (message.ProductInformation.ProductType == ProductType.GF8)
+            if (message.ProductInformation.ProductType == ProductType.Tea2)
             {
                 return false;
             }

@@ -69,12 +69,12 @@ namespace ElvaRo.Core.ActorModel.Actors.Bus.Connect
       IReadOnlyList<uint>? canIds)
     {
       // Null or empty CAN ID lists fall back to the non-group mask.
-      if (canIds == null || !canIds.Any()) return ApciPlusWrapper.Domain.TorronixCanIdMask.NON_TORRONIX_GROUP;
+      if (canIds == null || !canIds.Any()) return ApciPlusWrapper.Domain.TorronixCanIdMask.ExternalBus;
       // A single matching ID in the list is enough to select the group mask.
-      if (canIds.Any(c => c == (uint)ApciPlusWrapper.Domain.TorronixCanIdMask.TORRONIX_CARS_GROUP))
-        return ApciPlusWrapper.Domain.TorronixCanIdMask.TORRONIX_CARS_GROUP;
+      if (canIds.Any(c => c == (uint)ApciPlusWrapper.Domain.TorronixCanIdMask.InternalBus))
+        return ApciPlusWrapper.Domain.TorronixCanIdMask.InternalBus;
 
-      return ApciPlusWrapper.Domain.TorronixCanIdMask.NON_TORRONIX_GROUP;
+      return ApciPlusWrapper.Domain.TorronixCanIdMask.ExternalBus;
     }
   }
 }

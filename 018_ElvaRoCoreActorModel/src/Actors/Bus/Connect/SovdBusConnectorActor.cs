@@ -11,6 +11,7 @@ using ElvaRo.Core.Exceptions;
 using ElvaRo.Core.Interfaces;
 using ElvaRo.Core.ValueObjects.ArchitectureAggregate;
 using ElvaRo.Core.ValueObjects.SovdAggregate;
+using ElvaRo.SharedKernel.Exceptions;
 using Sovd.Types.Interfaces;
 
 namespace ElvaRo.Core.ActorModel.Actors.Bus.Connect;
@@ -64,20 +65,22 @@ internal class SovdBusConnectorActor : ProdComActorBase
 
                 logService.Info($"SOVD token acquired for {message.ConnectionInformation.AccessUrl}");
 
-                message.ReplyTo.Tell(
-                    new BusConnectCompletedMessage<SovdConnection>(progress, sovdConnection),
-                    Self);
+                progress.MarkAsCompleted();
+                var completedMessage = new SovdBusConnectCompletedMessage(
+                    message.ConnectionInformation, progress, Context.Parent, sovdConnection);
+                message.ReplyTo.Tell(completedMessage, Self);
+                Context.Parent.Tell(completedMessage, Self);
             }
             catch (Exception ex)
             {
                 progress.MarkAsErrored();
 
-                logService.Warning(
+                logService.Warn(
                     $"SOVD connection failed for {message.ConnectionInformation.AccessUrl}: {ex.Message}");
 
-                message.ReplyTo.Tell(
-                    new ErroredMessage(ex, progress),
-                    Self);
+                var erroredMessage = new ErroredMessage(mapperService.Map<ExceptionBase>(ex), progress);
+                message.ReplyTo.Tell(erroredMessage, Self);
+                Context.Parent.Tell(erroredMessage, Self);
             }
         });
     }

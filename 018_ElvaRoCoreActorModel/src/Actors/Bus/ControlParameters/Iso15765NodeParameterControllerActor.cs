@@ -161,7 +161,7 @@ internal class Iso15765NodeParameterControllerActor : NodeParameterControllerAct
         {
             // ReSharper disable once PossibleMultipleEnumeration
             var controlParameterInput = message.ControlParameterInputs
-                .FirstOrDefault(x => x.ControlAction == ControlAction.Get);
+                .FirstOrDefault(x => x.ControlAction == ControlAction.ReturnControlToNode);
 
             if (controlParameterInput is null || !message.NodeControlParameterCache.ContainsKey(controlParameterInput.ParameterId))
             {
@@ -188,7 +188,7 @@ internal class Iso15765NodeParameterControllerActor : NodeParameterControllerAct
         {
             // Get only reads a value and needs no session; a parameter already in the cache means
             // a session was entered for it earlier and is reused.
-            if (input.ControlAction == ControlAction.Get
+            if (input.ControlAction == ControlAction.ReturnControlToNode
                 || message.NodeControlParameterCache.ContainsKey(input.ParameterId))
             {
                 return;

@@ -137,14 +137,14 @@ internal sealed class SovdBusParameterControllerActor(
             // An action not listed here makes no change but still returns a result.
             switch (controlParameterInput.ControlAction)
             {
-                case ControlAction.ExecuteSync:
+                case ControlAction.ResetToDefault:
                     await ExecuteSyncOperationAsync(message, controlParameterInput, runningExecutionIds);
                     break;
-                case ControlAction.Start:
-                case ControlAction.Stop:
+                case ControlAction.ShortTermAdjustment:
+                case ControlAction.FreezeCurrentState:
                     await ExecuteCapabilityAsync(message, controlParameterInput, runningExecutionIds);
                     break;
-                case ControlAction.DeleteExecution:
+                case ControlAction.ReturnControlToNode:
                     await DeleteExecutionAsync(message, controlParameterInput, runningExecutionIds);
                     break;
             }

@@ -297,8 +297,8 @@ namespace ElvaRo.Core.ActorModel.Actors.Bus.ExecuteRoutine
 
                     if (status?.Progress != null)
                     {
-                        // status.Progress is uint? from the SOVD API (0-100)
-                        singleProgress.UpdateProgress(status.Progress.Value);
+                        // status.Progress is uint from the SOVD API (0-100)
+                        singleProgress.UpdateProgress(status.Progress);
                         // Send progress message to the requester
                         message.ReplyTo.Tell(new BusExecuteRoutineProgressMessage(singleProgress));
                     }

@@ -135,7 +135,8 @@ internal class Iso15765BusFileTransfererActor : ProdComActorBase {
             Node = node,
             Specification = CreateFileTransferSpecification(path, fileInformationList),
             Control = new FileTransferControl {
-                UseDoip = true
+                UseDoip = true,
+                TcpIpForDoip = null!
             }
         };
     }

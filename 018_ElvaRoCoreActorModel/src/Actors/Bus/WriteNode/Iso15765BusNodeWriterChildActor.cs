@@ -234,7 +234,7 @@ internal class Iso15765BusNodeWriterChildActor : BusNodeWriterActorBase
             BootloaderSecurityData = GetMhwSecurityData(iso15765Node, dataSource),
             PblAuthorizationSecurityData = GetPblAuthorizationSecurityData(iso15765Node,
                 message.ProductInformation, dataSource, message.WriteNodeInput.ProgrammingScriptId),
-            ProgrammingBusSpeed = ProgrammingBusSpeed.FullSpeed,
+            ProgrammingBusSpeed = ProgrammingBusSpeed.DontCare,
             //isDoipSupported = true is the default case. In special cases a Node should be programmed over CAN (e.g. A-Sample nodes)
             IsDoipSupported = programmingPackage.ForceCanProgramming.HasValue
                 ? !programmingPackage.ForceCanProgramming.Value

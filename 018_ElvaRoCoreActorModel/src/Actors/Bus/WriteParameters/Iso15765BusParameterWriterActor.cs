@@ -155,7 +155,7 @@ namespace ElvaRo.Core.ActorModel.Actors.Bus.WriteParameters
                     Fingerprint = MapperService.Map<ITea2PlusFingerprint>(partnerId),
                     Properties = new ParameterUpdateProperties
                     {
-                        ResultLevel = ParameterUpdateResultLevel.InfoBlackListed,
+                        ResultLevel = ParameterUpdateResultLevel.ParameterResultLevel,
                         AbortNodeOnFirstFailure = false,
                         AbortOnNodeError = false,
                     },
@@ -227,7 +227,7 @@ namespace ElvaRo.Core.ActorModel.Actors.Bus.WriteParameters
                     Parameters = parameters,
                     Properties = new ParameterUpdateProperties
                     {
-                        ResultLevel = ParameterUpdateResultLevel.InfoBlackListed,
+                        ResultLevel = ParameterUpdateResultLevel.ParameterResultLevel,
                         AbortOnNodeError = false,
                         AbortNodeOnFirstFailure = false
                     },

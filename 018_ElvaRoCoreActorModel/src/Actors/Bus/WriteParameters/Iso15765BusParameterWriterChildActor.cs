@@ -367,7 +367,7 @@ namespace ElvaRo.Core.ActorModel.Actors.Bus.WriteParameters
                     Fingerprint = this.mapperService.Map<ITea2PlusFingerprint>(partnerId),
                     Properties = new ParameterUpdateProperties
                     {
-                        ResultLevel = ParameterUpdateResultLevel.AllParameters,
+                        ResultLevel = ParameterUpdateResultLevel.ParameterResultLevel,
                         AbortNodeOnFirstFailure = false,
                         AbortOnNodeError = false
                     },
@@ -453,7 +453,7 @@ namespace ElvaRo.Core.ActorModel.Actors.Bus.WriteParameters
                     Parameters = nodeParameterFilters,
                     Properties = new ParameterUpdateProperties
                     {
-                        ResultLevel = ParameterUpdateResultLevel.AllParameters,
+                        ResultLevel = ParameterUpdateResultLevel.ParameterResultLevel,
                         AbortNodeOnFirstFailure = false,
                         AbortOnNodeError = false
                     },

@@ -48,7 +48,7 @@ namespace ElvaRo.Core.ActorModel.Actors.Bus.WriteParameters
 
                 // Only writable parameters are requested from the lister, so read-only ones never
                 // reach a write request.
-                var productProperty = ParameterProperty.Writable;
+                var productProperty = ValueObjects.ParameterAggregate.ParameterProperty.Definition | ValueObjects.ParameterAggregate.ParameterProperty.Binding;
 
                 var inputs = CreateListParametersInput(message);
 
@@ -63,9 +63,7 @@ namespace ElvaRo.Core.ActorModel.Actors.Bus.WriteParameters
                     message.ProductInformation,
                     inputs,
                     message.NodeActors,
-                    productProperty,
-                    includeUnsignedParameters: false,
-                    includeNullNodeParameters: false
+                    productProperty
                 );
                 poller.Tell(listParameterMessage);
 
@@ -137,7 +135,7 @@ namespace ElvaRo.Core.ActorModel.Actors.Bus.WriteParameters
                         writeMsg.ProductInformation,
                         inputs,
                         writeMsg.NodeActors,
-                        wrappedParameters
+                        wrappedParameters.OfType<ValueObjects.ParameterAggregate.IParameter>().ToList()
                     );
 
                     await RequestToWriteParameters(writeMessage);
@@ -160,7 +158,7 @@ namespace ElvaRo.Core.ActorModel.Actors.Bus.WriteParameters
             // Collects the distinct unit ids that own at least one found parameter; units with
             // nothing to write are left out of every request.
             var identifiedNodes = message.WrappedParameters.OfType<ITea2Parameter>()
-                .SelectMany(tea2Parameter => tea2Parameter.SourceNodes.OfType<ITea2NodeId>(), (tea2Parameter, tea2NodeId) => tea2NodeId.Mid)
+                .SelectMany(tea2Parameter => tea2Parameter.SourceNodes.OfType<ITea2NodeId>(), (tea2Parameter, tea2NodeId) => (ushort)tea2NodeId.Mid)
                 .Distinct()
                 .ToList();
 
@@ -262,10 +260,11 @@ namespace ElvaRo.Core.ActorModel.Actors.Bus.WriteParameters
                     Connection = connection,
                     Vehicle = MapperService.Map<IVehicle>(nodesWithMainSoftware),
                     Fingerprint = MapperService.Map<ITea2Fingerprint>(partnerId),
+                    ParameterContext = null!,
                     Parameters = dwParameters,
                     Properties = new ParameterUpdateProperties
                     {
-                        ResultLevel = ParameterUpdateResultLevel.ParametersNotUpdated,
+                        ResultLevel = ParameterUpdateResultLevel.ParameterResultLevel,
                         AbortOnNodeError = false,
                         AbortNodeOnFirstFailure = false
                     },
@@ -341,7 +340,7 @@ namespace ElvaRo.Core.ActorModel.Actors.Bus.WriteParameters
                     Parameters = tea2Parameters,
                     Properties = new ParameterUpdateProperties
                     {
-                        ResultLevel = ParameterUpdateResultLevel.ParametersNotUpdated,
+                        ResultLevel = ParameterUpdateResultLevel.ParameterResultLevel,
                         AbortOnNodeError = false,
                         AbortNodeOnFirstFailure = false
                     },

@@ -1,0 +1,18 @@
+using System;
+using ElvaRo.SharedKernel.Exceptions;
+
+namespace ElvaRo.Core.Exceptions
+{
+    /// <summary>
+    ///     Exception thrown when the programming of a node was aborted; the message names the node.
+    /// </summary>
+    [ErrorCode(30094)]
+    [Serializable]
+    public class WriteNodeAbortedException : ProdComException
+    {
+        public WriteNodeAbortedException(string message)
+            : base(message)
+        {
+        }
+    }
+}

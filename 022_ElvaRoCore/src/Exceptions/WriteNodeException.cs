@@ -1,0 +1,18 @@
+using System;
+using ElvaRo.SharedKernel.Exceptions;
+
+namespace ElvaRo.Core.Exceptions
+{
+    /// <summary>
+    ///     Exception thrown when programming (writing) a node ends with errors.
+    /// </summary>
+    [ErrorCode(30093)]
+    [Serializable]
+    public class WriteNodeException : ProdComException
+    {
+        public WriteNodeException(string message, Exception innerException)
+            : base(message, innerException)
+        {
+        }
+    }
+}
