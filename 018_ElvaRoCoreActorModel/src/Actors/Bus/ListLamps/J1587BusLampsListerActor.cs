@@ -64,7 +64,7 @@ internal class J1587BusLampsListerActor : ProdComActorBase
                var parent = Context.Parent;
 
                IDisposable? disposable = null;
-               var lamps = new Dictionary<byte, ILamps>();
+               var lamps = new Dictionary<ushort, ILamps>();
 
                var node = new Tea2Node
                {
@@ -72,7 +72,7 @@ internal class J1587BusLampsListerActor : ProdComActorBase
                    Id = new Tea2NodeId { Mid = 140 }
                };
                var filter = new FilterExpression<ITea2ParameterFilter>(FilterOperation.And, [
-                   new PidFilter { Pids = [pid], Mids = [140] }
+                   new PidFilter { Pids = [(short)pid], Mids = [140] }
                ]);
 
                replyTo.Tell(new BusListLampsProgressMessage(progress), self);
@@ -88,7 +88,7 @@ internal class J1587BusLampsListerActor : ProdComActorBase
                        Filter = filter,
                        DataSource = dataSourceFactory.CreateDataSource(message.ConnectionInformation, message.ProductInformation),
                        AbortOnError = true,
-                       Properties = ParameterProperty.Mid
+                       Properties = ParameterProperty.Value
                    };
 
                    // The token source is created before the request so the same token both governs
@@ -281,7 +281,7 @@ internal class J1587BusLampsListerActor : ProdComActorBase
     {
         // The order of checks sets priority: Fast over Off over Unknown. For example, Off and Fast
         // merge to Fast, and Off and Unknown merge to Off.
-        if (flashStatusList.IsNullOrEmpty()) return FlashStatus.Unknown;
+        if (flashStatusList.IsNullOrEmpty()) return (FlashStatus)2;
 
         // Determine if any lamp is FastFlash (indicating urgency)
         if (flashStatusList.Any(fs => fs == FlashStatus.Fast))
@@ -292,7 +292,7 @@ internal class J1587BusLampsListerActor : ProdComActorBase
             return FlashStatus.Off;
 
         // Any value other than Fast or Off, including slow flashing, merges to Unknown.
-        return FlashStatus.Unknown; // Default fallback
+        return (FlashStatus)2; // Default fallback
     }
     #endregion
 }

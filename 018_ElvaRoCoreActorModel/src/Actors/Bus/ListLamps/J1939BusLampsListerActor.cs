@@ -47,7 +47,7 @@ internal class J1939BusLampsListerActor : ProdComActorBase
                 this.Self,
                 message.MessengerCoordinator,
                 message.AcknowledgeCache,
-                J1939FaultProperties.Rest,
+                J1939FaultProperties.Active,
                 true);
 
             faultListerActor.Tell(listLampsMessage);
@@ -142,13 +142,13 @@ internal class J1939BusLampsListerActor : ProdComActorBase
         // inactive.
         bool isActive = lamps.Any(x => x.IsActive);
         // Only Slow and Fast count as flashing; other values are dropped, and the result falls
-        // back to NotFlashing when nothing flashes. OrderByDescending picks the higher enum value,
+        // back to Off when nothing flashes. OrderByDescending picks the higher enum value,
         // so Fast wins only if it is declared after Slow.
         FlashStatus flashStatus = lamps
             .Where(x => x.FlashStatus == FlashStatus.Slow || x.FlashStatus == FlashStatus.Fast)
             .OrderByDescending(x => x.FlashStatus)
             .Select(x => x.FlashStatus)
-            .FirstOrDefault(FlashStatus.NotFlashing);
+            .FirstOrDefault(FlashStatus.Off);
 
         return constructor(isActive, flashStatus);
     }

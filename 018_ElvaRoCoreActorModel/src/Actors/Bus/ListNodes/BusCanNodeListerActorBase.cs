@@ -36,6 +36,14 @@ internal abstract class BusCanNodeListerActorBase<TNode, TNodeId, TResponse, TCo
 
     protected TConnectionInformation ConnectionInformation { get; private set; } = default!;
 
+    protected BusCanNodeListerActorBase(IApciPlusService apciPlusService, IMapperService mapperService,
+        ILogService logService, ITea2PlusExtendedSessionService tea2PlusExtendedSessionService)
+        : base(mapperService, logService)
+    {
+        ApciPlusService = apciPlusService;
+        this.tea2PlusExtendedSessionService = tea2PlusExtendedSessionService;
+    }
+
     protected override void PreStart()
     {
         // The actor starts Idle, accepting only list requests.
@@ -67,6 +75,7 @@ internal abstract class BusCanNodeListerActorBase<TNode, TNodeId, TResponse, TCo
         var parent = Context.Parent;
         var replyTo = message.ReplyTo;
         var self = Context.Self;
+        ConnectionInformation = message.ConnectionInformation;
         IDisposable? nodeRequestDisposable = null;
         try
         {

@@ -42,7 +42,7 @@ internal class Iso13400BusNodeListerChildActor : BusCanNodeListerActorBase<IIso1
             Connection = message.Connection,
             Properties = new Tea2PlusNodeRequestProperties
             {
-                Flags = Tea2PlusNodeProperties.Flag_Status_Hardware
+                Flags = Tea2PlusNodeProperties.HardwareComponents
             }
         };
         this.LogService.Debug($"Node Ids before casting: {string.Join(", ", message.NodeIds.ToEmptyIfNull())}");

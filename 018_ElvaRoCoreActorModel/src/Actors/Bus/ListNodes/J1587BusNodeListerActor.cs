@@ -23,7 +23,7 @@ namespace ElvaRo.Core.ActorModel.Actors.Bus.ListNodes;
 
 internal class J1587BusNodeListerActor : ProdComActorBase
 {
-	private static readonly IProductInformation DefaultProductInformation = new ProductInformation(chassisIdentifier: ChassisIdentifier.Empty);
+	private static readonly IProductInformation DefaultProductInformation = new ProductInformation(chassisId: ChassisIdentifier.Empty);
 
 	private static readonly IPid Pid237 = new Pid { Number = 237 };
 
@@ -138,14 +138,12 @@ internal class J1587BusNodeListerActor : ProdComActorBase
 				BusListParametersMessage busListParameterMessage = new(
 					replyTo: this.Self,
 					connection: connection,
-					environmentalId: "PC7777",
+					partnerId: "PC7777",
 					connectionInformation: connectionInformation,
 					productInformation: DefaultProductInformation,
-					parameters: Pid237ListParameterInput,
-					nodes: nodeSoftwareIdentification,
-					readType: ParameterProperty.GlobalScalar,
-					repeat: false,
-					useCache: true);
+					listParameterInputs: Pid237ListParameterInput,
+					nodeActors: nodeSoftwareIdentification,
+					parameterProperty: ValueObjects.ParameterAggregate.ParameterProperty.Value);
 
 				//Cannot tell to Actor since poison pill
 				parameterListerActor.Tell(busListParameterMessage);

@@ -30,12 +30,9 @@ namespace ElvaRo.Core.ActorModel.Actors.Bus.ListNodes
             TMessage message,
             CancellationTokenSource cancellationTokenSource)
         {
-            // ForcePhysical adds the physical-only flag; every other mode sends no flags.
-            Tea2NodeProperties nodeProperties = Tea2NodeProperties.None;
-            if (message.Mode == Domain.ListNodesMode.ForcePhysical)
-            {
-                nodeProperties |= Tea2NodeProperties.PhysicalNodesOnly;
-            }
+            // The wrapper has no physical-only flag: leaving SubAssemblies out already lists the
+            // physical nodes alone, so ForcePhysical sends the same flags as every other mode.
+            Tea2NodeProperties nodeProperties = Tea2NodeProperties.NoCaptions;
 
             Tea2NodeRequest request = new()
             {

@@ -1,5 +1,6 @@
 using Akka.Actor;
 using ElvaRo.Core.ActorModel.Domain;
+using ElvaRo.Core.ActorModel.Interfaces;
 using ElvaRo.Core.ActorModel.Messages;
 using ElvaRo.Core.ActorModel.Messages.Bus.ListParameters;
 using ElvaRo.Core.Exceptions;

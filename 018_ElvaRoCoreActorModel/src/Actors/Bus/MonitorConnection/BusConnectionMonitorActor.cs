@@ -138,7 +138,7 @@ internal class BusConnectionMonitorActor : ProdComActorBase
         {
             logService.Warn("NO connection to monitor");
 
-            message.ReplyTo.Tell(new BusMonitorConnectionStatusReportMessage(ConnectionStatus.Offline));
+            message.ReplyTo.Tell(new BusMonitorConnectionStatusReportMessage(ConnectionStatus.Disconnected));
 
             // Transit to 'Idle'
             Become(() => Idle());
@@ -165,7 +165,7 @@ internal class BusConnectionMonitorActor : ProdComActorBase
                 logService.Warn($"{message.Adapter} Disconnected");
 
                 // Send status report
-                message.ReplyTo.Tell(new BusMonitorConnectionStatusReportMessage(ConnectionStatus.Offline));
+                message.ReplyTo.Tell(new BusMonitorConnectionStatusReportMessage(ConnectionStatus.Disconnected));
 
                 // Go to Idle state
                 Become(() => Idle());
@@ -173,7 +173,7 @@ internal class BusConnectionMonitorActor : ProdComActorBase
             else
             {
                 // Send status report
-                message.ReplyTo.Tell(new BusMonitorConnectionStatusReportMessage(ConnectionStatus.OK));
+                message.ReplyTo.Tell(new BusMonitorConnectionStatusReportMessage(ConnectionStatus.Connected));
 
                 // Schedule the next check one second in the future
                 Context.System.Scheduler.ScheduleTellOnceCancelable(
@@ -188,7 +188,7 @@ internal class BusConnectionMonitorActor : ProdComActorBase
             logService.Error($"{message.Adapter} Communication lost with adapter\n{exception.CreateReport()}");
 
             // Send status report
-            message.ReplyTo.Tell(new BusMonitorConnectionStatusReportMessage(ConnectionStatus.Offline));
+            message.ReplyTo.Tell(new BusMonitorConnectionStatusReportMessage(ConnectionStatus.Disconnected));
 
             // Go to Idle state
             Become(() => Idle());

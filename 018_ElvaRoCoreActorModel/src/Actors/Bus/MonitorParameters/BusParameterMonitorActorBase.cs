@@ -301,7 +301,7 @@ internal abstract class BusParameterMonitorActorBase<TNode, TResponse> : ProdCom
         // An empty progress message is sent first, so the requester gets feedback even before
         // listing starts.
         message.ReplyTo.Tell(new BusMonitorParametersProgressMessage(EmptyProgress.Instance));
-        var parameterProperty = ParameterProperty.MonitoringAllowed;
+        var parameterProperty = ParameterProperty.Value;
         // Inputs are grouped by node, but SelectMany gives one ListParameterInput for each
         // original input. Each of them carries the filters of every input for that node, so two
         // inputs for one node give two identical entries.

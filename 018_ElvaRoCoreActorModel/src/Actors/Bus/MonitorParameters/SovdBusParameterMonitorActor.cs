@@ -38,7 +38,7 @@ internal class SovdBusParameterMonitorActor : ProdComActorBase
 			message.ReplyTo.Tell(new BusMonitorParametersProgressMessage(EmptyProgress.Instance));
 			// Two children (lister and monitor child), each weighted by its own SingleProgress
 			// within a two-level composition.
-			CompositionProgress compositionProgress = new(progressLevel: 2);
+			CompositionProgress compositionProgress = new(numberOfChildActors: 2);
 			IActorRef listerActor = Context.CreateActor<ListParameters.SovdBusParameterListerActor>();
 			IActorRef childActor = Context.CreateActor<SovdBusParameterMonitorChildActor>();
 			compositionProgress.AddProgress(listerActor,

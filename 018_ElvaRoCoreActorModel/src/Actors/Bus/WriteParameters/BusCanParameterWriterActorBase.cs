@@ -70,12 +70,12 @@ internal abstract class BusCanParameterWriterActorBase<TNodeId, TResponse> : Bus
         var currentMessage = (BusWriteParametersMessage)CurrentMessage;
         
         return new BusChildWriteParametersMessage(
-            Connection: currentMessage.Connection,
-            ConnectionInformation: currentMessage.ConnectionInformation,
-            ProductInformation: currentMessage.ProductInformation,
-            PartnerId: currentMessage.PartnerId,
-            WriteParameterInputs: inputs,
-            NodeActors: currentMessage.NodeActors);
+            connection: currentMessage.Connection,
+            connectionInformation: currentMessage.ConnectionInformation,
+            productInformation: currentMessage.ProductInformation,
+            partnerId: currentMessage.PartnerId,
+            writeParameterInputs: inputs,
+            nodeActors: currentMessage.NodeActors);
     }
 
     /// <summary>
@@ -149,37 +149,30 @@ internal abstract class BusCanParameterWriterActorBase<TNodeId, TResponse> : Bus
             parameterRequestDisposable = observable.Subscribe(
                 (response) =>
                 {
-                    // Check if this parameter ID has already been processed.
-                    if (resultParameters.Contains(response.ParameterId))
+                    Progress.UpdateProgress(response.Progress);
+
+                    // Map the CAN response to our domain results
+                    var writeResults = MapperService.Map<IReadOnlyList<IWriteParametersResult>>(response);
+
+                    foreach (var writeResult in writeResults)
                     {
-                        LogService.Debug($"Received duplicate response for ParameterId: {response.ParameterId.ServerId}. Ignoring.");
-                        return;
+                        // Check if this parameter ID has already been processed.
+                        if (writeResult.ParameterId is not null && resultParameters.Contains(writeResult.ParameterId))
+                        {
+                            LogService.Debug($"Received duplicate response for ParameterId: {writeResult.ParameterId}. Ignoring.");
+                            continue;
+                        }
+
+                        // A repeated reply for the same ParameterId is dropped by the check above.
+                        if (writeResult.ParameterId is not null)
+                        {
+                            resultParameters.Add(writeResult.ParameterId);
+                        }
+
+                        // Send progress to parent
+                        var progressMessage = new BusWriteParametersProgressMessage(Progress, writeResult);
+                        replyTo.Tell(progressMessage, self);
                     }
-
-                    ((Domain.Server.IProductInformation)message.ProductInformation).IncreaseProcessed();
-                    // Processed is increased once per distinct ParameterId, so with a TotalCount
-                    // of 10 and 12 replies of which 2 are duplicates, the log ends at "Processed
-                    // 10 of 10".
-                    LogService.Debug($"Write progress: Processed {((Domain.Server.IProductInformation)message.ProductInformation).Processed} of {((Domain.Server.IProductInformation)message.ProductInformation).TotalCount}");
-
-                    // Map the CAN response to our domain result
-                    var writeResult = serializer.MapResponseToWriteResult(response);
-                    
-                    // The parameter is recorded only after it is counted and mapped, so a repeated
-                    // reply for the same ParameterId is dropped by the check above and is never
-                    // counted twice in Processed.
-                    resultParameters.Add(response.ParameterId);
-                    Progress.CurrentParameterBeingProcessed = response.ParameterId.ServerId;
-
-                    // Update progress tracking
-                    var progressUpdate = new WriteParametersResultProgressUpdate(writeResult, _ => { });
-                    // The callback passed in ignores its argument, so the mapping only copies
-                    // writeResult into the shared Progress.
-                    MapperService.Map(writeResult, Progress, progressUpdate);
-
-                    // Send progress to parent
-                    var progressMessage = new BusWriteParametersProgressMessage(Progress, writeResult);
-                    replyTo.Tell(progressMessage, self);
                 },
                 (onError) =>
                 {

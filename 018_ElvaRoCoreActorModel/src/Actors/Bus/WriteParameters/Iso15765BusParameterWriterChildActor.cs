@@ -471,20 +471,6 @@ namespace ElvaRo.Core.ActorModel.Actors.Bus.WriteParameters
         }
 
         /// <summary>
-        /// Only a standalone non-Torronix group connection maps to ProdCom; null and any other mode
-        /// map to ServiceToolBox.
-        /// </summary>
-        private static DataSourceType GetConnectionType(IConnectionMode? connectionMode)
-        {
-            return connectionMode switch
-            {
-                null => DataSourceType.ServiceToolBox,
-                IStandaloneNonTorronixGroupConnectionMode standaloneConnectionMode => DataSourceType.ProdCom,
-                _ => DataSourceType.ServiceToolBox
-            };
-        }
-
-        /// <summary>
         /// The session request only needs the connection; the caller subscribes to it without
         /// waiting for it to complete.
         /// </summary>

@@ -73,7 +73,7 @@ class Iso15765BusParameterListerChildActor :
                 Connection = connection,
                 Vehicle = MapperService.Map<IVehicle>(iso15765Nodes),
                 Filter = filter,
-                Properties = ApciParameterProperty.ParameterIdAscii,
+                Properties = ApciParameterProperty.Value,
                 DataSource = dataSource,
                 AbortOnError = false
             };
@@ -180,7 +180,7 @@ class Iso15765BusParameterListerChildActor :
                 Connection = connection,
                 Node = MapperService.Map<ITea2PlusNode>(node),
                 Filter = MapperService.Map<IFilterExpression<ITea2PlusParameterFilter>>(input, node),
-                Properties = ApciParameterProperty.ParameterIdAscii,
+                Properties = ApciParameterProperty.Value,
                 DataSource = dataSourceFactory.CreateDataSource(connectionInformation, productInformation),
                 AbortOnError = false,
                 PreferredAccessType = MapperService.Map<ParameterAccessType>(internalOptions.PreferredAccessType)
