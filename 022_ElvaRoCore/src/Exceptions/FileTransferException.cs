@@ -9,7 +9,7 @@ namespace ElvaRo.Core.Exceptions
     ///     Exception thrown when a file transfer to a node ends with failed files; each failed file's
     ///     exception is kept in the inner aggregate.
     /// </summary>
-    [ErrorCode(30095)]
+    [ErrorCode(30025)]
     [Serializable]
     public class FileTransferException : ProdComException
     {

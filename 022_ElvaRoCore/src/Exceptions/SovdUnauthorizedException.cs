@@ -6,7 +6,7 @@ namespace ElvaRo.Core.Exceptions
     /// <summary>
     ///     Exception thrown when the SOVD token service gives no usable access token for a vehicle.
     /// </summary>
-    [ErrorCode(30092)]
+    [ErrorCode(30022)]
     [Serializable]
     public class SovdUnauthorizedException : ProdComException
     {

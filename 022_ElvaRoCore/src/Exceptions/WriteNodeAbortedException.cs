@@ -6,7 +6,7 @@ namespace ElvaRo.Core.Exceptions
     /// <summary>
     ///     Exception thrown when the programming of a node was aborted; the message names the node.
     /// </summary>
-    [ErrorCode(30094)]
+    [ErrorCode(30024)]
     [Serializable]
     public class WriteNodeAbortedException : ProdComException
     {

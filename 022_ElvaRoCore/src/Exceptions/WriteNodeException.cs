@@ -6,7 +6,7 @@ namespace ElvaRo.Core.Exceptions
     /// <summary>
     ///     Exception thrown when programming (writing) a node ends with errors.
     /// </summary>
-    [ErrorCode(30093)]
+    [ErrorCode(30023)]
     [Serializable]
     public class WriteNodeException : ProdComException
     {
