@@ -1,3 +1,4 @@
+// Written for the build: 018's SOVD bus connector throws it when the token service gives no usable access token.
 using System;
 using ElvaRo.SharedKernel.Exceptions;
 

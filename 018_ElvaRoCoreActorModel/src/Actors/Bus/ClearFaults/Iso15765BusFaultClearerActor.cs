@@ -329,7 +329,8 @@ internal class Iso15765BusFaultClearerActor : ProdComActorBase
         {
             var request = new Tea2PlusVehicleFaultClearingRequest
             {
-                Connection = connection
+                Connection = connection,
+                Filter = null!
             };
             if (faultIdentifier != null)
             {

@@ -107,7 +107,11 @@ internal class J1587BusNodeWriterActor : BusNodeWriterActorBase
                     catch (Exception e)
                     {
                         LogService.Error($"Errored: {e.CreateReport()}");
-                        var result = MapperService.Map<IJ1587WriteNodeResult>(e);
+                        var result = new J1587WriteNodeResult
+                        {
+                            Progress = singleProgress.Value,
+                            Error = MapperService.Map<ExceptionBase>(e)
+                        };
                         replyTo.Tell(new BusWriteNodeProgressMessage(singleProgress, result), self);
                     }
                 },
