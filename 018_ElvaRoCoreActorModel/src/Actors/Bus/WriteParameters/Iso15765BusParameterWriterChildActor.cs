@@ -367,7 +367,7 @@ namespace ElvaRo.Core.ActorModel.Actors.Bus.WriteParameters
                     Fingerprint = this.mapperService.Map<ITea2PlusFingerprint>(partnerId),
                     Properties = new ParameterUpdateProperties
                     {
-                        ResultLevel = ParameterUpdateResultLevel.AllParameters,
+                        ResultLevel = ParameterUpdateResultLevel.ParameterResultLevel,
                         AbortNodeOnFirstFailure = false,
                         AbortOnNodeError = false
                     },
@@ -453,7 +453,7 @@ namespace ElvaRo.Core.ActorModel.Actors.Bus.WriteParameters
                     Parameters = nodeParameterFilters,
                     Properties = new ParameterUpdateProperties
                     {
-                        ResultLevel = ParameterUpdateResultLevel.AllParameters,
+                        ResultLevel = ParameterUpdateResultLevel.ParameterResultLevel,
                         AbortNodeOnFirstFailure = false,
                         AbortOnNodeError = false
                     },
@@ -468,20 +468,6 @@ namespace ElvaRo.Core.ActorModel.Actors.Bus.WriteParameters
             }
 
             return observables;
-        }
-
-        /// <summary>
-        /// Only a standalone non-Torronix group connection maps to ProdCom; null and any other mode
-        /// map to ServiceToolBox.
-        /// </summary>
-        private static DataSourceType GetConnectionType(IConnectionMode? connectionMode)
-        {
-            return connectionMode switch
-            {
-                null => DataSourceType.ServiceToolBox,
-                IStandaloneNonTorronixGroupConnectionMode standaloneConnectionMode => DataSourceType.ProdCom,
-                _ => DataSourceType.ServiceToolBox
-            };
         }
 
         /// <summary>
