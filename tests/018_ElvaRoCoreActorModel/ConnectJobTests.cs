@@ -40,12 +40,12 @@ public class ConnectJobTests : TestKit
     }
 
     // The services as the program's Windows entry point registers them (without the facade and the
-    // adapter locator, which no actor reaches), offline, logging nowhere.
+    // adapter locator, which no actor reaches), offline, logging to files in the work folder as the
+    // program does (the actors' log service needs the file logger).
     private static ServiceProvider Provider(IApciPlusService stack, DirectoryInfo work)
     {
         var logOptions = new LogOptions();
         logOptions.File.Directory = work;
-        logOptions.File.IsEnabled = false;
         logOptions.Console.IsEnabled = false;
         var downloadOptions = new DownloadOptions
         {
