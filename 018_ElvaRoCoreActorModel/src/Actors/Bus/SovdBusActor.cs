@@ -57,6 +57,7 @@ using ElvaRo.Core.ValueObjects.ArchitectureAggregate;
 using ElvaRo.Core.ValueObjects.NodeAggregate;
 using ElvaRo.Core.ValueObjects.ParameterAggregate;
 using ElvaRo.Core.ValueObjects.ProductAggregate;
+using INodeName = ElvaRo.Core.ValueObjects.NodeAggregate.INodeName;
 
 namespace ElvaRo.Core.ActorModel.Actors.Bus;
 
@@ -235,7 +236,7 @@ internal class SovdBusActor : BusActorBase<IIso15765SovdNode, IIso15765NodeId, I
                 // replaced.
                 var busExecuteRoutineMessage = new SovdBusExecuteRoutineMessage(
                     replyTo: message.ReplyTo,
-                    connection: Connection,
+                    sovdConnection: Connection,
                     message.ConnectionInformation,
                     message.ProductInformation,
                     message.PartnerId,
@@ -440,7 +441,7 @@ internal class SovdBusActor : BusActorBase<IIso15765SovdNode, IIso15765NodeId, I
         {
             // Identify answers from the cache only (OnlyCached). No new discovery is started on
             // the bus.
-            ListCachedNodes(new SovdBusListNodesMessage(message.ReplyTo, ListNodesMode.OnlyCached, nodeIds: null));
+            ListCachedNodes(new SovdBusListNodesMessage(message.ReplyTo, ListNodesMode.OnlyCached, nodeIdList: null));
         });
         Receive<ErroredMessage>(message =>
         {
