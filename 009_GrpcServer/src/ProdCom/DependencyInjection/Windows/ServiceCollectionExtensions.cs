@@ -2,7 +2,6 @@ using Dordera.ProdCom.Types.Services.DiskManager;
 using ElvaRo.Core.Domain;
 using ElvaRo.Facade;
 using Microsoft.Extensions.DependencyInjection;
-using Torronix.ApciPlus.DependencyInjection;
 
 namespace ProdCom.DependencyInjection.Windows;
 
@@ -28,6 +27,8 @@ public static class ServiceCollectionExtensions
             .AddSingleton(downloadOptions)
             .AddSingleton(logOptions)
             .AddSingleton(logOptions.File)
+            // The parameter jobs read and write by identifier unless told otherwise.
+            .AddSingleton(new InternalOptions { PreferredAccessType = ParameterAccessType.DidParameter })
             .AddElvaRoSharedKernel()
             .AddProdComOnlineTypes()
             .AddProdComCore()
@@ -35,7 +36,7 @@ public static class ServiceCollectionExtensions
             .AddProdComLog(logOptions)!
             .AddProdComInfrastructure()
             .ConfigureApciPlusLogging(logOptions.ConvertLogOptions())!
-            .AddApciPlus()
+            // AddApciPlusWrapperWindows registers the diagnostic stack (AddApciPlus) itself.
             .AddApciPlusWrapperWindows()
             .AddAdapterLocateWindows()!
             .AddProdComFacade()!
