@@ -1,4 +1,5 @@
 using System.Diagnostics;
+using Google.Protobuf;
 using System.Net;
 using System.Net.Sockets;
 using Dordera.ProdCom.Proto;
@@ -6,6 +7,8 @@ using Grpc.Core;
 using Xunit;
 
 namespace Tests.GrpcServer;
+
+using Process = System.Diagnostics.Process;
 
 public class StartTests
 {
@@ -45,8 +48,13 @@ public class StartTests
             Assert.True(started.Wait(TimeSpan.FromSeconds(90)), $"server did not start: {output}");
 
             var channel = new Channel("localhost", port, ChannelCredentials.Insecure);
-            var client = new DiskManagerService.DiskManagerServiceClient(channel);
-            var response = client.GetRemovableDisks(new GetRemovableDisksRequest(), deadline: DateTime.UtcNow.AddSeconds(30));
+            // 016 generates the services' server side only, so the call is made through the channel's invoker.
+            var method = new Method<GetRemovableDisksRequest, GetRemovableDisksResponse>(
+                MethodType.Unary, "services.DiskManagerService", "GetRemovableDisks",
+                Marshallers.Create((GetRemovableDisksRequest r) => r.ToByteArray(), GetRemovableDisksRequest.Parser.ParseFrom),
+                Marshallers.Create((GetRemovableDisksResponse r) => r.ToByteArray(), GetRemovableDisksResponse.Parser.ParseFrom));
+            var response = new DefaultCallInvoker(channel).BlockingUnaryCall(
+                method, null, new CallOptions(deadline: DateTime.UtcNow.AddSeconds(30)), new GetRemovableDisksRequest());
             Assert.NotNull(response);
             channel.ShutdownAsync().Wait();
 
