@@ -150,15 +150,15 @@ internal abstract class AdapterConnectorActorBase : ProdComActorBase
             replyTo.Tell(progressMessage);
 
             // Unlike the other steps, this state waits for a
-            // CreateBusConnectionActorsCompletedMessage, not for the create message sent to Self
-            // below.
+            // CreateBusConnectionActorsCompletedMessage, which the adapter actor (the parent, which
+            // creates the bus actors) answers to the create message below.
             this.Become(() => this.CreateConnections(replyTo));
 
             var createMessage =
                 new CreateBusConnectionActorsMessage(message.SelectedConnections, Context.Self);
 
 
-            this.Self.Tell(createMessage);
+            Context.Parent.Tell(createMessage);
         });
 
         this.Receive<ErroredMessage>(message =>
