@@ -1,0 +1,133 @@
+using System.Reactive;
+using System.Reactive.Linq;
+using System.Reflection;
+using Akka.Actor;
+using Akka.TestKit;
+using Akka.TestKit.Xunit2;
+using ElvaRo.ApciPlusWrapper.Commands;
+using ElvaRo.ApciPlusWrapper.Commands.Node.Tea2;
+using ElvaRo.ApciPlusWrapper.Domain;
+using ElvaRo.ApciPlusWrapper.Interfaces;
+using ElvaRo.Core.Domain;
+using ElvaRo.Core.Interfaces;
+using ElvaRo.Core.Interfaces.Commands;
+using ElvaRo.Core.Interfaces.Results;
+using ElvaRo.Core.ValueObjects.AdapterAggregate;
+using ElvaRo.Core.ValueObjects.AdapterAggregate.Vocom2;
+using ElvaRo.Core.ValueObjects.ArchitectureAggregate;
+using Microsoft.Extensions.DependencyInjection;
+using Microsoft.Extensions.DependencyInjection.Extensions;
+using Xunit;
+
+namespace Tests.ActorModel;
+
+/// <summary>
+/// A connect through the program's actors that runs to its end: the Vocom2 adapter is given a J1587
+/// connection, so the bus connect goes to the wrapper's adapter, which the wrapper's domain factory
+/// hands out: the factory is replaced by a double whose adapters and connections answer every call.
+/// </summary>
+public class ConnectCompletesTests : TestKit
+{
+    private static readonly TimeSpan Wait = TimeSpan.FromSeconds(20);
+    private const string Completed = "completed";
+
+    /// <summary>The wrapper's service: answers a request with the given response, or ends its stream with none.</summary>
+    private sealed class Stack(Func<object, IResponse?> answer) : IApciPlusService
+    {
+        public Task<IObservable<TResponse>> HandleAsync<TResponse>(IRequest<TResponse> request, CancellationToken cancellationToken = default)
+            where TResponse : IResponse
+            => Task.FromResult(answer(request) switch
+            {
+                TResponse response => Observable.Return(response),
+                Exception failure => Observable.Throw<TResponse>(failure),
+                _ => Observable.Empty<TResponse>(),
+            });
+    }
+
+    // The J1587 node listing of a connect: one engine node (MID 128).
+    private static IResponse? Nodes(object request)
+        => request is Tea2NodeRequest
+            ? new Tea2NodeResponse { Progress = 100, Nodes = [new Tea2Node { Mid = 128, Id = new Tea2NodeId { Mid = 128 } }] }
+            : null;
+
+    /// <summary>A wrapper domain object (adapter, connection) whose calls succeed: interfaces are answered with another such object.</summary>
+    public class Device : DispatchProxy
+    {
+        protected override object? Invoke(MethodInfo? method, object?[]? args)
+        {
+            var type = method!.ReturnType;
+            if (type == typeof(bool)) return true;
+            if (type == typeof(string)) return method.Name;
+            if (type == typeof(Task)) return Task.CompletedTask;
+            if (type == typeof(IAdapterSettings)) return new Vocom2Rp1210ClientAdapterSettings();
+            if (type.IsInterface && type != typeof(IDisposable)) return Create(type);
+            return type.IsValueType && type != typeof(void) ? Activator.CreateInstance(type) : null;
+        }
+
+        public static object Create(Type type)
+            => typeof(DispatchProxy).GetMethod(nameof(DispatchProxy.Create), 2, Type.EmptyTypes)!
+                .MakeGenericMethod(type, typeof(Device)).Invoke(null, null)!;
+    }
+
+    private static ServiceProvider Provider(IApciPlusService stack, DirectoryInfo work)
+    {
+        var logOptions = new LogOptions();
+        logOptions.File.Directory = work;
+        logOptions.Console.IsEnabled = false;
+        var downloadOptions = new DownloadOptions
+        {
+            FidoServerUrl = "http://localhost",
+            StorageDirectory = work,
+            CacheBaseDirectory = work,
+            ConceptsDirectory = work,
+            ConceptsSchemaVersion = "1",
+        };
+
+        var services = new ServiceCollection();
+        services.AddSingleton(new BackendOptions { ApiEndpointUrl = "http://localhost" })
+            .AddSingleton(downloadOptions)
+            .AddSingleton(logOptions)
+            .AddSingleton(logOptions.File)
+            .AddElvaRoSharedKernel()
+            .AddProdComOnlineTypes()
+            .AddProdComCore()
+            .AddProdComCoreActorModelWindows()
+            .AddProdComLog(logOptions)!
+            .AddProdComInfrastructure()
+            .ConfigureApciPlusLogging(logOptions.ConvertLogOptions())!
+            .AddApciPlusWrapperWindows();
+        services.Replace(ServiceDescriptor.Singleton(stack));
+        services.Replace(ServiceDescriptor.Singleton(typeof(IWindowsDomainFactory), Device.Create(typeof(IWindowsDomainFactory))));
+        return services.BuildServiceProvider();
+    }
+
+    private IObserver<T> To<T>(TestProbe probe)
+        => Observer.Create<T>(value => probe.Ref.Tell(value!), error => probe.Ref.Tell(error), () => probe.Ref.Tell(Completed));
+
+    [Fact]
+    public void Connect_ReportsProgress_ThenCompletes()
+    {
+        var work = Directory.CreateTempSubdirectory("actormodel-");
+        try
+        {
+            using var provider = Provider(new Stack(Nodes), work);
+            using var connection = provider.GetRequiredService<IProductConnectionServiceFactory>().Create();
+            var probe = CreateTestProbe();
+            var command = new ConnectCommand(
+                [new Vocom2Adapter { Type = Vocom2Type.Tough, IpAddress = "127.0.0.1", AuthenticationMethod = AuthenticationMethod.None }],
+                null!,
+                [new J1587ConnectionInformation()],
+                internetConnectivity: InternetConnectivityType.Offline);
+
+            connection.Connect(command).Subscribe(To<IConnectResult>(probe));
+
+            probe.ExpectMsg<IConnectResult>(Wait);
+            var end = probe.FishForMessage(message => message is not IConnectResult, Wait);
+            Assert.Equal(Completed, end);
+        }
+        finally
+        {
+            work.Delete(recursive: true);
+        }
+    }
+}
