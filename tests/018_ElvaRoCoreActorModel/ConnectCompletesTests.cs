@@ -7,6 +7,7 @@ using Akka.TestKit.Xunit2;
 using ElvaRo.ApciPlusWrapper.Commands;
 using ElvaRo.ApciPlusWrapper.Commands.Node.Tea2;
 using ElvaRo.ApciPlusWrapper.Domain;
+using ElvaRo.ApciPlusWrapper.Exceptions;
 using ElvaRo.ApciPlusWrapper.Interfaces;
 using ElvaRo.Core.Domain;
 using ElvaRo.Core.Interfaces;
@@ -15,6 +16,7 @@ using ElvaRo.Core.Interfaces.Results;
 using ElvaRo.Core.ValueObjects.AdapterAggregate;
 using ElvaRo.Core.ValueObjects.AdapterAggregate.Vocom2;
 using ElvaRo.Core.ValueObjects.ArchitectureAggregate;
+using ElvaRo.Core.ValueObjects.NodeAggregate;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.DependencyInjection.Extensions;
 using Xunit;
@@ -32,7 +34,7 @@ public class ConnectCompletesTests : TestKit
     private const string Completed = "completed";
 
     /// <summary>The wrapper's service: answers a request with the given response, or ends its stream with none.</summary>
-    private sealed class Stack(Func<object, IResponse?> answer) : IApciPlusService
+    private sealed class Stack(Func<object, object?> answer) : IApciPlusService
     {
         public Task<IObservable<TResponse>> HandleAsync<TResponse>(IRequest<TResponse> request, CancellationToken cancellationToken = default)
             where TResponse : IResponse
@@ -45,7 +47,7 @@ public class ConnectCompletesTests : TestKit
     }
 
     // The J1587 node listing of a connect: one engine node (MID 128).
-    private static IResponse? Nodes(object request)
+    private static object? Nodes(object request)
         => request is Tea2NodeRequest
             ? new Tea2NodeResponse { Progress = 100, Nodes = [new Tea2Node { Mid = 128, Id = new Tea2NodeId { Mid = 128 } }] }
             : null;
@@ -104,30 +106,84 @@ public class ConnectCompletesTests : TestKit
     private IObserver<T> To<T>(TestProbe probe)
         => Observer.Create<T>(value => probe.Ref.Tell(value!), error => probe.Ref.Tell(error), () => probe.Ref.Tell(Completed));
 
-    [Fact]
-    public void Connect_ReportsProgress_ThenCompletes()
+    // Connects the Vocom2 adapter over J1587 through the program's actors and hands the connection to
+    // the job. The probe gets the connect's replies.
+    private void Run(Func<object, object?> answer, TestProbe probe, Action<IProductConnectionService> job)
     {
         var work = Directory.CreateTempSubdirectory("actormodel-");
         try
         {
-            using var provider = Provider(new Stack(Nodes), work);
+            using var provider = Provider(new Stack(answer), work);
             using var connection = provider.GetRequiredService<IProductConnectionServiceFactory>().Create();
-            var probe = CreateTestProbe();
             var command = new ConnectCommand(
                 [new Vocom2Adapter { Type = Vocom2Type.Tough, IpAddress = "127.0.0.1", AuthenticationMethod = AuthenticationMethod.None }],
                 null!,
                 [new J1587ConnectionInformation()],
                 internetConnectivity: InternetConnectivityType.Offline);
-
             connection.Connect(command).Subscribe(To<IConnectResult>(probe));
-
-            probe.ExpectMsg<IConnectResult>(Wait);
-            var end = probe.FishForMessage(message => message is not IConnectResult, Wait);
-            Assert.Equal(Completed, end);
+            job(connection);
         }
         finally
         {
             work.Delete(recursive: true);
         }
+    }
+
+    // Runs the job once the connect has completed.
+    private void RunConnected(Func<object, object?> answer, Action<IProductConnectionService> job)
+    {
+        var connect = CreateTestProbe();
+        Run(answer, connect, connection =>
+        {
+            Assert.Equal(Completed, connect.FishForMessage(message => message is not IConnectResult, Wait));
+            job(connection);
+        });
+    }
+
+    // The node listing answers the connect's listing, then the given answer for every later one.
+    private static Func<object, object?> NodesThen(object? later)
+    {
+        var listings = 0;
+        return request => request is Tea2NodeRequest ? (Interlocked.Increment(ref listings) == 1 ? Nodes(request) : later) : null;
+    }
+
+    [Fact]
+    public void Connect_ReportsProgress_ThenCompletes()
+    {
+        var probe = CreateTestProbe();
+        Run(Nodes, probe, _ =>
+        {
+            probe.ExpectMsg<IConnectResult>(Wait);
+            Assert.Equal(Completed, probe.FishForMessage(message => message is not IConnectResult, Wait));
+        });
+    }
+
+    [Fact]
+    public void ListNodes_ReportsProgress_ThenTheNode_ThenCompletes()
+    {
+        RunConnected(Nodes, connection =>
+        {
+            var probe = CreateTestProbe();
+            connection.ListNodes(new ListNodesCommand(null!, forcePhysicalReadout: true)).Subscribe(To<IListNodesResult>(probe));
+
+            Assert.Null(probe.ExpectMsg<IListNodesResult>(Wait).Node);
+            var node = probe.FishForMessage(message => message is not IListNodesResult { Node: null }, Wait);
+            Assert.IsAssignableFrom<IJ1587Node>(((IListNodesResult)node).Node);
+            Assert.Equal(Completed, probe.FishForMessage(message => message is not IListNodesResult, Wait));
+        });
+    }
+
+    [Fact]
+    public void ListNodes_WhenTheStackFails_FailsWithTheStacksError()
+    {
+        var stackError = new ApciPlusWrapperException("no answer from the bus");
+        RunConnected(NodesThen(stackError), connection =>
+        {
+            var probe = CreateTestProbe();
+            connection.ListNodes(new ListNodesCommand(null!, forcePhysicalReadout: true)).Subscribe(To<IListNodesResult>(probe));
+
+            probe.ExpectMsg<IListNodesResult>(Wait);
+            Assert.Same(stackError, probe.FishForMessage(message => message is not IListNodesResult, Wait));
+        });
     }
 }
