@@ -6,6 +6,7 @@ using Akka.TestKit;
 using Akka.TestKit.Xunit2;
 using ElvaRo.ApciPlusWrapper.Commands;
 using ElvaRo.ApciPlusWrapper.Commands.Node.Tea2;
+using ElvaRo.ApciPlusWrapper.Commands.VehicleFault.Tea2;
 using ElvaRo.ApciPlusWrapper.Domain;
 using ElvaRo.ApciPlusWrapper.Exceptions;
 using ElvaRo.ApciPlusWrapper.Interfaces;
@@ -16,6 +17,7 @@ using ElvaRo.Core.Interfaces.Results;
 using ElvaRo.Core.ValueObjects.AdapterAggregate;
 using ElvaRo.Core.ValueObjects.AdapterAggregate.Vocom2;
 using ElvaRo.Core.ValueObjects.ArchitectureAggregate;
+using ElvaRo.Core.ValueObjects.FaultAggregate;
 using ElvaRo.Core.ValueObjects.NodeAggregate;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.DependencyInjection.Extensions;
@@ -184,6 +186,37 @@ public class ConnectCompletesTests : TestKit
 
             probe.ExpectMsg<IListNodesResult>(Wait);
             Assert.Same(stackError, probe.FishForMessage(message => message is not IListNodesResult, Wait));
+        });
+    }
+
+    // The J1587 vehicle fault readout answers with the given answer; the connect's listing gets the node.
+    private static Func<object, object?> Faults(object answer)
+        => request => request is Tea2VehicleFaultRequest ? answer : Nodes(request);
+
+    [Fact]
+    public void ListFaults_ReportsProgress_ThenCompletes()
+    {
+        RunConnected(Faults(new Tea2VehicleFaultResponse { Progress = 100, Faults = [] }), connection =>
+        {
+            var probe = CreateTestProbe();
+            connection.ListFaults(new ListFaultsCommand(default(FaultStatusFilter), false, false)).Subscribe(To<IFaultResult>(probe));
+
+            probe.ExpectMsg<IFaultResult>(Wait);
+            Assert.Equal(Completed, probe.FishForMessage(message => message is not IFaultResult, Wait));
+        });
+    }
+
+    [Fact]
+    public void ListFaults_WhenTheStackFails_FailsWithTheStacksError()
+    {
+        var stackError = new ApciPlusWrapperException("no answer from the bus");
+        RunConnected(Faults(stackError), connection =>
+        {
+            var probe = CreateTestProbe();
+            connection.ListFaults(new ListFaultsCommand(default(FaultStatusFilter), false, false)).Subscribe(To<IFaultResult>(probe));
+
+            probe.ExpectMsg<IFaultResult>(Wait);
+            Assert.Same(stackError, probe.FishForMessage(message => message is not IFaultResult, Wait));
         });
     }
 }
