@@ -33,7 +33,7 @@ namespace Tests.ActorModel;
 public class ConnectCompletesTests : TestKit
 {
     private static readonly TimeSpan Wait = TimeSpan.FromSeconds(20);
-    private const string Completed = "completed";
+    private const string Completed = ConnectJobTests.Completed;
 
     /// <summary>The wrapper's service: answers a request with the given response, or ends its stream with none.</summary>
     private sealed class Stack(Func<object, object?> answer) : IApciPlusService
@@ -75,38 +75,10 @@ public class ConnectCompletesTests : TestKit
 
     private static ServiceProvider Provider(IApciPlusService stack, DirectoryInfo work)
     {
-        var logOptions = new LogOptions();
-        logOptions.File.Directory = work;
-        logOptions.Console.IsEnabled = false;
-        var downloadOptions = new DownloadOptions
-        {
-            FidoServerUrl = "http://localhost",
-            StorageDirectory = work,
-            CacheBaseDirectory = work,
-            ConceptsDirectory = work,
-            ConceptsSchemaVersion = "1",
-        };
-
-        var services = new ServiceCollection();
-        services.AddSingleton(new BackendOptions { ApiEndpointUrl = "http://localhost" })
-            .AddSingleton(downloadOptions)
-            .AddSingleton(logOptions)
-            .AddSingleton(logOptions.File)
-            .AddElvaRoSharedKernel()
-            .AddProdComOnlineTypes()
-            .AddProdComCore()
-            .AddProdComCoreActorModelWindows()
-            .AddProdComLog(logOptions)!
-            .AddProdComInfrastructure()
-            .ConfigureApciPlusLogging(logOptions.ConvertLogOptions())!
-            .AddApciPlusWrapperWindows();
-        services.Replace(ServiceDescriptor.Singleton(stack));
+        var services = ConnectJobTests.Services(stack, work);
         services.Replace(ServiceDescriptor.Singleton(typeof(IWindowsDomainFactory), Device.Create(typeof(IWindowsDomainFactory))));
         return services.BuildServiceProvider();
     }
-
-    private IObserver<T> To<T>(TestProbe probe)
-        => Observer.Create<T>(value => probe.Ref.Tell(value!), error => probe.Ref.Tell(error), () => probe.Ref.Tell(Completed));
 
     // Connects the Vocom2 adapter over J1587 through the program's actors and hands the connection to
     // the job. The probe gets the connect's replies.
@@ -122,7 +94,7 @@ public class ConnectCompletesTests : TestKit
                 null!,
                 [new J1587ConnectionInformation()],
                 internetConnectivity: InternetConnectivityType.Offline);
-            connection.Connect(command).Subscribe(To<IConnectResult>(probe));
+            connection.Connect(command).Subscribe(ConnectJobTests.To<IConnectResult>(probe));
             job(connection);
         }
         finally
@@ -166,7 +138,7 @@ public class ConnectCompletesTests : TestKit
         RunConnected(Nodes, connection =>
         {
             var probe = CreateTestProbe();
-            connection.ListNodes(new ListNodesCommand(null!, forcePhysicalReadout: true)).Subscribe(To<IListNodesResult>(probe));
+            connection.ListNodes(new ListNodesCommand(null!, forcePhysicalReadout: true)).Subscribe(ConnectJobTests.To<IListNodesResult>(probe));
 
             Assert.Null(probe.ExpectMsg<IListNodesResult>(Wait).Node);
             var node = probe.FishForMessage(message => message is not IListNodesResult { Node: null }, Wait);
@@ -182,7 +154,7 @@ public class ConnectCompletesTests : TestKit
         RunConnected(NodesThen(stackError), connection =>
         {
             var probe = CreateTestProbe();
-            connection.ListNodes(new ListNodesCommand(null!, forcePhysicalReadout: true)).Subscribe(To<IListNodesResult>(probe));
+            connection.ListNodes(new ListNodesCommand(null!, forcePhysicalReadout: true)).Subscribe(ConnectJobTests.To<IListNodesResult>(probe));
 
             probe.ExpectMsg<IListNodesResult>(Wait);
             Assert.Same(stackError, probe.FishForMessage(message => message is not IListNodesResult, Wait));
@@ -199,7 +171,7 @@ public class ConnectCompletesTests : TestKit
         RunConnected(Faults(new Tea2VehicleFaultResponse { Progress = 100, Faults = [] }), connection =>
         {
             var probe = CreateTestProbe();
-            connection.ListFaults(new ListFaultsCommand(default(FaultStatusFilter), false, false)).Subscribe(To<IFaultResult>(probe));
+            connection.ListFaults(new ListFaultsCommand(default(FaultStatusFilter), false, false)).Subscribe(ConnectJobTests.To<IFaultResult>(probe));
 
             probe.ExpectMsg<IFaultResult>(Wait);
             Assert.Equal(Completed, probe.FishForMessage(message => message is not IFaultResult, Wait));
@@ -213,7 +185,7 @@ public class ConnectCompletesTests : TestKit
         RunConnected(Faults(stackError), connection =>
         {
             var probe = CreateTestProbe();
-            connection.ListFaults(new ListFaultsCommand(default(FaultStatusFilter), false, false)).Subscribe(To<IFaultResult>(probe));
+            connection.ListFaults(new ListFaultsCommand(default(FaultStatusFilter), false, false)).Subscribe(ConnectJobTests.To<IFaultResult>(probe));
 
             probe.ExpectMsg<IFaultResult>(Wait);
             Assert.Same(stackError, probe.FishForMessage(message => message is not IFaultResult, Wait));

@@ -29,7 +29,7 @@ namespace Tests.ActorModel;
 public class ConnectJobTests : TestKit
 {
     private static readonly TimeSpan Wait = TimeSpan.FromSeconds(20);
-    private const string Completed = "completed";
+    internal const string Completed = "completed";
 
     /// <summary>The wrapper's service: each request's stream fails with the given stack error, or never answers.</summary>
     private sealed class Stack(Exception? failure) : IApciPlusService
@@ -43,6 +43,9 @@ public class ConnectJobTests : TestKit
     // adapter locator, which no actor reaches), offline, logging to files in the work folder as the
     // program does (the actors' log service needs the file logger).
     private static ServiceProvider Provider(IApciPlusService stack, DirectoryInfo work)
+        => Services(stack, work).BuildServiceProvider();
+
+    internal static ServiceCollection Services(IApciPlusService stack, DirectoryInfo work)
     {
         var logOptions = new LogOptions();
         logOptions.File.Directory = work;
@@ -70,10 +73,10 @@ public class ConnectJobTests : TestKit
             .ConfigureApciPlusLogging(logOptions.ConvertLogOptions())!
             .AddApciPlusWrapperWindows();
         services.Replace(ServiceDescriptor.Singleton(stack));
-        return services.BuildServiceProvider();
+        return services;
     }
 
-    private IObserver<T> To<T>(TestProbe probe)
+    internal static IObserver<T> To<T>(TestProbe probe)
         => Observer.Create<T>(value => probe.Ref.Tell(value!), error => probe.Ref.Tell(error), () => probe.Ref.Tell(Completed));
 
     // A Vocom2 adapter with no connection information, so the connect starts by detecting the
