@@ -37,15 +37,24 @@ namespace Torronix.ApciPlus.ApciPorted.ApciPortedHandlers
             return MyWriteBlock.Parse(pMyBlock, true);
         }
 
-        internal static ReturnCode GetWriteBlockFailureInfo(Port MyPort, out StatsFailureStruct statsFailureStruct)
+        // The checks every call on the latest write starts with: a port, the call enabled, a write made.
+        private static ReturnCode CheckLatestWrite(Port MyPort, bool enabled)
         {
-            statsFailureStruct = new StatsFailureStruct();
             if (MyPort == null)
                 return ReturnCode.RUN_NO_COM_HANDLE;
-            if (!Authorization.ENABLE_GET_WRITE_BLOCK_FAILUREINFO)
+            if (!enabled)
                 return ReturnCode.RUN_NOT_SUPPORTED;
             if (MyWriteBlock == null)
                 return ReturnCode.WriteblockexNotCalled;
+            return ReturnCode.Success;
+        }
+
+        internal static ReturnCode GetWriteBlockFailureInfo(Port MyPort, out StatsFailureStruct statsFailureStruct)
+        {
+            statsFailureStruct = new StatsFailureStruct();
+            ReturnCode check = CheckLatestWrite(MyPort, Authorization.ENABLE_GET_WRITE_BLOCK_FAILUREINFO);
+            if (check != ReturnCode.Success)
+                return check;
 
             return MyWriteBlock.GetFailureInfo(out statsFailureStruct);
         }
@@ -62,12 +71,9 @@ namespace Torronix.ApciPlus.ApciPorted.ApciPortedHandlers
         {
             percentWorkDone = 0;
             perThousandWorkDone = 0;
-            if (MyPort == null)
-                return ReturnCode.RUN_NO_COM_HANDLE;
-            if (!Authorization.ENABLE_CHECK_WRITE_BLOCK_PROGRESS)
-                return ReturnCode.RUN_NOT_SUPPORTED;
-            if (MyWriteBlock == null)
-                return ReturnCode.WriteblockexNotCalled;
+            ReturnCode check = CheckLatestWrite(MyPort, Authorization.ENABLE_CHECK_WRITE_BLOCK_PROGRESS);
+            if (check != ReturnCode.Success)
+                return check;
 
             return MyWriteBlock.GetProgress(out percentWorkDone, out perThousandWorkDone);
         }
@@ -77,12 +83,9 @@ namespace Torronix.ApciPlus.ApciPorted.ApciPortedHandlers
             percentWorkDone = 0;
             perThousandWorkDone = 0;
             progressStruct = new ProgressStruct();
-            if (MyPort == null)
-                return ReturnCode.RUN_NO_COM_HANDLE;
-            if (!Authorization.ENABLE_CHECK_WRITE_BLOCK_PROGRESS_EX)
-                return ReturnCode.RUN_NOT_SUPPORTED;
-            if (MyWriteBlock == null)
-                return ReturnCode.WriteblockexNotCalled;
+            ReturnCode check = CheckLatestWrite(MyPort, Authorization.ENABLE_CHECK_WRITE_BLOCK_PROGRESS_EX);
+            if (check != ReturnCode.Success)
+                return check;
 
             return MyWriteBlock.GetProgressEx(out percentWorkDone, out perThousandWorkDone, out progressStruct);
         }
@@ -95,12 +98,9 @@ namespace Torronix.ApciPlus.ApciPorted.ApciPortedHandlers
             statsMswStruct = new StatsMswStruct();
             statsDstStruct = new StatsDstStruct();
             cswCount = 0;
-            if (MyPort == null)
-                return ReturnCode.RUN_NO_COM_HANDLE;
-            if (!Authorization.ENABLE_GET_WRITE_BLOCK_STATISTICS)
-                return ReturnCode.RUN_NOT_SUPPORTED;
-            if (MyWriteBlock == null)
-                return ReturnCode.WriteblockexNotCalled;
+            ReturnCode check = CheckLatestWrite(MyPort, Authorization.ENABLE_GET_WRITE_BLOCK_STATISTICS);
+            if (check != ReturnCode.Success)
+                return check;
 
             return MyWriteBlock.GetStatistics(out statsTotalStruct, out statsDswStruct, out statsMswStruct, out statsDstStruct, out cswCount);
         }
@@ -108,12 +108,9 @@ namespace Torronix.ApciPlus.ApciPorted.ApciPortedHandlers
         internal static ReturnCode GetNextWriteBlockStatisticsCsw(Port MyPort, out StatsCswStruct statsCswStruct)
         {
             statsCswStruct = new StatsCswStruct();
-            if (MyPort == null)
-                return ReturnCode.RUN_NO_COM_HANDLE;
-            if (!Authorization.ENABLE_GET_WRITE_BLOCK_STATISTICS)
-                return ReturnCode.RUN_NOT_SUPPORTED;
-            if (MyWriteBlock == null)
-                return ReturnCode.WriteblockexNotCalled;
+            ReturnCode check = CheckLatestWrite(MyPort, Authorization.ENABLE_GET_WRITE_BLOCK_STATISTICS);
+            if (check != ReturnCode.Success)
+                return check;
 
             return MyWriteBlock.GetNextStatisticsCSW(out statsCswStruct);
         }
