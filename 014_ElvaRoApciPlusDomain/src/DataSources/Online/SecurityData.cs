@@ -8,7 +8,7 @@ namespace ElvaRo.ApciPlus.Domain.DataSources.Online;
 /// Security access data of a main software at one access level; the key comes from the key
 /// calculator by main software part number and level.
 /// </summary>
-internal sealed class MswSecurityData(IKeyCalculator keyCalculator, KeyCalculationType type, string name, string mainSoftware, byte accessLevel) : ISecurityData
+internal class MswSecurityData(IKeyCalculator keyCalculator, KeyCalculationType type, string name, string mainSoftware, byte accessLevel) : ISecurityData
 {
     public byte AccessLevel => accessLevel;
 
