@@ -43,10 +43,12 @@ public class SovdLocate : NetworkLocateBase<ISovdNetworkProtocol, ISovdInfo>, IS
             dnsRecord.Properties.TryGetValue(VinPropertyName, out var vin);
             dnsRecord.Properties.TryGetValue(ChassisPropertyName, out var chassisId);
             
-            // A 16-character chassis id drops its last 5 characters, leaving 11; any other length
-            // is kept as announced, including null or blank.
+            // A 16-character chassis id is the 11-character chassis and the 5-character make; any
+            // other length is kept as announced, including null or blank, with no make.
+            string? make = null;
             if (!string.IsNullOrWhiteSpace(chassisId) && chassisId.Length == 16)
             {
+                make = chassisId[^5..];
                 chassisId = chassisId.AsSpan().Slice(0, chassisId.Length -5).ToString();
             }
 
@@ -58,7 +60,8 @@ public class SovdLocate : NetworkLocateBase<ISovdNetworkProtocol, ISovdInfo>, IS
                 ProductIdentifier = new ProductIdentifier
                 {
                     ChassisIdentifier = (ChassisIdentifier)chassisId,
-                    Vin = vin
+                    Vin = vin,
+                    Make = make
                 },
                 AccessUrl = baseUrl,
                 Port = (int)dnsRecord.Port

@@ -69,7 +69,10 @@ public class DorderaToProtoProfile : Profile
     CreateMap<IIso14229NodeIdentifier, Iso14229NodeIdentifier>();
 
     CreateMap<IJ1939NodeIdentifier, J1939NodeIdentifier>();
-    CreateMap<IProductIdentifier, ProductIdentifier>();
+    // Protobuf string fields reject null: an unknown VIN or make becomes an empty string.
+    CreateMap<IProductIdentifier, ProductIdentifier>()
+        .ForMember(dest => dest.Vin, opt => opt.MapFrom(src => src.Vin ?? string.Empty))
+        .ForMember(dest => dest.Make, opt => opt.MapFrom(src => src.Make ?? string.Empty));
     CreateMap<IChassisIdentifier, ChassisIdentifier>();
     CreateMap<ISoftware, Software>();
     CreateMap<IHardware, Hardware>();
