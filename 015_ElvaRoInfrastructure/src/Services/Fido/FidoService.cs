@@ -86,7 +86,7 @@ internal class FidoService : IFidoService
     {
         var storageFolder = strategy.StorageFolder;
         storageFolder.Create();
-        var target = Path.Combine(storageFolder.FullName, ToFileName(fidoFile.DestinationName ?? fidoFile.Id));
+        var target = Path.Combine(storageFolder.FullName, ToFileName(string.IsNullOrEmpty(fidoFile.DestinationName) ? fidoFile.Id : fidoFile.DestinationName));
         var partial = target + PartialExtension;
 
         // A partial file from an earlier attempt is continued from its length.
@@ -104,10 +104,13 @@ internal class FidoService : IFidoService
         using (var source = strategy.GetDownloadStream((int)resumeByte, fidoFile.Id, httpClient, fidoFile.DownloadUrl))
         using (var destination = new FileStream(partial, resumeByte > 0 ? FileMode.Append : FileMode.Create, FileAccess.Write))
         {
+            // Only the file's remaining bytes are read: what follows them (an MTOM reply's closing boundary) is no part of it.
             var buffer = new byte[BufferSize];
+            var remaining = fidoFile.Size - resumeByte;
             int read;
-            while ((read = await source.ReadAsync(buffer, cancellationToken).ConfigureAwait(false)) > 0)
+            while (remaining > 0 && (read = await source.ReadAsync(buffer.AsMemory(0, (int)Math.Min(BufferSize, remaining)), cancellationToken).ConfigureAwait(false)) > 0)
             {
+                remaining -= read;
                 await destination.WriteAsync(buffer.AsMemory(0, read), cancellationToken).ConfigureAwait(false);
                 report(read);
             }

@@ -138,7 +138,7 @@ internal class RestFileDistDownloadStrategy : DownloadStrategyBase, IRestDownloa
         var httpRequest = CreateHttpRequestMessage(HttpMethod.Get, getMetadataUriBuilder.Uri);
         // The token is read from the repository each time a request is built, so every retry picks
         // up the current value.
-        httpRequest.Headers.Authorization = new AuthenticationHeaderValue("Bearer", headerRepository.Get().Token);
+        httpRequest.Headers.Authorization = new AuthenticationHeaderValue("Bearer", headerRepository.Get()?.Token);
         httpRequest.Headers.Add(azureSubscriptionKeyHeader, backendOptions.AzureSubscriptionKey);
 
         return httpRequest;
@@ -150,7 +150,7 @@ internal class RestFileDistDownloadStrategy : DownloadStrategyBase, IRestDownloa
         getDownloadUrlUriBuilder.Query = $"fileId={fileId}&downloadMode=Url";
 
         var httpRequest = CreateHttpRequestMessage(HttpMethod.Get, getDownloadUrlUriBuilder.Uri);
-        httpRequest.Headers.Authorization = new AuthenticationHeaderValue("Bearer", headerRepository.Get().Token);
+        httpRequest.Headers.Authorization = new AuthenticationHeaderValue("Bearer", headerRepository.Get()?.Token);
         httpRequest.Headers.Add(azureSubscriptionKeyHeader, backendOptions.AzureSubscriptionKey);
 
         return httpRequest;

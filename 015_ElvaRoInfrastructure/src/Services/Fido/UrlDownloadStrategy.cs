@@ -48,9 +48,9 @@ internal class UrlDownloadStrategy : DownloadStrategyBase, IUrlDownloadStrategy
                     throw new FidoException($"Could not retrieve Length from '{fileId.FileIdentifier}'", "No Server Error: Client Validation Error", fileId.FileIdentifier);
                 }
 
-                // The destination name also serves as the file id, and the address goes in the
-                // download-address slot, which GetDownloadStream later receives as its url.
-                var fidoFile = new FidoFile(fileId.DestinationName, fileLength.Value, null, fileId.DestinationName, fileId.FileIdentifier);
+                // The address is also the download-address slot, which GetDownloadStream later
+                // receives as its url.
+                var fidoFile = new FidoFile(fileId.FileIdentifier, fileLength.Value, null, fileId.DestinationName, fileId.FileIdentifier);
                 fidoFiles.Add(fidoFile);
             }
 
