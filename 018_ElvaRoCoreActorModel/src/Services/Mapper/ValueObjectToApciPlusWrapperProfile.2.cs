@@ -298,7 +298,7 @@ namespace ElvaRo.Core.ActorModel.Services.Mapper
                 .ForMember(dest => dest.Node, opt => opt.MapFrom(src => src.Node))
             ;
             
-            // Data is ignored, so the Tea2 package leaves this map without payload bytes.
+            // The package holds no bytes: J1587BusNodeWriterActor sets Data from FidoStorage.
             this.CreateMap<IJ1587NodeProgrammingPackage, ITea2SoftwarePackage, Tea2SoftwarePackage>()
                 .ForMember(dest => dest.Data, opt => opt.Ignore())
                 .ForMember(dest => dest.Node, opt => opt.MapFrom(src => src.Node))

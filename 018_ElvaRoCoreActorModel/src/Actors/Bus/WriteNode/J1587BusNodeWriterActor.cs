@@ -72,11 +72,20 @@ internal class J1587BusNodeWriterActor : BusNodeWriterActorBase
         try
         {
             var programmingPackage = (IJ1587NodeProgrammingPackage)message.WriteNodeInput.NodeProgrammingPackage;
+            // The package's bytes are the file of its first content reference in FidoStorage.
+            var softwarePackage = (Tea2SoftwarePackage)MapperService.Map<ITea2SoftwarePackage>(programmingPackage);
+            using (var stream = GetStreamReferences([programmingPackage.ContentReferenceList[0]]).Values.Single())
+            using (var bytes = new System.IO.MemoryStream())
+            {
+                stream.CopyTo(bytes);
+                softwarePackage.Data = bytes.ToArray();
+            }
+
             var request = new Tea2SoftwareDownloadRequest
             {
                 Connection = message.Connection,
                 DataSource = DataSourceFactory.CreateDataSource(message.ConnectionInformation, message.ProductInformation),
-                SoftwarePackage = MapperService.Map<ITea2SoftwarePackage>(programmingPackage),
+                SoftwarePackage = softwarePackage,
                 Fingerprint = MapperService.Map<ITea2Fingerprint>(message.PartnerId),
                 ForceLowSpeedProgramming = programmingPackage.ForceLowSpeedProgramming ?? false,
                 PatchableParameters = programmingPackage.PatchableParameters?
