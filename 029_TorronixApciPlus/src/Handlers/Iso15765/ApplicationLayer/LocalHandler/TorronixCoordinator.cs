@@ -226,9 +226,11 @@ namespace Torronix.ApciPlus.Handlers.Iso15765.ApplicationLayer.LocalHandler {
 
         public void CloseFunctionalSessionHandler() {
             using (_syncObject.EnterScope()) {
+                // The broker removes a closing connection before its layers are disposed; its address is then the
+                // DoCAN default, and the session manager skips a connection it no longer holds.
                 IConnection connection = Tea2PlusContext.CommunicationBroker.GetConnection(AppLayer);
-                SessionTarget target = new SessionTarget((ushort)ConnectionToAddress<BroadcastAddress>.Instance.Get(connection),
-                    TAType.Functional);
+                SessionTarget target = new SessionTarget(connection == null ? ConnectionToAddress<BroadcastAddress>.Instance.DefaultDoCanAddress
+                    : ConnectionToAddress<BroadcastAddress>.Instance.Get(connection), TAType.Functional);
 
                 // Sessions are stopped under _syncObject, so this does not overlap with handler
                 // creation or swapping.
