@@ -351,8 +351,8 @@ namespace Torronix.ApciPlus.Vocom2Rp1210Client
             
             handler.Close();
 
-            clientIds.FreeClientId(clientID);
             this.RemoveHandler(handler.ClientId);
+            clientIds.FreeClientId(clientID);
             return (short)ErrorCodes.NO_ERROR;
         }
 
