@@ -122,24 +122,22 @@ namespace ElvaRo.Core.ActorModel.Services.Mapper
 
             CreateMap<ApciPlusWrapper.Domain.INodeId, ValueObjects.NodeAggregate.INodeId>().ConvertUsing(ConvertNodeId);
 
-            // Most members are mapped from the same HardwareComponents collection; the registered
-            // converters for that collection pick out the main software, main hardware,
-            // bootloaders, data and sub lists, so each destination member depends on which
-            // converter its type resolves to.
+            // The hardware members come from HardwareComponents, through the registered converters;
+            // the software members from SoftwareComponents and DataComponents, by module type.
             this.CreateMap<ITea2PlusNode, ValueObjects.NodeAggregate.IIso15765CanNode, ValueObjects.NodeAggregate.Iso15765CanNode>()
                 .ForMember(dest => dest.Id, opt => opt.MapFrom(src => src))
                 .ForMember(dest => dest.NodeName, opt => opt.MapFrom(src => src.NodeName))
                 .ForMember(dest => dest.MaximumResetTimes, opt => opt.MapFrom(src => src.MaximumResetTimes))
                 .ForMember(dest => dest.PhysicalAddress, opt => opt.MapFrom(src => src.Id.PhysicalAddress))
-                .ForMember(dest => dest.MainSoftware, opt => opt.MapFrom(src => src.Identification.HardwareComponents))
+                .ForMember(dest => dest.MainSoftware, opt => opt.MapFrom(src => src.Identification.SoftwareComponents.FirstOrDefault(x => x.ModuleType == Tea2PlusModuleType.MSW)))
                 .ForMember(dest => dest.MainHardware, opt => opt.MapFrom(src => src.Identification.HardwareComponents))
-                .ForMember(dest => dest.DataList, opt => opt.MapFrom(src => src.Identification.HardwareComponents))
+                .ForMember(dest => dest.DataList, opt => opt.MapFrom(src => src.Identification.DataComponents.Where(x => x.ModuleType == Tea2PlusModuleType.Data)))
                 .ForMember(dest => dest.SubHardwareList, opt => opt.MapFrom(src => src.Identification.HardwareComponents))
-                .ForMember(dest => dest.ComplementarySoftwareList, opt => opt.MapFrom(src => src.Identification.HardwareComponents))
+                .ForMember(dest => dest.ComplementarySoftwareList, opt => opt.MapFrom(src => src.Identification.SoftwareComponents.Where(x => x.ModuleType == Tea2PlusModuleType.CSW)))
                 .ForMember(dest => dest.ProductIdentifier, opt => opt.MapFrom(src => src.Identification))
-                .ForMember(dest => dest.PrimaryBootloader, opt => opt.MapFrom(src => src.Identification.HardwareComponents))
-                .ForMember(dest => dest.SecondaryBootloader, opt => opt.MapFrom(src => src.Identification.HardwareComponents))
-                .ForMember(dest => dest.DataPatchList, opt => opt.MapFrom(src => src.Identification.HardwareComponents))
+                .ForMember(dest => dest.PrimaryBootloader, opt => opt.MapFrom(src => src.Identification.SoftwareComponents.FirstOrDefault(x => x.ModuleType == Tea2PlusModuleType.PBL)))
+                .ForMember(dest => dest.SecondaryBootloader, opt => opt.MapFrom(src => src.Identification.SoftwareComponents.FirstOrDefault(x => x.ModuleType == Tea2PlusModuleType.SBL)))
+                .ForMember(dest => dest.DataPatchList, opt => opt.MapFrom(src => src.Identification.DataComponents.Where(x => x.ModuleType == Tea2PlusModuleType.DataPatch)))
                 .ForMember(dest => dest.IsDoipSupported, opt => opt.Ignore())
                 .ForMember(dest => dest.IsDoipPresent, opt => opt.Ignore())
                 .ForMember(dest => dest.ConnectionInformation, opt => opt.Ignore());
