@@ -198,7 +198,7 @@ public class Vocom2V3 : Rp1210Adapter, IDoipAdapter, IDetailedVersion
 			return defaultSettings1708;
 		}
 
-		if (protocol is Iso15765NetworkLayer || protocol is Iso11898DataLinkLayer || protocol is Io)
+		if (protocol is Iso15765NetworkLayer || protocol is Iso11898DataLinkLayer || protocol is Io || protocol is SaeJ1939)
 		{
 			return defaultSettingsCan;
 		}
@@ -215,7 +215,7 @@ public class Vocom2V3 : Rp1210Adapter, IDoipAdapter, IDetailedVersion
 			return defaultCanAdapterFdSettings;
 		}
 
-		// Any other protocol, SaeJ1939 included, has no default settings.
+		// Any other protocol has no default settings.
 		return null;
 	}
 

@@ -1,7 +1,7 @@
 using ElvaRo.ApciPlusWrapper.Interfaces;
 using Serilog;
 using Torronix.ApciPlus.AuthService.Request;
-using ProdComVocom2V3 = Torronix.ApciPlus.Vocom2Rp1210Client.Vocom2V3;
+using ProdComVocom2V3 = ElvaRo.ApciPlus.Domain.Vocom2Rp1210Client.ProdComVocom2V3;
 
 namespace ElvaRo.ApciPlusWrapper.Domain;
 
