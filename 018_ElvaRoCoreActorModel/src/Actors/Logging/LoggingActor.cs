@@ -74,8 +74,9 @@ internal class LoggingActor : ReceiveActor, IRequiresMessageQueue<ILoggerMessage
                 .Resolver;
 
             // The result is cached in baseLogger, so the keyed lookup runs at most once while it
-            // succeeds.
-            baseLogger = resolver.ServiceProvider.GetRequiredKeyedService<ILogger>("akka");
+            // succeeds. The "akka" logger is registered only when the actor log is enabled
+            // (FileLogOptions.EnableAkka); without it the event is dropped.
+            baseLogger = resolver.ServiceProvider.GetKeyedService<ILogger>("akka");
             return baseLogger;
         }
         catch (ObjectDisposedException)
