@@ -421,6 +421,11 @@ internal class ProdComService : ServiceBase, IProductService
     public IObservable<IExecuteRoutineResponse> ExecuteRoutine(IHeader header, IRoutineSpecification routineSpecification, CancellationToken cancellationToken)
     {
         var coreAdapter = mapperService.Map<IAdapter>(header.Adapter);
+        if (!productConnectionServiceCache.TryGetValue(coreAdapter, out IProductConnectionService? productConnectionService))
+        {
+            throw new NotConnectedException(coreAdapter);
+        }
+
         var routinePartnerIdentifier = routineSpecification.PartnerIdentifier;
         // Only ISO 14229 routines carry a diagnostic object identifier, and only J1587 routines
         // carry a PCMD type and a manual-stop flag. Other specifications get null, the default
@@ -434,11 +439,6 @@ internal class ProdComService : ServiceBase, IProductService
         var routineRequiresManualStop = routineSpecification is IJ1587RoutineSpecification j1587RoutineSpecification2 && j1587RoutineSpecification2.RequiresManualStop;
         var routineNodeIdentifier = mapperService.Map<NodeAggregate.INodeId>(routineSpecification.Node.NodeIdentifier);
         var coreValue = mapperService.Map<ValueAggregate.IValue>(routineSpecification.Value);
-
-        if (!productConnectionServiceCache.TryGetValue(coreAdapter, out IProductConnectionService? productConnectionService))
-        {
-            throw new NotConnectedException(coreAdapter);
-        }
 
         ExecuteRoutineCommand command = new ExecuteRoutineCommand(
             partnerId: routinePartnerIdentifier,
@@ -461,14 +461,14 @@ internal class ProdComService : ServiceBase, IProductService
         ArgumentNullException.ThrowIfNull(header);
 
         var coreAdapter = mapperService.Map<IAdapter>(header.Adapter);
-        var coreNodeIdentifiers = mapperService.Map<IReadOnlyList<NodeAggregate.INodeId>?>(nodeIdentifiers);
-        var coreFaultStatusFilter = mapperService.Map<FaultStatusFilter>(faultReadoutType);
-        var coreFaultIdentifiers = mapperService.Map<IReadOnlyList<FaultAggregate.IFaultIdentifier>?>(faultIdentifiers);
-
         if (!productConnectionServiceCache.TryGetValue(coreAdapter, out IProductConnectionService? productConnectionService))
         {
             throw new NotConnectedException(coreAdapter);
         }
+
+        var coreNodeIdentifiers = mapperService.Map<IReadOnlyList<NodeAggregate.INodeId>?>(nodeIdentifiers);
+        var coreFaultStatusFilter = mapperService.Map<FaultStatusFilter>(faultReadoutType);
+        var coreFaultIdentifiers = mapperService.Map<IReadOnlyList<FaultAggregate.IFaultIdentifier>?>(faultIdentifiers);
 
         // Tallies statuses for the finish log only. Statuses outside the five named cases are not
         // counted, so the logged total can be lower than the number of faults received.
