@@ -48,7 +48,7 @@ public static class Program
 
         await app.StartAsync();
         var accessUrl = $"https://{address}:{port}/";
-        // The mDNS announcement goes here: SovdMdns.Announce(address, port, accessUrl, vehicle.Identification, vehicle.Vin, vehicle.ChassisId).
+        using var announcement = SovdMdns.Announce(address, port, accessUrl, vehicle.Identification, vehicle.Vin, vehicle.ChassisId);
         Console.WriteLine($"SovdServer listening on {accessUrl}");
         using var stop = new ManualResetEventSlim();
         Console.CancelKeyPress += (_, e) => { e.Cancel = true; stop.Set(); };

@@ -96,9 +96,9 @@ public sealed class ProgramRun : RunningProcess
 {
     private readonly Channel channel;
 
-    private ProgramRun(int port, DirectoryInfo workFolder, string[] arguments)
+    private ProgramRun(int port, DirectoryInfo workFolder, string[] arguments, string? workingDirectory = null)
         : base(Path.Combine(AppContext.BaseDirectory, "GrpcServer.dll"),
-               new[] { "-grpcPort", port.ToString(), "-workFolder", workFolder.FullName }.Concat(arguments), "StopGrpcServer")
+               new[] { "-grpcPort", port.ToString(), "-workFolder", workFolder.FullName }.Concat(arguments), "StopGrpcServer", workingDirectory)
     {
         Port = port;
         WorkFolder = workFolder;
@@ -112,6 +112,10 @@ public sealed class ProgramRun : RunningProcess
     /// <summary>Starts the program with the given options besides its port and work folder.</summary>
     public static ProgramRun Start(params string[] arguments) =>
         new(FreePort(), Directory.CreateTempSubdirectory("grpcserver-"), arguments);
+
+    /// <summary>Starts the program with the given folder as its work folder and its current folder.</summary>
+    public static ProgramRun StartIn(DirectoryInfo folder, params string[] arguments) =>
+        new(FreePort(), folder, arguments, folder.FullName);
 
     public TResponse Call<TResponse>(string service, string method, IMessage request, int seconds = 60)
         where TResponse : class, IMessage<TResponse>, new() =>
