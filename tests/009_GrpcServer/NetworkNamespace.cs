@@ -15,10 +15,15 @@ public static class NetworkNamespace
 {
     private const string Marker = "TESTS_IN_NETWORK_NAMESPACE";
 
+    /// <summary>True where loopback is the only interface that is up (.ci/run runs the tests so).</summary>
+    public static bool LoopbackOnly => System.Net.NetworkInformation.NetworkInterface.GetAllNetworkInterfaces().All(i =>
+        i.NetworkInterfaceType == System.Net.NetworkInformation.NetworkInterfaceType.Loopback
+        || i.OperationalStatus != System.Net.NetworkInformation.OperationalStatus.Up);
+
     /// <summary>True inside the namespace, where the test goes on; outside, runs it there and asserts it passed.</summary>
     public static bool Inside(Type testClass, [CallerMemberName] string test = "")
     {
-        if (Environment.GetEnvironmentVariable(Marker) == "1") return true;
+        if (Environment.GetEnvironmentVariable(Marker) == "1" || LoopbackOnly) return true;
 
         var start = new ProcessStartInfo("unshare") { RedirectStandardOutput = true, RedirectStandardError = true };
         foreach (var argument in new[] { "-n", "sh", "-c",

@@ -18,6 +18,9 @@ public class RunningProcess : IDisposable
 
     public RunningProcess(string dll, IEnumerable<string> arguments, string readyText, string? workingDirectory = null)
     {
+        // The program and the stand-ins send mDNS on every interface that is up: loopback alone may be.
+        if (!NetworkNamespace.LoopbackOnly)
+            throw new InvalidOperationException("run the tests in a network namespace of their own, as .ci/run does (README)");
         var start = new ProcessStartInfo("dotnet")
         {
             RedirectStandardInput = true,

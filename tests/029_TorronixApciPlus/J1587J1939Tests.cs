@@ -106,6 +106,8 @@ public class J1939Tests
         task.Execute();
 
         Assert.True(done.Wait(3000));
+        // The task wakes its caller before it leaves Busy.
+        SpinWait.SpinUntil(() => task.State != TaskState.Busy, 3000);
         Assert.Equal(TaskState.Completed, task.State);
         Assert.Equal(found, task.GetResult() != null);
         Assert.True(adapter.Connection.Disconnected);
