@@ -838,11 +838,12 @@ internal class ProdComService : ServiceBase, IProductService
     {
         ArgumentNullException.ThrowIfNull(header);
 
-        var coreAdapter = mapperService.Map<IAdapter>(header.Adapter);
+        // The request names no adapter: the connected SOVD adapter answers it.
+        var coreAdapter = header.Adapter is null ? ConnectedSovdAdapter() : mapperService.Map<IAdapter>(header.Adapter);
 
-        if (!productConnectionServiceCache.TryGetValue(coreAdapter, out IProductConnectionService? productConnectionService))
+        if (coreAdapter is null || !productConnectionServiceCache.TryGetValue(coreAdapter, out IProductConnectionService? productConnectionService))
         {
-            throw new NotConnectedException(coreAdapter);
+            throw new NotConnectedException(coreAdapter!);
         }
 
         var result = await productConnectionService.SovdCertificateStatus(new SovdCertificateStatusCommand()).FirstAsync();
@@ -854,11 +855,12 @@ internal class ProdComService : ServiceBase, IProductService
     {
         ArgumentNullException.ThrowIfNull(header);
 
-        var coreAdapter = mapperService.Map<IAdapter>(header.Adapter);
+        // The request names no adapter: the connected SOVD adapter answers it.
+        var coreAdapter = header.Adapter is null ? ConnectedSovdAdapter() : mapperService.Map<IAdapter>(header.Adapter);
 
-        if (!productConnectionServiceCache.TryGetValue(coreAdapter, out IProductConnectionService? productConnectionService))
+        if (coreAdapter is null || !productConnectionServiceCache.TryGetValue(coreAdapter, out IProductConnectionService? productConnectionService))
         {
-            throw new NotConnectedException(coreAdapter);
+            throw new NotConnectedException(coreAdapter!);
         }
 
         return CreateObservable<IResponse, IForceCsrResult>(
@@ -867,6 +869,12 @@ internal class ProdComService : ServiceBase, IProductService
             properties: GetProperties(header.Adapter, "header.Adapter").And(ecus, nameof(ecus)))
             .Select(r => r is not null ? (int)r.Progress : 0);
     }
+
+    /// <summary>
+    /// The connected SOVD adapter, for the SOVD requests that carry no header; null when none is connected.
+    /// </summary>
+    private IAdapter? ConnectedSovdAdapter() =>
+        productConnectionServiceCache.Keys.OfType<ElvaRo.Core.ValueObjects.AdapterAggregate.Sovd.ISovdAdapter>().FirstOrDefault();
 
     private IObservable<TResponse> CreateObservable<TResponse, TResult>(
         IObservable<TResult> serviceObservable,

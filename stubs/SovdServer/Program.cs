@@ -4,7 +4,7 @@
 // (update executions, uploaded packages, reports, time, factory URL, certificates, its log).
 //   dotnet stubs/SovdServer/bin/Debug/net10.0/SovdServer.dll --address 127.0.0.4 --port 8443 --ca-out FILE [--vehicle FILE]
 // The vehicle file is vehicle.json beside the program unless --vehicle names another. Every request needs a
-// Bearer token. It runs until its standard input closes or it is stopped.
+// Bearer token. It runs until its standard input closes or it is stopped (Ctrl+C, SIGTERM).
 using System.Net;
 using System.Security.Cryptography;
 using System.Security.Cryptography.X509Certificates;
@@ -51,7 +51,7 @@ public static class Program
         // The mDNS announcement goes here: SovdMdns.Announce(address, port, accessUrl, vehicle.Identification, vehicle.Vin, vehicle.ChassisId).
         Console.WriteLine($"SovdServer listening on {accessUrl}");
         using var stop = new ManualResetEventSlim();
-        Console.CancelKeyPress += (_, e) => { e.Cancel = true; stop.Set(); };
+        app.Lifetime.ApplicationStopping.Register(stop.Set);
         _ = Task.Run(() => { while (Console.In.ReadLine() != null) { } stop.Set(); });
         stop.Wait();
         await app.StopAsync();

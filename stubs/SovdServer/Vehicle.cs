@@ -288,7 +288,7 @@ internal sealed class Vehicle
                 ["nodes"] = file["nodes"]?.DeepClone(),
                 ["updates"] = new JsonObject(executions.Select(e => KeyValuePair.Create(e.Key, (JsonNode?)e.Value.Status.DeepClone()))),
             };
-            var id = $"sovd-vehicle-report-{NextId("r")}.json";
+            var id = $"sovd-vehicle-report-{bulkData[VehicleReports].Count + 1}.json";
             bulkData[VehicleReports].Add(Descriptor(id, "application/json", Encoding.UTF8.GetByteCount(report.ToJsonString())));
             Console.WriteLine($"report {id} generated");
             return Results.Json(new JsonObject { ["id"] = id });

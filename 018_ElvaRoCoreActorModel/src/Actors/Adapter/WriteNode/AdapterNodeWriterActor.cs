@@ -72,7 +72,9 @@ namespace ElvaRo.Core.ActorModel.Actors.Adapter.WriteNode
 				
 				var protocolType = GetProtocolType(message.WriteNodeInput.NodeProgrammingPackage.Node);
                 // Takes the first connection whose key has the node's protocol type.
-                var busConnection = message.BusConnections.Where(bc => bc.Key.ProtocolType == protocolType).Select(bc => bc.Value).FirstOrDefault();
+                // A connection without a bus of that protocol (e.g. SOVD only) cannot write the node.
+                var busConnection = message.BusConnections.Where(bc => bc.Key.ProtocolType == protocolType).Select(bc => bc.Value).FirstOrDefault()
+                    ?? throw new SupportedProtocolsNotFoundException([protocolType]);
 				// Self is the reply target, so bus replies come here and are translated before
 				// reaching the requester.
 				var busWriteNodeMessage = CreateBusWriteNodeMessage(Self, message.WriteNodeInput, message.PartnerId, message.ProductInformation);
@@ -81,7 +83,7 @@ namespace ElvaRo.Core.ActorModel.Actors.Adapter.WriteNode
             }
 			catch (Exception exception)
 			{
-				var errorMessage = new ErroredMessage(new ProdComException(exception), ErroredProgress.Instance);	
+				var errorMessage = new ErroredMessage(exception as ProdComException ?? new ProdComException(exception), ErroredProgress.Instance);	
 				_replyTo.Tell(errorMessage);
 				// The parent is told only when it is not the requester, so it never gets the same
 				// message twice.

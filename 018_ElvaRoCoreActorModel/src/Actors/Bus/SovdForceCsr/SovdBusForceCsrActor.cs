@@ -62,7 +62,7 @@ internal class SovdBusForceCsrActor : ProdComActorBase
                 // Step 0: Send CSR request to device(s)
                 var (csrs, generationTriggeredBy) = await ForceCsrAsync(message.Connection, message.Ecus).ConfigureAwait(false);
                 progress.UpdateProgress(25U);
-                receiver.Tell(new SovdBusForceCsrProgressMessage(progress, new ElvaRo.Core.Interfaces.Results.ForceCsrResult { CsrProgress = 25 }));
+                receiver.Tell(new SovdBusForceCsrProgressMessage(progress, new ElvaRo.Core.Interfaces.Results.ForceCsrResult { Progress = 25, CsrProgress = 25 }));
 
                 // Step 1: Request certificates from backend
                 logService.Debug("Requesting device certificates from backend.");
@@ -75,7 +75,7 @@ internal class SovdBusForceCsrActor : ProdComActorBase
                         generationTriggeredBy)
                     .ConfigureAwait(false);
                 progress.UpdateProgress(50U);
-                receiver.Tell(new SovdBusForceCsrProgressMessage(progress, new ElvaRo.Core.Interfaces.Results.ForceCsrResult { CsrProgress = 50 }));
+                receiver.Tell(new SovdBusForceCsrProgressMessage(progress, new ElvaRo.Core.Interfaces.Results.ForceCsrResult { Progress = 50, CsrProgress = 50 }));
 
                 // Step 2: Install certificates on the vehicle via SOVD bulk endpoint
                 logService.Debug("Triggering bulk certificate installation on vehicle.");
@@ -88,7 +88,7 @@ internal class SovdBusForceCsrActor : ProdComActorBase
                         bulkInstallationRequest)
                     .ConfigureAwait(false);
                 progress.UpdateProgress(75U);
-                receiver.Tell(new SovdBusForceCsrProgressMessage(progress, new ElvaRo.Core.Interfaces.Results.ForceCsrResult { CsrProgress = 75 }));
+                receiver.Tell(new SovdBusForceCsrProgressMessage(progress, new ElvaRo.Core.Interfaces.Results.ForceCsrResult { Progress = 75, CsrProgress = 75 }));
 
                 // Step 3: Report installation results back to the backend
                 logService.Debug("Acknowledging certificate installation to backend.");
@@ -101,7 +101,7 @@ internal class SovdBusForceCsrActor : ProdComActorBase
                         installationResults)
                     .ConfigureAwait(false);
                 progress.UpdateProgress(90U);
-                receiver.Tell(new SovdBusForceCsrProgressMessage(progress, new ElvaRo.Core.Interfaces.Results.ForceCsrResult { CsrProgress = 90 }));
+                receiver.Tell(new SovdBusForceCsrProgressMessage(progress, new ElvaRo.Core.Interfaces.Results.ForceCsrResult { Progress = 90, CsrProgress = 90 }));
 
                 // Step 4: Send RA feedback/acknowledgements to the vehicle via SOVD
                 logService.Debug("Sending RA acknowledgement feedback to vehicle.");
@@ -112,7 +112,7 @@ internal class SovdBusForceCsrActor : ProdComActorBase
                         raFeedbackRequest)
                     .ConfigureAwait(false);
                 progress.UpdateProgress(100U);
-                receiver.Tell(new SovdBusForceCsrProgressMessage(progress, new ElvaRo.Core.Interfaces.Results.ForceCsrResult { CsrProgress = 100 }));
+                receiver.Tell(new SovdBusForceCsrProgressMessage(progress, new ElvaRo.Core.Interfaces.Results.ForceCsrResult { Progress = 100, CsrProgress = 100 }));
 
                 // Completion is sent only after the 100 percent progress message, so the receiver
                 // sees the final progress first.

@@ -92,8 +92,9 @@ internal class SovdBusDltStreamActor : ProdComActorBase
                 return;
             try
             {
+                // Awaited on the actor's context, which the rescheduling below needs.
                 await _sovdService.UpdateDltTriggerLifetimeAsync(
-                    message.Connection, message.TriggerId, message.LifetimeSeconds).ConfigureAwait(false);
+                    message.Connection, message.TriggerId, message.LifetimeSeconds);
                 _logService.Debug($"DLT trigger '{message.TriggerId}' lifetime renewed for {message.LifetimeSeconds}s.");
 
                 // Checked again after the await, because a stop may have arrived while the renewal

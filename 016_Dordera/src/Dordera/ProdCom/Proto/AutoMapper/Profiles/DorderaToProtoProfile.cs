@@ -397,7 +397,15 @@ public class DorderaToProtoProfile : Profile
 		CreateMap<Dordera.ProdCom.Types.Model.Sovd.VehicleUpdate.Origins, Origins>()
 				.ConvertUsing(ConvertOrigins);
 
-		CreateMap<IUpdatePackageInfo, UpdatePackageInfo>();
+		// A package may leave its texts out, and protobuf string fields reject null, so null becomes
+		// an empty string.
+		CreateMap<IUpdatePackageInfo, UpdatePackageInfo>()
+				.ForMember(dest => dest.UpdatePackageId, opt => opt.MapFrom(src => src.UpdatePackageId ?? string.Empty))
+				.ForMember(dest => dest.UpdateName, opt => opt.MapFrom(src => src.UpdateName ?? string.Empty))
+				.ForMember(dest => dest.Notes, opt => opt.MapFrom(src => src.Notes ?? string.Empty))
+				.ForMember(dest => dest.UserActivity, opt => opt.MapFrom(src => src.UserActivity ?? string.Empty))
+				.ForMember(dest => dest.Preconditions, opt => opt.MapFrom(src => src.Preconditions ?? string.Empty))
+				.ForMember(dest => dest.ExecutionConditions, opt => opt.MapFrom(src => src.ExecutionConditions ?? string.Empty));
 
 		// The list-packages response wraps a single package info. The whole source object becomes
 		// the nested field.
@@ -442,7 +450,10 @@ public class DorderaToProtoProfile : Profile
 		CreateMap<Dordera.ProdCom.Types.Model.Sovd.VehicleUpdate.FilePushFileType, FilePushFileType>()
 			.ConvertUsing(ConvertFilePushFileType);
 
-		CreateMap<IFilePushStatus, FilePushStatus>();
+		// Upload progress comes before the vehicle names the package, so a null id becomes an empty
+		// string (protobuf string fields reject null).
+		CreateMap<IFilePushStatus, FilePushStatus>()
+				.ForMember(dest => dest.UpdatePackageId, opt => opt.MapFrom(src => src.UpdatePackageId ?? string.Empty));
 
 		CreateMap<IFilePushStatus, SovdPushFilesResponse>()
 				.ForMember(dest => dest.FilePushStatus,
