@@ -42,8 +42,15 @@ public sealed class SovdJobTests : IDisposable
             new ConnectRequest { Header = header, ChassisIdentifier = new ChassisIdentifier { Series = "FH", Number = "123456" } });
         Assert.Equal(100, connect[^1].Progress);
         var nodes = program.Stream<ListNodesResponse>("ProductService", "ListNodes", new ListNodesRequest { Header = header })
-            .Where(r => r.Node != null).Select(r => r.Node.Iso14229.NodeIdentifier.NodeName.Type).Order();
-        Assert.Equal([12, 38], nodes);
+            .Where(r => r.Node != null).Select(r => r.Node.Iso14229).OrderBy(node => node.NodeIdentifier.NodeName.Type).ToList();
+        Assert.Equal([12, 38], nodes.Select(node => node.NodeIdentifier.NodeName.Type));
+        // A SOVD connection has no ISO 15765 bus to program a node on.
+        var written = program.Stream<WriteNodeResponse>("ProductService", "WriteNode", new WriteNodeRequest
+        {
+            Header = header,
+            WriteNodeInput = new WriteNodeInput { Iso14229NodeProgrammingPackage = new Iso14229NodeProgrammingPackage { ContentReferenceList = { "package" }, Node = nodes[0] } },
+        });
+        Assert.Equal(30010, written[^1].Error.Code);
 
         var packages = program.Stream<SovdListAvailableUpdatePackagesResponse>("ProductService", "SovdVehicleUpdateListAvailableUpdatePackages",
             new SovdListAvailableUpdatePackagesRequest { Header = header }).Select(r => r.UpdatePackageInfo).ToList();
@@ -70,8 +77,9 @@ public sealed class SovdJobTests : IDisposable
         Assert.Null(program.Call<SovdSetTimeResponse>("ProductService", "SovdVehicleUpdateSetTime", new SovdSetTimeRequest { Header = header }).Error);
         Assert.Null(program.Call<SovdSetWellKnownFactoryResponse>("ProductService", "SovdVehicleUpdateSetWellKnownFactory",
             new SovdSetWellKnownFactoryRequest { Header = header, WellKnownConfigUrl = "https://factory.test/config" }).Error);
+        // The stand-in's output reaches the test a moment after its answer.
+        Assert.True(SpinWait.SpinUntil(() => vehicle.Output.Contains("well-known factory set to https://factory.test/config"), 5000), vehicle.Output);
         Assert.Matches(@"time set to \d{4}-\d\d-\d\dT", vehicle.Output);
-        Assert.Contains("well-known factory set to https://factory.test/config", vehicle.Output);
 
         SovdGetCertificateStatusResponse CertificateStatus() =>
             program.Call<SovdGetCertificateStatusResponse>("ProductService", "SovdCertificateHandlerGetCertificateStatus", new SovdGetCertificateStatusRequest());
@@ -81,6 +89,10 @@ public sealed class SovdJobTests : IDisposable
         var installed = CertificateStatus().CertificateStatus.Data.Single();
         Assert.Equal(CertificateStatusEnum.CertOk, installed.Status);
         Assert.StartsWith("installed, renewal check in", installed.AdditionalStatusInfo.StatusMessage);
+        // The vehicle's log, streamed from the connect to the disconnect.
+        Assert.Equal(100, program.Stream<ProgressResponse>("ProductService", "Disconnect", new DisconnectRequest { Header = header })[^1].Progress);
+        Assert.True(SpinWait.SpinUntil(() => Directory.GetFiles(Path.Combine(program.WorkFolder.FullName, "Logs"), "Dlt_*.log")
+            .Any(log => File.ReadAllText(log).Contains("POST /updates/ccm-msw-3/execute")), 5000));
     }
 
     [Fact]
