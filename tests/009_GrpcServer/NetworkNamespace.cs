@@ -23,7 +23,7 @@ public static class NetworkNamespace
     /// <summary>True inside the namespace, where the test goes on; outside, runs it there and asserts it passed.</summary>
     public static bool Inside(Type testClass, [CallerMemberName] string test = "")
     {
-        if (Environment.GetEnvironmentVariable(Marker) == "1" || LoopbackOnly) return true;
+        if (Environment.GetEnvironmentVariable(Marker) == "1") return true;
 
         var start = new ProcessStartInfo("unshare") { RedirectStandardOutput = true, RedirectStandardError = true };
         foreach (var argument in new[] { "-n", "sh", "-c",
