@@ -59,13 +59,18 @@ public class FacadeMappingTests
         var result = new IdentifyProductResult
         {
             Progress = 100,
-            ProductInformation = new CoreVo.ProductAggregate.ProductInformation(new CoreVo.NodeAggregate.ChassisIdentifier("A", "123456"), "VIN1", "Make")
+            ProductInformation = new CoreVo.ProductAggregate.ProductInformation(new CoreVo.NodeAggregate.ChassisIdentifier("A", "123456"), "VIN1", "Make", "",
+                CoreVo.ProductAggregate.ProductType.Standalone,
+                [new CoreVo.ProductAggregate.InconsistentProductInformation(new CoreVo.ArchitectureAggregate.SovdProtocol(), new CoreVo.NodeAggregate.J1939NodeId(0x27),
+                    new CoreVo.NodeAggregate.ProductIdentifier { Vin = "VIN2", Make = "Make" })])
         };
 
         var readout = mapper.Map<IIdentifyProductResponse>(result).IdentifyProductReadout!;
 
         Assert.Equal("VIN1", readout.Vin);
         Assert.Equal("123456", readout.ChassisIdentifier.Number);
+        // A unit that disagrees is reported with its own identity.
+        Assert.Equal("VIN2", Assert.Single(readout.Inconsistencies!).ProductIdentifier.Vin);
     }
 
     [Fact]

@@ -77,6 +77,8 @@ internal partial class CoreToFacadeProfile
         this.CreateMap<ElvaRo.Core.ValueObjects.ProductAggregate.IProductInformation, Dordera.ProdCom.Types.Model.Product.IIdentifyProductReadout, Dordera.ProdCom.Types.Model.Product.IdentifyProductReadout>()
             .ForMember(dest => dest.ChassisIdentifier, opt => opt.MapFrom(src => src.ChassisId));
 
+        this.CreateMap<ElvaRo.Core.ValueObjects.ProductAggregate.IInconsistentProductInformation, Dordera.ProdCom.Types.Model.Product.IInconsistentProductInformation, Dordera.ProdCom.Types.Model.Product.InconsistentProductInformation>();
+
         this.CreateMap<CoreNode.IChassisIdentifier, IChassisIdentifier, ChassisIdentifier>();
 
         this.CreateMap<CoreNode.IProductIdentifier, IProductIdentifier, ProductIdentifier>();
