@@ -125,11 +125,13 @@ internal class ProdComConnectionMonitorActor : ProdComActorBase
 
     /// <summary>
     /// Every observer gets a final Disconnected followed by completion, so no further OnNext may
-    /// follow.
+    /// follow. The newest observers are told first: the first one, the status watch that the
+    /// facade subscribes when Connect completes, disposes the connection service on Disconnected,
+    /// which fails every observer still registered.
     /// </summary>
     private void ReportDisconnected()
     {
-        observerList.ForEach(observer =>
+        Enumerable.Reverse(observerList).ToList().ForEach(observer =>
         {
             observer.OnNext(new MonitorConnectionResult(ConnectionStatus.Disconnected));
             observer.OnCompleted();
