@@ -72,7 +72,7 @@ public class RunningProcess : IDisposable
     /// <summary>Starts a stand-in of stubs/ from its build output, in the configuration the tests run in.</summary>
     public static RunningProcess StandIn(string name, string readyText, params string[] arguments)
     {
-        var configuration = new DirectoryInfo(AppContext.BaseDirectory).Parent!.Parent!.Name;
+        var configuration = new DirectoryInfo(AppContext.BaseDirectory).Parent!.Name;
         var dll = Path.Combine(SolutionFolder, "stubs", name, "bin", configuration, "net10.0", name + ".dll");
         return new RunningProcess(dll, arguments, readyText);
     }
