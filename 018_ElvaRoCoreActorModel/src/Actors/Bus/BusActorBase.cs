@@ -12,6 +12,7 @@ using ElvaRo.Core.ActorModel.Messages.Bus.ControlParameters;
 using ElvaRo.Core.ActorModel.Messages.Bus.Disconnect;
 using ElvaRo.Core.ActorModel.Messages.Bus.ListNodes;
 using ElvaRo.Core.ActorModel.Messages.Bus.WriteParameters;
+using ElvaRo.Core.ActorModel.Messages.Node;
 using ElvaRo.Core.Exceptions;
 using ElvaRo.Core.Interfaces;
 using ElvaRo.Core.Interfaces.Results;
@@ -352,6 +353,7 @@ internal abstract class BusActorBase<TNode, TNodeId, TConnectionInformation, TCo
     {
         var nodeAndActor = CreateKeyValuePairOfNodeAndActor(message.Node);
         NodeRepository.Add(nodeAndActor.Key, nodeAndActor.Value);
+        nodeAndActor.Value.Tell(new NodeCacheInformationMessage<TNode>(nodeAndActor.Key));
     }
 
     /// <summary>
