@@ -195,6 +195,7 @@ internal abstract partial class FullDataSourceBase : DataSourceBase, IElvaRoData
                 ParameterMswNodeNameFilter nodeNameFilter => (msws, _) => FilterByMswNodeNameFilter(
                     FilterMainSoftwareContainersByMswPartNumbers(msws, ParseMswPartNumbers(nodeNameFilter.MswsAndNodeNames.Select(pair => pair.first))),
                     nodeNameFilter),
+                ParameterMswNodeFamilyFilter familyFilter => (msws, _) => FilterMainSoftwareContainersByMswPartNumbers(msws, ParseMswPartNumbers(familyFilter.MswsAndFamilies.Select(pair => pair.first))),
                 var other => throw new NotSupportedException($"Parameter filter {other.GetType().Name} is not supported by this data source"),
             },
             _ => throw new NotSupportedException($"Parameter filter expression {filterExpression.OpType} is not supported by this data source"),
