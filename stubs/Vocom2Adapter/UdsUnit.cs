@@ -9,7 +9,7 @@ using System.Text.Json.Nodes;
 
 namespace Vocom2Adapter;
 
-public sealed class UdsUnit
+public sealed partial class UdsUnit
 {
     private const byte ServiceNotSupported = 0x11, SubFunctionNotSupported = 0x12, IncorrectLength = 0x13,
         RequestOutOfRange = 0x31;
@@ -21,12 +21,17 @@ public sealed class UdsUnit
         Channel = (int?)section["channel"] ?? 1;
         Baud = (int?)section["baud"] ?? 500000;
         Address = (byte)Hex((string)section["address"]!);
+        this.section = section;
         foreach (var (did, value) in section["dids"]?.AsObject() ?? [])
             Dids[(ushort)Hex(did)] = Encoding.Latin1.GetBytes((string)value!);
         services = new()
         {
             [0x10] = DiagnosticSessionControl,
             [0x22] = ReadDataByIdentifier,
+            [0x27] = SecurityAccess,
+            [0x2E] = WriteDataByIdentifier,
+            [0x2F] = InputOutputControlByIdentifier,
+            [0x31] = RoutineControl,
             [0x3E] = TesterPresent,
         };
     }
