@@ -5,15 +5,21 @@ using Xunit;
 
 namespace Tests.GrpcServer;
 
-/// <summary>The adapter stand-in (its vehicle.json) at a loopback address, and the program started beside it.</summary>
+/// <summary>
+/// The adapter stand-in (its vehicle.json) at a loopback address, and the program started beside it; with a backend
+/// address, the backend stand-in there and the program's -apiEndpointUrl pointing at it.
+/// </summary>
 public sealed class Truck : IDisposable
 {
-    public Truck(string address)
+    public Truck(string address, string? backend = null)
     {
         Header = new Header { Adapter = new Adapter { Vocom2Adapter = new Vocom2Adapter { IpAddress = address } } };
         Adapter = RunningProcess.StandIn("Vocom2Adapter", "listening", "--address", address);
-        Program = ProgramRun.Start();
+        Backend = backend == null ? null : RunningProcess.StandIn("BackendApi", "Now listening", "--urls", $"http://{backend}:5080");
+        Program = backend == null ? ProgramRun.Start() : ProgramRun.Start("-apiEndpointUrl", $"http://{backend}:5080/api");
     }
+
+    public RunningProcess? Backend { get; }
 
     public Header Header { get; }
 
@@ -28,13 +34,16 @@ public sealed class Truck : IDisposable
         return (string)path.Aggregate(node, (n, name) => n[name]!)!;
     }
 
+    /// <summary>Connect: Online (the default) where a backend runs, else OFFLINE.</summary>
     public List<ProgressResponse> Connect() =>
-        Program.Stream<ProgressResponse>("ProductService", "Connect", new ConnectRequest { Header = Header, ConnectionType = ConnectionType.Offline }, 120);
+        Program.Stream<ProgressResponse>("ProductService", "Connect",
+            Backend != null ? new ConnectRequest { Header = Header } : new ConnectRequest { Header = Header, ConnectionType = ConnectionType.Offline }, 120);
 
     public void Dispose()
     {
         Program.Dispose();
         Adapter.Dispose();
+        Backend?.Dispose();
     }
 }
 
@@ -103,11 +112,13 @@ public class VehicleJobTests(ConnectedTruck fixture) : IClassFixture<ConnectedTr
 public class ConnectionJobTests
 {
     [Fact]
-    public void Connect_ReachesProgress100_AndDisconnectCompletes()
+    public void Connect_OnlineWithTheBackend_ReachesProgress100_AndDisconnectCompletes()
     {
-        using var truck = new Truck("127.0.19.21");
+        using var truck = new Truck("127.0.19.21", "127.0.19.200");
 
-        Assert.Equal(100, truck.Connect().Last().Progress);
+        var connect = truck.Connect();
+        Assert.Null(connect.Last().Error);
+        Assert.Equal(100, connect.Last().Progress);
         var disconnect = truck.Program.Stream<ProgressResponse>("ProductService", "Disconnect", new DisconnectRequest { Header = truck.Header });
 
         Assert.Equal(100, disconnect.Last().Progress);
