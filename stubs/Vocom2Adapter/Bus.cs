@@ -11,7 +11,7 @@ public sealed class Bus
 
     public Bus(JsonObject vehicle)
     {
-        FirmwareVersion = (string?)vehicle["adapter"]?["firmwareVersion"] ?? "1.0.0";
+        FirmwareVersion = (string?)vehicle["adapter"]?["versions"]?["VersionAppImage"] ?? "1.0.0";
         if (vehicle["uds"] is JsonObject uds) UdsUnits.Add(new UdsUnit(uds));
         if (vehicle["j1939"] is JsonObject j1939) J1939Units.Add(new J1939Unit(j1939, this));
     }
