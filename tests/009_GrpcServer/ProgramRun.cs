@@ -18,6 +18,9 @@ public class RunningProcess : IDisposable
 
     public RunningProcess(string dll, IEnumerable<string> arguments, string readyText, string? workingDirectory = null)
     {
+        // The program and the stand-ins send mDNS on every interface that is up: loopback alone may be.
+        if (!NetworkNamespace.LoopbackOnly)
+            throw new InvalidOperationException("run the tests in a network namespace of their own, as .ci/run does (README)");
         var start = new ProcessStartInfo("dotnet")
         {
             RedirectStandardInput = true,
@@ -96,9 +99,9 @@ public sealed class ProgramRun : RunningProcess
 {
     private readonly Channel channel;
 
-    private ProgramRun(int port, DirectoryInfo workFolder, string[] arguments)
+    private ProgramRun(int port, DirectoryInfo workFolder, string[] arguments, string? workingDirectory = null)
         : base(Path.Combine(AppContext.BaseDirectory, "GrpcServer.dll"),
-               new[] { "-grpcPort", port.ToString(), "-workFolder", workFolder.FullName }.Concat(arguments), "StopGrpcServer")
+               new[] { "-grpcPort", port.ToString(), "-workFolder", workFolder.FullName }.Concat(arguments), "StopGrpcServer", workingDirectory)
     {
         Port = port;
         WorkFolder = workFolder;
@@ -112,6 +115,10 @@ public sealed class ProgramRun : RunningProcess
     /// <summary>Starts the program with the given options besides its port and work folder.</summary>
     public static ProgramRun Start(params string[] arguments) =>
         new(FreePort(), Directory.CreateTempSubdirectory("grpcserver-"), arguments);
+
+    /// <summary>Starts the program with the given folder as its work folder and its current folder.</summary>
+    public static ProgramRun StartIn(DirectoryInfo folder, params string[] arguments) =>
+        new(FreePort(), folder, arguments, folder.FullName);
 
     public TResponse Call<TResponse>(string service, string method, IMessage request, int seconds = 60)
         where TResponse : class, IMessage<TResponse>, new() =>
