@@ -90,7 +90,8 @@ public sealed class SovdJobTests : IDisposable
         Assert.Equal(CertificateStatusEnum.CertOk, installed.Status);
         Assert.StartsWith("installed, renewal check in", installed.AdditionalStatusInfo.StatusMessage);
         // The vehicle's log, streamed from the connect to the disconnect.
-        Assert.Equal(100, program.Stream<ProgressResponse>("ProductService", "Disconnect", new DisconnectRequest { Header = header })[^1].Progress);
+        var disconnect = program.Stream<ProgressResponse>("ProductService", "Disconnect", new DisconnectRequest { Header = header });
+        Assert.True(100 == disconnect[^1].Progress, string.Join("\n", disconnect) + program.Output);
         Assert.True(SpinWait.SpinUntil(() => Directory.GetFiles(Path.Combine(program.WorkFolder.FullName, "Logs"), "Dlt_*.log")
             .Any(log => File.ReadAllText(log).Contains("POST /updates/ccm-msw-3/execute")), 5000));
     }
