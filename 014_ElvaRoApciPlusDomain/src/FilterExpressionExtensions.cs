@@ -15,11 +15,15 @@ public static class FilterExpressionExtensions
 {
     /// <summary>
     /// Adds the vehicle's main softwares and node names to the filter; a missing filter gives the
-    /// vehicle's filter alone.
+    /// vehicle's filter alone. A vehicle without such nodes narrows nothing.
     /// </summary>
     public static FilterExpression<IParameterFilter> And(this FilterExpression<IParameterFilter>? filterExpression, IVehicle vehicle)
     {
         var vehicleFilter = new ParameterMswNodeNameFilter(vehicle);
+        if (vehicleFilter.MswsAndNodeNames.Count == 0)
+        {
+            return filterExpression ?? new TrueConstant<IParameterFilter>();
+        }
         return filterExpression is null
             ? new SingleExpression<IParameterFilter>(vehicleFilter)
             : FilterExpression<IParameterFilter>.And(filterExpression, vehicleFilter);
