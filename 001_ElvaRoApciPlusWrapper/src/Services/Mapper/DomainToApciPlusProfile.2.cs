@@ -480,8 +480,8 @@ public partial class DomainToApciPlusProfile : Profile
         return ret;
     }
 
-    private Torronix.ApciPlus.Tea2Plus.Entities.Tea2PlusParameter ConvertValueRecordToTea2PlusParameter(
-        Torronix.ApciPlus.Architecture.ValueRecord.IValueRecord src,
+    private Torronix.ApciPlus.Tea2Plus.Entities.Tea2PlusParameter ConvertParameterDefinitionToTea2PlusParameter(
+        Torronix.ApciPlus.Architecture.ValueRecord.IParameterDefinition src,
         Torronix.ApciPlus.Tea2Plus.Entities.Tea2PlusParameter dest, ResolutionContext ctx)
     {
         if (src == null)
@@ -495,11 +495,11 @@ public partial class DomainToApciPlusProfile : Profile
         var caption = new Torronix.ApciPlus.Tea2Plus.ValueRecord.TextPropertyValue(dest.Caption);
         var description = new Torronix.ApciPlus.Tea2Plus.ValueRecord.TextPropertyValue(dest.Description);
         var p = new Torronix.ApciPlus.Tea2Plus.Entities.ParameterPresentation(caption, description, dest.Id.Code);
-        // The rebuilt parameter takes the new value record from src, has no policy flags and is
-        // read-only, whatever flags or access mode dest carried.
-        var ret = new Torronix.ApciPlus.Tea2Plus.Entities.Tea2PlusParameter(dest.Id, src, Torronix.ApciPlus.Tea2Plus.Entities.PolicyFlags.NoFlags,
-            p, null, false, false,
-            Torronix.ApciPlus.Architecture.Entities.AccessModeType.ReadOnly);
+        // The rebuilt parameter takes the value record, policy flags, controllability and access
+        // mode of the definition in src.
+        var ret = new Torronix.ApciPlus.Tea2Plus.Entities.Tea2PlusParameter(dest.Id, src.ValueRecord, src.ParameterPolicyFlags,
+            p, null, src.IsControllable, false,
+            src.AccessMode);
         return ret;
     }
 }

@@ -482,9 +482,9 @@ namespace ElvaRo.ApciPlusWrapper.Services.Mapper
             CreateMap<ITea2PlusParameterId, Torronix.ApciPlus.Tea2Plus.Entities.Tea2PlusParameterId>()
                 .ConstructUsing(src => new Torronix.ApciPlus.Tea2Plus.Entities.Tea2PlusParameterId(src.Code));
 
-            // Builds a library Tea2Plus parameter from a library value record, typed as the
-            // library IParameter.
-            this.CreateMap<Torronix.ApciPlus.Architecture.ValueRecord.IValueRecord, Torronix.ApciPlus.Architecture.Entities.IParameter, Torronix.ApciPlus.Tea2Plus.Entities.Tea2PlusParameter>().ConvertUsing(ConvertValueRecordToTea2PlusParameter);
+            // Builds a library Tea2Plus parameter from a library parameter definition (its value
+            // record and flags), typed as the library IParameter.
+            this.CreateMap<Torronix.ApciPlus.Architecture.ValueRecord.IParameterDefinition, Torronix.ApciPlus.Architecture.Entities.IParameter, Torronix.ApciPlus.Tea2Plus.Entities.Tea2PlusParameter>().ConvertUsing(ConvertParameterDefinitionToTea2PlusParameter);
 
             CreateMap<Tea2PlusParameterControlRequest, Torronix.ApciPlus.Tea2Plus.Commands.Tea2PlusParameterControl>().ConvertUsing(ConvertTea2PlusParameterControlRequest);
 

@@ -50,7 +50,7 @@ internal class
                 // If a code has several metadata entries, the first one wins.
                 var definition =
                     parameterMetadata.FirstOrDefault(x => x.Definition.ParameterCode == kvp.Value.Id.Code)?
-                                     .Definition.ValueRecord;
+                                     .Definition;
                 // A parameter with no metadata is skipped rather than failing the update; the
                 // remaining parameters are still written.
                 if (definition is null)
@@ -75,8 +75,8 @@ internal class
                 var node = MapperService.Map<Tea2PlusNode>(kvp.Key);
                 // The value is set on the definition taken from the data source, and that record
                 // is then mapped onto the parameter together with it.
-                definition.SetValue(kvp.Value.Value);
-                var parameter = MapperService.Map<ITea2PlusParameter, IValueRecord, Tea2PlusParameter>(kvp.Value,
+                definition.ValueRecord.SetValue(kvp.Value.Value);
+                var parameter = MapperService.Map<ITea2PlusParameter, IParameterDefinition, Tea2PlusParameter>(kvp.Value,
                     definition);
 
                 internalRequest.AddParameter(node, parameter);

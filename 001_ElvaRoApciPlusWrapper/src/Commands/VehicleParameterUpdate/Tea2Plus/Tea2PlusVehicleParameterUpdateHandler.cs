@@ -69,11 +69,10 @@ internal class Tea2PlusVehicleParameterUpdateHandler : RequestHandlerBase<Tea2Pl
 
             // The value record comes from the metadata definition, so the value is encoded by the
             // data source's definition rather than by the caller.
-            var valueRecord = meta.Definition.ValueRecord;
-            valueRecord.SetValue(parameter.Value);
-            // The mapper combines the request parameter with the filled value record into the type
-            // the update expects.
-            var tea2PlusParameter = MapperService.Map<ITea2PlusParameter, Torronix.ApciPlus.Architecture.ValueRecord.IValueRecord, Torronix.ApciPlus.Tea2Plus.Entities.Tea2PlusParameter>(parameter, valueRecord);
+            meta.Definition.ValueRecord.SetValue(parameter.Value);
+            // The mapper combines the request parameter with the definition and its filled value
+            // record into the type the update expects.
+            var tea2PlusParameter = MapperService.Map<ITea2PlusParameter, Torronix.ApciPlus.Architecture.ValueRecord.IParameterDefinition, Torronix.ApciPlus.Tea2Plus.Entities.Tea2PlusParameter>(parameter, meta.Definition);
             tea2PlusVehicleParameterUpdate.Parameters.Add(tea2PlusParameter);
         }
 
