@@ -954,6 +954,17 @@ namespace ElvaRo.ApciPlus.Domain.DataSources.Online
         #region IGenericInterpreter
 
         /// <summary>
+        /// The online metadata arrives from the backend with its texts in the user's language and holds no caption
+        /// table of its own: each caption is its text as given, translated where the backend translated it.
+        /// </summary>
+        public override Dictionary<uint, string> FillWithTranslatedCaptions(IEnumerable<Torronix.ApciPlus.Tea2Plus.ValueRecord.TextPropertyValue> ids)
+        {
+            return ids.Where(text => text.CaptionRef != 0)
+                      .DistinctBy(text => text.CaptionRef)
+                      .ToDictionary(text => text.CaptionRef, text => text.TranslatedValue ?? text.DefaultValue);
+        }
+
+        /// <summary>
         /// Gets the formula category 
         /// </summary>
         /// <param name="formulaGlobalId">The id of the formula</param>
