@@ -39,10 +39,6 @@ internal class Tea2PlusParameterControlHandler : RequestHandlerBase<Tea2PlusPara
             throw new Exceptions.ParameterMetadataNotFoundException($"ParameterMetadata is not found for {parameterId} on node {(node as Torronix.ApciPlus.Tea2Plus.Entities.Tea2PlusNode)?.NodeName}.");
         }
 
-        // The requested value is set on the definition's value record before the parameter is
-        // built, so the parameter that wraps this definition carries the value to write.
-        metadata.Definition.ValueRecord.SetValue(request.InputOutput.Value);
-
         // A binding with DID access (input output control by identifier) is preferred; without a binding the node cannot take the value,
         // so the request throws before anything is sent.
         var parameterBinding = request.DataSource.GetParameterBindings(parameterFilter, node, Torronix.ApciPlus.Architecture.ValueRecord.ParameterAccessType.DIDParameter)
@@ -53,6 +49,9 @@ internal class Tea2PlusParameterControlHandler : RequestHandlerBase<Tea2PlusPara
         }
 
         var parameter = new Torronix.ApciPlus.Tea2Plus.Entities.Tea2PlusParameter(parameterId, metadata.Definition, parameterBinding);
+        // The requested value is set on the definition's value record once the parameter wraps it
+        // (building the parameter clears the record's data), so the parameter carries the value to write.
+        metadata.Definition.ValueRecord.SetValue(request.InputOutput.Value);
         tea2PlusParameterControl.InputOutput = parameter;
 
         // The command runs only when the returned stream is subscribed, and progress and results
