@@ -959,7 +959,7 @@ namespace ElvaRo.ApciPlus.Domain.DataSources.Online
         /// </summary>
         public override Dictionary<uint, string> FillWithTranslatedCaptions(IEnumerable<Torronix.ApciPlus.Tea2Plus.ValueRecord.TextPropertyValue> ids)
         {
-            return ids.Where(text => text.CaptionRef != 0)
+            return ids.Where(text => text?.CaptionRef > 0)
                       .DistinctBy(text => text.CaptionRef)
                       .ToDictionary(text => text.CaptionRef, text => text.TranslatedValue ?? text.DefaultValue);
         }
@@ -1133,6 +1133,8 @@ namespace ElvaRo.ApciPlus.Domain.DataSources.Online
                     InputDataDefinition = ConvertToValueRecord(routineMetadata.InputDataDefinition),
                     OutputDataDefinition = ConvertToValueRecord(routineMetadata.OutputDataDefinition),
                     AsyncStartOutputDataDefinition = ConvertToValueRecord(routineMetadata.AsyncStartOutputDataDefinition),
+                    // The routine metadata holds no data definition texts.
+                    DataDefinitionTexts = [],
                 };
                 // If two routine metadata entries share a RoutineCode, Dictionary.Add throws.
                 result.Add(routineMetadata.RoutineCode, testDefinition);
