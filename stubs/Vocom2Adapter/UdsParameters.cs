@@ -3,7 +3,8 @@
 // from its section of the vehicle file:
 //   "securedDids": { "4110": "15" }   a DID that is written only after SecurityAccess at that (request seed) level
 //   "ioControlDids": [ "4120" ]        DIDs under InputOutputControlByIdentifier
-//   "routines": { "0301": "<value>" }  a routine's status record, as the DIDs' values are written
+//   "routines": { "0301": "<value>" }  a routine's status record (implementation method, execution status, result),
+//                                      written as the DIDs' values are
 // What is written or controlled stays in the unit's DIDs. A key is checked with the backend stand-in's SeedKey rule.
 using System.Security.Cryptography;
 using System.Text;
