@@ -61,7 +61,10 @@ public partial class ParameterProfile
         });
         CreateMap<Torronix.ApciPlus.Tea2.PidParameter, PidParameter>();
         CreateMap<Torronix.ApciPlus.Tea2.PpidParameter, PpidParameter>();
-        CreateMap<Torronix.ApciPlus.Tea2Plus.Entities.Tea2PlusParameter, Tea2PlusParameter>();
+        // The library object is kept in Wrapped, as for address parameters, so a parameter read here can be handed
+        // back to the library (monitoring needs its definition and binding).
+        CreateMap<Torronix.ApciPlus.Tea2Plus.Entities.Tea2PlusParameter, Tea2PlusParameter>()
+            .AfterMap((src, dest) => dest.Wrapped = src);
         CreateMap<Torronix.ApciPlus.MixedArchitectures.MixedParameter, MixedParameter>();
 
         CreateMap<ApciUpdateNode, IUpdateNode>().ConvertUsing((src, _, ctx) => new UpdateNode
