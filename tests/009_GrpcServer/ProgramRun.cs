@@ -135,6 +135,27 @@ public sealed class ProgramRun : RunningProcess
         return responses;
     }
 
+    /// <summary>
+    /// A client-and-server stream (MonitorParameters, ExecuteRoutine): sends the request, reads responses until
+    /// <paramref name="until"/> holds for one, then completes the request stream.
+    /// </summary>
+    public List<TResponse> Duplex<TResponse>(string service, string method, IMessage request, Func<TResponse, bool> until, int seconds = 60)
+        where TResponse : class, IMessage<TResponse>, new()
+    {
+        var responses = new List<TResponse>();
+        using var call = new DefaultCallInvoker(channel).AsyncDuplexStreamingCall(
+            Method<TResponse>(service, method, request, MethodType.DuplexStreaming), null,
+            new CallOptions(deadline: DateTime.UtcNow.AddSeconds(seconds)));
+        call.RequestStream.WriteAsync(request).Wait();
+        while (call.ResponseStream.MoveNext(CancellationToken.None).GetAwaiter().GetResult())
+        {
+            responses.Add(call.ResponseStream.Current);
+            if (until(call.ResponseStream.Current)) break;
+        }
+        call.RequestStream.CompleteAsync().Wait();
+        return responses;
+    }
+
     private static Method<IMessage, TResponse> Method<TResponse>(string service, string method, IMessage request, MethodType type)
         where TResponse : class, IMessage<TResponse>, new() =>
         new(type, "services." + service, method,

@@ -11,10 +11,10 @@ namespace Tests.GrpcServer;
 /// </summary>
 public sealed class Truck : IDisposable
 {
-    public Truck(string address, string? backend = null)
+    public Truck(string address, string? backend = null, params string[] adapterArguments)
     {
         Header = new Header { Adapter = new Adapter { Vocom2Adapter = new Vocom2Adapter { IpAddress = address } } };
-        Adapter = RunningProcess.StandIn("Vocom2Adapter", "listening", "--address", address);
+        Adapter = RunningProcess.StandIn("Vocom2Adapter", "listening", ["--address", address, .. adapterArguments]);
         Backend = backend == null ? null : RunningProcess.StandIn("BackendApi", "Now listening", "--urls", $"http://{backend}:5080");
         Program = backend == null ? ProgramRun.Start() : ProgramRun.Start("-apiEndpointUrl", $"http://{backend}:5080/api");
     }
