@@ -177,3 +177,18 @@ public class SecurityAccessJobTests
         Assert.Equal(before, truck.List("ROAD_SPEED_LIMIT")["ROAD_SPEED_LIMIT"].Double.Value);
     }
 }
+
+public class NotConnectedJobTests
+{
+    [Fact]
+    public void ExecuteRoutine_AndListFaults_WithoutAConnection_AnswerNotConnected()
+    {
+        using var program = ProgramRun.Start();
+        var header = new Header { Adapter = new Adapter { Vocom2Adapter = new Vocom2Adapter { IpAddress = "127.0.20.14" } } };
+
+        var routine = program.Duplex<ExecuteRoutineResponse>("ProductService", "ExecuteRoutine", new ExecuteRoutineRequest { Header = header }, r => r.Error != null);
+        var faults = program.Stream<ListFaultsResponse>("ProductService", "ListFaults", new ListFaultsRequest { Header = header });
+
+        Assert.Equal((30002, 30002), (routine.Last().Error.Code, faults.Last().Error.Code));
+    }
+}
