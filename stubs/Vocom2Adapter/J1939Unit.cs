@@ -30,7 +30,7 @@ public sealed record J1939Message(int Pgn, byte Priority, byte Source, byte Dest
     }
 }
 
-public sealed class J1939Unit
+public sealed partial class J1939Unit
 {
     private readonly Bus bus;
     private readonly Dictionary<int, byte[]> pgns = new();
@@ -46,6 +46,7 @@ public sealed class J1939Unit
         foreach (var (pgn, value) in section["pgns"]?.AsObject() ?? [])
             pgns[UdsUnit.Hex(pgn)] = Encoding.Latin1.GetBytes((string)value!);
         Dm1 = section["dm1"] as JsonObject ?? new JsonObject();
+        Dm2Faults = section["dm2"] as JsonObject ?? new JsonObject();
         timers.Add(new Timer(_ => Broadcast(J1939Message.Dm1), null, 0, 1000));
         foreach (var (pgn, period) in section["broadcast"]?.AsObject() ?? [])
         {
@@ -68,6 +69,7 @@ public sealed class J1939Unit
     {
         if (message.Pgn != J1939Message.Request || message.Data.Length < 3 || message.Destination != Address && message.Destination != 0xFF) return;
         var requested = message.Data[0] | message.Data[1] << 8 | message.Data[2] << 16;
+        if (Clear(requested, message.Source)) return;
         if (Data(requested) is { } data)
             Send(new J1939Message(requested, 6, Address, message.Source, data));
         else if (message.Destination == Address)
@@ -77,13 +79,14 @@ public sealed class J1939Unit
 
     private byte[]? Data(int pgn)
     {
-        if (pgn != J1939Message.Dm1) return pgns.GetValueOrDefault(pgn);
-        // DM1: lamp status (two bits a lamp: malfunction, red stop, amber warning, protect), flash (none), then per
+        if (pgn is not (J1939Message.Dm1 or Dm2)) return pgns.GetValueOrDefault(pgn);
+        var dm = pgn == Dm2 ? Dm2Faults : Dm1;
+        // DM1 and DM2: lamp status (two bits a lamp: malfunction, red stop, amber warning, protect), flash (none), then per
         // DTC SPN (19 bits), FMI (5 bits), occurrence count (7 bits); padded to 8 bytes.
-        var lamps = Dm1["lamps"];
+        var lamps = dm["lamps"];
         int Lamp(string name) => (int?)lamps?[name] ?? 0;
         var data = new List<byte> { (byte)(Lamp("malfunction") << 6 | Lamp("redStop") << 4 | Lamp("amberWarning") << 2 | Lamp("protect")), 0xFF };
-        foreach (var dtc in Dm1["dtcs"]?.AsArray() ?? [])
+        foreach (var dtc in dm["dtcs"]?.AsArray() ?? [])
         {
             var spn = (int)dtc!["spn"]!;
             data.AddRange([(byte)spn, (byte)(spn >> 8), (byte)(spn >> 16 << 5 | (int)dtc["fmi"]!), (byte)((int?)dtc["oc"] ?? 1)]);

@@ -1,45 +1,32 @@
 // Part of the Vocom2Adapter stand-in (see Program.cs): the simulated UDS unit's fault memory and unit control
 // (ISO 14229 ReadDTCInformation, ClearDiagnosticInformation, ECUReset, CommunicationControl, ControlDTCSetting).
-// The faults are the unit's "faults" in the vehicle file ({"dtc": "3 bytes hex", "status": "1 byte hex",
-// "snapshot": "record number, DID count, DIDs and data, hex"}); a clear removes them from memory.
+// Its faults are the "faults" of its section of the vehicle file, kept in memory (a clear removes them):
+//   "faults": [ { "dtc": "<3 bytes hex>", "status": "<status byte hex>", "snapshot": "<record hex>" } ]
+// where a snapshot record is its number, the number of DIDs, then each DID and its data.
 using System.Text.Json.Nodes;
 
 namespace Vocom2Adapter;
 
-public static partial class Program
+public sealed partial class UdsUnit
 {
-    /// <summary>
-    /// The unit's answer to a fault or control request: the positive or negative response, an empty array when
-    /// the request suppresses its positive response, or null for another service.
-    /// </summary>
-    public static byte[]? UdsFaults(JsonObject unit, byte[] request)
+    private JsonArray faults = [];
+
+    private void AddFaultServices(JsonObject section)
     {
-        var faults = unit["faults"] as JsonArray ?? [];
-        switch (request[0])
-        {
-            case 0x19 when request.Length >= 2:
-                return ReadDtcInformation(faults, request);
-            case 0x14 when request.Length == 4:
-                var group = Hex(request[1..4]);
-                var cleared = faults.Where(f => group == "FFFFFF" || (string)f!["dtc"]! == group).ToList();
-                if (cleared.Count == 0 && group != "FFFFFF") return [0x7F, 0x14, 0x31];
-                foreach (var fault in cleared) faults.Remove(fault);
-                Console.WriteLine($"{unit["name"]}: ClearDiagnosticInformation {group}, {cleared.Count} faults cleared");
-                return [0x54];
-            case 0x11 or 0x28 or 0x85 when request.Length >= 2:
-                var service = request[0] switch { 0x11 => "ECUReset", 0x28 => "CommunicationControl", _ => "ControlDTCSetting" };
-                Console.WriteLine($"{unit["name"]}: {service} {Hex(request[1..])}");
-                return (request[1] & 0x80) != 0 ? [] : [(byte)(request[0] + 0x40), request[1]];
-            default:
-                return null;
-        }
+        faults = section["faults"] as JsonArray ?? [];
+        services[0x14] = ClearDiagnosticInformation;
+        services[0x19] = ReadDtcInformation;
+        services[0x11] = services[0x28] = services[0x85] = Control;
     }
 
-    private static byte[] ReadDtcInformation(JsonArray faults, byte[] request)
+    private List<(byte[] Dtc, byte Status, byte[]? Snapshot)> Faults() =>
+        faults.Select(f => (Convert.FromHexString((string)f!["dtc"]!), Convert.FromHexString((string)f["status"]!)[0],
+            f["snapshot"] is { } s ? Convert.FromHexString(((string)s!).Replace(" ", "")) : null)).ToList();
+
+    private byte[] ReadDtcInformation(byte[] request)
     {
-        var dtcs = faults.Select(f => (Dtc: Bytes((string)f!["dtc"]!), Status: Bytes((string)f["status"]!)[0],
-            Snapshot: f["snapshot"] is { } s ? Bytes((string)s!) : null)).ToList();
         var answer = new List<byte> { 0x59, request[1] };
+        var dtcs = Faults();
         switch (request[1])
         {
             case 0x01 when request.Length == 3:
@@ -49,26 +36,42 @@ public static partial class Program
                 answer.Add(0xFF);
                 foreach (var d in dtcs.Where(d => (d.Status & request[2]) != 0)) answer.AddRange([.. d.Dtc, d.Status]);
                 return [.. answer];
-            case 0x0A:
+            case 0x0A when request.Length == 2:
                 answer.Add(0xFF);
                 foreach (var d in dtcs) answer.AddRange([.. d.Dtc, d.Status]);
                 return [.. answer];
-            case 0x03:
+            case 0x03 when request.Length == 2:
                 foreach (var d in dtcs.Where(d => d.Snapshot != null)) answer.AddRange([.. d.Dtc, d.Snapshot![0]]);
                 return [.. answer];
             case 0x04 or 0x06 when request.Length == 6:
-                var fault = dtcs.FirstOrDefault(d => d.Dtc.SequenceEqual(request[2..5]));
-                if (fault.Dtc == null) return [0x7F, 0x19, 0x31];
+                var fault = dtcs.FirstOrDefault(d => d.Dtc.AsSpan().SequenceEqual(request.AsSpan(2, 3)));
+                if (fault.Dtc == null) return Negative(request[0], RequestOutOfRange);
                 answer.AddRange([.. fault.Dtc, fault.Status]);
                 if (request[1] == 0x04 && fault.Snapshot != null && (request[5] == 0xFF || request[5] == fault.Snapshot[0]))
-                    answer.AddRange(fault.Snapshot);
+                    answer.AddRange(fault.Snapshot!);
                 return [.. answer];
             default:
-                return [0x7F, 0x19, 0x12];
+                return Negative(request[0], request.Length < 2 ? IncorrectLength : SubFunctionNotSupported);
         }
     }
 
-    private static byte[] Bytes(string hex) => Convert.FromHexString(hex.Replace(" ", ""));
+    private byte[] ClearDiagnosticInformation(byte[] request)
+    {
+        if (request.Length != 4) return Negative(request[0], IncorrectLength);
+        var group = Convert.ToHexString(request, 1, 3);
+        var cleared = faults.Where(f => group == "FFFFFF" || (string)f!["dtc"]! == group).ToList();
+        if (cleared.Count == 0 && group != "FFFFFF") return Negative(request[0], RequestOutOfRange);
+        foreach (var fault in cleared) faults.Remove(fault);
+        Console.WriteLine($"UDS unit {Address:X2}: ClearDiagnosticInformation {group}, {cleared.Count} faults cleared");
+        return [0x54];
+    }
 
-    private static string Hex(byte[] bytes) => Convert.ToHexString(bytes);
+    /// <summary>ECUReset, CommunicationControl and ControlDTCSetting: logged and confirmed.</summary>
+    private byte[] Control(byte[] request)
+    {
+        if (request.Length < 2) return Negative(request[0], IncorrectLength);
+        var name = request[0] switch { 0x11 => "ECUReset", 0x28 => "CommunicationControl", _ => "ControlDTCSetting" };
+        Console.WriteLine($"UDS unit {Address:X2}: {name} {Convert.ToHexString(request, 1, request.Length - 1)}");
+        return [(byte)(request[0] + 0x40), (byte)(request[1] & 0x7F)];
+    }
 }

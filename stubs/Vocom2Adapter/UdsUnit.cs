@@ -9,7 +9,7 @@ using System.Text.Json.Nodes;
 
 namespace Vocom2Adapter;
 
-public sealed class UdsUnit
+public sealed partial class UdsUnit
 {
     private const byte ServiceNotSupported = 0x11, SubFunctionNotSupported = 0x12, IncorrectLength = 0x13,
         RequestOutOfRange = 0x31;
@@ -29,6 +29,7 @@ public sealed class UdsUnit
             [0x22] = ReadDataByIdentifier,
             [0x3E] = TesterPresent,
         };
+        AddFaultServices(section);
     }
 
     public int Channel { get; }
@@ -62,7 +63,7 @@ public sealed class UdsUnit
         return response;
     }
 
-    private bool SuppressPositiveResponse(byte[] request) => request.Length > 1 && (request[1] & 0x80) != 0 && request[0] is 0x10 or 0x3E;
+    private bool SuppressPositiveResponse(byte[] request) => request.Length > 1 && (request[1] & 0x80) != 0 && request[0] is 0x10 or 0x3E or 0x11 or 0x28 or 0x85;
 
     public static byte[] Negative(byte service, byte code) => [0x7F, service, code];
 

@@ -5,6 +5,7 @@ using ElvaRo.Core.ActorModel.Actors.Bus.Disconnect;
 using ElvaRo.Core.ActorModel.Actors.Bus.ListNodes;
 using ElvaRo.Core.ActorModel.Domain;
 using ElvaRo.Core.ActorModel.Interfaces;
+using ElvaRo.Core.ActorModel.Messages.Node;
 using ElvaRo.Core.ActorModel.Messages;
 using ElvaRo.Core.ActorModel.Messages.Bus.MonitorParameters;
 using ElvaRo.Core.ActorModel.Messages.Bus.Connect;
@@ -352,6 +353,7 @@ internal abstract class BusActorBase<TNode, TNodeId, TConnectionInformation, TCo
     {
         var nodeAndActor = CreateKeyValuePairOfNodeAndActor(message.Node);
         NodeRepository.Add(nodeAndActor.Key, nodeAndActor.Value);
+        nodeAndActor.Value.Tell(new NodeCacheInformationMessage<TNode>(nodeAndActor.Key));
     }
 
     /// <summary>
