@@ -212,8 +212,11 @@ internal partial class CoreToFacadeProfile
 
         #region Faults and lamps
 
+        // A J1939 result also carries the DM1 lamps.
         this.CreateMap<IFaultResult, IFaultResponse, FaultResponse>()
-            .ConvertUsing(ConvertFaultResult);
+            .ConvertUsing((src, dest, ctx) => src is CoreFault.J1939.IJ1939FaultResult j1939FaultResult
+                ? ConvertJ1939FaultResult(j1939FaultResult, dest, ctx)
+                : ConvertFaultResult(src, dest, ctx));
 
         CreateMap<ElvaRo.Core.ValueObjects.FaultAggregate.IFault, IFaultsReadout>()
             .ConvertUsing((src, dest, ctx) => new FaultsReadout { Fault = ctx.Mapper.Map<IFault>(src) });
@@ -227,13 +230,19 @@ internal partial class CoreToFacadeProfile
         CreateMap<ElvaRo.Core.ValueObjects.FaultAggregate.IFaultIdentifier, IFaultIdentifier>()
             .ConvertUsing(ConvertFaultIdentifier);
 
-        // Status bytes, extended data, snapshots and freeze frames have no facade map and stay unset.
+        // Status bytes, extended data and freeze frames have no facade map and stay unset.
         this.CreateMap<CoreFault.Iso15765.IIso15765Fault, IIso14229Fault, Iso14229Fault>()
             .ForMember(dest => dest.NodeIdentifier, opt => opt.MapFrom(src => src.NodeId))
             .ForMember(dest => dest.TorronixFaultStatus, opt => opt.MapFrom(src => src.FaultStatus))
             .ForMember(dest => dest.StatusByte, opt => opt.Ignore())
-            .ForMember(dest => dest.ExtendedData, opt => opt.Ignore())
-            .ForMember(dest => dest.Snapshots, opt => opt.Ignore());
+            .ForMember(dest => dest.ExtendedData, opt => opt.Ignore());
+
+        this.CreateMap<CoreFault.Iso15765.IIso15765FaultSnapshotData, IIso14229FaultSnapshotData, Iso14229FaultSnapshotData>()
+            .ForMember(dest => dest.ParameterIdentifier, opt => opt.MapFrom(src => src.ParameterId))
+            .ForMember(dest => dest.SnapshotRecordType, opt => opt.MapFrom(src => src.RecordNumber));
+
+        this.CreateMap<CoreFault.Iso15765.SnapshotRecordNumber, SnapshotRecordType>()
+            .ConvertUsing(ConvertSnapshotRecordNumber);
 
         this.CreateMap<CoreFault.J1587.IJ1587Fault, IJ1587Fault, J1587Fault>()
             .ForMember(dest => dest.NodeIdentifier, opt => opt.MapFrom(src => src.NodeId))
