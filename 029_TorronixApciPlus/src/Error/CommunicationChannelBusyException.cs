@@ -4,19 +4,13 @@ using Torronix.ApciPlus.Utilities;
 namespace Torronix.ApciPlus.Error
 {
     /// <summary>
-    /// The communication channel to the target address is busy.
+    /// The communication channel to the target address is busy: a refused access, which a service task retries.
     /// </summary>
-    public class CommunicationChannelBusyException : Exception
+    public class CommunicationChannelBusyException : CommunicationChannelAccessRefusedException
     {
         internal CommunicationChannelBusyException(ushort ta, TAType taType)
-            : base(string.Format("Communication channel of TA 0x{0:X4} ({1}) is busy.", ta, taType))
+            : base(ta, taType, "busy")
         {
-            TA = ta;
-            TAType = taType;
         }
-
-        public ushort TA { get; private set; }
-
-        public TAType TAType { get; private set; }
     }
 }
