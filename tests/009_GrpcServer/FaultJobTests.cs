@@ -1,0 +1,138 @@
+using Dordera.ProdCom.Proto;
+using Xunit;
+
+namespace Tests.GrpcServer;
+
+/// <summary>
+/// The program connected, online, to the adapter stand-in's vehicle (stubs/Vocom2Adapter/vehicle.json: UDS unit 17
+/// with two DTCs, one with a snapshot; J1939 unit 00 with an active DM1 fault and its lamps and a previously active
+/// DM2 fault) and to the backend stand-in (the UDS unit's metadata, for the snapshot's DIDs).
+/// </summary>
+public class VehicleRun : IDisposable
+{
+    private readonly RunningProcess adapter, backend;
+
+    public VehicleRun(string address)
+    {
+        adapter = RunningProcess.StandIn("Vocom2Adapter", "listening", "--address", address);
+        backend = RunningProcess.StandIn("BackendApi", "Now listening", "--urls", $"http://{address}:5080");
+        Program = ProgramRun.Start("-apiEndpointUrl", $"http://{address}:5080/api");
+        Header = new Header { Adapter = new Adapter { Vocom2Adapter = new Vocom2Adapter { IpAddress = address } } };
+        var connect = Program.Stream<ProgressResponse>("ProductService", "Connect", new ConnectRequest { Header = Header }, 120);
+        if (connect.Last().Error is { } error)
+        {
+            Dispose();
+            throw new InvalidOperationException("Connect failed: " + error);
+        }
+    }
+
+    public ProgramRun Program { get; }
+
+    public Header Header { get; }
+
+    public string AdapterOutput => adapter.Output;
+
+    public List<ListFaultsResponse> ListFaults(bool snapshot = false, params FaultIdentifier[] faults)
+    {
+        var request = new ListFaultsRequest { Header = Header, Snapshot = snapshot, FaultIdentifiers = { faults } };
+        request.FaultReadoutTypes.Add([FaultReadoutType.IncludeActive, FaultReadoutType.IncludeInactive]);
+        if (faults.Length > 0) request.NodeIdentifiers.Add(new NodeIdentifier { Iso14229 = UdsUnit });
+        return Program.Stream<ListFaultsResponse>("ProductService", "ListFaults", request, 120);
+    }
+
+    public static Iso14229NodeIdentifier UdsUnit => new() { NodeName = new NodeName { Family = 17, Type = 1, Position = 1 } };
+
+    public void Dispose()
+    {
+        Program.Dispose();
+        backend.Dispose();
+        adapter.Dispose();
+    }
+}
+
+public sealed class FaultJobVehicle() : VehicleRun("127.0.21.10");
+
+public class FaultJobTests(FaultJobVehicle vehicle) : IClassFixture<FaultJobVehicle>
+{
+    [Fact]
+    public void ListFaults_ReturnsTheUnitsFaultsWithStatus_TheSnapshot_AndTheDm1Lamps()
+    {
+        var faults = vehicle.ListFaults(snapshot: true).Where(r => r.FaultsReadout?.Fault != null).Select(r => r.FaultsReadout).ToList();
+
+        var uds = faults.Where(f => f.Fault.Iso14229FaultIdentifier != null).ToDictionary(f => f.Fault.Iso14229FaultIdentifier.FailureComponentIdentifierDisplayValue, f => f.Fault);
+        Assert.Equal(TorronixFaultStatus.Active, uds["U0155"].TorronixFaultStatus);
+        Assert.Equal(TorronixFaultStatus.Inactive, uds["U1100"].TorronixFaultStatus);
+        // Record 10 of U0155-01: ROAD_SPEED_LIMIT 0x0050 (80 * 0.5 by the backend's formula), WORK_LIGHT 1.
+        Assert.Equal(["ROAD_SPEED_LIMIT", "WORK_LIGHT"], uds["U0155"].Iso14229FaultSnapshot.Snapshots.Select(s => s.ParameterIdentifier.Code));
+        Assert.Equal(40, uds["U0155"].Iso14229FaultSnapshot.Snapshots[0].Value.Double.Value);
+
+        var j1939 = faults.Where(f => f.Fault.J1939FaultIdentifier != null).ToDictionary(f => f.Fault.J1939FaultIdentifier.SuspectParameterNumber);
+        Assert.Equal(TorronixFaultStatus.Active, j1939[110].Fault.TorronixFaultStatus);
+        Assert.True(j1939[110].Lamps.AmberWarningLamp.IsActive);
+        Assert.Equal((1, TorronixFaultStatus.Inactive), (j1939[100].Fault.J1939FaultIdentifier.FailureModeIdentifier, j1939[100].Fault.TorronixFaultStatus));
+    }
+
+    [Fact]
+    public void ListFaults_OfADtcTheUnitDoesNotHold_EndsInTheUnitsNegativeResponse()
+    {
+        var unknown = new FaultIdentifier { Iso14229FaultIdentifier = new() { FailureComponentIdentifierDisplayValue = "U0777", FailureTypeByte = 1 } };
+
+        var error = vehicle.ListFaults(true, unknown).Last().Error;
+
+        Assert.Contains("RequestOutOfRange (0x31) received for SI ReadDTCInformation", error.Message);
+    }
+
+    [Fact]
+    public void ListLamps_ReturnsTheDm1Lamps()
+    {
+        var lamps = vehicle.Program.Stream<ListLampsResponse>("ProductService", "ListLamps", new ListLampsRequest { Header = vehicle.Header }).Last(r => r.Lamps != null).Lamps;
+
+        Assert.Equal((true, false, false), (lamps.AmberWarningLamp.IsActive, lamps.RedStopLamp.IsActive, lamps.MalfunctionIndicatorLamp.IsActive));
+    }
+
+    [Fact]
+    public void ReadVehiclePowerState_ReturnsTheStateOfDid0101()
+    {
+        var readout = vehicle.Program.Stream<ReadVehiclePowerStateResponse>("ProductService", "ReadVehiclePowerState",
+            new ReadVehiclePowerStateRequest { Header = vehicle.Header }).Last(r => r.VehiclePowerStateReadout != null);
+
+        Assert.Equal(VehiclePowerState.On, readout.VehiclePowerStateReadout.VehiclePowerState);
+    }
+
+    [Fact]
+    public void ResetNodes_SendsTheNodeAnEcuReset()
+    {
+        var responses = vehicle.Program.Stream<ProgressResponse>("ProductService", "ResetNodes",
+            new ResetNodesRequest { Header = vehicle.Header, ResetType = NodeResetType.HardReset, NodeIdentifiers = { VehicleRun.UdsUnit } });
+
+        Assert.Equal(100, responses.Last().Progress);
+        Assert.Contains("UDS unit 17: ECUReset 01", vehicle.AdapterOutput);
+    }
+
+    [Fact]
+    public void SetBroadcastAndSetNodeNormalMode_OnAVehicleWithoutJ1587_AreRefused()
+    {
+        var broadcast = vehicle.Program.Stream<ProgressResponse>("ProductService", "SetBroadcast", new BroadcastRequest { Header = vehicle.Header, Enabled = true });
+        var normalMode = vehicle.Program.Stream<ProgressResponse>("ProductService", "SetNodeNormalMode",
+            new NodeNormalModeRequest { Header = vehicle.Header, NodeIdentifier = new NodeIdentifier { Iso14229 = VehicleRun.UdsUnit } });
+
+        // Both run on J1587 units only (018's broadcast and normal mode setters): SupportedProtocolsNotFoundException.
+        Assert.Equal((30010, 30010), (broadcast.Last().Error.Code, normalMode.Last().Error.Code));
+    }
+}
+
+public sealed class ClearFaultsVehicle() : VehicleRun("127.0.21.20");
+
+public class ClearFaultsJobTests(ClearFaultsVehicle vehicle) : IClassFixture<ClearFaultsVehicle>
+{
+    [Fact]
+    public void ClearFaults_ClearsEveryUnitsFaults_AndAListingAfterItReturnsNone()
+    {
+        var responses = vehicle.Program.Stream<ClearFaultsResponse>("ProductService", "ClearFaults", new ClearFaultsRequest { Header = vehicle.Header }, 120);
+
+        Assert.Null(responses.Last().Error);
+        Assert.Contains("UDS unit 17: ClearDiagnosticInformation FFFFFF, 2 faults cleared", vehicle.AdapterOutput);
+        Assert.Contains("J1939 unit 00: DM11 faults cleared", vehicle.AdapterOutput);
+        Assert.DoesNotContain(vehicle.ListFaults(), r => r.FaultsReadout?.Fault != null);
+    }
+}
