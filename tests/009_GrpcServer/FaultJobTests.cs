@@ -4,56 +4,29 @@ using Xunit;
 namespace Tests.GrpcServer;
 
 /// <summary>
-/// The program connected, online, to the adapter stand-in's vehicle (stubs/Vocom2Adapter/vehicle.json: UDS unit 17
-/// with two DTCs, one with a snapshot; J1939 unit 00 with an active DM1 fault and its lamps and a previously active
-/// DM2 fault) and to the backend stand-in (the UDS unit's metadata, for the snapshot's DIDs).
+/// The fault and unit control jobs on the adapter stand-in's vehicle (vehicle.json: UDS unit 17 with two DTCs, one with
+/// a snapshot of ROAD_SPEED_LIMIT and WORK_LIGHT; J1939 unit 00 with an active DM1 fault and its lamps and a previously
+/// active DM2 fault), connected Online (the backend's metadata decodes the snapshot).
 /// </summary>
-public class VehicleRun : IDisposable
+public class FaultTruck(string address, string backend) : OnlineTruck(address, backend)
 {
-    private readonly RunningProcess adapter, backend;
-
-    public VehicleRun(string address)
-    {
-        adapter = RunningProcess.StandIn("Vocom2Adapter", "listening", "--address", address);
-        backend = RunningProcess.StandIn("BackendApi", "Now listening", "--urls", $"http://{address}:5080");
-        Program = ProgramRun.Start("-apiEndpointUrl", $"http://{address}:5080/api");
-        Header = new Header { Adapter = new Adapter { Vocom2Adapter = new Vocom2Adapter { IpAddress = address } } };
-        var connect = Program.Stream<ProgressResponse>("ProductService", "Connect", new ConnectRequest { Header = Header }, 120);
-        if (connect.Last().Error is { } error)
-        {
-            Dispose();
-            throw new InvalidOperationException("Connect failed: " + error);
-        }
-    }
-
-    public ProgramRun Program { get; }
-
-    public Header Header { get; }
-
-    public string AdapterOutput => adapter.Output;
-
     public List<ListFaultsResponse> ListFaults(bool snapshot = false, params FaultIdentifier[] faults)
     {
-        var request = new ListFaultsRequest { Header = Header, Snapshot = snapshot, FaultIdentifiers = { faults } };
+        var request = new ListFaultsRequest { Header = Truck.Header, Snapshot = snapshot, FaultIdentifiers = { faults } };
         request.FaultReadoutTypes.Add([FaultReadoutType.IncludeActive, FaultReadoutType.IncludeInactive]);
-        if (faults.Length > 0) request.NodeIdentifiers.Add(new NodeIdentifier { Iso14229 = UdsUnit });
-        return Program.Stream<ListFaultsResponse>("ProductService", "ListFaults", request, 120);
-    }
-
-    public static Iso14229NodeIdentifier UdsUnit => new() { NodeName = new NodeName { Family = 17, Type = 1, Position = 1 } };
-
-    public void Dispose()
-    {
-        Program.Dispose();
-        backend.Dispose();
-        adapter.Dispose();
+        if (faults.Length > 0) request.NodeIdentifiers.Add(Unit);
+        return Truck.Program.Stream<ListFaultsResponse>("ProductService", "ListFaults", request, 120);
     }
 }
 
-public sealed class FaultJobVehicle() : VehicleRun("127.0.21.10");
+public class FaultReadingTruck() : FaultTruck("127.0.21.10", "127.0.21.11");
 
-public class FaultJobTests(FaultJobVehicle vehicle) : IClassFixture<FaultJobVehicle>
+public class FaultClearingTruck() : FaultTruck("127.0.21.20", "127.0.21.21");
+
+public class FaultJobTests(FaultReadingTruck fixture) : IClassFixture<FaultReadingTruck>
 {
+    private readonly FaultTruck vehicle = (FaultTruck)fixture.Connect();
+
     [Fact]
     public void ListFaults_ReturnsTheUnitsFaultsWithStatus_TheSnapshot_AndTheDm1Lamps()
     {
@@ -85,7 +58,7 @@ public class FaultJobTests(FaultJobVehicle vehicle) : IClassFixture<FaultJobVehi
     [Fact]
     public void ListLamps_ReturnsTheDm1Lamps()
     {
-        var lamps = vehicle.Program.Stream<ListLampsResponse>("ProductService", "ListLamps", new ListLampsRequest { Header = vehicle.Header }).Last(r => r.Lamps != null).Lamps;
+        var lamps = vehicle.Truck.Program.Stream<ListLampsResponse>("ProductService", "ListLamps", new ListLampsRequest { Header = vehicle.Truck.Header }).Last(r => r.Lamps != null).Lamps;
 
         Assert.Equal((true, false, false), (lamps.AmberWarningLamp.IsActive, lamps.RedStopLamp.IsActive, lamps.MalfunctionIndicatorLamp.IsActive));
     }
@@ -93,8 +66,8 @@ public class FaultJobTests(FaultJobVehicle vehicle) : IClassFixture<FaultJobVehi
     [Fact]
     public void ReadVehiclePowerState_ReturnsTheStateOfDid0101()
     {
-        var readout = vehicle.Program.Stream<ReadVehiclePowerStateResponse>("ProductService", "ReadVehiclePowerState",
-            new ReadVehiclePowerStateRequest { Header = vehicle.Header }).Last(r => r.VehiclePowerStateReadout != null);
+        var readout = vehicle.Truck.Program.Stream<ReadVehiclePowerStateResponse>("ProductService", "ReadVehiclePowerState",
+            new ReadVehiclePowerStateRequest { Header = vehicle.Truck.Header }).Last(r => r.VehiclePowerStateReadout != null);
 
         Assert.Equal(VehiclePowerState.On, readout.VehiclePowerStateReadout.VehiclePowerState);
     }
@@ -102,37 +75,37 @@ public class FaultJobTests(FaultJobVehicle vehicle) : IClassFixture<FaultJobVehi
     [Fact]
     public void ResetNodes_SendsTheNodeAnEcuReset()
     {
-        var responses = vehicle.Program.Stream<ProgressResponse>("ProductService", "ResetNodes",
-            new ResetNodesRequest { Header = vehicle.Header, ResetType = NodeResetType.HardReset, NodeIdentifiers = { VehicleRun.UdsUnit } });
+        var responses = vehicle.Truck.Program.Stream<ProgressResponse>("ProductService", "ResetNodes",
+            new ResetNodesRequest { Header = vehicle.Truck.Header, ResetType = NodeResetType.HardReset, NodeIdentifiers = { OnlineTruck.Unit.Iso14229 } });
 
         Assert.Equal(100, responses.Last().Progress);
-        Assert.Contains("UDS unit 17: ECUReset 01", vehicle.AdapterOutput);
+        Assert.Contains("UDS unit 17: ECUReset 01", vehicle.Truck.Adapter.Output);
     }
 
     [Fact]
     public void SetBroadcastAndSetNodeNormalMode_OnAVehicleWithoutJ1587_AreRefused()
     {
-        var broadcast = vehicle.Program.Stream<ProgressResponse>("ProductService", "SetBroadcast", new BroadcastRequest { Header = vehicle.Header, Enabled = true });
-        var normalMode = vehicle.Program.Stream<ProgressResponse>("ProductService", "SetNodeNormalMode",
-            new NodeNormalModeRequest { Header = vehicle.Header, NodeIdentifier = new NodeIdentifier { Iso14229 = VehicleRun.UdsUnit } });
+        var broadcast = vehicle.Truck.Program.Stream<ProgressResponse>("ProductService", "SetBroadcast", new BroadcastRequest { Header = vehicle.Truck.Header, Enabled = true });
+        var normalMode = vehicle.Truck.Program.Stream<ProgressResponse>("ProductService", "SetNodeNormalMode",
+            new NodeNormalModeRequest { Header = vehicle.Truck.Header, NodeIdentifier = OnlineTruck.Unit });
 
         // Both run on J1587 units only (018's broadcast and normal mode setters): SupportedProtocolsNotFoundException.
         Assert.Equal((30010, 30010), (broadcast.Last().Error.Code, normalMode.Last().Error.Code));
     }
 }
 
-public sealed class ClearFaultsVehicle() : VehicleRun("127.0.21.20");
-
-public class ClearFaultsJobTests(ClearFaultsVehicle vehicle) : IClassFixture<ClearFaultsVehicle>
+public class ClearFaultsJobTests(FaultClearingTruck fixture) : IClassFixture<FaultClearingTruck>
 {
+    private readonly FaultTruck vehicle = (FaultTruck)fixture.Connect();
+
     [Fact]
     public void ClearFaults_ClearsEveryUnitsFaults_AndAListingAfterItReturnsNone()
     {
-        var responses = vehicle.Program.Stream<ClearFaultsResponse>("ProductService", "ClearFaults", new ClearFaultsRequest { Header = vehicle.Header }, 120);
+        var responses = vehicle.Truck.Program.Stream<ClearFaultsResponse>("ProductService", "ClearFaults", new ClearFaultsRequest { Header = vehicle.Truck.Header }, 120);
 
         Assert.Null(responses.Last().Error);
-        Assert.Contains("UDS unit 17: ClearDiagnosticInformation FFFFFF, 2 faults cleared", vehicle.AdapterOutput);
-        Assert.Contains("J1939 unit 00: DM11 faults cleared", vehicle.AdapterOutput);
+        Assert.Contains("UDS unit 17: ClearDiagnosticInformation FFFFFF, 2 faults cleared", vehicle.Truck.Adapter.Output);
+        Assert.Contains("J1939 unit 00: DM11 faults cleared", vehicle.Truck.Adapter.Output);
         Assert.DoesNotContain(vehicle.ListFaults(), r => r.FaultsReadout?.Fault != null);
     }
 }
