@@ -34,6 +34,7 @@ public sealed partial class UdsUnit
             [0x31] = RoutineControl,
             [0x3E] = TesterPresent,
         };
+        AddFaultServices(section);
     }
 
     public int Channel { get; }
@@ -67,7 +68,7 @@ public sealed partial class UdsUnit
         return response;
     }
 
-    private bool SuppressPositiveResponse(byte[] request) => request.Length > 1 && (request[1] & 0x80) != 0 && request[0] is 0x10 or 0x3E;
+    private bool SuppressPositiveResponse(byte[] request) => request.Length > 1 && (request[1] & 0x80) != 0 && request[0] is 0x10 or 0x3E or 0x11 or 0x28 or 0x85;
 
     public static byte[] Negative(byte service, byte code) => [0x7F, service, code];
 
