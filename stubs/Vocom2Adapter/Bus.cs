@@ -40,6 +40,7 @@ public sealed class Bus
     /// <summary>SendCommand: 45 gives the auto-detected bus speed as text; the others are accepted as they are.</summary>
     public int Command(Rp1210Client client, int number, byte[] buffer)
     {
+        if (number == Doip.GetConfiguration) return Doip.ConfigurationA;
         if (number == 45 && Speed(client.Channel) is var speed and > 0)
         {
             var text = System.Text.Encoding.Latin1.GetBytes(speed.ToString());
@@ -55,6 +56,9 @@ public sealed class Bus
         {
             case "ISO15765":
                 Iso15765.Send(this, client, message);
+                break;
+            case "ISO13400_UDP" or "ISO13400_TCP":
+                Doip.Send(this, client, message);
                 break;
             case "J1939":
                 foreach (var unit in J1939Units.Where(u => u.Channel == client.Channel)) unit.Receive(J1939Message.FromClient(message));

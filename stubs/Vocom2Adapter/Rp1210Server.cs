@@ -35,6 +35,9 @@ public sealed class Rp1210Client(Rp1210Session session, int id, string protocol,
 
     public int Channel { get; } = channel;
 
+    /// <summary>The adapter's own address, where the client reached it.</summary>
+    public IPAddress Address => session.LocalAddress;
+
     /// <summary>Hands a received message to the client (ReadMessage, echo off, 4-byte timestamp first).</summary>
     public void Receive(byte[] message)
     {
@@ -50,6 +53,8 @@ public sealed class Rp1210Session(TcpClient socket, Bus bus)
 {
     private readonly NetworkStream stream = socket.GetStream();
     private readonly Dictionary<int, Rp1210Client> clients = new();
+
+    public IPAddress LocalAddress => ((IPEndPoint)socket.Client.LocalEndPoint!).Address;
 
     public void Run()
     {

@@ -9,7 +9,7 @@ using System.Text.Json.Nodes;
 
 namespace Vocom2Adapter;
 
-public sealed class UdsUnit
+public sealed partial class UdsUnit
 {
     private const byte ServiceNotSupported = 0x11, SubFunctionNotSupported = 0x12, IncorrectLength = 0x13,
         RequestOutOfRange = 0x31;
@@ -29,7 +29,10 @@ public sealed class UdsUnit
             [0x22] = ReadDataByIdentifier,
             [0x3E] = TesterPresent,
         };
+        AddFileTransfer(services);
     }
+
+    partial void AddFileTransfer(Dictionary<byte, Func<byte[], byte[]>> services);
 
     public int Channel { get; }
 
