@@ -1,0 +1,92 @@
+using System.Security.Cryptography;
+using Dordera.ProdCom.Proto;
+using Xunit;
+
+namespace Tests.GrpcServer;
+
+/// <summary>The adapter stand-in (its UDS unit 0x17, DoIP behind it) and the backend stand-in on 127.0.22.N, and the program connected to the truck.</summary>
+public abstract class ConnectedTruck : IDisposable
+{
+    private readonly RunningProcess backend;
+
+    protected ConnectedTruck(int address)
+    {
+        var adapterAddress = $"127.0.22.{address}";
+        Adapter = RunningProcess.StandIn("Vocom2Adapter", "listening", "--address", adapterAddress);
+        backend = RunningProcess.StandIn("BackendApi", "Now listening on", "--urls", $"http://127.0.22.{address + 1}:5080");
+        Program = ProgramRun.Start("-apiEndpointUrl", $"http://127.0.22.{address + 1}:5080/api");
+        Header = new Header { Adapter = new Adapter { Vocom2Adapter = new Vocom2Adapter { IpAddress = adapterAddress } } };
+        var connect = Program.Stream<ProgressResponse>("ProductService", "Connect", new ConnectRequest { Header = Header }, 120);
+        if (connect.Last().Progress != 100) throw new InvalidOperationException($"Connect failed: {connect.Last()}");
+    }
+
+    public RunningProcess Adapter { get; }
+
+    public ProgramRun Program { get; }
+
+    public Header Header { get; }
+
+    public static NodeName Unit => new() { Family = 17, Type = 1, Position = 1 };
+
+    /// <summary>Puts a file into the program's FidoStorage, where the software jobs take their files from.</summary>
+    public byte[] Store(string name, int length)
+    {
+        var bytes = Enumerable.Range(0, length).Select(i => (byte)(i * 31 + 7)).ToArray();
+        Directory.CreateDirectory(Path.Combine(Program.WorkFolder.FullName, "FidoStorage"));
+        File.WriteAllBytes(Path.Combine(Program.WorkFolder.FullName, "FidoStorage", name), bytes);
+        return bytes;
+    }
+
+    public void Dispose()
+    {
+        Program.Dispose();
+        Adapter.Dispose();
+        backend.Dispose();
+    }
+}
+
+public sealed class TruckForWriteNode() : ConnectedTruck(10);
+
+public sealed class TruckForTransferFiles() : ConnectedTruck(20);
+
+public class WriteNodeJobTests(TruckForWriteNode truck) : IClassFixture<TruckForWriteNode>
+{
+    [Fact]
+    public void WriteNode_OnTheUdsUnit_AnswersTheStacksAuthorizationRefusal()
+    {
+        truck.Store("sw1.vbf", 100);
+        var package = new Iso14229NodeProgrammingPackage
+        {
+            Node = new Iso14229Node { NodeIdentifier = new Iso14229NodeIdentifier { NodeName = ConnectedTruck.Unit } },
+            SoftwarePackageXml = "<Package/>",
+        };
+        package.ContentReferenceList.Add("sw1.vbf");
+        var request = new WriteNodeRequest { Header = truck.Header, WriteNodeInput = new WriteNodeInput { Iso14229NodeProgrammingPackage = package } };
+
+        var responses = truck.Program.Stream<WriteNodeResponse>("ProductService", "WriteNode", request, 120);
+
+        Assert.Equal("Key not valid.", responses.Last().Error.Message);
+    }
+}
+
+public class TransferFilesJobTests(TruckForTransferFiles truck) : IClassFixture<TruckForTransferFiles>
+{
+    [Fact]
+    public void TransferFiles_OverDoip_TheUnitHoldsTheFile()
+    {
+        // Several TransferData blocks (the unit takes 1024 bytes a block) and a destination name.
+        var bytes = truck.Store("config.bin", 5000);
+        var request = new TransferFilesToNodeRequest
+        {
+            Header = truck.Header,
+            Path = "/data/",
+            NodeIdentifier = new NodeIdentifier { Iso14229 = new Iso14229NodeIdentifier { NodeName = ConnectedTruck.Unit } },
+        };
+        request.FilesInformation.Add(new FileInformation { FileIdentifier = "config.bin", DestinationName = "settings.bin" });
+
+        var responses = truck.Program.Stream<ProgressResponse>("ProductService", "TransferFiles", request, 120);
+
+        Assert.Equal(100, responses.Last().Progress);
+        Assert.Contains($"Unit 17 holds /data/settings.bin: 5000 bytes, SHA-256 {Convert.ToHexString(SHA256.HashData(bytes))}", truck.Adapter.Output);
+    }
+}
