@@ -9,7 +9,7 @@ namespace Vocom2Adapter;
 
 public sealed partial class UdsUnit
 {
-    private const byte RequestSequenceError = 0x24, WrongBlockSequenceCounter = 0x73, UploadDownloadNotAccepted = 0x70;
+    private const byte WrongBlockSequenceCounter = 0x73, UploadDownloadNotAccepted = 0x70;
     private const ushort MaxBlockLength = 0x0402;
 
     private string? transferPath;
