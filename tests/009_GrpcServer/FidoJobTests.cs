@@ -39,6 +39,7 @@ public sealed class FidoStandIns : IDisposable
     }
 }
 
+[Collection("Software jobs")]
 public class FidoJobTests(FidoStandIns standIns) : IClassFixture<FidoStandIns>
 {
     private List<ProgressResponse> Download(params (string Id, string Name)[] files)

@@ -4,12 +4,16 @@ using Xunit;
 
 namespace Tests.GrpcServer;
 
-/// <summary>The adapter stand-in (its UDS unit 0x17, DoIP behind it) and the backend stand-in on 127.0.22.N, and the program connected to the truck.</summary>
-public abstract class ConnectedTruck : IDisposable
+/// <summary>
+/// The adapter stand-in (its UDS unit 0x17, DoIP behind it) and the backend stand-in on 127.0.22.N, and the program
+/// connected online (a download needs the unit's metadata). Each software job class has its own: after a refused
+/// WriteNode the program answers no further request on the connection.
+/// </summary>
+public abstract class OnlineTruck : IDisposable
 {
     private readonly RunningProcess backend;
 
-    protected ConnectedTruck(int address)
+    protected OnlineTruck(int address)
     {
         var adapterAddress = $"127.0.22.{address}";
         Adapter = RunningProcess.StandIn("Vocom2Adapter", "listening", "--address", adapterAddress);
@@ -45,10 +49,12 @@ public abstract class ConnectedTruck : IDisposable
     }
 }
 
-public sealed class TruckForWriteNode() : ConnectedTruck(10);
+public sealed class TruckForWriteNode() : OnlineTruck(10);
 
-public sealed class TruckForTransferFiles() : ConnectedTruck(20);
+public sealed class TruckForTransferFiles() : OnlineTruck(20);
 
+// The software and file job classes run one after the other: run beside them, WriteNode came to no answer.
+[Collection("Software jobs")]
 public class WriteNodeJobTests(TruckForWriteNode truck) : IClassFixture<TruckForWriteNode>
 {
     [Fact]
@@ -57,7 +63,7 @@ public class WriteNodeJobTests(TruckForWriteNode truck) : IClassFixture<TruckFor
         truck.Store("sw1.vbf", 100);
         var package = new Iso14229NodeProgrammingPackage
         {
-            Node = new Iso14229Node { NodeIdentifier = new Iso14229NodeIdentifier { NodeName = ConnectedTruck.Unit } },
+            Node = new Iso14229Node { NodeIdentifier = new Iso14229NodeIdentifier { NodeName = OnlineTruck.Unit } },
             SoftwarePackageXml = "<Package/>",
         };
         package.ContentReferenceList.Add("sw1.vbf");
@@ -69,6 +75,7 @@ public class WriteNodeJobTests(TruckForWriteNode truck) : IClassFixture<TruckFor
     }
 }
 
+[Collection("Software jobs")]
 public class TransferFilesJobTests(TruckForTransferFiles truck) : IClassFixture<TruckForTransferFiles>
 {
     [Fact]
@@ -80,7 +87,7 @@ public class TransferFilesJobTests(TruckForTransferFiles truck) : IClassFixture<
         {
             Header = truck.Header,
             Path = "/data/",
-            NodeIdentifier = new NodeIdentifier { Iso14229 = new Iso14229NodeIdentifier { NodeName = ConnectedTruck.Unit } },
+            NodeIdentifier = new NodeIdentifier { Iso14229 = new Iso14229NodeIdentifier { NodeName = OnlineTruck.Unit } },
         };
         request.FilesInformation.Add(new FileInformation { FileIdentifier = "config.bin", DestinationName = "settings.bin" });
 
