@@ -35,7 +35,10 @@ public sealed partial class UdsUnit
             [0x3E] = TesterPresent,
         };
         AddFaultServices(section);
+        AddFileTransfer(services);
     }
+
+    partial void AddFileTransfer(Dictionary<byte, Func<byte[], byte[]>> services);
 
     public int Channel { get; }
 
