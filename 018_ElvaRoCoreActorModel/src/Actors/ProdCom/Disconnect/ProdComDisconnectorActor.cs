@@ -74,9 +74,10 @@ namespace ElvaRo.Core.ActorModel.Actors.ProdCom.Disconnect
                         if (compositionProgress.Status.IsFinished())
                         {
                             // Switches state before telling the parent, so later messages are no
-                            // longer handled by Disconnecting.
+                            // longer handled by Disconnecting. The observer is completed before the
+                            // parent hears of it: the parent's completion reaches the facade's status
+                            // watch, which disposes the service and fails every observer still open.
                             Become(Disconnected);
-                            Context.Parent.Tell(new ProdComDisconnectCompletedMessage(compositionProgress));
                             if (observer != null)
                             {
                                 var result = new DisconnectResult
@@ -86,6 +87,7 @@ namespace ElvaRo.Core.ActorModel.Actors.ProdCom.Disconnect
                                 observer.OnNext(result);
                                 observer.OnCompleted();
                             }
+                            Context.Parent.Tell(new ProdComDisconnectCompletedMessage(compositionProgress));
                         }
                         else
                         {
@@ -147,8 +149,8 @@ namespace ElvaRo.Core.ActorModel.Actors.ProdCom.Disconnect
                 if (message.AdapterActors.Count == 0)
                 {
                     Become(Disconnected);
-                    Context.Parent.Tell(new ProdComDisconnectCompletedMessage(compositionProgress));
                     message.Observer?.OnCompleted();
+                    Context.Parent.Tell(new ProdComDisconnectCompletedMessage(compositionProgress));
                     return;
                 }
 
