@@ -5,7 +5,12 @@ using Xunit;
 
 namespace Tests.GrpcServer;
 
-/// <summary>Adapter locate through the program, in a network namespace of its own, with the adapter and SOVD stand-ins.</summary>
+/// <summary>
+/// Adapter locate through the program, in a network namespace of its own, with the adapter and SOVD stand-ins. It runs
+/// alone: the adapter stand-ins of the other job tests announce themselves by mDNS too.
+/// </summary>
+[CollectionDefinition(nameof(AdapterLocateJobTests), DisableParallelization = true)]
+[Collection(nameof(AdapterLocateJobTests))]
 public class AdapterLocateJobTests
 {
     private const string Adapter = "127.0.24.2";
