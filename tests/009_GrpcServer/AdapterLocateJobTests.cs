@@ -7,9 +7,8 @@ namespace Tests.GrpcServer;
 
 /// <summary>
 /// Adapter locate through the program, in a network namespace of its own, with the adapter and SOVD stand-ins. It runs
-/// alone: the adapter stand-ins of the other job tests announce themselves by mDNS too.
+/// alone: every adapter stand-in that another test starts in the same namespace announces itself too.
 /// </summary>
-[CollectionDefinition(nameof(AdapterLocateJobTests), DisableParallelization = true)]
 [Collection(nameof(AdapterLocateJobTests))]
 public class AdapterLocateJobTests
 {
@@ -64,3 +63,6 @@ public class AdapterLocateJobTests
             (host.ProductIdentifier.Vin, host.ProductIdentifier.ChassisIdentifier.Series, host.ProductIdentifier.ChassisIdentifier.Number, host.ProductIdentifier.Make));
     }
 }
+
+[CollectionDefinition(nameof(AdapterLocateJobTests), DisableParallelization = true)]
+public class AdapterLocateAlone;
