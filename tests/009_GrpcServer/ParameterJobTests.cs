@@ -124,7 +124,7 @@ public class ParameterWriteJobTests(WritingTruck fixture) : IClassFixture<Writin
     {
         var request = new MonitorParametersRequest
         {
-            Header = truck.Truck.Header, PartnerIdentifier = "tester", MonitorInterval = Google.Protobuf.WellKnownTypes.Duration.FromTimeSpan(TimeSpan.FromMilliseconds(300)),
+            Header = truck.Truck.Header, PartnerIdentifier = "tester", MonitorInterval = Google.Protobuf.WellKnownTypes.Duration.FromTimeSpan(TimeSpan.FromSeconds(2)),
             MonitorParameterInputs = { new MonitorParameterInput { Node = new Node { Iso14229 = new Iso14229Node { NodeIdentifier = OnlineTruck.Unit.Iso14229 } }, ParameterIdentifiers = { new ParameterIdentifier { Code = "WORK_LIGHT" } } } },
         };
         uint? first = null;
@@ -134,7 +134,7 @@ public class ParameterWriteJobTests(WritingTruck fixture) : IClassFixture<Writin
             if (r.Error != null) return true;
             if (r.ParameterReadout == null) return false;
             var value = r.ParameterReadout.ValueList[0].Value.Byte.Value;
-            // The value is changed on the unit once the stream has shown it.
+            // The value is changed on the unit right after a readout, between two (one job at a time on the unit).
             if (first == null) Task.Run(() => Control((value + 10) % 100));
             first ??= value;
             return value == (first + 10) % 100;
