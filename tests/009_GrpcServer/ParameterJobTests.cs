@@ -124,7 +124,7 @@ public class ParameterWriteJobTests(WritingTruck fixture) : IClassFixture<Writin
     {
         var request = new MonitorParametersRequest
         {
-            Header = truck.Truck.Header, PartnerIdentifier = "tester", MonitorInterval = Google.Protobuf.WellKnownTypes.Duration.FromTimeSpan(TimeSpan.FromMilliseconds(300)),
+            Header = truck.Truck.Header, PartnerIdentifier = "tester", MonitorInterval = Google.Protobuf.WellKnownTypes.Duration.FromTimeSpan(TimeSpan.FromSeconds(2)),
             MonitorParameterInputs = { new MonitorParameterInput { Node = new Node { Iso14229 = new Iso14229Node { NodeIdentifier = OnlineTruck.Unit.Iso14229 } }, ParameterIdentifiers = { new ParameterIdentifier { Code = "WORK_LIGHT" } } } },
         };
         uint? first = null;
@@ -134,7 +134,7 @@ public class ParameterWriteJobTests(WritingTruck fixture) : IClassFixture<Writin
             if (r.Error != null) return true;
             if (r.ParameterReadout == null) return false;
             var value = r.ParameterReadout.ValueList[0].Value.Byte.Value;
-            // The value is changed on the unit once the stream has shown it.
+            // The value is changed on the unit right after a readout, between two (one job at a time on the unit).
             if (first == null) Task.Run(() => Control((value + 10) % 100));
             first ??= value;
             return value == (first + 10) % 100;
@@ -175,5 +175,20 @@ public class SecurityAccessJobTests
 
         Assert.Equal(("ROAD_SPEED_LIMIT", 30006), (error.ParameterIdentifier.Code, error.Error.Code));
         Assert.Equal(before, truck.List("ROAD_SPEED_LIMIT")["ROAD_SPEED_LIMIT"].Double.Value);
+    }
+}
+
+public class NotConnectedJobTests
+{
+    [Fact]
+    public void ExecuteRoutine_AndListFaults_WithoutAConnection_AnswerNotConnected()
+    {
+        using var program = ProgramRun.Start();
+        var header = new Header { Adapter = new Adapter { Vocom2Adapter = new Vocom2Adapter { IpAddress = "127.0.20.14" } } };
+
+        var routine = program.Duplex<ExecuteRoutineResponse>("ProductService", "ExecuteRoutine", new ExecuteRoutineRequest { Header = header }, r => r.Error != null);
+        var faults = program.Stream<ListFaultsResponse>("ProductService", "ListFaults", new ListFaultsRequest { Header = header });
+
+        Assert.Equal((30002, 30002), (routine.Last().Error.Code, faults.Last().Error.Code));
     }
 }
