@@ -6,6 +6,7 @@ using Xunit;
 namespace Tests.GrpcServer;
 
 /// <summary>Adapter locate through the program, in a network namespace of its own, with the adapter and SOVD stand-ins.</summary>
+[Collection(nameof(AdapterLocateJobTests))]
 public class AdapterLocateJobTests
 {
     private const string Adapter = "127.0.24.2";
@@ -59,3 +60,7 @@ public class AdapterLocateJobTests
             (host.ProductIdentifier.Vin, host.ProductIdentifier.ChassisIdentifier.Series, host.ProductIdentifier.ChassisIdentifier.Number, host.ProductIdentifier.Make));
     }
 }
+
+/// <summary>Adapter locate runs alone: the adapter stand-ins of the other tests announce themselves by mDNS too.</summary>
+[CollectionDefinition(nameof(AdapterLocateJobTests), DisableParallelization = true)]
+public class AdapterLocateCollection;

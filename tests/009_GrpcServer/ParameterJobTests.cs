@@ -48,6 +48,7 @@ public class ReadingTruck() : OnlineTruck("127.0.20.11", "127.0.20.200");
 
 public class WritingTruck() : OnlineTruck("127.0.20.12", "127.0.20.201");
 
+[Collection(nameof(ParameterReadJobTests))]
 public class ParameterReadJobTests(ReadingTruck fixture) : IClassFixture<ReadingTruck>
 {
     private readonly OnlineTruck truck = fixture.Connect();
@@ -100,6 +101,7 @@ public class ParameterReadJobTests(ReadingTruck fixture) : IClassFixture<Reading
     };
 }
 
+[Collection(nameof(ParameterReadJobTests))]
 public class ParameterWriteJobTests(WritingTruck fixture) : IClassFixture<WritingTruck>
 {
     private readonly OnlineTruck truck = fixture.Connect();
@@ -159,6 +161,7 @@ public class ParameterWriteJobTests(WritingTruck fixture) : IClassFixture<Writin
         });
 }
 
+[Collection(nameof(ParameterReadJobTests))]
 public class SecurityAccessJobTests
 {
     [Fact]
@@ -192,3 +195,7 @@ public class NotConnectedJobTests
         Assert.Equal((30002, 30002), (routine.Last().Error.Code, faults.Last().Error.Code));
     }
 }
+
+/// <summary>The parameter jobs' trucks run after the other tests, one class at a time, to keep the machine's load low.</summary>
+[CollectionDefinition(nameof(ParameterReadJobTests), DisableParallelization = true)]
+public class ParameterJobCollection;
