@@ -5,11 +5,7 @@ using Xunit;
 
 namespace Tests.GrpcServer;
 
-/// <summary>
-/// Adapter locate through the program, in a network namespace of its own, with the adapter and SOVD stand-ins. It runs
-/// alone: every adapter stand-in that another test starts in the same namespace announces itself too.
-/// </summary>
-[Collection(nameof(AdapterLocateJobTests))]
+/// <summary>Adapter locate through the program, in a network namespace of its own, with the adapter and SOVD stand-ins.</summary>
 public class AdapterLocateJobTests
 {
     private const string Adapter = "127.0.24.2";
@@ -63,6 +59,3 @@ public class AdapterLocateJobTests
             (host.ProductIdentifier.Vin, host.ProductIdentifier.ChassisIdentifier.Series, host.ProductIdentifier.ChassisIdentifier.Number, host.ProductIdentifier.Make));
     }
 }
-
-[CollectionDefinition(nameof(AdapterLocateJobTests), DisableParallelization = true)]
-public class AdapterLocateAlone;
