@@ -6,8 +6,7 @@ namespace Tests.GrpcServer;
 
 /// <summary>
 /// The adapter stand-in (its UDS unit 0x17, DoIP behind it) and the backend stand-in on 127.0.22.N, and the program
-/// connected online (a download needs the unit's metadata). Each software job class has its own: after a refused
-/// WriteNode the program answers no further request on the connection.
+/// connected online (a download needs the unit's metadata), one for each software job class.
 /// </summary>
 public abstract class SoftwareTruck : IDisposable
 {
@@ -49,7 +48,7 @@ public sealed class TruckForTransferFiles() : SoftwareTruck(20);
 public class WriteNodeJobTests(TruckForWriteNode truck) : IClassFixture<TruckForWriteNode>
 {
     [Fact]
-    public void WriteNode_OnTheUdsUnit_AnswersTheStacksAuthorizationRefusal()
+    public void WriteNode_OnTheUdsUnit_AnswersTheStacksAuthorizationRefusal_AndTheConnectionGoesOn()
     {
         truck.Store("sw1.vbf", 100);
         var package = new Iso14229NodeProgrammingPackage
@@ -63,6 +62,9 @@ public class WriteNodeJobTests(TruckForWriteNode truck) : IClassFixture<TruckFor
         var responses = truck.Program.Stream<WriteNodeResponse>("ProductService", "WriteNode", request, 120);
 
         Assert.Equal("Key not valid.", responses.Last().Error.Message);
+        // The write's re-list read the unit again into the bus's cache, which still holds it.
+        var nodes = truck.Program.Stream<ListNodesResponse>("ProductService", "ListNodes", new ListNodesRequest { Header = truck.Header }, 30);
+        Assert.Contains(nodes, r => SoftwareTruck.Unit.Equals(r.Node?.Iso14229?.NodeIdentifier.NodeName));
     }
 }
 

@@ -351,7 +351,13 @@ internal abstract class BusActorBase<TNode, TNodeId, TConnectionInformation, TCo
 
     private void AddNode(BusAddNodeToCacheMessage<TNode> message)
     {
-        var nodeAndActor = CreateKeyValuePairOfNodeAndActor(message.Node);
+        // A node read again while it is cached (a write's re-list) keeps its actor and replaces its entry: a
+        // second actor of the node's name would throw and restart this bus, NotConnected.
+        var cachedActor = NodeRepository.GetByIds([message.Node.Id]).Select(item => item.ActorRef).FirstOrDefault();
+        NodeRepository.Delete(message.Node.Id);
+        var nodeAndActor = cachedActor is null
+            ? CreateKeyValuePairOfNodeAndActor(message.Node)
+            : KeyValuePair.Create(message.Node, cachedActor);
         NodeRepository.Add(nodeAndActor.Key, nodeAndActor.Value);
         nodeAndActor.Value.Tell(new NodeCacheInformationMessage<TNode>(nodeAndActor.Key));
     }
