@@ -14,6 +14,7 @@ public sealed class Bus
         FirmwareVersion = (string?)vehicle["adapter"]?["versions"]?["VersionAppImage"] ?? "1.0.0";
         if (vehicle["uds"] is JsonObject uds) UdsUnits.Add(new UdsUnit(uds));
         if (vehicle["j1939"] is JsonObject j1939) J1939Units.Add(new J1939Unit(j1939, this));
+        if (vehicle["j1587"] is JsonObject j1587) J1587Units.Add(new J1587Unit(j1587, this));
     }
 
     public string FirmwareVersion { get; }
@@ -21,6 +22,8 @@ public sealed class Bus
     public List<UdsUnit> UdsUnits { get; } = new();
 
     public List<J1939Unit> J1939Units { get; } = new();
+
+    public List<J1587Unit> J1587Units { get; } = new();
 
     public void Add(Rp1210Client client)
     {
@@ -62,6 +65,9 @@ public sealed class Bus
                 break;
             case "J1939":
                 foreach (var unit in J1939Units.Where(u => u.Channel == client.Channel)) unit.Receive(J1939Message.FromClient(message));
+                break;
+            case "J1708":
+                foreach (var unit in J1587Units) unit.Receive(message);
                 break;
         }
     }
