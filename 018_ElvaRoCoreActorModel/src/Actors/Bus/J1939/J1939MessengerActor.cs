@@ -189,7 +189,11 @@ internal class J1939MessengerActor : ProdComActorBase
             data = new J1939Message(rawData, rawData.Length, isEchoModeOn);
             if (data.Pgn > 0)
             {
-                if (res.Any(res => res.SourceAddress == data.SourceAddress) == false && data.Pgn == message.Pgn)
+                // A request that the unit acknowledges (ShouldAcknowledge: DM3, DM11) is answered by the
+                // acknowledgement (PGN 59392) that names its PGN in data bytes 5-7 (J1939-21).
+                var isAnswer = data.Pgn == message.Pgn || message.ShouldAcknowledge && data.AcknowledgeStatus != J1939Acknowledge.NA
+                    && (data.Response.Data[5] | data.Response.Data[6] << 8 | data.Response.Data[7] << 16) == message.Pgn;
+                if (res.Any(res => res.SourceAddress == data.SourceAddress) == false && isAnswer)
                 {
                     res.Add(data);
                     log.Info(CreateReadMessageLog(data, rawData));
