@@ -105,7 +105,19 @@ public class ClearFaultsJobTests(FaultClearingTruck fixture) : IClassFixture<Fau
 
         Assert.Null(responses.Last().Error);
         Assert.Contains("UDS unit 17: ClearDiagnosticInformation FFFFFF, 2 faults cleared", vehicle.Truck.Adapter.Output);
-        Assert.Contains("J1939 unit 00: DM11 faults cleared", vehicle.Truck.Adapter.Output);
+        // The unit acknowledges DM3 and DM11, which answers each request: neither is sent again.
+        Assert.Equal(["DM3", "DM11"], vehicle.Truck.Adapter.Output.Split('\n').Where(l => l.StartsWith("J1939 unit 00: DM")).Select(l => l.Split(' ')[3]));
         Assert.DoesNotContain(vehicle.ListFaults(), r => r.FaultsReadout?.Fault != null);
+    }
+
+    [Fact]
+    public void ClearFaults_OfTheUdsUnit_EndsItsSessionOnceTheTesterPresentFreesTheChannel()
+    {
+        // The functional default session waits for the tester present (029 HandlerBusy) until its handler goes idle,
+        // not for the 30 s retry interval.
+        var responses = vehicle.Truck.Program.Stream<ClearFaultsResponse>("ProductService", "ClearFaults",
+            new ClearFaultsRequest { Header = vehicle.Truck.Header, NodeIdentifiers = { OnlineTruck.Unit } }, 20);
+
+        Assert.Null(responses.Last().Error);
     }
 }

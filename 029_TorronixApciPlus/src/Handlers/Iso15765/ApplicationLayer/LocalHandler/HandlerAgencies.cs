@@ -142,8 +142,9 @@ class HandlerAgencies : IDisposable
             return access;
         }
 
-        // At this point wait to see if availability is denied.
-        return taType != TAType.Functional
+        // At this point wait to see if availability is denied: a functional request waits for the physical channels
+        // ahead of it, a physical request for the functional channel.
+        return taType == TAType.Functional
             ? CheckIfPhysicalBeforeInQueue(agency, access)
             : CheckIfFunctionalBeforeInQueue(agency, access);
     }

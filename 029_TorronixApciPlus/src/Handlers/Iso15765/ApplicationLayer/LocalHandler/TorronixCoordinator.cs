@@ -506,6 +506,8 @@ namespace Torronix.ApciPlus.Handlers.Iso15765.ApplicationLayer.LocalHandler {
                             sessionFunctionalHandler = new FunctionalRequestHandler(request, receiver, this,
                                 linkControlTransmissionPauseHandler.CheckForTransitionBaudrateAndConfirmation,
                                 linkControlTransmissionPauseHandler.ConfirmTransitionBaudrateIfNeeded, "Session");
+                            // Its going idle wakes the requests queued for the functional channel, as the other handlers' does.
+                            sessionFunctionalHandler.HandlerIdle += HandlerIdle;
                             // The functional handler's synchronization is handed to the session
                             // handler, so ordinary functional traffic stays blocked until
                             // FreeSessionRequestHandler.
