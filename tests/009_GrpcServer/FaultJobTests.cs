@@ -8,7 +8,7 @@ namespace Tests.GrpcServer;
 /// a snapshot of ROAD_SPEED_LIMIT and WORK_LIGHT; J1939 unit 00 with an active DM1 fault and its lamps and a previously
 /// active DM2 fault), connected Online (the backend's metadata decodes the snapshot).
 /// </summary>
-public class FaultTruck(string address, string backend) : OnlineTruck(address, backend)
+public class FaultTruck(string address, string backend) : ConnectedTruck(address, backend)
 {
     public List<ListFaultsResponse> ListFaults(bool snapshot = false, params FaultIdentifier[] faults)
     {
@@ -76,7 +76,7 @@ public class FaultJobTests(FaultReadingTruck fixture) : IClassFixture<FaultReadi
     public void ResetNodes_SendsTheNodeAnEcuReset()
     {
         var responses = vehicle.Truck.Program.Stream<ProgressResponse>("ProductService", "ResetNodes",
-            new ResetNodesRequest { Header = vehicle.Truck.Header, ResetType = NodeResetType.HardReset, NodeIdentifiers = { OnlineTruck.Unit.Iso14229 } });
+            new ResetNodesRequest { Header = vehicle.Truck.Header, ResetType = NodeResetType.HardReset, NodeIdentifiers = { ConnectedTruck.Unit.Iso14229 } });
 
         Assert.Equal(100, responses.Last().Progress);
         Assert.Contains("UDS unit 17: ECUReset 01", vehicle.Truck.Adapter.Output);
@@ -87,7 +87,7 @@ public class FaultJobTests(FaultReadingTruck fixture) : IClassFixture<FaultReadi
     {
         var broadcast = vehicle.Truck.Program.Stream<ProgressResponse>("ProductService", "SetBroadcast", new BroadcastRequest { Header = vehicle.Truck.Header, Enabled = true });
         var normalMode = vehicle.Truck.Program.Stream<ProgressResponse>("ProductService", "SetNodeNormalMode",
-            new NodeNormalModeRequest { Header = vehicle.Truck.Header, NodeIdentifier = OnlineTruck.Unit });
+            new NodeNormalModeRequest { Header = vehicle.Truck.Header, NodeIdentifier = ConnectedTruck.Unit });
 
         // Both run on J1587 units only (018's broadcast and normal mode setters): SupportedProtocolsNotFoundException.
         Assert.Equal((30010, 30010), (broadcast.Last().Error.Code, normalMode.Last().Error.Code));
@@ -116,7 +116,7 @@ public class ClearFaultsJobTests(FaultClearingTruck fixture) : IClassFixture<Fau
         // The functional default session waits for the tester present (029 HandlerBusy) until its handler goes idle,
         // not for the 30 s retry interval.
         var responses = vehicle.Truck.Program.Stream<ClearFaultsResponse>("ProductService", "ClearFaults",
-            new ClearFaultsRequest { Header = vehicle.Truck.Header, NodeIdentifiers = { OnlineTruck.Unit } }, 20);
+            new ClearFaultsRequest { Header = vehicle.Truck.Header, NodeIdentifiers = { ConnectedTruck.Unit } }, 20);
 
         Assert.Null(responses.Last().Error);
     }

@@ -8,11 +8,12 @@ namespace Tests.GrpcServer;
 /// backend stand-in's metadata.json) names ROAD_SPEED_LIMIT (DID 4110, uint16 times 0.5, written after security
 /// access 0x15), WORK_LIGHT (DID 4120, uint8, IO-controlled) and the routine BRAKE_TEST (0301).
 /// </summary>
-public class OnlineTruck(string address, string backend, params string[] adapterArguments) : IDisposable
+public class ConnectedTruck(string address, string? backend, params string[] adapterArguments) : IDisposable
 {
     public Truck Truck { get; } = new(address, backend, adapterArguments);
 
-    public OnlineTruck Connect()
+    /// <summary>Connects once (Online where a backend runs, else OFFLINE), at the first test that asks.</summary>
+    public ConnectedTruck Connect()
     {
         lock (Truck) if (!connected) Assert.Equal(100, Truck.Connect().Last().Progress);
         connected = true;
@@ -44,14 +45,14 @@ public class OnlineTruck(string address, string backend, params string[] adapter
     public void Dispose() => Truck.Dispose();
 }
 
-public class ReadingTruck() : OnlineTruck("127.0.20.11", "127.0.20.200");
+public class ReadingTruck() : ConnectedTruck("127.0.20.11", "127.0.20.200");
 
-public class WritingTruck() : OnlineTruck("127.0.20.12", "127.0.20.201");
+public class WritingTruck() : ConnectedTruck("127.0.20.12", "127.0.20.201");
 
 [Collection(nameof(ParameterReadJobTests))]
 public class ParameterReadJobTests(ReadingTruck fixture) : IClassFixture<ReadingTruck>
 {
-    private readonly OnlineTruck truck = fixture.Connect();
+    private readonly ConnectedTruck truck = fixture.Connect();
 
     [Fact]
     public void ListParameters_GivesBothParameters_ComputedFromTheUnitsBytesByTheMetadata()
@@ -67,7 +68,7 @@ public class ParameterReadJobTests(ReadingTruck fixture) : IClassFixture<Reading
     public void ListParameters_OfAParameterTheMetadataDoesNotHold_AnswersItsReadoutError()
     {
         var request = new ListParametersRequest { Header = truck.Truck.Header };
-        request.ReadParameterInputs.Add(new ReadParameterInput { ParameterIdentifier = new ParameterIdentifier { Code = "NO_SUCH_PARAMETER" }, NodeIdentifiers = { OnlineTruck.Unit } });
+        request.ReadParameterInputs.Add(new ReadParameterInput { ParameterIdentifier = new ParameterIdentifier { Code = "NO_SUCH_PARAMETER" }, NodeIdentifiers = { ConnectedTruck.Unit } });
 
         var readout = truck.Truck.Program.Stream<ListParametersResponse>("ProductService", "ListParameters", request).Single(r => r.ParameterReadout != null).ParameterReadout;
 
@@ -97,14 +98,14 @@ public class ParameterReadJobTests(ReadingTruck fixture) : IClassFixture<Reading
     private ExecuteRoutineRequest Routine(string code) => new()
     {
         Header = truck.Truck.Header,
-        Input = new RoutineInput { Iso14229 = new Iso14229RoutineInput { Doid = code, PartnerIdentifier = "tester", Node = new Node { Iso14229 = new Iso14229Node { NodeIdentifier = OnlineTruck.Unit.Iso14229 } } } },
+        Input = new RoutineInput { Iso14229 = new Iso14229RoutineInput { Doid = code, PartnerIdentifier = "tester", Node = new Node { Iso14229 = new Iso14229Node { NodeIdentifier = ConnectedTruck.Unit.Iso14229 } } } },
     };
 }
 
 [Collection(nameof(ParameterReadJobTests))]
 public class ParameterWriteJobTests(WritingTruck fixture) : IClassFixture<WritingTruck>
 {
-    private readonly OnlineTruck truck = fixture.Connect();
+    private readonly ConnectedTruck truck = fixture.Connect();
 
     [Fact]
     public void WriteParameters_UnlocksTheUnitWithTheBackendsKey_AndTheValueIsReadBack()
@@ -127,7 +128,7 @@ public class ParameterWriteJobTests(WritingTruck fixture) : IClassFixture<Writin
         var request = new MonitorParametersRequest
         {
             Header = truck.Truck.Header, PartnerIdentifier = "tester", MonitorInterval = Google.Protobuf.WellKnownTypes.Duration.FromTimeSpan(TimeSpan.FromSeconds(2)),
-            MonitorParameterInputs = { new MonitorParameterInput { Node = new Node { Iso14229 = new Iso14229Node { NodeIdentifier = OnlineTruck.Unit.Iso14229 } }, ParameterIdentifiers = { new ParameterIdentifier { Code = "WORK_LIGHT" } } } },
+            MonitorParameterInputs = { new MonitorParameterInput { Node = new Node { Iso14229 = new Iso14229Node { NodeIdentifier = ConnectedTruck.Unit.Iso14229 } }, ParameterIdentifiers = { new ParameterIdentifier { Code = "WORK_LIGHT" } } } },
         };
         uint? first = null;
 
@@ -154,7 +155,7 @@ public class ParameterWriteJobTests(WritingTruck fixture) : IClassFixture<Writin
             {
                 new ControlParameterInput
                 {
-                    ParameterIdentifier = new ParameterIdentifier { Code = "WORK_LIGHT" }, NodeIdentifier = OnlineTruck.Unit,
+                    ParameterIdentifier = new ParameterIdentifier { Code = "WORK_LIGHT" }, NodeIdentifier = ConnectedTruck.Unit,
                     ControlAction = { ControlAction.ShortTermAdjustment }, Value = new Value { Byte = new ByteValue { Value = value } },
                 },
             },
@@ -171,7 +172,7 @@ public class SecurityAccessJobTests
         var vehicle = Path.Combine(Directory.CreateTempSubdirectory("vehicle-").FullName, "vehicle.json");
         File.WriteAllText(vehicle, File.ReadAllText(Path.Combine(RunningProcess.SolutionFolder, "stubs", "Vocom2Adapter", "vehicle.json"))
             .Replace("\"securedDids\": { \"4110\": \"15\" }", "\"securedDids\": { \"4110\": \"17\" }"));
-        using var truck = new OnlineTruck("127.0.20.13", "127.0.20.202", "--vehicle", vehicle).Connect();
+        using var truck = new ConnectedTruck("127.0.20.13", "127.0.20.202", "--vehicle", vehicle).Connect();
         var before = truck.List("ROAD_SPEED_LIMIT")["ROAD_SPEED_LIMIT"].Double.Value;
 
         var error = truck.Write("ROAD_SPEED_LIMIT", before + 10).Single(r => r.WriteParameterError != null).WriteParameterError;

@@ -8,7 +8,7 @@ namespace Tests.GrpcServer;
 /// The adapter stand-in (its UDS unit 0x17, DoIP behind it) and the backend stand-in, and the program connected online
 /// (a download needs the unit's metadata).
 /// </summary>
-public sealed class SoftwareTruck() : OnlineTruck("127.0.22.10", "127.0.22.11")
+public sealed class SoftwareTruck() : ConnectedTruck("127.0.22.10", "127.0.22.11")
 {
     /// <summary>Puts a file into the program's FidoStorage, where the software jobs take their files from.</summary>
     public byte[] Store(string name, int length)
@@ -32,7 +32,7 @@ public class SoftwareJobTests(SoftwareTruck fixture) : IClassFixture<SoftwareTru
         truck.Store("sw1.vbf", 100);
         var package = new Iso14229NodeProgrammingPackage
         {
-            Node = new Iso14229Node { NodeIdentifier = OnlineTruck.Unit.Iso14229 },
+            Node = new Iso14229Node { NodeIdentifier = ConnectedTruck.Unit.Iso14229 },
             SoftwarePackageXml = "<Package/>",
         };
         package.ContentReferenceList.Add("sw1.vbf");
@@ -43,7 +43,7 @@ public class SoftwareJobTests(SoftwareTruck fixture) : IClassFixture<SoftwareTru
         Assert.Equal("Key not valid.", responses.Last().Error.Message);
         // The write's re-list read the unit again into the bus's cache, which still holds it.
         var nodes = truck.Truck.Program.Stream<ListNodesResponse>("ProductService", "ListNodes", new ListNodesRequest { Header = truck.Truck.Header }, 30);
-        Assert.Contains(nodes, r => OnlineTruck.Unit.Iso14229.NodeName.Equals(r.Node?.Iso14229?.NodeIdentifier.NodeName));
+        Assert.Contains(nodes, r => ConnectedTruck.Unit.Iso14229.NodeName.Equals(r.Node?.Iso14229?.NodeIdentifier.NodeName));
     }
 
     [Fact]
@@ -55,7 +55,7 @@ public class SoftwareJobTests(SoftwareTruck fixture) : IClassFixture<SoftwareTru
         {
             Header = truck.Truck.Header,
             Path = "/data/",
-            NodeIdentifier = OnlineTruck.Unit,
+            NodeIdentifier = ConnectedTruck.Unit,
         };
         request.FilesInformation.Add(new FileInformation { FileIdentifier = "config.bin", DestinationName = "settings.bin" });
 

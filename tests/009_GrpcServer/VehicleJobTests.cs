@@ -48,30 +48,15 @@ public sealed class Truck : IDisposable
 }
 
 /// <summary>Connected once (OFFLINE): the jobs that read the truck.</summary>
-public class ConnectedTruck : IDisposable
-{
-    public Truck Truck { get; } = new("127.0.19.11");
+public class OfflineTruck() : ConnectedTruck("127.0.19.11", null);
 
-    public List<ProgressResponse> Connected { get; } = [];
-
-    public ConnectedTruck Connect()
-    {
-        lock (Connected) if (Connected.Count == 0) Connected.AddRange(Truck.Connect());
-        return this;
-    }
-
-    public void Dispose() => Truck.Dispose();
-}
-
-public class VehicleJobTests(ConnectedTruck fixture) : IClassFixture<ConnectedTruck>
+public class VehicleJobTests(OfflineTruck fixture) : IClassFixture<OfflineTruck>
 {
     private readonly Truck truck = fixture.Connect().Truck;
 
     [Fact]
     public void ListNodes_GivesTheUdsAndTheJ1939UnitWithTheFilesValues()
     {
-        Assert.Equal(100, fixture.Connected.Last().Progress);
-
         var nodes = truck.Program.Stream<ListNodesResponse>("ProductService", "ListNodes", new ListNodesRequest { Header = truck.Header })
             .Where(r => r.Node != null).Select(r => r.Node).ToList();
 
