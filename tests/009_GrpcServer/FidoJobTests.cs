@@ -71,14 +71,16 @@ public class FidoJobTests(FidoStandIns standIns) : IClassFixture<FidoStandIns>
     }
 
     [Fact]
-    public void WriteFile_ThenDeleteFiles_WritesTheContent_AndRemovesIt()
+    public void WriteFile_ThenDeleteFiles_WritesTheContent_AndRemovesIt_AndNoFileWhoseNameEndsWithIt()
     {
         standIns.Program.Stream<ProgressResponse>("FidoService", "WriteFile", new WriteFileRequest { FileIdentifier = "notes.txt", Content = "hello" });
+        standIns.Program.Stream<ProgressResponse>("FidoService", "WriteFile", new WriteFileRequest { FileIdentifier = "old-notes.txt", Content = "kept" });
         Assert.Equal("hello", File.ReadAllText(standIns.Stored("notes.txt")));
 
         var request = new DeleteFilesRequest();
         request.FileIdentifiers.Add("notes.txt");
         Assert.Equal(100, standIns.Program.Stream<ProgressResponse>("FidoService", "DeleteFiles", request).Last().Progress);
         Assert.False(File.Exists(standIns.Stored("notes.txt")));
+        Assert.Equal("kept", File.ReadAllText(standIns.Stored("old-notes.txt")));
     }
 }

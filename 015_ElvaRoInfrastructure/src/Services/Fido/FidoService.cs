@@ -169,10 +169,11 @@ internal class FidoService : IFidoService
         downloadStrategyFactory.Create(new FidoFile(fileIdentifier, 0, null, destinationName))
                                .GetFileStream(fileIdentifier, destinationName!);
 
+    /// <summary>
+    /// The file stored under the id or name itself (see <see cref="ToFileName"/>), if there is one.
+    /// </summary>
     private IEnumerable<FileInfo> FindFiles(string fileIdentifier) =>
-        downloadOptions.StorageDirectory.Exists
-            ? downloadOptions.StorageDirectory.GetFiles("*" + ToFileName(fileIdentifier), SearchOption.AllDirectories)
-            : [];
+        new[] { new FileInfo(Path.Combine(downloadOptions.StorageDirectory.FullName, ToFileName(fileIdentifier))) }.Where(file => file.Exists);
 
     /// <summary>
     /// Path separators in an id become '_', so every file lies flat in the storage folder.
