@@ -15,6 +15,16 @@ namespace Torronix.ApciPlus.Error
             TAType = taType;
         }
 
+        /// <summary>
+        /// A refusal that gives its own message.
+        /// </summary>
+        internal CommunicationChannelAccessRefusedException(ushort ta, TAType taType, string message, Exception innerException)
+            : base(message, innerException)
+        {
+            TA = ta;
+            TAType = taType;
+        }
+
         public ushort TA { get; private set; }
 
         public TAType TAType { get; private set; }

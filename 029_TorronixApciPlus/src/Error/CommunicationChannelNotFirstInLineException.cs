@@ -4,19 +4,14 @@ using Torronix.ApciPlus.Utilities;
 namespace Torronix.ApciPlus.Error
 {
     /// <summary>
-    /// A request to the target address waits behind requests of other clients.
+    /// A request to the target address waits behind requests of other clients: a refused access, which a service
+    /// task waits out in line.
     /// </summary>
-    public class CommunicationChannelNotFirstInLineException : Exception
+    public class CommunicationChannelNotFirstInLineException : CommunicationChannelAccessRefusedException
     {
         internal CommunicationChannelNotFirstInLineException(ushort ta, TAType taType, ClientAccessNotGrantedException innerException)
-            : base(string.Format("Communication channel of TA 0x{0:X4} ({1}) is not first in line.", ta, taType), innerException)
+            : base(ta, taType, string.Format("Communication channel of TA 0x{0:X4} ({1}) is not first in line.", ta, taType), innerException)
         {
-            TA = ta;
-            TAType = taType;
         }
-
-        public ushort TA { get; private set; }
-
-        public TAType TAType { get; private set; }
     }
 }
