@@ -232,12 +232,27 @@ internal partial class CoreToFacadeProfile
         CreateMap<ElvaRo.Core.ValueObjects.FaultAggregate.IFaultIdentifier, IFaultIdentifier>()
             .ConvertUsing(ConvertFaultIdentifier);
 
-        // Status bytes, extended data and freeze frames have no facade map and stay unset.
+        // The ISO 14229 fault's status byte is the one its fault status holds (the byte the unit sent). The J1587 and
+        // J1939 faults' status bytes, extended data and freeze frames have no facade map and stay unset.
         this.CreateMap<CoreFault.Iso15765.IIso15765Fault, IIso14229Fault, Iso14229Fault>()
             .ForMember(dest => dest.NodeIdentifier, opt => opt.MapFrom(src => src.NodeId))
             .ForMember(dest => dest.TorronixFaultStatus, opt => opt.MapFrom(src => src.FaultStatus))
-            .ForMember(dest => dest.StatusByte, opt => opt.Ignore())
+            .ForMember(dest => dest.StatusByte, opt => opt.MapFrom(src => src.FaultStatus))
             .ForMember(dest => dest.ExtendedData, opt => opt.Ignore());
+
+        CreateMap<CoreFault.Iso15765.IIso15765FaultStatus, IFaultStatusByte>()
+            .ConvertUsing((src, dest) => src == null ? null : new FaultStatusByte
+            {
+                RawValue = (byte)src.StatusByte,
+                TestFailed = src.IsTestFailed,
+                TestFailedThisOperationCycle = src.IsTestFailedThisOperationCycle,
+                PendingDtc = src.IsPendingDtc,
+                ConfirmedDtc = src.IsConfirmedDtc,
+                TestNotCompletedSinceLastClear = src.IsTestNotCompletedSinceLastClear,
+                TestFailedSinceLastClear = src.IsTestFailedSinceLastClear,
+                TestNotCompletedThisOperationCycle = src.IsTestNotCompletedThisOperationCycle,
+                WarningIndicatorRequested = src.IsWarningIndicatorRequested
+            });
 
         this.CreateMap<CoreFault.Iso15765.IIso15765FaultSnapshotData, IIso14229FaultSnapshotData, Iso14229FaultSnapshotData>()
             .ForMember(dest => dest.ParameterIdentifier, opt => opt.MapFrom(src => src.ParameterId))
