@@ -46,6 +46,21 @@ public class FaultJobTests(FaultReadingTruck fixture) : IClassFixture<FaultReadi
     }
 
     [Fact]
+    public void ListFaults_OfTwoDtcsOfTheUnit_ReturnsBoth_WithTheUnitsStatusBytes()
+    {
+        static FaultIdentifier Dtc(string code, int failureType) => new() { Iso14229FaultIdentifier = new() { FailureComponentIdentifierDisplayValue = code, FailureTypeByte = failureType } };
+
+        // One request per DTC at once: the second waits its turn on the unit's channel.
+        var responses = vehicle.ListFaults(true, Dtc("U0155", 0x01), Dtc("U1100", 0x87));
+
+        Assert.All(responses, r => Assert.Null(r.Error));
+        var statusBytes = responses.Where(r => r.FaultsReadout?.Fault != null).Select(r => r.FaultsReadout.Fault)
+            .ToDictionary(f => f.Iso14229FaultIdentifier.FailureComponentIdentifierDisplayValue, f => f.StatusByte?.RawValue);
+        // vehicle.json: C15501 with status 2F, D10087 with status 28.
+        Assert.Equal(new Dictionary<string, uint?> { ["U0155"] = 0x2F, ["U1100"] = 0x28 }, statusBytes);
+    }
+
+    [Fact]
     public void ListFaults_OfADtcTheUnitDoesNotHold_EndsInTheUnitsNegativeResponse()
     {
         var unknown = new FaultIdentifier { Iso14229FaultIdentifier = new() { FailureComponentIdentifierDisplayValue = "U0777", FailureTypeByte = 1 } };
