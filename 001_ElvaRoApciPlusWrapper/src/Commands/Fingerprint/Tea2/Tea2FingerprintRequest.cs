@@ -10,7 +10,7 @@ namespace ElvaRo.ApciPlusWrapper.Commands.Fingerprint.Tea2
         /// <summary>
         ///     Gets or sets the node to read fingerprints from.
         /// </summary>
-        public ITea2Node Node { get; }
+        public ITea2Node Node { get; set; }
 
         /// <summary>
         ///     Gets or sets the connection to read the parameters through.
