@@ -68,6 +68,7 @@ namespace ElvaRo.ApciPlusWrapper.Commands.Node.Tea2Plus
             // A new token source is created on every call, so a second call before completion
             // replaces the first operation's handle.
             executeAsyncCts = new CancellationTokenSource();
+            var token = executeAsyncCts.Token;
             executeAsyncTask = new Task(() =>
             {
                 try
@@ -89,6 +90,12 @@ namespace ElvaRo.ApciPlusWrapper.Commands.Node.Tea2Plus
 
                         for (var i = 0; i < Nodes.Count; i++)
                         {
+                            if (token.IsCancellationRequested)
+                            {
+                                AsyncOperationCompleted?.Invoke(this, new AsyncCompletedEventArgs(null, true, userState));
+                                return;
+                            }
+
                             var node = Nodes[i];
                             // Nodes are reset one at a time in list order; an exception from any
                             // reset stops the loop and is reported through the completed event.
@@ -143,7 +150,7 @@ namespace ElvaRo.ApciPlusWrapper.Commands.Node.Tea2Plus
                     {
                         if (cancellationToken.IsCancellationRequested)
                         {
-                            break;
+                            return new AsyncCompletedEventArgs(null, true, null);
                         }
 
                         var node = Nodes[i];
@@ -155,8 +162,8 @@ namespace ElvaRo.ApciPlusWrapper.Commands.Node.Tea2Plus
                     Tea2PlusContext.SessionManager.SessionCoordinators[Connection].ResetAll(ECUResetSubfunction, forceReset: false);
                 }
 
-                // The result always reports no error and not cancelled, even when the loop stopped
-                // early because cancellation was requested.
+                // Reaching this point means every reset finished without an early stop, so the
+                // result reports no error and not cancelled.
                 return new AsyncCompletedEventArgs(null, false, null);
             }, cancellationToken);
         }
