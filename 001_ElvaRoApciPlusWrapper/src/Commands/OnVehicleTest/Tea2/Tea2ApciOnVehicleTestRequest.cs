@@ -51,6 +51,7 @@ internal class Tea2ApciOnVehicleTestRequest
     public void ExecuteAsync(object userState)
     {
         executeAsyncCts = new CancellationTokenSource();
+        var runCts = executeAsyncCts;
         executeAsyncTask = new Task(() =>
         {
             try
@@ -130,10 +131,13 @@ internal class Tea2ApciOnVehicleTestRequest
             }
             finally
             {
-                // Clears the fields when the run ends, so a later CancelAsync finds no task and
-                // returns at once.
-                executeAsyncCts = null;
-                executeAsyncTask = null;
+                // Clears the fields when the run ends, unless a newer run already replaced them, so
+                // a later CancelAsync finds no task and returns at once.
+                if (executeAsyncCts == runCts)
+                {
+                    executeAsyncCts = null;
+                    executeAsyncTask = null;
+                }
             }
         }, executeAsyncCts.Token);
         executeAsyncTask.Start();
@@ -148,6 +152,7 @@ internal class Tea2ApciOnVehicleTestRequest
         // Linked so that the caller's token, or cancellation of this source, both stop the polling
         // and manual stop waits.
         executeAsyncCts = CancellationTokenSource.CreateLinkedTokenSource(cancellationToken);
+        var runCts = executeAsyncCts;
         var task = Task.Run<Tea2OnVehicleTestCompletedEventArgs>(() =>
         {
             try
@@ -211,8 +216,11 @@ internal class Tea2ApciOnVehicleTestRequest
             }
             finally
             {
-                executeAsyncCts = null;
-                executeAsyncTask = null;
+                if (executeAsyncCts == runCts)
+                {
+                    executeAsyncCts = null;
+                    executeAsyncTask = null;
+                }
             }
         }, executeAsyncCts.Token);
 
