@@ -74,7 +74,7 @@ public class VehicleProfile : Profile
             .ForMember(dest => dest.TimingParameters, opt => opt.Ignore())
             .ForMember(dest => dest.Error, opt => opt.Ignore());
 
-        // The response's Results has no setter, so a vehicle mode response reports progress only.
+        // No map fills the response's Results, so a vehicle mode response reports progress only.
         this.CreateMap<VehicleModeRequestProgress, ITea2PlusVehicleModeResponse, Tea2PlusVehicleModeResponse>()
             .ForMember(dest => dest.Progress, opt => opt.MapFrom(src => src.ProgressPercentage))
             .ForMember(dest => dest.Cancelled, opt => opt.MapFrom(_ => false))
