@@ -27,6 +27,7 @@ namespace ElvaRo.ApciPlusWrapper.Domain
 
             mapper = mapperService;
             Wrapped = wrapped;
+            Wrapped.HardwareNotResponding += Wrapped_HardwareNotResponding;
         }
 
         public int Number => Wrapped.Number;
