@@ -32,11 +32,12 @@ public class GenericRp1210Carrier : IGenericRp1210Carrier
     }
 
     /// <summary>
-    /// Compares the wrapped library connection against the argument, not this wrapper against it.
+    /// Compares the wrapped library connection against the argument's wrapped connection when the
+    /// argument is a carrier of this type, and against the argument itself otherwise.
     /// </summary>
     public bool Equals(ICarrier other)
     {
-        return this.wrapped.Equals(other);
+        return other is GenericRp1210Carrier carrier ? this.wrapped.Equals(carrier.wrapped) : this.wrapped.Equals(other);
     }
 
     public short GetHardwareStatus(out byte[] clientInfo, short blockOnRequest)
