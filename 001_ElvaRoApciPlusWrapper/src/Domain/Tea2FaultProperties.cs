@@ -10,8 +10,5 @@ namespace ElvaRo.ApciPlusWrapper.Domain
     {
         /// <inheritdoc />
         public Tea2FaultProperty Flags { get; set; }
-
-        /// <inheritdoc />
-        FaultProperty IFaultProperties.Flags { get; }
     }
 }
