@@ -53,6 +53,6 @@ namespace ElvaRo.ApciPlusWrapper.Domain
         public DateTime Date { get => Wrapped.Date; }
 
         /// <inheritdoc />
-        public SecurityAccessLevel SecurityAccessLevel { get; }
+        public SecurityAccessLevel SecurityAccessLevel { get => (SecurityAccessLevel)Wrapped.SecurityAccessLevel; }
     }
 }
