@@ -62,5 +62,5 @@ public class Rp1210Exception : ApciPlusWrapperException
     /// <summary>
     /// Gets the adapter.
     /// </summary>
-    public IAdapter Adapter => mapperService.Map<IAdapter>(mapperService);
+    public IAdapter Adapter => mapperService.Map<IAdapter>(innerException.Adapter);
 }
