@@ -75,13 +75,7 @@ namespace ElvaRo.ApciPlusWrapper.Services.Mapper.ApciPlusToDomain
 
             CreateMap<VehicleFaultClearingResult, Domain.Tea2PlusVehicleFaultClearingResult>()
                 .ForMember(dest => dest.PdfWrapperException,
-                    opt => opt.MapFrom(src => src.ErrorOnFirstClear))
-                .ForMember(dest => dest.PdfWrapperException,
-                    opt => opt.MapFrom(src => src.ErrorOnReset))
-                .ForMember(dest => dest.PdfWrapperException,
-                    opt => opt.MapFrom(src => src.ErrorOnSecondClear))
-                .ForMember(dest => dest.PdfWrapperException,
-                    opt => opt.MapFrom(src => src.Error));
+                    opt => opt.MapFrom(src => src.Error ?? src.ErrorOnFirstClear ?? src.ErrorOnReset ?? src.ErrorOnSecondClear));
                     
             // The destination is an interface, so AutoMapper builds a runtime proxy type that
             // implements it.
