@@ -42,15 +42,15 @@ public class NodeProfile : Profile
             .ForMember(dest => dest.Error,
                 opt => opt.Ignore());
 
-        // A completion event always reports 100 percent. Cancelled is fixed to false, and Error is
-        // not set by this map.
+        // A completion event always reports 100 percent. Cancelled and Error are taken from the
+        // event.
         _ = this.CreateMap<AsyncCompletedEventArgs, ITea2PlusExtendedSessionResponse, Tea2PlusExtendedSessionResponse>()
             .ForMember(dest => dest.Progress,
                 opt => opt.MapFrom(_ => 100))
             .ForMember(dest => dest.Cancelled,
-                opt => opt.MapFrom(_ => false))
+                opt => opt.MapFrom(src => src.Cancelled))
             .ForMember(dest => dest.Error,
-                opt => opt.Ignore());
+                opt => opt.MapFrom(src => src.Error));
 
         // Same pattern as the extended session progress map: percentage from the event, Cancelled
         // false, Error not set.
@@ -62,14 +62,14 @@ public class NodeProfile : Profile
             .ForMember(dest => dest.Error,
                 opt => opt.Ignore());
 
-        // Completion reports 100 percent, with Cancelled false and Error not set.
+        // Completion reports 100 percent, with Cancelled and Error taken from the event.
         _ = this.CreateMap<AsyncCompletedEventArgs, ITea2PlusSessionPumpResponse, Tea2PlusSessionPumpResponse>()
             .ForMember(dest => dest.Progress,
                 opt => opt.MapFrom(_ => 100))
             .ForMember(dest => dest.Cancelled,
-                opt => opt.MapFrom(_ => false))
+                opt => opt.MapFrom(src => src.Cancelled))
             .ForMember(dest => dest.Error,
-                opt => opt.Ignore());
+                opt => opt.MapFrom(src => src.Error));
 
         // Same pattern for reset node progress: percentage from the event, Cancelled false, Error
         // not set.
@@ -81,14 +81,14 @@ public class NodeProfile : Profile
             .ForMember(dest => dest.Error,
                 opt => opt.Ignore());
 
-        // Reset node completion reports 100 percent, with Cancelled false and Error not set.
+        // Reset node completion reports 100 percent, with Cancelled and Error taken from the event.
         _ = this.CreateMap<AsyncCompletedEventArgs, ITea2PlusResetNodeResponse, Tea2PlusResetNodeResponse>()
             .ForMember(dest => dest.Progress,
                 opt => opt.MapFrom(_ => 100))
             .ForMember(dest => dest.Cancelled,
-                opt => opt.MapFrom(_ => false))
+                opt => opt.MapFrom(src => src.Cancelled))
             .ForMember(dest => dest.Error,
-                opt => opt.Ignore());
+                opt => opt.MapFrom(src => src.Error));
 
         this.CreateMap<NodeRequestProgress, ITea2PlusNodeResponse, Tea2PlusNodeResponse>().ConvertUsing(
             ConvertNodeRequestProgressChangedArgsToTea2PlusNodeResponse);
