@@ -116,9 +116,9 @@ namespace ElvaRo.ApciPlusWrapper.Services.Mapper.ApciPlusToDomain {
                 Level = src.Level
             };
 
-            // This checks the freshly built ap, not src, so PrimitiveValue is only mapped when ap
-            // already holds a value.
-            if(ap.PrimitiveValue is not null) {
+            // PrimitiveValue is only mapped when the source
+            // holds a value.
+            if(src.PrimitiveValue is not null) {
                 ap.PrimitiveValue = ctx.Mapper.Map<IPrimitiveValue>(src.PrimitiveValue);
             }
 
@@ -167,7 +167,7 @@ namespace ElvaRo.ApciPlusWrapper.Services.Mapper.ApciPlusToDomain {
         /// produce a result.
         /// </summary>
         private static ParameterUpdateResults ConvertParameterVehicleParameterUpdateResultsToUpdateResults(ApciVehicleParameterUpdateResults src, ParameterUpdateResults dest, ResolutionContext ctx) {
-            if(src.IsNullOrEmpty() == true && src.Errors.IsNullOrEmpty() == true) {
+            if(src is null || (src.IsNullOrEmpty() == true && src.Errors.IsNullOrEmpty() == true)) {
                 return dest;
             }
 
