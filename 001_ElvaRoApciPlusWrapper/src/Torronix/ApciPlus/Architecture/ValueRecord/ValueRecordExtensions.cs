@@ -295,8 +295,8 @@ public static class ValueRecordExtensions
 
             if (val != null)
             {
-                // The unboxing cast requires the boxed enum value to be exactly an int.
-                apciItem.Value.EnumRecord.Value = (PrimitiveValue)(int)val;
+                // The boxed enum value is converted to long, as in the enum branch above.
+                apciItem.Value.EnumRecord.Value = (PrimitiveValue)Convert.ToInt64(val);
             }
         }
 
