@@ -233,7 +233,11 @@ namespace VocomDevices
             }
             set
             {
-                SetValue(value);
+                if (SetValue(value))
+                {
+                    // Reset to fetch capabilities
+                    ResetCapabilities();
+                }
             }
         }
 
