@@ -112,7 +112,15 @@ public abstract class ValueObjectBase<T> : ValueObjectBase, IEquatable<T>, IEqua
 
             if (value != null)
             {
-                hash ^= value.GetHashCode();
+                if (!typeof(string).IsAssignableFrom(property.PropertyType)
+                    && typeof(IEnumerable).IsAssignableFrom(property.PropertyType))
+                {
+                    hash ^= GetEnumerableHashCode((IEnumerable)value);
+                }
+                else
+                {
+                    hash ^= value.GetHashCode();
+                }
             }
         }
 
@@ -153,6 +161,18 @@ public abstract class ValueObjectBase<T> : ValueObjectBase, IEquatable<T>, IEqua
         }
 
         return sb.ToString();
+    }
+
+    private static int GetEnumerableHashCode(IEnumerable values)
+    {
+        var itemsHash = 17;
+
+        foreach (var item in values)
+        {
+            itemsHash = unchecked((itemsHash * 31) + (item?.GetHashCode() ?? 0));
+        }
+
+        return itemsHash;
     }
 
     private static bool IsEnumerableEqual(IEnumerable leftValue, IEnumerable rightValue)
