@@ -44,10 +44,10 @@ namespace Torronix.ApciPlus.Windows.VocomII
         }
 
         /// <summary>
-        /// The copy takes the data phase speed and multi-client flag but not TxOnSCDetect, so a
-        /// clone resets it to false.
+        /// The copy takes the data phase speed, multi-client flag and TxOnSCDetect.
         /// </summary>
         public Vocom2AdapterSettings(Vocom2AdapterSettings other) : base(other) {
+            TxOnSCDetect = other.TxOnSCDetect;
             DataPhaseBussSpeed = other.DataPhaseBussSpeed;
             IgnoreMultipleClients = other.IgnoreMultipleClients;
         }
