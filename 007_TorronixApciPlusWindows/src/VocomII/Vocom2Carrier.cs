@@ -182,8 +182,8 @@ namespace Torronix.ApciPlus.Windows.VocomII
         }
 
         public override short GetLastErrorMsg(short errorCode, out int subErrorCode, out string description) {
-            // The description buffer has default capacity, so a long driver message must fit it.
-            var subError = new StringBuilder();
+            // The description buffer has room for 80 characters, so a long driver message fits it.
+            var subError = new StringBuilder(80);
             short res = VCOMII32Dll.GetLastErrorMsg(errorCode, out subErrorCode, subError, base.ClientId);
             description = subError.ToString();
             return res;
