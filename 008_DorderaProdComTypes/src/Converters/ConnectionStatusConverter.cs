@@ -9,10 +9,10 @@ namespace Dordera.ProdCom.Types.Converters
     {
         protected override object DeserializeEnum(JArray jArray)
         {
-            // A missing or empty array gives an empty string, not an enum value.
+            // A missing or empty array gives the default enum value.
             if (jArray == null || !jArray.Any())
             {
-                return string.Empty;
+                return default(ConnectionStatus);
             }
 
             // Each string is parsed case-insensitively and the flags are OR-ed; a string that
