@@ -160,9 +160,8 @@ namespace Dordera.ProdCom.Types.Converters
       {
         return null;
       }
-      // The indexer takes the exact lower-case key "type", so a member spelled "Type" passes the
-      // check above but yields null here and throws as empty.
-      var type = jObject[key]?.ToString();
+      // The lookup ignores case, so a member spelled "Type" or "type" both match the check above.
+      var type = jObject.GetValue(key, StringComparison.OrdinalIgnoreCase)?.ToString();
       
       if (String.IsNullOrWhiteSpace(type)) throw new ArgumentOutOfRangeException("valueType", $"Value Type can NOT be Empty.");
       // These compares are case-sensitive: "array" falls through to the unknown-type exception.
