@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using Dordera.ProdCom.Types.Model.Parameter;
@@ -16,8 +17,8 @@ namespace Dordera.ProdCom.Types.Converters
       // memberNames is lower-case, so the check matches "Type" or "TYPE" too.
       if (memberNames.Contains(nameof(IParameterIdentifier.Type).ToLowerInvariant()))
       {
-        // The indexer needs the exact key "type", so other casings read as null and return null.
-        var type = jObject[nameof(IParameterIdentifier.Type).ToLowerInvariant()]?.ToString().ToLowerInvariant();
+        // The key is looked up ignoring case, so any casing of "type" is read.
+        var type = jObject.GetValue(nameof(IParameterIdentifier.Type), StringComparison.OrdinalIgnoreCase)?.ToString().ToLowerInvariant();
         if (type == null) return null;
         if (type.Equals("Pid".ToLowerInvariant())) return jObject.ToObject<PidParameterIdentifier>();
         if (type.Equals("Ppid".ToLowerInvariant())) return jObject.ToObject<PpidParameterIdentifier>();
