@@ -15,10 +15,10 @@ public class StructValueConverter : JsonConverterBase<IReadOnlyDictionary<string
         var dictionary = new Dictionary<string, IValue>();
         foreach (string memberName in memberNames)
         {
-            // Searches all descendants, not just direct children, so a nested property with the
-            // same name also matches; more than one match makes SingleOrDefault throw.
+            // Searches only direct children, so a nested property with the same name does not
+            // match; more than one match makes SingleOrDefault throw.
             var deserializedMemberValue = jObject
-                .Descendants()
+                .Properties()
                 .Where(token => token.Type == JTokenType.Property)
                 .Cast<JProperty>()
                 .Where(property => string.Equals(property.Name, memberName, StringComparison.OrdinalIgnoreCase))
