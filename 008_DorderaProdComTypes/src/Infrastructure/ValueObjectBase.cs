@@ -138,7 +138,7 @@ namespace Dordera.ProdCom.Types.Infrastructure
                                 continue;
                             }
 
-                            if (!thisDictionaryValue.Equals(otherDictionaryValue))
+                            if (!object.Equals(thisDictionaryValue, otherDictionaryValue))
                             {
                                 return false;
                             }
@@ -180,7 +180,18 @@ namespace Dordera.ProdCom.Types.Infrastructure
             foreach (PropertyInfo prop in properties)
             {
                 object value = prop.GetValue(this, null);
-                if (value != null)
+                if (value is IDictionary dictionaryValue)
+                {
+                    hashCode ^= dictionaryValue.Count;
+                }
+                else if (value is IEnumerable enumerableValue && !(value is string))
+                {
+                    foreach (var item in enumerableValue)
+                    {
+                        hashCode ^= item?.GetHashCode() ?? 0;
+                    }
+                }
+                else if (value != null)
                 {
                     hashCode ^= value.GetHashCode();
                 }
