@@ -11,7 +11,7 @@ namespace Dordera.ProdCom.Types.Model.Value
         public bool Value { get; set; }
 
         /// <inheritdoc />
-        public ValueType Type { get; }
+        public ValueType Type { get; } = ValueType.Bool;
 
         /// <inheritdoc />
         public bool Equals(IValue other) => base.Equals(other);
