@@ -144,14 +144,12 @@ namespace System.Collections.Generic
             }
 
             var hash = 0;
-            // The result follows enumeration order, so two equal dictionaries hash the same only
-            // if they enumerate their entries in the same order.
+            // Entry hashes are summed, so the result does not depend on enumeration order.
             foreach (var newToDictionary in dictionary)
             {
-                // A null key or value contributes 0. Each step multiplies by 397 and wraps on
-                // overflow.
-                hash = (hash * 397) ^ (newToDictionary.Key != null ? newToDictionary.Key!.GetHashCode() : 0);
-                hash = (hash * 397) ^ (newToDictionary.Value != null ? newToDictionary.Value!.GetHashCode() : 0);
+                // A null key or value contributes 0. The key hash is multiplied by 397 and the sum
+                // wraps on overflow.
+                hash += ((newToDictionary.Key != null ? newToDictionary.Key!.GetHashCode() : 0) * 397) ^ (newToDictionary.Value != null ? newToDictionary.Value!.GetHashCode() : 0);
             }
 
             return hash;
@@ -178,8 +176,7 @@ namespace System.Collections.Generic
             {
                 // A null key or value contributes 0. For a single entry with key hash 3 and value
                 // hash 5, the result is (3*397)^5 = 1196.
-                hash = (hash * 397) ^ (newToDictionary.Key != null ? newToDictionary.Key!.GetHashCode() : 0);
-                hash = (hash * 397) ^ (newToDictionary.Value != null ? newToDictionary.Value!.GetHashCode() : 0);
+                hash += ((newToDictionary.Key != null ? newToDictionary.Key!.GetHashCode() : 0) * 397) ^ (newToDictionary.Value != null ? newToDictionary.Value!.GetHashCode() : 0);
             }
 
             return hash;
