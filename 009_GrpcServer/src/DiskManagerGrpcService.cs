@@ -107,16 +107,21 @@ public class DiskManagerGrpcService : DiskManagerService.DiskManagerServiceBase
                     catch (Exception ex)
                     {
                         this.log.Error($"OnNext Exception {ex}");
-                        var errorResponse = this.mapper.Map<ProgressResponse>(ex);
-
-                        lock (this.grpcStreamLock)
+                        try
                         {
-                            responseStream.WriteAsync(errorResponse).Wait();
-                        }
+                            var errorResponse = this.mapper.Map<ProgressResponse>(ex);
 
-                        // A failed write ends the wait, but the subscription keeps running until
-                        // it is disposed below.
-                        manualResetEvent.Set();
+                            lock (this.grpcStreamLock)
+                            {
+                                responseStream.WriteAsync(errorResponse).Wait();
+                            }
+                        }
+                        finally
+                        {
+                            // A failed write ends the wait, but the subscription keeps running until
+                            // it is disposed below.
+                            manualResetEvent.Set();
+                        }
                     }
                 },
                 error =>
