@@ -100,14 +100,19 @@ public class FidoGrpcService : FidoService.FidoServiceBase
                         this.log.Error($"OnNext Exception {ex}", filePath, memberName, lineNumber);
                         var errorResponse = this.mapper.Map<ProgressResponse>(ex);
 
-                        lock (this.grpcStreamLock)
+                        try
                         {
-                            responseStream.WriteAsync(errorResponse).Wait();
+                            lock (this.grpcStreamLock)
+                            {
+                                responseStream.WriteAsync(errorResponse).Wait();
+                            }
                         }
-
-                        // A failed write releases the wait; remaining values are dropped once the
-                        // subscription is disposed.
-                        manualResetEvent.Set();
+                        finally
+                        {
+                            // A failed write releases the wait; remaining values are dropped once the
+                            // subscription is disposed.
+                            manualResetEvent.Set();
+                        }
                     }
                 },
                 error =>
