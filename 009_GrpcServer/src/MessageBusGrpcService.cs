@@ -117,9 +117,16 @@ public class MessageBusGrpcService : MessageBusService.MessageBusServiceBase
                         this.log.Error($"OnNext Exception {ex}", filePath, memberName, lineNumber);
                         var errorResponse = createErroredMessage(ex);
 
-                        lock (this.grpcStreamLock)
+                        try
                         {
-                            responseStream.WriteAsync(errorResponse).Wait();
+                            lock (this.grpcStreamLock)
+                            {
+                                responseStream.WriteAsync(errorResponse).Wait();
+                            }
+                        }
+                        catch (Exception writeEx)
+                        {
+                            this.log.Error($"OnNext Error Write Exception {writeEx}", filePath, memberName, lineNumber);
                         }
 
                         // After a write failure the wait ends and the subscription is disposed, so
