@@ -193,7 +193,7 @@ public static partial class Program
             {
                 try
                 {
-                    serviceProvider?.GetRequiredService<ILogService>().Error($"Fatal error: {e}");
+                    serviceProvider.GetRequiredService<ILogService>().Error($"Fatal error: {e}");
                 }
                 catch (Exception)
                 {
