@@ -25,8 +25,8 @@ namespace Torronix.ApciPlus.AuthService
         private readonly string _dorderaKeyname;
         private readonly string _dorderaApiKey;
         /// <summary>
-        /// Fetched once and cached for the adapter's lifetime; it is never refreshed, even after a
-        /// failed request.
+        /// Fetched on demand and cached; it is cleared after an unauthorized response so the next
+        /// request fetches a new one.
         /// </summary>
         private string? JwtToken { get; set; }
 
@@ -66,6 +66,11 @@ namespace Torronix.ApciPlus.AuthService
                 DorderaAuthResponse? gdAuth = JsonSerializer.Deserialize(await response.Content.ReadAsStringAsync(), DorderaAuthResponseContext.Default.DorderaAuthResponse);
                 // Only the data field is returned; timestamp is ignored.
                 return gdAuth!.data!;
+            }
+
+            if (response.StatusCode == HttpStatusCode.Unauthorized)
+            {
+                JwtToken = null;
             }
 
             throw new HttpRequestException(response.ToString());
