@@ -165,7 +165,9 @@ public abstract class ValueObjectBase<T>
 
          if (value is not null)
          {
-            hashCode ^= value.GetHashCode();
+            hashCode ^= value is System.Collections.IEnumerable enumerable && value is not String
+               ? ValueObjectBase<T>.GetEnumerableHashCode(enumerable)
+               : value.GetHashCode();
          }
       }
       return hashCode;
@@ -205,6 +207,17 @@ public abstract class ValueObjectBase<T>
       }
 
       return response.ToString();
+   }
+
+   private static Int32 GetEnumerableHashCode(System.Collections.IEnumerable values)
+   {
+      HashCode hash = new();
+      foreach (Object item in values)
+      {
+         hash.Add(item);
+      }
+
+      return hash.ToHashCode();
    }
 
    private static Boolean IsEnumerableEqual(System.Collections.IEnumerable leftValue, System.Collections.IEnumerable rightValue)
