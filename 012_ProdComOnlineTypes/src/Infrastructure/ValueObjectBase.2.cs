@@ -157,14 +157,14 @@ public abstract class ValueObjectBase<T> : ValueObjectBase, IEquatable<T>, IEqua
 	public override int GetHashCode()
 	{
 		// The seed is XORed with each non-null property hash. Equal values in two properties
-		// cancel out, and collection properties hash by reference, so equal objects can still hash
-		// differently.
+		// cancel out. Collection properties other than strings are skipped, since they compare by
+		// content.
 		var hashCode = 36;
 		foreach (PropertyInfo propertyInfo in this.properties)
 		{
 			var value = propertyInfo.GetValue(this);
 
-			if (value is not null)
+			if (value is not null && (value is string || value is not IEnumerable))
 			{
 				hashCode ^= value.GetHashCode();
 			}
