@@ -48,7 +48,7 @@ namespace ProdComOnline.Types.JsonConverters
             var hasFlashPasswordByte = (byte)(dataSet1.FlashPassword != null ? 1 : 0);
             var flashPasswordBytes = GetBytes(dataSet1.FlashPassword);
 
-            var hasEepromPasswordByte = (byte)(dataSet1.EepromPasswords != null ? 1 : 0);
+            var hasEepromPasswordByte = (byte)(dataSet1.EepromPasswords != null && dataSet1.EepromPasswords.Any() ? 1 : 0);
             var eepromPasswordsBytes = GetBytes(dataSet1.EepromPasswords);
 
             var joinBuffer = JoinBytes(partNumberBytes, hasRamPasswordByte, ramPasswordBytes, hasFlashPasswordByte, flashPasswordBytes, hasEepromPasswordByte, eepromPasswordsBytes);
