@@ -189,8 +189,8 @@ namespace ProdComOnline.Types.JsonResolvers
         #region Methods
 
         /// <summary>
-        /// Only the disposing path stops the cleanup task; the finalizer path just marks the
-        /// instance disposed.
+        /// Both paths signal the cleanup task to stop; only the disposing path waits for it and
+        /// releases it.
         /// </summary>
         private void Dispose(bool isDisposing)
         {
@@ -199,9 +199,10 @@ namespace ProdComOnline.Types.JsonResolvers
                 return;
             }
 
+            removeOldContextsFromCacheCts.Cancel();
+
             if (isDisposing)
             {
-                removeOldContextsFromCacheCts.Cancel();
                 // Can block for up to one 30-second sleep, because Thread.Sleep does not observe
                 // the token.
                 removeOldContextsFromCacheTask.Wait();
@@ -229,6 +230,10 @@ namespace ProdComOnline.Types.JsonResolvers
 
         private Task CreateRemoveOldContextsFromCacheTask(CancellationToken cancellationToken)
         {
+            var contextCache = this.contextCache;
+            var contextObjectCache = this.contextObjectCache;
+            var contextLife = this.contextLife;
+
             return Task.Run(() =>
             {
                 // The same span is the sleep interval and the idle limit, so a context can survive
