@@ -52,10 +52,10 @@ internal abstract partial class FullDataSourceBase : DataSourceBase, IElvaRoData
     {
         var leftFiltered = GetMethodFromFilterExpression(filterExpression.Left).Invoke(mainSoftwareContainers, parameterMetadatas);
         var rightFiltered = GetMethodFromFilterExpression(filterExpression.Right).Invoke(mainSoftwareContainers, parameterMetadatas);
-        // Keys present in both results make ToDictionary throw an ArgumentException, so the two
-        // filters must return disjoint part numbers. Both sides run on the same unfiltered input,
+        // Part numbers present in both results are merged into one container holding the
+        // parameters of both sides. Both sides run on the same unfiltered input,
         // so the result is a union, not a narrowing.
-        return leftFiltered.Concat(rightFiltered).ToDictionary(x => x.Key, x => x.Value);
+        return leftFiltered.Concat(rightFiltered).GroupBy(x => x.Key).ToDictionary(g => g.Key, g => (IMainSoftware)g.First().Value.Clone<IMainSoftware, MainSoftware>(c => c.Parameters = g.SelectMany(x => x.Value.Parameters).GroupBy(p => p.Key).ToDictionary(p => p.Key, p => p.First().Value)));
     }
 
     /// <summary>
