@@ -1178,9 +1178,9 @@ namespace ElvaRo.ApciPlus.Domain.DataSources.Online
 
             foreach (KeyValuePair<string, ElvaRo.ApciPlus.Domain.Models.Iso15765.IRoutineBinding> r in test)
             {
-                // If the same routine key appears in two filtered main softwares, Dictionary.Add
-                // throws.
-                result.Add(r.Key, r.Value);
+                // If the same routine key appears in two filtered main softwares, the first
+                // binding is kept.
+                result.TryAdd(r.Key, r.Value);
             }
 
             return result;
