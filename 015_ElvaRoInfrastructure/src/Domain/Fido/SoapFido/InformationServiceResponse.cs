@@ -34,7 +34,7 @@ internal class InformationServiceResponse
                         {
                             reader.ReadToNextSibling("FileSize");
                         }
-                        var fileSize = reader.ReadElementContentAsInt();
+                        var fileSize = reader.ReadElementContentAsLong();
 
                         if (reader.Name != "Checksum")
                         {
