@@ -4,7 +4,7 @@ namespace ElvaRo.Infrastructure.Domain.Offiser;
 
 public class ChassisId
 {
-    private static readonly Regex chassisIdRegex = new Regex(@"^([a-z0-9]+).*?([0-9]+)$", RegexOptions.IgnoreCase | RegexOptions.Compiled);
+    private static readonly Regex chassisIdRegex = new Regex(@"^([a-z0-9]+(?=[^a-z0-9])|[a-z0-9]*[a-z]|[a-z0-9]+).*?([0-9]+)$", RegexOptions.IgnoreCase | RegexOptions.Compiled);
 
     public string Series { get; set; }
 
