@@ -205,9 +205,9 @@ namespace ElvaRo.Infrastructure.Services
             // Headers are read from the repository per request, so a token refreshed between
             // retries is picked up by the next attempt.
             var header = this.headerRepository.Get();
-            var token = header.Token;
-            var suite = header.SuiteIdentifier;
-            var apiKey = header.ApplicationApiKey;
+            var token = header?.Token;
+            var suite = header?.SuiteIdentifier;
+            var apiKey = header?.ApplicationApiKey;
             // tracestate carries the stored TraceState when present, otherwise
             // "x-dordera-session-id=<id>"; with neither, the header is left out.
             var queryString = (string.IsNullOrWhiteSpace(header?.TraceState) ? null : header?.TraceState) ??
