@@ -51,13 +51,14 @@ internal class DiagmetadataEdgeService : GqlEdgeService
     [
         "faultIdentifier.failureComponentDisplayValue",
         "faultIdentifier.failureTypeByte",
+        "faultIdentifier.diagnosticObjectIdentifier",
         "nodeIdentification.nodeName.family",
         "nodeIdentification.nodeName.type",
         "faultIdentifier.type",
         "faultIdentifier.identifier",
         "faultIdentifier.failureModeIdentifier",
         "nodeIdentification.mid",
-        "j1939FaultInput.number"
+        "nodeIdentification.sourceAddress"
     ];
 
     /// <summary>
