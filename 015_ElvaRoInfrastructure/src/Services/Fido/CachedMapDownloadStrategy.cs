@@ -52,7 +52,7 @@ internal class CachedMapDownloadStrategy : CachedDownloadStrategyBase, ICachedMa
         // An extracted map is reused if it is present. Otherwise the entry destinationName is
         // extracted from the zip with the same base name, e.g. "a.map" from "a.zip".
         string zipSourceFile = GetPathInStorageFolder(ConvertExtentionToZip(fileId));
-        string cachedMap     = GetPathInStorageFolder(fileId);
+        string cachedMap     = GetPathInStorageFolder(Path.ChangeExtension(fileId, mapExtention));
         if (File.Exists(cachedMap))
         {
             return File.OpenRead(cachedMap);
