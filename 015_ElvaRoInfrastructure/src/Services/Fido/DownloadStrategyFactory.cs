@@ -134,12 +134,12 @@ internal class DownloadStrategyFactory : IDownloadStrategyFactory
     {
         var fileEntries = new List<FidoFile>(fileIds.Count());
 
-        // Groups may overlap, since an id can pass more than one test; Except below removes each
-        // from the remaining set.
+        // An id can pass more than one test, so maps are kept out of the URL group; Except below
+        // removes each group from the remaining set.
         var soapFileIds = fileIds.Where(x => IsFidoId(x.FileIdentifier)).ToList();
 
         var zippedMapFileIds = fileIds.Where(x => IsMap(x.FileIdentifier, x.DestinationName)).ToList();
-        var urlFileIds = fileIds.Where(x => IsUrl(x.FileIdentifier)).ToList();
+        var urlFileIds = fileIds.Except(zippedMapFileIds).Where(x => IsUrl(x.FileIdentifier)).ToList();
 
         var remainingFileIds = fileIds.Except(soapFileIds)
             .Except(zippedMapFileIds)
