@@ -63,8 +63,8 @@ internal class LogStorageService : ILogStorageService
 
     /// <summary>
     /// Step order matters. The folders must exist before logs move into Temp, zipping reads Temp,
-    /// and cleanup runs last so it sees the new ToUpload entries. Only the folder preparation in
-    /// UploadFiles shares lockThis with this pass.
+    /// and cleanup runs last so it sees the new ToUpload entries. The folder preparation and the
+    /// cleanup in UploadFiles share lockThis with this pass.
     /// </summary>
     public void CompressStoredLogs()
     {
@@ -199,7 +199,10 @@ internal class LogStorageService : ILogStorageService
         {
             // Cleanup runs even when listing or preparation failed. It also deletes ToDelete,
             // including folders moved there above.
-            DeleteOldFiles();
+            lock (lockThis)
+            {
+                DeleteOldFiles();
+            }
             sw.Stop();
             logService.Info($"{$"UploadFiles finished: {uploadLength} Bytes in '{sw.Elapsed}'"}");
         }
