@@ -62,8 +62,8 @@ internal partial class SovdToValueObjectProfile : Profile
 
         if (src.Data is not null)
         {
-            // When Data is present, a new output replaces dest. When Data is null, dest is kept
-            // and must be non-null if a Node_id follows, because NodeId is set on it.
+            // When Data is present, a new output replaces dest. When Data is null, dest is kept,
+            // or a new output is made for a Node_id that follows.
             dest = ctx.Mapper
                 .Map<ListParameterOutput>(
                     src.Data);
@@ -72,6 +72,7 @@ internal partial class SovdToValueObjectProfile : Profile
         // A blank Node_id leaves whatever NodeId the mapped data already carries.
         if (!string.IsNullOrWhiteSpace(src.Node_id))
         {
+            dest ??= new ListParameterOutput();
             dest.NodeId = (NodeName)src.Node_id;
         }
 
