@@ -114,6 +114,7 @@ internal class PackageManagerService : IPackageManagerService
         return Observable.Create<IPrepareOfflineOutput>(async observer =>
         {
             PrepareOfflineResponse? offiserResponse = null;
+            var persistStarted = false;
             try
             {
                 prepareOfflineInputs.ForEach(input =>
@@ -142,6 +143,7 @@ internal class PackageManagerService : IPackageManagerService
                 DownloadResources(offlinePackages, observer, context);
 
                 // Persist download information ans resources
+                persistStarted = true;
                 PersistOfflinePackagesIntoFiles(diretoryInfo, offlinePackages);
 
                 // Confirm downloads information for all packages
@@ -166,9 +168,8 @@ internal class PackageManagerService : IPackageManagerService
                     }
                 }
 
-                // Rollback removes every requested chassis folder, including folders that held
-                // packages stored by an earlier run.
-                foreach (var input in prepareOfflineInputs)
+                // Rollback removes every requested chassis folder once persisting has begun.
+                foreach (var input in prepareOfflineInputs.Where(_ => persistStarted))
                 {
                     try
                     {
@@ -298,7 +299,10 @@ internal class PackageManagerService : IPackageManagerService
             catch (Exception exception)
             {
                 logService.Warn($"Package could NOT be decrypted '{chassisFolderFound.Name}' 🤦. " + exception.CreateReport());
-                chassisFolderFound.Delete(true);
+                if (exception is DecryptionException)
+                {
+                    chassisFolderFound.Delete(true);
+                }
             }
         }
 
@@ -310,6 +314,11 @@ internal class PackageManagerService : IPackageManagerService
 
     public IReadOnlyList<IResource> GetStoredResources(IReadOnlyList<string> uris)
     {
+        if (!Directory.Exists(storageFolder.FullName))
+        {
+            return Array.Empty<IResource>();
+        }
+
         // Every chassis index is decrypted on each call. A folder that cannot be read makes the
         // whole query throw, without the deletion that GetStoredPackages performs.
         return (from directory in Directory.GetDirectories(storageFolder.FullName).Select(d => new DirectoryInfo(d))
