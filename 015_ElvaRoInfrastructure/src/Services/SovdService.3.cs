@@ -193,8 +193,7 @@ internal partial class SovdService : ISovdService
                             .ConfigureAwait(false);
 
                         // The file counts as transferred only once server-side monitoring reports
-                        // success; a failed monitor result skips the Transferred event without
-                        // throwing.
+                        // success; a failed monitor result is returned to the caller below.
                         var monitoringSucceeded = await HandleCyclicSubscriptionsAsync(connection, message =>
                         {
                             var progress = report(message.ResultType, vehicleFileName, message.Percentage);
@@ -206,10 +205,12 @@ internal partial class SovdService : ISovdService
                     }
 
                     var monitoringSucceeded = await UploadAndMonitorFileAsync().ConfigureAwait(false);
-                    if (monitoringSucceeded)
+                    if (!monitoringSucceeded)
                     {
-                        progressChannel.Writer.TryWrite(report(FilePushResultType.Transferred, file.VehicleFileName ?? fileInfo.Name));
+                        throw new InvalidOperationException($"Server-side monitoring of '{file.VehicleFileName ?? fileInfo.Name}' failed.");
                     }
+
+                    progressChannel.Writer.TryWrite(report(FilePushResultType.Transferred, file.VehicleFileName ?? fileInfo.Name));
                 }
 
                 // Artifacts must be uploaded and installed before the vehicle package is
@@ -226,7 +227,7 @@ internal partial class SovdService : ISovdService
                     // Now that the software packages have been transferred successfully, they need to be installed.
                     var installCommand = new SovdVehicleUpdateInstallCommand();
                     var installCommandJsonString = installCommand.ToJson(jsonSource, options);
-                    var createResourceResult = await connection.CreateResourceAsync(VehicleUpdateResourceName, installCommandJsonString, "application/json+merge-patch")
+                    var createResourceResult = await connection.CreateResourceAsync(VehicleUpdateResourceName, installCommandJsonString, "application/merge-patch+json")
                         .ConfigureAwait(false);
                     var vehicleFileName = vehiclePackage.file.VehicleFileName ?? vehiclePackage.fileInfo.Name;
                     if (createResourceResult.IsSuccess)
@@ -272,16 +273,18 @@ internal partial class SovdService : ISovdService
                             }
 
 
-                            // Polling repeats only while x-status is absent; any present value
-                            // either finishes the loop with "completed" or throws, including
-                            // states such as "running".
+                            // Polling repeats while x-status is absent, "inactive" or "running";
+                            // "completed" finishes the loop and any other value throws.
                             if (dataNode.TryGetPropertyValue("x-status", out var propertyValue))
                             {
                                 switch (propertyValue?.GetValue<string>())
                                 {
                                     case "error" or "completed_with_errors":
                                         throw new SovdVehicleUpdateInstallFailedException($"A device unit process (DUP/VT) of '{vehicleFileName}' failed to install.");
-                                    case "inactive" or "running" or "completed_usererror" or "awaitingEcuReset" or "pendingUserAction":
+                                    case "inactive" or "running":
+                                        await Task.Delay(TimeSpan.FromSeconds(OtatInstallStatusPollIntervalSeconds), cancellationToken).ConfigureAwait(false);
+                                        break;
+                                    case "completed_usererror" or "awaitingEcuReset" or "pendingUserAction":
                                         throw new SovdVehicleUpdateInstallFailedException($"Unexpected x-status '{propertyValue}' in SOVD response '{vehicleFileName}'.");
                                     case "completed": // Final state indicating success
                                         completed = true;
