@@ -18,10 +18,12 @@ public class ErrorProfile : Profile
         // generic exception conversion
         CreateMap<Exception, IProdComError>().ConvertUsing((src, dest, ctx) => ctx.Mapper.Map<ModelProdComError>(src));
 
-        // The model error always gets the default code. Unlike the protobuf conversion, it ignores
-        // any "ErrorCode" in Data.
+        // The model error takes the code from any "ErrorCode" in Data, as the protobuf conversion
+        // does, and gets the default code otherwise.
         CreateMap<Exception, ModelProdComError>()
-            .ForMember(dest => dest.Code, opt => opt.MapFrom(_ => DefaultErrorCode));
+            .ForMember(dest => dest.Code, opt => opt.MapFrom((src, _) => src.Data != null && src.Data.Contains("ErrorCode")
+                ? Int32.Parse(src.Data["ErrorCode"].ToString())
+                : DefaultErrorCode));
 
         CreateMap<IDictionary, IReadOnlyDictionary<string, string>>()
             .ConvertUsing(ConvertDictionary);
