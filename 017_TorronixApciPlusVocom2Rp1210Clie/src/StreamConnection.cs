@@ -53,8 +53,9 @@ namespace Torronix.ApciPlus.Vocom2Rp1210Client
             }
 
             // When HTTP auth is required, reading waits for SendAuthRequestAsync, so the HTTP
-            // response can be read directly from the stream first.
-            if (!requiresHttpAuth)
+            // response can be read directly from the stream first. A TLS link without it stays
+            // NotAuthorized and starts reading in InitAuthorization.
+            if (!requiresHttpAuth && !isSsl)
             {
                 state = State.Authorized;
                 StartRead();
@@ -191,7 +192,7 @@ namespace Torronix.ApciPlus.Vocom2Rp1210Client
             var msgStartIndex = startIndex;
             var unread = validDataLimit - msgStartIndex;
             int startBytesDecoded = 0;
-            // Only the first message in a read is assumed to carry the proxy header. For example,
+            // Every message in a read carries its own proxy header. For example,
             // a 6-byte header followed by a 20-byte message accounts for 26 processed bytes.
             if (isSsl)
             {
@@ -215,7 +216,8 @@ namespace Torronix.ApciPlus.Vocom2Rp1210Client
                 var msgLength = msg.Length + startBytesDecoded;
                 receiveState.AccountForProcessedBytes(msgLength);
                 msgStartIndex += msg.Length;
-                startBytesDecoded = 0;
+                startBytesDecoded = isSsl ? ActiaProxyHeaderLength : 0;
+                msgStartIndex += startBytesDecoded;
                 unread = validDataLimit - msgStartIndex;
             }
         }
