@@ -418,7 +418,7 @@ public class Vocom2V3 : Rp1210Adapter, IDoipAdapter, IDetailedVersion
 	{
 		// The client is connected and then disconnected immediately. Only the id range check
 		// decides success.
-		short clientId = rp1210Dll.ClientConnect(0, deviceId, protocol, txBufferSize, rcvBufferSize, isAppPacketizingIncomingMsgs, 27015);
+		short clientId = rp1210Dll.ClientConnect(0, deviceId, protocol, txBufferSize, rcvBufferSize, isAppPacketizingIncomingMsgs, AdapterPort);
 
 		if (clientId < 0 || clientId > 127)
 		{
