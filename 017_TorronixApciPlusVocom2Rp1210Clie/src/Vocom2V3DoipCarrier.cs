@@ -21,7 +21,7 @@ namespace Torronix.ApciPlus.Vocom2Rp1210Client {
          //prepend messageSize to the message data
          List<byte> diagProtMsg = new List<byte>(messageSize + 4); //extra 4 bytes for message size field data
          BitConverterEx.AddBytesToListBigEndian(diagProtMsg, (ulong) messageSize + 4, 4); // lenght contains also the 4 byte of the message size field itself
-         diagProtMsg.AddRange(clientMessage);
+         diagProtMsg.AddRange(clientMessage.Take(messageSize));
          byte[] buffToUse = diagProtMsg.ToArray();
          short ret = rp1210Dll.SendMessageDoIP(clientId, buffToUse);
          log.Private.Trace("SendMessage ret={0}", ret);
@@ -34,7 +34,7 @@ namespace Torronix.ApciPlus.Vocom2Rp1210Client {
          byte[] messageSizeBuffer = BitConverterEx.GetBytesMSBFirst((ulong)bufferSize + 4, 4);
          byte[] buffer = new byte[bufferSize + 4]; //the buffer neets to be 4 bytes bigger to hold the message size as well.
          Array.Copy(messageSizeBuffer, 0 /*src index*/, buffer, 4 /*dst index*/, 4 /*length*/);         
-         int ret = rp1210Dll.ReadMessage(clientId, buffer, (short)32767, blockOnRead);
+         int ret = rp1210Dll.ReadMessage(clientId, buffer, (short)Math.Min(buffer.Length, short.MaxValue), blockOnRead);
          if (ret == 720) { //no more message
             ret = -720;
          }
