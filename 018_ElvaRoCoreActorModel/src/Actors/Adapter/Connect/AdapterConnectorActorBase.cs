@@ -110,6 +110,7 @@ internal abstract class AdapterConnectorActorBase : ProdComActorBase
             // On error the actor returns to NotConnected, so a new connect request can be
             // accepted; the error goes to both the requester and the parent.
             this.Become(this.NotConnected);
+            this.isInitialized = false;
 
             var erroredMessage = new ErroredMessage(message.Exception, this.CompositionProgress);
 
@@ -166,6 +167,7 @@ internal abstract class AdapterConnectorActorBase : ProdComActorBase
             this.CompositionProgress.MarkAsErrored();
 
             this.Become(this.NotConnected);
+            this.isInitialized = false;
 
             var erroredMessage = new ErroredMessage(message.Exception, this.CompositionProgress);
 
@@ -235,6 +237,7 @@ internal abstract class AdapterConnectorActorBase : ProdComActorBase
             // the other error handlers; the outcome is the same because both happen in one
             // handler.
             this.Become(this.NotConnected);
+            this.isInitialized = false;
 
             this.CompositionProgress.MarkAsErrored();
 
@@ -265,6 +268,11 @@ internal abstract class AdapterConnectorActorBase : ProdComActorBase
     {
         if (this.isInitialized)
             return;
+
+        this.architectureDetectorActor?.Tell(PoisonPill.Instance);
+        this.connectionSelectorActor?.Tell(PoisonPill.Instance);
+        this.connectionCreatorActor?.Tell(PoisonPill.Instance);
+        this.CompositionProgress = new();
 
         if (ShouldDetectArchitecture(connectionInformations))
         {
