@@ -125,6 +125,7 @@ internal class ArchitectureDetectorActor : ProdComActorBase
                         replyTo.Tell(message, self);
 
                         architectureRequestDisposable?.Dispose();
+                        self.Tell(DetectionEndedMessage.Instance, self);
                     },
                     onCompleted: async () =>
                     {
@@ -145,6 +146,7 @@ internal class ArchitectureDetectorActor : ProdComActorBase
                                 this.logService.Info("SOVD detected on VOCOM2 adapter, cancelling architecture detection.");
                                 singleProgress.MarkAsCompleted();
                                 message.ReplyTo.Tell(new DetectArchitectureCompletedMessage(singleProgress, [new SovdConnectionInformation(null, vocom2Adapter.IpAddress, $"http://{vocom2Adapter.IpAddress}:7690/v1")]));
+                                self.Tell(DetectionEndedMessage.Instance, self);
                                 return;
                             }
                         }
@@ -153,12 +155,14 @@ internal class ArchitectureDetectorActor : ProdComActorBase
                         replyTo.Tell(new DetectArchitectureCompletedMessage(singleProgress, connectionInformations), self);
 
                         architectureRequestDisposable?.Dispose();
+                        self.Tell(DetectionEndedMessage.Instance, self);
                     });
             }
             catch(Exception exception)
             {
                 var mappedException = this.mapperService.Map<ProdComException>(exception);
                 replyTo.Tell(new ErroredMessage(mappedException, singleProgress), self);
+                self.Tell(DetectionEndedMessage.Instance, self);
             }
         });
     }
@@ -168,6 +172,11 @@ internal class ArchitectureDetectorActor : ProdComActorBase
         Receive<CancelMessage>(message =>
         {
             architectureRequestCts?.Cancel();
+        });
+
+        Receive<DetectionEndedMessage>(message =>
+        {
+            Become(Idle);
         });
 
         // Any other actor message arriving while a scan is running is answered with
@@ -228,5 +237,10 @@ internal class ArchitectureDetectorActor : ProdComActorBase
     {
         return connectionInformation => connectionInformation == null ||
         connectionInformation is IIso13400ConnectionInformation;
+    }
+
+    private sealed class DetectionEndedMessage
+    {
+        public static readonly DetectionEndedMessage Instance = new();
     }
 }
