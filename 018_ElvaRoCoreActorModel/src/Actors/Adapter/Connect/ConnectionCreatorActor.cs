@@ -48,6 +48,7 @@ internal class ConnectionCreatorActor : ProdComActorBase
                 replyTo.Tell(
                     new CreateConnectionsCompletedMessage(compositionProgress,
                         busActors));
+                Become(Idle);
             }
             else
             {
@@ -68,6 +69,7 @@ internal class ConnectionCreatorActor : ProdComActorBase
                 replyTo.Tell(
                     new CreateConnectionsCompletedMessage(compositionProgress,
                         busActors));
+                Become(Idle);
             }
             else
             {
@@ -84,6 +86,7 @@ internal class ConnectionCreatorActor : ProdComActorBase
            {
                replyTo.Tell(new ErroredMessage(message.Exception,
                    compositionProgress));
+               Become(Idle);
            }
            else
            {
