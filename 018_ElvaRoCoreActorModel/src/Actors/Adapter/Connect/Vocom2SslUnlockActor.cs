@@ -87,7 +87,7 @@ internal class Vocom2SslUnlockActor : ProdComActorBase
 
     private void FailedToUnlock()
     {
-        Become(Idle);
+        Idle();
     }
 
     private void Unlocking()
