@@ -35,13 +35,18 @@ internal class AdapterProductIdentifierActor : ProdComActorBase
         Receive<ErroredMessage>(message =>
         {
             // The error is forwarded only when the combined status turns Errored, so one failing
-            // bus need not end the whole identification.
-            compositionProgress.MarkAsErrored();
+            // bus need not end the whole identification; when it was the last bus, the others'
+            // results complete it.
+            compositionProgress.UpdateProgress(Sender, message.Progress);
             if (compositionProgress.Status == ProgressStatus.Errored)
             {
                 var msg = new ErroredMessage(message.Exception, compositionProgress);
                 replyTo.Tell(msg);
                 Context.Parent.Tell(msg);
+            }
+            else if (compositionProgress.Status.IsFinished())
+            {
+                HandleCompletedMessage(message);
             }
         });
 
