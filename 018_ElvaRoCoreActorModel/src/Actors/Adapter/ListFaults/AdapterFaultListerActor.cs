@@ -68,13 +68,14 @@ internal class AdapterFaultListerActor(
 
     private void Busy(IActorRef replyTo)
     {
-        // Nothing assigns this, so a completion finalized after an earlier bus error passes a null
-        // exception.
+        // Holds the latest bus error, so a completion finalized after an earlier bus error passes
+        // that exception.
         ExceptionBase? exception = null;
         Receive<ErroredMessage>(delegate (ErroredMessage message)
         {
             compositionProgress.UpdateProgress(Sender, message.Progress);
             logService.Error("Errored: " + message.Exception.CreateReport());
+            exception = message.Exception;
             // A single bus error does not end the run by itself; FinalizeActivity reports an error
             // only when the combined status is Errored, and otherwise sends progress.
             FinalizeActivity(replyTo, Context.Parent, message.Progress, compositionProgress, message.Exception);
