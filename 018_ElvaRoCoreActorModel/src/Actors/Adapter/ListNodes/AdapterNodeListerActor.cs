@@ -41,6 +41,7 @@ internal class AdapterNodeListerActor : ProdComActorBase
             var erroredMessage = new ErroredMessage(message.Exception, compositionProgress);
             replyTo.Tell(erroredMessage);
             Context.Parent.Tell(erroredMessage);
+            Become(() => Idle());
         });
 
         Receive<BusListNodesProgressMessage>(message =>
@@ -61,6 +62,7 @@ internal class AdapterNodeListerActor : ProdComActorBase
                 // This skips a duplicate completion message when the parent is also the requester.
                 if (!Context.Parent.Equals(replyTo))
                     Context.Parent.Tell(adapterListNodesCompletedMessage);
+                Become(() => Idle());
             }
             else
                 replyTo.Tell(new AdapterListNodesProgressMessage(compositionProgress));
