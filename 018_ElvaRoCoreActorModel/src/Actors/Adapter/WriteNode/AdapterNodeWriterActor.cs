@@ -65,7 +65,7 @@ namespace ElvaRo.Core.ActorModel.Actors.Adapter.WriteNode
 			try
 			{
 				// Switch first so the bus replies are handled; a new write request is not handled
-				// until completion returns to Idle.
+				// until completion or a dispatch failure returns to Idle.
 				Become(Busy);
 
 				_replyTo = message.ReplyTo;
@@ -91,6 +91,7 @@ namespace ElvaRo.Core.ActorModel.Actors.Adapter.WriteNode
 				{
 					Context.Parent.Tell(errorMessage);
 				}
+				Become(Idle);
 			}
 		}
 
