@@ -41,6 +41,7 @@ internal class AdapterParameterWriterActor : ProdComActorBase
                 ErroredMessage msg = new(message.Exception , compositionProgress);
                 replyTo.Tell(msg);
                 Context.Parent.Tell(msg);
+                Become(() => Idle());
             }
         }
         );
@@ -64,6 +65,7 @@ internal class AdapterParameterWriterActor : ProdComActorBase
                 AdapterWriteParametersCompletedMessage msg = new(compositionProgress);
                 replyTo.Tell(msg);
                 Context.Parent.Tell(msg);
+                Become(() => Idle());
             }
             else
             {
