@@ -489,7 +489,7 @@ internal abstract class BusActorBase<TNode, TNodeId, TConnectionInformation, TCo
             }
             // The disconnector is stopped after the behaviour changes, so its own termination is
             // not handled as a message here.
-            Become(Disconnected);
+            Become(NotConnected);
             busDiconnectorActor.Tell(PoisonPill.Instance);
         });
 
