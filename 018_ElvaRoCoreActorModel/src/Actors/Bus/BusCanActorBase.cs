@@ -153,7 +153,9 @@ internal abstract class BusCanActorBase<TNode, TNodeId, TConnectionInformation, 
             }
             catch (Exception exception)
             {
+                LogService.Error(exception.CreateReport());
                 Become(Idle);
+                HandleError(exception, MapperService, message.ReplyTo, Self);
             }
         });
 
@@ -248,9 +250,10 @@ internal abstract class BusCanActorBase<TNode, TNodeId, TConnectionInformation, 
 
         Receive<BusListParametersMessage>(message =>
         {
+            IActorRef busParameterLister = null;
             try
             {
-                var busParameterLister = CreateBusParameterLister(ConnectionInformation);
+                busParameterLister = CreateBusParameterLister(ConnectionInformation);
 
                 // Tracked so CanBeExecutedInParallel makes later fault listings wait for this
                 // lister, even when this listing does not block the actor.
@@ -274,6 +277,11 @@ internal abstract class BusCanActorBase<TNode, TNodeId, TConnectionInformation, 
             }
             catch (Exception exception)
             {
+                if (busParameterLister != null)
+                {
+                    WorkingActors.Remove(busParameterLister);
+                    busParameterLister.Tell(PoisonPill.Instance);
+                }
                 LogService.Error(exception.CreateReport());
                 Become(Idle);
                 HandleError(exception, MapperService, message.ReplyTo, Self);
