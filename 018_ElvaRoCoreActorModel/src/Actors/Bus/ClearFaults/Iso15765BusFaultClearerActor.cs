@@ -43,7 +43,7 @@ internal class Iso15765BusFaultClearerActor : ProdComActorBase
 
     /// <summary>
     /// The progress and the error list are fields, so they outlive a single message; a later
-    /// message starts from the values left by the one before.
+    /// message starts from the progress left by the one before, with an emptied error list.
     /// </summary>
     private readonly SingleProgress progress = new();
     private readonly List<ExceptionBase> exceptions = new();
@@ -73,6 +73,7 @@ internal class Iso15765BusFaultClearerActor : ProdComActorBase
     {
         ReceiveAsync<Iso15765BusClearFaultsMessage>(async message =>
         {
+            exceptions.Clear();
             // A null or empty node list means a vehicle-wide clear; otherwise only the listed
             // nodes are cleared.
             if (message.Nodes.IsNullOrEmpty())
