@@ -28,10 +28,10 @@ internal class J1587BusFaultClearerActor : ProdComActorBase
     private readonly IDataSourceFactory dataSourceFactory;
 
     // Following is just used to distribute progress and exceptions in one place and for all subjects why request.
-    private readonly SingleProgress progress = new();
+    private SingleProgress progress = new();
     /// <summary>
     /// Collects the errors of every request; this list and the progress above are actor fields and
-    /// are not reset between messages.
+    /// are reset at the start of each message.
     /// </summary>
     private readonly List<ExceptionBase> exceptions = new();
 
@@ -62,6 +62,9 @@ internal class J1587BusFaultClearerActor : ProdComActorBase
     {
         ReceiveAsync<BusClearFaultsMessageBase<IJ1587Node, IMid, ArchitectureAggregate.IJ1587ConnectionInformation, IConnection>>(async message =>
         {
+            exceptions.Clear();
+            progress = new SingleProgress();
+
             if (this.HasJ1587FaultIdentifiers(message.FaultIdentifiers))
             {
                 var j1587FaultIdentifiers = message.FaultIdentifiers.OfType<J1587FaultIdentifier>().ToList();
@@ -119,7 +122,6 @@ internal class J1587BusFaultClearerActor : ProdComActorBase
 
     private async Task ClearFaults(BusClearFaultsMessageBase<IJ1587Node, IMid, ArchitectureAggregate.IJ1587ConnectionInformation, IConnection> message, int remainingRequestCount = 1, J1587FaultIdentifier? faultIdentifier = null)
     {
-        var parent = Context.Parent;
         var replyTo = message.ReplyTo;
         var self = Context.Self;
         // Set only once Subscribe returns, so a callback that fires during Subscribe sees null and
@@ -173,7 +175,8 @@ internal class J1587BusFaultClearerActor : ProdComActorBase
                 onError: onError =>
                 {
                     this.logService.Error($"Errored: {onError.CreateReport()}");
-                    HandleError(this.progress, onError, this.MapperService, replyTo, self, parent);
+                    // Recorded only; the message handler reports it once every request has finished.
+                    exceptions.Add(this.MapperService.Map<ExceptionBase>(onError));
 
                     requestDisposable?.Dispose();
                     autoResetEvent.Set();
@@ -188,7 +191,7 @@ internal class J1587BusFaultClearerActor : ProdComActorBase
         }
         catch (Exception? exception)
         {
-            HandleError(this.progress, exception, this.MapperService, replyTo, self, parent);
+            exceptions.Add(this.MapperService.Map<ExceptionBase>(exception));
             requestDisposable?.Dispose();
             autoResetEvent.Set();
         }
