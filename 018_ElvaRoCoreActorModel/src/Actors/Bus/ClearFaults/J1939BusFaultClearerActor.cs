@@ -15,7 +15,7 @@ namespace ElvaRo.Core.ActorModel.Actors.Bus.ClearFaults;
 internal class J1939BusFaultClearerActor : ProdComActorBase
 {
     private IActorRef? replyTo;
-    private readonly IActorRef j1939Actor;
+    private IActorRef j1939Actor;
 
     public J1939BusFaultClearerActor()
     {
@@ -34,9 +34,10 @@ internal class J1939BusFaultClearerActor : ProdComActorBase
         {
             replyTo?.Tell(message);
             Parent.Tell(message);
-            // The child is stopped after an error, yet the actor remains Busy, so any later clear
-            // request is not handled.
+            // The child is stopped after an error and replaced, and the actor returns to Idle.
             j1939Actor.Tell(PoisonPill.Instance);
+            this.j1939Actor = Context.CreateActor<J1939FaultClearerActor>();
+            Become(Idle);
         });
 
         Receive<J1939ClearFaultsProgressMessage>(message =>
@@ -49,9 +50,9 @@ internal class J1939BusFaultClearerActor : ProdComActorBase
             var completedMessage = new BusClearFaultsCompletedMessage(message.Progress);
             replyTo?.Tell(completedMessage);
             Parent.Tell(completedMessage);
-            // The child is created only in the constructor, so after it has been stopped a further
-            // request is sent to a stopped actor.
+            // The child is stopped after completion and replaced for the next request.
             j1939Actor.Tell(PoisonPill.Instance);
+            this.j1939Actor = Context.CreateActor<J1939FaultClearerActor>();
             Become(Idle);
         });
     }
