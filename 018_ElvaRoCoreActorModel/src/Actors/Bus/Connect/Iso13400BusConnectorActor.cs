@@ -56,13 +56,13 @@ namespace ElvaRo.Core.ActorModel.Actors.Bus.Connect
 
           progress.MarkAsCompleted();
           Become(() => Connected());
-          // The completion reports hasDoipCapability as false regardless of the request.
+          // The completion reports hasDoipCapability as true, since the connection is made over DoIP.
           var newMessage = new CanBusConnectCompletedMessage(
             message.ConnectionInformation,
             progress,
             Context.Parent,
             connection,
-            hasDoipCapability: false
+            hasDoipCapability: true
           );
           // On success only the requester is told; the parent is told only on error.
           message.ReplyTo.Tell(newMessage);
