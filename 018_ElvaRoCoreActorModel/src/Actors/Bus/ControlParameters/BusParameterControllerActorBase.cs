@@ -151,8 +151,9 @@ internal abstract class BusParameterControllerActorBase<TNode, TResponse> : Prod
 
         if (this.workingActors.IsNullOrEmpty())
         {
-            // No progress is created here and the actor stays in Busy.
+            // No progress is created here and the actor returns to Idle.
             message.ReplyTo.Tell(new ErroredMessage(new NodeNotFoundInCacheException(), ErroredProgress.Instance));
+            this.Become(() => this.Idle());
         }
         else
         {
