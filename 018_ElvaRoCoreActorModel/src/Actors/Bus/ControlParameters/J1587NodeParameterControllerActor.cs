@@ -135,7 +135,7 @@ internal class J1587NodeParameterControllerActor : NodeParameterControllerActorB
             .ToList();
         if (controlParameterInputs.IsNullOrEmpty())
         {
-            return null!;
+            return new List<IObservable<ITea2ParameterControlResponse>>();
         }
 
         var observables = new List<IObservable<ITea2ParameterControlResponse>>(controlParameterInputs.Count);
