@@ -24,7 +24,7 @@ internal class J1939BusParameterControllerActor : ProdComActorBase
     /// Set by the incoming request before Busy starts, since Busy sends to it at once.
     /// </summary>
     private IActorRef? replyTo;
-    private readonly IActorRef j1939Actor;
+    private IActorRef j1939Actor;
     private readonly ILogService logger;
 
     public J1939BusParameterControllerActor(ILogService logger)
@@ -32,7 +32,7 @@ internal class J1939BusParameterControllerActor : ProdComActorBase
         ArgumentNullException.ThrowIfNull(logger, nameof(logger));
 
         this.logger = logger;
-        // A single child is created with this actor and kept for every request.
+        // A single child is created with this actor and kept for every request until one errors.
         this.j1939Actor = Context.CreateActor<J1939ParameterListerActor>();
 
         this.Become(() => this.Idle());
@@ -70,8 +70,11 @@ internal class J1939BusParameterControllerActor : ProdComActorBase
             this.logger.Info("J1939BusParameterControllerActor Errored: " + message.Exception.CreateReport());
             this.replyTo.Tell(message);
             Context.Parent.Tell(message);
-            // The lister is stopped and this actor stays in Busy.
+            // The lister, still busy with the failed run, is stopped and replaced for later
+            // requests, and this actor returns to Idle.
             this.j1939Actor.Tell(PoisonPill.Instance);
+            this.j1939Actor = Context.CreateActor<J1939ParameterListerActor>();
+            this.Become(() => this.Idle());
         });
     }
 
