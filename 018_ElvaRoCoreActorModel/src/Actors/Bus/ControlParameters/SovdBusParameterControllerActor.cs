@@ -92,7 +92,10 @@ internal sealed class SovdBusParameterControllerActor(
             foreach (var controlParameterInput in nodeGroup)
             {
                 var result = await this.ControlParameterAsync(message, controlParameterInput, singleProgress);
-                results.Add(result);
+                lock (results)
+                {
+                    results.Add(result);
+                }
                 // Groups for different nodes run concurrently, so the counter is bumped with
                 // Interlocked. Integer division rounds down: with 3 inputs, finishing the 2nd
                 // gives 2 * 100 / 3 = 66, and only the last one reaches 100.
