@@ -81,9 +81,8 @@ internal class J1587BusActor(IMapperService mapperService, ILogService logServic
         // cache has nodes.
         if (allNodes.IsNullOrEmpty())
         {
-            // Unlike the filtered branch above, this does not skip cache entries whose node is
-            // null.
-            allNodes = NodeRepository.GetAll().Select(n => n.Node!).ToList();
+            // Like the filtered branch above, this skips cache entries whose node is null.
+            allNodes = NodeRepository.GetAll().Where(n => n.Node is not null).Select(n => n.Node!).ToList();
         }
         // The cast assumes callers on this bus pass J1587 fault identifiers; any other list type
         // throws InvalidCastException here.
