@@ -58,6 +58,7 @@ internal class J1939NodeListerActor : ProdComActorBase
 
             replyTo = message.ReplyTo;
             filter = message.NodeIds;
+            localNodes.Clear();
             messengerCoordinatorActor = message.MessengerCoordinatorActor;
 
             // The coordinator gets the connection first, so it is already set when the requests
@@ -96,7 +97,7 @@ internal class J1939NodeListerActor : ProdComActorBase
                         var listNodesResults = ProcessReceivedComponentMessage(message);
                         foreach (var listNodesProgressingResult in listNodesResults)
                         {
-                            replyTo!.Tell(new J1939ListNodesProgressMessage(message.Progress, null));
+                            replyTo!.Tell(new J1939ListNodesProgressMessage(message.Progress, (ListNodesResult)listNodesProgressingResult));
                         }
                     }
                     catch (Exception ex)
@@ -120,7 +121,7 @@ internal class J1939NodeListerActor : ProdComActorBase
                         var x = ProcessReceivedEcuMessage(message);
                         foreach (var listNodesProgressingResult in x)
                         {
-                            replyTo!.Tell(new J1939ListNodesProgressMessage(message.Progress, null));
+                            replyTo!.Tell(new J1939ListNodesProgressMessage(message.Progress, listNodesProgressingResult));
                         }
                     }
                     catch (Exception ex)
@@ -133,7 +134,7 @@ internal class J1939NodeListerActor : ProdComActorBase
         });
 
         // Completion sends the actor back to Idle so it can take another request. localNodes is
-        // not cleared, so nodes gathered earlier stay in the list.
+        // cleared when the next request starts.
         Receive<J1939PgnCompletedMessage>(message =>
         {
             var listNodesCompletedMessage = new J1939ListNodesCompletedMessage(message.Progress);
@@ -143,8 +144,8 @@ internal class J1939NodeListerActor : ProdComActorBase
     }
 
     /// <summary>
-    /// Adds a new node for every component reply. Unlike the other handlers, it does not look for a
-    /// node that already has this address.
+    /// Adds a node for every component reply, reusing a node that already has this address, as the
+    /// other handlers do.
     /// </summary>
     private IReadOnlyList<IListNodesResult> ProcessReceivedComponentMessage(J1939PgnResponseProgressMessage message)
     {
@@ -153,13 +154,17 @@ internal class J1939NodeListerActor : ProdComActorBase
         var collection = new List<ListNodesResult>();
         foreach (IJ1939Message item in enumerable)
         {
-            J1939Node j1939Node = new() { Id = new J1939NodeId(item.SourceAddress) };
+            J1939Node? existingNode = localNodes.Find(n => n.Id!.SourceAddress == item.SourceAddress);
+            J1939Node j1939Node = existingNode ?? new J1939Node { Id = new J1939NodeId(item.SourceAddress) };
             collection.Add(new ListNodesResult
             {
                 Node = j1939Node,
                 Progress = message.Progress!.Value
             });
-            localNodes.Add(j1939Node);
+            if (existingNode is null)
+            {
+                localNodes.Add(j1939Node);
+            }
         }
 
         return collection;
