@@ -82,6 +82,7 @@ internal abstract class BusFaultListerActorBase<TNode, TNodeId, TResponse>
                 return;
             }
 
+            this.workingActors.Clear();
             foreach (TNodeId nodeId in message.NodeIds)
             {
                 // Requested ids with no matching node actor are skipped without notice; only the
@@ -199,8 +200,13 @@ internal abstract class BusFaultListerActorBase<TNode, TNodeId, TResponse>
             {
                 UntypedActor.Context.Parent.Tell(message, this.Self);
             }
+            this.Become(() => this.Idle());
         });
+
+        this.Receive<VehicleRequestErrored>(_ => this.Become(() => this.Idle()));
     }
+
+    private sealed record VehicleRequestErrored;
 
     public record FaultProcessingCompleted(
         BusListFaultsMessageBase<TNode, TNodeId> Message,
@@ -265,7 +271,7 @@ internal abstract class BusFaultListerActorBase<TNode, TNodeId, TResponse>
                         }
                     }
 
-                    ExceptionBase? exception = faultResults?[0]?.Error;
+                    ExceptionBase? exception = faultResults?.FirstOrDefault()?.Error;
 
                     FaultResult faultResult = new()
                     {
@@ -286,6 +292,7 @@ internal abstract class BusFaultListerActorBase<TNode, TNodeId, TResponse>
                 // A stream error ends the request; the subscription is disposed so no further
                 // callbacks arrive.
                 ProdComActorBase.HandleError(onError, mapperService: this.MapperService, replyTo: message1.ReplyTo!, self: self, parent: parent);
+                self.Tell(new VehicleRequestErrored());
                 faultRequestDisposable?.Dispose();
             },
             onCompleted: () =>
@@ -322,6 +329,7 @@ internal abstract class BusFaultListerActorBase<TNode, TNodeId, TResponse>
         {
             this.LogService.Info($"Errored: {ex.CreateReport()}");
             ProdComActorBase.HandleError(ex, mapperService: this.MapperService, replyTo: message1.ReplyTo!, self: self, parent: parent);
+            this.Become(() => this.Idle());
             faultRequestDisposable?.Dispose();
         }
     }
@@ -381,6 +389,7 @@ internal abstract class BusFaultListerActorBase<TNode, TNodeId, TResponse>
                 {
                     UntypedActor.Context.Parent.Tell(completedMessage, this.Self);
                 }
+                this.Become(() => this.Idle());
             }
         });
 
@@ -409,6 +418,7 @@ internal abstract class BusFaultListerActorBase<TNode, TNodeId, TResponse>
             {
                 UntypedActor.Context.Parent.Tell(completedMessage, this.Self);
             }
+            this.Become(() => this.Idle());
         });
 
         // Any other message while reading freeze frames is answered with InvalidStateMessage so
