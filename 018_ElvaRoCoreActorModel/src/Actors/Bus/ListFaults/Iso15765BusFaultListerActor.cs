@@ -62,10 +62,9 @@ internal partial class Iso15765BusFaultListerActor : BusFaultListerActorBase<IIs
 
         List<IObservable<IFaultResponse>> observables = new();
 
-        foreach (var fault in message.FaultIdentifiers)
+        foreach (var fault in message.FaultIdentifiers.OfType<Iso15765FaultIdentifier>())
         {
-            // The loop walks every identifier, not just the ISO 15765 ones. An identifier of
-            // another type becomes null here, so its request falls back to the status filter.
+            // The loop walks only the ISO 15765 identifiers, so each request carries a code filter.
             var request = BuildRequest(message, vehicle, fault as Iso15765FaultIdentifier);
 
             // Each request is awaited before the next is built, so requests go out one at a time
