@@ -138,6 +138,12 @@ internal class J1587BusFreezeFrameReaderActor
             HandleError(progress, message.Exception, mapperService, Context.Parent, Self, Context.Parent);
         });
 
+        Receive<CancelMessage>(message =>
+        {
+            cancellationTokenSource?.Cancel();
+            busParameterListerActor.Forward(message);
+        });
+
         // Any other request during a read gets an InvalidStateMessage reply instead of being
         // queued.
         Receive<IMessage>(message =>
