@@ -11,7 +11,7 @@ namespace ElvaRo.Core.ActorModel.Actors.Bus.ListFaults;
 internal class J1939BusFaultListerActor : ProdComActorBase
 {
     private IActorRef replyTo;
-    private readonly IActorRef j1939Actor;
+    private IActorRef j1939Actor;
 
     public J1939BusFaultListerActor()
     {
@@ -77,6 +77,7 @@ internal class J1939BusFaultListerActor : ProdComActorBase
             Context.Parent.Tell(completedMessage);
             
             j1939Actor.Tell(PoisonPill.Instance);
+            this.j1939Actor = Context.CreateActor<J1939FaultListerActor>();
             
             Become(() => Idle());
         });
