@@ -101,7 +101,7 @@ internal class Iso13400BusNodeListerActor : ProdComActorBase
                     nodeListerChildActor,
                     message));
 
-                Self.Tell(new Iso13400BusConnectMessage(
+                busIso13400BusConnectorActor.Tell(new Iso13400BusConnectMessage(
                     message.Adapter!,
                     message.ConnectionInformation!,
                     Self));
@@ -174,7 +174,7 @@ internal class Iso13400BusNodeListerActor : ProdComActorBase
                     nodeListerActor,
                     requesterMessage));
 
-            Self.Tell(new Iso13400BusConnectMessage(
+            busIso13400connectorActor.Tell(new Iso13400BusConnectMessage(
                      requesterMessage.Adapter!,
                      connectionInformation!,
                      Self));
