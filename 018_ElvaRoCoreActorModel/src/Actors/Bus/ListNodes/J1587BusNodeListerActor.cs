@@ -316,7 +316,7 @@ internal class J1587BusNodeListerActor : ProdComActorBase
 			BusListNodesProgressMessage reportMessage = new(compositionProgress, listNodesResult);
 
 			//Add back to cache
-			BusAddNodeToCacheMessage<J1587Node> busAddNodeMessage = new(node);
+			BusAddNodeToCacheMessage<IJ1587Node> busAddNodeMessage = new(node);
 			Context.Parent.Tell(busAddNodeMessage);
 
 			replyTo.Tell(reportMessage);
