@@ -63,7 +63,10 @@ internal class SovdBusNodeListerActor(
                         .ToList();
                 }
 
-                HandleResultList(message, singleProgress, filteredNodes);
+                if (!HandleResultList(message, singleProgress, filteredNodes))
+                {
+                    return;
+                }
 
                 singleProgress.MarkAsCompleted();
                 var busListNodesCompletedMessage = new BusListNodesCompletedMessage(singleProgress);
