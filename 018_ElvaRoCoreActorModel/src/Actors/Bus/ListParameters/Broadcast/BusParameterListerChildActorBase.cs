@@ -335,9 +335,10 @@ internal abstract class BusParameterListerChildActorBase<TNodeId, TResponse> : P
         var progressCache = new ConcurrentDictionary<int, int>(
             Enumerable.Range(0, observables.Count()).ToDictionary(x => x, a => 0));
         // The concurrency limit equals the number of sources, so all of them run at once.
-        return Observable.Merge(observables, observables.Count())
-            .Select((onNext, index) =>
+        return Observable.Merge(observables.Select((source, sourceIndex) => source.Select(item => (sourceIndex, item))), observables.Count())
+            .Select(tagged =>
             {
+                var (index, onNext) = tagged;
                 progressCache[index] = (int)onNext.Progress;
                 // The progress is the integer average of the cache values. For example, entries 40
                 // and 70 in a two-entry cache give (40 + 70) / 2 = 55. Fractions are truncated, so
@@ -355,11 +356,12 @@ internal abstract class BusParameterListerChildActorBase<TNodeId, TResponse> : P
             return null;
         var progressCache = new ConcurrentDictionary<int, int>(
             Enumerable.Range(0, observables.Count()).ToDictionary(x => x, a => 0));
-        // Sources are subscribed one at a time, in order. The Select index counts emitted items
-        // across all of them.
-        return Observable.Concat(observables)
-            .Select((onNext, index) =>
+        // Sources are subscribed one at a time, in order. Each item carries the index of its
+        // source.
+        return Observable.Concat(observables.Select((source, sourceIndex) => source.Select(item => (sourceIndex, item))))
+            .Select(tagged =>
             {
+                var (index, onNext) = tagged;
                 progressCache[index] = (int)onNext.Progress;
                 var newProgress = (uint)(progressCache.Values.Sum() / progressCache.Count);
                 return CloneResponse(onNext, newProgress);
