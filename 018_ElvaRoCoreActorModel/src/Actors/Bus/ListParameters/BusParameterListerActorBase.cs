@@ -280,8 +280,12 @@ internal abstract class BusParameterListerActorBase<TNodeId , TResponse> : ProdC
             i++;
         }
 
+        // Inputs for the same node are merged into one, so each node actor gets one request with
+        // all of its filters.
         var existingNodes = message.ListParameterInputs
             .Where(lpi => lpi.NodeId != null && message.NodeActors.Keys.Any(k => k.Id.Equals(lpi.NodeId)))
+            .GroupBy(lpi => lpi.NodeId)
+            .Select(g => g.Count() == 1 ? g.First() : new ListParameterInput { NodeId = g.Key, ParameterFilters = [.. g.SelectMany(lpi => lpi.ParameterFilters ?? []).Distinct()] })
             .ToList();
 
         var missingNodes = message.ListParameterInputs
