@@ -15,13 +15,13 @@ namespace ElvaRo.Core.ActorModel.Actors.Bus.ListParameters;
 internal class J1939BusParameterListerActor : ProdComActorBase
 {
     private IActorRef? replyTo;
-    private readonly IActorRef j1939Actor;
+    private IActorRef j1939Actor;
     private readonly ILogService logger;
     public J1939BusParameterListerActor(ILogService logger)
     {
         ArgumentNullException.ThrowIfNull(logger);
         this.logger = logger;
-        // The child is created once and reused across requests while it stays alive.
+        // The child is reused across requests until an error replaces it.
         j1939Actor = Context.CreateActor<J1939ParameterListerActor>();
         Become(Idle);
     }
@@ -62,8 +62,10 @@ internal class J1939BusParameterListerActor : ProdComActorBase
             logger.Info($"{nameof(J1939BusParameterListerActor)} Errored: {message.Exception.CreateReport()}");
             replyTo!.Tell(message);
             Context.Parent.Tell(message);
-            // On error the actor stays in Busy, and the child is stopped.
+            // On error the child is stopped and replaced, and the actor returns to Idle.
             j1939Actor.Tell(PoisonPill.Instance);
+            j1939Actor = Context.CreateActor<J1939ParameterListerActor>();
+            Become(Idle);
         });
     }
 }
