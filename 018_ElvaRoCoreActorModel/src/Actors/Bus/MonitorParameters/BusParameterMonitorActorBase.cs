@@ -111,6 +111,7 @@ internal abstract class BusParameterMonitorActorBase<TNode, TResponse> : ProdCom
         {
             // Receive signal of listing parameters completion and stop the list actor.
             Sender.Tell(PoisonPill.Instance);
+            workingActors.Remove(Sender);
             // Select results that are errored or have errored parameter values
             results.Where(r => r.Error != null || (r.Parameter?.ParameterValues?.Any(pv => pv.ProdComException != null) ?? false))
                    .ToList()
@@ -264,8 +265,8 @@ internal abstract class BusParameterMonitorActorBase<TNode, TResponse> : ProdCom
     /// </summary>
     private void HandleCancelMessage()
     {
-        // In ReadingParameters the list is still empty, so a cancel during listing reaches no
-        // actor, the list actor included.
+        // In ReadingParameters the list holds the list actor, so a cancel during listing reaches
+        // it.
         Receive<CancelMessage>(message => { workingActors.ForEach(nodeActor => nodeActor.Tell(message)); });
     }
 
@@ -326,6 +327,7 @@ internal abstract class BusParameterMonitorActorBase<TNode, TResponse> : ProdCom
         // The list actor is created per request and stopped with a PoisonPill once it signals that
         // listing is completed.
         var listActor = CreateBusParameterListerActor();
+        workingActors.Add(listActor);
         var nodeActors = message.NodeActors
             .ToDictionary(kvp => kvp.Key as INode, kvp => kvp.Value)
             .ToImmutableDictionary();
