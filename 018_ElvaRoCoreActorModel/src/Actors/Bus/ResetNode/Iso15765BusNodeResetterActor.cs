@@ -99,9 +99,12 @@ internal class Iso15765BusNodeResetterActor : ProdComActorBase
                     progress.MarkAsCompleted();
                     var completedMessage = new BusResetNodeCompletedMessage(progress);
                     replyTo.Tell(completedMessage, self);
-                    // Unlike the session pump, completion is always sent to the parent as well, so
-                    // it arrives twice when the parent is also replyTo.
-                    parent.Tell(completedMessage, self);
+                    // Unlike the session pump, completion is sent to the parent as well, unless
+                    // the parent is also replyTo and has already received it.
+                    if (!parent.Equals(replyTo))
+                    {
+                        parent.Tell(completedMessage, self);
+                    }
                     disposable?.Dispose();
                 }
             );
