@@ -122,6 +122,7 @@ internal class SovdBusActor : BusActorBase<IIso15765SovdNode, IIso15765NodeId, I
             // Switches to Idle before the stream actor is created. Messages handled after this
             // handler go to the Idle behaviour.
             Become(Idle);
+            Stash.UnstashAll();
             dltStreamActor = Context.CreateActor<SovdBusDltStreamActor>();
             dltStreamActor.Tell(new SovdBusDltStreamStartMessage(Connection, ConnectionInformation));
         });
@@ -129,8 +130,8 @@ internal class SovdBusActor : BusActorBase<IIso15765SovdNode, IIso15765NodeId, I
         {
             LogService.Debug($"Stashing message: {message.GetType().Name}");
 #pragma warning disable S6966 // Awaitable method should be used
-            // Holds requests that arrive between connecting and reaching Idle. This file never
-            // unstashes them, so their replay depends on the base class.
+            // Holds requests that arrive between connecting and reaching Idle. They are unstashed
+            // when the actor switches to Idle.
             Stash.Stash();
 #pragma warning restore S6966 // Awaitable method should be used
         });
@@ -146,11 +147,13 @@ internal class SovdBusActor : BusActorBase<IIso15765SovdNode, IIso15765NodeId, I
             {
                 ListNodes(message);
             }
-            catch (Exception)
+            catch (Exception exception)
             {
-                // An exception while listing nodes is swallowed and no reply goes to the caller.
-                // Only the Idle behaviour is re-applied.
+                // An exception while listing nodes is logged, the Idle behaviour is re-applied and
+                // the error goes back to the caller.
+                LogService.Error(exception.CreateReport());
                 Become(Idle);
+                HandleError(exception, MapperService, message.ReplyTo, Self);
             }
         });
         Receive<BusListNodesCompletedMessage>(message =>
