@@ -167,7 +167,12 @@ internal abstract class BusParameterWriterActorBase : ProdComActorBase
         Become(WritingParametersWithNodes);
         // Reached only when there are no broadcast inputs; if there are no direct inputs either,
         // the node writer and its message were never created, so an empty or null input list
-        // cannot be handled here.
+        // completes at once.
+        if (nodeParameterWriterActor == null)
+        {
+            HandleCompletion(true);
+            return;
+        }
         nodeParameterWriterActor.Tell(nodeChildWriteParametersMessage);
     }
 
