@@ -192,16 +192,16 @@ namespace ElvaRo.Core.ActorModel.Actors.Bus.WriteParameters
             // Keyed by node Id. ToDictionary throws if two units share an Id.
             Dictionary<IIso15765NodeId, IIso15765CanNode> nodeCache = nodes.ToDictionary(x => x.Id, x => x);
 
-            // The result maps each unit Id to its parameter values. ToDictionary throws if the
-            // same unit Id appears more than once.
+            // The result maps each unit Id to its parameter values. Inputs for the same unit Id
+            // are merged into one set of values, the later input winning for a repeated parameter.
             Dictionary<INodeId, IReadOnlyDictionary<IParameterId, IValue>> inputsByNodeId = inputs
             .GroupBy(input => input.NodeId!)
-            .SelectMany(groupedInputs => groupedInputs, (groupedInputs, groupedInput) => new
-            {
-                NodeId = groupedInput.NodeId!,
-                groupedInput.ParameterFilters
-            })
-            .ToDictionary(x => x.NodeId, x => x.ParameterFilters);
+            .ToDictionary(
+                groupedInputs => groupedInputs.Key,
+                groupedInputs => (IReadOnlyDictionary<IParameterId, IValue>)groupedInputs
+                    .SelectMany(groupedInput => groupedInput.ParameterFilters)
+                    .GroupBy(parameterFilter => parameterFilter.Key)
+                    .ToDictionary(g => g.Key, g => g.Last().Value));
 
             foreach (var inputByNodeId in inputsByNodeId)
             {
