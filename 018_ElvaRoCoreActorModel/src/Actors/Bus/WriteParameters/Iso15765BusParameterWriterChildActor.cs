@@ -85,6 +85,7 @@ namespace ElvaRo.Core.ActorModel.Actors.Bus.WriteParameters
 
             // Only ISO 15765 CAN nodes are kept; other node keys in the message are dropped and
             // never take part in the write.
+            this.iso15765Nodes.Clear();
             this.iso15765Nodes.AddRange(message.NodeActors.Select(na => na.Key).OfType<IIso15765CanNode>().ToList());
 
             try
@@ -190,7 +191,7 @@ namespace ElvaRo.Core.ActorModel.Actors.Bus.WriteParameters
             IDisposable parameterRequestDisposable = null;
             // The disposable is captured by the callbacks below so they can unsubscribe themselves
             // on error or completion.
-            parameterRequestDisposable = parameterUpdateObservable.Subscribe(onNext =>
+            parameterRequestDisposable = (parameterUpdateObservable ?? Observable.Empty<ITea2PlusParameterUpdateResponse>()).Subscribe(onNext =>
             {
                 try
                 {
@@ -410,9 +411,8 @@ namespace ElvaRo.Core.ActorModel.Actors.Bus.WriteParameters
             var inputsByNodeIdFilteredAndInOrder = inputs
                 .Where(input => nodeIdsCache.Contains(input.NodeId))
                 .GroupBy(input => input.NodeId)
-                .SelectMany(groupedInputs => groupedInputs, (groupedInputs, groupedInput) => new { groupedInputs, groupedInput })
-                .OrderBy(a => nodeIdsCache.IndexOf(a.groupedInput.NodeId))
-                .Select(x => new { x.groupedInput.NodeId, ParameterFilters = x.groupedInput.ParameterFilters })
+                .OrderBy(groupedInputs => nodeIdsCache.IndexOf(groupedInputs.Key))
+                .Select(groupedInputs => new { NodeId = groupedInputs.Key, ParameterFilters = groupedInputs.SelectMany(groupedInput => groupedInput.ParameterFilters).ToList() })
                 .ToDictionary(x => x.NodeId, x => x.ParameterFilters);
 
             // Handle nodes missing software part-nr
