@@ -298,17 +298,15 @@ namespace ElvaRo.Core.ActorModel.Actors.Bus.WriteParameters
             // ToDictionary throws if two nodes share an id.
             var nodeCache = nodes.ToDictionary(x => x.Id, x => x);
 
-            // Grouping and then flattening leaves one entry per input, so two inputs for the same
-            // unit make ToDictionary throw on the duplicate key.
+            // Inputs are grouped per unit and their filters merged, so two inputs for the same
+            // unit become one entry; a repeated parameter id keeps its last value.
             Dictionary<INodeId, IReadOnlyDictionary<IParameterId, IValue>> nodeParameters = inputs
                 .GroupBy(input => input.NodeId)
-                .SelectMany(groupedInputs => groupedInputs, (groupedInputs, groupedInput) =>
-                    new
-                    {
-                        NodeId = groupedInput.NodeId,
-                        ParameterFilters = groupedInput.ParameterFilters
-                    })
-                .ToDictionary(x => x.NodeId, x => x.ParameterFilters);
+                .ToDictionary(groupedInputs => groupedInputs.Key, groupedInputs =>
+                    (IReadOnlyDictionary<IParameterId, IValue>)groupedInputs
+                        .SelectMany(groupedInput => groupedInput.ParameterFilters)
+                        .GroupBy(pf => pf.Key)
+                        .ToDictionary(pf => pf.Key, pf => pf.Last().Value));
 
             foreach (var nodeParameter in nodeParameters)
             {
