@@ -131,7 +131,7 @@ internal abstract class NodeParameterControllerActorBase<TNode, TResponse> : Pro
             {
                 InputOutputId = mapped?.InputOutputId,
                 Progress = progress.Value,
-                Error = e,
+                Error = mapped?.Error,
                 CurrentValue = mapped?.CurrentValue,
             };
 
