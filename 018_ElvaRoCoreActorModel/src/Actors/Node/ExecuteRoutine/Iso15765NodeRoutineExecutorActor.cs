@@ -38,6 +38,12 @@ internal class Iso15765NodeRoutineExecutorActor : NodeRoutineExecutorActorBase<I
     private void RequestingTestInformation()
     {
         ReceiveAsync<NodeExecuteRoutineMessage<IIso15765CanNode>>(ExecuteRoutine);
+        Receive<ReturnToIdleMessage>(_ => Become(Idle));
+    }
+
+    private sealed class ReturnToIdleMessage
+    {
+        public static readonly ReturnToIdleMessage Instance = new();
     }
 
     private async Task RequestTestInformation(NodeExecuteRoutineMessage<IIso15765CanNode> message)
@@ -81,7 +87,7 @@ internal class Iso15765NodeRoutineExecutorActor : NodeRoutineExecutorActorBase<I
                             // wins.
                             if (onNext.OnVehicleTestRequestResults.Any(r => r.Test?.Id?.Code?.Equals(message.RoutineCode, StringComparison.OrdinalIgnoreCase) ?? false))
                             {
-                                result = onNext.OnVehicleTestRequestResults.First(r => r.Test.Id.Code.Equals(message.RoutineCode, StringComparison.OrdinalIgnoreCase));
+                                result = onNext.OnVehicleTestRequestResults.First(r => r.Test?.Id?.Code?.Equals(message.RoutineCode, StringComparison.OrdinalIgnoreCase) ?? false);
                             }
                         }
                     }
@@ -99,6 +105,7 @@ internal class Iso15765NodeRoutineExecutorActor : NodeRoutineExecutorActorBase<I
                 {
                     LogService.Error($"Errored: {onError.CreateReport()}");
                     HandleError(ErroredProgress.Instance, onError, MapperService, message.ReplyTo, self, parent);
+                    self.Tell(ReturnToIdleMessage.Instance, self);
                     disposableRequest?.Dispose();
                 },
                 () =>
@@ -123,7 +130,7 @@ internal class Iso15765NodeRoutineExecutorActor : NodeRoutineExecutorActorBase<I
                         var erroredMessage = new ErroredMessage(new Exceptions.RoutineNotFoundException(message?.RoutineCode, message?.Node?.MainSoftware?.PartNumber), EmptyProgress.Instance);
                         message.ReplyTo.Tell(erroredMessage, self);
                         parent.Tell(erroredMessage, self);
-                        Become(Idle);
+                        self.Tell(ReturnToIdleMessage.Instance, self);
                     }
 
                     // The subscription is disposed on both completion paths, whether or not a
@@ -137,6 +144,7 @@ internal class Iso15765NodeRoutineExecutorActor : NodeRoutineExecutorActorBase<I
             LogService.Error($"Errored: {e.CreateReport()}");
             HandleError(ErroredProgress.Instance, e, MapperService, message.ReplyTo, self, parent);
             disposableRequest?.Dispose();
+            Become(Idle);
         }
     }
 
