@@ -71,6 +71,15 @@ internal class J1587NodeRoutineExecutorActor : ProdComActorBase
 			Become(() => Idle());
 		});
 
+		// The running routine has ended; only the routine that entered this Busy state returns to Idle.
+		Receive<RoutineFinishedMessage>(message =>
+		{
+			if (message.Source == cancellationTokenSource)
+			{
+				Become(() => Idle());
+			}
+		});
+
 		// Any other message while Busy is answered to its sender as invalid state instead of being
 		// queued.
 		Receive<IMessage>(message =>
@@ -156,6 +165,8 @@ internal class J1587NodeRoutineExecutorActor : ProdComActorBase
 					// disposableRequest can still be null if the observable signals during
 					// Subscribe; the null check covers that case.
 					disposableRequest?.Dispose();
+
+					self.Tell(new RoutineFinishedMessage(linkedSource), self);
 				},
 				onCompleted: () =>
 				{
@@ -178,9 +189,8 @@ internal class J1587NodeRoutineExecutorActor : ProdComActorBase
 
 					disposableRequest?.Dispose();
 
-					// An error does not switch back to Idle here; only completion, cancellation or
-					// an exception before subscribing does.
-					Become(() => Idle());
+					// The switch back to Idle is done by the actor itself when it handles this message.
+					self.Tell(new RoutineFinishedMessage(linkedSource), self);
 				});
 		}
 		catch (Exception exception)
@@ -225,4 +235,9 @@ internal class J1587NodeRoutineExecutorActor : ProdComActorBase
 
 		return await ApciPlusService.HandleAsync<ITea2OnVehicleTestResponse>(request, cancellationToken);
 	}
+
+	/// <summary>
+	/// Sent to self when a routine stream has errored or completed.
+	/// </summary>
+	private sealed record RoutineFinishedMessage(CancellationTokenSource Source);
 }
