@@ -98,10 +98,11 @@ class J1587NodeFreezeFrameReaderActor : ProdComActorBase
 
             if (message.Value?.Parameter != null)
             {
-                // Parameter ids that are not Doid yield null here, and the dereference inside the
-                // loop then throws.
+                // Parameter ids that are not Doid yield null here, and their values are then not
+                // stored.
                 var id = message.Value.Parameter.Id as Doid;
                 
+                if (id != null)
                 foreach (var freezeFrameParameterResults in message.Value.Parameter?.ParameterValues!)
                 {
                     // Each parameter value is stored under its own node id and the Doid code, so
