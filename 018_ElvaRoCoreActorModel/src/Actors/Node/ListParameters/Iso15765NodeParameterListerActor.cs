@@ -63,42 +63,40 @@ internal class Iso15765NodeParameterListerActor : NodeParameterListerActorBase<I
         }
 
         // Only ISO 15765 CAN units carry a physical address to match against, so other unit kinds
-        // are left untouched.
-        if (node is not IIso15765CanNode iso15765Node)
+        // skip the rename step.
+        if (node is IIso15765CanNode iso15765Node)
         {
-            return;
-        }
+            // Results whose node id is this unit's physical address are rewritten below; ids carrying
+            // any other address are left unchanged.
+            var physicalAddress = new PhysicalAddressNodeId { PhysicalAddress = iso15765Node.PhysicalAddress };
 
-        // Results whose node id is this unit's physical address are rewritten below; ids carrying
-        // any other address are left unchanged.
-        var physicalAddress = new PhysicalAddressNodeId { PhysicalAddress = iso15765Node.PhysicalAddress };
+            var listParameterOutputs
+                = parameters.SelectMany(p => p.ParameterValues.OfType<ListParameterOutput>()
+                                              .Select(pv => new
+                                                            {
+                                                                Parameter = p,
+                                                                ParameterValue = pv
+                                                            }))
+                            .Where(a => a.ParameterValue.NodeId is IPhysicalAddressNodeId)
+                            .Select(a => new
+                                         {
+                                             Extended = a,
+                                             Master = (IPhysicalAddressNodeId)a.ParameterValue.NodeId
+                                         })
+                            .Where(a => a.Master.Equals(physicalAddress))
+                            .Select(a => new
+                                         {
+                                             a.Extended.ParameterValue,
+                                             a.Master
+                                         })
+                            .ToList();
 
-        var listParameterOutputs
-            = parameters.SelectMany(p => p.ParameterValues.OfType<ListParameterOutput>()
-                                          .Select(pv => new
-                                                        {
-                                                            Parameter = p,
-                                                            ParameterValue = pv
-                                                        }))
-                        .Where(a => a.ParameterValue.NodeId is IPhysicalAddressNodeId)
-                        .Select(a => new
-                                     {
-                                         Extended = a,
-                                         Master = (IPhysicalAddressNodeId)a.ParameterValue.NodeId
-                                     })
-                        .Where(a => a.Master.Equals(physicalAddress))
-                        .Select(a => new
-                                     {
-                                         a.Extended.ParameterValue,
-                                         a.Master
-                                     })
-                        .ToList();
-
-        foreach (var listParameterOutput in listParameterOutputs)
-        {
-            // Only outputs whose id equals this unit's physical address get the unit's name, so
-            // outputs from other units keep their address-based ids.
-            listParameterOutput.ParameterValue.NodeId = (INodeId)iso15765Node.NodeName;
+            foreach (var listParameterOutput in listParameterOutputs)
+            {
+                // Only outputs whose id equals this unit's physical address get the unit's name, so
+                // outputs from other units keep their address-based ids.
+                listParameterOutput.ParameterValue.NodeId = (INodeId)iso15765Node.NodeName;
+            }
         }
 
         // Runs after the rename step, so outputs that already got the unit's name are not null
