@@ -75,12 +75,13 @@ internal class J1587NodeParameterListerActor : NodeParameterListerActorBase<IMid
         input.ParameterFilters.ToList().ForEach(pf => pf.Node = node);
 
         var parameterFiltersByType = GroupParameterFiltersByType(input.ParameterFilters);
+        var allParameterFilters = input.ParameterFilters;
 
         var observables = new List<IObservable<ITea2ParameterResponse>>();
 
         // The shared input is overwritten with each group's filters before mapping, so each
-        // request carries only one kind of identifier; after the loop the input holds only the
-        // last group's filters.
+        // request carries only one kind of identifier; after the loop the input gets all its
+        // filters back.
         foreach (var kvp in parameterFiltersByType)
         {
             ((ListParameterInput)input).ParameterFilters = kvp.Value;
@@ -101,6 +102,8 @@ internal class J1587NodeParameterListerActor : NodeParameterListerActorBase<IMid
 
             observables.Add(response);
         }
+
+        ((ListParameterInput)input).ParameterFilters = allParameterFilters;
 
         // Results of all groups interleave in arrival order; with no filters the list is empty and
         // the merged stream completes at once.
