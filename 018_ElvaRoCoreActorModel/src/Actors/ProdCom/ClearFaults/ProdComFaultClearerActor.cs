@@ -5,11 +5,15 @@ using ElvaRo.Core.ActorModel.Messages;
 using ElvaRo.Core.ActorModel.Messages.Adapter.ClearFaults;
 using ElvaRo.Core.ActorModel.Messages.ProdCom.ClearFaults;
 using ElvaRo.Core.Interfaces.Results;
+using System.Collections.Generic;
+using System.Linq;
 
 namespace ElvaRo.Core.ActorModel.Actors.ProdCom.ClearFaults;
 
 internal class ProdComFaultClearerActor : ProdComExecutorActorBase<IClearFaultResult>
 {
+    private int _adapterCount;
+
     public ProdComFaultClearerActor()
     {
         // Starts in Idle, so the only message accepted at first is a clear-faults request.
@@ -27,6 +31,7 @@ internal class ProdComFaultClearerActor : ProdComExecutorActorBase<IClearFaultRe
     {
         // Created on each entry to Busy, so every run starts its merged progress from nothing.
         var compositionProgress = new CompositionProgress();
+        var completedAdapters = new HashSet<IActorRef>();
 
         Receive<ErroredMessage>(message =>
         {
@@ -38,6 +43,7 @@ internal class ProdComFaultClearerActor : ProdComExecutorActorBase<IClearFaultRe
             {
                 observer.OnError(message.Exception);
                 Context.Parent.Tell(message);
+                Become(() => Idle());
             }
         });
 
@@ -58,10 +64,11 @@ internal class ProdComFaultClearerActor : ProdComExecutorActorBase<IClearFaultRe
         Receive<AdapterClearFaultsCompletedMessage>(message =>
         {
             compositionProgress.UpdateProgress(Sender, message.Progress);
+            completedAdapters.Add(Sender);
 
             // Completion of one adapter is ignored until the merged status counts every adapter as
             // finished.
-            if (!compositionProgress.Status.IsFinished())
+            if (completedAdapters.Count < _adapterCount || !compositionProgress.Status.IsFinished())
             {
                 return;
             }
@@ -96,6 +103,8 @@ internal class ProdComFaultClearerActor : ProdComExecutorActorBase<IClearFaultRe
                 message.NodeIds,
                 message.ProductInformation));
         }
+
+        _adapterCount = message.AdapterActors.Count();
 
         // Busy replaces Idle's handlers and keeps the observer for the whole run.
         Become(() => Busy(message.Observer));
