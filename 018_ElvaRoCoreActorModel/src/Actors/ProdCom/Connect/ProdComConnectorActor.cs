@@ -150,6 +150,7 @@ internal class ProdComConnectorActor : ProdComActorBase
     private IProductInformation? productInformation;
     private InternetConnectivityType internetConnectivity;
     private bool cancellationRequested;
+    private int pendingAdapterConnections;
 
     /// <inheritdoc cref="ProdComActorBase" />
     public ProdComConnectorActor(
@@ -213,15 +214,21 @@ internal class ProdComConnectorActor : ProdComActorBase
             // Only adapters that reported completion are kept. These are the ones later asked to
             // list nodes, identify the product, take metadata or disconnect.
             this.adapterActors.Add(message.AdapterActor);
-            // The state switches on the first adapter that reports completion. The list-nodes
-            // request sent to Self just below is then handled by Connected, not by the catch-all
-            // in Connecting.
-            Become(() => this.Connected());
+            this.pendingAdapterConnections--;
             var result = new ConnectResult
             {
                 Progress = this.compositionProgress.Value
             };
             this.observer.OnNext(result);
+            if (this.pendingAdapterConnections > 0)
+            {
+                return;
+            }
+
+            // The state switches once every adapter has reported completion. The list-nodes
+            // request sent to Self just below is then handled by Connected, not by the catch-all
+            // in Connecting.
+            Become(() => this.Connected());
             // Node listing is queued to Self instead of being told to the lister directly.
             // Connected does the forwarding and moves on to ListingNodes.
             Self.Tell(new ProdComListNodesMessage(this.adapterActors, Context.Self, this.internetConnectivity));
@@ -579,6 +586,7 @@ internal class ProdComConnectorActor : ProdComActorBase
                 .ToList();
 
             // PIPELINE EXECUTION CHANGE STATE
+            this.pendingAdapterConnections = adapterMessagesPerActor.Count;
             Become(() => this.Connecting());
             // Concepts loading starts at the same time as the adapter connections and does not
             // wait for them.
