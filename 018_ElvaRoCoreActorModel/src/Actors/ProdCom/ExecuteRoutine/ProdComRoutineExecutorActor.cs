@@ -38,6 +38,7 @@ internal class ProdComRoutineExecutorActor : ProdComExecutorActorBase<IExecuteRo
             {
                 observer.OnError(message.Exception);
                 Context.Parent.Tell(message);
+                Become(Idle);
             }
         });
 
@@ -76,6 +77,7 @@ internal class ProdComRoutineExecutorActor : ProdComExecutorActorBase<IExecuteRo
                 var completedMessage = new ProdComExecuteRoutineCompletedMessage(message.Progress);
                 observer.OnCompleted();
                 Context.Parent.Tell(completedMessage);
+                Become(Idle);
             }
         });
     }
