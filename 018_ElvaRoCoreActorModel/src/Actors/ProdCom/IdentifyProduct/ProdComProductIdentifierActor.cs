@@ -269,8 +269,8 @@ namespace ElvaRo.Core.ActorModel.Actors.ProdCom.IdentifyProduct
             {
                 IIso15765SovdNode => this.connectionInformationList.OfType<ISovdConnectionInformation>().First()
                     .Protocol,
-                IIso15765CanNode => this.connectionInformationList.OfType<IIso15765CanConnectionInformation>().First()
-                    .Protocol,
+                IIso15765CanNode => this.connectionInformationList.OfType<IIso15765CanConnectionInformation>().FirstOrDefault()
+                    ?.Protocol ?? this.connectionInformationList.OfType<IIso13400ConnectionInformation>().First().Protocol,
                 IJ1587Node => this.connectionInformationList.OfType<IJ1587ConnectionInformation>().First().Protocol,
                 IJ1939Node => this.connectionInformationList.OfType<IJ1939ConnectionInformation>().First().Protocol,
                 _ => throw new ArgumentOutOfRangeException(nameof(node))
