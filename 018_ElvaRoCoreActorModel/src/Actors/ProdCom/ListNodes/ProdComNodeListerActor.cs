@@ -128,6 +128,7 @@ internal class ProdComNodeListerActor : ProdComExecutorActorBase<IListNodesResul
 
             prodComListNodesMessage.Observer?.OnError(message.Exception);
             Context.Parent.Tell(message);
+            this.Become(this.Idle);
         });
     }
 
@@ -196,6 +197,7 @@ internal class ProdComNodeListerActor : ProdComExecutorActorBase<IListNodesResul
                 }
 
                 Context.Parent.Tell(erroredMessage);
+                this.Become(this.Idle);
             }
             else if (ShouldDownloadMetadata())
             {
@@ -267,6 +269,7 @@ internal class ProdComNodeListerActor : ProdComExecutorActorBase<IListNodesResul
             }
 
             Context.Parent.Tell(message);
+            this.Become(this.Idle);
         });
     }
 
