@@ -32,7 +32,7 @@ internal class ProdComParameterListerActor : ProdComExecutorActorBase<IListParam
     /// produce a missing-parameter result.
     /// </summary>
     private void Busy(IReadOnlyList<IListParameterInput> listParameterInputs,
-        IObserver<IListParametersResult> observer)
+        IObserver<IListParametersResult> observer, int adapterCount)
     {
         // Keep track of parameters for which no result has been received
         Dictionary<IParameterId, bool> parameterIds = listParameterInputs
@@ -44,6 +44,7 @@ internal class ProdComParameterListerActor : ProdComExecutorActorBase<IListParam
 
         // Continuously record latest progress of all adapter actors
         CompositionProgress compositionProgress = new();
+        var completedAdapters = new HashSet<IActorRef>();
 
         Receive<ErroredMessage>(message =>
         {
@@ -81,14 +82,23 @@ internal class ProdComParameterListerActor : ProdComExecutorActorBase<IListParam
 
         Receive<AdapterListParametersCompletedMessage>(message =>
         {
+            // Progress is recorded before MarkAsCompleted so the finished check sees this
+            // adapter's final progress.
+            compositionProgress.UpdateProgress(Sender, message.Progress);
+            completedAdapters.Add(Sender);
+            if (completedAdapters.Count < adapterCount)
+            {
+                return;
+            }
+
+            compositionProgress.MarkAsCompleted();
             // Check for missing parameters
             var missingParameterIds = parameterIds
                 .Where(pi => pi.Value is false)
                 .Select(mpi => mpi.Key)
                 .ToList()
                 .ToEmptyIfNull();
-            // This runs on every adapter completion, so a parameter still missing then is reported
-            // each time one adapter completes.
+            // Missing parameters are reported only once, after all adapters have completed.
             foreach (IParameterId parameterId in missingParameterIds)
             {
                 var exception = new MissingParameterException(parameterId);
@@ -102,10 +112,6 @@ internal class ProdComParameterListerActor : ProdComExecutorActorBase<IListParam
                 observer.OnNext(newResult);
             }
             
-            // Progress is recorded before MarkAsCompleted so the finished check sees this
-            // adapter's final progress.
-            compositionProgress.UpdateProgress(Sender, message.Progress);
-            compositionProgress.MarkAsCompleted();
             // The final result carries only progress, with no parameter or error, and is sent
             // before the observer is completed.
             if (compositionProgress.Status.IsFinished())
@@ -127,7 +133,7 @@ internal class ProdComParameterListerActor : ProdComExecutorActorBase<IListParam
     {
             // Become is called before the adapters are told, so every reply they send is handled
             // by the Busy handlers built for this request.
-            Become(() => Busy(message.ListParameterInputs, message.Observer));
+            Become(() => Busy(message.ListParameterInputs, message.Observer, message.AdapterActors.Count));
             foreach (var adapterActor in message.AdapterActors)
             {
                 var newMessage = new AdapterListParametersMessage(Self, message.PartnerId,
