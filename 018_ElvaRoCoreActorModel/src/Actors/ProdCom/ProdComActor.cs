@@ -93,7 +93,7 @@ internal sealed class ProdComActor : ProdComCoordinatorActorBase
     private bool disconnectionRequested;
     private readonly List<IObserver<ProdComStatus>> statusObservers = new();
     /// <summary>
-    /// The monitor is created once with the actor and outlives individual connections, unless a
+    /// The monitor is created once with the actor and outlives individual connections, also when a
     /// lost connection makes it the disconnector.
     /// </summary>
     private readonly IActorRef connectionMonitorActor = Context.CreateActor<ProdComConnectionMonitorActor>();
@@ -161,14 +161,15 @@ internal sealed class ProdComActor : ProdComCoordinatorActorBase
             // stopped, and the waiting disconnect observer is completed with no result.
             if (disconnectionRequested)
             {
-                inProgressAdapterActors.ForEach(actor => actor.Tell(PoisonPill.Instance));
                 disconnectMessage?.Observer.OnCompleted();
 
                 disconnectionRequested = false;
             }
 
-            // On every connect failure the connector is stopped and the actor returns to
-            // NotConnected. adapterActors stays empty, because it is only filled on completion.
+            // On every connect failure the connector and the adapter actors of this attempt are
+            // stopped and the actor returns to NotConnected. adapterActors stays empty, because it
+            // is only filled on completion.
+            inProgressAdapterActors.ForEach(actor => actor.Tell(PoisonPill.Instance));
             prodComConnectorActor.Tell(PoisonPill.Instance);
             Become(() => NotConnected());
         });
@@ -573,11 +574,12 @@ internal sealed class ProdComActor : ProdComCoordinatorActorBase
             // actors.
             adapterActors.Clear();
 
-            disconnectorActor.Tell(PoisonPill.Instance);
-            // When the monitor was the disconnector (connection lost), it has just been sent a
-            // PoisonPill. Otherwise the monitor is told the disconnect finished.
+            // When the monitor was the disconnector (connection lost), it is kept for later
+            // connections. Otherwise the disconnector is stopped and the monitor is told the
+            // disconnect finished.
             if (!disconnectorActor.Equals(connectionMonitorActor))
             {
+                disconnectorActor.Tell(PoisonPill.Instance);
                 connectionMonitorActor.Tell(message);
             }
 
