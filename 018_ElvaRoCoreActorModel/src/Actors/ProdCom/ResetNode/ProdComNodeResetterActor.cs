@@ -64,9 +64,8 @@ internal class ProdComNodeResetterActor
             };
             observer.OnNext(result);
 
-            // Built from the completing adapter's own progress, while the observer gets the merged
-            // value.
-            var executedMessage = new ProdComResetNodeCompletedMessage(message.Progress);
+            // Built from the merged progress, the same value the observer gets.
+            var executedMessage = new ProdComResetNodeCompletedMessage(progress);
             observer.OnCompleted();
             Parent.Tell(executedMessage);
         });
