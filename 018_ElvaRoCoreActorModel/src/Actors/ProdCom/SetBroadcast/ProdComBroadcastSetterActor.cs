@@ -32,6 +32,7 @@ internal class ProdComBroadcastSetterActor
             // Any single adapter error ends the observer's stream at once; nothing waits for other
             // adapters.
             observer.OnError(message.Exception);
+            Become(() => Idle());
             Parent.Tell(message);
         });
 
@@ -57,6 +58,7 @@ internal class ProdComBroadcastSetterActor
 
             var executedMessage = new ProdComSetBroadcastCompletedMessage(message.Progress);
             observer.OnCompleted();
+            Become(() => Idle());
             Parent.Tell(executedMessage);
         });
     }
