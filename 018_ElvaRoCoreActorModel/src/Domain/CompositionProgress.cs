@@ -81,7 +81,7 @@ internal class CompositionProgress(int? numberOfChildActors = null) : IProgress
             var cStatus = CalculateProgressStatus([.. children.Select(p => p.Status)]);
 
             //If number of child actors is more than known upload
-            return numberOfChildActors > children.Count && cStatus.IsFinished()
+            return numberOfChildActors > actorsCache.Count && cStatus.IsFinished()
                 ? ProgressStatus.InProgress
                 : cStatus;
         }
@@ -230,6 +230,9 @@ internal class CompositionProgress(int? numberOfChildActors = null) : IProgress
             // unchanged.
             clone.AddProgress(a.Key, a.Value.Clone());
         }
+
+        // A status forced on an empty composition is carried over as well.
+        clone.tempProgress = tempProgress;
 
         return clone;
     }
