@@ -33,11 +33,16 @@ internal class SingleProgress : IProgress
     public ProgressStatus Status { get; private set; }
 
     /// <summary>
-    /// Any update sets the status to InProgress, even after a finish, while a smaller value is
+    /// Any update sets the status to InProgress unless already finished, while a smaller value is
     /// ignored so progress never moves backwards.
     /// </summary>
     public void UpdateProgress(uint newValue)
     {
+        if (Status.IsFinished())
+        {
+            return;
+        }
+
         Status = ProgressStatus.InProgress;
         if (newValue < Value)
         {
