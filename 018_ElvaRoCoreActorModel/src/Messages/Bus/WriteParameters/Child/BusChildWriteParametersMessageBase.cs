@@ -37,12 +37,12 @@ internal abstract class BusChildWriteParametersMessageBase<TConnectionInformatio
     IReadOnlyList<IWriteParameterInput> writeParameterInputs,
     IReadOnlyDictionary<INode, IActorRef> nodeActors)
   {
-    ArgumentNullException.ThrowIfNull(nameof(connection));
-    ArgumentNullException.ThrowIfNull(nameof(productInformation));
-    ArgumentNullException.ThrowIfNull(nameof(partnerId));
+    ArgumentNullException.ThrowIfNull(connection);
+    ArgumentNullException.ThrowIfNull(productInformation);
+    ArgumentNullException.ThrowIfNull(partnerId);
 
-    ArgumentNullException.ThrowIfNull(nameof(writeParameterInputs));
-    ArgumentNullException.ThrowIfNull(nameof(nodeActors));
+    ArgumentNullException.ThrowIfNull(writeParameterInputs);
+    ArgumentNullException.ThrowIfNull(nodeActors);
 
     // All values are stored exactly as passed.
     Connection = connection;
