@@ -211,7 +211,7 @@ internal class FreezeFrameService : IFreezeFrameService
             throw new ArgumentException("Freeze Frame Result Parameters can not be null or empty.");
         }
 
-        if (freezeFrameResultParameters[node.ToString()].Count != freezeFrameStatusParameters[node.ToString()].Count)
+        if (freezeFrameParameterList3.Count != freezeFrameParameterList2.Count)
         {
             throw new ArgumentException("Freeze Frame Result Parameters count mismatch.");
         }
