@@ -45,7 +45,11 @@ internal partial class ApciPlusWrapperToValueObjectProfile : Profile
                 opt.MapFrom<IIso13400ConnectionInformation>(x => x.Iso13400Architecture))
             .ForMember(x => x.VariantCode, opt => opt.MapFrom(r => r.VariantCode))
             .ForMember(x => x.AllConnectionInformations, opt =>
-                opt.MapFrom<IReadOnlyList<IConnectionInformation>>(x => x.Iso15765CanArchitectures.ToList<IConnectionInformation>()))
+                opt.MapFrom<IReadOnlyList<IConnectionInformation>>(x => x.Iso15765CanArchitectures.Cast<IConnectionInformation>()
+                    .Concat(x.J1587Architectures.Cast<IConnectionInformation>())
+                    .Concat(x.J1939Architectures.Cast<IConnectionInformation>())
+                    .Concat(new object[] { x.Iso13400Architecture }.OfType<IConnectionInformation>())
+                    .ToList()))
             .ForMember(x => x.ExceptionBase, opt =>
                 opt.MapFrom<ExceptionBase>(r => r.ExceptionBase));
 
