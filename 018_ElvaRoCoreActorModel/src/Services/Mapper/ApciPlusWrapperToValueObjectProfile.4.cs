@@ -106,8 +106,7 @@ namespace ElvaRo.Core.ActorModel.Services.Mapper
         private static DateTime GetRealDateTime(int year, int month, int day, int hour, int minute, int second)
         {
             // Any out-of-range part (month 0, day 0, hour 24 and so on) makes the constructor
-            // throw. That is caught here, so callers get default(DateTime), not an exception or
-            // null.
+            // throw. The exception is passed on to callers, which report it as a mapping error.
             try
             {
                 // The result is marked Local even though callers store it in fields named utc; no
@@ -116,7 +115,7 @@ namespace ElvaRo.Core.ActorModel.Services.Mapper
             }
             catch (Exception)
             {
-                return default;
+                throw;
             }
         }
 
@@ -130,7 +129,7 @@ namespace ElvaRo.Core.ActorModel.Services.Mapper
         {
             // Raw day is stored in quarter-day steps and rounded up, e.g. raw 9 gives
             // Math.Ceiling(9 / 4.0) = Math.Ceiling(2.25) = 3. Raw 0 gives day 0, which DateTime
-            // rejects, so GetRealDateTime falls back to its default.
+            // rejects, so GetRealDateTime throws.
             return (int)Math.Ceiling(day / (double)4);
         }
 
