@@ -408,9 +408,9 @@ namespace ElvaRo.Core.ActorModel.Services.Mapper
             }
             // Grouping by runtime type sends all filters of one kind to the mapper together, so
             // each kind yields one backend filter. If a group matches no rule, the mapper can
-            // return the incoming destination, which may be null, and that null is not removed
+            // return the incoming destination, which may be null, and such nulls are removed
             // before the AND expression is built.
-            var filters = src.ParameterFilters.GroupBy(pf => pf.GetType()).Select(g => ctx.Mapper.Map<ITea2ParameterFilter>(g.ToList())).ToList();
+            var filters = src.ParameterFilters.GroupBy(pf => pf.GetType()).Select(g => ctx.Mapper.Map<ITea2ParameterFilter>(g.ToList())).Where(x => x is not null).ToList();
             return new FilterExpression<ITea2ParameterFilter>(FilterOperation.And, filters.ToArray());
         }
 
@@ -423,9 +423,9 @@ namespace ElvaRo.Core.ActorModel.Services.Mapper
                 return dest;
             }
             // Same grouping as the TEA2 input conversion: one backend filter per filter type,
-            // combined with AND. A group that produces no filter can leave a null entry in the
+            // combined with AND. A group that produces no filter is dropped from the
             // array.
-            var filters = src.ParameterFilters.GroupBy(pf => pf.GetType()).Select(g => ctx.Mapper.Map<ITea2PlusParameterFilter>(g.ToList())).ToList();
+            var filters = src.ParameterFilters.GroupBy(pf => pf.GetType()).Select(g => ctx.Mapper.Map<ITea2PlusParameterFilter>(g.ToList())).Where(x => x is not null).ToList();
             return new FilterExpression<ITea2PlusParameterFilter>(FilterOperation.And, filters.ToArray());
         }
         #endregion
