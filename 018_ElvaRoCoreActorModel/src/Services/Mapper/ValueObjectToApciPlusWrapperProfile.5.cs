@@ -81,7 +81,7 @@ internal class ValueObjectToApciPlusWrapperProfile : Profile
 
         CreateMap<IMid, Tea2NodeId>()
             .ForMember(x => x.Mid, o => o.MapFrom(s => s.Id))
-            .ForMember(x => x.PhysicalAddress, o => o.MapFrom((s, d, m, t) => new PhysicalAddress((byte)m)));
+            .ForMember(x => x.PhysicalAddress, o => o.MapFrom((s, d, m, t) => new PhysicalAddress((byte)s.Id)));
 
         CreateMap<IIso15765NodeId, Tea2PlusNodeId>()
             .ForMember(x => x.LogicalAddress, o => o.MapFrom(s => s.LogicalAddress));
@@ -185,7 +185,7 @@ internal class ValueObjectToApciPlusWrapperProfile : Profile
             .ForMember(x => x.RecordType, o => o.MapFrom(m => RecordType.BitFieldFixed))
             .ForMember(x => x.FixedValue, o => o.MapFrom(i => i.Value))
             .ForMember(x => x.Length, o => o.MapFrom((i, j, t, k) => (int)i.Length))
-            .ForMember(x => x.Mask, o => o.MapConst((ulong)0));
+            .ForMember(x => x.Mask, o => o.MapFrom(i => (ulong)i.Mask));
 
 
         CreateMap<int, BitFieldMemberRecord>()
