@@ -293,8 +293,7 @@ namespace Torronix.ApciPlus.Logging
 
 			public override string ToString()
 			{
-				// Throws if Message is null, for example when the thread name is null on enter or
-				// leave.
+				// Throws if Message is null.
 				return Message.ToString();
 			}
 
@@ -636,12 +635,12 @@ namespace Torronix.ApciPlus.Logging
 
 				internal void ThreadEnter(IInternalLog log)
 				{
-					log.Info(new ContextMessage(threadId, nestingLevel, ContextMessage.MessageType.ThreadEnter, Thread.CurrentThread.Name));
+					log.Info(new ContextMessage(threadId, nestingLevel, ContextMessage.MessageType.ThreadEnter, Thread.CurrentThread.Name ?? string.Empty));
 				}
 
 				internal void ThreadLeave(IInternalLog log)
 				{
-					log.Info(new ContextMessage(threadId, nestingLevel, ContextMessage.MessageType.ThreadLeave, Thread.CurrentThread.Name));
+					log.Info(new ContextMessage(threadId, nestingLevel, ContextMessage.MessageType.ThreadLeave, Thread.CurrentThread.Name ?? string.Empty));
 				}
 
 				internal IDisposable Enter(IInternalLog log, string methodName)
