@@ -908,7 +908,7 @@ namespace Torronix.ApciPlus.ApciPorted
             }
 
             // Obs q&d hack:
-            string fullDllName = Path.GetFileNameWithoutExtension(rp1210dllname);
+            string fullDllName = Path.GetFileNameWithoutExtension(rp1210dllname) ?? string.Empty;
 
             if (fullDllName == "v3puwa32")
             {
