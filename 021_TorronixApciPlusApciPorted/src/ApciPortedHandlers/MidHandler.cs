@@ -408,7 +408,7 @@ namespace Torronix.ApciPlus.ApciPorted.ApciPortedHandlers
 
             byte pos;
 
-            byte[] hwMessageTemp = uchHwMessage.Skip(4).ToArray();
+            byte[] hwMessageTemp = uchHwMessage.Take(uchHwMessageLength).Skip(4).ToArray();
 
             MakePrintable(hwMessageTemp);
 
@@ -458,7 +458,7 @@ namespace Torronix.ApciPlus.ApciPorted.ApciPortedHandlers
             {
                 if (outMidStruct.Architecture != APCI_ARCHITECTURE_VTC_J1587 && uchSwMessageLength > 3)
                 {
-                    byte[] temp = uchSwMessage.Skip(3).ToArray();
+                    byte[] temp = uchSwMessage.Take(uchSwMessageLength).Skip(3).ToArray();
 
                     MakePrintable(temp);
 
