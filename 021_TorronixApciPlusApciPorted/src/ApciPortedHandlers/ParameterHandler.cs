@@ -1123,7 +1123,7 @@ namespace Torronix.ApciPlus.ApciPorted.ApciPortedHandlers
             out Fingerprint oldFingerPrint,
             bool isExternalCall)
         {
-            oldFingerPrint = null;
+            oldFingerPrint = new Fingerprint();
 
             if (MyPort == null)
                 return ReturnCode.ComDllNotLoaded;
