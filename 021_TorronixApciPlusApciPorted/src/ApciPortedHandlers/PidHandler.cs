@@ -380,8 +380,10 @@ namespace Torronix.ApciPlus.ApciPorted.ApciPortedHandlers
 				return ReturnCode.ProgramPpidFunctionParametersNoCorrect;
 
 			// This must use the same three conditions as GetNumericPpidData, except for the signed
-			// check. Otherwise the message format and the payload built there would not agree.
-			var isLegacyOdometerProgramming = ppidStruct.SPPIDNumber == LegacyOdometerPpidNumber &&
+			// check, and only for numeric format, which is the only path that builds that payload.
+			// Otherwise the message format and the payload built there would not agree.
+			var isLegacyOdometerProgramming = ppidStruct.BFormat == NumericFormat &&
+				ppidStruct.SPPIDNumber == LegacyOdometerPpidNumber &&
 				numberOfBytes == LegacyOdometerByteCount &&
 				mid == LegacyOdometerMid;
 
