@@ -166,7 +166,7 @@ namespace Torronix.ApciPlus.ApciPorted.ApciPortedHandlers
 
             if (uchInDataLength > 0)
             {
-                wMsg.AddRange(puchInData ?? throw new ArgumentNullException(nameof(puchInData)));
+                wMsg.AddRange((puchInData ?? throw new ArgumentNullException(nameof(puchInData))).Take(uchInDataLength));
             }
 
             J1587SendMessage wInMsg = new J1587SendMessage(wMsg.ToArray(), Defines.UPT);
@@ -544,7 +544,7 @@ namespace Torronix.ApciPlus.ApciPorted.ApciPortedHandlers
 
             if (uchInDataLength != 0)
             {
-                wMsg.AddRange(puchInData!);
+                wMsg.AddRange(puchInData!.Take(uchInDataLength));
             }
 
             J1587SendMessage wInMsg = new J1587SendMessage(wMsg.ToArray(), Defines.UPT);
