@@ -32,14 +32,23 @@ internal sealed class CacheDataSegment : CacheMemory
         // stays within _data.
         byte addressAsByte = (byte)(address & 0xFF);
         Array.Copy(dataToAdd.ToArray(), 0, this._data, addressAsByte, dataToAdd.Count);
-        SetBits(this._isCached, addressAsByte, (byte)dataToAdd.Count);
+        SetBits(this._isCached, addressAsByte, (byte)Math.Min(dataToAdd.Count, 0xFF));
+        if (dataToAdd.Count > 0xFF)
+        {
+            SetBits(this._isCached, (byte)(addressAsByte + 0xFF), (byte)(dataToAdd.Count - 0xFF));
+        }
     }
 
     public override bool GetData(uint address, ushort dataLength, out List<byte> dataToGet)
     {
         byte addressAsByte = (byte)(address & 0xFF);
 
-        if (CheckBits(this._isCached, addressAsByte, (byte)dataLength))
+        bool isHit = dataLength > 0xFF
+            ? CheckBits(this._isCached, addressAsByte, 0xFF)
+              && CheckBits(this._isCached, (byte)(addressAsByte + 0xFF), (byte)(dataLength - 0xFF))
+            : CheckBits(this._isCached, addressAsByte, (byte)dataLength);
+
+        if (isHit)
         {
             dataToGet = this._data.Skip(addressAsByte)
                                   .Take(dataLength)
