@@ -135,6 +135,7 @@ internal class PortRP1210 : Port
         {
             log.Error("M14001 C0001");
             uchRet = ReturnCode.ERR_NO_CONNECTION;
+            InitialSetup();
             Close();
             return;
         }
