@@ -278,9 +278,24 @@ internal partial class PortTorronixAdapterBase : PortRP1210
                 Helper.APCIDEBUG("HWStatusThread Exit\n\r");
                 return;
             }
-            // GetVehiclePower always returns 0 here, so the branch that suspends this thread is
-            // never taken from this call.
-            if (GetVehiclePower(out var ups) < 128)
+            // GetVehiclePower always returns 0 here, so only a failed status read takes the branch
+            // that suspends this thread.
+            bool statusFailed = false;
+            short powerResult = 0;
+            TorronixAdapterPowerState ups = TorronixAdapterPowerState.PowerUnknown;
+            try
+            {
+                powerResult = GetVehiclePower(out ups);
+            }
+            catch (Rp1210Exception ex)
+            {
+                statusFailed = true;
+                if (142 == (int)ex.ErrorCode)
+                {
+                    HandleHWNotResponding();
+                }
+            }
+            if (!statusFailed && powerResult < 128)
             {
                 if (ups == TorronixAdapterPowerState.PowerOn)
                 {
