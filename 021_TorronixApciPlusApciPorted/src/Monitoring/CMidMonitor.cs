@@ -193,6 +193,7 @@ namespace Torronix.ApciPlus.ApciPorted.Monitoring
             if (pid == 254)
             {
                 ProcessProprietaryMsg(pMsg);
+                pMsg.Clear();
             }
             else
             {
@@ -232,10 +233,11 @@ namespace Torronix.ApciPlus.ApciPorted.Monitoring
             pMsg.RemoveAt(0);
             while (pMsg.Count >= 2)
             {
+                var countBefore = pMsg.Count;
                 var erased = ProcessPpidMsg(pMsg, ppidPage);
-                // Skips past the bytes this PPID used. ProcessPpidMsg also removes bytes from the
-                // front, so the two removals add up.
-                pMsg = pMsg.Skip(erased).ToList();
+                // Skips past the bytes this PPID used, less those ProcessPpidMsg already removed
+                // from the front.
+                pMsg = pMsg.Skip(erased - (countBefore - pMsg.Count)).ToList();
             }
         }
 
