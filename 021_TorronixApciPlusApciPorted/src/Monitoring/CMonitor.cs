@@ -120,13 +120,14 @@ namespace Torronix.ApciPlus.ApciPorted.Monitoring
 
             // Hands out a copy of the counts. The time window restarts from zero, but the counts
             // keep adding up.
+            var now = Helper.GetTickCount();
             midMonitorStruct = new Apci.MidMonitorStruct
             {
                 UlMIDMessageCount = m_pMidBroadcastMonitor.UlMIDMessageCount.ToArray(),
-                UlMonitoredTime = Helper.GetTickCount() - m_ulStartTimeMonitoringMids
+                UlMonitoredTime = now - m_ulStartTimeMonitoringMids
             };
 
-            m_ulStartTimeMonitoringMids = 0;
+            m_ulStartTimeMonitoringMids = now;
             return 0;
         }
 
