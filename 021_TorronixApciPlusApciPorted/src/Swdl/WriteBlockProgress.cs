@@ -397,6 +397,9 @@ namespace Torronix.ApciPlus.ApciPorted.Swdl
             pStatsCSWStruct = new StatsCswStruct();
             uint noOfCSWSteps = m_stepList.GetTotalNoOfStepsOfType(StepType.Csw);
             uint noOfCSWStepsFound = 0;
+            for (byte uchCSWNo = 1; uchCSWNo < m_uchCurrentCSWNo; uchCSWNo++)
+                if (m_stepList.GetStep(StepType.Csw, uchCSWNo) != null)
+                    noOfCSWStepsFound++;
             WriteBlockStep? pWriteBlockStep = null;
             // Step numbers may have gaps, so the number is advanced until a Csw step exists. The
             // loop stops after one match or when the found count reaches the total number of Csw
