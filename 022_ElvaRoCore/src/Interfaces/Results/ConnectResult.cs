@@ -34,7 +34,7 @@ namespace ElvaRo.Core.Interfaces.Results
                     Iso15765ConnectionInformations.ToEmptyIfNull().Cast<IConnectionInformation>()
                     .Concat(J1587ConnectionInformations.ToEmptyIfNull())
                     .Concat(J1939ConnectionInformations.ToEmptyIfNull())
-                    .Concat(new[]{Iso13400ConnectionInformation}));
+                    .Concat(new[]{Iso13400ConnectionInformation}.OfType<IConnectionInformation>()));
 
                 return items.AsReadOnly();
             }
