@@ -277,8 +277,9 @@ namespace ElvaRo.Core.J1939.Metadata
             int byteNumber = metadata.ParameterPositions[0];
             int offset = metadata.ParameterPositions[1] - 1;
 
-            // Always reads a two-bit field, whatever the value of ParameterLength.
-            int bits = (message[byteNumber - 1] >> offset) & 0x3;
+            // Reads one bit for the Bit conversion type and a two-bit field otherwise, whatever the value of ParameterLength.
+            int mask = metadata.ParameterConvertionType == J1939ParameterConvertionType.Bit ? 0x1 : 0x3;
+            int bits = (message[byteNumber - 1] >> offset) & mask;
 
             IValue value;
             switch (metadata.ParameterType)
