@@ -253,7 +253,7 @@ namespace Torronix.ApciPlus.Data
 
             if (_fs == null)
             {
-                _fs = new FileStream(_fileNameData, FileMode.Open, FileAccess.Read);
+                _fs = new FileStream(_fileNameData, FileMode.Open, FileAccess.Read, FileShare.ReadWrite);
             }
 
             _fs.Seek((long)fEntry.S, SeekOrigin.Begin);
