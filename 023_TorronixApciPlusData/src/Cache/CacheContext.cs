@@ -329,9 +329,10 @@ internal partial class CacheContext
             return false;
         if (mswInfo.RsaKeys.Count == 0)
             return false;
-        // A regulated MSW is one whose first RSA key has a modulus of at most one byte. The same
-        // byte-length rule drives the choice of security data type in CreateSecurityData.
-        return mswInfo.RsaKeys.First().Value.Item1.Length <= 1;
+        // A regulated MSW is one whose first RSA key has a modulus and an exponent of at most one
+        // byte each. The same byte-length rule drives the choice of security data type in CreateSecurityData.
+        var firstKey = mswInfo.RsaKeys.First().Value;
+        return firstKey.Item1.Length <= 1 && firstKey.Item2.Length <= 1;
     }
 
     // msw may be partnumber or uid that might be only a subpart of the actual value
@@ -1026,7 +1027,7 @@ internal partial class CacheContext
 
         foreach (var node in vehicle.Nodes)
         {
-            int mswId = LookupMswId(node);
+            int mswId = node is Tea2PlusNode ? LookupMswId(node) : 0;
 
             if (mswId != 0)
             {
