@@ -55,6 +55,7 @@ public class DatabaseMsw : JsonDatabase
     public override int ReadDatabaseType(IDataReader reader, ZipArchiveAdapter archive)
     {
         int count = 0;
+        int read = 0;
         // Cleared first so a reload replaces the previous entries instead of merging with them.
         MainSoftwareDict.Clear();
         // The entry count comes from the stream. Zero or a negative count reads no entries.
@@ -74,8 +75,9 @@ public class DatabaseMsw : JsonDatabase
             // Cleared after reading because the read restores an owner even though none should be
             // kept.
             mainSoftware.Owner = null; // Even though this should not be serialized, it returns when read in db method
+            read++;
         }
-        return count;
+        return read;
     }
 
     ///<inheritDoc/>
