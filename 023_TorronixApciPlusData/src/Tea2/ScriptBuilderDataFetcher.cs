@@ -12,9 +12,9 @@ namespace Torronix.ApciPlus.Data.Tea2
         public static object GetByteOrder(string mswPartNumber, Tea2PlusData tea2PlusData)
         {
             // Null when the MSW has no SwAdditionals entry with exactly this part number, and the
-            // object is returned boxed so callers must handle null. GetMsw's result is
-            // dereferenced without a check.
-            var byteOrderResult = tea2PlusData.GetTEACoreContext().Tea2ApciDataContext.GetMsw(mswPartNumber).SwAdditionals.FirstOrDefault(x => x.PartNumber == mswPartNumber)?.ByteOrder;
+            // object is returned boxed so callers must handle null. An unknown MSW also gives
+            // null.
+            var byteOrderResult = tea2PlusData.GetTEACoreContext().Tea2ApciDataContext.GetMsw(mswPartNumber)?.SwAdditionals.FirstOrDefault(x => x.PartNumber == mswPartNumber)?.ByteOrder;
             return byteOrderResult;
         }
 
@@ -251,9 +251,14 @@ namespace Torronix.ApciPlus.Data.Tea2
             dt.Columns.Add("Operator");
             dt.Columns.Add("ParentId");
 
+            if (msw == null)
+            {
+                return dt;
+            }
+
             // Two inner joins: a coupling is kept only when both its owning parameter and its
-            // coupled parameter exist in the same MSW. msw is not checked for null, so an unknown
-            // part number fails here.
+            // coupled parameter exist in the same MSW. An unknown part number returns the empty
+            // table above.
             var data = (from p in msw.MswParameters
                         join
                             c in msw.CoupledParameters on p.Id equals c.ParameterId
