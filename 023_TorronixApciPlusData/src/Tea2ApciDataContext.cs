@@ -660,15 +660,17 @@ namespace Torronix.ApciPlus.Data
                 if (_currentMeasurementLocale != 0)
                 {
                     var measurementLocaleUnits = this.Tea2DatabaseAll.DatabaseMetadata.MeasurementLocaleUnits.Where(x => (x.MeasurementLocale == _currentMeasurementLocale || _currentMeasurementLocale == 0) && x.QuantityCode == bQuantityCode).ToList();
+                    // Copies, so the flags below do not change the shared metadata.
+                    DBGetFirstUnitCodeForQuantityCode_items = DBGetFirstUnitCodeForQuantityCode_items.Select(p => new Apci_Unit { QuantityCode = p.QuantityCode, UnitCode = p.UnitCode, UnitGroup = p.UnitGroup, DefaultUnit = p.DefaultUnit, Visible = p.Visible }).ToList();
                     foreach (var unit in DBGetFirstUnitCodeForQuantityCode_items.ToList())
                     {
                         var measurementLocaleUnit = measurementLocaleUnits.SingleOrDefault(p => p.MeasurementLocaleUnitCode == unit.UnitCode);
-                        unit.DefaultUnit = 1;
+                        unit.DefaultUnit = 0;
                         if (measurementLocaleUnit != null)
                         {
                             if (unit.UnitCode == measurementLocaleUnit.MeasurementLocaleUnitCode)
                             {
-                                unit.DefaultUnit = measurementLocaleUnit.MeasurementLocaleUnitCode;
+                                unit.DefaultUnit = 1;
                             }
                         }
                     }
@@ -1409,7 +1411,7 @@ namespace Torronix.ApciPlus.Data
 
                 foreach (var par in maxPars.ToList())
                 {
-                    if (mswDatabase.MswParameters.Any(p => p.ParameterCode == par.ParameterCode))
+                    if (mswDatabase?.MswParameters.Any(p => p.ParameterCode == par.ParameterCode) == true)
                     {
                         if (szMinParameterCodes.Length != 0)
                         {
@@ -1420,7 +1422,7 @@ namespace Torronix.ApciPlus.Data
                 }
                 foreach (var par in minPars.ToList())
                 {
-                    if (mswDatabase.MswParameters.Any(p => p.ParameterCode == par.ParameterCode))
+                    if (mswDatabase?.MswParameters.Any(p => p.ParameterCode == par.ParameterCode) == true)
                     {
                         if (szMaxParameterCodes.Length != 0)
                         {
@@ -2023,7 +2025,7 @@ namespace Torronix.ApciPlus.Data
         {
             using (var l = TEACoreContext.PatchLocker.WaitUntilOkayToRead(TEACoreContext.MyKeyName))
             {
-                var pn = this.Tea2DatabaseAll.DatabaseMetadata.Partnumbers.SingleOrDefault(p => p.PartNumber == szPartNumber);
+                var pn = this.Tea2DatabaseAll.DatabaseMetadata.PartnumberDict.Values.SingleOrDefault(p => p.PartNumber == szPartNumber);
                 if (pn == null)
                 {
                     return (byte)APCIDBReturnCodes.WANTED_DATA_NOT_AVAILABLE;
