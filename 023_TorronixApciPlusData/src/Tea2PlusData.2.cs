@@ -812,7 +812,7 @@ namespace Torronix.ApciPlus.Data
         /// </summary>
         public void SetDefaultLanguage()
         {
-            using (Torronix.ApciPlus.Data.TEACoreContext.PatchLocker.WaitUntilOkayToRead(_teacoreContextKey))
+            using (Torronix.ApciPlus.Data.TEACoreContext.PatchLocker.WaitUntilOkayToWrite(_teacoreContextKey))
             {
                 // The language is set and the captions reloaded even when en-us is already active.
                 TEACoreContext.Language = "en-us";
