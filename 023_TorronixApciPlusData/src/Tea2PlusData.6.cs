@@ -363,9 +363,12 @@ namespace Torronix.ApciPlus.Data
                 // Results are memoised per software part number; the cached entry is wrapped in a
                 // new instance so each caller gets its own object instead of the shared cached
                 // one.
-                if(cacheContext.SoftwareInfo.TryGetValue(softwarePartnumber, out returnValue))
+                lock (cacheContext.SoftwareInfo)
                 {
-                    return new Torronix.ApciPlus.Tea2Plus.SoftwareInformation(returnValue);
+                    if(cacheContext.SoftwareInfo.TryGetValue(softwarePartnumber, out returnValue))
+                    {
+                        return new Torronix.ApciPlus.Tea2Plus.SoftwareInformation(returnValue);
+                    }
                 }
 
                 // Only reached on a cache miss; a part number with no main software returns null
@@ -379,9 +382,12 @@ namespace Torronix.ApciPlus.Data
                 }
 
                 Torronix.ApciPlus.Tea2Plus.SoftwareInformation softwareInformation = new Torronix.ApciPlus.Tea2Plus.SoftwareInformation(mainSoftware.VapVersion);
-                // Add throws if the key already exists, so this relies on the read lock and the
-                // earlier TryGetValue keeping two callers from inserting the same part number.
-                cacheContext.SoftwareInfo.Add(softwarePartnumber, softwareInformation);
+                // The entry is written under a lock on the cache dictionary, and a part number
+                // stored by another caller in the meantime is simply overwritten.
+                lock (cacheContext.SoftwareInfo)
+                {
+                    cacheContext.SoftwareInfo[softwarePartnumber] = softwareInformation;
+                }
 
                 return softwareInformation;
 
