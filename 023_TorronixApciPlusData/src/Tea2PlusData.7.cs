@@ -109,7 +109,8 @@ public partial class Tea2PlusData : IParameterMetadataSource, IDataSource, IDisp
             // textfields query is lazy and is enumerated here and again for the caption ids above.
             var textFieldDictionary = textfields
                                        .ToDictionary(d => d.FieldName, 
-                                                     d => new TextPropertyValue(d.DefaultCaption, dict.TryGetValue(d.CaptionId, out var txt5) ? txt5 : null, d.CaptionId));
+                                                     d => new TextPropertyValue(d.DefaultCaption, dict.TryGetValue(d.CaptionId, out var txt5) ? txt5 : null, d.CaptionId),
+                                                     StringComparer.OrdinalIgnoreCase);
 
             // Each flag is linked to its identifier by matching the flag description to the
             // identifier value. The identifier is then linked to its field through
@@ -157,6 +158,12 @@ public partial class Tea2PlusData : IParameterMetadataSource, IDataSource, IDisp
             var rootCauses = msw1.DTCImplementationInfoRootCauses.Where(s => s.MainSoftwarePartNumberFk == mswId && s.DiagnosticObjectIdFk.Equals(failureComponentDoid) && s.FailureTypeByte == ftb).ToList();
             if (rootCauses.Count != 0)
             {
+                var rootCauseItems = rootCauses.SelectMany(r => new[] { groups[r.ComponentId], r.MissionId > 0 ? groups[r.MissionId] : null, r.LocationId > 0 ? groups[r.LocationId] : null, groups[r.CauseId] })
+                                               .Where(g => g != null)
+                                               .ToList();
+                dict = GetCaptions(rootCauseItems.Select(g => g!.CaptionId)
+                                                 .Distinct()
+                                                 .ToList());
                 var rc = new List<IRootCause>();
                 foreach (var item in rootCauses)
                 {
@@ -217,9 +224,13 @@ public partial class Tea2PlusData : IParameterMetadataSource, IDataSource, IDisp
     {
         // Matching flag names are joined with commas, for example "Driving,Parked", so that
         // Enum.Parse returns their combined value for a flags enum. If no flag matches, the joined
-        // string is empty and Enum.Parse throws an ArgumentException.
+        // string is empty and the default value of T is returned.
         var values = string.Join(',', flagList.Where(f => string.Equals(f.FieldName, fieldName, StringComparison.CurrentCultureIgnoreCase))
                                               .Select(f => f.FlagName));
+        if (values.Length == 0)
+        {
+            return default;
+        }
         // Names are matched ignoring case. A flag name that is not a member of T makes the parse
         // throw.
         return System.Enum.Parse<T>(values, true);
@@ -227,8 +238,8 @@ public partial class Tea2PlusData : IParameterMetadataSource, IDataSource, IDisp
 
     private static string GetText(Dictionary<string, TextPropertyValue> dictionary, string fieldName)
     {
-        // The key is lowercased before the lookup, and the dictionary compares keys by exact case.
-        // Only field names stored in lowercase are found; any other field comes back as null.
+        // The key is lowercased before the lookup, and the dictionary compares keys ignoring case,
+        // so a field is found whatever the case of its stored name; a missing field comes back as null.
         var fieldLookup = fieldName.ToLower();
         if (!dictionary.TryGetValue(fieldLookup, out var result))
         {
