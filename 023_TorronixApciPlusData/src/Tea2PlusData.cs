@@ -561,7 +561,6 @@ public partial class Tea2PlusData : IParameterMetadataSource, IDataSource, IDisp
                             {
                                 TeaCoreLogger.CloudLog.Log($"decr.Lenght={decr.Length}");
                             }
-                            TeaCoreLogger.CloudLog.Log(String.Join(", ", decr));
                             TeaCoreLogger.CloudLog.Log("db7Path=" + db7Path);
                             throw;
                         }
