@@ -121,18 +121,13 @@ internal partial class FacadeToCoreProfile : Profile
             .ForMember(opt => opt.MaximumResetTimes, opt => opt.MapFrom(src => src.MaximumResetTimes))
             .ForMember(opt => opt.Software, opt =>
             {
-                // Software has two rules here, each guarded by an opposite precondition on
-                // ActivateSoftwareVersion. This rule copies the active software version when one
-                // is present.
-                opt.PreCondition(src => src.ActivateSoftwareVersion != null);
-                opt.MapFrom(src => src.ActivateSoftwareVersion);
-            })
-            .ForMember(opt => opt.Software, opt =>
-            {
+                // Software has one rule that checks ActivateSoftwareVersion. It copies the active
+                // software version when one is present.
                 // With no active software version, a placeholder Software is built that carries
                 // only the node name, and its other three arguments are null.
-                opt.PreCondition(src => src.ActivateSoftwareVersion == null);
-                opt.MapFrom(src => new Software(null, src.NodeIdentifier.Name.Name, null, null));
+                opt.MapFrom((src, dest, member, ctx) => src.ActivateSoftwareVersion != null
+                    ? ctx.Mapper.Map<Software>(src.ActivateSoftwareVersion)
+                    : new Software(null, src.NodeIdentifier.Name.Name, null, null));
             })
             .ForMember(opt => opt.Hardware, opt =>
             {
@@ -169,37 +164,37 @@ internal partial class FacadeToCoreProfile : Profile
         CreateMap<Dordera.ProdCom.Types.Model.Node.IProductIdentifier, ProductIdentifier>()
             .ForMember(opt => opt.ChassisIdentifier, opt => opt.MapFrom(src => new ChassisIdentifier(src.ChassisId)));
 
-        CreateMap<IStringValue, StringValue>()
+        CreateMap<Dordera.ProdCom.Types.Model.Value.IStringValue, StringValue>()
             .ConstructUsing((src, ctx) => new StringValue(src.Value, src.Encoding));
 
-        CreateMap<ISByteValue, SByteValue>()
+        CreateMap<Dordera.ProdCom.Types.Model.Value.ISByteValue, SByteValue>()
             .ConstructUsing((src, ctx) => new SByteValue(src.Value, src.Unit));
 
-        CreateMap<IByteValue, ByteValue>()
+        CreateMap<Dordera.ProdCom.Types.Model.Value.IByteValue, ByteValue>()
             .ConstructUsing((src, ctx) => new ByteValue(src.Value, src.Unit));
 
-        CreateMap<IShortValue, ShortValue>()
+        CreateMap<Dordera.ProdCom.Types.Model.Value.IShortValue, ShortValue>()
             .ConstructUsing((src, ctx) => new ShortValue(src.Value, src.Unit));
 
-        CreateMap<IUShortValue, UShortValue>()
+        CreateMap<Dordera.ProdCom.Types.Model.Value.IUShortValue, UShortValue>()
             .ConstructUsing((src, ctx) => new UShortValue(src.Value, src.Unit));
 
-        CreateMap<IIntegerValue, IntegerValue>()
+        CreateMap<Dordera.ProdCom.Types.Model.Value.IIntegerValue, IntegerValue>()
             .ConstructUsing((src, ctx) => new IntegerValue(src.Value, src.Unit));
 
-        CreateMap<IUIntegerValue, UIntegerValue>()
+        CreateMap<Dordera.ProdCom.Types.Model.Value.IUIntegerValue, UIntegerValue>()
             .ConstructUsing((src, ctx) => new UIntegerValue(src.Value, src.Unit));
 
-        CreateMap<ILongValue, LongValue>()
+        CreateMap<Dordera.ProdCom.Types.Model.Value.ILongValue, LongValue>()
             .ConstructUsing((src, ctx) => new LongValue(src.Value, src.Unit));
 
-        CreateMap<IULongValue, ULongValue>()
+        CreateMap<Dordera.ProdCom.Types.Model.Value.IULongValue, ULongValue>()
             .ConstructUsing((src, ctx) => new ULongValue(src.Value, src.Unit));
 
-        CreateMap<IFloatValue, FloatValue>()
+        CreateMap<Dordera.ProdCom.Types.Model.Value.IFloatValue, FloatValue>()
             .ConstructUsing((src, ctx) => new FloatValue(src.Value, src.Unit));
 
-        CreateMap<IDoubleValue, DoubleValue>()
+        CreateMap<Dordera.ProdCom.Types.Model.Value.IDoubleValue, DoubleValue>()
             .ConstructUsing((src, ctx) => new DoubleValue(src.Value, src.Unit));
 
         CreateMap<IPackageQuery, PackageQuery>()
