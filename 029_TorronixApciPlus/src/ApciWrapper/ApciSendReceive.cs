@@ -34,7 +34,9 @@ namespace Torronix.ApciPlus.ApciWrapper
             }
             // comStruct is passed by ref, so the service may update the caller's communication
             // properties.
-            return this.apciService.SendReceive(filters, sendmessage.MessageData, sendmessage.Priority, ref comProps.comStruct);
+            byte[] temp = new byte[sendmessage.Length];
+            Array.Copy(sendmessage.MessageData, temp, sendmessage.Length);
+            return this.apciService.SendReceive(filters, temp, sendmessage.Priority, ref comProps.comStruct);
         }
 
 
