@@ -831,6 +831,8 @@ namespace Torronix.ApciPlus.ApciWrapper {
                         throw log.Error(new ApciNoDsrException(ret, Apci.Function.CheckWriteBlockProgressEx,
                             reasonForNoDsr));
                     }
+
+                    throw log.Error(new ApciException(ret, Apci.Function.CheckWriteBlockProgressEx));
                 }
                 else
                 {
