@@ -481,7 +481,7 @@ namespace Torronix.ApciPlus.Architecture.Conditions
                 PropertyInfo property = obj.GetType().GetProperty(prop, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static);
                 if (property != null)
                 {
-                    if (index != null)
+                    if (index != null && !property.PropertyType.IsArray)
                     {
                         for (int i = 0; i < index.Length; i++)
                         {
@@ -532,14 +532,15 @@ namespace Torronix.ApciPlus.Architecture.Conditions
                 PropertyInfo property = obj.GetType().GetProperty(prop, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static);
                 if (property != null)
                 {
-                    if (index != null)
+                    if (index != null && !property.PropertyType.IsArray)
                     {
                         for (int i = 0; i < index.Length; i++)
                         {
                             index[i] = Convert.ChangeType(index[i], property.GetGetMethod().GetParameters()[i].ParameterType);
                         }
                     }
-                    object target = Convert.ChangeType(value, property.PropertyType);
+                    Type targetType = (property.PropertyType.IsArray && index != null) ? property.PropertyType.GetElementType() : property.PropertyType;
+                    object target = targetType.IsEnum ? Enum.ToObject(targetType, value) : Convert.ChangeType(value, targetType);
                     if (property.PropertyType.IsArray && index != null)
                     {
                         ((Array)property.GetValue(obj, null)).SetValue(target, (int)index[0]);
