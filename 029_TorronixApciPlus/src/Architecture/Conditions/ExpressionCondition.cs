@@ -47,6 +47,9 @@ namespace Torronix.ApciPlus.Architecture.Conditions
 
         IExpression expression;
 
+		[NonSerialized]
+		string unparsedText;
+
 		public IExpression Expression
 		{
 			get { return expression; }
@@ -67,7 +70,7 @@ namespace Torronix.ApciPlus.Architecture.Conditions
 
 		public override string ToString()
 		{
-			return expression.ToString();
+			return expression != null ? expression.ToString() : unparsedText;
 		}
 
 		#endregion ICondition Members
@@ -88,13 +91,16 @@ namespace Torronix.ApciPlus.Architecture.Conditions
 			
 			reader.ReadStartElement("ExpressionCondition", "");
 
+			string text = reader.ReadString();
             try
             {
-				expression = ExpressionParser.Parse(reader.ReadString());
+				expression = ExpressionParser.Parse(text);
+				unparsedText = null;
 			}
 			catch (Exception)
 			{
                 expression = null;
+				unparsedText = text;
 			}
 
 			reader.ReadEndElement();
@@ -105,7 +111,7 @@ namespace Torronix.ApciPlus.Architecture.Conditions
 			writer.WriteStartElement("ExpressionCondition");
 			writer.WriteAttributeString("name", this.name);
 			writer.WriteAttributeString("type", this.GetType().AssemblyQualifiedName);
-			writer.WriteString(expression.ToString());
+			writer.WriteString(expression != null ? expression.ToString() : unparsedText);
 			writer.WriteEndElement();
 		}
 
