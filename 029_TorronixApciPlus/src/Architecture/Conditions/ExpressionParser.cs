@@ -351,9 +351,10 @@ namespace Torronix.ApciPlus.Architecture.Conditions
                         te.precedence = ExpressionParser.primaryPrecedence[Array.IndexOf(ExpressionParser.operators, te.value)];
                     }
                     int k = 0;
-                    // This is a stable insertion in descending precedence, so equal operators keep
-                    // their left-to-right order and become left-associative.
-                    while (k < usedTes.Count && !(usedTes[k].precedence < te.precedence))
+                    // This is a stable insertion in descending precedence, so equal binary operators
+                    // keep their left-to-right order and become left-associative. Equal unary
+                    // operators are ordered right to left, so the inner one is merged first.
+                    while (k < usedTes.Count && (usedTes[k].precedence > te.precedence || (usedTes[k].precedence == te.precedence && te.precedence != 12)))
                     {
                         k++;
                     }
@@ -415,8 +416,8 @@ namespace Torronix.ApciPlus.Architecture.Conditions
                 }
                 else
                 {
-                    // Binary operators need an operand to the left. With i == 0 the token stays an
-                    // operator and is left unmerged.
+                    // Binary operators need an operand to the left. With i == 0 there is none and
+                    // parsing fails.
                     BinaryOperator bop = ExpressionParser.binaryOps[Array.IndexOf(ExpressionParser.operators, te.value)];
 
                     if (i > 0)
@@ -431,6 +432,10 @@ namespace Torronix.ApciPlus.Architecture.Conditions
                         // (they're stored inside the sorted operator expression)
                         usedTes2.Add(buff[i - 1]);
                         usedTes2.Add(buff[i + 1]);
+                    }
+                    else
+                    {
+                        throw new Exception("Parse Error! Missing left operand!");
                     }
                 }
 
@@ -519,9 +524,10 @@ namespace Torronix.ApciPlus.Architecture.Conditions
 
                 for (int j = 0; j < ExpressionParser.operators.Length; j++)
                 {
-                    // This checks operator prefixes at every position, so an identifier that
-                    // contains "new" or another operator text is split there.
-                    if (expression.Substring(i).StartsWith(ExpressionParser.operators[j]))
+                    // This checks operator prefixes at every position. The "new" keyword only
+                    // counts when it stands as a whole word.
+                    if (expression.Substring(i).StartsWith(ExpressionParser.operators[j]) &&
+                        !(ExpressionParser.operators[j] == "new" && (start > -1 || (i + 3 < expression.Length && (char.IsLetterOrDigit(expression[i + 3]) || expression[i + 3] == '_' || expression[i + 3] == '$')))))
                     {
                         opIndex = j;
                         break;
