@@ -79,14 +79,14 @@ internal class Security : ISecurity, IDisposable
                     else
                     {
                         handle = securityEntry.Add(securityLevel);
+                        Monitor.Enter(handle);
                     }
                 }
                 if (!doNext)
                 {
-                    // The handle is locked before waiting, so Monitor.Wait can release it; a pulse
-                    // sent between leaving SyncObject and this lock is lost and ends only by
-                    // timeout.
-                    lock (handle)
+                    // The handle is locked before leaving SyncObject, so Monitor.Wait can release it
+                    // and no pulse can be sent before this caller is waiting.
+                    try
                     {
                         log.Private.Trace("Waiting for security ...");
                         if ((DateTime.Now - start).TotalMilliseconds > SecurityTimeoutMs)
@@ -99,6 +99,10 @@ internal class Security : ISecurity, IDisposable
                         {
                             throw new Exception("Timeout waiting for security access.");
                         }
+                    }
+                    finally
+                    {
+                        Monitor.Exit(handle);
                     }
                 }
             } while (doNext == false);
@@ -118,6 +122,7 @@ internal class Security : ISecurity, IDisposable
                         CurrentSecurityLevel = 0;
                         exceptionDuringTransientWait = ex;
                         counter = 0;
+                        Signal();
                         // Set even on failure, so callers waiting at this level wake up and see
                         // counter zero instead of timing out.
                         noTransientState.Set();
@@ -140,9 +145,9 @@ internal class Security : ISecurity, IDisposable
                 }
                 using (SyncObject.EnterScope())
                 {
-                    // Counter zero after the wait means Initialize failed, or the level was reset,
-                    // while this caller was waiting.
-                    if (counter == 0)
+                    // Counter zero or another level after the wait means Initialize failed, or the
+                    // level was reset, while this caller was waiting.
+                    if (counter == 0 || CurrentSecurityLevel != securityLevel)
                     {
                         throw exceptionDuringTransientWait ?? new Exception("Unexpected security failure.");
                     }
@@ -189,10 +194,16 @@ internal class Security : ISecurity, IDisposable
                     {
                         // Terminate runs under the lock, so no new caller can enter while the
                         // level is being locked again.
-                        Terminate(securityData, securityLevel, fingerprint, dids, priority);
-                        // Wakes only the waiters of the next queued level; waiters of other queued
-                        // levels stay until later releases.
-                        Signal();
+                        try
+                        {
+                            Terminate(securityData, securityLevel, fingerprint, dids, priority);
+                        }
+                        finally
+                        {
+                            // Wakes only the waiters of the next queued level; waiters of other queued
+                            // levels stay until later releases.
+                            Signal();
+                        }
                     }
                 }
             }
@@ -269,6 +280,7 @@ internal class Security : ISecurity, IDisposable
             }
             counter = 0;
             CurrentSecurityLevel = 0;
+            Signal();
         }
     }
 
