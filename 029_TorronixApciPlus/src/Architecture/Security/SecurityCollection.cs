@@ -107,31 +107,35 @@ internal class SecurityCollection<Key1, Key2>(CreateSecurityDelegate<Key1, Key2>
     {
         // The inner collection is found by reference in the outer map; Single throws if it is no
         // longer there, for example after Dispose(Key1).
-        var key1 = collections.Single(pair => pair.Value == collection).Key;
+        Key1 key1;
+        using (_syncObject.EnterScope())
+        {
+            key1 = collections.Single(pair => pair.Value == collection).Key;
+        }
         return createSecurity(key1, key2);
     }
 
     public void Dispose(Key1 key)
     {
+        SecurityCollection<Key2>? value;
         using (_syncObject.EnterScope())
         {
-            if (collections.TryGetValue(key, out var value))
-            {
-                value.Dispose();
-                collections.Remove(key);
-            }
+            collections.Remove(key, out value);
         }
+        value?.Dispose();
     }
 
     public void Dispose()
     {
+        List<SecurityCollection<Key2>> values;
         using (_syncObject.EnterScope())
         {
-            foreach (IDisposable value in collections.Values)
-            {
-                value.Dispose();
-            }
+            values = [.. collections.Values];
             collections.Clear();
+        }
+        foreach (IDisposable value in values)
+        {
+            value.Dispose();
         }
     }
 
