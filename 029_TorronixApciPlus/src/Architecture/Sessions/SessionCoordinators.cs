@@ -36,7 +36,10 @@ internal class SessionCoordinators(CreateSessionDelegate createSession) : ISessi
     private void KeyClosed(IConnection connection)
     {
         // Runs on the connection's Closed event and does not dispose the coordinator.
-        collections.Remove(connection);
+        lock (SyncObject)
+        {
+            collections.Remove(connection);
+        }
     }
 
     public object SyncObject => collections;
