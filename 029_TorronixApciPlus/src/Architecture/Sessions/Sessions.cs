@@ -708,9 +708,12 @@ namespace Torronix.ApciPlus.Architecture.Sessions
                 if (PumpTimer != null)
                 {
                     PumpTimer.Stop();
-                    if (shallStopTesterPresent && DecrementFunctionalSessionCount())
+                    lock (SyncObject)
                     {
-                        StopS3Timer();
+                        if (shallStopTesterPresent && DecrementFunctionalSessionCount())
+                        {
+                            StopS3Timer();
+                        }
                     }
                 }
                 isExtendedSessionPumpActive = false;
@@ -827,6 +830,7 @@ namespace Torronix.ApciPlus.Architecture.Sessions
         /// </summary>
         private void InternalResetAll(ECUResetSubfunction resetType, bool forceReset)
         {
+            InternalStopExtendedSessionPump(true);
             lock (SyncObject)
             {
                 if (!forceReset)
@@ -837,7 +841,6 @@ namespace Torronix.ApciPlus.Architecture.Sessions
                 {
                     ICommunicationBroker broker = Tea2PlusContext.CommunicationBroker;
                     var appLayer = GetIso14229();
-                    InternalStopExtendedSessionPump(true);
                     EcuResetTask ecuResetTask = new EcuResetTask(appLayer, GetTesterAddress(), GetBroadcastAddress(), TAType.Functional, true, (Byte)resetType, 0);
                     BaudrateIdentifier originalBaudrate = GetOriginalBusSpeed(broker, appLayer);
                     // The reset runs wrapped in a task that restores the original bus speed,
