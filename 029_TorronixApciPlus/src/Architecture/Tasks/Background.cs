@@ -62,9 +62,7 @@ namespace Torronix.ApciPlus.Architecture.Tasks
         {
             try
             {
-                // If any Exception was Set on our Task (by the caller), we do not need to catch the one now assigned to result - but it must be
-                // caught to not tear down the application. In order to give priority to the caller's Exception (if any), there's a catch around
-                // Set.
+                // The exception of the inner run must be caught here so it does not tear down the application; Set below records it.
                 await result;
             }
             catch (Exception e)
