@@ -10,12 +10,12 @@ namespace ElvaRo.ApciPlusWrapper.Commands.Fingerprint.Tea2Plus
         /// <summary>
         ///     Gets or sets the node to read fingerprints from.
         /// </summary>
-        public ITea2PlusNode Node { get; }
+        public ITea2PlusNode Node { get; set; }
 
         /// <summary>
         ///     Gets or sets the connection to read the parameters through.
         /// </summary>
-        public IConnection Connection { get; }
+        public IConnection Connection { get; set; }
 
         /// <summary>
         ///     Gets or sets the catalog filter.
