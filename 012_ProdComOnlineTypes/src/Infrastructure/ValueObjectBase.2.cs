@@ -124,7 +124,7 @@ public abstract class ValueObjectBase<T> : ValueObjectBase, IEquatable<T>, IEqua
 							return false;
 						}
 
-						if (!(l.Equals(r)))
+						if (!object.Equals(l, r))
 						{
 							return false;
 						}
