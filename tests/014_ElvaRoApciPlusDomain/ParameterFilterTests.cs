@@ -59,5 +59,8 @@ public class ParameterFilterTests
         // And narrows the policy result by the code filter, whose codes match ignoring case.
         var and = FilterExpression<IParameterFilter>.And(policy, new ParameterCodeFilter(["p2", "p4"]));
         Assert.Equal(["P2"], source.GetParameterCodes(and, vehicle));
+        // Or unites the policy result with the code filter's.
+        var or = FilterExpression<IParameterFilter>.Or(policy, new ParameterCodeFilter(["p4"]));
+        Assert.Equal(["P1", "P2", "P4"], source.GetParameterCodes(or, vehicle).Order());
     }
 }
