@@ -117,6 +117,18 @@ public class SovdServiceTests
     }
 
     [Fact]
+    public async Task BroadcastParameters_ANodeThatFailedTheRead_IsNamedInTheFailedResult()
+    {
+        var vehicle = new Vehicle(HttpStatusCode.OK, """{ "parameters": [ { "id": "speed", "not_ok": [ { "node_id": "24.2.0" } ] } ] }""");
+
+        var results = await CreateService(vehicle).GetBroadcastParametersAsync(Connection, ["speed"]);
+
+        var result = Assert.Single(results);
+        Assert.IsType<MissingParameterException>(result.Error);
+        Assert.Equal((NodeName)"24.2.0", Assert.Single(result.Parameter!.ParameterValues!).NodeId);
+    }
+
+    [Fact]
     public async Task AnswerWithoutSovdError_ThrowsHttpCommunicationExceptionWithTheStatus()
     {
         var vehicle = new Vehicle(HttpStatusCode.NotFound, "no such route");
