@@ -417,12 +417,17 @@ public class ProdComGrpcService : ProductService.ProductServiceBase
                         this.log.Error($"OnNext Exception {ex}", filePath, memberName, lineNumber);
                         var errorResponse = this.mapper.Map<TGrpcResponse>(ex);
 
-                        lock (this.grpcStreamLock)
+                        try
                         {
-                            responseStream.WriteAsync(errorResponse).Wait();
+                            lock (this.grpcStreamLock)
+                            {
+                                responseStream.WriteAsync(errorResponse).Wait();
+                            }
                         }
-
-                        manualResetEvent.Set();
+                        finally
+                        {
+                            manualResetEvent.Set();
+                        }
                     }
                 },
                 error =>
