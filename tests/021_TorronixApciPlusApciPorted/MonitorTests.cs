@@ -54,4 +54,24 @@ public class MonitorTests
         Assert.Equal(ReturnCode.Ok, monitor.CheckPid(Mid, 243, new ConversionDefinition(text), false, out _, null!, value));
         Assert.Equal("ABCDE", value.ToString());
     }
+
+    [Fact]
+    public void ProprietaryPpidsAreEachReadAndNotTakenForPids()
+    {
+        var monitor = new CMidMonitor();
+        monitor.StartPids(new List<short> { 17 });
+        monitor.StartPpids(new List<short> { 10, 20 });
+
+        // PID 254 takes the rest of the message: a leading byte, the count 5, command 212 (PPID
+        // page 1), then PPID 10 = 0x11 and PPID 20 = 0x22.
+        monitor.MsgReceived(new List<byte> { 254, Mid, 5, 212, 10, 0x11, 20, 0x22 });
+
+        var value = new double[1];
+        var ppid = new PPIDStruct { sPPIDNumber = 20, bFormat = 0, sResolution = 1 };
+        Assert.Equal(ReturnCode.Ok, monitor.CheckPid(Mid, 20, new ConversionDefinition(ppid), true, out _, value, null!));
+        Assert.Equal(0x22, value[0]);
+        var pid = new PIDStruct { sPIDNumber = 17, bFormat = 0, sResolution = 1 };
+        Assert.Equal(ReturnCode.ConversionDataUnavailable,
+            monitor.CheckPid(Mid, 17, new ConversionDefinition(pid), false, out _, value, null!));
+    }
 }
