@@ -107,7 +107,8 @@ internal class J1587BusFreezeFrameReaderActor
             {
                 var doid = parameter.Id as Doid;
                 // Each value carries its own node id, read as a MID, so results are stored per
-                // control unit under the parameter's Doid code.
+                // control unit under the parameter's Doid code; ids that are not Doid are not stored.
+                if (doid != null)
                 foreach (var parameterValue in message.Value.Parameter?.ParameterValues!)
                 {
                     freezeFrameService.UpdateParameterResult((IMid)parameterValue.NodeId, doid!.Code,
