@@ -16,7 +16,7 @@ namespace ElvaRo.Core.ActorModel.Actors.ProdCom.MonitorConnection;
 
 /// <summary>
 /// Starts Idle, moves to Busy once adapters are subscribed, and to Disconnecting on a drop or an
-/// explicit disconnect; it never returns to Busy or Idle.
+/// explicit disconnect; once the disconnect completes it returns to Idle for the next connection.
 /// </summary>
 internal class ProdComConnectionMonitorActor : ProdComActorBase
 {
@@ -113,11 +113,17 @@ internal class ProdComConnectionMonitorActor : ProdComActorBase
             ReportDisconnected();
 
             // When the parent itself sent the completion, echoing it back would return its own
-            // message to it.
+            // message to it. Otherwise the sender is this actor's own disconnector, now done.
             if (!Sender.Equals(Context.Parent))
             {
                 Context.Parent.Tell(message);
+                Sender.Tell(PoisonPill.Instance);
             }
+
+            // The observers were completed above, and the next connection starts without a status.
+            observerList.Clear();
+            connectionStatus = null;
+            Become(Idle);
         });
 
         Receive<IMessage>(message => logService.Warn($"Ignoring message of type {message.GetType().Name} while disconnecting."));
