@@ -220,7 +220,6 @@ internal class Iso15765BusFaultClearerActor : ProdComActorBase
     /// <param name="node">The node that contains the faults to clear. If not informed, is a vehicle fault clearing.</param>
     private async Task ClearFaults(IActorRef replyTo, IConnection connection, IConnectionInformation connectionInformation, IProductInformation productInformation, Iso15765FaultIdentifier faultIdentifier = null, int remainingRequestCount = 1, IIso15765CanNode node = null)
     {
-        var parent = Context.Parent;
         var self = Context.Self;
         IDisposable requestDisposable = null;
         // Blocks until the request stream completes or fails, so requests run strictly one after
@@ -279,7 +278,8 @@ internal class Iso15765BusFaultClearerActor : ProdComActorBase
                 onError =>
                 {
                     logService.Info("Errored: " + onError.CreateReport());
-                    HandleError(progress, onError, MapperService, replyTo, self, parent);
+                    // Recorded only; Finalize reports it once every request has finished.
+                    exceptions.Add(MapperService.Map<ExceptionBase>(onError));
                     // Both the error path and the completion path must set the event, or the
                     // WaitOne below never returns.
                     requestDisposable?.Dispose();
@@ -294,7 +294,7 @@ internal class Iso15765BusFaultClearerActor : ProdComActorBase
         }
         catch (Exception ex)
         {
-            HandleError(progress, ex, MapperService, replyTo, self, parent);
+            exceptions.Add(MapperService.Map<ExceptionBase>(ex));
             requestDisposable?.Dispose();
             autoResetEvent.Set();
         }
