@@ -107,16 +107,9 @@ namespace ElvaRo.Core.ActorModel.Services.Mapper
         {
             // Any out-of-range part (month 0, day 0, hour 24 and so on) makes the constructor
             // throw. The exception is passed on to callers, which report it as a mapping error.
-            try
-            {
-                // The result is marked Local even though callers store it in fields named utc; no
-                // time-zone conversion is done here.
-                return new DateTime(GetRealYear(year), month, GetRealDay(day), hour, minute, second, DateTimeKind.Local);
-            }
-            catch (Exception)
-            {
-                throw;
-            }
+            // The result is marked Local even though callers store it in fields named utc; no
+            // time-zone conversion is done here.
+            return new DateTime(GetRealYear(year), month, GetRealDay(day), hour, minute, second, DateTimeKind.Local);
         }
 
         private static int GetRealYear(int year)

@@ -65,7 +65,7 @@ internal partial class Iso15765BusFaultListerActor : BusFaultListerActorBase<IIs
         foreach (var fault in message.FaultIdentifiers.OfType<Iso15765FaultIdentifier>())
         {
             // The loop walks only the ISO 15765 identifiers, so each request carries a code filter.
-            var request = BuildRequest(message, vehicle, fault as Iso15765FaultIdentifier);
+            var request = BuildRequest(message, vehicle, fault);
 
             // Each request is awaited before the next is built, so requests go out one at a time
             // in message order.
