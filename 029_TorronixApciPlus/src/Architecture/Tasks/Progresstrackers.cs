@@ -119,11 +119,11 @@ abstract class ProgressTracker : IProgress
         }
 
         // A longer estimate only raises the time left and leaves BasisPointsLeft as it is. The
-        // value returned here is in percent, not basis points.
+        // value returned here is in basis points, like the other paths.
         if (newTimeLeftEstimateUs > TimeLeftEstimateUs)
         {
             TimeLeftEstimateUs = newTimeLeftEstimateUs;
-            return (uint)PercentageLeft;
+            return (uint)BasisPointsLeft;
         }
 
         ulong deltaTime = TimeLeftEstimateUs - newTimeLeftEstimateUs;
