@@ -54,10 +54,10 @@ namespace Torronix.ApciPlus.Architecture.Tasks
             {
                 log.Trace("TaskState for {2} changed from {0} to {1}.", this.state, state, GetType().Name);
                 this.state = state;
-                if (ProgressTracker != null && IsDone(state))
+                if (IsDone(state))
                 {
 
-                    ProgressTracker.Done(state == TaskState.Completed);
+                    ProgressTracker?.Done(state == TaskState.Completed);
                     CompletionEvent?.Invoke(this);
                 }
                 // Every state change except to Busy wakes the runner. This throws when no
