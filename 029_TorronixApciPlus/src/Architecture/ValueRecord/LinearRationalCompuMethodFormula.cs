@@ -124,11 +124,12 @@ namespace Torronix.ApciPlus.Architecture.ValueRecord
                 return false;
             }
 
-            // Equality uses exact == on the three values, with no tolerance. Invert, Id and
-            // Expression are left out, so an inverted formula can equal a non-inverted one.
+            // Equality uses exact == on the three values, with no tolerance, and compares Invert.
+            // Id and Expression are left out.
             return (this.Resolution == otherTemp.Resolution &&
                 this.PreOffset == otherTemp.PreOffset &&
-                this.Offset == otherTemp.Offset);
+                this.Offset == otherTemp.Offset &&
+                this.Invert == otherTemp.Invert);
         }
 
         /// <summary>
@@ -137,8 +138,8 @@ namespace Torronix.ApciPlus.Architecture.ValueRecord
         /// <returns>Object hashcode of the CompuMethodFormula.</returns>
         public override int GetHashCode()
         {
-            // The hash uses the same three fields as Equals, so equal formulas hash alike.
-            return this.Resolution.GetHashCode() ^ this.PreOffset.GetHashCode() ^ this.Offset.GetHashCode();
+            // The hash uses the same fields as Equals, so equal formulas hash alike.
+            return this.Resolution.GetHashCode() ^ this.PreOffset.GetHashCode() ^ this.Offset.GetHashCode() ^ this.Invert.GetHashCode();
         }
 
         /// <summary>
