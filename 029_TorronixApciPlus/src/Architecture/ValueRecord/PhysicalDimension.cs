@@ -29,7 +29,7 @@ namespace Torronix.ApciPlus.Architecture.ValueRecord
         /// </summary>
         public PhysicalDimension(string id, TextPropertyValue caption, bool isApcidbQuantity)
         {
-            // Id is get-only, so it is fixed here for the lifetime of the object. Equality and
+            // Id has no public setter, so it is fixed here for the lifetime of the object. Equality and
             // hashing rely on that.
             this.Id = id;
             this.caption = caption;
@@ -52,7 +52,7 @@ namespace Torronix.ApciPlus.Architecture.ValueRecord
         /// Gets the id
         /// </summary>
         [DataMember]
-        public string Id { get; }
+        public string Id { get; private set; }
                
         ///<summary>
         /// Gets or sets a value indicating whether the physical dimension associated with this Unit is a valid apcidb quantity
