@@ -91,6 +91,8 @@ namespace Torronix.ApciPlus.Architecture.ValueRecord
                     return IntegerAndIntegerEquality(other);
                 }
 
+                if (IsNumericType && other.IsNumericType)
+                    return (decimal)this == (decimal)other;
                 return Value.Equals(other.Value);
             }
             catch (Exception)
