@@ -111,8 +111,8 @@ namespace Torronix.ApciPlus.Communication
         {
             get
             {
-                // The adapter may be null after Close. Protocol and Channel below do not guard
-                // against null, so they throw once the settings are cleared.
+                // The adapter may be null after Close. Protocol and Channel below also guard
+                // against null, as the settings may be cleared.
                 return Adapter?.ToString();
             }
         }
@@ -121,7 +121,7 @@ namespace Torronix.ApciPlus.Communication
         {
             get
             {
-                return Protocol.ToString();
+                return Protocol?.ToString();
             }
         }
 
@@ -137,7 +137,7 @@ namespace Torronix.ApciPlus.Communication
         {
             get
             {
-                return Settings.AdapterSettings.Channel;
+                return Settings?.AdapterSettings?.Channel;
             }
         }
     }
