@@ -50,7 +50,7 @@ namespace Torronix.ApciPlus.Communication.Iso14229.ApplicationLayer.InputOutputC
         /// </summary>
         public ConfirmParams(AI ai, byte[] message, uint length)
             : base(ai,
-                    (byte)DataServices.DynamicDataIdentifier, Result.Positive)
+                    (byte)DataServices.InputOutputControlByIdentifier, Result.Positive)
         {
 
             if (length < 3)
