@@ -22,7 +22,7 @@ namespace Torronix.ApciPlus.Communication.Iso15031.ApplicationLayer.ClearResetEm
         /// <param name="messageData">data</param>
         /// <param name="length">Length of data</param>
         public ConfirmParams(AI ai, byte[] messageData, int length)
-            : base(ai, 0x03,
+            : base(ai, 0x44,
                    Result.Positive)
         {
             // Copies length - 1 bytes after the leading response byte; a one-byte response gives
