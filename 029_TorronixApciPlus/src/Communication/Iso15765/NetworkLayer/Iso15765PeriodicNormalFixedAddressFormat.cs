@@ -90,7 +90,7 @@ internal class Iso15765PeriodicNormalFixedAddressFormat : IIso15765AddressFormat
     // within one byte each, which byte fields guarantee.
     UInt32 id2950bits = (UInt32)ai.SA + ((UInt32)ai.TA << 8) + (1 << 17);
 
-    UInt16 baseIdentifier = 0x7FD0;
+    UInt16 baseIdentifier = 0x7D0;
     canId = new Identifier(baseIdentifier, id2950bits);
 
     return true;
