@@ -915,6 +915,7 @@ namespace Torronix.ApciPlus.CommunicationBroking
         internal IApciService GetApciCommunication(IConnection connection)
         {
             ThrowIfDisposed();
+            using var scope = syncObject.EnterScope();
             if (isApciOpen)
             {
                 if (apciConnection.Equals(connection))
