@@ -49,6 +49,13 @@ public class DoipNode : Tea2PlusNodeBase, INodeEx
         // The identification is cloned, though only shallowly, as DoipEcuIdentification.Clone
         // shows.
         this.Identification = (DoipEcuIdentification)other.Identification.Clone();
+        this.MaxConcurrentTcpSockets = other.MaxConcurrentTcpSockets;
+        this.CurrentlyOpenTcpSockets = other.CurrentlyOpenTcpSockets;
+        this.NodeType = other.NodeType;
+        this.MaxDataSize = other.MaxDataSize;
+        this.HasEntityStatus = other.HasEntityStatus;
+        this.DiagnosticPowerMode = other.DiagnosticPowerMode;
+        this.HasPowerMode = other.HasPowerMode;
     }
 
     public byte FurtherActionRequired { get; }
