@@ -264,7 +264,11 @@ namespace Torronix.ApciPlus.DoIP
                 // The adapter writes its Ethernet option code into this one-byte buffer.
                 byte[] dataPacket = new byte[1];
                 short result = rp1210EthConnection.SendCommand(RP1210_Get_Ethernet_Option, dataPacket, (short)dataPacket.Length);
-                this.CheckReturnValue(rp1210EthConnection.Rp1210, result, Rp1210Function.SendCommand);
+                if (!this.CheckReturnValue(rp1210EthConnection.Rp1210, result, Rp1210Function.SendCommand))
+                {
+                    return DoipConfiguration.NotSupportedByAdapter;
+                }
+
                 switch (dataPacket[0])
                 {
                     case ETH_OPT_NOT_DETECTED:
