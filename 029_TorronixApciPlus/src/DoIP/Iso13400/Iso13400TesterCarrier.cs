@@ -282,6 +282,7 @@ public class Iso13400TesterCarrier : IIso13400NetworkLayer, IDoipCarrier, ICarri
         {
             try
             {
+                tcpSocket?.Close();
                 CreateTcpSocket();
                 BeginConnect();
             }
