@@ -100,7 +100,13 @@ namespace Torronix.ApciPlus.DoIP.Iso13400
             }
             // An unknown physical target is sent to all carriers, and the first Ok or all failures
             // decide the confirm.
-            if (!routingTable.TryGetValue(ta, out Iso13400TesterCarrier iso))
+            Iso13400TesterCarrier iso;
+            bool found;
+            using (syncObject.EnterScope())
+            {
+                found = routingTable.TryGetValue(ta, out iso);
+            }
+            if (!found)
             {
                 StartRequestToEachIpPhysical(sa, ta, taType, messageData, length);
                 return;
@@ -150,7 +156,7 @@ namespace Torronix.ApciPlus.DoIP.Iso13400
         /// <summary>
         /// True for an empty vehicle, since All on no carriers returns true.
         /// </summary>
-        public bool IsConnected => routingTable.Values.All(v => v.IsConnected);
+        public bool IsConnected { get { using (syncObject.EnterScope()) return routingTable.Values.All(v => v.IsConnected); } }
 
         public IHardwareStatus HardwareStatus
         {
@@ -192,7 +198,10 @@ namespace Torronix.ApciPlus.DoIP.Iso13400
             if (sender is Iso13400TesterCarrier iso)
             {
                 // Learns routes from traffic; TryAdd keeps the first carrier seen for an address.
-                routingTable.TryAdd(sa, iso);
+                using (syncObject.EnterScope())
+                {
+                    routingTable.TryAdd(sa, iso);
+                }
             }
         }
 
@@ -241,7 +250,9 @@ namespace Torronix.ApciPlus.DoIP.Iso13400
         {
             // Carriers are closed through the routing table; one carrier can appear under several
             // learned addresses and is then closed more than once.
-            foreach (var r in routingTable)
+            KeyValuePair<ushort, Iso13400TesterCarrier>[] routes;
+            using (syncObject.EnterScope()) routes = routingTable.ToArray();
+            foreach (var r in routes)
             {
                 r.Value.Close();
             }
