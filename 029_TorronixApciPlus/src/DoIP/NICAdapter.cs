@@ -595,13 +595,21 @@ namespace Torronix.ApciPlus.DoIP
                 // The log slot follows the sender's address family, not the client that received
                 // it, so an IPv6 sender is logged to index 1 even if that slot's log was never
                 // created.
-                int index = GetIndex(sender);
-                udpTrafficLog[index].Traffic(new UdpRcvMessage(sender, bytesRead).ToString());
+                try
+                {
+                    int index = GetIndex(sender);
+                    udpTrafficLog[index].Traffic(new UdpRcvMessage(sender, bytesRead).ToString());
 
-                DispatchMessage(receiveState, sender.Address);
+                    DispatchMessage(receiveState, sender.Address);
+                }
+                catch
+                {
+                    // A datagram that fails is dropped, so it is not dispatched again with the next one.
+                    receiveState.AccountForProcessedBytes(receiveState.Buffer.DataLength);
+                }
 
-                // The next receive is queued only after dispatch returns, so UdpReceived handlers
-                // run one datagram at a time per client and a slow handler delays further reads.
+                // The next receive is queued only after dispatch returns or fails, so UdpReceived
+                // handlers run one datagram at a time per client and a slow handler delays further reads.
                 BeginReceive(receiveState);
             }
             catch
@@ -708,11 +716,11 @@ namespace Torronix.ApciPlus.DoIP
         {
             int index = GetIndex(endPoint);
 
-            // Sending goes only through the random-port client, so when discovery mode is on
-            // (udpDiscovery used instead) requests are silently dropped rather than sent.
-            if (udpTestEquipmentRequest[index]?.Client != null)
+            // Sending goes through the random-port client, or through the discovery client when
+            // discovery mode is on.
+            var client = udpTestEquipmentRequest[index]?.Client != null ? udpTestEquipmentRequest[index] : udpDiscovery[index];
+            if (client?.Client != null)
             {
-                var client = udpTestEquipmentRequest[index];
                 // The message is logged before the send, so a failed send still appears in the
                 // traffic log.
                 udpTrafficLog[index].Traffic(new UdpSndMessage(endPoint, request.Bytes).ToString());
