@@ -20,6 +20,7 @@ namespace Torronix.ApciPlus.DoIP
 
         private NicAdapter nicAdapter;
         private readonly DoipActivationCoordinator doipActivationCoordinator;
+        private readonly HashSet<IpVersion> udpListenerVersions = new HashSet<IpVersion>();
 
 
         /// <summary>
@@ -362,22 +363,38 @@ namespace Torronix.ApciPlus.DoIP
         IConnection IDoipAdapter.StartUdpListener(IpVersion ipVersion)
         {
             doipActivationCoordinator.Enter();
-            return nicAdapter.StartUdpListener(ipVersion);
+            try
+            {
+                IConnection udpConnection = nicAdapter.StartUdpListener(ipVersion);
+                udpListenerVersions.Add(ipVersion);
+                return udpConnection;
+            }
+            catch (Exception)
+            {
+                doipActivationCoordinator.Leave();
+                throw;
+            }
         }
 
         /// <summary>
-        /// Closes both IP versions, which releases two counts. Calling this after a single
-        /// StartUdpListener drives the counter below the number of actual users.
+        /// Closes both IP versions, releasing a count only for versions that were started.
         /// </summary>
         void IDoipAdapter.CloseUdp()
         {
-            ((IDoipAdapter)this).CloseUdp(IpVersion.V4);
-            ((IDoipAdapter)this).CloseUdp(IpVersion.V6);
+            if (udpListenerVersions.Contains(IpVersion.V4))
+                ((IDoipAdapter)this).CloseUdp(IpVersion.V4);
+            else
+                nicAdapter.CloseUdp(IpVersion.V4);
+            if (udpListenerVersions.Contains(IpVersion.V6))
+                ((IDoipAdapter)this).CloseUdp(IpVersion.V6);
+            else
+                nicAdapter.CloseUdp(IpVersion.V6);
         }
 
         void IDoipAdapter.CloseUdp(IpVersion ipVersion)
         {
             nicAdapter.CloseUdp(ipVersion);
+            udpListenerVersions.Remove(ipVersion);
             // Leave runs after the socket is closed, so the activation line is dropped only once
             // UDP traffic has stopped.
             doipActivationCoordinator.Leave();
