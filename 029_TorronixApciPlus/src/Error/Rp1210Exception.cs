@@ -105,8 +105,8 @@ namespace Torronix.ApciPlus.Error
             ErrorCode = (ErrorCodes)errorCode;
             Adapter = adapter;
             // Set directly without a driver lookup; SubErrorCode stays NoSubErrorCodeAvailable,
-            // and a null description would make Message throw at Description.Length.
-            description = errorDescription;
+            // and a null description becomes empty.
+            description = errorDescription ?? "";
         }
 
         /// <summary>
