@@ -219,7 +219,7 @@ namespace Torronix.ApciPlus.GenericRp1210
                 var protocols = GetProtocolSpeeds(Rp1210ConnectionString.GetRp1210Name(protocol));
 
                 // "all" is matched case-insensitively. J1587 then gets a fixed serial list.
-                // ISO15765 and CAN get a fixed list in kbit/s. Any other protocol falls through,
+                // ISO15765 and CAN get a fixed list in bit/s. Any other protocol falls through,
                 // and "all" parses to 0 and is dropped.
                 if (protocols.Any(p => p.Equals("all", StringComparison.InvariantCultureIgnoreCase)))
                 {
@@ -229,7 +229,7 @@ namespace Torronix.ApciPlus.GenericRp1210
                     }
                     if (protocol == Iso15765NetworkLayer.Protocol || protocol == Iso11898DataLinkLayer.Protocol)
                     {
-                        return new uint[] { 125, 250, 500, 1000 };
+                        return new uint[] { 125000, 250000, DefaultCanBusSpeed, 1000000 };
                     }
                 }
                 // Non-numeric entries such as "Auto" become 0 and are filtered out, e.g.
