@@ -32,12 +32,13 @@ namespace Torronix.ApciPlus.GenericRp1210
     public override string ToString()
     {
       var sb = new StringBuilder();
-      sb.Append(GetRp1210Name(Protocol));
-      // The colon is written only when at least one parameter exists, so a string with no
-      // parameters is just the protocol name.
+      string name = GetRp1210Name(Protocol);
+      sb.Append(name);
+      // The colon (or a comma, when the name already carries a parameter) is written only when
+      // at least one parameter exists, so a string with no parameters is just the protocol name.
       if (parameters.Count != 0)
       {
-        sb.AppendFormat(":{0}", parameters.First());
+        sb.AppendFormat("{0}{1}", name.Contains(":") ? "," : ":", parameters.First());
       }
       foreach (Rp1210ConnectParameter rp1210ConnectParameter in parameters.Skip(1))
       {
