@@ -189,7 +189,7 @@ namespace Torronix.ApciPlus.GenericRp1210
         /// XOR of the pair hashes. Equal sequences always give equal hashes, which keeps it
         /// consistent with Equals.
         /// </summary>
-        public override int GetHashCode() { return this.Aggregate(0, (acc, pair) => acc ^ pair.GetHashCode()); }
+        public override int GetHashCode() { return this.Aggregate(0, (acc, pair) => acc ^ (pair?.GetHashCode() ?? 0)); }
 
         public override string ToString()
         {
