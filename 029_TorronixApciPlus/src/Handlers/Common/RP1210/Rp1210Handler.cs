@@ -96,6 +96,7 @@ namespace Torronix.ApciPlus.Handlers.Common.RP1210
                                          Name = name
                                      };
             this.receiveThread.IsBackground = true;
+            this.closeHandler.Reset();
             this.runReceiveThread = true;
             this.receiveThread.Start();
         }
