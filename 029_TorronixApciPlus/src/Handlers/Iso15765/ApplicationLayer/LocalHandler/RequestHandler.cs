@@ -1006,6 +1006,7 @@ namespace Torronix.ApciPlus.Handlers.Iso15765.ApplicationLayer.LocalHandler
                     if (breakOnTimeoutAOrError && (result == Result.TimeoutA || result == Result.Error))
                     {
                         ConcludeDetectionTimeout();
+                        return;
                     }
                     else
                     {
@@ -1357,6 +1358,7 @@ namespace Torronix.ApciPlus.Handlers.Iso15765.ApplicationLayer.LocalHandler
             {
                 if (IsFunctional() && FunctionalSynchronization != null && IHaveTheFunctionalSynchronisation)
                 {
+                    IHaveTheFunctionalSynchronisation = false;
                     FunctionalSynchronization.Release();
                 }
             }
