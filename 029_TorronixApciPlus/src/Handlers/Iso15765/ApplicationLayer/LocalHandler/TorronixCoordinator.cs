@@ -518,6 +518,7 @@ namespace Torronix.ApciPlus.Handlers.Iso15765.ApplicationLayer.LocalHandler {
                         // Acquire the send gate only after the lock is released, to avoid deadlocks
                         if (!sessionHandler.BlockNewRequests()) {
                             sessionHandler.ResetAndReleaseBlocks();
+                            FreeSessionRequestHandler(sessionHandler);
                             sessionHandler = null;
                         }
                     }
