@@ -644,12 +644,15 @@ namespace Torronix.ApciPlus.Handlers.Iso15765.NetworkLayer.LocalHandler
 						{
 							if (transmission == null)
 							{
-								// sort to prevent infinite loop
-								IEnumerable<N_PDU> sorted1 = m_pduQueue.Where(p => !p.AI.Equals(pdu.AI));
-								IEnumerable<N_PDU> sorted2 = m_pduQueue.Where(p => p.AI.Equals(pdu.AI));
-								// The field is replaced with a new queue rather than reordered in
-								// place.
-								m_pduQueue = new ConcurrentQueue<N_PDU>(sorted1.Concat(sorted2).ToList());
+								using (_lock_m_receiveQueue.EnterScope())
+								{
+									// sort to prevent infinite loop
+									IEnumerable<N_PDU> sorted1 = m_pduQueue.Where(p => !p.AI.Equals(pdu.AI));
+									IEnumerable<N_PDU> sorted2 = m_pduQueue.Where(p => p.AI.Equals(pdu.AI));
+									// The field is replaced with a new queue rather than reordered in
+									// place.
+									m_pduQueue = new ConcurrentQueue<N_PDU>(sorted1.Concat(sorted2).ToList());
+								}
 							}
 							else
 							{
