@@ -8,13 +8,14 @@ using Torronix.ApciPlus.Utilities;
 namespace Torronix.ApciPlus.Handlers.Iso15765.NetworkLayer.LocalHandler
 {
     /// <summary>
-    /// Round-robin over the shared dictionary: the element served is removed and added again so it
-    /// moves behind the others.
+    /// Round-robin over the shared dictionary: the search starts after the element served last so
+    /// it moves behind the others.
     /// </summary>
     internal class Scheduler<Element> : IScheduler where Element : class, IKeyable, ISchedulable
     {
         private readonly ConcurrentDictionary<object, Element> m_queue;
         private int m_numberOfActiveElements;
+        private int m_nextIndex;
 
         public Scheduler(ConcurrentDictionary<object, Element> queue)
         {
@@ -44,12 +45,15 @@ namespace Torronix.ApciPlus.Handlers.Iso15765.NetworkLayer.LocalHandler
             ReadOnlyCollection<Element> readOnly =
                 new(m_queue.Values.ToList());
 
-            foreach (Element element in readOnly)
+            for (int i = 0; i < readOnly.Count; i++)
             {
+                int index = (m_nextIndex + i) % readOnly.Count;
+                Element element = readOnly[index];
                 if (element.Schedulee.WantsExecutionTime)
                 {
                     m_queue.Remove(element);
                     m_queue.Add(element);
+                    m_nextIndex = index + 1;
                     return element;
                 }
             }
