@@ -216,9 +216,13 @@ internal class FlowControlHandler : IFlowControl, IChangeFlowControl
                     if (change.Equals(ResultChangeParameter.WrongParameter) ||
                         change.Equals(ResultChangeParameter.WrongValue))
                     {
-                        // On a bad parameter or value the snapshot is put back in the list, but
-                        // the device has already been cleared.
-                        flowControlList = CopyFlowControlList(tempList);
+                        // On a bad parameter or value the list and the device are rebuilt from the
+                        // snapshot.
+                        Clear();
+                        foreach (KeyValuePair<AI, FlowControlItem> entry in tempList)
+                        {
+                            AddToFlowControlList(entry.Key, entry.Value);
+                        }
                         return change;
                     }
                 }
