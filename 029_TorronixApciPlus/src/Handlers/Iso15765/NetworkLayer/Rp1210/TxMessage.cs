@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using Torronix.ApciPlus.Communication;
 using Torronix.ApciPlus.Communication.Iso11898.DatalinkLayer;
@@ -61,7 +62,10 @@ namespace Torronix.ApciPlus.Handlers.Iso15765.NetworkLayer.Rp1210
 		{
 			Identifier identifier;
 			byte[] addressExtensions;
-			converter.TryGetCanIdFromAI(messageType, ai, out identifier, out addressExtensions);
+			if (!converter.TryGetCanIdFromAI(messageType, ai, out identifier, out addressExtensions))
+			{
+				throw new ArgumentException("The AI cannot be mapped to a CAN identifier.", "ai");
+			}
 			canId = identifier.ToArray();
 			// When the converter returns no address extension, 0 is sent.
 			ae = addressExtensions.Length != 0 ? addressExtensions[0] : (byte)0;
