@@ -24,8 +24,10 @@ sealed class MixedScalarRecord : MixedPrimitiveRecord, IScalarRecord, INativeUni
 
     public override object Clone()
     {
-        // The clone shares the same two inner records rather than copying them.
-        return new MixedScalarRecord(this.tea2Primitive, this.tea2PlusPrimitive);
+        // The clone gets its own copies of the two inner records.
+        return new MixedScalarRecord(
+            (IPrimitiveRecord)this.tea2Primitive.Clone(),
+            (IPrimitiveRecord)this.tea2PlusPrimitive.Clone());
     }
 
     #region IScalarRecord Members
