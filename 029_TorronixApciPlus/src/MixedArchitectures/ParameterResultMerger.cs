@@ -389,7 +389,7 @@ namespace Torronix.ApciPlus.MixedArchitectures
         var tea2PlusParameter =
           (Tea2PlusParameter)tea2PlusRelated?.SingleOrDefault(p => tea2Error.ParameterId.Equals(new Tea2ParameterId(p.Id)));
 
-        if (tea2PlusParameter != null)
+        if (tea2PlusParameter != null && mixedExceptions.All(e => e.ParameterId.Code != tea2Error.ParameterId.Code))
         {
           MergeTea2PlusParameterWithTea2Error(tea2PlusParameter, tea2Error);
         }
@@ -411,7 +411,9 @@ namespace Torronix.ApciPlus.MixedArchitectures
       foreach (Tea2Parameter tea2Parameter in Tea2ParameterResult)
       {
         var tea2PlusParameter = (Tea2PlusParameter)tea2PlusRelated?.SingleOrDefault(p => tea2Parameter.Id.Equals(new Tea2ParameterId(p.Id)));
-        if (tea2PlusParameter != null)
+        if (tea2PlusParameter != null &&
+            mixedExceptions.All(e => e.ParameterId.Code != tea2Parameter.Id.Code) &&
+            mixedParameters.All(e => e.Id.Code != tea2Parameter.Id.Code))
         {
           MixedParameter mixed = MergeTea2PlusParameterWithTea2Parameter(tea2PlusParameter, tea2Parameter);
           if (mixed != null)
