@@ -174,7 +174,7 @@ namespace Torronix.ApciPlus.MixedArchitectures
 					MergeNodeErrorWithPartial(parameterNodeException, tea2Error);
 				}
 			}
-			else if(tea2PlusError.InnerException is ParameterPartialFailException)
+			else if(tea2PlusError.InnerException is ParameterPartialFailException tea2PlusErrorPartialFailException)
 			{
 				if(tea2Error is ParameterNodeException)
 				{
@@ -182,8 +182,8 @@ namespace Torronix.ApciPlus.MixedArchitectures
 				}
 				else if(tea2Error.InnerException is ParameterPartialFailException tea2ErrorPartialFailException)
 				{
-					// Only the Tea2 partial failure's nodes are copied into the new exception; the
-					// Tea2Plus partial failure's own nodes are not carried over.
+					// The nodes of both the Tea2 and the Tea2Plus partial failures are copied into
+					// the new exception.
 					ParameterPartialFailException newPartialFailException = new ParameterPartialFailException(tea2PlusError.ParameterId);
 
 					foreach(KeyValuePair<INodeId, IParameter> nodeParameter in tea2ErrorPartialFailException.OkNodes)
@@ -192,6 +192,16 @@ namespace Torronix.ApciPlus.MixedArchitectures
 					}
 
 					foreach(KeyValuePair<INodeId, Exception> nodeError in tea2ErrorPartialFailException.FailedNodes)
+					{
+						newPartialFailException.FailedNodes.Add(nodeError.Key, nodeError.Value);
+					}
+
+					foreach(KeyValuePair<INodeId, IParameter> nodeParameter in tea2PlusErrorPartialFailException.OkNodes)
+					{
+						newPartialFailException.OkNodes.Add(nodeParameter.Key, nodeParameter.Value);
+					}
+
+					foreach(KeyValuePair<INodeId, Exception> nodeError in tea2PlusErrorPartialFailException.FailedNodes)
 					{
 						newPartialFailException.FailedNodes.Add(nodeError.Key, nodeError.Value);
 					}
