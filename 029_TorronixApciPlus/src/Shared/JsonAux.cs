@@ -121,7 +121,12 @@ public class JsonAux
 
     if (File.Exists(lockFilePath))
     {
-      return; // Cache already being extracted, exit
+      WaitForLockRelease(lockFilePath, lockFilePathFinal);
+      if (!File.Exists(lockFilePath))
+      {
+        return; // Cache extracted by the other caller, exit
+      }
+      MoveTempCacheToErrorFolderIfExists(cachePathTemp); // Stale lock left by a crash, extract again
     }
 
     Directory.CreateDirectory(cachePathTemp);
@@ -145,6 +150,7 @@ public class JsonAux
     {
       MoveTempCacheToErrorFolderIfExists(cachePathTemp);
       DeleteFileIfExists(lockFilePath);
+      DeleteFileIfExists(lockFilePathFinal);
     }
   }
 
