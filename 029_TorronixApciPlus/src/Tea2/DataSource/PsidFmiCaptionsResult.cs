@@ -35,9 +35,8 @@ namespace Torronix.ApciPlus.Tea2.DataSource
         public PsidFmiCaption(string psidCaption, string fmiCaption)
         {
             Check.NotNull.Require(Log, psidCaption, "psidCaption");
-            // This checks psidCaption again under the fmiCaption name, so a null FMI caption gets
-            // through and then breaks Equals and GetHashCode.
-            Check.NotNull.Require(Log, psidCaption, "fmiCaption");
+            // A null FMI caption would break Equals and GetHashCode, so it is rejected here.
+            Check.NotNull.Require(Log, fmiCaption, "fmiCaption");
 
             PsidCaption = psidCaption;
             FmiCaption = fmiCaption;
