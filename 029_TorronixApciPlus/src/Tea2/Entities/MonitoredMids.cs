@@ -45,9 +45,9 @@ namespace Torronix.ApciPlus.Tea2.Entities
                     parametersToMonitor.AddRange(parameters);
                     return;
                 }
-                // The caller's list is stored, not copied, so later changes to it alter what is
-                // monitored outside the lock.
-                monitoredMids.Add(mid, parameters);
+                // The caller's list is copied, so later changes to it do not alter what is
+                // monitored.
+                monitoredMids.Add(mid, new List<Tea2Parameter>(parameters));
             }
         }
 
