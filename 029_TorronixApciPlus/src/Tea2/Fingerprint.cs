@@ -162,7 +162,7 @@ namespace Torronix.ApciPlus.Tea2
                         date = datetime;
                     }
                 }
-                catch (FormatException fe)
+                catch (ArgumentOutOfRangeException fe)
                 {
 
                     // The failing year, month and day are joined as digit text without separators
@@ -215,7 +215,7 @@ namespace Torronix.ApciPlus.Tea2
             {
                 try
                 {
-                    return DataRecordBuilder(testerIdentity, date.GetValueOrDefault());
+                    return DataRecordBuilder(testerIdentity, Date);
                 }
                 catch (Exception e)
                 {
@@ -238,12 +238,11 @@ namespace Torronix.ApciPlus.Tea2
         }
 
         /// <summary>
-        /// Uses the same four fields as Equals, with a null date treated as DateTime.MinValue in
-        /// both.
+        /// Uses the same four fields as Equals, with the date decoded through Date in both.
         /// </summary>
         public override int GetHashCode()
         {
-            return (((FingerprintType.GetHashCode() * 397) ^ Identificator.GetHashCode()) * 397 ^ (testerIdentity != null ? testerIdentity.GetHashCode() : 0)) * 397 ^ date.GetValueOrDefault().GetHashCode();
+            return (((FingerprintType.GetHashCode() * 397) ^ Identificator.GetHashCode()) * 397 ^ (testerIdentity != null ? testerIdentity.GetHashCode() : 0)) * 397 ^ Date.GetHashCode();
         }
 
         public bool Equals(Fingerprint other)
@@ -258,7 +257,7 @@ namespace Torronix.ApciPlus.Tea2
                 return true;
             }
 
-            return fingerprintType.Equals(other.fingerprintType) && identificator.Equals(other.identificator) && string.Equals(testerIdentity, other.testerIdentity) && date.GetValueOrDefault().Equals(other.date.GetValueOrDefault());
+            return fingerprintType.Equals(other.fingerprintType) && identificator.Equals(other.identificator) && string.Equals(testerIdentity, other.testerIdentity) && Date.Equals(other.Date);
         }
 
         public override bool Equals(object obj)
