@@ -254,9 +254,9 @@ namespace Torronix.ApciPlus.Tea2
 		/// <returns>A list of the current parameter histories or an empty list if this feature is not in use.</returns>
 		public ReadOnlyCollection<ParameterHistory> GetCurrentParametersHistories()
 		{
-			// The cast holds only while histories is the List created in Executable, which is
-			// never reassigned there. The histories are filled inside ExecuteAsync, so the
-			// collection is empty until monitoring starts.
+			// The cast holds while histories is a List, as Executable makes one on every run. The
+			// histories are filled inside ExecuteAsync, so the collection is empty until monitoring
+			// starts.
 			return ((List<ParameterHistory>)executable.histories).AsReadOnly();
 		}
 
@@ -295,9 +295,9 @@ namespace Torronix.ApciPlus.Tea2
 					{
 						cancellationToken.ThrowIfCancellationRequested();
 
-						// A history is added for each parameter every time this runs, and
-						// histories is never cleared. Running the command again adds more entries
-						// to the same list.
+						// Histories start from a fresh list on every run, so each run holds one
+						// history per parameter and an earlier run's result keeps its own.
+						histories = new List<ParameterHistory>();
 						foreach (IParameter parameter in parameters)
 						{
 							histories.Add(
