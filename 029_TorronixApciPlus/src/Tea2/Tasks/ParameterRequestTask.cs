@@ -470,7 +470,7 @@ namespace Torronix.ApciPlus.Tea2.Tasks
                         if (displayCondition != null && displayCondition != existingDisplayCondition)
                         {
                             displayCondition = $"({existingDisplayCondition}) && ({displayCondition})";
-                            existingRequestedParameter.DisplayCondition = displayCondition;
+                            parameter.DisplayCondition = displayCondition;
                         }
                         context!.requestedParameters.Remove(existingRequestedParameter);
 
