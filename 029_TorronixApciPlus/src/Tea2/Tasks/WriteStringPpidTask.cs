@@ -44,9 +44,9 @@ namespace Torronix.ApciPlus.Tea2.Tasks
         {
             try
             {
-                // The cast keeps only the low byte of the length, so a 256-character value becomes
-                // 0 and passes the 13-byte check.
-                var numberOfBytes = (byte)value.Length;
+                // Lengths above 255 are capped at 255 before the cast, so they still fail the
+                // 13-byte check.
+                var numberOfBytes = (byte)Math.Min(value.Length, byte.MaxValue);
                 // Reuses the numeric task's limit so both PPID writes reject more than 13 bytes
                 // the same way.
                 WriteNumericPpidTask.CheckLengthIsOk(numberOfBytes, Log);
