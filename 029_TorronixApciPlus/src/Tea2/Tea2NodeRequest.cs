@@ -209,9 +209,9 @@ namespace Torronix.ApciPlus.Tea2
 
 							adapter?.Report((new Progress(1), null));
 
-                            results = Filter != null
+                            results = (Filter != null
                                 ? ReadMidWithFilter()
-                                : ReadMids();
+                                : ReadMids()) ?? new NodeResults(new List<Tea2Node>());
 
 							cancellationToken.ThrowIfCancellationRequested();
 
