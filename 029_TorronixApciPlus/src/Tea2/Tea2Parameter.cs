@@ -45,7 +45,7 @@ namespace Torronix.ApciPlus.Tea2
     /// Initializes a new instance of the <see cref="Tea2Parameter"/> class. 
     /// </summary>
     public Tea2Parameter()
-      : this(string.Empty, null, string.Empty, string.Empty, null, null)
+      : this(string.Empty, string.Empty, null, string.Empty, null)
     {
     }
 
