@@ -225,9 +225,9 @@ internal class DataStorage : ICloneable, IEquatable<DataStorage>
             this.DataArray = BitConverterEx.GetBytesMSBFirst(newUlongValue, this.DataArray.Length).Reverse().Select(b => (double)b).ToArray();
             for (i = 0; i < this.Changed.Length; ++i)
             {
-                // Every byte's flag is set from whether the packed value changed, not from whether
-                // that single byte changed.
-                this.Changed[i] = ulongValue == newUlongValue ? false : true;
+                // Every byte's flag is raised when the packed value changed, not from whether
+                // that single byte changed; a flag already raised stays raised.
+                this.Changed[i] = this.Changed[i] || ulongValue != newUlongValue;
             }
             return;
         }
@@ -235,7 +235,7 @@ internal class DataStorage : ICloneable, IEquatable<DataStorage>
         ulongValue = this.GetUlongValue(this.GetValue(0));
         newUlongValue = this.CalculateNewValue(startBit, noOfBits, ulongValue, value);
         this.DataArray[0] = newUlongValue;
-        this.Changed[0] = ulongValue == newUlongValue ? false : true;
+        this.Changed[0] = this.Changed[0] || ulongValue != newUlongValue;
     }
 
     private ulong CalculateNewValue(int startBit, int noOfBits, ulong currentUlongValue, double value)
@@ -298,9 +298,8 @@ internal class DataStorage : ICloneable, IEquatable<DataStorage>
     {
         if (Changed != null)
         {
-            // The skip starts after index, so the range checked is index+1 through index+count and
-            // not the slot at index itself.
-            return Changed.Skip(index + 1).Take(count).Any(b => b);
+            // The range checked starts at the slot at index and covers count slots.
+            return Changed.Skip(index).Take(count).Any(b => b);
         }
 
         return false;
