@@ -116,12 +116,12 @@ internal abstract class MatrixBase : IHaveStorage
 
     public void ResetValueChanged()
     {
-        // Index 0 resets every flag in the storage; otherwise the range spans size times TotalSize
-        // slots, e.g. size 4 and TotalSize 12 cover 48 slots.
+        // Index 0 resets every flag in the storage; otherwise the range spans TotalSize slots
+        // starting at index.
         if (index == 0)
             storage.ResetAllChanged(false);
         else
-            storage.ResetChanged(index, size*TotalSize, false);
+            storage.ResetChanged(index, TotalSize, false);
     }
 
     public void SetValueChanged()
@@ -129,7 +129,7 @@ internal abstract class MatrixBase : IHaveStorage
         if (index == 0)
             storage.ResetAllChanged(true);
         else
-            storage.ResetChanged(index, size*TotalSize, true);
+            storage.ResetChanged(index, TotalSize, true);
     }
 
     public virtual Boolean DefinitionEquals(IValueRecord? other)
