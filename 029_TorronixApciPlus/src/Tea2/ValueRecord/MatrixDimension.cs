@@ -197,7 +197,7 @@ namespace Torronix.ApciPlus.Tea2.ValueRecord
             return new XElement(DataDef1_0.Elem.Matrix,
                         new XElement(DataDef1_0.Elem.MatrixDimension,
                             new XAttribute(DataDef1_0.Attr.length, size),
-                            new XAttribute(DataDef1_0.Attr.axisParameterCode, axisParameterCode),
+                            axisParameterCode != null ? new XAttribute(DataDef1_0.Attr.axisParameterCode, axisParameterCode) : null,
                             new XElement(DataDef1_0.Elem.DimensionElement, ((MatrixDimensionLeaf)elementType).ExportDefinitionLeafItem())));
         }
 
