@@ -442,9 +442,9 @@ namespace Torronix.ApciPlus.Tea2.ValueRecord
                     throw new ArgumentOutOfRangeException($"Xml is not valid. Expected element {nameof(ParameterValue1_0.Elem.Value)}. Found: {item.Name.LocalName}");
                 }
 
-                // Value goes through unit restoring, so the imported number is read as being in
-                // the display unit.
-                Value = (double)valueElem;
+                // The exported number is already in the default unit, so it is stored without
+                // unit restoring.
+                DefaultValue = (double)valueElem;
                 return;
             }
 
