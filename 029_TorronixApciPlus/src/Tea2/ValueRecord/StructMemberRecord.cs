@@ -36,7 +36,7 @@ namespace Torronix.ApciPlus.Tea2.ValueRecord
             this.Caption = other.Caption;
             // The cloned member writes into the parent's storage, so it stays tied to the cloned
             // struct rather than to the original.
-            this.ValueRecord = other.ValueRecord.Clone(parentStorage);
+            this.ValueRecord = other.ValueRecord?.Clone(parentStorage);
         }
 
         IValueRecord IStructMemberRecord.ValueRecord => this.ValueRecord;
