@@ -218,7 +218,7 @@ internal sealed class StructRecord : IStructRecord, ValueRecord, IImportExportPa
         set
         {
             // The parameter can be set only once; later assignments, including null, are ignored,
-            // and the first non-null value is also pushed to every member record.
+            // and the first non-null value is also pushed to every member value record that exists.
             if (Parameter != null)
             {
                 return;
@@ -226,7 +226,10 @@ internal sealed class StructRecord : IStructRecord, ValueRecord, IImportExportPa
             parameter = value;
             foreach (StructMemberRecord member in members)
             {
-                member.ValueRecord.Parameter = value;
+                if (member.ValueRecord != null)
+                {
+                    member.ValueRecord.Parameter = value;
+                }
             }
         }
     }
