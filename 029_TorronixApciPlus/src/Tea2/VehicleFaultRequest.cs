@@ -270,10 +270,11 @@ namespace Torronix.ApciPlus.Tea2
                     }
                     catch (Exception e)
                     {
-                        // The exception is held only so LogCompletion can report it. Nothing
-                        // rethrows it, so a failed read finishes with a null result and not a
-                        // faulted task.
+                        // The exception is held so LogCompletion can report it, then rethrown so
+                        // a failed read faults the task, or cancels it when cancellation was requested.
                         exception = e;
+                        cancellationToken.ThrowIfCancellationRequested();
+                        throw;
                     }
                     finally
                     {
