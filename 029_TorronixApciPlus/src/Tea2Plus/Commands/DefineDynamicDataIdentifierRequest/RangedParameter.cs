@@ -76,7 +76,7 @@ public class RangedParameter
   {
     if (Parameter.ParameterBinding.GetDIDBinding() is not null)
     {
-      if ((byte)Parameter.ParameterBinding.GetDIDBinding()!.DidDataSize > 255)
+      if (Parameter.ParameterBinding.GetDIDBinding()!.DidDataSize > 255)
       {
         throw new ArgumentOutOfRangeException("DidDataSize", "Max size is 255");
       }
