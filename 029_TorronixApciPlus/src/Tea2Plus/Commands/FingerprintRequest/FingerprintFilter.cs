@@ -41,8 +41,8 @@ namespace Torronix.ApciPlus.Tea2Plus.Commands.FingerprintRequest
         /// <returns> Clone of filter. </returns>
         public FingerprintFilter Clone()
         {
-            // The same list instance is shared with the copy, not duplicated.
-            return new FingerprintFilter(DataIdentifiers);
+            // The copy gets its own list holding the same identifiers.
+            return new FingerprintFilter(DataIdentifiers == null ? null : new List<DataIdentifier>(DataIdentifiers));
         }
     }
 }
