@@ -43,8 +43,8 @@ public class NodeNameFilter : INodeRequestFilter
     /// <returns> Clone of filter. </returns>
     public NodeNameFilter Clone()
     {
-        // Each node name is cloned; the copy holds an array, so adding to its NodeNames throws.
-        return new NodeNameFilter(NodeNames.Select(x => x.Clone()).ToArray());
+        // Each node name is cloned; the copy holds a new list.
+        return new NodeNameFilter(NodeNames.Select(x => x.Clone()).ToList());
     }
 
     /// <summary>
