@@ -73,7 +73,7 @@ namespace Torronix.ApciPlus.Tea2Plus.Commands.SoftwareDownload
         {
             // Entries are matched by their Key, so different entry objects for the same file name
             // count as the same entry.
-            if(openEntry is not null && openEntry.Key == entry.Key)
+            if(openEntry is not null && openStream is not null && openEntry.Key == entry.Key)
             {
                 log.Private.Trace($"Requested entry {entry.Key} is open.");
                 return openStream;
