@@ -178,6 +178,11 @@ namespace Torronix.ApciPlus.Tea2Plus.Commands.SoftwareDownload
             PackageProgrammingTimeouts.MaximumCheckProgrammingDependenciesMs = TryReadUint(reader, "MaximumCheckProgrammingDependenciesMs", uint.MaxValue);
             DoipEnabled = TryReadBool(reader, "DoipEnabled");
 
+            if (reader.IsEmptyElement)
+            {
+                reader.Read();
+                return;
+            }
             // The loop ends at the end tag that sits at this depth, so nested end tags inside
             // children are passed over.
             var startDepth = reader.Depth;
@@ -191,12 +196,13 @@ namespace Torronix.ApciPlus.Tea2Plus.Commands.SoftwareDownload
                     continue;
                 }
 
-                // Moves into the first Software child; if there is none, the loop goes on from the
-                // current position.
+                // Moves into the first Software child; if there is none, the loop moves on past
+                // this element.
                 if (reader.LocalName == SecondaryBootloaderTag)
                 {
                     if (!reader.ReadToDescendant("Software", reader.NamespaceURI))
                     {
+                        reader.Read();
                         continue;
                     }
                     Software software = new Software(DataStreamSource) { schemaVersion = schemaVersion, FileRoot = FileRoot };
