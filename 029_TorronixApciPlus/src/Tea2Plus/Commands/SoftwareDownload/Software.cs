@@ -649,8 +649,7 @@ namespace Torronix.ApciPlus.Tea2Plus.Commands.SoftwareDownload
             int returnDepth = reader.Depth;
 
             reader.Read();
-            while (reader.NodeType != System.Xml.XmlNodeType.EndElement
-                && reader.Depth > returnDepth)
+            while (reader.Depth > returnDepth)
             {
                 if (reader.IsStartElement())
                 {
