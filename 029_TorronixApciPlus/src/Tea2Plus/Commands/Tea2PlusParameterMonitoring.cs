@@ -425,8 +425,8 @@ public class Tea2PlusParameterMonitoring : IMonitorable, IFingerprintable, IComm
         internal ISecuritySource? SecuritySource;
         internal List<IParameter> parameters = new();
         /// <summary>
-        /// Histories are appended on every run and never cleared here, so a second run adds a
-        /// second history per parameter next to the first.
+        /// Histories start from a fresh list on every run, so each run holds one history per
+        /// parameter.
         /// </summary>
         internal IList<ParameterHistory> histories = new List<ParameterHistory>();
         /// <summary>
@@ -456,6 +456,7 @@ public class Tea2PlusParameterMonitoring : IMonitorable, IFingerprintable, IComm
                     cancellationToken.ThrowIfCancellationRequested();
 
                     // Create/wrap histories for parameters.
+                    histories = new List<ParameterHistory>();
                     foreach (var parameter in this.parameters)
                     {
                         histories.Add(new ParameterHistory(parameter, alwaysReportProgress, reportCompleteHistoryOnCompletion));
