@@ -146,12 +146,12 @@ public class Tea2PlusParameterRequest : Tea2PlusParameterRequestBase, IFingerpri
             clientServices = Tea2PlusContext.CommunicationBroker.GetIso14229Internal(this.Connection); 
         }
  
-        // Node is non-null here because every property that reaches this code with a node
-        // requirement was checked in ValidateCommand.
+        // Node may be null here for properties that ValidateCommand allows without a node; in that
+        // case no vehicle is passed to the task.
         var task = new ParameterRequestTask(
             clientServices,
             ConnectionToAddress<TesterAddress>.Instance.Get(this.Connection),
-            this.executable.Node!.ToVehicle(),
+            this.executable.Node?.ToVehicle(),
             this.executable.Filter,
             this.executable.ParameterDataSource,
             this.executable.SecuritySource,
