@@ -55,7 +55,7 @@ namespace Torronix.ApciPlus.Tea2Plus.Commands
         {
             using (log.privateLog.Method(nameof(StopListeningAsync)))
             {
-                executable.task.StopListening();
+                executable.task?.StopListening();
             }
         }
 
@@ -96,7 +96,7 @@ namespace Torronix.ApciPlus.Tea2Plus.Commands
 
                     
                         // The task is stored on the executable so StopListeningAsync can reach it;
-                        // until ExecuteAsync has built it, that call dereferences null.
+                        // until ExecuteAsync has built it, that call does nothing.
                         task = new ReadPeriodicDataSetupTask(
                            Connection,
                            iso14229,
