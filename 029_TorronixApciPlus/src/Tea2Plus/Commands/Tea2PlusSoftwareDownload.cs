@@ -479,9 +479,8 @@ namespace Torronix.ApciPlus.Tea2Plus.Commands
 
 			Check.CastNotNull.Require(log, progress, "Progress", "additionalData");
 
-			// A fresh progress built from the raw report is returned. The accumulated
-			// currentProgress is kept on the executable and is not what the caller receives.
-			return new SoftwareDownloadProgress(nodeResults, progress.BasisPoints, progress.Details as SoftwareDownloadStage);
+			// The accumulated currentProgress kept on the executable is what the caller receives.
+			return this.executable.currentProgress!;
 		}
 
 		private void ValidateCommand()
