@@ -54,9 +54,11 @@ namespace Torronix.ApciPlus.Tea2Plus
                 canFdAdapter.IgnoreMultipleClients = ignoreMultipleClients;
             }
 
-            // The communication settings are the shared default instance, not a clone, and
-            // canIdMask is not applied in this overload.
-            var iso15765Settings = GetCommunicationSettings(layer);
+            // The communication settings are cloned so the shared default instance is not altered,
+            // and canIdMask sets the diagnostic address format.
+            var iso15765Settings = (IIso15765Settings)GetCommunicationSettings(layer).Clone();
+            if (iso15765Settings.NetworkLayerSettings.AddressConverter is Iso15765AddressConverter addressConverter)
+                addressConverter.DiagnosticMessageAddressFormat = new Iso15765NormalExtendedAddressFormat(new Torronix.ApciPlus.Communication.Iso11898.DatalinkLayer.Identifier((uint)canIdMask, true));
 
             return new ConnectionSettings(localSettings, (ICommunicationSettings)iso15765Settings);
         }
