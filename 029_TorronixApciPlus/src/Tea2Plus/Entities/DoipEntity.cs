@@ -46,7 +46,7 @@ namespace Torronix.ApciPlus.Tea2Plus.Entities
         {
             if (ReferenceEquals(null, other)) return false;
             if (ReferenceEquals(this, other)) return true;
-            // FurtherActionRequired takes no part in equality, unlike GetHashCode.
+            // FurtherActionRequired takes no part in equality, as in GetHashCode.
             return Equals(other.Eid, Eid)
                    && other.LogicalAddress == LogicalAddress
                    && Vin.Equals(other.Vin)
@@ -63,8 +63,8 @@ namespace Torronix.ApciPlus.Tea2Plus.Entities
         }
 
         /// <summary>
-        /// The hash also mixes in FurtherActionRequired, so equal entities that differ only in that
-        /// field get different hashes.
+        /// The hash leaves out FurtherActionRequired, so equal entities that differ only in that
+        /// field get the same hash.
         /// </summary>
         public override int GetHashCode()
         {
@@ -76,7 +76,7 @@ namespace Torronix.ApciPlus.Tea2Plus.Entities
                 hashCode = (hashCode*397) ^ Vin.GetHashCode();
                 // A missing sync status hashes as 0.
                 hashCode = (hashCode*397) ^ (synchronized?? 0);
-                return (hashCode*397) ^ FurtherActionRequired;
+                return hashCode;
             }
         }
     }
