@@ -40,6 +40,8 @@ namespace Torronix.ApciPlus.Tea2Plus.Entities
             this.DtcStatusByte = other.DtcStatusByte;
             this.DtcStatusByteCaptions = other.DtcStatusByteCaptions;
             this.DtcFailureTypeByteTranslatedTexts = other.DtcFailureTypeByteTranslatedTexts;
+            this.DtcStatusByteCaptionsAreTextsTranslated = other.DtcStatusByteCaptionsAreTextsTranslated;
+            this.FailureTypeByteTranslatedTextsAreTextsTranslated = other.FailureTypeByteTranslatedTextsAreTextsTranslated;
             this.Snapshots = other.Snapshots?.Clone();
             this.ExtendedDatas = other.ExtendedDatas?.Clone();
             FailureComponent = null;
