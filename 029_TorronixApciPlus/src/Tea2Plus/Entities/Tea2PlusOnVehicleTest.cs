@@ -201,10 +201,10 @@ namespace Torronix.ApciPlus.Tea2Plus.Entities
             XElement captionNode = new XElement(appender.Get("Caption"));
             // CaptionRef is always written, while the plain caption element is added only when the
             // text is non-null.
-            captionNode.Add(new XElement(appender.Get("CaptionRef"), caption.CaptionRef));
+            captionNode.Add(new XElement(appender.Get("CaptionRef"), caption?.CaptionRef ?? 0));
             if (Caption != null) { captionNode.Add(new XElement(appender.Get("Caption"), Caption)); }
             XElement descriptionNode = new XElement(appender.Get("Description"));
-            descriptionNode.Add(new XElement(appender.Get("CaptionRef"), description.CaptionRef));
+            descriptionNode.Add(new XElement(appender.Get("CaptionRef"), description?.CaptionRef ?? 0));
             if (Description != null) { descriptionNode.Add(new XElement(appender.Get("Caption"), Description)); }
             XElement xType;
             // Any value other than Synchronous takes the asynchronous form, which always carries
