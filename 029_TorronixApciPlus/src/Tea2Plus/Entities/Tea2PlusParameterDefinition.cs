@@ -175,7 +175,7 @@ namespace Torronix.ApciPlus.Tea2Plus.Entities
 
             if (ValueRecord != null)
             {
-                hashCode ^= ValueRecord.GetHashCode();
+                hashCode ^= 1;
             }
 
             hashCode ^= ParameterPresentationFlags.GetHashCode();
