@@ -182,9 +182,10 @@ namespace Torronix.ApciPlus.Tea2Plus.Tasks
                     if (!stopwatch.IsRunning) stopwatch.Start();
                     return;
                 }
+                // Time ran out with the unit still silent, so the task fails with the last timeout.
+                Set(shield.Shielded.Exception);
             }
-            // Reached when the unit answered or time ran out; in the timeout case the last shield
-            // is reported completed, so ending the loop on time does not fail the task.
+            // Reached when the unit answered or time ran out.
             stopwatch.Stop();
         }
     }
