@@ -378,9 +378,9 @@ namespace Torronix.ApciPlus.Tea2Plus.Tasks
             }
             // Progress is in hundredths of a percent: 10000 * transferred / total, for example 512
             // of 2048 bytes gives 2500. With no files, or only empty ones, the total is zero and
-            // this divides by zero; the multiplication can also overflow on totals above about
-            // 1.8e15 bytes.
-            return new Progress((int)(10000 * transfered / BytesToTransfer), true, null);
+            // progress is reported as zero until done and as complete after; the multiplication
+            // can also overflow on totals above about 1.8e15 bytes.
+            return new Progress(BytesToTransfer == 0 ? (IsDone() ? 10000 : 0) : (int)(10000 * transfered / BytesToTransfer), true, null);
         }
 
         private System.Collections.Generic.IEnumerable<SingleFileTransferTask> TransferTasks
