@@ -25,6 +25,8 @@ internal class GenericParameterRequestTask : ParameterRequestTaskBase, IParamete
 {
     private static readonly BothLogs GenericParameterRequestTaskLog = new BothLogs(new DoubleLog(typeof(GenericParameterRequestTask)));
 
+    private Background<ParameterBindingTask> bindingBackground;
+
     internal GenericParameterRequestTask(IDiagnosticServices appLayer, ushort sa, Tea2PlusNode node, FilterExpression<IParameterFilter> filter, IParameterDataSource parameterDataSource, ISecuritySource securitySource,
         ITextDataSource textDataSource, IDiagnosticObjectGroupDataSource diagnosticObjectGroupDataSource, IParameterProperties parameterProperties,
         ParameterAccessType preferredAccess, int priority, bool abortOnError, bool abortOnAdapterError, ParameterContext context, Fingerprint? fingerprint, bool optimizeRanges, ICommandControl commandControl)
@@ -149,7 +151,8 @@ internal class GenericParameterRequestTask : ParameterRequestTaskBase, IParamete
         if (ShallReadBindings())
         {
             bindingTask = new ParameterBindingTask(parameterDataSource, vehicle, GetFilter, Priority, preferredAccess);
-            Add(new Background<ParameterBindingTask>(bindingTask));
+            bindingBackground = new Background<ParameterBindingTask>(bindingTask);
+            Add(bindingBackground);
             if (NeedToHandleCoupledParameter())
             {
                 Add(new Cliff<ParameterBindingTask>(bindingTask, FindCoupledParameter));
@@ -192,7 +195,7 @@ internal class GenericParameterRequestTask : ParameterRequestTaskBase, IParamete
         secondBindingTask = new ParameterBindingTask(parameterDataSource, vehicle, () => singleFilter, Priority, preferredAccess);
         // The second binding task and its cliff are inserted directly after the first one so they
         // run before later steps use the filter.
-        var currentPosition = Tasks.IndexOf(task);
+        var currentPosition = Tasks.IndexOf(bindingBackground);
         Insert(currentPosition + 1, secondBindingTask);
         Insert(currentPosition + 2, new Cliff<ParameterBindingTask>(secondBindingTask, AddCoupledParametersToFilter));
     }
