@@ -451,12 +451,13 @@ namespace Torronix.ApciPlus.Tea2Plus.Tasks
                                 break;
                             }
                             Tea2PlusMemoryRange memoryRange = (Tea2PlusMemoryRange)addressParameterBinding.MemoryRange;
-                            // When a second parameter maps to the exact same range, it is dropped
-                            // without an error and gets no result entry.
-                            if (!this.addressParameters.TryAdd(memoryRange, parameter))
+                            // When a second parameter maps to the exact same range, the node stops
+                            // with a duplicate address error.
+                            if (this.addressParameters.TryGetValue(memoryRange, out Tea2PlusParameter? rangeParameter))
                             {
-                                break;
+                                throw NodeParameterUpdateTask.log.Error(new ParameterUpdateDuplicateAddressException(parameter.Id.Code, rangeParameter.Id.Code, this.node.ToString()));
                             }
+                            this.addressParameters.Add(memoryRange, parameter);
                             if (addressParameterBinding.AccessLevel > 0)
                             {
                                 isSecurityRequired = true;
@@ -469,8 +470,8 @@ namespace Torronix.ApciPlus.Tea2Plus.Tasks
                             IDIDParameterBinding? parameterBinding = parameter.ParameterBinding.GetDIDBinding();
                             if (parameterBinding != null)
                             {
-                                // Two parameters on the same DID stop the node, unlike duplicate
-                                // ranges, which are dropped.
+                                // Two parameters on the same DID stop the node, as duplicate
+                                // ranges do.
                                 if (this.DidParameters.TryGetValue(parameterBinding.DataIdentifier, out Tea2PlusParameter? keyParameter))
                                 {
                                     throw NodeParameterUpdateTask.log.Error(new ParameterUpdateDuplicateDidException(parameter.Id.Code, this.DidParameters[parameterBinding.DataIdentifier].Id.Code, this.node.ToString()));
