@@ -137,7 +137,7 @@ internal class NodeProgrammingTask : SequentialTaskSet
 
   private bool GotoProgrammingSessionBeforeDoipSwitch()
   {
-    return programming.DoipAdapter != null && sequenceControl is Tea2PlusSoftwareDownload.AdvancedSequenceControl advancedSequenceControl && advancedSequenceControl.GotoProgrammingSessionBeforeSwitchToDoip;
+    return programming?.DoipAdapter != null && sequenceControl is Tea2PlusSoftwareDownload.AdvancedSequenceControl advancedSequenceControl && advancedSequenceControl.GotoProgrammingSessionBeforeSwitchToDoip;
   }
 
   private void AddPblApproval(GetKeyForPrimaryBootloaderApproval? getKeyForPrimaryBootloaderApproval)
