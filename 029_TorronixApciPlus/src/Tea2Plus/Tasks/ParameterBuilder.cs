@@ -138,14 +138,14 @@ internal class ParameterBuilder
         IEnumerable<IParameterBinding> bindings)
     {
         IDictionary<Tea2PlusNode, Tea2PlusParameter?> nodeParameters = this.CreateParameters(code, metaData, bindings);
-        // Fewer node results than bindings means some read failed. An error is thrown only when
-        // the caller asked for it and at least one collected error wraps a cause; otherwise null
-        // is returned and the errors stay in Errors.
-        if (nodeParameters.Count < bindings.Count())
-        {
-            if (throwExceptionOnError && this.Errors.FirstOrDefault(e => e.InnerException != null) != null)
-                throw this.Errors.First();
+        // Collected errors mean some read failed. An error is thrown only when the caller asked
+        // for it and at least one collected error wraps a cause. With no node results, null is
+        // returned and the errors stay in Errors.
+        if (throwExceptionOnError && this.Errors.FirstOrDefault(e => e.InnerException != null) != null)
+            throw this.Errors.First();
 
+        if (nodeParameters.Count == 0)
+        {
             return null;
         }
 
@@ -163,7 +163,7 @@ internal class ParameterBuilder
 
     /// <summary>
     /// Builds one parameter per matching node, keyed by node. Nodes whose read failed get no entry,
-    /// so callers can detect failure by comparing the result count with the binding count.
+    /// so callers can detect failure through the collected Errors.
     /// </summary>
     private IDictionary<Tea2PlusNode, Tea2PlusParameter?> CreateParameters(string code, IParameterMetadata metadata,
         IEnumerable<IParameterBinding> bindings)
@@ -225,7 +225,8 @@ internal class ParameterBuilder
                     {
                         foreach (var ex in this.ValueResults[node].Errors)
                         {
-                            partialFail.FailedNodes.Add(node.Id, ex);
+                            if (!partialFail.FailedNodes.ContainsKey(node.Id))
+                                partialFail.FailedNodes.Add(node.Id, ex);
                         }
                         
                         continue;
@@ -507,9 +508,9 @@ internal class ParameterBuilder
                 {
                     if (intersectionOfEnums == null)
                     {
-                        // The first binding's dictionary is used directly as the accumulator, so
-                        // UpdateEnumCollection writes into that binding's own SupportedEnums.
-                        intersectionOfEnums = ihsEnum.SupportedEnums;
+                        // A copy of the first binding's dictionary is used as the accumulator, so
+                        // UpdateEnumCollection does not write into that binding's own SupportedEnums.
+                        intersectionOfEnums = ihsEnum.SupportedEnums.ToDictionary(p => p.Key, p => p.Value);
                         firstParameter = new Tea2PlusParameter(nodeParameter);
                     }
                     else
@@ -622,6 +623,7 @@ internal class ParameterBuilder
         if (bindings != null && !bindingList.Any()) return null;
 
         var nodeParameters = new Dictionary<Tea2PlusNodeId, Tea2PlusParameter>();
+        var definition = (IParameterDefinition)metaData.Definition.Clone();
         foreach (IParameterBinding binding in bindingList)
         {
             IHaveSupportedEnums? enums = binding as IHaveSupportedEnums;
@@ -631,20 +633,21 @@ internal class ParameterBuilder
                 {
                     var enumUpdater = new EnumUpdater(enums.SupportedEnums);
 
-                    // Unlike the value path, this narrows the shared metadata definition itself,
+                    // This narrows a copy of the metadata definition made for this request,
                     // and every parameter built here shares it.
-                    enumUpdater.UpdateEnums(metaData.Definition.ValueRecord);
+                    enumUpdater.UpdateEnums(definition.ValueRecord);
                 }
             }
 
             foreach (var node in this.FindNodes(binding.Msw))
             {
-                // Add throws if two bindings resolve to the same node.
-                nodeParameters.Add(node.Id, new Tea2PlusParameter(new Tea2PlusParameterId(code), metaData.Definition, binding, metaData.DiagnosticObjectGroups));
+                // If two bindings resolve to the same node, the first one is kept.
+                nodeParameters.TryAdd(node.Id, new Tea2PlusParameter(new Tea2PlusParameterId(code), definition, binding, metaData.DiagnosticObjectGroups));
             }
         }
 
-        // First throws if no binding matched any node.
+        // Null if no binding matched any node.
+        if (nodeParameters.Count == 0) return null;
         Tea2PlusParameter parameter = nodeParameters.First().Value;
         parameter.nodeParameters = nodeParameters;
         return parameter;
