@@ -178,7 +178,7 @@ namespace Torronix.ApciPlus.Tea2Plus.Tasks
 
          // Works on a clone so that the value passed in stays unchanged and only the result holds
          // the returned status.
-         Tea2PlusValueRecord retrieved = (Tea2PlusValueRecord)(output.Clone());
+         Tea2PlusValueRecord retrieved = (Tea2PlusValueRecord)(output?.Clone());
 
          byte[] controlStatusRecord = GetOutData(inputOutputControlTask);
 
@@ -188,7 +188,8 @@ namespace Torronix.ApciPlus.Tea2Plus.Tasks
 
          DataLayout activeLayout =
             new DataLayout(inputOutput.ParameterBinding.GetDIDBinding().IsBigEndian);
-         retrieved.SetData(controlStatusRecord, activeLayout);
+         if (retrieved != null)
+            retrieved.SetData(controlStatusRecord, activeLayout);
 
          ParameterControlResult parameterControlResult =
             new ParameterControlResult(inputOutput.Id, retrieved);
@@ -206,14 +207,14 @@ namespace Torronix.ApciPlus.Tea2Plus.Tasks
       /// </summary>
       private void ValidateDataRecord()
       {
-         Tea2PlusValueRecord retrieved = (Tea2PlusValueRecord)(output.Clone());
+         Tea2PlusValueRecord retrieved = (Tea2PlusValueRecord)(output?.Clone());
 
          byte[] controlStatusRecord = GetOutData(inputOutputControlTask);
          if (controlStatusRecord == null)
          {
             throw log.Error(new IoControlStatusRecordNullException(inputOutput.Id.Code));
          }
-         else if (controlStatusRecord.Length == 0)
+         else if (retrieved != null && controlStatusRecord.Length == 0)
          {
             throw log.Error(new IoControlStatusRecordLengthException(inputOutput.Id.Code, (ushort)(retrieved.DataSize), 0));
          }
@@ -224,8 +225,8 @@ namespace Torronix.ApciPlus.Tea2Plus.Tasks
                                                                    (byte)(controlAction),
                                                                    inputOutputControlTask.ControlStatusRecord[0]));
          }
-         else if (controlStatusRecord.Length !=
-                  retrieved.DataSize)
+         else if (retrieved != null &&
+                  controlStatusRecord.Length != retrieved.DataSize)
          {
             throw log.Error(new IoControlStatusRecordLengthException(inputOutput.Id.Code,
                                                                      (ushort)(retrieved.DataSize),
