@@ -43,8 +43,8 @@ namespace Torronix.ApciPlus.Tea2Plus.Tasks
 			this.node = node;
 			this.fingerprint = fingerprint;
 			this.priority = priority;
-			// The interval is given in seconds and stored in microseconds for the Sleeper, e.g. 2
-			// becomes 2000000.
+			// The interval is given in milliseconds and stored in microseconds for the Sleeper, e.g.
+			// 2000 becomes 2000000.
 			monitoringIntervallΜs = monitoringIntervall * 1000;
 
 			//Vehicle inneheåller noder - en nod är en PhysicalAddress. Med hjälp av en sån kan man läsa via UDS.
@@ -147,11 +147,11 @@ namespace Torronix.ApciPlus.Tea2Plus.Tasks
 						Tea2PlusValueRecord cloneWithObservableSettings = (Tea2PlusValueRecord)history.Parameter.Value.Clone();
 						cloneWithObservableSettings.SetData(pair.Value, ((Tea2PlusParameter)history.Parameter).ParameterBinding.GetDIDBinding()!.IsBigEndian);
 						// AddSample returning true means the value changed, and only then is the
-						// change queued for progress. Dictionary.Add throws if the same parameter
-						// is already queued and has not been popped yet.
+						// change queued for progress. A newer change replaces a queued one for the
+						// same parameter that has not been popped yet.
 						if (history.AddSample(cloneWithObservableSettings, sampleTime))
 						{
-							progressItems.Add(history.Parameter, history.LatestChange!);
+							progressItems[history.Parameter] = history.LatestChange!;
 						}
 
 						if (logHistories)
@@ -177,7 +177,7 @@ namespace Torronix.ApciPlus.Tea2Plus.Tasks
 							clone.SetData(nodeValue, binding.IsBigEndian);
 							if (h.AddSample(clone, sampleTime))
 							{
-								progressItems.Add(h.Parameter, h.LatestChange!);
+								progressItems[h.Parameter] = h.LatestChange!;
 							}
 
 							if (logHistories)
@@ -214,7 +214,7 @@ namespace Torronix.ApciPlus.Tea2Plus.Tasks
 											// AddSample reports one.
 											if (relevantHistory.AddSample(exceptionForDid, sampleTime))
 											{
-												progressItems.Add(relevantHistory.Parameter, relevantHistory.LatestChange!);
+												progressItems[relevantHistory.Parameter] = relevantHistory.LatestChange!;
 											}
 										}
 									}
@@ -233,7 +233,7 @@ namespace Torronix.ApciPlus.Tea2Plus.Tasks
 										{
 											if (relevantHistory.AddSample(exceptionForMemoryRange, sampleTime))
 											{
-												progressItems.Add(relevantHistory.Parameter, relevantHistory.LatestChange!);
+												progressItems[relevantHistory.Parameter] = relevantHistory.LatestChange!;
 											}
 										}
 									}
