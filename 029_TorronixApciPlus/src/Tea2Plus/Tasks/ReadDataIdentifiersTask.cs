@@ -78,10 +78,16 @@ namespace Torronix.ApciPlus.Tea2Plus.Tasks
             // must stay whole for the parser's size lookup.
             var didsToProcess = new List<DidItem>(identifiers);
             // Ends only if each pass removes at least one item. An identifier larger than 4092
-            // bytes is never removed once it is last in sort order, so the loop would not end.
+            // bytes is never packed, so it is taken out here and read in a request of its own.
             while (didsToProcess.Count > 0)
             {
-                AddReadTask(ExtractDidsForReadRequest(didsToProcess));
+                var dids = ExtractDidsForReadRequest(didsToProcess).ToList();
+                if (dids.Count == 0)
+                {
+                    dids.Add(didsToProcess[0].Did);
+                    didsToProcess.RemoveAt(0);
+                }
+                AddReadTask(dids);
             }
         }
 
@@ -311,8 +317,8 @@ namespace Torronix.ApciPlus.Tea2Plus.Tasks
 
         /// <summary>
         /// Each completed read task is reported once, because it is popped from the list. Parse
-        /// errors are dropped here and only GetResult reports them. Returns null when nothing new
-        /// was parsed.
+        /// errors are reported here with the results. Returns null when nothing new was parsed
+        /// and no parse error occurred.
         /// </summary>
         public override object? PopProgressItems()
         {
@@ -325,8 +331,10 @@ namespace Torronix.ApciPlus.Tea2Plus.Tasks
                     var resultParser = new DidResultParser(task, identifiers);
                     resultParser.Parse();
                     AppendNewDids(resultParser.FoundDids, ret.Results);
+                    if (resultParser.Exception != null)
+                        ret.Errors.Add(resultParser.Exception!);
                 }
-                return ret.Results.Count > 0 ? ret : null;
+                return ret.Results.Count > 0 || ret.Errors.Count > 0 ? ret : null;
             }
         }
 
