@@ -554,8 +554,8 @@ namespace Torronix.ApciPlus.Tea2Plus.Tasks
                     int retryInterval = retryManager.Error(RetryType.BusyRepeatRequest, exception, GetBusyRepeatRequestTimeoutMs(), GetBusyRepeatRequestRetryIntervalMs());
                     if (retryManager.IsTimeout())
                     {
-                        // Timeout message set in GetTimeoutException.
-                        var timeoutException = retryManager.GetTimeoutException()!;
+                        // Timeout message set in GetTimeoutException, else the busy response itself.
+                        var timeoutException = retryManager.GetTimeoutException() ?? exception;
                         if (retryManager.IsRetryingEnabled)
                         {
                             log.Error(timeoutException);
