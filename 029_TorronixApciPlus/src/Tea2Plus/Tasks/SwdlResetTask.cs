@@ -51,7 +51,7 @@ namespace Torronix.ApciPlus.Tea2Plus.Tasks
 
         internal static bool IsDoip(Programming programming)
         {
-            return programming.DoipAdapter != null;
+            return programming?.DoipAdapter != null;
         }
 
         private static ServiceTask CreateEcuReset(IDiagnosticServices appLayer,
