@@ -76,6 +76,7 @@ namespace Torronix.ApciPlus.Tea2Plus.ValueRecord
         public void RemoveAll()
         {
             Record.RemoveAll();
+            this.builders.Clear();
         }
 
         IValueRecord IValueRecordBuilder.Record { get { return Record; } }
