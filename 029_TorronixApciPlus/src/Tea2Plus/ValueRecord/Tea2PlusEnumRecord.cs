@@ -108,6 +108,7 @@ namespace Torronix.ApciPlus.Tea2Plus.ValueRecord {
 				EnumValuesByIdentifier = EnumValuesByIdentifier,
 				bitFieldParent = parentRecord,
 				clonedRecord = null,
+				Name = Name,
 				GlobalId = GlobalId
 			};
 			clone.SetStorage(parentRecord);
@@ -131,6 +132,7 @@ namespace Torronix.ApciPlus.Tea2Plus.ValueRecord {
 				Name = Name,
 				enumIdentifierAndValue = enumIdentifierAndValue,
 				clonedRecord = clonedRecord ?? this,
+				GlobalId = GlobalId,
 				parameter = parameter
 			};
 		}
