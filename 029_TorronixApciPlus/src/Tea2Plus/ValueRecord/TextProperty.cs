@@ -98,7 +98,7 @@ namespace Torronix.ApciPlus.Tea2Plus.ValueRecord
 
             // Equality is by rendered text, so a value instance and an exception instance are
             // equal when the value text matches the message.
-            return this.ToString().Equals(other.ToString());
+            return string.Equals(this.ToString(), other.ToString());
         }
 
         /// <summary>
@@ -107,17 +107,16 @@ namespace Torronix.ApciPlus.Tea2Plus.ValueRecord
         /// <returns>Hash code.</returns>
         public override int GetHashCode()
         {
-            // An equal pair can still hash differently: the exception branch uses the exception
-            // object's hash, not its message's.
+            // Both branches hash the rendered text, so an equal pair hashes alike.
             if (this.Exception == null)
             {
-                // Throws when the wrapped value renders as null, for example when its default
-                // value is null and no translation is set.
-                return this.Value.GetHashCode();
+                // A wrapped value that renders as null, for example when its default
+                // value is null and no translation is set, hashes as zero.
+                return this.Value?.GetHashCode() ?? 0;
             }
             else
             {
-                return this.Exception.GetHashCode();
+                return this.Exception.Message?.GetHashCode() ?? 0;
             }
         }
     }
