@@ -151,9 +151,8 @@ namespace Torronix.ApciPlus.Tea2Plus.ValueRecord
         /// <returns>Hash code of this instance.</returns>
         public override int GetHashCode()
         {
-            // Equal instances may hash differently, since equality is by text but the hash is by
-            // caption reference; values of 2^31 and above cast to negative hashes.
-            return (int)this.CaptionRef;
+            // Equality is by rendered text, so the hash is taken from the rendered text as well.
+            return this.ToString()?.GetHashCode() ?? 0;
         }
 
         /// <summary>
