@@ -238,9 +238,9 @@ namespace Torronix.ApciPlus.Tea2Plus.ValueRecord.XmlDefinition
             }
 
             var invertCalculationSIToUnit = element.Element(GlbData1_3.Elem.InvertCalculationSIToUnit);
-            // An absent element casts to null, and null != "" is true. The bool cast then throws
-            // ArgumentNullException, so only an empty element is treated as false.
-            return (string)invertCalculationSIToUnit != "" && (bool)invertCalculationSIToUnit;
+            // An absent element casts to null. Both null and empty text are treated as false
+            // before the bool cast is reached.
+            return !string.IsNullOrEmpty((string)invertCalculationSIToUnit) && (bool)invertCalculationSIToUnit;
         }
 
         #endregion
