@@ -103,8 +103,13 @@ internal class CheckArchitecture1587Task : Architecture.Tasks.Task
 
                 connection        = adapter.Connect(SaeJ1587.Protocol);
                 // Only RP1210 carriers are handled; any other carrier leaves rp1210Connection null
-                // and Execute returns without completing.
+                // and the task completes with no result.
                 rp1210Connection = connection.Info.Carrier as IRp1210Connection;
+            }
+
+            if (rp1210Connection == null)
+            {
+                Set(TaskState.Completed);
             }
         }
         catch (Exception ex)
