@@ -53,6 +53,9 @@ namespace Torronix.ApciPlus.Tools
                 {
                     DoipConfiguration = doipAdapter.GetDoipConfiguration();
                     log.Traffic($"DoipConfiguration={DoipConfiguration}");
+                    if (DoipConfiguration == DoipConfiguration.EthernetConfigurationA ||
+                        DoipConfiguration == DoipConfiguration.EthernetConfigurationB)
+                        SupportsDoip = CheckDoipSupported();
                 }
             }
             catch (Exception e)
