@@ -109,8 +109,8 @@ public struct AI : IComparable<AI>, IEquatable<AI>
     }
 
     /// <summary>
-    /// The new SA is the argument while the old SA becomes the TA, so swapping a functional target
-    /// into a physical reply keeps the functional type.
+    /// The new SA is the argument while the old SA becomes the TA, and the reply uses the
+    /// physical TA type.
     /// </summary>
     internal AI Swap(ushort ta)
     {
@@ -119,6 +119,7 @@ public struct AI : IComparable<AI>, IEquatable<AI>
         AI ai = this;
         ai.sa = ta;
         ai.ta = sa;
+        ai.taType = TAType.Physical;
         return ai;
     }
 }
