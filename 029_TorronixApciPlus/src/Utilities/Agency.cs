@@ -235,13 +235,19 @@ namespace Torronix.ApciPlus.Utilities
         /// <param name="returnWhenTimeIsEqual">Applies when the agencies belongs to the same reservation(duplicate request) that means start times are same</param>
         public bool Before(Agency agency, bool returnWhenTimeIsEqual)
         {
+            Reservation thisReservation;
+            long startTime = 0;
+            using (agency._syncObject.EnterScope())
+            {
+                if ((thisReservation = agency.ThisReservation) != null)
+                    startTime = thisReservation.startTime;
+            }
             using (_syncObject.EnterScope())
             {
                 // The reservation is looked up in the other agency but compared with this agency's
                 // list. With none found there, any entry here counts as earlier.
-                if (agency.ThisReservation is not { } thisReservation)
+                if (thisReservation is null)
                     return reservations.Count > 0;
-                long startTime = thisReservation.startTime;
                 // True if any reservation here started earlier. Equal start times give
                 // returnWhenTimeIsEqual instead.
                 return reservations.Any(r => r.startTime != startTime
