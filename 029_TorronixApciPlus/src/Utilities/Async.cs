@@ -109,10 +109,10 @@ namespace Torronix.ApciPlus.Utilities
                             // already been recorded by then.
                             throw exception;
                         }
-                        // The continuation is given cancellationToken, so cancelling it can cancel
-                        // the returned task without this code running.
-                        return result;
-                    }, cancellationToken, System.Threading.Tasks.TaskContinuationOptions.ExecuteSynchronously, System.Threading.Tasks.TaskScheduler.Current);
+                        // The continuation is not given cancellationToken, so this code always runs
+                        // once the command has ended; a cancelled command still ends cancelled.
+                        return t.IsCanceled ? t : System.Threading.Tasks.Task.FromResult(result);
+                    }, System.Threading.CancellationToken.None, System.Threading.Tasks.TaskContinuationOptions.ExecuteSynchronously, System.Threading.Tasks.TaskScheduler.Current).Unwrap();
                 }
                 catch (Exception ex)
                 {
