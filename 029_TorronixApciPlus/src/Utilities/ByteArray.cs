@@ -120,9 +120,12 @@ namespace Torronix.ApciPlus.Utilities
 
         public override int GetHashCode()
         {
-            // Hashing the array reference means equal instances with different arrays can hash
-            // differently.
-            return bytes.GetHashCode();
+            // The hash covers the length limit and the compared bytes, matching Equals.
+            var hash = length;
+            var count = Math.Min(length, bytes.Length);
+            for (var i = 0; i < count; i++)
+                hash = unchecked(hash * 31 + bytes[i]);
+            return hash;
         }
     }
 }
