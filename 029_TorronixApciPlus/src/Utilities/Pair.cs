@@ -23,13 +23,13 @@ public struct Pair<F, S>
 
         var p = (Pair<F, S>) obj;
 
-        return first.Equals(p.first) && second.Equals(p.second);
+        return object.Equals(first, p.first) && object.Equals(second, p.second);
     }
 
     public override int GetHashCode()
     {
         // XOR hash: swapped pairs of one type collide, e.g. (1,2) and (2,1).
-        return first.GetHashCode() ^ second.GetHashCode();
+        return (first?.GetHashCode() ?? 0) ^ (second?.GetHashCode() ?? 0);
     }
 
     public override string ToString()
