@@ -148,6 +148,8 @@ namespace Torronix.ApciPlus.Utilities
 
         public long Mean(int index)
         {
+            if (measurements[index].count == 0)
+                return 0;
             return measurements[index].sum / measurements[index].count;
         }
 
