@@ -79,6 +79,8 @@ public class FirmwareUpgradeObject : IDisposable
     /// <summary>Performs application-defined tasks associated with freeing, releasing, or resetting unmanaged resources.</summary>
     public void Dispose()
     {
+        statusTimer.Stop();
+        statusTimer.Dispose();
         // This releases the admin session that retVal identifies.
         uwa.Admin.AdminClose(retVal);
     }
