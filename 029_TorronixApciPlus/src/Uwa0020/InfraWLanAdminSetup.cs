@@ -367,6 +367,7 @@ public class InfraWLanAdminSetup : WLanAdminSetup
             {
                 parent.uwaAdminSetup.securityConfig.WlanFlagsMsb = (byte)(val | 0x20);
             }
+            SetCheckSum();
         }
     }
 
