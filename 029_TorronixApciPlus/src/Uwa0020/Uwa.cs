@@ -271,7 +271,7 @@ public class Uwa : Torronix.ApciPlus.GenericRp1210.Rp1210Adapter, global::Torron
                 if (ret != 0)
                     throw log.Error(new global::Torronix.ApciPlus.Error.UwaAdminException("Admin_GetInfo", ret));
 
-                UwaStatus uwaStatus = new UwaStatus();
+                UwaStatus uwaStatus = new UwaStatus() { structVersion = 1 };
                 ret = UwaImplementationBase.V3pUwaAdmin.GetStatus(portHandle, ref uwaStatus);
                 if (ret != 0)
                     throw log.Error(new global::Torronix.ApciPlus.Error.UwaAdminException("Admin_GetStatus", ret));
