@@ -72,9 +72,9 @@ namespace Torronix.ApciPlus.Uwa0020
                 // byte.Parse throws on text outside 0-255, which resets all fields. Zero means
                 // unset and is not range-checked on this path.
                 HostAdhocRadioChannel = devicePars.TryGetValue("HostAdhocRadioChannel", out var sHostAdhocRadioChannel) ? byte.Parse(sHostAdhocRadioChannel) : (byte)0;
-                // Kept as read, quotes included, yet GetWlanSettings wraps it in another pair of
-                // quotes.
-                NicName = devicePars.GetValueOrDefault("WLAN_NICName");
+                // The ini file stores the NIC name in double quotes; they are stripped here and added
+                // back in GetWlanSettings.
+                NicName = devicePars.TryGetValue("WLAN_NICName", out var wlanNicName) ? wlanNicName.Trim('"') : null;
             }
             catch (Exception)
             {
