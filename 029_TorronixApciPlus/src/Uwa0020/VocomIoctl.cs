@@ -361,7 +361,16 @@ internal class VocomIoctl
             // Opens or joins the session once for the whole loop; each nested call adds one to the
             // count and releases it again.
             CheckConnect();
-            var count = GetNumberOfProperties();
+            uint count;
+            try
+            {
+                count = GetNumberOfProperties();
+            }
+            catch
+            {
+                CheckDisconnect();
+                throw;
+            }
             var result = new List<PropertyInfo>();
             List<string> enumMembers = null;
             // The loop variable is passed by ref because the native property-info call takes the
@@ -381,7 +390,17 @@ internal class VocomIoctl
                 // Enum properties need extra round trips to list their members; properties of
                 // every other type keep a null member list.
                 if (info.ValueType == (byte) PropType.Enum)
-                    enumMembers = GetEnumMembers(info.pName);
+                {
+                    try
+                    {
+                        enumMembers = GetEnumMembers(info.pName);
+                    }
+                    catch
+                    {
+                        CheckDisconnect();
+                        throw;
+                    }
+                }
 
                 result.Add(new PropertyInfo(info.pName, (PropAccess)info.AccessType, (PropType)info.ValueType, enumMembers));
             }
@@ -398,9 +417,9 @@ internal class VocomIoctl
             CheckConnect();
             nint input = new(0);
             var rv = IoctlGetAdapterPropertyCount(clientId, GetAdapterPropertyCount, input, out var count);
+            CheckDisconnect();
             if (rv > 127)
                 throw log.Error(new IoctlException(GetAdapterPropertyCount, rv, nameof(GetAdapterPropertyCount)));
-            CheckDisconnect();
             return count;
         }
     }
@@ -441,8 +460,10 @@ internal class VocomIoctl
         {
             CheckConnect();
             var output = new ByteArray(bufferSize);
-            IoctlGetAdapterByteArrayPropertyValue(clientId, GetAdapterTextPropertyValue, name, ref output);
+            var rv = IoctlGetAdapterByteArrayPropertyValue(clientId, GetAdapterTextPropertyValue, name, ref output);
             CheckDisconnect();
+            if (rv > 127)
+                throw log.Error(new IoctlException(GetAdapterTextPropertyValue, rv, nameof(GetByteArrayPropertyValue)));
             return output;
         }
     }
@@ -643,16 +664,19 @@ internal class VocomIoctl
 
     public bool VehiclePower
     {
-        // Unlike the other accessors, this getter does not take ioctlLock.
+        // Like the other accessors, this getter takes ioctlLock.
         get {
-            nint input = new(0);
-            CheckConnect();
-            var rv = IoctlGetAdapterPowerState(clientId, GetAdapterPowerState, input, out var powerState);
-            CheckDisconnect();
-            if (rv > 127)
-                throw log.Error(new IoctlException(GetAdapterPowerState, rv, nameof(GetAdapterPowerState)));
-            // Any nonzero byte from the driver counts as vehicle power present.
-            return powerState > 0 ;
+            using (ioctlLock.EnterScope())
+            {
+                nint input = new(0);
+                CheckConnect();
+                var rv = IoctlGetAdapterPowerState(clientId, GetAdapterPowerState, input, out var powerState);
+                CheckDisconnect();
+                if (rv > 127)
+                    throw log.Error(new IoctlException(GetAdapterPowerState, rv, nameof(GetAdapterPowerState)));
+                // Any nonzero byte from the driver counts as vehicle power present.
+                return powerState > 0 ;
+            }
         }
     }
 
