@@ -1,9 +1,9 @@
 namespace AdapterLocate.Windows.Models.Rp1210;
 
 /// <summary>
-/// ErrorCode has no setter and no constructor, so it is always zero.
+/// ErrorCode is the error code whose message is requested.
 /// </summary>
 public class GetErrorMessageRequest : IRequest
 {
-    public short ErrorCode { get; }
+    public short ErrorCode { get; set; }
 }
