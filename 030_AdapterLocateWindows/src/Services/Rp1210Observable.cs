@@ -65,6 +65,8 @@ namespace AdapterLocate.Windows.Services
             (
                 delegate(IObserver<Models.Events.GenericRp1210InfoEvent> observer)
                 {
+                    var gate = new object();
+
                     // ToList subscribes to every vendor at once. A lazy Select that was never
                     // enumerated would leave every vendor unsubscribed.
                     List<IDisposable> disposableList = 
@@ -74,7 +76,10 @@ namespace AdapterLocate.Windows.Services
                             (
                                 delegate(Models.Events.GenericRp1210InfoEvent next)
                                 {
-                                    observer.OnNext(next);
+                                    lock (gate)
+                                    {
+                                        observer.OnNext(next);
+                                    }
                                 },
                                 delegate (Exception error)
                                 {
