@@ -130,17 +130,17 @@ namespace AdapterLocate.Windows.Services
             pGetLastErrorMsg = Win32Api.GetProcAddress(this.pDll, GET_LAST_ERROR_MSG);
 
             // GetDelegateForFunctionPointer rejects a zero pointer. The driver must therefore
-            // export all ten functions, including those this class never calls.
+            // export the functions this class calls; the others are bound only when exported.
             this.dClientConnect = Marshal.GetDelegateForFunctionPointer<RP1210ClientConnect>(pClientConnect);
             this.dClientDisconnect = Marshal.GetDelegateForFunctionPointer<RP1210ClientDisconnect>(pClientDisconnect);
-            this.dSendMessage = Marshal.GetDelegateForFunctionPointer<RP1210SendMessage>(pSendMessage);
-            this.dReadMessage = Marshal.GetDelegateForFunctionPointer<RP1210ReadMessage>(pReadMessage);
-            this.dSendCommand = Marshal.GetDelegateForFunctionPointer<RP1210SendCommand>(pSendCommand);
-            this.dReadVersion = Marshal.GetDelegateForFunctionPointer<RP1210ReadVersion>(pReadVersion);
-            this.dReadDetailedVersion = Marshal.GetDelegateForFunctionPointer<RP1210ReadDetailedVersion>(pReadDetailedVersion);
+            this.dSendMessage = pSendMessage == IntPtr.Zero ? null : Marshal.GetDelegateForFunctionPointer<RP1210SendMessage>(pSendMessage);
+            this.dReadMessage = pReadMessage == IntPtr.Zero ? null : Marshal.GetDelegateForFunctionPointer<RP1210ReadMessage>(pReadMessage);
+            this.dSendCommand = pSendCommand == IntPtr.Zero ? null : Marshal.GetDelegateForFunctionPointer<RP1210SendCommand>(pSendCommand);
+            this.dReadVersion = pReadVersion == IntPtr.Zero ? null : Marshal.GetDelegateForFunctionPointer<RP1210ReadVersion>(pReadVersion);
+            this.dReadDetailedVersion = pReadDetailedVersion == IntPtr.Zero ? null : Marshal.GetDelegateForFunctionPointer<RP1210ReadDetailedVersion>(pReadDetailedVersion);
             this.dGetHardwareStatus = Marshal.GetDelegateForFunctionPointer<RP1210GetHardwareStatus>(pGetHardwareStatus);
-            this.dGetErrorMsg = Marshal.GetDelegateForFunctionPointer<RP1210GetErrorMsg>(pGetErrorMsg);
-            this.dGetLastErrorMsg = Marshal.GetDelegateForFunctionPointer<RP1210GetLastErrorMsg>(pGetLastErrorMsg);
+            this.dGetErrorMsg = pGetErrorMsg == IntPtr.Zero ? null : Marshal.GetDelegateForFunctionPointer<RP1210GetErrorMsg>(pGetErrorMsg);
+            this.dGetLastErrorMsg = pGetLastErrorMsg == IntPtr.Zero ? null : Marshal.GetDelegateForFunctionPointer<RP1210GetLastErrorMsg>(pGetLastErrorMsg);
         }
 
         /// <summary>
