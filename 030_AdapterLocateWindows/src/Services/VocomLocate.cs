@@ -2,6 +2,7 @@ using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Linq;
+using System.Reactive.Linq;
 using AdapterLocate.Commons.Interfaces;
 using AdapterLocate.Commons.Services;
 using AdapterLocate.Windows.Interfaces;
@@ -67,6 +68,10 @@ public class VocomLocate : VocomLocateBase, IVocomLocate
     {
         vocom2Disposable = vocomLocateObservable
             .ListVocom2Infos(refreshRate)
+            // A failed fetch ends the stream: the cache is emptied and polling starts again
+            // after one refresh period.
+            .Do(_ => { }, _ => infoCache.Clear())
+            .RetryWhen(errors => errors.Delay(refreshRate))
             .Subscribe(vocom2Event =>
             {
                 switch (vocom2Event.EventType)
