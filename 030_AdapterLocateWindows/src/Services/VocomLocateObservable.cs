@@ -42,8 +42,8 @@ public class VocomLocateObservable : IVocomLocateObservable
                 observer.OnNext(new Vocom2InfoEvent(info, EventType.Added));
             }
 
-            // An exception from a fetch reaches the empty error handler and stops the timer, so
-            // polling ends silently after the first failure.
+            // An exception from a fetch stops the timer and is passed on to the observer as an
+            // error.
             var disposable = System.Reactive.Linq.Observable
                 .Interval(refreshRate)
                 .Select(_ => getDeviceListMethod())
@@ -73,6 +73,7 @@ public class VocomLocateObservable : IVocomLocateObservable
                     currentList = vocom2Infos.ToList();
                 }, error =>
                 {
+                    observer.OnError(error);
                 });
 
             return disposable;
