@@ -261,7 +261,7 @@ namespace Torronix.ApciPlus.Uwa0020
                // Perform the actual operation
                short errorCode = 0;
                // The structure is passed by ref, so it must be initialised before the call.
-               UwaStatus status = new UwaStatus();
+               UwaStatus status = new UwaStatus() { structVersion = 1 };
                errorCode = V3pUwaAdmin.GetStatus(administratorSessionId, ref status);
 
                if (errorCode != UwaConst.UWA_OK)
