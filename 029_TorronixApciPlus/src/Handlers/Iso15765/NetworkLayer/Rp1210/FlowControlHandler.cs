@@ -318,8 +318,10 @@ internal class FlowControlHandler : IFlowControl, IChangeFlowControl
     {
         IIso15765AddressConverter converter = settings.NetworkLayerSettings.AddressConverter;
         MessageType messageType = ai.IsExtensionUsed ? MessageType.RemoteDiagnostics : MessageType.Diagnostics;
-        // The return value is ignored; identifier and aeData are used even when conversion fails.
-        converter.TryGetCanIdFromAI(messageType, ai, out Communication.Iso11898.DatalinkLayer.Identifier identifier, out byte[] aeData);
+        if (!converter.TryGetCanIdFromAI(messageType, ai, out Communication.Iso11898.DatalinkLayer.Identifier identifier, out byte[] aeData))
+        {
+            throw log.Error(new ArgumentException("The AI cannot be mapped to a CAN identifier.", nameof(ai)));
+        }
         canId = identifier.ToArray();
         // An empty AE array gives 0x00.
         ae = aeData.Length != 0 ? aeData[0] : (byte)0x00;
