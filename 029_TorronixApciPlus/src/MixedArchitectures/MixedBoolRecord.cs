@@ -13,7 +13,7 @@ namespace Torronix.ApciPlus.MixedArchitectures
 
         public override object Clone()
         {
-            return new MixedBoolRecord(tea2Primitive, tea2PlusPrimitive);
+            return new MixedBoolRecord((IPrimitiveRecord)tea2Primitive.Clone(), (IPrimitiveRecord)tea2PlusPrimitive.Clone());
         }
     }
 }
