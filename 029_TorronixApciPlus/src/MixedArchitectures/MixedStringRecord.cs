@@ -23,7 +23,7 @@ sealed class MixedStringRecord : MixedPrimitiveRecord, IStringRecord
 
     public override object Clone()
     {
-        return new MixedStringRecord(this.tea2Primitive, this.tea2PlusPrimitive);
+        return new MixedStringRecord((IPrimitiveRecord)this.tea2Primitive.Clone(), (IPrimitiveRecord)this.tea2PlusPrimitive.Clone());
     }
 
     #region IStringRecord Members
