@@ -227,7 +227,7 @@ namespace Torronix.ApciPlus.Tea2.ValueRecord
         {
             return new XElement(DataDef1_0.Elem.MatrixLeaf,
                 new XAttribute(DataDef1_0.Attr.length, size),
-                new XAttribute(DataDef1_0.Attr.axisParameterCode, axisParameterCode),
+                axisParameterCode != null ? new XAttribute(DataDef1_0.Attr.axisParameterCode, axisParameterCode) : null,
                 new XElement(DataDef1_0.Elem.LeafElement, ((IImportExportParameterValueRecord)elementType).ExportDefinitionItem()));
         }
 
