@@ -26,6 +26,7 @@ namespace Torronix.ApciPlus.Tea2Plus
         {
             Doid = other.Doid;
             this.caption = other.caption;
+            AreTextsTranslated = other.AreTextsTranslated;
         }
 
         public string Doid { get; private set; }
