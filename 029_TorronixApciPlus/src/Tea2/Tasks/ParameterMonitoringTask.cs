@@ -45,7 +45,7 @@ namespace Torronix.ApciPlus.Tea2.Tasks
         private readonly System.Threading.Lock syncObject = new System.Threading.Lock();
         /// <summary>
         /// Samples that changed since the last PopProgressItems call; keyed by parameter, so a
-        /// second change of the same parameter before a pop makes Add throw.
+        /// second change of the same parameter before a pop replaces the first.
         /// </summary>
         private readonly Dictionary<IParameter, MonitorSample> progressItems = new Dictionary<IParameter, MonitorSample>();
         /// <summary>
@@ -170,7 +170,7 @@ namespace Torronix.ApciPlus.Tea2.Tasks
                                      Convert.ToUInt64(monitoredMids.GetMostRecentStartTime(Node.Mid)
                                                           .Subtract(startTime).TotalMilliseconds) + (ulong)param.Value.Time))
                         {
-                            progressItems.Add(history.Parameter, history.LatestChange);
+                            progressItems[history.Parameter] = history.LatestChange;
                         }
                     }
 
@@ -182,7 +182,7 @@ namespace Torronix.ApciPlus.Tea2.Tasks
                                      Convert.ToUInt64(monitoredMids.GetMostRecentStartTime(Node.Mid)
                                                           .Subtract(startTime).TotalMilliseconds) + (ulong)param.Value.Time))
                         {
-                            progressItems.Add(history.Parameter, history.LatestChange);
+                            progressItems[history.Parameter] = history.LatestChange;
                         }
                         lastReceived.Add(param.Key.Id, param.Value.Time);
                     }
@@ -206,7 +206,7 @@ namespace Torronix.ApciPlus.Tea2.Tasks
                             Convert.ToUInt64(monitoredMids.GetMostRecentStartTime(Node.Mid).Subtract(startTime)
                                                  .TotalMilliseconds) + (ulong)parameterException.Time))
                     {
-                        progressItems.Add(history.Parameter, history.LatestChange);
+                        progressItems[history.Parameter] = history.LatestChange;
                     }
                 }
             }
@@ -400,7 +400,7 @@ namespace Torronix.ApciPlus.Tea2.Tasks
                         // If not dirty: Save a sample for sure and replace latest sample value as earlier.
                         if (history.AddSample(param.Value.ValueRecord, Convert.ToUInt64(monitoredMids.GetMostRecentStartTime(Node.Mid).Subtract(startTime).TotalMilliseconds) + (ulong)param.Value.Time))
                         {
-                            progressItems.Add(history.Parameter, history.LatestChange);
+                            progressItems[history.Parameter] = history.LatestChange;
                         }
                         lastReceived[param.Key.Id] = param.Value.Time;
                     }
@@ -420,7 +420,7 @@ namespace Torronix.ApciPlus.Tea2.Tasks
                                 Convert.ToUInt64(monitoredMids.GetMostRecentStartTime(Node.Mid).Subtract(startTime)
                                                      .TotalMilliseconds) + (ulong)param.Value.Time))
                         {
-                            progressItems.Add(history.Parameter, history.LatestChange);
+                            progressItems[history.Parameter] = history.LatestChange;
                         }
                     }
                 }
@@ -435,7 +435,7 @@ namespace Torronix.ApciPlus.Tea2.Tasks
 
                     if (history.AddSample(parameterException, Convert.ToUInt64(monitoredMids.GetMostRecentStartTime(Node.Mid).Subtract(startTime).TotalMilliseconds) + (ulong)parameterException.Time))
                     {
-                        progressItems.Add(history.Parameter, history.LatestChange);
+                        progressItems[history.Parameter] = history.LatestChange;
                     }
                 }
             }
