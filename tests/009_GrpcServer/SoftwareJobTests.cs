@@ -64,4 +64,17 @@ public class SoftwareJobTests(SoftwareTruck fixture) : IClassFixture<SoftwareTru
         Assert.Equal(100, responses.Last().Progress);
         Assert.Contains($"Unit 17 holds /data/settings.bin: 5000 bytes, SHA-256 {Convert.ToHexString(SHA256.HashData(bytes))}", truck.Truck.Adapter.Output);
     }
+
+    [Fact]
+    public void TransferFiles_OfAnEmptyFile_ReachesProgress100_AndTheUnitHoldsIt()
+    {
+        truck.Store("empty.bin", 0);
+        var request = new TransferFilesToNodeRequest { Header = truck.Truck.Header, Path = "/data/", NodeIdentifier = ConnectedTruck.Unit };
+        request.FilesInformation.Add(new FileInformation { FileIdentifier = "empty.bin", DestinationName = "empty.bin" });
+
+        var responses = truck.Truck.Program.Stream<ProgressResponse>("ProductService", "TransferFiles", request, 120);
+
+        Assert.Equal(100, responses.Last().Progress);
+        Assert.Contains("Unit 17 holds /data/empty.bin: 0 bytes", truck.Truck.Adapter.Output);
+    }
 }
