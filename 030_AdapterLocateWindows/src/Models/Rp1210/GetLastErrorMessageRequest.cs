@@ -1,10 +1,10 @@
 namespace AdapterLocate.Windows.Models.Rp1210;
 
 /// <summary>
-/// Both properties have no setter or constructor, so they are always zero.
+/// ClientId and ErrorCode name the client and the error code whose message is requested.
 /// </summary>
 public class GetLastErrorMessageRequest : IRequest
 {
-    public short ClientId { get; }
-    public short ErrorCode { get; }
+    public short ClientId { get; set; }
+    public short ErrorCode { get; set; }
 }
