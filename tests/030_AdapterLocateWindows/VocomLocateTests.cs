@@ -72,6 +72,22 @@ public class VocomLocateTests
         Assert.Throws<Exception>(() => locate.GetDeviceInfo("10.1.2.3"));
     }
 
+    [Fact]
+    public void GetDeviceListEx_ListsTheAdaptersOfThePollsAfterAFailedOne()
+    {
+        // The first poll finds one adapter, the second fails with a response code, the later ones find another.
+        var proxy = new ChangingLocateProxy([Multicast2Record("SN0000001", 1)], null, [Multicast2Record("SN0000002", 2)]);
+
+        using var locate = new VocomLocate(new VocomLocateObservable(proxy, new SlpParser()), new ReplyingHttpClientProxy(""), new SlpParser());
+        var serials = new List<string>();
+        for (var end = DateTime.UtcNow.AddSeconds(10); DateTime.UtcNow < end && !serials.SequenceEqual(["SN0000002"]); Thread.Sleep(100))
+        {
+            serials = locate.GetDeviceListEx().Cast<IVocom2Info>().Select(i => i.SerialNumber).ToList();
+        }
+
+        Assert.Equal(["SN0000002"], serials);
+    }
+
     /// <summary>
     /// One record as the adapter sends it: the first-generation block after the size field, then
     /// the second-generation fields.
@@ -128,6 +144,35 @@ public class VocomLocateTests
             }
 
             return 0;
+        }
+
+        public T ByteArrayToStructure<T>(byte[] multicastData) where T : struct
+            => VocomLocateWrapper.ByteArrayToStructure<T>(multicastData);
+
+        public bool GetDeviceList(out uint pdwNumEntries, out nint ppTable) => throw new NotSupportedException();
+
+        public int GetDeviceListEx(out uint pdwNumEntries, byte[] multicastData, ref uint pulSize) => throw new NotSupportedException();
+
+        public bool GetDeviceList2(out uint pdwNumEntries, out nint ppTable) => throw new NotSupportedException();
+    }
+
+    /// <summary>
+    /// Serves one list of records a call, the last one again and again; a null list fails with response code 5.
+    /// </summary>
+    private sealed class ChangingLocateProxy(params byte[][]?[] polls) : IVocomLocateProxy
+    {
+        private int calls;
+
+        public int GetDeviceList2Ex(out uint pdwNumEntries, byte[] multicastData, ref uint pulSize)
+        {
+            var records = polls[Math.Min(calls++, polls.Length - 1)];
+            pdwNumEntries = (uint)(records?.Length ?? 1);
+            for (var i = 0; i < (records?.Length ?? 0); i++)
+            {
+                records![i].CopyTo(multicastData, i * Multicast2.Length);
+            }
+
+            return records == null ? 5 : 0;
         }
 
         public T ByteArrayToStructure<T>(byte[] multicastData) where T : struct
