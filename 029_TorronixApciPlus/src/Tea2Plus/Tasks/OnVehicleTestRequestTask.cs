@@ -40,8 +40,8 @@ namespace Torronix.ApciPlus.Tea2Plus.Tasks
             this.properties = properties;
             this.node = node;
 
-            // Enum.HasFlag with a combined value is true only when both Definition and Binding are
-            // set, so definitions are fetched here only when bindings are also requested.
+            // The properties' HasFlag is true when any bit of the mask is set, so definitions are
+            // fetched when Definition or Binding is requested.
             if (this.properties.HasFlag(TestProperty.Definition | TestProperty.Binding))
             {
                 this.Add(new TestDefinitionTask(testSource, filter, node, priority));
@@ -148,7 +148,7 @@ namespace Torronix.ApciPlus.Tea2Plus.Tasks
 
             List<Tea2PlusOnVehicleTest> tests = [];
 
-            // This branch uses the same both-flags rule as the constructor, so only the task
+            // This branch uses the same any-flag rule as the constructor, so only the task
             // results queued there are read. The result getters return null for tasks that were
             // never added.
             if (this.properties.HasFlag(TestProperty.Definition | TestProperty.Binding))
