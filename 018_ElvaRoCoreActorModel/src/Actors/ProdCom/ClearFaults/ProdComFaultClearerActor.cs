@@ -6,14 +6,11 @@ using ElvaRo.Core.ActorModel.Messages.Adapter.ClearFaults;
 using ElvaRo.Core.ActorModel.Messages.ProdCom.ClearFaults;
 using ElvaRo.Core.Interfaces.Results;
 using System.Collections.Generic;
-using System.Linq;
 
 namespace ElvaRo.Core.ActorModel.Actors.ProdCom.ClearFaults;
 
 internal class ProdComFaultClearerActor : ProdComExecutorActorBase<IClearFaultResult>
 {
-    private int _adapterCount;
-
     public ProdComFaultClearerActor()
     {
         // Starts in Idle, so the only message accepted at first is a clear-faults request.
@@ -27,7 +24,7 @@ internal class ProdComFaultClearerActor : ProdComExecutorActorBase<IClearFaultRe
         Receive<ProdComClearFaultsMessage>(Executing);
     }
 
-    private void Busy(IObserver<IClearFaultResult> observer)
+    private void Busy(IObserver<IClearFaultResult> observer, int adapterCount)
     {
         // Created on each entry to Busy, so every run starts its merged progress from nothing.
         var compositionProgress = new CompositionProgress();
@@ -68,7 +65,7 @@ internal class ProdComFaultClearerActor : ProdComExecutorActorBase<IClearFaultRe
 
             // Completion of one adapter is ignored until the merged status counts every adapter as
             // finished.
-            if (completedAdapters.Count < _adapterCount || !compositionProgress.Status.IsFinished())
+            if (completedAdapters.Count < adapterCount || !compositionProgress.Status.IsFinished())
             {
                 return;
             }
@@ -104,9 +101,7 @@ internal class ProdComFaultClearerActor : ProdComExecutorActorBase<IClearFaultRe
                 message.ProductInformation));
         }
 
-        _adapterCount = message.AdapterActors.Count();
-
         // Busy replaces Idle's handlers and keeps the observer for the whole run.
-        Become(() => Busy(message.Observer));
+        Become(() => Busy(message.Observer, message.AdapterActors.Count));
     }
 }
