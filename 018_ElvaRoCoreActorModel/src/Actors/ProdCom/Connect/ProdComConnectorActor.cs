@@ -150,7 +150,6 @@ internal class ProdComConnectorActor : ProdComActorBase
     private IProductInformation? productInformation;
     private InternetConnectivityType internetConnectivity;
     private bool cancellationRequested;
-    private int pendingAdapterConnections;
 
     /// <inheritdoc cref="ProdComActorBase" />
     public ProdComConnectorActor(
@@ -185,7 +184,7 @@ internal class ProdComConnectorActor : ProdComActorBase
     /// Adapters report connection progress in this state. Concepts loading was started at the same
     /// moment in Connect, so its handlers are registered here too.
     /// </summary>
-    private void Connecting()
+    private void Connecting(int adapterCount)
     {
         // Cancelling mid-connect goes through HandleError. That way any adapter that has already
         // been added gets an ordered disconnect before the error is reported.
@@ -214,13 +213,12 @@ internal class ProdComConnectorActor : ProdComActorBase
             // Only adapters that reported completion are kept. These are the ones later asked to
             // list nodes, identify the product, take metadata or disconnect.
             this.adapterActors.Add(message.AdapterActor);
-            this.pendingAdapterConnections--;
             var result = new ConnectResult
             {
                 Progress = this.compositionProgress.Value
             };
             this.observer.OnNext(result);
-            if (this.pendingAdapterConnections > 0)
+            if (this.adapterActors.Count < adapterCount)
             {
                 return;
             }
@@ -586,8 +584,7 @@ internal class ProdComConnectorActor : ProdComActorBase
                 .ToList();
 
             // PIPELINE EXECUTION CHANGE STATE
-            this.pendingAdapterConnections = adapterMessagesPerActor.Count;
-            Become(() => this.Connecting());
+            Become(() => this.Connecting(adapterMessagesPerActor.Count));
             // Concepts loading starts at the same time as the adapter connections and does not
             // wait for them.
             this.conceptsDownloaderActor.Tell(new ProdComLoadConceptsMessage(cultureName, this.internetConnectivity, this.chassisIdentifier));
