@@ -513,16 +513,6 @@ internal abstract class BusActorBase<TNode, TNodeId, TConnectionInformation, TCo
     }
     #endregion DISCONNECTING state.
 
-    #region DISCONNECTED state.
-    /// <summary>
-    /// Has no handlers of its own. It only forwards to NotConnected.
-    /// </summary>
-    protected void Disconnected()
-    {
-        Become(NotConnected);
-    }
-    #endregion DISCONNECTED state.
-
     #region NOT CONNECTED state.
     protected void NotConnected()
     {
