@@ -59,8 +59,8 @@ internal class Vocom2SslUnlockActor : ProdComActorBase
                 // Any exception is mapped, so the requester always receives a ProdComException.
                 ProdComException pex = mapperService.Map<ProdComException>(ex);
 
-                // FailedToUnlock immediately becomes Idle, so a retried unlock is accepted.
-                Become(FailedToUnlock);
+                // A failed unlock returns to Idle, so a retried unlock is accepted.
+                Become(Idle);
 
                 ErroredMessage errorMessage = new(pex, progress);
                 // Replies go to ReplyTo rather than Sender.
@@ -83,11 +83,6 @@ internal class Vocom2SslUnlockActor : ProdComActorBase
     /// </summary>
     protected virtual void OnUnlockStarted(Vocom2UnlockMessage message, SingleProgress progress)
     {
-    }
-
-    private void FailedToUnlock()
-    {
-        Idle();
     }
 
     private void Unlocking()
