@@ -21,9 +21,7 @@ public class ErrorProfile : Profile
         // The model error takes the code from any "ErrorCode" in Data, as the protobuf conversion
         // does, and gets the default code otherwise.
         CreateMap<Exception, ModelProdComError>()
-            .ForMember(dest => dest.Code, opt => opt.MapFrom((src, _) => src.Data != null && src.Data.Contains("ErrorCode")
-                ? Int32.Parse(src.Data["ErrorCode"].ToString())
-                : DefaultErrorCode));
+            .ForMember(dest => dest.Code, opt => opt.MapFrom((src, _) => GetErrorCode(src)));
 
         CreateMap<IDictionary, IReadOnlyDictionary<string, string>>()
             .ConvertUsing(ConvertDictionary);
@@ -194,17 +192,7 @@ public class ErrorProfile : Profile
         // unset.
         if (src == null) { return null; }
 
-        int prodComErrorCode = DefaultErrorCode;
-        if (src.Data != null
-            && src.Data.Contains("ErrorCode"))
-        {
-            // The "ErrorCode" entry in Exception.Data overrides the default code. Its text must
-            // parse as an Int32, else Parse throws a FormatException or OverflowException and the
-            // conversion itself fails. For example, Data["ErrorCode"] = "4711" gives Code 4711.
-            prodComErrorCode = Int32.Parse(src.Data["ErrorCode"].ToString());
-        }
-
-        ProdComError mappedProdComError = new ProdComError() { Code = prodComErrorCode, Message = src.Message };
+        ProdComError mappedProdComError = new ProdComError() { Code = GetErrorCode(src), Message = src.Message };
         if (src.Data != null
             && src.Data.Count > 0)
         {
@@ -221,6 +209,16 @@ public class ErrorProfile : Profile
         }
 
         return mappedProdComError;
+    }
+
+    private static int GetErrorCode(Exception src)
+    {
+        // The "ErrorCode" entry in Exception.Data overrides the default code. Its text must
+        // parse as an Int32, else Parse throws a FormatException or OverflowException and the
+        // conversion itself fails. For example, Data["ErrorCode"] = "4711" gives Code 4711.
+        return src.Data != null && src.Data.Contains("ErrorCode")
+            ? Int32.Parse(src.Data["ErrorCode"].ToString())
+            : DefaultErrorCode;
     }
 
     private static MapField<string, string> ConvertMapField(IDictionary src, MapField<string, string> dest, ResolutionContext ctx = null)
