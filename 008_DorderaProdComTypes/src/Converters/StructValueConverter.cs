@@ -19,8 +19,6 @@ public class StructValueConverter : JsonConverterBase<IReadOnlyDictionary<string
             // match; more than one match makes SingleOrDefault throw.
             var deserializedMemberValue = jObject
                 .Properties()
-                .Where(token => token.Type == JTokenType.Property)
-                .Cast<JProperty>()
                 .Where(property => string.Equals(property.Name, memberName, StringComparison.OrdinalIgnoreCase))
                 .SingleOrDefault()?
                 .Value?
