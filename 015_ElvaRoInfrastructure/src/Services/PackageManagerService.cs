@@ -169,21 +169,24 @@ internal class PackageManagerService : IPackageManagerService
                 }
 
                 // Rollback removes every requested chassis folder once persisting has begun.
-                foreach (var input in prepareOfflineInputs.Where(_ => persistStarted))
+                if (persistStarted)
                 {
-                    try
+                    foreach (var input in prepareOfflineInputs)
                     {
-                        var chassisString = input.ChassisIdentifier.ToString();
-                        var folder = new DirectoryInfo(Path.Combine(storageFolder.FullName, chassisString));
-                        if (folder.Exists)
+                        try
                         {
-                            folder.Delete(true);
+                            var chassisString = input.ChassisIdentifier.ToString();
+                            var folder = new DirectoryInfo(Path.Combine(storageFolder.FullName, chassisString));
+                            if (folder.Exists)
+                            {
+                                folder.Delete(true);
+                            }
                         }
-                    }
-                    catch (Exception deleteEx)
-                    {
-                        logService.Error($"Failed to delete package folder for chassis '{input.ChassisIdentifier}': {deleteEx.CreateReport()}");
-                        // Continue cleanup; do not mask original exception
+                        catch (Exception deleteEx)
+                        {
+                            logService.Error($"Failed to delete package folder for chassis '{input.ChassisIdentifier}': {deleteEx.CreateReport()}");
+                            // Continue cleanup; do not mask original exception
+                        }
                     }
                 }
 
