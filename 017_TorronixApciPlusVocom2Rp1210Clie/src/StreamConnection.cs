@@ -189,17 +189,11 @@ namespace Torronix.ApciPlus.Vocom2Rp1210Client
             Buffer buffer = receiveState.Buffer;
             int startIndex = buffer.DataIndex;
             int validDataLimit = buffer.FreeIndex;
-            var msgStartIndex = startIndex;
-            var unread = validDataLimit - msgStartIndex;
-            int startBytesDecoded = 0;
             // Every message in a read carries its own proxy header. For example,
             // a 6-byte header followed by a 20-byte message accounts for 26 processed bytes.
-            if (isSsl)
-            {
-                msgStartIndex += ActiaProxyHeaderLength;
-                unread -= ActiaProxyHeaderLength;
-                startBytesDecoded = ActiaProxyHeaderLength;
-            }
+            int headerLength = isSsl ? ActiaProxyHeaderLength : 0;
+            var msgStartIndex = startIndex + headerLength;
+            var unread = validDataLimit - msgStartIndex;
             while(msgStartIndex < validDataLimit)
             {
                 Rp1210Message? msg = Rp1210Message.CreateMessageFromVocom2(buffer.Array, msgStartIndex, unread);
@@ -213,11 +207,9 @@ namespace Torronix.ApciPlus.Vocom2Rp1210Client
                     Dispatcher.PutReceivedMessge(msg);
                 }
 
-                var msgLength = msg.Length + startBytesDecoded;
+                var msgLength = msg.Length + headerLength;
                 receiveState.AccountForProcessedBytes(msgLength);
-                msgStartIndex += msg.Length;
-                startBytesDecoded = isSsl ? ActiaProxyHeaderLength : 0;
-                msgStartIndex += startBytesDecoded;
+                msgStartIndex += msgLength;
                 unread = validDataLimit - msgStartIndex;
             }
         }
