@@ -175,7 +175,7 @@ namespace System.Collections.Generic
             foreach (var newToDictionary in dictionary)
             {
                 // A null key or value contributes 0. For a single entry with key hash 3 and value
-                // hash 5, the result is (3*397)^5 = 1196.
+                // hash 5, the result is (3*397)^5 = 1186.
                 hash += ((newToDictionary.Key != null ? newToDictionary.Key!.GetHashCode() : 0) * 397) ^ (newToDictionary.Value != null ? newToDictionary.Value!.GetHashCode() : 0);
             }
 
