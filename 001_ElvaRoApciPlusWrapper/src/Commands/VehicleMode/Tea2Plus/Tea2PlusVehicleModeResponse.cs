@@ -16,7 +16,7 @@ public class Tea2PlusVehicleModeResponse : ITea2PlusVehicleModeResponse
     /// This property may be empty if the operation wasn't successfully executed.
     /// In such cases, please check the Error property for more information.
     /// </remarks>
-    public IReadOnlyList<IVehicleModeResult> Results { get; set; }
+    public IReadOnlyList<IVehicleModeResult> Results { get; }
     /// <summary>
     /// Gets or sets the progress value of the current operation.
     /// </summary>
