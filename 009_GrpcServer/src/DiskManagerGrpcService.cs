@@ -127,15 +127,19 @@ public class DiskManagerGrpcService : DiskManagerService.DiskManagerServiceBase
                 error =>
                 {
                     this.log.Error($"OnError Exception {error}");
-
-                    var errorResponse = this.mapper.Map<ProgressResponse>(error);
-
-                    lock (this.grpcStreamLock)
+                    try
                     {
-                        responseStream.WriteAsync(errorResponse).Wait();
-                    }
+                        var errorResponse = this.mapper.Map<ProgressResponse>(error);
 
-                    manualResetEvent.Set();
+                        lock (this.grpcStreamLock)
+                        {
+                            responseStream.WriteAsync(errorResponse).Wait();
+                        }
+                    }
+                    finally
+                    {
+                        manualResetEvent.Set();
+                    }
                 },
                 () =>
                 {

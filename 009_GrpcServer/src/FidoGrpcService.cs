@@ -121,12 +121,17 @@ public class FidoGrpcService : FidoService.FidoServiceBase
 
                     var errorResponse = this.mapper.Map<ProgressResponse>(error);
 
-                    lock (this.grpcStreamLock)
+                    try
                     {
-                        responseStream.WriteAsync(errorResponse).Wait();
+                        lock (this.grpcStreamLock)
+                        {
+                            responseStream.WriteAsync(errorResponse).Wait();
+                        }
                     }
-
-                    manualResetEvent.Set();
+                    finally
+                    {
+                        manualResetEvent.Set();
+                    }
                 },
                 () => manualResetEvent.Set());
 

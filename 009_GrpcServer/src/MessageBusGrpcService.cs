@@ -150,9 +150,16 @@ public class MessageBusGrpcService : MessageBusService.MessageBusServiceBase
                     {
                     }
 
-                    lock (this.grpcStreamLock)
+                    try
                     {
-                        responseStream.WriteAsync(errorResponse).Wait();
+                        lock (this.grpcStreamLock)
+                        {
+                            responseStream.WriteAsync(errorResponse).Wait();
+                        }
+                    }
+                    catch (Exception writeEx)
+                    {
+                        this.log.Error($"OnError Write Exception {writeEx}", filePath, memberName, lineNumber);
                     }
 
                     manualResetEvent.Set();

@@ -436,12 +436,17 @@ public class ProdComGrpcService : ProductService.ProductServiceBase
 
                     var errorResponse = this.mapper.Map<TGrpcResponse>(error);
 
-                    lock (this.grpcStreamLock)
+                    try
                     {
-                        responseStream.WriteAsync(errorResponse).Wait();
+                        lock (this.grpcStreamLock)
+                        {
+                            responseStream.WriteAsync(errorResponse).Wait();
+                        }
                     }
-
-                    manualResetEvent.Set();
+                    finally
+                    {
+                        manualResetEvent.Set();
+                    }
                 },
                 () => manualResetEvent.Set());
 
