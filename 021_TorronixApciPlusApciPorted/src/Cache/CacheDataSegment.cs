@@ -32,23 +32,14 @@ internal sealed class CacheDataSegment : CacheMemory
         // stays within _data.
         byte addressAsByte = (byte)(address & 0xFF);
         Array.Copy(dataToAdd.ToArray(), 0, this._data, addressAsByte, dataToAdd.Count);
-        SetBits(this._isCached, addressAsByte, (byte)Math.Min(dataToAdd.Count, 0xFF));
-        if (dataToAdd.Count > 0xFF)
-        {
-            SetBits(this._isCached, (byte)(addressAsByte + 0xFF), (byte)(dataToAdd.Count - 0xFF));
-        }
+        SetBits(this._isCached, addressAsByte, dataToAdd.Count);
     }
 
     public override bool GetData(uint address, ushort dataLength, out List<byte> dataToGet)
     {
         byte addressAsByte = (byte)(address & 0xFF);
 
-        bool isHit = dataLength > 0xFF
-            ? CheckBits(this._isCached, addressAsByte, 0xFF)
-              && CheckBits(this._isCached, (byte)(addressAsByte + 0xFF), (byte)(dataLength - 0xFF))
-            : CheckBits(this._isCached, addressAsByte, (byte)dataLength);
-
-        if (isHit)
+        if (CheckBits(this._isCached, addressAsByte, dataLength))
         {
             dataToGet = this._data.Skip(addressAsByte)
                                   .Take(dataLength)
@@ -66,11 +57,11 @@ internal sealed class CacheDataSegment : CacheMemory
     /// whole bytes, then a low-bit tail. E.g. address 5 with 10 bits checks byte 0 with mask 0xE0
     /// and byte 1 with mask 0x7F. Zero bits gives an empty mask and returns true.
     /// </summary>
-    private static bool CheckBits(byte[] bitString, byte addressByte, byte noOfBits)
+    private static bool CheckBits(byte[] bitString, byte addressByte, int noOfBits)
     {
         byte idx = (byte)(addressByte / 8);
         byte rem = (byte)(addressByte % 8);
-        byte chk = noOfBits < (8 - rem) ? noOfBits : (byte)(8 - rem);
+        byte chk = (byte)(noOfBits < (8 - rem) ? noOfBits : 8 - rem);
         byte msk = (byte)(255 >>> (8 - chk));
         msk <<= rem;
 
@@ -109,11 +100,11 @@ internal sealed class CacheDataSegment : CacheMemory
     /// Same bit walk as CheckBits, but it ORs the masks in so that ranges cached earlier stay
     /// marked.
     /// </summary>
-    private static void SetBits(byte[] puchBitString, byte uchAddressByte, byte uchNoOfBits)
+    private static void SetBits(byte[] puchBitString, byte uchAddressByte, int uchNoOfBits)
     {
         byte idx = (byte)(uchAddressByte / 8);
         byte rem = (byte)(uchAddressByte % 8);
-        byte chk = uchNoOfBits < (8 - rem) ? uchNoOfBits : (byte)(8 - rem);
+        byte chk = (byte)(uchNoOfBits < (8 - rem) ? uchNoOfBits : 8 - rem);
         byte msk = (byte)(255 >>> (8 - chk));
         msk <<= rem;
         puchBitString[idx] |= msk;
