@@ -330,9 +330,9 @@ internal partial class CacheContext
         if (mswInfo.RsaKeys.Count == 0)
             return false;
         // A regulated MSW is one whose first RSA key has a modulus and an exponent of at most one
-        // byte each. The same byte-length rule drives the choice of security data type in CreateSecurityData.
+        // byte each, the rule by which CreateSecurityData chooses regulated software security data.
         var firstKey = mswInfo.RsaKeys.First().Value;
-        return firstKey.Item1.Length <= 1 && firstKey.Item2.Length <= 1;
+        return IsKeyValueEmpty(firstKey.Item1, firstKey.Item2);
     }
 
     // msw may be partnumber or uid that might be only a subpart of the actual value
@@ -1205,6 +1205,9 @@ internal partial class CacheContext
         return levelSecurityData;
     }
 
+    private static bool IsKeyValueEmpty(byte[] modulus, byte[] exponent)
+        => modulus.Length <= 1 && !(exponent.Length > 1);
+
     /// <summary>
     /// The key type is chosen by byte lengths. Modulus and exponent both at most one byte means
     /// regulated software. Both longer than one byte means RSA. A short modulus with a longer
@@ -1212,8 +1215,6 @@ internal partial class CacheContext
     /// </summary>
     private ISecurityData CreateSecurityData(byte level, byte[] modulus, byte[] exponent, string partNumberValue)
     {
-        static bool IsKeyValueEmpty(byte[] modulus, byte[] exponent)
-            => modulus.Length <= 1 && !(exponent.Length > 1);
         static bool IsEd25519Key(byte[] modulus, byte[] exponent)
             => modulus.Length <= 1 && exponent.Length > 1;
         static bool IsRsaKey(byte[] modulus, byte[] exponent)
