@@ -363,12 +363,9 @@ namespace Torronix.ApciPlus.Data
                 // Results are memoised per software part number; the cached entry is wrapped in a
                 // new instance so each caller gets its own object instead of the shared cached
                 // one.
-                lock (cacheContext.SoftwareInfo)
+                if(cacheContext.SoftwareInfo.TryGetValue(softwarePartnumber, out returnValue))
                 {
-                    if(cacheContext.SoftwareInfo.TryGetValue(softwarePartnumber, out returnValue))
-                    {
-                        return new Torronix.ApciPlus.Tea2Plus.SoftwareInformation(returnValue);
-                    }
+                    return new Torronix.ApciPlus.Tea2Plus.SoftwareInformation(returnValue);
                 }
 
                 // Only reached on a cache miss; a part number with no main software returns null
@@ -382,12 +379,9 @@ namespace Torronix.ApciPlus.Data
                 }
 
                 Torronix.ApciPlus.Tea2Plus.SoftwareInformation softwareInformation = new Torronix.ApciPlus.Tea2Plus.SoftwareInformation(mainSoftware.VapVersion);
-                // The entry is written under a lock on the cache dictionary, and a part number
-                // stored by another caller in the meantime is simply overwritten.
-                lock (cacheContext.SoftwareInfo)
-                {
-                    cacheContext.SoftwareInfo[softwarePartnumber] = softwareInformation;
-                }
+                // The cache is a concurrent dictionary, and a part number stored by another caller
+                // in the meantime is simply overwritten.
+                cacheContext.SoftwareInfo[softwarePartnumber] = softwareInformation;
 
                 return softwareInformation;
 

@@ -33,7 +33,7 @@ internal partial class CacheContext
     internal Dictionary<string, Formula> AllFormulas;
     public bool PreventOnline;
     private static int mswIdCounter;
-    internal Dictionary<string, SoftwareInformation> SoftwareInfo = new Dictionary<string, SoftwareInformation>();
+    internal ConcurrentDictionary<string, SoftwareInformation> SoftwareInfo = new ConcurrentDictionary<string, SoftwareInformation>();
 
     public CacheContext(TEACoreContextClass teaCoreContext, string teacoreContextKey)
     {
