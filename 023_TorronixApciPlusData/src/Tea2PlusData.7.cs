@@ -238,10 +238,9 @@ public partial class Tea2PlusData : IParameterMetadataSource, IDataSource, IDisp
 
     private static string GetText(Dictionary<string, TextPropertyValue> dictionary, string fieldName)
     {
-        // The key is lowercased before the lookup, and the dictionary compares keys ignoring case,
-        // so a field is found whatever the case of its stored name; a missing field comes back as null.
-        var fieldLookup = fieldName.ToLower();
-        if (!dictionary.TryGetValue(fieldLookup, out var result))
+        // The dictionary compares keys ignoring case, so a field is found whatever the case of its
+        // stored name; a missing field comes back as null.
+        if (!dictionary.TryGetValue(fieldName, out var result))
         {
             return null!;
         }
