@@ -660,20 +660,9 @@ namespace Torronix.ApciPlus.Data
                 if (_currentMeasurementLocale != 0)
                 {
                     var measurementLocaleUnits = this.Tea2DatabaseAll.DatabaseMetadata.MeasurementLocaleUnits.Where(x => (x.MeasurementLocale == _currentMeasurementLocale || _currentMeasurementLocale == 0) && x.QuantityCode == bQuantityCode).ToList();
-                    // Copies, so the flags below do not change the shared metadata.
-                    DBGetFirstUnitCodeForQuantityCode_items = DBGetFirstUnitCodeForQuantityCode_items.Select(p => new Apci_Unit { QuantityCode = p.QuantityCode, UnitCode = p.UnitCode, UnitGroup = p.UnitGroup, DefaultUnit = p.DefaultUnit, Visible = p.Visible }).ToList();
-                    foreach (var unit in DBGetFirstUnitCodeForQuantityCode_items.ToList())
-                    {
-                        var measurementLocaleUnit = measurementLocaleUnits.SingleOrDefault(p => p.MeasurementLocaleUnitCode == unit.UnitCode);
-                        unit.DefaultUnit = 0;
-                        if (measurementLocaleUnit != null)
-                        {
-                            if (unit.UnitCode == measurementLocaleUnit.MeasurementLocaleUnitCode)
-                            {
-                                unit.DefaultUnit = 1;
-                            }
-                        }
-                    }
+                    // Copies, so the shared metadata keeps its flags: a unit of the measurement locale is
+                    // the default unit, any other is not.
+                    DBGetFirstUnitCodeForQuantityCode_items = DBGetFirstUnitCodeForQuantityCode_items.Select(p => new Apci_Unit { QuantityCode = p.QuantityCode, UnitCode = p.UnitCode, UnitGroup = p.UnitGroup, DefaultUnit = (byte)(measurementLocaleUnits.SingleOrDefault(m => m.MeasurementLocaleUnitCode == p.UnitCode) != null ? 1 : 0), Visible = p.Visible }).ToList();
                 }
 
                 DBGetFirstUnitCodeForQuantityCode_index = 0;
