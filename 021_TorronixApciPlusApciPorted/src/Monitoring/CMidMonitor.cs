@@ -233,18 +233,14 @@ namespace Torronix.ApciPlus.ApciPorted.Monitoring
             pMsg.RemoveAt(0);
             while (pMsg.Count >= 2)
             {
-                var countBefore = pMsg.Count;
-                var erased = ProcessPpidMsg(pMsg, ppidPage);
-                // Skips past the bytes this PPID used, less those ProcessPpidMsg already removed
-                // from the front.
-                pMsg = pMsg.Skip(erased - (countBefore - pMsg.Count)).ToList();
+                // ProcessPpidMsg removes the id and length bytes from the front; this skips the
+                // data bytes of the PPID it returns.
+                pMsg = pMsg.Skip(ProcessPpidMsg(pMsg, ppidPage)).ToList();
             }
         }
 
-        private byte ProcessPpidMsg(List<byte> pMsg, byte ppidPage)
+        private int ProcessPpidMsg(List<byte> pMsg, byte ppidPage)
         {
-            // Counts are taken as bytes, so the message is assumed to be shorter than 256 bytes.
-            var startCount = (byte)pMsg.Count;
             var pid = pMsg.First();
             pMsg.RemoveAt(0);
             byte length = 0;
@@ -264,20 +260,18 @@ namespace Torronix.ApciPlus.ApciPorted.Monitoring
 
             if (pMsg.Count < length)
             {
-                // Returning the starting count makes the caller drop the rest of the message.
-                return startCount;
+                // Returning the count left makes the caller drop the rest of the message.
+                return pMsg.Count;
             }
 
             var pidMonitor = GetPidMonitor(ppidPage, pid, true); // It's ppid so set proprietary to true
             if (pidMonitor == null)
             {
-                // Example: start 10, 5 left after the id and length bytes, length 3 gives 8
-                // consumed.
-                return (byte)(startCount - pMsg.Count + length);
+                return length;
             }
 
             pidMonitor.SetData(pMsg.Take(length).ToList());
-            return (byte)(startCount - pMsg.Count + length);
+            return length;
         }
 
         private static byte GetPpidPage(byte pcmd)
