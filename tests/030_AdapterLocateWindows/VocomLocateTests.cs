@@ -76,7 +76,7 @@ public class VocomLocateTests
     public void GetDeviceListEx_ListsTheAdaptersOfThePollsAfterAFailedOne()
     {
         // The first poll finds one adapter, the second fails with a response code, the later ones find another.
-        var proxy = new ChangingLocateProxy([Multicast2Record("SN0000001", 1)], null, [Multicast2Record("SN0000002", 2)]);
+        var proxy = new RecordingLocateProxy([Multicast2Record("SN0000001", 1)], null, [Multicast2Record("SN0000002", 2)]);
 
         using var locate = new VocomLocate(new VocomLocateObservable(proxy, new SlpParser()), new ReplyingHttpClientProxy(""), new SlpParser());
         var serials = new List<string>();
@@ -119,16 +119,23 @@ public class VocomLocateTests
         => Encoding.UTF8.GetBytes(value).CopyTo(record, offset);
 
     /// <summary>
-    /// Serves the records like the locate library: a buffer too small gets error 122 and the size
-    /// needed.
+    /// Serves the records like the locate library, one list a call and the last one again and
+    /// again: a buffer too small gets error 122 and the size needed; a null list fails with
+    /// response code 5.
     /// </summary>
-    private sealed class RecordingLocateProxy(byte[][] records) : IVocomLocateProxy
+    private sealed class RecordingLocateProxy(params byte[][]?[] polls) : IVocomLocateProxy
     {
         public int Calls { get; private set; }
 
         public int GetDeviceList2Ex(out uint pdwNumEntries, byte[] multicastData, ref uint pulSize)
         {
-            Calls++;
+            var records = polls[Math.Min(Calls++, polls.Length - 1)];
+            if (records == null)
+            {
+                pdwNumEntries = 1;
+                return 5;
+            }
+
             pdwNumEntries = (uint)records.Length;
             var needed = (uint)(records.Length * Multicast2.Length);
 
@@ -144,35 +151,6 @@ public class VocomLocateTests
             }
 
             return 0;
-        }
-
-        public T ByteArrayToStructure<T>(byte[] multicastData) where T : struct
-            => VocomLocateWrapper.ByteArrayToStructure<T>(multicastData);
-
-        public bool GetDeviceList(out uint pdwNumEntries, out nint ppTable) => throw new NotSupportedException();
-
-        public int GetDeviceListEx(out uint pdwNumEntries, byte[] multicastData, ref uint pulSize) => throw new NotSupportedException();
-
-        public bool GetDeviceList2(out uint pdwNumEntries, out nint ppTable) => throw new NotSupportedException();
-    }
-
-    /// <summary>
-    /// Serves one list of records a call, the last one again and again; a null list fails with response code 5.
-    /// </summary>
-    private sealed class ChangingLocateProxy(params byte[][]?[] polls) : IVocomLocateProxy
-    {
-        private int calls;
-
-        public int GetDeviceList2Ex(out uint pdwNumEntries, byte[] multicastData, ref uint pulSize)
-        {
-            var records = polls[Math.Min(calls++, polls.Length - 1)];
-            pdwNumEntries = (uint)(records?.Length ?? 1);
-            for (var i = 0; i < (records?.Length ?? 0); i++)
-            {
-                records![i].CopyTo(multicastData, i * Multicast2.Length);
-            }
-
-            return records == null ? 5 : 0;
         }
 
         public T ByteArrayToStructure<T>(byte[] multicastData) where T : struct
