@@ -46,35 +46,24 @@ public class SoftwareJobTests(SoftwareTruck fixture) : IClassFixture<SoftwareTru
         Assert.Contains(nodes, r => ConnectedTruck.Unit.Iso14229.NodeName.Equals(r.Node?.Iso14229?.NodeIdentifier.NodeName));
     }
 
-    [Fact]
-    public void TransferFiles_OverDoip_TheUnitHoldsTheFile()
+    [Theory]
+    [InlineData("config.bin", "settings.bin", 5000)]
+    [InlineData("empty.bin", "empty.bin", 0)]
+    public void TransferFiles_OverDoip_TheUnitHoldsTheFile(string file, string destination, int length)
     {
-        // Several TransferData blocks (the unit takes 1024 bytes a block) and a destination name.
-        var bytes = truck.Store("config.bin", 5000);
+        // Several TransferData blocks (the unit takes 1024 bytes a block) and a destination name, or an empty file.
+        var bytes = truck.Store(file, length);
         var request = new TransferFilesToNodeRequest
         {
             Header = truck.Truck.Header,
             Path = "/data/",
             NodeIdentifier = ConnectedTruck.Unit,
         };
-        request.FilesInformation.Add(new FileInformation { FileIdentifier = "config.bin", DestinationName = "settings.bin" });
+        request.FilesInformation.Add(new FileInformation { FileIdentifier = file, DestinationName = destination });
 
         var responses = truck.Truck.Program.Stream<ProgressResponse>("ProductService", "TransferFiles", request, 120);
 
         Assert.Equal(100, responses.Last().Progress);
-        Assert.Contains($"Unit 17 holds /data/settings.bin: 5000 bytes, SHA-256 {Convert.ToHexString(SHA256.HashData(bytes))}", truck.Truck.Adapter.Output);
-    }
-
-    [Fact]
-    public void TransferFiles_OfAnEmptyFile_ReachesProgress100_AndTheUnitHoldsIt()
-    {
-        truck.Store("empty.bin", 0);
-        var request = new TransferFilesToNodeRequest { Header = truck.Truck.Header, Path = "/data/", NodeIdentifier = ConnectedTruck.Unit };
-        request.FilesInformation.Add(new FileInformation { FileIdentifier = "empty.bin", DestinationName = "empty.bin" });
-
-        var responses = truck.Truck.Program.Stream<ProgressResponse>("ProductService", "TransferFiles", request, 120);
-
-        Assert.Equal(100, responses.Last().Progress);
-        Assert.Contains("Unit 17 holds /data/empty.bin: 0 bytes", truck.Truck.Adapter.Output);
+        Assert.Contains($"Unit 17 holds /data/{destination}: {length} bytes, SHA-256 {Convert.ToHexString(SHA256.HashData(bytes))}", truck.Truck.Adapter.Output);
     }
 }
