@@ -361,52 +361,36 @@ internal class VocomIoctl
             // Opens or joins the session once for the whole loop; each nested call adds one to the
             // count and releases it again.
             CheckConnect();
-            uint count;
             try
             {
-                count = GetNumberOfProperties();
-            }
-            catch
-            {
-                CheckDisconnect();
-                throw;
-            }
-            var result = new List<PropertyInfo>();
-            List<string> enumMembers = null;
-            // The loop variable is passed by ref because the native property-info call takes the
-            // index by reference.
-            for (uint i = 0; i < count; i++)
-            {
-                var rvInfo = IoctlGetAdapterPropertyInfo(clientId, GetAdapterPropertyInfo, ref i, out var info);
-                if (rvInfo > 127)
+                var count = GetNumberOfProperties();
+                var result = new List<PropertyInfo>();
+                List<string> enumMembers = null;
+                // The loop variable is passed by ref because the native property-info call takes the
+                // index by reference.
+                for (uint i = 0; i < count; i++)
                 {
-                    // Releases this method's own hold on the session before throwing so that
-                    // openCount stays balanced.
-                    CheckDisconnect();
-                    throw log.Error(new IoctlException(GetAdapterPropertyInfo, rvInfo, $"GetAdapterPropertyInfo index:{i}"));
-                }
+                    var rvInfo = IoctlGetAdapterPropertyInfo(clientId, GetAdapterPropertyInfo, ref i, out var info);
+                    if (rvInfo > 127)
+                        throw log.Error(new IoctlException(GetAdapterPropertyInfo, rvInfo, $"GetAdapterPropertyInfo index:{i}"));
 
-                enumMembers = null;
-                // Enum properties need extra round trips to list their members; properties of
-                // every other type keep a null member list.
-                if (info.ValueType == (byte) PropType.Enum)
-                {
-                    try
-                    {
+                    enumMembers = null;
+                    // Enum properties need extra round trips to list their members; properties of
+                    // every other type keep a null member list.
+                    if (info.ValueType == (byte) PropType.Enum)
                         enumMembers = GetEnumMembers(info.pName);
-                    }
-                    catch
-                    {
-                        CheckDisconnect();
-                        throw;
-                    }
+
+                    result.Add(new PropertyInfo(info.pName, (PropAccess)info.AccessType, (PropType)info.ValueType, enumMembers));
                 }
 
-                result.Add(new PropertyInfo(info.pName, (PropAccess)info.AccessType, (PropType)info.ValueType, enumMembers));
+                return result;
             }
-
-            CheckDisconnect();
-            return result;
+            finally
+            {
+                // Releases this method's own hold on the session on every way out, also when a
+                // call above throws, so that openCount stays balanced.
+                CheckDisconnect();
+            }
         }
     }
 
