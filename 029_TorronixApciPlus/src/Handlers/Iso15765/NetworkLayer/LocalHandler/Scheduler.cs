@@ -51,8 +51,6 @@ namespace Torronix.ApciPlus.Handlers.Iso15765.NetworkLayer.LocalHandler
                 Element element = readOnly[index];
                 if (element.Schedulee.WantsExecutionTime)
                 {
-                    m_queue.Remove(element);
-                    m_queue.Add(element);
                     m_nextIndex = index + 1;
                     return element;
                 }
