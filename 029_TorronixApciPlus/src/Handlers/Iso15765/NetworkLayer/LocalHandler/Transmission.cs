@@ -437,9 +437,9 @@ namespace Torronix.ApciPlus.Handlers.Iso15765.NetworkLayer.LocalHandler
 		{
 			using (System.Threading.Lock.Scope scope = this._lock_m_pduList.EnterScope())
 			{
-				// A timer that fires after a successful or otherwise finished end only stops
-				// itself and leaves the result as it is.
-				if (m_result == Result.Ok || m_isDone)
+				// A timer that fires after the end, successful or not, only stops itself and
+				// leaves the result as it is. Every path that sets Ok also calls Done().
+				if (m_isDone)
 				{
 					m_idleTimer.Change(-1, -1);
 				}
