@@ -72,12 +72,6 @@ abstract class ProgressTracker : IProgress
 
     public ulong TimeLeftEstimateUs { get; private set; }
 
-    public ulong PercentageLeft
-    {
-        get { return BasisPointsLeft / 100; }
-        private set { BasisPointsLeft = value * 100; }
-    }
-
     public ulong BasisPointsLeft { get; private set; }
 
     // Everything in microseconds for precision
