@@ -389,13 +389,16 @@ namespace Torronix.ApciPlus.MixedArchitectures
         var tea2PlusParameter =
           (Tea2PlusParameter)tea2PlusRelated?.SingleOrDefault(p => tea2Error.ParameterId.Equals(new Tea2ParameterId(p.Id)));
 
-        if (tea2PlusParameter != null && mixedExceptions.All(e => e.ParameterId.Code != tea2Error.ParameterId.Code))
+        if (mixedExceptions.All(e => e.ParameterId.Code != tea2Error.ParameterId.Code))
         {
-          MergeTea2PlusParameterWithTea2Error(tea2PlusParameter, tea2Error);
-        }
-        else if (mixedExceptions.All(e => e.ParameterId.Code != tea2Error.ParameterId.Code))
-        {
-          AddException(tea2Error);
+          if (tea2PlusParameter != null)
+          {
+            MergeTea2PlusParameterWithTea2Error(tea2PlusParameter, tea2Error);
+          }
+          else
+          {
+            AddException(tea2Error);
+          }
         }
       }
     }
@@ -411,20 +414,21 @@ namespace Torronix.ApciPlus.MixedArchitectures
       foreach (Tea2Parameter tea2Parameter in Tea2ParameterResult)
       {
         var tea2PlusParameter = (Tea2PlusParameter)tea2PlusRelated?.SingleOrDefault(p => tea2Parameter.Id.Equals(new Tea2ParameterId(p.Id)));
-        if (tea2PlusParameter != null &&
-            mixedExceptions.All(e => e.ParameterId.Code != tea2Parameter.Id.Code) &&
+        if (mixedExceptions.All(e => e.ParameterId.Code != tea2Parameter.Id.Code) &&
             mixedParameters.All(e => e.Id.Code != tea2Parameter.Id.Code))
         {
-          MixedParameter mixed = MergeTea2PlusParameterWithTea2Parameter(tea2PlusParameter, tea2Parameter);
-          if (mixed != null)
-          {            
-            AddParameter(mixed);
+          if (tea2PlusParameter != null)
+          {
+            MixedParameter mixed = MergeTea2PlusParameterWithTea2Parameter(tea2PlusParameter, tea2Parameter);
+            if (mixed != null)
+            {
+              AddParameter(mixed);
+            }
           }
-        }
-        else if (mixedExceptions.All(e => e.ParameterId.Code != tea2Parameter.Id.Code) &&
-                 mixedParameters.All(e => e.Id.Code != tea2Parameter.Id.Code))
-        {
-          AddParameter(tea2Parameter);
+          else
+          {
+            AddParameter(tea2Parameter);
+          }
         }
       }
     }
