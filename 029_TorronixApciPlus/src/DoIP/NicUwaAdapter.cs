@@ -381,23 +381,17 @@ namespace Torronix.ApciPlus.DoIP
         /// </summary>
         void IDoipAdapter.CloseUdp()
         {
-            if (udpListenerVersions.Contains(IpVersion.V4))
-                ((IDoipAdapter)this).CloseUdp(IpVersion.V4);
-            else
-                nicAdapter.CloseUdp(IpVersion.V4);
-            if (udpListenerVersions.Contains(IpVersion.V6))
-                ((IDoipAdapter)this).CloseUdp(IpVersion.V6);
-            else
-                nicAdapter.CloseUdp(IpVersion.V6);
+            ((IDoipAdapter)this).CloseUdp(IpVersion.V4);
+            ((IDoipAdapter)this).CloseUdp(IpVersion.V6);
         }
 
         void IDoipAdapter.CloseUdp(IpVersion ipVersion)
         {
             nicAdapter.CloseUdp(ipVersion);
-            udpListenerVersions.Remove(ipVersion);
             // Leave runs after the socket is closed, so the activation line is dropped only once
-            // UDP traffic has stopped.
-            doipActivationCoordinator.Leave();
+            // UDP traffic has stopped. Only a version that was started releases a count.
+            if (udpListenerVersions.Remove(ipVersion))
+                doipActivationCoordinator.Leave();
         }
 
         void IDoipAdapter.RequestVehicleIdentification(IpVersion ipVersion)
