@@ -186,24 +186,17 @@ namespace Torronix.ApciPlus.MixedArchitectures
 					// the new exception.
 					ParameterPartialFailException newPartialFailException = new ParameterPartialFailException(tea2PlusError.ParameterId);
 
-					foreach(KeyValuePair<INodeId, IParameter> nodeParameter in tea2ErrorPartialFailException.OkNodes)
+					foreach(ParameterPartialFailException source in new[] { tea2ErrorPartialFailException, tea2PlusErrorPartialFailException })
 					{
-						newPartialFailException.OkNodes.Add(nodeParameter.Key, nodeParameter.Value);
-					}
+						foreach(KeyValuePair<INodeId, IParameter> nodeParameter in source.OkNodes)
+						{
+							newPartialFailException.OkNodes.Add(nodeParameter.Key, nodeParameter.Value);
+						}
 
-					foreach(KeyValuePair<INodeId, Exception> nodeError in tea2ErrorPartialFailException.FailedNodes)
-					{
-						newPartialFailException.FailedNodes.Add(nodeError.Key, nodeError.Value);
-					}
-
-					foreach(KeyValuePair<INodeId, IParameter> nodeParameter in tea2PlusErrorPartialFailException.OkNodes)
-					{
-						newPartialFailException.OkNodes.Add(nodeParameter.Key, nodeParameter.Value);
-					}
-
-					foreach(KeyValuePair<INodeId, Exception> nodeError in tea2PlusErrorPartialFailException.FailedNodes)
-					{
-						newPartialFailException.FailedNodes.Add(nodeError.Key, nodeError.Value);
+						foreach(KeyValuePair<INodeId, Exception> nodeError in source.FailedNodes)
+						{
+							newPartialFailException.FailedNodes.Add(nodeError.Key, nodeError.Value);
+						}
 					}
 
 					_updateExceptions.Add(new ParameterException(newPartialFailException.ParameterId, newPartialFailException));
