@@ -105,17 +105,17 @@ namespace Torronix.ApciPlus.DoIP.Iso13400
             using (syncObject.EnterScope())
             {
                 found = routingTable.TryGetValue(ta, out iso);
+                // A known route means a single confirm is expected, so any pending fan-out state
+                // for this target is dropped.
+                if (found)
+                {
+                    multicastedAddresses.Remove(ta);
+                }
             }
             if (!found)
             {
                 StartRequestToEachIpPhysical(sa, ta, taType, messageData, length);
                 return;
-            }
-            using (syncObject.EnterScope())
-            {
-                // A known route means a single confirm is expected, so any pending fan-out state
-                // for this target is dropped.
-                multicastedAddresses.Remove(ta);
             }
             iso.Request(sa, ta, taType, messageData, length);
         }
