@@ -18,7 +18,7 @@ public static class AutoMapperExtensions
       IMappingExpression<TSource, TDestination> apiResource = self.CreateMap<TSource, TDestination>();
       // The conversion looks up the TDestinationClass map at mapping time, so that map must be
       // configured or mapping fails.
-      apiResource.ConvertUsing((src, dest, ctx) => (TDestination)ctx.Mapper.Map<TSource, TDestinationClass>(src));
+      apiResource.ConvertUsing((src, dest, ctx) => ctx.Mapper.Map<TSource, TDestinationClass>(src));
 
       return self.CreateMap<TSource, TDestinationClass>();
    }
@@ -27,7 +27,7 @@ public static class AutoMapperExtensions
         where TDestinationStruct : struct, TDestination
    {
       IMappingExpression<TSource, TDestination> apiResource = self.CreateMap<TSource, TDestination>();
-      apiResource.ConvertUsing((src, dest, ctx) => (TDestination)ctx.Mapper.Map<TSource, TDestinationStruct>(src));
+      apiResource.ConvertUsing((src, dest, ctx) => ctx.Mapper.Map<TSource, TDestinationStruct>(src));
 
       return self.CreateMap<TSource, TDestinationStruct>();
    }

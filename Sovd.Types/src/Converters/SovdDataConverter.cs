@@ -28,8 +28,8 @@ public class SovdDataConverter : JsonConverter<SovdData>
             JTokenType.Boolean => new SovdData(token.Value<bool>()),
             JTokenType.Date => new SovdData(token is JValue { Value: DateTimeOffset offset } ? offset : new DateTimeOffset(token.Value<DateTime>())),
             JTokenType.String => new SovdData(token.Value<string>()!),
-            JTokenType.Array => new SovdData((IReadOnlyList<SovdData>)token.Select(FromToken).ToList()),
-            JTokenType.Object => new SovdData((IReadOnlyDictionary<string, SovdData>)((JObject)token).Properties().ToDictionary(p => p.Name, p => FromToken(p.Value))),
+            JTokenType.Array => new SovdData(token.Select(FromToken).ToList()),
+            JTokenType.Object => new SovdData(((JObject)token).Properties().ToDictionary(p => p.Name, p => FromToken(p.Value))),
             _ => new SovdData(),
         };
     }

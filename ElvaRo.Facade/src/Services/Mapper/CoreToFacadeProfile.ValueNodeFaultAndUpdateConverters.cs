@@ -250,7 +250,7 @@ namespace ElvaRo.Facade.Services.Mapper
                 ElvaRo.Core.ValueObjects.FaultAggregate.Iso15765.IIso15765Fault fault => ctx.Mapper.Map<IIso14229Fault>(fault),
                 ElvaRo.Core.ValueObjects.FaultAggregate.J1587.IJ1587Fault fault => ctx.Mapper.Map<IJ1587Fault>(fault),
                 ElvaRo.Core.ValueObjects.FaultAggregate.J1939.IJ1939Fault fault => ctx.Mapper.Map<IJ1939Fault>(fault),
-                _ => throw new ArgumentOutOfRangeException(nameof(src), ((object)src.Identifier).GetType().FullName)
+                _ => throw new ArgumentOutOfRangeException(nameof(src), src.Identifier.GetType().FullName)
             };
         }
 

@@ -157,32 +157,32 @@ internal class DownloadStrategyFactory : IDownloadStrategyFactory
         // Results come back grouped by strategy, not in the input order.
         if (soapFileIds.Any())
         {
-            fileEntries.AddRange((IEnumerable<FidoFile>)soapStrategy.GetFileInformation(soapFileIds));
+            fileEntries.AddRange(soapStrategy.GetFileInformation(soapFileIds));
         }
 
         if (remainingFileIds.Any())
         {
-            fileEntries.AddRange((IEnumerable<FidoFile>)restStrategy.GetFileInformation(remainingFileIds));
+            fileEntries.AddRange(restStrategy.GetFileInformation(remainingFileIds));
         }
 
         if (urlFileIds.Any())
         {
-            fileEntries.AddRange((IEnumerable<FidoFile>)urlDownloadStrategy.GetFileInformation(urlFileIds));
+            fileEntries.AddRange(urlDownloadStrategy.GetFileInformation(urlFileIds));
         }
 
         if (zippedMapFileIds.Any())
         {
-            fileEntries.AddRange((IEnumerable<FidoFile>)cachedMapStrategy.GetFileInformation(zippedMapFileIds));
+            fileEntries.AddRange(cachedMapStrategy.GetFileInformation(zippedMapFileIds));
         }
 
         if (cachedFirmwareIds.Any())
         {
-            fileEntries.AddRange((IEnumerable<FidoFile>)cachedNonMapStrategy.GetFileInformation(cachedFirmwareIds));
+            fileEntries.AddRange(cachedNonMapStrategy.GetFileInformation(cachedFirmwareIds));
         }
 
         if (uncachedFirmwareIds.Any())
         {
-            fileEntries.AddRange((IEnumerable<FidoFile>)restStrategy.GetFileInformation(uncachedFirmwareIds));
+            fileEntries.AddRange(restStrategy.GetFileInformation(uncachedFirmwareIds));
         }
 
         return fileEntries;
