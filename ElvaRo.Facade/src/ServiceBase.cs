@@ -34,9 +34,7 @@ internal abstract class ServiceBase(ISerializer serializer)
             .Select(d => new { d.Key, value = d.d.Value == null ? null : new { type = d.d.d.type, value = d.d.Value } })
             .ToDictionary(x => x.Key, x => x.value);
 
-        var json = serializer.SerializeToJson(props, isIndented: true);
-
-        return json;
+        return serializer.SerializeToJson(props, isIndented: true);
     }
 
     protected static Properties GetProperties(object obj, [CallerArgumentExpression(nameof(obj))] string? objName = default) => new(obj, objName);

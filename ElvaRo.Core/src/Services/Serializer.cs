@@ -50,9 +50,7 @@ internal class Serializer : ISerializer
             isIndented ? JsonSerializerSettingsIndented
             : JsonSerializerSettingsNotIndented;
 
-        string result = JsonConvert.SerializeObject(obj, settings);
-
-        return result;
+        return JsonConvert.SerializeObject(obj, settings);
     }
     /// <summary>
     /// Deserializing uses the indented settings; formatting does not affect reading.

@@ -50,9 +50,7 @@ internal class OffiserService : IOffiserService
             // The response body is read as a gzip stream rather than plain text.
             var content = await response.ReadAsGzipStringAsync();
 
-            var result = serializer.DeserializeFromJson<PrepareOfflineResponse>(content);
-
-            return result;
+            return serializer.DeserializeFromJson<PrepareOfflineResponse>(content);
         }
         catch (Exception ex)
         {

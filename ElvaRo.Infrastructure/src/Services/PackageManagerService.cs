@@ -670,9 +670,7 @@ internal class PackageManagerService : IPackageManagerService
         }
 
         var edgeService = this.edgeServiceFactory.Get(query);
-        var isMatch = edgeService.IsMatch(query, fileMap);
-
-        return isMatch;
+        return edgeService.IsMatch(query, fileMap);
     }
 
     private void PersistOfflinePackagesIntoFiles(DirectoryInfo directoryInfo,
@@ -819,8 +817,7 @@ internal class PackageManagerService : IPackageManagerService
 
     private static byte[] DecryptWithTpm(RSACng rsa, byte[] toBeDecrypted)
     {
-        byte[] aesKeyDecrypted = rsa.Decrypt(toBeDecrypted, RSAEncryptionPadding.Pkcs1);
-        return aesKeyDecrypted;
+        return rsa.Decrypt(toBeDecrypted, RSAEncryptionPadding.Pkcs1);
     }
 
     string DecryptFileWithAes(byte[] inputBytes, byte[] aesKey, byte[] aesIV, bool fileHaveKeys)
@@ -885,15 +882,13 @@ internal class PackageManagerService : IPackageManagerService
 
     static private byte[] CreateTpmPublicKey(CngKey tpmKey)
     {
-        var publicKeyBytes = tpmKey.Export(CngKeyBlobFormat.GenericPublicBlob);
-        return publicKeyBytes;
+        return tpmKey.Export(CngKeyBlobFormat.GenericPublicBlob);
     }
 
     static private byte[] EncryptWithPublicKey(byte[] publicKey, byte[] toBeEncrypted)
     {
         using var rsaProvider = new RSACng(CngKey.Import(publicKey, CngKeyBlobFormat.GenericPublicBlob));
-        byte[] encryptedAesKey = rsaProvider.Encrypt(toBeEncrypted, RSAEncryptionPadding.Pkcs1);
-        return encryptedAesKey;
+        return rsaProvider.Encrypt(toBeEncrypted, RSAEncryptionPadding.Pkcs1);
     }
 
     private void EncryptFileWithAes(Stream inputFileStream, Stream outputFileStream, byte[] aesKey, byte[] aesIV)

@@ -54,9 +54,7 @@ namespace ElvaRo.Infrastructure.Services
             // The backend answers this call gzip-compressed, so the plain string reader would
             // return unreadable text.
             var content = await response.ReadAsGzipStringAsync();
-            var resourceResponse = this.serializer.DeserializeFromJson<ResourceUrl>(content);
-
-            return resourceResponse;
+            return this.serializer.DeserializeFromJson<ResourceUrl>(content);
         }
 
         public async Task<string> UploadFile(FileInfo file, ResourceType resourceType)

@@ -137,8 +137,6 @@ public class ProductInformation : ValueObjectBase<ProductInformation, IProductIn
             }
         }
 
-        string result = string.Join(", ", properties);
-
-        return result;
+        return string.Join(", ", properties);
     }
 }

@@ -50,9 +50,7 @@ internal class CachedNonMapDownloadStrategy : CachedDownloadStrategyBase, ICache
         // Path.GetFileName drops any folder part of the id, so "a/b/x.fmw" resolves to "x.fmw"
         // directly under the storage folder; a missing file throws from File.OpenRead.
         var file = Path.Combine(StorageFolder.FullName, Path.GetFileName(fileId));
-        var stream = File.OpenRead(file);
-
-        return stream;
+        return File.OpenRead(file);
     }
 
     public override long GetFileSize(string fileId, string destinationName)

@@ -125,9 +125,7 @@ internal class DownloadStrategyFactory : IDownloadStrategyFactory
         var isZipFile = string.Compare(fileExtension, zipExtention, StringComparison.OrdinalIgnoreCase) == 0;
         var hasMapExtension = string.Compare(destinationFileExtension, mapExtention, StringComparison.OrdinalIgnoreCase) == 0;
 
-        var isMap = isMapFileName && isZipFile && hasMapExtension;
-
-        return isMap;
+        return isMapFileName && isZipFile && hasMapExtension;
     }
 
     public IReadOnlyList<FidoFile> GetFileInformation(IReadOnlyList<IFileInformation> fileIds)

@@ -32,8 +32,7 @@ internal abstract class FidoRequest
     private static byte[] HashString(string s)
     {
         using var sha = SHA256.Create();
-        var encodedBytes = sha.ComputeHash(Encoding.UTF8.GetBytes(s));
-        return encodedBytes;
+        return sha.ComputeHash(Encoding.UTF8.GetBytes(s));
     }
 
     /// <summary>
