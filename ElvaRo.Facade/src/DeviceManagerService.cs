@@ -106,8 +106,8 @@ internal class DeviceManagerService
 
             stopwatch.Stop();
 
-            var json2 = this.SerializeToJson(GetProperties(result, "result"));
-            this.logService.Trace($"FINISH: '{id}'  '{stopwatch.Elapsed}'.{Environment.NewLine}{json2}", filePath, memberName, lineNumber);
+            var resultJson = this.SerializeToJson(GetProperties(result, "result"));
+            this.logService.Trace($"FINISH: '{id}'  '{stopwatch.Elapsed}'.{Environment.NewLine}{resultJson}", filePath, memberName, lineNumber);
 
             return result;
         }

@@ -1066,7 +1066,7 @@ internal class ProdComService : ServiceBase, IProductService
 
         // Node-less inputs are merged into a single group, so their distinct lists can contain
         // null types or identifiers.
-        var readParameterInputs2 = readParameterInputs.Where(rpi => rpi.NodeIdentifiers.IsNullOrEmpty()).ToList();
+        var nodelessReadParameterInputs = readParameterInputs.Where(rpi => rpi.NodeIdentifiers.IsNullOrEmpty()).ToList();
 
         var grouped = unhandledConcretNodeIdentifiers
             .Select(ni => new { ni, rpis = readParameterInputs.Where(rpi => !rpi.NodeIdentifiers.IsNullOrEmpty() && rpi.NodeIdentifiers!.Contains(ni))!.ToList() })
@@ -1074,12 +1074,12 @@ internal class ProdComService : ServiceBase, IProductService
             .ToList();
 
         List<IReadParameterInputGroup> coreGroupedReadParameterInputs = new List<IReadParameterInputGroup>();
-        if (!readParameterInputs2.IsNullOrEmpty())
+        if (!nodelessReadParameterInputs.IsNullOrEmpty())
         {
             ReadParameterInputGroup group = new ReadParameterInputGroup
             {
-                ReadParameterTypes = readParameterInputs2.Select(x => x.ReadParameterType).Distinct().ToList(),
-                ParameterIdentifiers = readParameterInputs2.Select(x => x.ParameterIdentifier).Distinct().ToList()
+                ReadParameterTypes = nodelessReadParameterInputs.Select(x => x.ReadParameterType).Distinct().ToList(),
+                ParameterIdentifiers = nodelessReadParameterInputs.Select(x => x.ParameterIdentifier).Distinct().ToList()
             };
             coreGroupedReadParameterInputs.Add(group);
         }

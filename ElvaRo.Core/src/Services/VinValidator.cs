@@ -9,21 +9,21 @@ namespace ElvaRo.Core.Services;
 /// </summary>
 internal class VinValidator : IVinValidator
 {
-    private const int PgnVinMessageLenght = 17;
+    private const int PgnVinMessageLength = 17;
 
     public bool TryParse(string value, out string vin)
     {
         // On failure the output is an empty string, never null.
         vin = string.Empty;
         value = value?.Replace("*", string.Empty)?.Trim();
-        bool ret = !string.IsNullOrWhiteSpace(value) && value.Length == PgnVinMessageLenght;
+        bool isValid = !string.IsNullOrWhiteSpace(value) && value.Length == PgnVinMessageLength;
 
-        if (ret)
+        if (isValid)
         {
             // The length is already exactly 17, so this copies the whole value.
-            vin = value.Substring(0, PgnVinMessageLenght);
+            vin = value.Substring(0, PgnVinMessageLength);
         }
 
-        return ret;
+        return isValid;
     }
 }

@@ -55,12 +55,12 @@ public static class ExceptionExtensions
 
          foreach (Object key in ex.Data.Keys)
          {
-            Object obj = ex.Data[key];
+            Object value = ex.Data[key];
             // Strings are IEnumerable of chars, so they are excluded here to keep them from being
             // printed as space-separated characters.
-            String data = obj is not String && (obj as System.Collections.IEnumerable) is { } collection
+            String data = value is not String && (value as System.Collections.IEnumerable) is { } collection
                 ? String.Join(" ", collection.Cast<Object>())
-                : obj?.ToString();
+                : value?.ToString();
 
             logText.AppendLine($"{indent}{key} = {data}");
          }

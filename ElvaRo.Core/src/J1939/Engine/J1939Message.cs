@@ -126,12 +126,12 @@ namespace ElvaRo.Core.J1939.Engine
                 return false;
             }
 
-            J1939Message tmp = other as J1939Message;
-            if (tmp == null)
+            J1939Message message = other as J1939Message;
+            if (message == null)
             {
                 return false;
             }
-            return Equals(tmp);
+            return Equals(message);
         }
 
         /// <summary>

@@ -313,7 +313,7 @@ internal class LogStorageService : ILogStorageService
                         // This is the earliest creation time in the folder. The archive and header
                         // both get it as their creation time, so DeleteOldFiles ages the upload by
                         // its oldest log rather than by when it was zipped.
-                        DateTime lastModifyDt = Directory.GetFiles(dir).Select(f => new { f, fi = new FileInfo(f) }).OrderBy(c => c.fi.CreationTimeUtc).Select(c => c.fi.CreationTimeUtc).First();
+                        DateTime earliestCreationTimeUtc = Directory.GetFiles(dir).Select(f => new { f, fi = new FileInfo(f) }).OrderBy(c => c.fi.CreationTimeUtc).Select(c => c.fi.CreationTimeUtc).First();
                         // The archive is named "<UserId>_<folder>.zip", or "<folder>.zip" when
                         // there is no user id.
                         string resourceName   = string.IsNullOrWhiteSpace(serLog.UserId) ? $"{dInfo.Name}.zip" : $"{serLog.UserId}_{dInfo.Name}.zip";
@@ -332,13 +332,13 @@ internal class LogStorageService : ILogStorageService
                         string moveTo = Path.Combine(ulDir, ztFi.Name);
 
                         File.Move(zipFileName, moveTo, true);
-                        File.SetCreationTimeUtc(moveTo, lastModifyDt);
+                        File.SetCreationTimeUtc(moveTo, earliestCreationTimeUtc);
 
-                        string moveTo2 = Path.Combine(ulDir, headerFi.Name);
+                        string headerMoveTo = Path.Combine(ulDir, headerFi.Name);
                         // This move has no overwrite flag. An existing header of the same name
                         // throws, which leaves this folder in Temp.
-                        File.Move(headerFi.FullName, moveTo2);
-                        File.SetCreationTimeUtc(moveTo2, lastModifyDt);
+                        File.Move(headerFi.FullName, headerMoveTo);
+                        File.SetCreationTimeUtc(headerMoveTo, earliestCreationTimeUtc);
                     }
                 }
             }

@@ -10,7 +10,7 @@ internal static class ProdComAggregateExtensions
 
         if (self is null) return new Dictionary<string, string>(0);
 
-        var res = new Dictionary<string, string>
+        var headers = new Dictionary<string, string>
         {
             {"userLanguage", self.UserLanguage},
             {"x-dordera-session-id", self.SessionId},
@@ -23,15 +23,15 @@ internal static class ProdComAggregateExtensions
 
         // also include the contents of TraceState
         var tpStates = ToDictionary(self.TraceState);
-        if (tpStates is null || tpStates.Count <= 0 ) return res;
+        if (tpStates is null || tpStates.Count <= 0 ) return headers;
 
         var missingKeys = tpStates
-            .Where(tp => !res.ContainsKey(tp.Key));
+            .Where(tp => !headers.ContainsKey(tp.Key));
 
         foreach (var pair in missingKeys)
-            res.Add(pair.Key, pair.Value);
+            headers.Add(pair.Key, pair.Value);
 
-        return res;
+        return headers;
     }
 
     [return: NotNullIfNotNull(nameof(traceState))]
@@ -40,7 +40,7 @@ internal static class ProdComAggregateExtensions
         if(string.IsNullOrWhiteSpace(traceState) )
             return null;
 
-        var dict = new Dictionary<string, string>();
+        var entries = new Dictionary<string, string>();
         var items = traceState.Split(',');
 
         foreach (var item in items)
@@ -53,12 +53,12 @@ internal static class ProdComAggregateExtensions
 
             if (string.IsNullOrEmpty(key) || string.IsNullOrEmpty(value)) continue;
             // Only add if the key doesn't already exist to prevent duplicates
-            if (!dict.Any(x => x.Key == key))
+            if (!entries.Any(x => x.Key == key))
             {
-                dict.Add(key, value);
+                entries.Add(key, value);
             }
         }
 
-        return dict;
+        return entries;
     }
 }
