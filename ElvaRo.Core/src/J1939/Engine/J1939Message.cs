@@ -28,7 +28,7 @@ namespace ElvaRo.Core.J1939.Engine
             {
                 // Acknowledgement PGN. Control byte 0 means ACK and 1 means NACK. Any other value,
                 // or any other PGN, gives NA.
-                if (Pgn == 59392)
+                if (Pgn == J1939Definitions.PgnAck)
                 {
                     if (Response.Data[0] == 0)
                     {
