@@ -40,8 +40,8 @@ internal class DeviceManagerService
             process,
             (p) =>
             {
-                var pStatus = this.deviceManagerService.GetProcessStatus(p);
-                return this.mapperService.Map<ProcessStatus>(pStatus);
+                var processStatus = this.deviceManagerService.GetProcessStatus(p);
+                return this.mapperService.Map<ProcessStatus>(processStatus);
             },
             GetProperties(process, nameof(process)));
 

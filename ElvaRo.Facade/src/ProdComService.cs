@@ -376,15 +376,15 @@ internal class ProdComService : ServiceBase, IProductService
                 // Failed readouts that have values are listed with the nodes whose values failed.
                 // Failed readouts without values are listed by identifier alone. The two kinds are
                 // sorted together as strings.
-                var failedJust = failedParameterList
+                var failedWithValues = failedParameterList
                     .Where(x => !x.ValueList.IsNullOrEmpty())
                     .Select(x => $"{x.ParameterIdentifier} {string.Join(", ", x.ValueList!.Where(y => y.ReadoutError != null).Select(z => StringfyNodeIdentifier(z.SourceNodeIdentifier)))}");
 
-                var failedWithSourceNodeIdentifier = failedParameterList
+                var failedWithoutValues = failedParameterList
                     .Where(x => x.ValueList.IsNullOrEmpty())
                     .Select(x => x.ParameterIdentifier!.ToString()!);
 
-                var allFailed = failedJust.Concat(failedWithSourceNodeIdentifier).Order();
+                var allFailed = failedWithValues.Concat(failedWithoutValues).Order();
 
                 var failedLog = allFailed.Any() ? $": " + string.Join(", ", allFailed) : string.Empty;
 

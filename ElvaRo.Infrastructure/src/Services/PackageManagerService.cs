@@ -135,8 +135,8 @@ internal class PackageManagerService : IPackageManagerService
 
                 // Retrieve metadata information - Download metadata, read metadata and add information to individual object
                 var zipMetadataFile = DownloadMetadata(offiserResponse.FileResponse.FileId, observer, context);
-                var diretoryInfo = DecompressMetadata(zipMetadataFile, chassisId.ToString());
-                var offlinePackages = RetrieveOfflinePackagesInformation(diretoryInfo, prepareOfflineInputs,
+                var directoryInfo = DecompressMetadata(zipMetadataFile, chassisId.ToString());
+                var offlinePackages = RetrieveOfflinePackagesInformation(directoryInfo, prepareOfflineInputs,
                     offiserResponse.OffiserPackageId);
 
                 // Download resources associated to packages
@@ -144,7 +144,7 @@ internal class PackageManagerService : IPackageManagerService
 
                 // Persist download information ans resources
                 persistStarted = true;
-                PersistOfflinePackagesIntoFiles(diretoryInfo, offlinePackages);
+                PersistOfflinePackagesIntoFiles(directoryInfo, offlinePackages);
 
                 // Confirm downloads information for all packages
                 await ConfirmDownload(offiserResponse, prepareOfflineInputs, header, observer, context);
@@ -430,9 +430,9 @@ internal class PackageManagerService : IPackageManagerService
             metadata.State = PackageState.Reported;
             WriteOfflineMetadata(chassisFolderFound, chassisFolderFound.Name, metadata);
             
-            var resportInputs = this.GetReportInputs(chassisFolderFound);
+            var reportInputs = this.GetReportInputs(chassisFolderFound);
 
-            var request = mapperService.Map<ReportUsageRequest>(resportInputs);
+            var request = mapperService.Map<ReportUsageRequest>(reportInputs);
             request.OffiserPackageId = metadata.OffiserPackageId.ToString();
             request.ChassisIdentifier = metadata.ChassisId;
 
@@ -487,8 +487,8 @@ internal class PackageManagerService : IPackageManagerService
             // match the key's size. A failure here is reported as no TPM.
             using var rsa       = new RSACng(entropy);
             rsa.KeySize = 2048;
-            var iTpm            = PackageManagerService.DecryptWithTpm(rsa, encryptedBytes);
-            return Encoding.UTF8.GetString(iTpm).Equals(testTextToEncryptDecrypt);
+            var decryptedBytes  = PackageManagerService.DecryptWithTpm(rsa, encryptedBytes);
+            return Encoding.UTF8.GetString(decryptedBytes).Equals(testTextToEncryptDecrypt);
         }
         catch (Exception e)
         {

@@ -355,15 +355,15 @@ namespace ElvaRo.Facade.Services.Mapper
 
             return new ExecuteStatus()
             {
-                Phase = Enum.TryParse<ExecutePhase>(vehicleUpdateStatus.Phase.ToString(), true, out var phaseP)
-                    ? phaseP
+                Phase = Enum.TryParse<ExecutePhase>(vehicleUpdateStatus.Phase.ToString(), true, out var parsedPhase)
+                    ? parsedPhase
                     : null,
-                Status = Enum.TryParse<ExecuteStatusType>(vehicleUpdateStatus.Status.ToString(), true, out var statusP)
-                    ? statusP
+                Status = Enum.TryParse<ExecuteStatusType>(vehicleUpdateStatus.Status.ToString(), true, out var parsedStatus)
+                    ? parsedStatus
                     : null,
                 Step = vehicleUpdateStatus.Step,
-                State = Enum.TryParse<ExecuteState>(vehicleUpdateStatus.State.ToString(), true, out var stateP)
-                    ? stateP
+                State = Enum.TryParse<ExecuteState>(vehicleUpdateStatus.State.ToString(), true, out var parsedState)
+                    ? parsedState
                     : null,
                 Progress = vehicleUpdateStatus.Progress
             };
