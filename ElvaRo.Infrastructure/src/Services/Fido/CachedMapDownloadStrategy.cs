@@ -16,12 +16,12 @@ namespace ElvaRo.Infrastructure.Services.Fido;
 internal class CachedMapDownloadStrategy : CachedDownloadStrategyBase, ICachedMapDownloadStrategy
 {
     private const string mapsFolder  = @"Tech Tool\Waf\VoSS\Maps\Delivery";
-    private const string mapExtention = ".map";
-    private const string zipExtention = ".zip";
+    private const string mapExtension = ".map";
+    private const string zipExtension = ".zip";
 
     protected override string CacheFolder => mapsFolder;
 
-    protected override string CachedFileExtension => mapExtention;
+    protected override string CachedFileExtension => mapExtension;
 
     public CachedMapDownloadStrategy(DownloadOptions downloadOptions, ILogService logger, ICrc32Service crc32Service) : base(downloadOptions, logger, crc32Service)
     {
@@ -52,7 +52,7 @@ internal class CachedMapDownloadStrategy : CachedDownloadStrategyBase, ICachedMa
         // An extracted map is reused if it is present. Otherwise the entry destinationName is
         // extracted from the zip with the same base name, e.g. "a.map" from "a.zip".
         string zipSourceFile = GetPathInStorageFolder(ConvertExtentionToZip(fileId));
-        string cachedMap     = GetPathInStorageFolder(Path.ChangeExtension(fileId, mapExtention));
+        string cachedMap     = GetPathInStorageFolder(Path.ChangeExtension(fileId, mapExtension));
         if (File.Exists(cachedMap))
         {
             return File.OpenRead(cachedMap);
@@ -68,7 +68,7 @@ internal class CachedMapDownloadStrategy : CachedDownloadStrategyBase, ICachedMa
         // For a .map id, the entry named by the id itself is measured inside the matching zip, so
         // "x.map" reads entry "x.map" in "x.zip". Any other id is taken as the zip, with
         // destinationName as the entry.
-        if (string.Compare(Path.GetExtension(fileId), mapExtention, StringComparison.OrdinalIgnoreCase) == 0)
+        if (string.Compare(Path.GetExtension(fileId), mapExtension, StringComparison.OrdinalIgnoreCase) == 0)
         {
             string zipSourceFile = ConvertExtentionToZip(fileId);
             return GetZipUncompressedSize(zipSourceFile, fileId);
@@ -79,7 +79,7 @@ internal class CachedMapDownloadStrategy : CachedDownloadStrategyBase, ICachedMa
 
     private static string ConvertExtentionToZip(string fileId)
     {
-        return Path.ChangeExtension(fileId, zipExtention);
+        return Path.ChangeExtension(fileId, zipExtension);
     }
 
     /// <summary>

@@ -20,8 +20,8 @@ internal class DownloadStrategyFactory : IDownloadStrategyFactory
     /// A 32-character hex id marks a file served by the SOAP strategy.
     /// </summary>
     private static readonly Regex fidoRegex = new Regex(@"^[a-fA-F0-9]{32}$", RegexOptions.Compiled);
-    private static readonly string zipExtention = ".zip";
-    private static readonly string mapExtention = ".map";
+    private static readonly string zipExtension = ".zip";
+    private static readonly string mapExtension = ".map";
     private static readonly string firmwareExtension = @".fmw";
 
     public DownloadStrategyFactory(ISoapDownloadStrategy soapStrategy, IRestDownloadStrategy restStrategy,
@@ -107,7 +107,7 @@ internal class DownloadStrategyFactory : IDownloadStrategyFactory
         var fileExtension = Path.GetExtension(fileId);
         var fileName = Path.GetFileNameWithoutExtension(fileId);
 
-        var isMapFile = string.Compare(fileExtension, mapExtention, StringComparison.OrdinalIgnoreCase) == 0;
+        var isMapFile = string.Compare(fileExtension, mapExtension, StringComparison.OrdinalIgnoreCase) == 0;
         if (isMapFile)
         {
             return true;
@@ -122,8 +122,8 @@ internal class DownloadStrategyFactory : IDownloadStrategyFactory
         var destinationFileExtension = Path.GetExtension(destinationName);
 
         var isMapFileName = string.Compare(fileName, destinationFileName, StringComparison.OrdinalIgnoreCase) == 0;
-        var isZipFile = string.Compare(fileExtension, zipExtention, StringComparison.OrdinalIgnoreCase) == 0;
-        var hasMapExtension = string.Compare(destinationFileExtension, mapExtention, StringComparison.OrdinalIgnoreCase) == 0;
+        var isZipFile = string.Compare(fileExtension, zipExtension, StringComparison.OrdinalIgnoreCase) == 0;
+        var hasMapExtension = string.Compare(destinationFileExtension, mapExtension, StringComparison.OrdinalIgnoreCase) == 0;
 
         return isMapFileName && isZipFile && hasMapExtension;
     }
