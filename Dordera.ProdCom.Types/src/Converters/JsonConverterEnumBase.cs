@@ -13,7 +13,7 @@ namespace Dordera.ProdCom.Types.Converters
     /// </summary>
     protected override TEnum Deserialize(JObject jObject, IReadOnlyList<string> memberNames)
     {
-      return (TEnum)jObject.ToObject<TEnum>();
+      return jObject.ToObject<TEnum>();
     }
   }
 }

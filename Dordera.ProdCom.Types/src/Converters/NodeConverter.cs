@@ -17,11 +17,11 @@ namespace Dordera.ProdCom.Types.Converters
       switch(communicationProtocol)
       {
         case CommunicationProtocol.ISO14229:
-          return (Iso14229Node)jObject.ToObject<Iso14229Node>();
+          return jObject.ToObject<Iso14229Node>();
         case CommunicationProtocol.J1587:
-          return (J1587Node)jObject.ToObject<J1587Node>();
+          return jObject.ToObject<J1587Node>();
         case CommunicationProtocol.J1939:
-          return (J1939Node)jObject.ToObject<J1939Node>();
+          return jObject.ToObject<J1939Node>();
         // Any protocol other than the three handled here throws instead of returning null.
         default:
           throw new ArgumentOutOfRangeException(nameof(communicationProtocol), $"Unsupported communication protocol: {communicationProtocol}");

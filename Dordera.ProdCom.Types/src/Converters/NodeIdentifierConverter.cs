@@ -15,15 +15,15 @@ namespace Dordera.ProdCom.Types.Converters
       // NodeName wins if several key members are present, then Mid, then SourceAddress.
       if (memberNames.Contains(nameof(Iso14229NodeIdentifier.NodeName).ToLowerInvariant()))
       {
-        return (Iso14229NodeIdentifier)jObject.ToObject<Iso14229NodeIdentifier>();
+        return jObject.ToObject<Iso14229NodeIdentifier>();
       }
       if (memberNames.Contains(nameof(J1587NodeIdentifier.Mid).ToLowerInvariant()))
       {
-        return (J1587NodeIdentifier)jObject.ToObject<J1587NodeIdentifier>();
+        return jObject.ToObject<J1587NodeIdentifier>();
       }
       // An object with none of the three keys gives null, not an exception.
       return memberNames.Contains(nameof(J1939NodeIdentifier.SourceAddress).ToLowerInvariant())
-        ? (J1939NodeIdentifier)jObject.ToObject<J1939NodeIdentifier>()
+        ? jObject.ToObject<J1939NodeIdentifier>()
         : null;
     }
   }

@@ -1038,7 +1038,7 @@ public class DorderaToProtoProfile : Profile
 
 		// The invariant culture keeps day and month names and separators fixed regardless of the
 		// host's regional settings.
-		return ((DateTime)sourceDate)
+		return sourceDate
 				.ToString(
 						"ddd',' dd MMM yyyy HH':'mm':'ss'.'fffffff zzzz",
 						CultureInfo.InvariantCulture);
