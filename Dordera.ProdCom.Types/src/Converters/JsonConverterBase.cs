@@ -165,25 +165,25 @@ namespace Dordera.ProdCom.Types.Converters
       
       if (String.IsNullOrWhiteSpace(type)) throw new ArgumentOutOfRangeException("valueType", $"Value Type can NOT be Empty.");
       // These compares are case-sensitive: "array" falls through to the unknown-type exception.
-      if (type.Equals("Array")) return ((JToken)jObject).ToObject<ArrayValue>();
-      if (type.Equals("Axis")) return ((JToken)jObject).ToObject<AxisValue>();
-      if (type.Equals("Bitfield")) return ((JToken)jObject).ToObject<BitfieldValue>();
-      if (type.Equals("Blob")) return ((JToken)jObject).ToObject<BlobValue>();
-      if (type.Equals("Enum")) return ((JToken)jObject).ToObject<EnumValue>();
-      if (type.Equals("Matrix")) return ((JToken)jObject).ToObject<MatrixValue>();
-      if (type.Equals("String")) return ((JToken)jObject).ToObject<StringValue>();
-      if (type.Equals("Struct")) return ((JToken)jObject).ToObject<StructValue>();
-      if (type.Equals("Bool")) return ((JToken)jObject).ToObject<BoolValue>();
-      if (type.Equals("SByte")) return ((JToken)jObject).ToObject<SByteValue>();
-      if (type.Equals("Byte")) return ((JToken)jObject).ToObject<ByteValue>();
-      if (type.Equals("UShort")) return ((JToken)jObject).ToObject<UShortValue>();
-      if (type.Equals("Short")) return ((JToken)jObject).ToObject<ShortValue>();
-      if (type.Equals("UInteger")) return ((JToken)jObject).ToObject<UIntegerValue>();
-      if (type.Equals("Integer")) return ((JToken)jObject).ToObject<IntegerValue>();
-      if (type.Equals("ULong")) return ((JToken)jObject).ToObject<ULongValue>();
-      if (type.Equals("Long")) return ((JToken)jObject).ToObject<LongValue>();
-      if (type.Equals("Float")) return ((JToken)jObject).ToObject<FloatValue>();
-      if (type.Equals("Double")) return ((JToken)jObject).ToObject<DoubleValue>();
+      if (type.Equals("Array")) return jObject.ToObject<ArrayValue>();
+      if (type.Equals("Axis")) return jObject.ToObject<AxisValue>();
+      if (type.Equals("Bitfield")) return jObject.ToObject<BitfieldValue>();
+      if (type.Equals("Blob")) return jObject.ToObject<BlobValue>();
+      if (type.Equals("Enum")) return jObject.ToObject<EnumValue>();
+      if (type.Equals("Matrix")) return jObject.ToObject<MatrixValue>();
+      if (type.Equals("String")) return jObject.ToObject<StringValue>();
+      if (type.Equals("Struct")) return jObject.ToObject<StructValue>();
+      if (type.Equals("Bool")) return jObject.ToObject<BoolValue>();
+      if (type.Equals("SByte")) return jObject.ToObject<SByteValue>();
+      if (type.Equals("Byte")) return jObject.ToObject<ByteValue>();
+      if (type.Equals("UShort")) return jObject.ToObject<UShortValue>();
+      if (type.Equals("Short")) return jObject.ToObject<ShortValue>();
+      if (type.Equals("UInteger")) return jObject.ToObject<UIntegerValue>();
+      if (type.Equals("Integer")) return jObject.ToObject<IntegerValue>();
+      if (type.Equals("ULong")) return jObject.ToObject<ULongValue>();
+      if (type.Equals("Long")) return jObject.ToObject<LongValue>();
+      if (type.Equals("Float")) return jObject.ToObject<FloatValue>();
+      if (type.Equals("Double")) return jObject.ToObject<DoubleValue>();
       throw new ArgumentOutOfRangeException($"Uknown {nameof(ValueType)}: '{type}'.");
     }
   }
