@@ -141,8 +141,7 @@ public class VocomLocateObservable : IVocomLocateObservable
     {
         // Each record in the second list format is 804 bytes, so the first buffer is 804 * 10 =
         // 8040 bytes.
-        const int multicast2Length = 804;
-        const int length = multicast2Length * expectedAdapterCount;
+        const int length = Multicast2.Length * expectedAdapterCount;
         var pMulticastData = new byte[length];
 
         var pulSize = (uint)length;
@@ -167,8 +166,8 @@ public class VocomLocateObservable : IVocomLocateObservable
 
             for (var i = 0; i < pdwNumEntries; i++)
             {
-                var multicastData = new byte[multicast2Length];
-                Array.Copy(pMulticastData, i * multicast2Length, multicastData, 0, multicast2Length);
+                var multicastData = new byte[Multicast2.Length];
+                Array.Copy(pMulticastData, i * Multicast2.Length, multicastData, 0, Multicast2.Length);
 
                 var multicast2 = vocomLocateProxy.ByteArrayToStructure<Multicast2>(multicastData);
 

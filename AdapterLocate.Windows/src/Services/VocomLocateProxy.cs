@@ -1,4 +1,5 @@
 using System;
+using AdapterLocate.Windows.Constants;
 using AdapterLocate.Windows.Interfaces;
 using AdapterLocate.Windows.Win32;
 
@@ -18,7 +19,7 @@ public class VocomLocateProxy : IVocomLocateProxy
 
         // Existence is checked once at construction. Installing the library later has no effect
         // until a new instance is created.
-        fileExists = fileService.FileExists(@"C:\Program Files (x86)\ACTIA I+ME GmbH\Communication Unit VOCOM II\VocomLocate.dll");
+        fileExists = fileService.FileExists(FileLocation.VocomLocateDllFilePath);
 
         if (fileExists)
         {
