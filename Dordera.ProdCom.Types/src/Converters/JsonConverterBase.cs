@@ -84,8 +84,8 @@ namespace Dordera.ProdCom.Types.Converters
           : null;
       }
       // Default path: the token must be an object.
-      var jObject2 = JObject.Load(reader);
-      return Deserialize(jObject2, GetMemberNames(jObject2));
+      var jsonObject = JObject.Load(reader);
+      return Deserialize(jsonObject, GetMemberNames(jsonObject));
     }
 
     /// <summary>
@@ -145,8 +145,8 @@ namespace Dordera.ProdCom.Types.Converters
         throw new System.ArgumentOutOfRangeException($"JObject does NOT contain: {memberName}");
       }
 
-      var str = jObject.GetValue(memberName, System.StringComparison.OrdinalIgnoreCase).Value<string>();
-      return (TEnum)System.Enum.Parse(typeof(TEnum), str, true);
+      var enumText = jObject.GetValue(memberName, System.StringComparison.OrdinalIgnoreCase).Value<string>();
+      return (TEnum)System.Enum.Parse(typeof(TEnum), enumText, true);
     }
 
     /// <summary>

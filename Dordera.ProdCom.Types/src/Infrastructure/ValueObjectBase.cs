@@ -89,8 +89,8 @@ namespace Dordera.ProdCom.Types.Infrastructure
                 if (thisValue != otherValue)
                 {
                     // if both are empty, continue
-                    if ((thisValue is string @value1 && @value1 == "") &&
-                        (otherValue is string value2 && value2 == ""))
+                    if ((thisValue is string thisString && thisString == "") &&
+                        (otherValue is string otherString && otherString == ""))
                     {
                         continue;
                     }

@@ -57,11 +57,11 @@ namespace System.Linq
             }
 
             var hash = 0;
-            foreach (var newToList in list)
+            foreach (var item in list)
             {
                 // The fold depends on order and wraps on overflow in the default unchecked
                 // context. For item hashes 1 and 2: (0*397)^1 = 1, then (1*397)^2 = 399.
-                hash = (hash * 397) ^ newToList!.GetHashCode();
+                hash = (hash * 397) ^ item!.GetHashCode();
             }
 
             return hash;
