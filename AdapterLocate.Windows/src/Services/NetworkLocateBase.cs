@@ -273,12 +273,12 @@ public abstract class NetworkLocateBase<TNetworkProtocol, TProtocolInfo> : INetw
     }
 
     /// <summary>
-    /// Equal counts plus every key of a present in b means the id sets are equal, since keys are
-    /// unique.
+    /// Equal counts plus every key of left present in right means the id sets are equal, since
+    /// keys are unique.
     /// </summary>
-    private static bool NicsEqual(Dictionary<string, string> a, Dictionary<string, string> b)
+    private static bool NicsEqual(Dictionary<string, string> left, Dictionary<string, string> right)
     {
-        return a.Count == b.Count && a.Keys.All(b.ContainsKey);
+        return left.Count == right.Count && left.Keys.All(right.ContainsKey);
     }
 
     /// <summary>

@@ -139,7 +139,7 @@ namespace AdapterLocate.Windows.Services
                                 
                                 // A device counts as present only if a connect returns a client
                                 // ID. That client is released straight away.
-                                foreach(var d in info.Devices)
+                                foreach(var device in info.Devices)
                                 {
                                     // A throw from the driver drops only this device for this tick
                                     // instead of escaping the timer callback.
@@ -151,7 +151,7 @@ namespace AdapterLocate.Windows.Services
 
                                         var request = new Models.Rp1210.ClientConnectRequest
                                         (
-                                            (short)d.DeviceId,
+                                            (short)device.DeviceId,
                                             "CAN:Baud=Auto",
                                             bufferSize,
                                             bufferSize,
@@ -176,7 +176,7 @@ namespace AdapterLocate.Windows.Services
                                         // alone marks the device present.
                                         rp1210Service.ClientDisconnect(disconnectRequest);
 
-                                        activeList.Add(d);
+                                        activeList.Add(device);
                                     }
                                     catch
                                     {
@@ -209,14 +209,14 @@ namespace AdapterLocate.Windows.Services
                                 {
                                     // activeList is a new list on each tick, so the Devices list
                                     // handed to the observer is never modified afterwards.
-                                    var gri = DeepClone(copyInfo);
-                                    gri.Devices = activeList;
+                                    var eventInfo = DeepClone(copyInfo);
+                                    eventInfo.Devices = activeList;
 
                                     currentList = activeList;
 
                                     observer.OnNext
                                     (
-                                        new Models.Events.GenericRp1210InfoEvent(gri, next.Value)
+                                        new Models.Events.GenericRp1210InfoEvent(eventInfo, next.Value)
                                     );
                                 }
                             }

@@ -88,16 +88,16 @@ public class VocomLocateObservable : IVocomLocateObservable
         var pMulticastData = new byte[length];
 
         var pulSize = (uint)length;
-        var wineResult = vocomLocateProxy.GetDeviceListEx(out var pdwNumEntries, pMulticastData, ref pulSize);
+        var resultCode = vocomLocateProxy.GetDeviceListEx(out var pdwNumEntries, pMulticastData, ref pulSize);
 
         const int ERROR_INSUFFICIENT_BUFFER = 122;
 
         // 122 is the Win32 code for an insufficient buffer. pulSize then holds the required size,
         // and the call is repeated once with a buffer of that size.
-        if (wineResult == ERROR_INSUFFICIENT_BUFFER)
+        if (resultCode == ERROR_INSUFFICIENT_BUFFER)
         {
             pMulticastData = new byte[pulSize];
-            wineResult = vocomLocateProxy.GetDeviceListEx(out pdwNumEntries, pMulticastData, ref pulSize);
+            resultCode = vocomLocateProxy.GetDeviceListEx(out pdwNumEntries, pMulticastData, ref pulSize);
         }
 
         // No entries gives an empty list even when the result code is nonzero, so an error with
@@ -107,7 +107,7 @@ public class VocomLocateObservable : IVocomLocateObservable
             return new List<IVocom2Info>(0);
         }
 
-        if (wineResult == 0)
+        if (resultCode == 0)
         {
             var deviceList = new List<IVocom2Info>((int)pdwNumEntries);
 
@@ -134,7 +134,7 @@ public class VocomLocateObservable : IVocomLocateObservable
             return deviceList;
         }
 
-        throw new FailedToGetDeviceListException($"Failed to GetDeviceListEx, got response code: {wineResult}");
+        throw new FailedToGetDeviceListException($"Failed to GetDeviceListEx, got response code: {resultCode}");
     }
 
     private IReadOnlyList<IVocom2Info> GetDeviceList2Ex()
@@ -145,14 +145,14 @@ public class VocomLocateObservable : IVocomLocateObservable
         var pMulticastData = new byte[length];
 
         var pulSize = (uint)length;
-        var wineResult = vocomLocateProxy.GetDeviceList2Ex(out var pdwNumEntries, pMulticastData, ref pulSize);
+        var resultCode = vocomLocateProxy.GetDeviceList2Ex(out var pdwNumEntries, pMulticastData, ref pulSize);
 
         const int ERROR_INSUFFICIENT_BUFFER = 122;
 
-        if (wineResult == ERROR_INSUFFICIENT_BUFFER)
+        if (resultCode == ERROR_INSUFFICIENT_BUFFER)
         {
             pMulticastData = new byte[pulSize];
-            wineResult = vocomLocateProxy.GetDeviceList2Ex(out pdwNumEntries, pMulticastData, ref pulSize);
+            resultCode = vocomLocateProxy.GetDeviceList2Ex(out pdwNumEntries, pMulticastData, ref pulSize);
         }
 
         if (pdwNumEntries <= 0)
@@ -160,7 +160,7 @@ public class VocomLocateObservable : IVocomLocateObservable
             return new List<IVocom2Info>(0);
         }
 
-        if (wineResult == 0)
+        if (resultCode == 0)
         {
             var deviceList = new List<IVocom2Info>((int)pdwNumEntries);
 
@@ -184,7 +184,7 @@ public class VocomLocateObservable : IVocomLocateObservable
             return deviceList;
         }
 
-        throw new FailedToGetDeviceListException($"Failed to GetDeviceList2Ex, got response code: {wineResult}");
+        throw new FailedToGetDeviceListException($"Failed to GetDeviceList2Ex, got response code: {resultCode}");
     }
 
     /// <summary>
