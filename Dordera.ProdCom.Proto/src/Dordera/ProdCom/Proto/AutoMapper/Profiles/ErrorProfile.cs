@@ -228,14 +228,14 @@ public class ErrorProfile : Profile
         // details" the same way.
         if (src.Count == 0) { return null; }
 
-        var m = new MapField<string, string>();
-        foreach (object entry in src.Keys)
+        var mapField = new MapField<string, string>();
+        foreach (object key in src.Keys)
         {
             // Keys are turned into text with ToString, so two different keys that print the same
             // text make Add throw. A null value throws NullReferenceException.
-            m.Add(entry.ToString(), src[entry].ToString());
+            mapField.Add(key.ToString(), src[key].ToString());
         }
-        return m;
+        return mapField;
     }
 
     private static IReadOnlyDictionary<string, string> ConvertDictionary(IDictionary src, IReadOnlyDictionary<string, string> dest, ResolutionContext ctx = null)
@@ -250,14 +250,14 @@ public class ErrorProfile : Profile
             return new ReadOnlyDictionary<string, string>(srcDict);
         }
 
-        var m = new Dictionary<string, string>();
-        foreach (object entry in src.Keys)
+        var copy = new Dictionary<string, string>();
+        foreach (object key in src.Keys)
         {
             // Dictionary.Add throws on duplicate keys, and the ToString calls throw on null
             // values, as in ConvertMapField.
-            m.Add(entry.ToString(), src[entry].ToString());
+            copy.Add(key.ToString(), src[key].ToString());
         }
 
-        return new ReadOnlyDictionary<string, string>(m);
+        return new ReadOnlyDictionary<string, string>(copy);
     }
 }
