@@ -111,20 +111,20 @@ public abstract class ValueObjectBase<T> : ValueObjectBase, IEquatable<T>, IEqua
 						{
 							return false;
 						}
-						var l = left[key];
-						var r = right[key];
+						var leftEntry = left[key];
+						var rightEntry = right[key];
 						// Collection values inside a dictionary are compared element by element
 						// and in order.
-						if (l is IEnumerable le && r is IEnumerable re)
+						if (leftEntry is IEnumerable leftItems && rightEntry is IEnumerable rightItems)
 						{
-							if (IsEnumerableEqual(le, re))
+							if (IsEnumerableEqual(leftItems, rightItems))
 							{
 								continue;
 							}
 							return false;
 						}
 
-						if (!object.Equals(l, r))
+						if (!object.Equals(leftEntry, rightEntry))
 						{
 							return false;
 						}

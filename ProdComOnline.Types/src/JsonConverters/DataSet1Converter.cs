@@ -89,10 +89,10 @@ namespace ProdComOnline.Types.JsonConverters
 
             // The summed lengths, 11, are the offset of the EEPROM block. Example: a 30-byte
             // packed buffer leaves 19 EEPROM bytes.
-            var eepromPwds = byteArrays.Sum(b => b.Length);
-            var byteCount = descrambledBytes.Length - eepromPwds;
+            var eepromOffset = byteArrays.Sum(b => b.Length);
+            var byteCount = descrambledBytes.Length - eepromOffset;
             var eepromPwdBytes = new byte[byteCount];
-            Array.Copy(descrambledBytes, eepromPwds, eepromPwdBytes, 0, byteCount);
+            Array.Copy(descrambledBytes, eepromOffset, eepromPwdBytes, 0, byteCount);
 
             var ramPwd = GetRamPassword(hasRamPwd, ramPwdBytes);
             var flashPwd = GetFlashPassword(hasFlashPwd, flashPwdBytes);
