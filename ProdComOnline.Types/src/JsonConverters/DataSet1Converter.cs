@@ -304,7 +304,6 @@ namespace ProdComOnline.Types.JsonConverters
             {
                 if (value is byte)
                 {
-                    var b = (byte)value;
                     sum++;
                 }
                 else if (value is byte[])
