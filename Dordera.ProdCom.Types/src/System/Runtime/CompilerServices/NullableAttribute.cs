@@ -22,10 +22,10 @@ internal sealed partial class NullableAttribute : Attribute
     /// <summary>
     /// Wraps the single flag in a one-element array, so NullableFlags is always an array.
     /// </summary>
-    public NullableAttribute(byte m) => NullableFlags = [m];
+    public NullableAttribute(byte flag) => NullableFlags = [flag];
 
     /// <summary>
     /// Stores the given array as NullableFlags without wrapping it.
     /// </summary>
-    public NullableAttribute(byte[] m) => NullableFlags = m;
+    public NullableAttribute(byte[] flags) => NullableFlags = flags;
 }

@@ -20,5 +20,5 @@ internal sealed partial class NullableContextAttribute : Attribute
     /// <summary>
     /// Stores the single flag for the whole context.
     /// </summary>
-    public NullableContextAttribute(byte m) => Flag = m;
+    public NullableContextAttribute(byte flag) => Flag = flag;
 }
