@@ -196,19 +196,17 @@ public class SlpParser: ISlpParser
 
         // Only the first match is used. A digit run too long for int makes int.Parse throw an
         // OverflowException.
-        var signalStrength = int.Parse(
+        return int.Parse(
             WlanSignalStrengthRegex
                 .Matches(wlanSignalStrength)
                 .Cast<Match>()
                 .Select(m => m.Groups[1].Value)
                 .FirstOrDefault());
-
-        return signalStrength;
     }
 
     private static IDictionary<string, string> ParseProperties(string source)
     {
-        var results = SlpRegex
+        return SlpRegex
             .Matches(source)
             .Cast<Match>()
             .Select(m => new
@@ -217,8 +215,6 @@ public class SlpParser: ISlpParser
                 Value = m.Groups[2].Value,
             })
             .ToDictionary(x => x.Key, x => x.Value);
-
-        return results;
     }
 
     /// <summary>

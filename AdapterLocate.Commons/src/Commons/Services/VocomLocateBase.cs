@@ -73,8 +73,7 @@ public abstract class VocomLocateBase : IVocomLocate
                 throw new Exception("Invalid response from Vocom2. Not 202");
             }
 
-            IVocom2Info result = this.SlpParser.Parse(responseResult.Substring(4));
-            return result;
+            return this.SlpParser.Parse(responseResult.Substring(4));
         }
         catch (Exception e)
         {
