@@ -215,15 +215,15 @@ namespace ProdComOnline.Types.JsonResolvers
             isDisposed = true;
         }
 
-        private static string GetReferenceId(object obj)
+        private static string GetReferenceId(object value)
         {
-            if (obj == null)
+            if (value == null)
             {
                 return null;
             }
 
-            var name = obj.GetType().Name;
-            var hashcode = obj.GetHashCode().ToString();
+            var name = value.GetType().Name;
+            var hashcode = value.GetHashCode().ToString();
 
             return name + "_" + hashcode;
         }
