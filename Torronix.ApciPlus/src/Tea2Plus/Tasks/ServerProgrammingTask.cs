@@ -29,34 +29,34 @@ internal class ServerProgrammingTask : SequentialTaskSet
 	internal ServerProgrammingTask(Tea2PlusSoftwareDownloadRequest req, IDownloadSpecification specification)
 		: base(req.Priority)
 	{
-		KeyValuePair<INode, ISoftwarePackage>[] array = specification.Packages.Where((KeyValuePair<INode, ISoftwarePackage> p) => p.Value.Bootloader != null).ToArray();
+		KeyValuePair<INode, ISoftwarePackage>[] bootloaderPackages = specification.Packages.Where((KeyValuePair<INode, ISoftwarePackage> p) => p.Value.Bootloader != null).ToArray();
 		// Only a single node's bootloader can be programmed in the bootloader phase.
-		if (array.Length > 1)
+		if (bootloaderPackages.Length > 1)
 		{
 			throw new InvalidOperationException("Specification must not contain more than one package with a bootloader.");
 		}
 		NewTaskEvent += NewTaskHandler;
-		if (array.Length != 0)
+		if (bootloaderPackages.Length != 0)
 		{
-			ProgrammingSpecification newSpecification = CreateNewSpecification();
-			KeyValuePair<INode, ISoftwarePackage> keyValuePair = array.Single();
-			newSpecification.Packages.Add(keyValuePair.Key, keyValuePair.Value.Bootloader);
-			bootloaderPhase = CreateTask(req, req.BootloaderSequenceControl, newSpecification, SoftwareDownloadPhase.Bootloader);
+			ProgrammingSpecification bootloaderSpecification = CreateNewSpecification();
+			KeyValuePair<INode, ISoftwarePackage> bootloaderPackage = bootloaderPackages.Single();
+			bootloaderSpecification.Packages.Add(bootloaderPackage.Key, bootloaderPackage.Value.Bootloader);
+			bootloaderPhase = CreateTask(req, req.BootloaderSequenceControl, bootloaderSpecification, SoftwareDownloadPhase.Bootloader);
 			Add(bootloaderPhase);
 		}
-		KeyValuePair<INode, ISoftwarePackage>[] array2 = specification.Packages.Where((KeyValuePair<INode, ISoftwarePackage> p) => (p.Value.Softwares != null && p.Value.Softwares.Any()) || p.Value.SecondaryBootloader != null).ToArray();
+		KeyValuePair<INode, ISoftwarePackage>[] softwarePackages = specification.Packages.Where((KeyValuePair<INode, ISoftwarePackage> p) => (p.Value.Softwares != null && p.Value.Softwares.Any()) || p.Value.SecondaryBootloader != null).ToArray();
 		// A software phase is still created when there is no bootloader, even if it is empty, so
 		// that a first task always exists.
-		if (array2.Length != 0 || array.Length == 0)
+		if (softwarePackages.Length != 0 || bootloaderPackages.Length == 0)
 		{
-			ProgrammingSpecification newSpecification2 = CreateNewSpecification();
-			KeyValuePair<INode, ISoftwarePackage>[] array3 = array2;
+			ProgrammingSpecification softwaresSpecification = CreateNewSpecification();
+			KeyValuePair<INode, ISoftwarePackage>[] array3 = softwarePackages;
 			for (int i = 0; i < array3.Length; i++)
 			{
-				KeyValuePair<INode, ISoftwarePackage> keyValuePair2 = array3[i];
-				newSpecification2.Packages.Add(keyValuePair2.Key, keyValuePair2.Value);
+				KeyValuePair<INode, ISoftwarePackage> softwarePackage = array3[i];
+				softwaresSpecification.Packages.Add(softwarePackage.Key, softwarePackage.Value);
 			}
-			softwaresPhase = CreateTask(req, req.SequenceControl, newSpecification2, SoftwareDownloadPhase.Softwares);
+			softwaresPhase = CreateTask(req, req.SequenceControl, softwaresSpecification, SoftwareDownloadPhase.Softwares);
 			if (bootloaderPhase != null)
 			{
 				// Both phases must exist before their time estimates can be compared.
@@ -73,14 +73,14 @@ internal class ServerProgrammingTask : SequentialTaskSet
 
 	private void EstimatePhaseTimes()
 	{
-		uint num = bootloaderPhase!.EstimateTimeMs();
-		uint num2 = softwaresPhase!.EstimateTimeMs();
-		if (num + num2 > 0)
+		uint bootloaderTimeMs = bootloaderPhase!.EstimateTimeMs();
+		uint softwaresTimeMs = softwaresPhase!.EstimateTimeMs();
+		if (bootloaderTimeMs + softwaresTimeMs > 0)
 		{
 			// Worked example: a bootloader estimate of 30000 ms and a software estimate of 90000
 			// ms give 10000*30000/120000 = 2500. If both estimates are 0, the first phase keeps
 			// all 10000.
-			firstPhaseBasisPonts = 10000L * num / (num + num2);
+			firstPhaseBasisPonts = 10000L * bootloaderTimeMs / (bootloaderTimeMs + softwaresTimeMs);
 		}
 	}
 
@@ -111,10 +111,10 @@ internal class ServerProgrammingTask : SequentialTaskSet
 		{
 			return;
 		}
-		List<Exception> list = bootloaderTask.postProgrammingStep.PostProgrammingErrors.ToList();
-		if (list.Count != 0)
+		List<Exception> postProgrammingErrors = bootloaderTask.postProgrammingStep.PostProgrammingErrors.ToList();
+		if (postProgrammingErrors.Count != 0)
 		{
-			Set(list.First());
+			Set(postProgrammingErrors.First());
 		}
 	}
 
@@ -148,8 +148,8 @@ internal class ServerProgrammingTask : SequentialTaskSet
 		SoftwareDownloadStage softwareDownloadStage = (SoftwareDownloadStage)progress.Details;
 		// The second phase maps its 0..10000 onto the remainder. With a split of 2500 and the
 		// phase at 5000: 2500 + 7500*5000/10000 = 6250.
-		long num = ((currentPhase == firstPhase) ? (firstPhaseBasisPonts * softwareDownloadStage.PhaseBasisPoints / 10000) : (firstPhaseBasisPonts + (10000 - firstPhaseBasisPonts) * softwareDownloadStage.PhaseBasisPoints / 10000));
-		return new Progress(progress, (int)num);
+		long basisPoints = ((currentPhase == firstPhase) ? (firstPhaseBasisPonts * softwareDownloadStage.PhaseBasisPoints / 10000) : (firstPhaseBasisPonts + (10000 - firstPhaseBasisPonts) * softwareDownloadStage.PhaseBasisPoints / 10000));
+		return new Progress(progress, (int)basisPoints);
 	}
 
 	internal SoftwareDownloadResults GetResult()
