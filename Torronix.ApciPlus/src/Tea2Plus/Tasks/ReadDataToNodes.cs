@@ -133,20 +133,20 @@ namespace Torronix.ApciPlus.Tea2Plus.Tasks
 			}
 			// Weighted by each node's service task count, so a node with 3 service tasks at 50%
 			// and one with 1 at 100% give (150 + 100) / 4 = 62%.
-			int num = 0;
-			int num2 = 0;
+			int weightedPercentageSum = 0;
+			int serviceTaskCount = 0;
 			foreach (Shield<ReadNodeDataTask> task in Tasks)
 			{
 				int numberOfServiceTasks = task.Shielded.NumberOfServiceTasks;
-				num += numberOfServiceTasks * task.Shielded.GetProgress().Percentage;
-				num2 += numberOfServiceTasks;
+				weightedPercentageSum += numberOfServiceTasks * task.Shielded.GetProgress().Percentage;
+				serviceTaskCount += numberOfServiceTasks;
 			}
 			// No node has any service task, so there is nothing left to wait for.
-			if (num2 == 0)
+			if (serviceTaskCount == 0)
 			{
 				return new Progress(100);
 			}
-			return new Progress(num / num2);
+			return new Progress(weightedPercentageSum / serviceTaskCount);
 		}
 
 		/// <summary>
@@ -212,17 +212,17 @@ namespace Torronix.ApciPlus.Tea2Plus.Tasks
 		/// </summary>
 		private void AddTaskSortedByNodeId(ReadNodeDataTask newTask)
 		{
-			int num = 0;
-			foreach (ReadNodeDataTask item in from s in TasksOfType<Shield<ReadNodeDataTask>>()
+			int insertIndex = 0;
+			foreach (ReadNodeDataTask existingTask in from s in TasksOfType<Shield<ReadNodeDataTask>>()
 											  select s.Shielded)
 			{
-				if (item.Node.Id.PhysicalAddress > newTask.Node.Id.PhysicalAddress)
+				if (existingTask.Node.Id.PhysicalAddress > newTask.Node.Id.PhysicalAddress)
 				{
 					break;
 				}
-				num++;
+				insertIndex++;
 			}
-			Insert(num, new Shield<ReadNodeDataTask>(newTask));
+			Insert(insertIndex, new Shield<ReadNodeDataTask>(newTask));
 		}
 
 		private LevelSecurityData GetSecurities(Tea2PlusNode node)
@@ -266,14 +266,14 @@ namespace Torronix.ApciPlus.Tea2Plus.Tasks
 		/// </summary>
 		private List<Tea2PlusNode> FindNodes(string msw)
 		{
-			string text = msw;
+			string mswPrefix = msw;
 			if (msw.Contains('_'))
 			{
 				string[] array = msw.Split(new char[1] { '_' });
-				text = array[0];
+				mswPrefix = array[0];
 			}
 			return (from n in from node in vehicle.Nodes
-									where node.MswPartnumber != null && node.MswPartnumber.Equals(text)
+									where node.MswPartnumber != null && node.MswPartnumber.Equals(mswPrefix)
 									select node
 							select n as Tea2PlusNode).ToList();
 		}
@@ -301,19 +301,19 @@ namespace Torronix.ApciPlus.Tea2Plus.Tasks
 
 		private void InitMonitoring()
 		{
-			string text = "ReadDataTask";
+			string measurementName = "ReadDataTask";
 			// Reserves two new points after the ones that exist (with 10 points present, Start
 			// becomes 10 and End 11) and one new measurement slot, then grows the monitor by those
 			// counts.
-			int num = TimeMonitor.NoOfPoints;
-			int num2 = 0;
-			measurement.Start = num + num2++;
-			measurement.End = num + num2++;
-			int num3 = TimeMonitor.NoOfMeasurements;
-			int num4 = 0;
-			measurement.Duration = num3 + num4++;
-			TimeMonitor.Extend(num2, num4);
-			TimeMonitor.SetName(measurement.Duration, text, measurement.Start, measurement.End);
+			int firstPoint = TimeMonitor.NoOfPoints;
+			int addedPoints = 0;
+			measurement.Start = firstPoint + addedPoints++;
+			measurement.End = firstPoint + addedPoints++;
+			int firstMeasurement = TimeMonitor.NoOfMeasurements;
+			int addedMeasurements = 0;
+			measurement.Duration = firstMeasurement + addedMeasurements++;
+			TimeMonitor.Extend(addedPoints, addedMeasurements);
+			TimeMonitor.SetName(measurement.Duration, measurementName, measurement.Start, measurement.End);
 			endReported = false;
 		}
 	}
@@ -414,16 +414,16 @@ namespace Torronix.ApciPlus.Tea2Plus.Tasks
 		private void ProcessSecondResults(bool checkTea2Plus)
 		{
 			// The first task is left out because ContinueAfterFirstTask has already processed it.
-			foreach (Shield<ReadDataByIdentifierTask> item in TasksOfType<Shield<ReadDataByIdentifierTask>>().Where((Shield<ReadDataByIdentifierTask> t) => t != firstTask))
+			foreach (Shield<ReadDataByIdentifierTask> didTask in TasksOfType<Shield<ReadDataByIdentifierTask>>().Where((Shield<ReadDataByIdentifierTask> t) => t != firstTask))
 			{
-				ProcessResult(item, checkTea2Plus);
+				ProcessResult(didTask, checkTea2Plus);
 			}
 		}
 
 		private void ProcessTea2PlusResults()
 		{
 			ProcessSecondResults(checkTea2Plus: true);
-			bool flag = false;
+			bool captionTasksAdded = false;
 			if (nodeNameCaptionSource != null && Node.Identification.NodeName != null)
 			{
 				NodeNameCaptionTask nodeNameCaptionTask = new NodeNameCaptionTask(nodeNameCaptionSource, base.Priority)
@@ -432,7 +432,7 @@ namespace Torronix.ApciPlus.Tea2Plus.Tasks
 				};
 				nodeNameCaptionTask.Add(Node.identification);
 				Add(nodeNameCaptionTask);
-				flag = true;
+				captionTasksAdded = true;
 			}
 			if (componentCaptionSource != null)
 			{
@@ -441,11 +441,11 @@ namespace Torronix.ApciPlus.Tea2Plus.Tasks
 					TimeMonitor = TimeMonitor
 				};
 				Add(componentCaptionTask);
-				flag = true;
+				captionTasksAdded = true;
 			}
 			// When caption tasks were queued, completion is signalled only after they have run;
 			// otherwise it is signalled at once.
-			if (flag)
+			if (captionTasksAdded)
 			{
 				Add(new Cliff(this, OnCompletion));
 			}
@@ -520,11 +520,11 @@ namespace Torronix.ApciPlus.Tea2Plus.Tasks
 		/// </summary>
 		private void AddNodeIdentificationExceptions(ReadDataByIdentifierTask task, List<DataIdentifier> identifiedDids)
 		{
-			foreach (ushort item in task.Dids)
+			foreach (ushort did in task.Dids)
 			{
-				if (!identifiedDids.Contains((DataIdentifier)item))
+				if (!identifiedDids.Contains((DataIdentifier)did))
 				{
-					Exception exception = log.Error(new ReadDataByIdentifierDidNotInResponseException(task.Dids, item));
+					Exception exception = log.Error(new ReadDataByIdentifierDidNotInResponseException(task.Dids, did));
 					Node.Identification.Exceptions.Add(exception);
 				}
 			}
@@ -532,32 +532,32 @@ namespace Torronix.ApciPlus.Tea2Plus.Tasks
 
 		private void AddTea2PlusDidsTasks()
 		{
-			List<ushort> list = new List<ushort>();
-			list.AddRange(dids);
-			bool flag = false;
+			List<ushort> batchDids = new List<ushort>();
+			batchDids.AddRange(dids);
+			bool readBuildIdLast = false;
 			// Taken out of the batch and read last, after every other identifier.
-			if (list.Contains(262))
+			if (batchDids.Contains(262))
 			{
-				list.Remove(262);
-				flag = true;
+				batchDids.Remove(262);
+				readBuildIdLast = true;
 			}
 			// These two identifiers are each read in a separate request, before the combined
 			// request for the rest.
-			if (list.Contains(61825))
+			if (batchDids.Contains(61825))
 			{
-				list.Remove(61825);
+				batchDids.Remove(61825);
 				AddDidTaskWithCheckForQuit(61825);
 			}
-			if (list.Contains(61826))
+			if (batchDids.Contains(61826))
 			{
-				list.Remove(61826);
+				batchDids.Remove(61826);
 				AddDidTaskWithCheckForQuit(61826);
 			}
-			if (list.Count > 0)
+			if (batchDids.Count > 0)
 			{
-				AddDidTaskWithCheckForQuit(list.ToArray());
+				AddDidTaskWithCheckForQuit(batchDids.ToArray());
 			}
-			if (flag)
+			if (readBuildIdLast)
 			{
 				AddDidTaskWithCheckForQuit(262);
 			}
@@ -580,10 +580,10 @@ namespace Torronix.ApciPlus.Tea2Plus.Tasks
 		{
 			// For nodes that do not use the Tea2Plus scheme, only these three identifiers are
 			// read, each alone. Any other requested identifier is ignored.
-			foreach (ushort item2 in dids.Where((ushort d) => d == 61825 || d == 61826 || d == 61840))
+			foreach (ushort did in dids.Where((ushort d) => d == 61825 || d == 61826 || d == 61840))
 			{
-				Shield<ReadDataByIdentifierTask> item = AddDidTask(item2);
-				Add(new Cliff<Shield<ReadDataByIdentifierTask>>(item, QuitIfSevereError));
+				Shield<ReadDataByIdentifierTask> didTask = AddDidTask(did);
+				Add(new Cliff<Shield<ReadDataByIdentifierTask>>(didTask, QuitIfSevereError));
 			}
 			Add(new Cliff(this, ProcessGenericResults));
 		}
