@@ -425,7 +425,7 @@ namespace Torronix.ApciPlus.Tea2Plus.ValueRecord.XmlDefinition
 		}
 
 		/// <summary>
-		/// The global expression is normalised into one form, Y = (X + c0) * c1 + c2. When c3 is
+		/// The global expression is normalised into one form, Y = (X + c0) * c1 + c2. When invert is
 		/// set, the reciprocal of that form is taken. isReverse marks expressions written for the
 		/// opposite direction, which are inverted after construction.
 		/// </summary>
@@ -439,7 +439,7 @@ namespace Torronix.ApciPlus.Tea2Plus.ValueRecord.XmlDefinition
 			PrimitiveValue c1 = 1;
 			PrimitiveValue c0 = 0;
 			PrimitiveValue c2 = 0;
-			bool c3 = false;
+			bool invert = false;
 			bool isReverse = false;
 
 			string globalDataRef = (string)formula.Attribute(DataDef1_2.Attr.globalDataRef);
@@ -498,61 +498,61 @@ namespace Torronix.ApciPlus.Tea2Plus.ValueRecord.XmlDefinition
 					c1 = this.GetConstant(formula, "C1");
 					c0 = this.GetConstant(formula, "C0");
 					c2 = this.GetConstant(formula, "C2");
-					c3 = true;
+					invert = true;
 					goto case "Y=X";
 				case "X=1/(Y*C1)-C0-C2/C1":
 					c1 = this.GetConstant(formula, "C1");
 					c0 = this.GetConstant(formula, "C0");
 					c2 = this.GetConstant(formula, "C2");
-					c3 = true; isReverse = true;
+					invert = true; isReverse = true;
 					goto case "Y=X";
 				case "Y=1/((X+C0)*C1)":
 					c1 = this.GetConstant(formula, "C1");
 					c0 = this.GetConstant(formula, "C0");
-					c3 = true;
+					invert = true;
 					goto case "Y=X";
 				case "X=1/(Y*C1)-C0":
 					c1 = this.GetConstant(formula, "C1");
 					c0 = this.GetConstant(formula, "C0");
-					c3 = true; isReverse = true;
+					invert = true; isReverse = true;
 					goto case "Y=X";
 				case "Y=1/(X+C0)":
 					c0 = this.GetConstant(formula, "C0");
-					c3 = true;
+					invert = true;
 					goto case "Y=X";
 				case "X=1/Y-C0":
 					c0 = this.GetConstant(formula, "C0");
-					c3 = true; isReverse = true;
+					invert = true; isReverse = true;
 					goto case "Y=X";
 				case "Y=1/(X*C0+C1)":
 					c1 = this.GetConstant(formula, "C0");
 					c2 = this.GetConstant(formula, "C1");
-					c3 = true;
+					invert = true;
 					goto case "Y=X";
 				case "X=1/(Y*C0)-C1/C0":
 					c1 = this.GetConstant(formula, "C0");
 					c2 = this.GetConstant(formula, "C1");
-					c3 = true; isReverse = true;
+					invert = true; isReverse = true;
 					goto case "Y=X";
 				case "Y=1/(X*C0)":
 					c1 = this.GetConstant(formula, "C0");
-					c3 = true;
+					invert = true;
 					goto case "Y=X";
 				case "X=1/(Y*C0)":
 					c1 = this.GetConstant(formula, "C0");
-					c3 = true; isReverse = true;
+					invert = true; isReverse = true;
 					goto case "Y=X";
 				case "Y=1/X":
-					c3 = true;
+					invert = true;
 					goto case "Y=X";
 				// This differs from "Y=1/X" by not setting isReverse. The reciprocal is its own
 				// inverse.
 				case "X=1/Y":
-					c3 = true;
+					invert = true;
 					goto case "Y=X";
 				case "Y=X":
 				case "X=Y":
-					var fa = new LinearRationalCompuMethodFormula(c1, c0, c2, c3, globalDataRef);
+					var fa = new LinearRationalCompuMethodFormula(c1, c0, c2, invert, globalDataRef);
 					if (isReverse)
 					{
 						fa = fa.GetReverse();
@@ -674,21 +674,21 @@ namespace Torronix.ApciPlus.Tea2Plus.ValueRecord.XmlDefinition
 					var capNode = ns.PotentialElement(textNode, "Caption");
 					// The default text falls back from Caption to Identifier to an empty string,
 					// the same as struct member captions.
-					string defaultValue2 = "";
+					string enumDefaultValue = "";
 					if (capNode != null)
 					{
-						defaultValue2 = (string)capNode;
+						enumDefaultValue = (string)capNode;
 					}
 					else
 					{
 						var identifierNode = ns.ExistingElement(textNode, "Identifier");
-						defaultValue2 = identifierNode != null ? (string)identifierNode : "";
+						enumDefaultValue = identifierNode != null ? (string)identifierNode : "";
 					}
-					uint captionId2 = (uint)ns.ExistingElement(textNode, "CaptionRef");
-					var ev = GetTextPropertyValue(defaultValue2, globals.GetCaption(captionId2), captionId2);
-					var ei = (string)ns.ExistingElement(textNode, "Identifier");
+					uint enumCaptionId = (uint)ns.ExistingElement(textNode, "CaptionRef");
+					var enumCaption = GetTextPropertyValue(enumDefaultValue, globals.GetCaption(enumCaptionId), enumCaptionId);
+					var enumIdentifier = (string)ns.ExistingElement(textNode, "Identifier");
 					// A value that is negative or non-numeric fails the uint cast.
-					enumDefinitionBuilder.AddEnumValue((uint)enumElement.Attribute(DataDef1_2.Attr.value), ev, ei);
+					enumDefinitionBuilder.AddEnumValue((uint)enumElement.Attribute(DataDef1_2.Attr.value), enumCaption, enumIdentifier);
 
 				}
 			}
