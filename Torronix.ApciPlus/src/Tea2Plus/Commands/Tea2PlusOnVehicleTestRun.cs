@@ -169,8 +169,8 @@ namespace Torronix.ApciPlus.Tea2Plus.Commands
         private static TestRunProgress ProgressMapper((Progress, object) touple) {
             var (progress, data) = touple;
 
-            var data1 = data as AsyncStartResult;
-            return new TestRunProgress(progress.BasisPoints, data1);
+            var asyncStartResult = data as AsyncStartResult;
+            return new TestRunProgress(progress.BasisPoints, asyncStartResult);
         }
 
         public void Stop() {

@@ -88,13 +88,13 @@ namespace Torronix.ApciPlus.Tea2Plus.Entities
 
             for (int i = 0; i < numberOfIdENtifications; i++)
             {
-                int index2 = this.start + HardwareComponentsStart + (i * HardwareComponentLength);
+                int componentStart = this.start + HardwareComponentsStart + (i * HardwareComponentLength);
 
                 // A component whose start lies beyond the data ends parsing and sets Exception
                 // instead of throwing.
-                if (index2 < messageData.Length)
+                if (componentStart < messageData.Length)
                 {
-                    var hardwarePartNumber = new HardwareComponent(messageData, index2);
+                    var hardwarePartNumber = new HardwareComponent(messageData, componentStart);
 
                     // A truncated last component is not added; parsing stops there.
                     if (hardwarePartNumber.Exception is Error.ComponentIdentificationDataException)

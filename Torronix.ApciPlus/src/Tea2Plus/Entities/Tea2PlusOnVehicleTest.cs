@@ -394,7 +394,7 @@ namespace Torronix.ApciPlus.Tea2Plus.Entities
             }
 
             string diagnosticObjectId = xRoutineDef.Root.Attribute(Routine.Attr.diagnosticObjectId).Value;
-            Tea2PlusOnVehicleTestId id2 = new Tea2PlusOnVehicleTestId(diagnosticObjectId);
+            Tea2PlusOnVehicleTestId testId = new Tea2PlusOnVehicleTestId(diagnosticObjectId);
             uint refCaption = 0;
             // A missing caption reference is stored as 0. The same applies to the description
             // reference below.
@@ -403,7 +403,7 @@ namespace Torronix.ApciPlus.Tea2Plus.Entities
             if (xDescriptionRef != null) { refDescription = (uint)xDescriptionRef; }
 
             // Texts read from XML are marked as not translated.
-            Tea2PlusOnVehicleTest test = new Tea2PlusOnVehicleTest(id2, isAutomaticStop, xUnconditional == null ? ExecutionType.Synchronous : ExecutionType.Asynchronous, input, output, asyncStartStatus, binding,
+            Tea2PlusOnVehicleTest test = new Tea2PlusOnVehicleTest(testId, isAutomaticStop, xUnconditional == null ? ExecutionType.Synchronous : ExecutionType.Asynchronous, input, output, asyncStartStatus, binding,
                 new TextPropertyValue(xCaptionPlain != null ? xCaptionPlain.Value : "", refCaption),
                 new TextPropertyValue(xDescriptionPlain != null ? xDescriptionPlain.Value : "", refDescription),
                 ecuSpecificExecutionStatusCaption, false);

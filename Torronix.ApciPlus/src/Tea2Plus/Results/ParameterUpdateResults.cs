@@ -40,17 +40,17 @@ namespace Torronix.ApciPlus.Tea2Plus.Results
             {
                 // Copied to a local so the lambda below captures this iteration's node.
                 IUpdateNode node = t;
-                INode node2 = vehicle.Nodes.FirstOrDefault(x => x.Id.Equals(node.NodeId));
-                if (node2 != null)
+                INode vehicleNode = vehicle.Nodes.FirstOrDefault(x => x.Id.Equals(node.NodeId));
+                if (vehicleNode != null)
                 {
                     foreach (IParameter t2 in t.Parameters)
                     {
                         IParameter parameter = t2;
                         // Matched by Code alone rather than the whole identifier.
-                        IParameter parameter2 = node2.Parameters.FirstOrDefault(x => x.Id.Code.Equals(parameter.Id.Code));
-                        if (parameter2 != null)
+                        IParameter vehicleParameter = vehicleNode.Parameters.FirstOrDefault(x => x.Id.Code.Equals(parameter.Id.Code));
+                        if (vehicleParameter != null)
                         {
-                            parameter2.ResetChanged();
+                            vehicleParameter.ResetChanged();
                         }
                     }
                 }

@@ -99,8 +99,8 @@ abstract class SessionTarget : ISessionTarget
         // Returning to the default session may also restore the connection's original bus speed.
         if (sessionType == SessionType.DefaultSession)
         {
-            var task1 = new DiagnosticSessionControlTask(appLayer, ConnectionToAddress<TesterAddress>.Instance.Get(connection), targetAddress, taType, false, sessionType, priority) { TimeMonitor = Monitor };
-            task = GetOriginalBusSpeedTaskIfApplicable(appLayer, task1);
+            var sessionControlTask = new DiagnosticSessionControlTask(appLayer, ConnectionToAddress<TesterAddress>.Instance.Get(connection), targetAddress, taType, false, sessionType, priority) { TimeMonitor = Monitor };
+            task = GetOriginalBusSpeedTaskIfApplicable(appLayer, sessionControlTask);
         }
         else
         {

@@ -26,22 +26,22 @@ namespace Torronix.ApciPlus.Tea2Plus.Tasks
             if (connection == null)
                 throw new System.Exception("Can't find Connection from applayer!");
 
-            LinkControlTask linkControlTask1 =
+            LinkControlTask verifyBaudrateTask =
                 new LinkControlTask(appLayer, ai,
                     LinkControlType.verifyBaudrateTransitionWithFixedBaudrate, (int)busSpeed, false, priority);
-            this.Add(linkControlTask1);
+            this.Add(verifyBaudrateTask);
             // Stops the sequence before the switch command unless exactly one node confirmed the
             // new rate.
-            this.Add(new Cliff<LinkControlTask>(linkControlTask1, EvaluateLinkControlResult));
+            this.Add(new Cliff<LinkControlTask>(verifyBaudrateTask, EvaluateLinkControlResult));
 
             //After executing the above link control, application layer must do following
             //1. link layer must call code to set its bus speed first
             //2. application layer then constructs the link control transition,
             //   this message is sent at old baudrate again
-            LinkControlTask linkControlTask2 =
+            LinkControlTask transitionBaudrateTask =
                 new LinkControlTask(appLayer, ai,
                     LinkControlType.transitionBaudrate, 0, true, priority);
-            this.Add(linkControlTask2);
+            this.Add(transitionBaudrateTask);
 
             //Set the bus speed of application layer communicating layer last, since this
             //would not cancel the transmitted but not confirmed frames in one on the layers in the chain,
@@ -53,15 +53,15 @@ namespace Torronix.ApciPlus.Tea2Plus.Tasks
 
         private void EvaluateLinkControlResult(ITask task)
         {
-            LinkControlTask linkControlTask1 = task as LinkControlTask;
-            if (linkControlTask1 == null)
+            LinkControlTask linkControlTask = task as LinkControlTask;
+            if (linkControlTask == null)
             {
                 throw task.Exception ?? new System.Exception("The evaluation of the LinkControlTask failed.");
             }
             else
             {
                 // Zero confirmations, or more than one, both count as failure here.
-                if (linkControlTask1.confirmCounter != 1)      // If no node responds
+                if (linkControlTask.confirmCounter != 1)      // If no node responds
                 {
                     throw log.Error(new BusSpeedChangeException("The bus speed could not be changed because the node did not respond."));
                 }

@@ -92,26 +92,26 @@ namespace Torronix.ApciPlus.Tea2Plus.Tasks
 
             // Anything that is not a binary expression, such as the single code filter set after
             // the first binding query, is always sent unchanged.
-            var ar = filter as BinaryExpression<IParameterFilter>;
+            var binaryFilter = filter as BinaryExpression<IParameterFilter>;
 
-            var arFilter = (ar?.Left as SingleExpression<IParameterFilter>)?.FilterObject as ParameterCodeFilter;
-            if (arFilter != null)
+            var leftCodeFilter = (binaryFilter?.Left as SingleExpression<IParameterFilter>)?.FilterObject as ParameterCodeFilter;
+            if (leftCodeFilter != null)
             {
-                if (arFilter.ParameterCodes.Count > MaxParameterCodesInFilter)
+                if (leftCodeFilter.ParameterCodes.Count > MaxParameterCodesInFilter)
                 {
-                    filter = ar.Right;
-                    parameterCodes = arFilter.ParameterCodes;
+                    filter = binaryFilter.Right;
+                    parameterCodes = leftCodeFilter.ParameterCodes;
                     return true;
                 }
             }
 
-            var arFilter2 = (ar?.Right as SingleExpression<IParameterFilter>)?.FilterObject as ParameterCodeFilter;
-            if (arFilter2 != null)
+            var rightCodeFilter = (binaryFilter?.Right as SingleExpression<IParameterFilter>)?.FilterObject as ParameterCodeFilter;
+            if (rightCodeFilter != null)
             {
-                if (arFilter2.ParameterCodes.Count > MaxParameterCodesInFilter)
+                if (rightCodeFilter.ParameterCodes.Count > MaxParameterCodesInFilter)
                 {
-                    filter = ar.Left;
-                    parameterCodes = arFilter2.ParameterCodes;
+                    filter = binaryFilter.Left;
+                    parameterCodes = rightCodeFilter.ParameterCodes;
                     return true;
                 }
             }

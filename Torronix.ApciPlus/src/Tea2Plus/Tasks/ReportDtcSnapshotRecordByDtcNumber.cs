@@ -189,10 +189,10 @@ internal class ReportDtcSnapshotRecordByDtcNumber : SequentialTaskSet
             {
                 return task.Exception;
             }
-            var task2 = this.SingleOrDefaultOfType<ReportSupportedDtc>();
-            if (task2 != null)
+            var supportedDtcTask = this.SingleOrDefaultOfType<ReportSupportedDtc>();
+            if (supportedDtcTask != null)
             {
-                return task2.Exception;
+                return supportedDtcTask.Exception;
             }
             return Tasks.FirstOrDefault(t => t.State == TaskState.Failed && !IsRequestOutOfRange(t))?.Exception;
         }

@@ -1640,9 +1640,9 @@ namespace Torronix.ApciPlus.Tea2Plus.ValueRecord
                         // dropped.
                         return firstTermination == -1 ? value : value.Substring(0, firstTermination);
                     case PrimitiveDataType.iso8859_1:
-                        string value2 = System.Text.Encoding.Latin1.GetString(rawData);
-                        int firstTermination2 = value2.IndexOf('\0');
-                        return firstTermination2 == -1 ? value2 : value2.Substring(0, firstTermination2);
+                        string latin1Value = System.Text.Encoding.Latin1.GetString(rawData);
+                        int latin1FirstTermination = latin1Value.IndexOf('\0');
+                        return latin1FirstTermination == -1 ? latin1Value : latin1Value.Substring(0, latin1FirstTermination);
                     case PrimitiveDataType.DateTime:
                         return ToDateTimeUtc(rawData);
                     default:
