@@ -115,8 +115,7 @@ namespace Torronix.ApciPlus.Tea2Plus.Commands
         {
             var progress = touple.Item1;
             // Only the percentage is passed on; the first argument is always null here.
-            EK.EndorsementKeyRequestProgress p = new(null, progress.Percentage);
-            return p;
+            return new EK.EndorsementKeyRequestProgress(null, progress.Percentage);
         }
 
         #region Additional properties

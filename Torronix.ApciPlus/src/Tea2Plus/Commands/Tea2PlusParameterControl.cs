@@ -321,8 +321,7 @@ namespace Torronix.ApciPlus.Tea2Plus.Commands
         private static ParameterControlProgress ProgressMapper((Progress, object) tuple)
         {
             (Progress progress, _) = tuple;
-            var ioControlProgress = new ParameterControlProgress(progress.Percentage);
-            return ioControlProgress;
+            return new ParameterControlProgress(progress.Percentage);
         }
 
         /// <summary>

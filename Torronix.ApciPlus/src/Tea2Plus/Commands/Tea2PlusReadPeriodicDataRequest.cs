@@ -248,8 +248,7 @@ namespace Torronix.ApciPlus.Tea2Plus.Commands
         /// </summary>
         private static ReadPeriodicDataProgress ProgressMapper((Progress, object) progress)
         {
-            Progress progress1 = progress.Item1;
-            return new ReadPeriodicDataProgress( progress.Item2 as List<PeriodicDataSample>,progress1.Percentage);
+            return new ReadPeriodicDataProgress( progress.Item2 as List<PeriodicDataSample>,progress.Item1.Percentage);
         }
 
 

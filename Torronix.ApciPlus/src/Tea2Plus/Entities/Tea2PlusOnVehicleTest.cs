@@ -403,11 +403,10 @@ namespace Torronix.ApciPlus.Tea2Plus.Entities
             if (xDescriptionRef != null) { refDescription = (uint)xDescriptionRef; }
 
             // Texts read from XML are marked as not translated.
-            Tea2PlusOnVehicleTest test = new Tea2PlusOnVehicleTest(testId, isAutomaticStop, xUnconditional == null ? ExecutionType.Synchronous : ExecutionType.Asynchronous, input, output, asyncStartStatus, binding,
+            return new Tea2PlusOnVehicleTest(testId, isAutomaticStop, xUnconditional == null ? ExecutionType.Synchronous : ExecutionType.Asynchronous, input, output, asyncStartStatus, binding,
                 new TextPropertyValue(xCaptionPlain != null ? xCaptionPlain.Value : "", refCaption),
                 new TextPropertyValue(xDescriptionPlain != null ? xDescriptionPlain.Value : "", refDescription),
                 ecuSpecificExecutionStatusCaption, false);
-            return test;
         }
 
         #endregion

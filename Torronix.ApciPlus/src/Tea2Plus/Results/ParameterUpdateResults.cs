@@ -36,16 +36,13 @@ namespace Torronix.ApciPlus.Tea2Plus.Results
         /// </summary>
         public void Fill(IVehicle vehicle)
         {
-            foreach (IUpdateNode t in list)
+            foreach (IUpdateNode node in list)
             {
-                // Copied to a local so the lambda below captures this iteration's node.
-                IUpdateNode node = t;
                 INode vehicleNode = vehicle.Nodes.FirstOrDefault(x => x.Id.Equals(node.NodeId));
                 if (vehicleNode != null)
                 {
-                    foreach (IParameter t2 in t.Parameters)
+                    foreach (IParameter parameter in node.Parameters)
                     {
-                        IParameter parameter = t2;
                         // Matched by Code alone rather than the whole identifier.
                         IParameter vehicleParameter = vehicleNode.Parameters.FirstOrDefault(x => x.Id.Code.Equals(parameter.Id.Code));
                         if (vehicleParameter != null)

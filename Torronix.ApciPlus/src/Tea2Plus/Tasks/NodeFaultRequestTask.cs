@@ -207,24 +207,21 @@ namespace Torronix.ApciPlus.Tea2Plus.Tasks
           {
             continue;
           }
-          var faults = resultList;
-          return faults;
+          return resultList;
         }
 
         var snapshotTask = task as ReportDtcSnapshotRecordByDtcNumber;
         if (snapshotTask != null)
         {
           var snapshot = snapshotTask.GetResult();
-          var faults = GetFaultList(snapshot.DtcStatus);
-          return faults;
+          return GetFaultList(snapshot.DtcStatus);
         }
 
         var extendedTask = task as ReportDtcExtendedDataRecordByDtcNumber;
         if (extendedTask != null)
         {
           var result = extendedTask.GetResult();
-          var faults = GetFaultList(result.DtcStatus);
-          return faults;
+          return GetFaultList(result.DtcStatus);
         }
       }
       return new List<Tea2PlusFault>();
@@ -1342,17 +1339,15 @@ namespace Torronix.ApciPlus.Tea2Plus.Tasks
         var filter = new ParameterCodeFilter();
         filter.ParameterCodes.AddRange(parameterCodes);
         var filterExpression = FilterExpression<IParameterFilter>.And(filter, FilterExpression<IParameterFilter>.True());
-        var task = new ParameterPresentationTask(parameterDataSource, () => filterExpression,
+        return new ParameterPresentationTask(parameterDataSource, () => filterExpression,
           Vehicle, Priority);
-        return task;
       }
       else
       {
         // Currently "just get everything" as this set can't be specified in an exact manner
         var filterExpression = FilterExpression<IParameterFilter>.And(FilterExpression<IParameterFilter>.True(), FilterExpression<IParameterFilter>.True());
-        var task = new ParameterPresentationTask(parameterDataSource, () => filterExpression,
+        return new ParameterPresentationTask(parameterDataSource, () => filterExpression,
           Vehicle, Priority);
-        return task;
       }
     }
 

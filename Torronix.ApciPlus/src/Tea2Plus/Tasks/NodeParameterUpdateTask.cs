@@ -697,8 +697,7 @@ namespace Torronix.ApciPlus.Tea2Plus.Tasks
                     // result has no updated parameters.
                     if (!isInitiated)
                     {
-                        UpdateNode nodeResult = new UpdateNode(node.Id);
-                        return nodeResult;
+                        return new UpdateNode(node.Id);
                     }
                 }
             }

@@ -224,8 +224,7 @@ namespace Torronix.ApciPlus.Tea2Plus.Tasks
 
         public override Progress GetProgress()
         {
-            Progress progress = new Progress((int)GetProgressBasisPoints(), true);
-            return progress;
+            return new Progress((int)GetProgressBasisPoints(), true);
         }
 
         public override object? PopProgressItems()

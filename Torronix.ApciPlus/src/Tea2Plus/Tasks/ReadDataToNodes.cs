@@ -269,8 +269,7 @@ namespace Torronix.ApciPlus.Tea2Plus.Tasks
 			string mswPrefix = msw;
 			if (msw.Contains('_'))
 			{
-				string[] array = msw.Split(new char[1] { '_' });
-				mswPrefix = array[0];
+				mswPrefix = msw.Split(new char[1] { '_' })[0];
 			}
 			return (from n in from node in vehicle.Nodes
 									where node.MswPartnumber != null && node.MswPartnumber.Equals(mswPrefix)

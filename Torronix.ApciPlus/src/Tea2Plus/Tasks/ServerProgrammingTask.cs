@@ -50,10 +50,9 @@ internal class ServerProgrammingTask : SequentialTaskSet
 		if (softwarePackages.Length != 0 || bootloaderPackages.Length == 0)
 		{
 			ProgrammingSpecification softwaresSpecification = CreateNewSpecification();
-			KeyValuePair<INode, ISoftwarePackage>[] array3 = softwarePackages;
-			for (int i = 0; i < array3.Length; i++)
+			for (int i = 0; i < softwarePackages.Length; i++)
 			{
-				KeyValuePair<INode, ISoftwarePackage> softwarePackage = array3[i];
+				KeyValuePair<INode, ISoftwarePackage> softwarePackage = softwarePackages[i];
 				softwaresSpecification.Packages.Add(softwarePackage.Key, softwarePackage.Value);
 			}
 			softwaresPhase = CreateTask(req, req.SequenceControl, softwaresSpecification, SoftwareDownloadPhase.Softwares);

@@ -967,8 +967,7 @@ namespace Torronix.ApciPlus.Tea2Plus.ValueRecord
                     newRecordOffset = dataOffset[record];
                 }
 
-                byte[] recordData = oldData.Skip(oldOffset).Take(record.DataSize).ToArray();
-                return recordData;
+                return oldData.Skip(oldOffset).Take(record.DataSize).ToArray();
             }
 
             /// <summary>
@@ -1071,8 +1070,7 @@ namespace Torronix.ApciPlus.Tea2Plus.ValueRecord
                 if (record.IsArray)
                 {
                     // The padded element size times the element count.
-                    int size = GetPaddedRecordSize(GetArrayElement(record), layout) * GetArraySize(record);
-                    return size;
+                    return GetPaddedRecordSize(GetArrayElement(record), layout) * GetArraySize(record);
                 }
                 else if (record.IsStruct)
                 {

@@ -212,7 +212,6 @@ internal class VehicleAndEcuIdentification
 	{
 		ushort scratchWord = data[index++];
 		// Big-endian: high byte first. Example: bytes 0xF1 0x90 give 0xF190.
-		ushort DID = (ushort)((scratchWord << 8) + data[index++]);
-		return DID;
+		return (ushort)((scratchWord << 8) + data[index++]);
 	}
 }
