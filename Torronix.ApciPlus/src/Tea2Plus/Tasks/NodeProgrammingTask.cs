@@ -131,7 +131,7 @@ internal class NodeProgrammingTask : SequentialTaskSet
       AddSoftwares();
 
     AddPblApproval(req.GetKeyForPrimaryBootloaderApproval);
-    AddCheckProgrammingDependencies((uint)this.package.PackageProgrammingTimeouts.MaximumCheckProgrammingDependenciesMs);
+    AddCheckProgrammingDependencies(this.package.PackageProgrammingTimeouts.MaximumCheckProgrammingDependenciesMs);
     Add(new Cliff(this, EndExecution));
   }
 

@@ -473,7 +473,7 @@ namespace Torronix.ApciPlus.Tea2Plus.Tasks
             // that failed but was covered is left to the reset-failure path.
             if (task.State == TaskState.Failed || task.Shielded.State == TaskState.Completed)
             {
-                AddResult((WriteMemoryByAddressTask)task.Shielded, results);
+                AddResult(task.Shielded, results);
             }
         }
 
@@ -520,7 +520,7 @@ namespace Torronix.ApciPlus.Tea2Plus.Tasks
         {
             if (task.State == TaskState.Completed && task.Shielded.State == TaskState.Failed)
             {
-                AddResult((WriteMemoryByAddressTask)task.Shielded, results);
+                AddResult(task.Shielded, results);
             }
         }
 

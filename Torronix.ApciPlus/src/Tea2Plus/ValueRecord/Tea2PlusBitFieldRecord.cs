@@ -100,7 +100,7 @@ namespace Torronix.ApciPlus.Tea2Plus.ValueRecord
                 return new Tea2PlusBitFieldRecord.Element
                     {
                         Identifier = Identifier,
-                        Record = (Tea2PlusEnumRecord)this.Record.CloneInBitField(parentRecord),
+                        Record = this.Record.CloneInBitField(parentRecord),
                         Size = Size,
                         StartBit = StartBit,
                         caption = this.caption
@@ -349,7 +349,7 @@ namespace Torronix.ApciPlus.Tea2Plus.ValueRecord
                 var result = new SortedList<string, Tea2PlusEnumRecord>();
                 for (int i = 0; i < this.members.Count; ++i)
                 {
-                    result.Add(this.members[i].Identifier, (Tea2PlusEnumRecord)this.members[i].Record);
+                    result.Add(this.members[i].Identifier, this.members[i].Record);
                 }
 
                 return result;
@@ -391,7 +391,7 @@ namespace Torronix.ApciPlus.Tea2Plus.ValueRecord
                     caption = text,
                     StartBit = startbit,
                     Size = size,
-                    Record = (Tea2PlusEnumRecord)member
+                    Record = member
                 };
             this.members.Add(element);
         }

@@ -49,7 +49,7 @@ namespace Torronix.ApciPlus.Tea2Plus.Commands.SoftwareDownload
             {
                 // Length is the stored size of the entry, which for compressed or encrypted data
                 // differs from UncompressedSize.
-                return (long)entry.Size;
+                return entry.Size;
             }
         }
 
