@@ -407,7 +407,7 @@ namespace Torronix.ApciPlus.Tea2Plus.Tasks
 
 		private Shield<ReadDataByIdentifierTask> AddFirstDidTask()
 		{
-			return AddDidTask(61841);
+			return AddDidTask((ushort)DataIdentifier.vehicleManufacturerECUHardwareNumber);
 		}
 
 		private void ProcessSecondResults(bool checkTea2Plus)
@@ -535,22 +535,22 @@ namespace Torronix.ApciPlus.Tea2Plus.Tasks
 			batchDids.AddRange(dids);
 			bool readBuildIdLast = false;
 			// Taken out of the batch and read last, after every other identifier.
-			if (batchDids.Contains(262))
+			if (batchDids.Contains((ushort)DataIdentifier.buildId))
 			{
-				batchDids.Remove(262);
+				batchDids.Remove((ushort)DataIdentifier.buildId);
 				readBuildIdLast = true;
 			}
 			// These two identifiers are each read in a separate request, before the combined
 			// request for the rest.
-			if (batchDids.Contains(61825))
+			if (batchDids.Contains((ushort)DataIdentifier.applicationSoftwareIdentification))
 			{
-				batchDids.Remove(61825);
-				AddDidTaskWithCheckForQuit(61825);
+				batchDids.Remove((ushort)DataIdentifier.applicationSoftwareIdentification);
+				AddDidTaskWithCheckForQuit((ushort)DataIdentifier.applicationSoftwareIdentification);
 			}
-			if (batchDids.Contains(61826))
+			if (batchDids.Contains((ushort)DataIdentifier.applicationDataIdentification))
 			{
-				batchDids.Remove(61826);
-				AddDidTaskWithCheckForQuit(61826);
+				batchDids.Remove((ushort)DataIdentifier.applicationDataIdentification);
+				AddDidTaskWithCheckForQuit((ushort)DataIdentifier.applicationDataIdentification);
 			}
 			if (batchDids.Count > 0)
 			{
@@ -558,7 +558,7 @@ namespace Torronix.ApciPlus.Tea2Plus.Tasks
 			}
 			if (readBuildIdLast)
 			{
-				AddDidTaskWithCheckForQuit(262);
+				AddDidTaskWithCheckForQuit((ushort)DataIdentifier.buildId);
 			}
 			// Results are processed after all reads have run, so the processing sees every answer.
 			Add(new Cliff(this, ProcessTea2PlusResults));
@@ -579,7 +579,7 @@ namespace Torronix.ApciPlus.Tea2Plus.Tasks
 		{
 			// For nodes that do not use the Tea2Plus scheme, only these three identifiers are
 			// read, each alone. Any other requested identifier is ignored.
-			foreach (ushort did in dids.Where((ushort d) => d == 61825 || d == 61826 || d == 61840))
+			foreach (ushort did in dids.Where((ushort d) => d == (ushort)DataIdentifier.applicationSoftwareIdentification || d == (ushort)DataIdentifier.applicationDataIdentification || d == (ushort)DataIdentifier.VIN))
 			{
 				Shield<ReadDataByIdentifierTask> didTask = AddDidTask(did);
 				Add(new Cliff<Shield<ReadDataByIdentifierTask>>(didTask, QuitIfSevereError));

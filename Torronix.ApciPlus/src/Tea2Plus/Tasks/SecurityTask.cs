@@ -216,7 +216,7 @@ namespace Torronix.ApciPlus.Tea2Plus.Tasks
                 if (task.Shielded.Exception is Iso14229NegativeResponseException exception)
                 {
                     // If the ECU has returned NRC 36, exceededNumberOfAttempts, we retry after the time expires.
-                    if (exception.Nrc == 0x36 && FingerPrintRetries < FingerPrintMaxNumberOfRetries)
+                    if (exception.Nrc == (byte)NegativeResponseCode.ExceedNumberOfAttempts && FingerPrintRetries < FingerPrintMaxNumberOfRetries)
                     {
                         FingerPrintRetries++;
                         AddRequestSeedTask();
@@ -271,7 +271,7 @@ namespace Torronix.ApciPlus.Tea2Plus.Tasks
                 if (task.Shielded.Exception is Iso14229NegativeResponseException exception)
                 {
                     // If the ECU has returned NRC 36, exceededNumberOfAttempts, we retry after the time expires. And there are more dids tasks to deal with
-                    if ((exception.Nrc == 0x36 || exception.Nrc == 0x33)
+                    if ((exception.Nrc == (byte)NegativeResponseCode.ExceedNumberOfAttempts || exception.Nrc == 0x33)
                         && FingerPrintRetries < FingerPrintMaxNumberOfRetries)
                     {
                         // Before re-running the seed/key sequence, every task after this result

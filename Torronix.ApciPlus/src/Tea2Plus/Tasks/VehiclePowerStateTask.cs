@@ -24,7 +24,7 @@ namespace Torronix.ApciPlus.Tea2Plus.Tasks
 		private const DataIdentifier VehiclePowerStateDid = DataIdentifier.vehiclePowerState;
 
 		internal VehiclePowerStateTask(IDiagnosticServices appLayer, ushort sa, int priority)
-			: base(appLayer, sa, ConnectionToAddress<BroadcastAddress>.Instance.Get(Tea2PlusContext.CommunicationBroker.GetConnection(appLayer)), TAType.Functional, new List<ushort> { 0x0101 }, priority)
+			: base(appLayer, sa, ConnectionToAddress<BroadcastAddress>.Instance.Get(Tea2PlusContext.CommunicationBroker.GetConnection(appLayer)), TAType.Functional, new List<ushort> { (ushort)VehiclePowerStateDid }, priority)
 		{
 			// The progress time budget is P2Client scaled by 1000, so progress is measured against
 			// the client response timeout for a single request.
@@ -32,7 +32,7 @@ namespace Torronix.ApciPlus.Tea2Plus.Tasks
 		}
 
 		internal VehiclePowerStateTask(IDiagnosticServices appLayer, ushort sa, TimingParameters timingParameters, int priority)
-			: base(appLayer, sa, ConnectionToAddress<BroadcastAddress>.Instance.Get(Tea2PlusContext.CommunicationBroker.GetConnection(appLayer)), TAType.Functional, new List<ushort> { 0x0101 }, timingParameters, priority)
+			: base(appLayer, sa, ConnectionToAddress<BroadcastAddress>.Instance.Get(Tea2PlusContext.CommunicationBroker.GetConnection(appLayer)), TAType.Functional, new List<ushort> { (ushort)VehiclePowerStateDid }, timingParameters, priority)
 		{
 			ProgressTracker = new TimeProgressTracker((ulong)timingParameters.P2Client * 1000UL);
 		}
@@ -102,7 +102,7 @@ namespace Torronix.ApciPlus.Tea2Plus.Tasks
 						var receivedId = (DataIdentifier)((data[0] << 8) | data[1]);
 						if (receivedId != VehiclePowerStateDid)
 						{
-							evaluationException = new DidDataException((ushort)receivedId, data, 2, $"Unexpected DID. Expected DID: {VehiclePowerStateDid} (0x{(ushort)0x0101:x4}).", null);
+							evaluationException = new DidDataException((ushort)receivedId, data, 2, $"Unexpected DID. Expected DID: {VehiclePowerStateDid} (0x{(ushort)VehiclePowerStateDid:x4}).", null);
 						}
 						else
 						{

@@ -429,7 +429,7 @@ namespace Torronix.ApciPlus.Tea2Plus.Tasks
 
         private static bool IsHardResetApplicable(byte nrc, byte memoryId)
         {
-            return nrc == 0x22 && memoryId == 0x01; // Conditions not correct
+            return nrc == (byte)NegativeResponseCode.ConditionsNotCorrect && memoryId == 0x01; // Conditions not correct
         }
 
         private static ECUResetSubfunction EvaluateResetType(Iso14229NegativeResponseException error)
