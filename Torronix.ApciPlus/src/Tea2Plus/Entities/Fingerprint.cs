@@ -123,12 +123,12 @@ namespace Torronix.ApciPlus.Tea2Plus.Entities
             {
                 try
                 {
-                    var x = Encoding.Latin1.GetString(this.DataRecord, 9, 4);
-                    var y = Encoding.Latin1.GetString(this.DataRecord, 13, 2);
-                    var d = Encoding.Latin1.GetString(this.DataRecord, 15, 2);
+                    var year = Encoding.Latin1.GetString(this.DataRecord, 9, 4);
+                    var month = Encoding.Latin1.GetString(this.DataRecord, 13, 2);
+                    var day = Encoding.Latin1.GetString(this.DataRecord, 15, 2);
                     // Joined as yyyy-MM-dd before parsing; a malformed date is reported as
                     // InvalidFingerprintDateException with the 8 date bytes.
-                    return DateTime.Parse($"{x}-{y}-{d}");
+                    return DateTime.Parse($"{year}-{month}-{day}");
                 }
                 catch (FormatException e)
                 {

@@ -307,10 +307,10 @@ namespace Torronix.ApciPlus.Tea2Plus.Commands.SoftwareDownload
                 uint lowAddress = uint.MaxValue;
                 foreach (var software in Softwares)
                 {
-                    uint l = software.LowAddress;
-                    if (l < lowAddress)
+                    uint low = software.LowAddress;
+                    if (low < lowAddress)
                     {
-                        lowAddress = l;
+                        lowAddress = low;
                     }
                 }
                 return lowAddress;
@@ -324,10 +324,10 @@ namespace Torronix.ApciPlus.Tea2Plus.Commands.SoftwareDownload
                 uint highAddress = 0;
                 foreach (var software in Softwares)
                 {
-                    uint l = software.HighAddress;
-                    if (l > highAddress)
+                    uint high = software.HighAddress;
+                    if (high > highAddress)
                     {
-                        highAddress = l;
+                        highAddress = high;
                     }
                 }
                 return highAddress;
