@@ -90,9 +90,9 @@ public partial class Tea2PlusData : IParameterMetadataSource, IDataSource, IDisp
             // Every query below filters on the same MSW id, failure component doid and failure
             // type byte, so all parts of the result describe the same DTC.
             var mswId = LookupMswId(msw);
-            var msw1  = TEACoreContext.CachedDatabaseAll.GetMswById(mswId);
+            var mainSoftware = TEACoreContext.CachedDatabaseAll.GetMswById(mswId);
 
-            var textfields = msw1.DTCImplementationInfoTexts.Where(t => t.MainSoftwarePartNumberFk == mswId && t.DiagnosticObjectIdFk.Equals(failureComponentDoid) && t.FailureTypeByte == ftb)
+            var textfields = mainSoftware.DTCImplementationInfoTexts.Where(t => t.MainSoftwarePartNumberFk == mswId && t.DiagnosticObjectIdFk.Equals(failureComponentDoid) && t.FailureTypeByte == ftb)
                                  .Select(t => new
                                               {
                                                   FieldName = t.FieldIdentifierDescription,
@@ -109,13 +109,13 @@ public partial class Tea2PlusData : IParameterMetadataSource, IDataSource, IDisp
             // textfields query is lazy and is enumerated here and again for the caption ids above.
             var textFieldDictionary = textfields
                                        .ToDictionary(d => d.FieldName, 
-                                                     d => new TextPropertyValue(d.DefaultCaption, dict.TryGetValue(d.CaptionId, out var txt5) ? txt5 : null, d.CaptionId),
+                                                     d => new TextPropertyValue(d.DefaultCaption, dict.TryGetValue(d.CaptionId, out var translatedCaption) ? translatedCaption : null, d.CaptionId),
                                                      StringComparer.OrdinalIgnoreCase);
 
             // Each flag is linked to its identifier by matching the flag description to the
             // identifier value. The identifier is then linked to its field through
             // FieldIdentifierFk, so every Flag carries the field name and the flag name.
-            var list = msw1.DTCImplementationInfoFlags.Join(this.TEACoreContext.CachedDatabaseAll.DatabaseMetadata.DTCFlagIdentifiers,
+            var list = mainSoftware.DTCImplementationInfoFlags.Join(this.TEACoreContext.CachedDatabaseAll.DatabaseMetadata.DTCFlagIdentifiers,
                                                        f => f.FlagDescription,
                                                        i => i.Value,
                                                        (f, i) => new {f, i})
@@ -134,7 +134,7 @@ public partial class Tea2PlusData : IParameterMetadataSource, IDataSource, IDisp
 
            var groups = TEACoreContext.CachedDatabaseAll.DatabaseMetadata.GenericItemStorageDict;
             
-            var symptomList = msw1.DTCImplementationInfoSymptoms.Where(s => s.MainSoftwarePartNumberFk == mswId && s.DiagnosticObjectIdFk.Equals(failureComponentDoid) && s.FailureTypeByte == ftb)
+            var symptomList = mainSoftware.DTCImplementationInfoSymptoms.Where(s => s.MainSoftwarePartNumberFk == mswId && s.DiagnosticObjectIdFk.Equals(failureComponentDoid) && s.FailureTypeByte == ftb)
                                   .ToList();
             // ObservableSymptoms and PossibleRootCauses are only assigned when matching rows
             // exist. Otherwise they keep whatever DtcImplementationInfo gives them by default.
@@ -149,13 +149,13 @@ public partial class Tea2PlusData : IParameterMetadataSource, IDataSource, IDisp
                                                .Distinct()
                                                .ToList());
                 var sDict = validSymptom
-                           .Select(d => new TextPropertyValue(d.DefaultCaption, dict.TryGetValue(d.CaptionId, out var txt5) ? txt5 : null, d.CaptionId));
+                           .Select(d => new TextPropertyValue(d.DefaultCaption, dict.TryGetValue(d.CaptionId, out var translatedCaption) ? translatedCaption : null, d.CaptionId));
 
                 result.ObservableSymptoms = sDict.Select(t => new Symptom(t.ToString()))
                                                  .ToList();
             }
 
-            var rootCauses = msw1.DTCImplementationInfoRootCauses.Where(s => s.MainSoftwarePartNumberFk == mswId && s.DiagnosticObjectIdFk.Equals(failureComponentDoid) && s.FailureTypeByte == ftb).ToList();
+            var rootCauses = mainSoftware.DTCImplementationInfoRootCauses.Where(s => s.MainSoftwarePartNumberFk == mswId && s.DiagnosticObjectIdFk.Equals(failureComponentDoid) && s.FailureTypeByte == ftb).ToList();
             if (rootCauses.Count != 0)
             {
                 var rootCauseItems = rootCauses.SelectMany(r => new[] { groups[r.ComponentId], r.MissionId > 0 ? groups[r.MissionId] : null, r.LocationId > 0 ? groups[r.LocationId] : null, groups[r.CauseId] })
@@ -177,12 +177,12 @@ public partial class Tea2PlusData : IParameterMetadataSource, IDataSource, IDisp
                     // Otherwise the row is silently left out.
                     if (component != null && cause != null)
                     {
-                        var componentstring = new TextPropertyValue(component.DefaultCaption, dict.TryGetValue(component.CaptionId, out var txt1) ? txt1 : null, component.CaptionId).ToString();
+                        var componentstring = new TextPropertyValue(component.DefaultCaption, dict.TryGetValue(component.CaptionId, out var componentCaption) ? componentCaption : null, component.CaptionId).ToString();
                         TextPropertyValue? missionstring = mission != null
-                                                               ? new TextPropertyValue(mission.DefaultCaption, dict.TryGetValue(mission.CaptionId, out var txt2) ? txt2 : null, mission.CaptionId)
+                                                               ? new TextPropertyValue(mission.DefaultCaption, dict.TryGetValue(mission.CaptionId, out var missionCaption) ? missionCaption : null, mission.CaptionId)
                                                                : null;
-                        TextPropertyValue? locationstring = location != null ? new TextPropertyValue(location.DefaultCaption, dict.TryGetValue(location.CaptionId, out var txt3) ? txt3 : null, location.CaptionId) : null;
-                        var causestring = new TextPropertyValue(cause.DefaultCaption, dict.TryGetValue(cause.CaptionId, out var txt4) ? txt4 : null, cause.CaptionId).ToString();
+                        TextPropertyValue? locationstring = location != null ? new TextPropertyValue(location.DefaultCaption, dict.TryGetValue(location.CaptionId, out var locationCaption) ? locationCaption : null, location.CaptionId) : null;
+                        var causestring = new TextPropertyValue(cause.DefaultCaption, dict.TryGetValue(cause.CaptionId, out var causeCaption) ? causeCaption : null, cause.CaptionId).ToString();
                         rc.Add(new RootCause(componentstring, missionstring?.ToString(), locationstring?.ToString(), causestring));
                     }
                 }

@@ -67,16 +67,16 @@ public partial class Tea2PlusData : IParameterMetadataSource, IDataSource, IDisp
         using (TEACoreContextClass.PatchLocker.WaitUntilOkayToWrite(GlobalConstants.DefaultTEACoreContextKey))
         {
             TEACoreContextClass.ResetInstance(GlobalConstants.DefaultTEACoreContextKey);
-            var x = new Tea2PlusData(GlobalConstants.DefaultTEACoreContextKey);
-            var I = TEACoreContextClass.GetInstance();
-            I.Language = I.DefaultLanguage;
-            I.Tea2PlusData = x;
-            I.DbOpenType = DbOpenType.DummyInTests;
-            I.CachedDatabaseAll = new DatabaseAll(I);
-            I.CachedDatabaseAll.RefreshStuff(I);
+            var emptyDatabase = new Tea2PlusData(GlobalConstants.DefaultTEACoreContextKey);
+            var teaCoreContext = TEACoreContextClass.GetInstance();
+            teaCoreContext.Language = teaCoreContext.DefaultLanguage;
+            teaCoreContext.Tea2PlusData = emptyDatabase;
+            teaCoreContext.DbOpenType = DbOpenType.DummyInTests;
+            teaCoreContext.CachedDatabaseAll = new DatabaseAll(teaCoreContext);
+            teaCoreContext.CachedDatabaseAll.RefreshStuff(teaCoreContext);
             // The empty database never goes online.
-            x.cacheContext.PreventOnline = true;
-            return x;
+            emptyDatabase.cacheContext.PreventOnline = true;
+            return emptyDatabase;
         }
     }
 
@@ -202,20 +202,20 @@ public partial class Tea2PlusData : IParameterMetadataSource, IDataSource, IDisp
 
     internal APCIDBReturnCodes OpenTea2Data(string dbKey)
     {
-        var t = TEACoreContextClass.GetInstance(dbKey);
+        var teaCoreContext = TEACoreContextClass.GetInstance(dbKey);
         // Repeated calls are no-ops once a data context exists for the key and return SUCCESS
         // without reopening.
-        if (t.Tea2ApciDataContext != null)
+        if (teaCoreContext.Tea2ApciDataContext != null)
         {
             TeaCoreLogger.CloudLog.Log("OpenTea2Data, already open!");
             return APCIDBReturnCodes.SUCCESS;
         }
 
-        t.Tea2ApciDataContext = new Tea2ApciDataContext();
-        t.Tea2ApciDataContext.TEACoreContext = t;
-        t.Tea2Data = new Tea2Data(t.Tea2ApciDataContext);
+        teaCoreContext.Tea2ApciDataContext = new Tea2ApciDataContext();
+        teaCoreContext.Tea2ApciDataContext.TEACoreContext = teaCoreContext;
+        teaCoreContext.Tea2Data = new Tea2Data(teaCoreContext.Tea2ApciDataContext);
 
-        return t.Tea2ApciDataContext.DBOpenDb7(t);
+        return teaCoreContext.Tea2ApciDataContext.DBOpenDb7(teaCoreContext);
     }
 
     internal static Tea2ApciDataContext OpenTea2Data(string db7Path, string dbKey = GlobalConstants.DefaultTEACoreContextKey)
@@ -267,13 +267,13 @@ public partial class Tea2PlusData : IParameterMetadataSource, IDataSource, IDisp
 
     private static void SaveFileInfo(string db7Path)
     {
-        var x = GetFileInfo(db7Path);
-        if (x == null)
+        var fileInfo = GetFileInfo(db7Path);
+        if (fileInfo == null)
         {
             return;
         }
 
-        var json = x.Serialize(new Db7FileInfoJsonContext());
+        var json = fileInfo.Serialize(new Db7FileInfoJsonContext());
         // The fileinfo record lives inside the cache directory, so deleting the cache also removes
         // it.
         File.WriteAllText(Path.Combine(db7Path + ".cache", "fileinfo"), json);
@@ -343,12 +343,12 @@ public partial class Tea2PlusData : IParameterMetadataSource, IDataSource, IDisp
         // Last() throws on an empty UpdateInfos list. The hash is taken over the same
         // serialization that is written at load time, so a match means the open context still
         // reflects the newest update recorded in the cache.
-        var database2 = TEACoreContext.CachedDatabaseAll.DatabaseMetadata.UpdateInfos.Last();
+        var latestUpdateInfo = TEACoreContext.CachedDatabaseAll.DatabaseMetadata.UpdateInfos.Last();
         // This must use the same type and JSON context as the hash written during load. Any
         // difference in serialization makes the comparison always fail and forces a full reload.
-        var sha2562 = JsonAux.GetSha256(JsonSerializer.SerializeToUtf8Bytes(database2, typeof(UpdateInfo), new UpdateInfoJsonContext()));
-        var sha3 = File.ReadAllText(cachedFilePath);
-        return sha2562 == sha3;
+        var latestUpdateHash = JsonAux.GetSha256(JsonSerializer.SerializeToUtf8Bytes(latestUpdateInfo, typeof(UpdateInfo), new UpdateInfoJsonContext()));
+        var cachedHash = File.ReadAllText(cachedFilePath);
+        return latestUpdateHash == cachedHash;
     }
 
     public static Tea2PlusData GetDatasourceDb7(IApciUpdateRelayer? relayer, string db7Path, string releaseId, DatabaseType databaseType,
@@ -576,10 +576,10 @@ public partial class Tea2PlusData : IParameterMetadataSource, IDataSource, IDisp
 
                         TEACoreContext.SplitParameterDataDefinitions();
 
-                        var sha2561 = JsonAux.GetSha256(JsonSerializer.SerializeToUtf8Bytes(updateInfo, typeof(UpdateInfo), new UpdateInfoJsonContext()));
+                        var updateInfoHash = JsonAux.GetSha256(JsonSerializer.SerializeToUtf8Bytes(updateInfo, typeof(UpdateInfo), new UpdateInfoJsonContext()));
                         // This hash is what IsSameDb7Cache compares against on the next call with
                         // the same path.
-                        File.WriteAllText(Db7FileSubPaths.GetPathToLatestUpdateBinFile(db7Path), sha2561);
+                        File.WriteAllText(Db7FileSubPaths.GetPathToLatestUpdateBinFile(db7Path), updateInfoHash);
 
                         // The lock file is removed as soon as the cache has been read, so waiting
                         // onboard callers can proceed. The finally block removes it again on any
