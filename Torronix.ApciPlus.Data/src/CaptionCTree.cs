@@ -37,8 +37,7 @@ namespace Torronix.ApciPlus.Data
                 {
                     var bValue2 = _sc.Decrypt(bValue);
 
-                    var value = Encoding.UTF8.GetString(bValue2);
-                    return value;
+                    return Encoding.UTF8.GetString(bValue2);
                 }
                 else
                 {

@@ -58,8 +58,7 @@ internal class DatabaseAll
         }
         else
         {
-            var exists = TEACoreContext.PartnumberCTree.Get(partNumber) != null;
-            return exists;
+            return TEACoreContext.PartnumberCTree.Get(partNumber) != null;
         }
     }
 

@@ -126,8 +126,7 @@ public partial class Tea2PlusData : IParameterMetadataSource, IDataSource, IDisp
                            .Where(a => (a.a.f.MainSoftwarePartNumberFk == mswId) && (a.a.f.DiagnosticObjectIdFk.Equals(failureComponentDoid)) && (a.a.f.FailureTypeByte == ftb))
                            .Select(a =>
                                    {
-                                       var flag = new Flag(a.j.Value, a.a.i.Value);
-                                       return flag;
+                                       return new Flag(a.j.Value, a.a.i.Value);
                                    })
                            .ToList();
             var result = CreateResult(textFieldDictionary, list);

@@ -852,8 +852,7 @@ internal partial class CacheContext
                 }
             }
 
-            var returnValue = involvedMsws.OrderBy(p => p).ToList();
-            return returnValue;
+            return involvedMsws.OrderBy(p => p).ToList();
         }
     }
 
@@ -869,10 +868,9 @@ internal partial class CacheContext
 
     private List<Pair<int, ushort>> GetMswAndNodeFamilies(List<INode> nodes)
     {
-        List<Pair<int, ushort>> mswsAndNodeFamiliesInVehicle = nodes.Select(n => new Pair<int, ushort>(
+        return nodes.Select(n => new Pair<int, ushort>(
              LookupMswId((Tea2PlusNode)n),
             ((Tea2PlusNode)n).Identification.NodeName.NodeFamily)).ToList();
-        return mswsAndNodeFamiliesInVehicle;
     }
 
     /// <summary>

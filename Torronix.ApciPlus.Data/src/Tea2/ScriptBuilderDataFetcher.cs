@@ -14,8 +14,7 @@ namespace Torronix.ApciPlus.Data.Tea2
             // Null when the MSW has no SwAdditionals entry with exactly this part number, and the
             // object is returned boxed so callers must handle null. An unknown MSW also gives
             // null.
-            var byteOrderResult = tea2PlusData.GetTEACoreContext().Tea2ApciDataContext.GetMsw(mswPartNumber)?.SwAdditionals.FirstOrDefault(x => x.PartNumber == mswPartNumber)?.ByteOrder;
-            return byteOrderResult;
+            return tea2PlusData.GetTEACoreContext().Tea2ApciDataContext.GetMsw(mswPartNumber)?.SwAdditionals.FirstOrDefault(x => x.PartNumber == mswPartNumber)?.ByteOrder;
         }
 
         public static DateTime? GetDbLastUpdateTime(Tea2PlusData tea2PlusData)
