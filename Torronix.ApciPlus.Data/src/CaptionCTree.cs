@@ -35,9 +35,9 @@ namespace Torronix.ApciPlus.Data
 
                 if (bValue != null)
                 {
-                    var bValue2 = _sc.Decrypt(bValue);
+                    var decryptedValue = _sc.Decrypt(bValue);
 
-                    return Encoding.UTF8.GetString(bValue2);
+                    return Encoding.UTF8.GetString(decryptedValue);
                 }
                 else
                 {

@@ -129,16 +129,16 @@ public partial class TEACoreContext
 
 		public static IDisposable WaitUntilOkayToRead(string keyName)
 		{
-			var l = For(keyName);
-			l.EnterReadLock();
-			return new Releaser(l.ExitReadLock);
+			var keyLock = For(keyName);
+			keyLock.EnterReadLock();
+			return new Releaser(keyLock.ExitReadLock);
 		}
 
 		public static IDisposable WaitUntilOkayToWrite(string keyName)
 		{
-			var l = For(keyName);
-			l.EnterWriteLock();
-			return new Releaser(l.ExitWriteLock);
+			var keyLock = For(keyName);
+			keyLock.EnterWriteLock();
+			return new Releaser(keyLock.ExitWriteLock);
 		}
 
 		private sealed class Releaser(Action release) : IDisposable

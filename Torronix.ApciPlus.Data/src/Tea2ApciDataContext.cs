@@ -38,7 +38,7 @@ namespace Torronix.ApciPlus.Data
 
         public Tea2DatabaseMsw GetMsw(string partNumber)
         {
-            using (var l = TEACoreContext.PatchLocker.WaitUntilOkayToRead(TEACoreContext.MyKeyName))
+            using (var readLock = TEACoreContext.PatchLocker.WaitUntilOkayToRead(TEACoreContext.MyKeyName))
             {
                 if (partNumber == null)
                 {
@@ -85,7 +85,7 @@ namespace Torronix.ApciPlus.Data
 
         internal APCIDBReturnCodes DBOpenDb7(TEACoreContextClass TEACoreContext)
         {
-            using (var l = TEACoreContext.PatchLocker.WaitUntilOkayToRead(TEACoreContext.MyKeyName))
+            using (var readLock = TEACoreContext.PatchLocker.WaitUntilOkayToRead(TEACoreContext.MyKeyName))
             {
                 try
                 {
@@ -153,7 +153,7 @@ namespace Torronix.ApciPlus.Data
 
         public APCIDBReturnCodes DBSetLanguage(string szLanguageCode, bool force = false)
         {
-            using (var l = TEACoreContext.PatchLocker.WaitUntilOkayToRead(TEACoreContext.MyKeyName))
+            using (var readLock = TEACoreContext.PatchLocker.WaitUntilOkayToRead(TEACoreContext.MyKeyName))
             {
                 if (!force && this._currentLanguage != null && this._currentLanguage.LanguageCode.ToUpper() == szLanguageCode.ToUpper())
                 {
@@ -352,7 +352,7 @@ namespace Torronix.ApciPlus.Data
 
         public APCIDBReturnCodes DBGetEnumCaption(int nEnumCode, StringBuilder sCaption)
         {
-            using (var l = TEACoreContext.PatchLocker.WaitUntilOkayToRead(TEACoreContext.MyKeyName))
+            using (var readLock = TEACoreContext.PatchLocker.WaitUntilOkayToRead(TEACoreContext.MyKeyName))
             {
                 sCaption.Clear();
                 string caption = this.Tea2DatabaseAll.CapCtree.Get("e", nEnumCode);
@@ -374,7 +374,7 @@ namespace Torronix.ApciPlus.Data
 
         public APCIDBReturnCodes DBGetFirstEnumValue(int nEnumCode, ref byte bEnumValueCode, ref double dEnumValue, ref int nCount)
         {
-            using (var l = TEACoreContext.PatchLocker.WaitUntilOkayToRead(TEACoreContext.MyKeyName))
+            using (var readLock = TEACoreContext.PatchLocker.WaitUntilOkayToRead(TEACoreContext.MyKeyName))
             {
                 this.DBGetFirstEnumValue_index = 0;
                 this.DBGetFirstEnumValue_items = this.Tea2DatabaseAll.DatabaseMetadata.EnumValues.Where(p => p.EnumCode == nEnumCode).ToList();
@@ -391,7 +391,7 @@ namespace Torronix.ApciPlus.Data
 
         public APCIDBReturnCodes DBGetNextEnumValue(ref byte bEnumValueCode, ref double dEnumValue)
         {
-            using (var l = TEACoreContext.PatchLocker.WaitUntilOkayToRead(TEACoreContext.MyKeyName))
+            using (var readLock = TEACoreContext.PatchLocker.WaitUntilOkayToRead(TEACoreContext.MyKeyName))
             {
                 this.DBGetFirstEnumValue_index++;
                 if (this.DBGetFirstEnumValue_index >= DBGetFirstEnumValue_items.Count())
@@ -408,7 +408,7 @@ namespace Torronix.ApciPlus.Data
 
         public APCIDBReturnCodes DBGetPIDCaption(short sPID, StringBuilder sCaption)
         {
-            using (var l = TEACoreContext.PatchLocker.WaitUntilOkayToRead(TEACoreContext.MyKeyName))
+            using (var readLock = TEACoreContext.PatchLocker.WaitUntilOkayToRead(TEACoreContext.MyKeyName))
             {
                 sCaption.Clear();
                 string caption = this.Tea2DatabaseAll.CapCtree.Get("pid", sPID);
@@ -427,7 +427,7 @@ namespace Torronix.ApciPlus.Data
 
         public APCIDBReturnCodes DBGetPPIDCaption(short sPPID, StringBuilder sCaption)
         {
-            using (var l = TEACoreContext.PatchLocker.WaitUntilOkayToRead(TEACoreContext.MyKeyName))
+            using (var readLock = TEACoreContext.PatchLocker.WaitUntilOkayToRead(TEACoreContext.MyKeyName))
             {
                 sCaption.Clear();
                 string caption = this.Tea2DatabaseAll.CapCtree.Get("ppid", sPPID);
@@ -446,7 +446,7 @@ namespace Torronix.ApciPlus.Data
 
         public APCIDBReturnCodes DBGetLastUpdateDate(ref double dDate)
         {
-            using (var l = TEACoreContext.PatchLocker.WaitUntilOkayToRead(TEACoreContext.MyKeyName))
+            using (var readLock = TEACoreContext.PatchLocker.WaitUntilOkayToRead(TEACoreContext.MyKeyName))
             {
                 dDate = this.Tea2DatabaseAll.DatabaseMetadata.LastUpdatedDate.ToOADate();
                 return APCIDBReturnCodes.SUCCESS;
@@ -455,7 +455,7 @@ namespace Torronix.ApciPlus.Data
 
         public APCIDBReturnCodes DBGetSIDCaption(byte bMid, short sSID, StringBuilder szCaption)
         {
-            using (var l = TEACoreContext.PatchLocker.WaitUntilOkayToRead(TEACoreContext.MyKeyName))
+            using (var readLock = TEACoreContext.PatchLocker.WaitUntilOkayToRead(TEACoreContext.MyKeyName))
             {
                 szCaption.Clear();
                 var mid = Tea2DatabaseAll.DatabaseMetadata.Mids.SingleOrDefault(p => p.MidNumber == bMid);
@@ -470,16 +470,16 @@ namespace Torronix.ApciPlus.Data
                 }
                 if (string.IsNullOrEmpty(caption))
                 {
-                    string caption2 = this.Tea2DatabaseAll.CapCtree.Get("cSid", sSID);
-                    if (string.IsNullOrEmpty(caption2) && this.Tea2DatabaseAll.EnglishCapCtree != null)
+                    string commonCaption = this.Tea2DatabaseAll.CapCtree.Get("cSid", sSID);
+                    if (string.IsNullOrEmpty(commonCaption) && this.Tea2DatabaseAll.EnglishCapCtree != null)
                     {
-                        caption2 = this.Tea2DatabaseAll.EnglishCapCtree.Get("cSid", sSID);
+                        commonCaption = this.Tea2DatabaseAll.EnglishCapCtree.Get("cSid", sSID);
                     }
-                    if (string.IsNullOrEmpty(caption2))
+                    if (string.IsNullOrEmpty(commonCaption))
                     {
                         return APCIDBReturnCodes.WANTED_DATA_NOT_AVAILABLE;
                     }
-                    szCaption.Append(caption2);
+                    szCaption.Append(commonCaption);
                     return APCIDBReturnCodes.SUCCESS;
                 }
                 szCaption.Append(caption);
@@ -489,7 +489,7 @@ namespace Torronix.ApciPlus.Data
 
         public APCIDBReturnCodes DBGetEnumValueCaption(int nEnumCode, byte bEnumValueCode, StringBuilder sCaption)
         {
-            using (var l = TEACoreContext.PatchLocker.WaitUntilOkayToRead(TEACoreContext.MyKeyName))
+            using (var readLock = TEACoreContext.PatchLocker.WaitUntilOkayToRead(TEACoreContext.MyKeyName))
             {
                 sCaption.Clear();
                 string caption = this.Tea2DatabaseAll.CapCtree.Get("ev", nEnumCode, bEnumValueCode);
@@ -516,7 +516,7 @@ namespace Torronix.ApciPlus.Data
 
         public APCIDBReturnCodes DBGetFirstLanguage(byte isDashInCode, ref int lCount, StringBuilder szLangCode, ref byte isPresent)
         {
-            using (var l = TEACoreContext.PatchLocker.WaitUntilOkayToRead(TEACoreContext.MyKeyName))
+            using (var readLock = TEACoreContext.PatchLocker.WaitUntilOkayToRead(TEACoreContext.MyKeyName))
             {
                 szLangCode.Clear();
                 Tea2ApciDataContext.DBGetFirstLanguage_items = this.Tea2DatabaseAll.DatabaseMetadata.Languages.Where(p => p.LanguageCode.Contains('-')).ToList();
@@ -534,7 +534,7 @@ namespace Torronix.ApciPlus.Data
 
         public APCIDBReturnCodes DBGetNextLanguage(StringBuilder szLangCode, ref byte isPresent)
         {
-            using (var l = TEACoreContext.PatchLocker.WaitUntilOkayToRead(TEACoreContext.MyKeyName))
+            using (var readLock = TEACoreContext.PatchLocker.WaitUntilOkayToRead(TEACoreContext.MyKeyName))
             {
                 szLangCode.Clear();
                 Tea2ApciDataContext.DBGetFirstLanguage_index++;
@@ -550,7 +550,7 @@ namespace Torronix.ApciPlus.Data
 
         private string GetCaption(string key, object key1, object key2, object key3)
         {
-            using (var l = TEACoreContext.PatchLocker.WaitUntilOkayToRead(TEACoreContext.MyKeyName))
+            using (var readLock = TEACoreContext.PatchLocker.WaitUntilOkayToRead(TEACoreContext.MyKeyName))
             {
                 string caption = this.Tea2DatabaseAll.CapCtree.Get(key, key1, key2, key3);
                 if (string.IsNullOrEmpty(caption) && this.Tea2DatabaseAll.EnglishCapCtree != null)
@@ -563,7 +563,7 @@ namespace Torronix.ApciPlus.Data
 
         private string GetCaption(string key, object key1, object key2)
         {
-            using (var l = TEACoreContext.PatchLocker.WaitUntilOkayToRead(TEACoreContext.MyKeyName))
+            using (var readLock = TEACoreContext.PatchLocker.WaitUntilOkayToRead(TEACoreContext.MyKeyName))
             {
                 string caption = this.Tea2DatabaseAll.CapCtree.Get(key, key1, key2);
                 if (string.IsNullOrEmpty(caption) && this.Tea2DatabaseAll.EnglishCapCtree != null)
@@ -586,7 +586,7 @@ namespace Torronix.ApciPlus.Data
 
         public APCIDBReturnCodes DBGetPSIDCaption(byte bMid, short sPSID, StringBuilder szCaption)
         {
-            using (var l = TEACoreContext.PatchLocker.WaitUntilOkayToRead(TEACoreContext.MyKeyName))
+            using (var readLock = TEACoreContext.PatchLocker.WaitUntilOkayToRead(TEACoreContext.MyKeyName))
             {
                 szCaption.Clear();
                 string caption = GetCaption("sPSid", bMid, sPSID);
@@ -605,7 +605,7 @@ namespace Torronix.ApciPlus.Data
 
         public APCIDBReturnCodes DBGetFMICaption(byte bFMI, StringBuilder szCaption)
         {
-            using (var l = TEACoreContext.PatchLocker.WaitUntilOkayToRead(TEACoreContext.MyKeyName))
+            using (var readLock = TEACoreContext.PatchLocker.WaitUntilOkayToRead(TEACoreContext.MyKeyName))
             {
                 szCaption.Clear();
                 string caption = this.Tea2DatabaseAll.CapCtree.Get("fmi", bFMI);
@@ -624,7 +624,7 @@ namespace Torronix.ApciPlus.Data
 
         public APCIDBReturnCodes DBGetPSIDFMICaption(byte bMid, short sPSID, byte bFMI, StringBuilder szPSIDCaption, StringBuilder szFMICaption)
         {
-            using (var l = TEACoreContext.PatchLocker.WaitUntilOkayToRead(TEACoreContext.MyKeyName))
+            using (var readLock = TEACoreContext.PatchLocker.WaitUntilOkayToRead(TEACoreContext.MyKeyName))
             {
                 szPSIDCaption.Clear();
                 szFMICaption.Clear();
@@ -654,7 +654,7 @@ namespace Torronix.ApciPlus.Data
 
         public APCIDBReturnCodes DBGetFirstUnitCodeForQuantityCode(byte bQuantityCode, ref byte bUnitCode, ref byte bUnitGroup, ref byte bDefaultUnit, ref byte bVisible, ref int nCount)
         {
-            using (var l = TEACoreContext.PatchLocker.WaitUntilOkayToRead(TEACoreContext.MyKeyName))
+            using (var readLock = TEACoreContext.PatchLocker.WaitUntilOkayToRead(TEACoreContext.MyKeyName))
             {
                 DBGetFirstUnitCodeForQuantityCode_items = this.Tea2DatabaseAll.DatabaseMetadata.Units.Where(p => p.QuantityCode == bQuantityCode).OrderBy(p => p.UnitCode).ToList();
                 if (_currentMeasurementLocale != 0)
@@ -681,7 +681,7 @@ namespace Torronix.ApciPlus.Data
 
         public APCIDBReturnCodes DBGetNextUnitCodeForQuantityCode(ref byte bUnitCode, ref byte bUnitGroup, ref byte bDefaultUnit, ref byte bVisible)
         {
-            using (var l = TEACoreContext.PatchLocker.WaitUntilOkayToRead(TEACoreContext.MyKeyName))
+            using (var readLock = TEACoreContext.PatchLocker.WaitUntilOkayToRead(TEACoreContext.MyKeyName))
             {
                 DBGetFirstUnitCodeForQuantityCode_index++;
                 if (DBGetFirstUnitCodeForQuantityCode_index >= DBGetFirstUnitCodeForQuantityCode_items.Count())
@@ -702,7 +702,7 @@ namespace Torronix.ApciPlus.Data
 
         public APCIDBReturnCodes DBGetUnitCaption(byte bUnitCode, byte bQuantityCode, StringBuilder szCaption)
         {
-            using (var l = TEACoreContext.PatchLocker.WaitUntilOkayToRead(TEACoreContext.MyKeyName))
+            using (var readLock = TEACoreContext.PatchLocker.WaitUntilOkayToRead(TEACoreContext.MyKeyName))
             {
                 szCaption.Clear();
                 string caption = this.Tea2DatabaseAll.CapCtree.Get("u", bQuantityCode, bUnitCode);
@@ -721,7 +721,7 @@ namespace Torronix.ApciPlus.Data
 
         public APCIDBReturnCodes DBGetQuantityCaption(byte bQuantityCode, StringBuilder szCaption)
         {
-            using (var l = TEACoreContext.PatchLocker.WaitUntilOkayToRead(TEACoreContext.MyKeyName))
+            using (var readLock = TEACoreContext.PatchLocker.WaitUntilOkayToRead(TEACoreContext.MyKeyName))
             {
                 szCaption.Clear();
                 string caption = this.Tea2DatabaseAll.CapCtree.Get("q", bQuantityCode);
@@ -740,7 +740,7 @@ namespace Torronix.ApciPlus.Data
 
         public APCIDBReturnCodes DBConvertNumericDataToUnit(double dInValue, byte bQuantityCode, byte bUnitCode, byte bUnitToCode, ref double dOutValue, ref short sDeltaNumberOfDecimals)
         {
-            using (var l = TEACoreContext.PatchLocker.WaitUntilOkayToRead(TEACoreContext.MyKeyName))
+            using (var readLock = TEACoreContext.PatchLocker.WaitUntilOkayToRead(TEACoreContext.MyKeyName))
             {
                 Apci_UnitTo converter = Tea2DatabaseAll.DatabaseMetadata.UnitTos.SingleOrDefault(p => p.UnitCode == bUnitCode && p.QuantityCode == bQuantityCode && p.UnitToCode == bUnitToCode);
                 if (converter == null)
@@ -1188,7 +1188,7 @@ namespace Torronix.ApciPlus.Data
 
         public APCIDBReturnCodes DBRequest_GetParameterProperties(int hRequest, out ParameterStruct ParStruc)
         {
-            using (var l = TEACoreContext.PatchLocker.WaitUntilOkayToRead(TEACoreContext.MyKeyName))
+            using (var readLock = TEACoreContext.PatchLocker.WaitUntilOkayToRead(TEACoreContext.MyKeyName))
             {
                 ParStruc = null;
                 if (!_dbRequests.TryGetValue(hRequest, out Tea2DbRequest request))
@@ -1203,7 +1203,7 @@ namespace Torronix.ApciPlus.Data
 
         public APCIDBReturnCodes DBRequest_GetParameterCode(int hRequest, StringBuilder szParameterCode)
         {
-            using (var l = TEACoreContext.PatchLocker.WaitUntilOkayToRead(TEACoreContext.MyKeyName))
+            using (var readLock = TEACoreContext.PatchLocker.WaitUntilOkayToRead(TEACoreContext.MyKeyName))
             {
                 if (!_dbRequests.TryGetValue(hRequest, out Tea2DbRequest request))
                 {
@@ -1227,7 +1227,7 @@ namespace Torronix.ApciPlus.Data
 
         public APCIDBReturnCodes DBRequest_GetParameterCaption(int hRequest, StringBuilder szParameterCaption)
         {
-            using (var l = TEACoreContext.PatchLocker.WaitUntilOkayToRead(TEACoreContext.MyKeyName))
+            using (var readLock = TEACoreContext.PatchLocker.WaitUntilOkayToRead(TEACoreContext.MyKeyName))
             {
                 if (!_dbRequests.TryGetValue(hRequest, out Tea2DbRequest request))
                 {
@@ -1242,7 +1242,7 @@ namespace Torronix.ApciPlus.Data
 
         public APCIDBReturnCodes DBRequest_GetParameterDescription(int hRequest, int nMaxLength, StringBuilder szParameterDescription, ref int nCompleteLength)
         {
-            using (var l = TEACoreContext.PatchLocker.WaitUntilOkayToRead(TEACoreContext.MyKeyName))
+            using (var readLock = TEACoreContext.PatchLocker.WaitUntilOkayToRead(TEACoreContext.MyKeyName))
             {
                 if (!_dbRequests.TryGetValue(hRequest, out Tea2DbRequest request))
                 {
@@ -1266,7 +1266,7 @@ namespace Torronix.ApciPlus.Data
 
         public APCIDBReturnCodes DBGetPIDProperties(short sPID, out PIDStruct PIDStruc)
         {
-            using (var l = TEACoreContext.PatchLocker.WaitUntilOkayToRead(TEACoreContext.MyKeyName))
+            using (var readLock = TEACoreContext.PatchLocker.WaitUntilOkayToRead(TEACoreContext.MyKeyName))
             {
                 PIDStruc = new PIDStruct();
 
@@ -1307,7 +1307,7 @@ namespace Torronix.ApciPlus.Data
 
         public APCIDBReturnCodes DBGetPPIDProperties(short sPPID, out PPIDStruct PPIDStruc)
         {
-            using (var l = TEACoreContext.PatchLocker.WaitUntilOkayToRead(TEACoreContext.MyKeyName))
+            using (var readLock = TEACoreContext.PatchLocker.WaitUntilOkayToRead(TEACoreContext.MyKeyName))
             {
                 PPIDStruc = new PPIDStruct();
 
@@ -1347,7 +1347,7 @@ namespace Torronix.ApciPlus.Data
 
         public APCIDBReturnCodes DBTestGetTestInfo(string szDS1PartNumber, out TestInfo TestInfoStruc)
         {
-            using (var l = TEACoreContext.PatchLocker.WaitUntilOkayToRead(TEACoreContext.MyKeyName))
+            using (var readLock = TEACoreContext.PatchLocker.WaitUntilOkayToRead(TEACoreContext.MyKeyName))
             {
                 TestInfoStruc = new TestInfo();
 
@@ -1388,7 +1388,7 @@ namespace Torronix.ApciPlus.Data
 
         public APCIDBReturnCodes DBGetMinAndMaxParameterCodesForParameterCode(string szParameterCode, byte bMid, string szSWPartNumber, StringBuilder szMinParameterCodes, StringBuilder szMaxParameterCodes)
         {
-            using (var l = TEACoreContext.PatchLocker.WaitUntilOkayToRead(TEACoreContext.MyKeyName))
+            using (var readLock = TEACoreContext.PatchLocker.WaitUntilOkayToRead(TEACoreContext.MyKeyName))
             {
                 var maxPars = Tea2DatabaseAll.DatabaseMetadata.ParameterCodeDict.Values.Where(p => p.MaxParameterCode == szParameterCode).ToList();
                 var minPars = Tea2DatabaseAll.DatabaseMetadata.ParameterCodeDict.Values.Where(p => p.MinParameterCode == szParameterCode).ToList();
@@ -1451,7 +1451,7 @@ namespace Torronix.ApciPlus.Data
 
         public APCIDBReturnCodes DBGetNextParameterCode(StringBuilder szParameterCode)
         {
-            using (var l = TEACoreContext.PatchLocker.WaitUntilOkayToRead(TEACoreContext.MyKeyName))
+            using (var readLock = TEACoreContext.PatchLocker.WaitUntilOkayToRead(TEACoreContext.MyKeyName))
             {
                 szParameterCode.Clear();
                 nIndex_DBGetFirstParameterCode++;
@@ -1466,7 +1466,7 @@ namespace Torronix.ApciPlus.Data
 
         public APCIDBReturnCodes DBGetMIDCaption(byte bMid, int nProductId, StringBuilder sCaption)
         {
-            using (var l = TEACoreContext.PatchLocker.WaitUntilOkayToRead(TEACoreContext.MyKeyName))
+            using (var readLock = TEACoreContext.PatchLocker.WaitUntilOkayToRead(TEACoreContext.MyKeyName))
             {
                 sCaption.Clear();
                 var caption = Tea2DatabaseAll.DatabaseMetadata.MIDCaptions.SingleOrDefault(p => p.MidNumber == bMid && p.ProductId == nProductId) ??
@@ -1492,7 +1492,7 @@ namespace Torronix.ApciPlus.Data
 
         public APCIDBReturnCodes DBGetParameterCaption(string szParameterCode, StringBuilder sCaption)
         {
-            using (var l = TEACoreContext.PatchLocker.WaitUntilOkayToRead(TEACoreContext.MyKeyName))
+            using (var readLock = TEACoreContext.PatchLocker.WaitUntilOkayToRead(TEACoreContext.MyKeyName))
             {
                 sCaption.Clear();
                 string caption = this.Tea2DatabaseAll.CapCtree.Get("parc", szParameterCode);
@@ -1511,7 +1511,7 @@ namespace Torronix.ApciPlus.Data
 
         public APCIDBReturnCodes DBGetParameterDescription(string szParameterCode, StringBuilder szDescription)
         {
-            using (var l = TEACoreContext.PatchLocker.WaitUntilOkayToRead(TEACoreContext.MyKeyName))
+            using (var readLock = TEACoreContext.PatchLocker.WaitUntilOkayToRead(TEACoreContext.MyKeyName))
             {
                 szDescription.Clear();
                 string caption = this.Tea2DatabaseAll.CapCtree.Get("pard", szParameterCode);
@@ -1530,7 +1530,7 @@ namespace Torronix.ApciPlus.Data
 
         public APCIDBReturnCodes DBGetParameterProperties(string szParameterCode, byte bMid, string szSWPartNumber, string szDS1PartNumber, out ParameterStruct ParStruc)
         {
-            using (var l = TEACoreContext.PatchLocker.WaitUntilOkayToRead(TEACoreContext.MyKeyName))
+            using (var readLock = TEACoreContext.PatchLocker.WaitUntilOkayToRead(TEACoreContext.MyKeyName))
             {
                 ParStruc = new ParameterStruct();
 
@@ -1745,7 +1745,7 @@ namespace Torronix.ApciPlus.Data
 
         public APCIDBReturnCodes DBGetFirstParameterCode(byte bMid, string szSWPartNumber, byte bParameterLevel, int nGroupCode, StringBuilder szParameterCode, ref int nCount)
         {
-            using (var l = TEACoreContext.PatchLocker.WaitUntilOkayToRead(TEACoreContext.MyKeyName))
+            using (var readLock = TEACoreContext.PatchLocker.WaitUntilOkayToRead(TEACoreContext.MyKeyName))
             {
                 listItems_DBGetFirstParameterCode = new List<Apci_ParameterCode>();
                 szParameterCode.Clear();
@@ -1805,7 +1805,7 @@ namespace Torronix.ApciPlus.Data
 
         public APCIDBReturnCodes DBGetPartNumberCaption(string szSWPartNumber, StringBuilder sCaption)
         {
-            using (var l = TEACoreContext.PatchLocker.WaitUntilOkayToRead(TEACoreContext.MyKeyName))
+            using (var readLock = TEACoreContext.PatchLocker.WaitUntilOkayToRead(TEACoreContext.MyKeyName))
             {
                 sCaption.Clear();
                 var part = Tea2DatabaseAll.DatabaseMetadata.PartnumberDict.Values.SingleOrDefault(p => p.PartNumber == szSWPartNumber);
@@ -1827,7 +1827,7 @@ namespace Torronix.ApciPlus.Data
         List<int> DBGetFirstGroup_Items;
         public APCIDBReturnCodes DBGetFirstGroup(byte bMid, string szSWPartNumber, ref int nGroupCode, ref int nCount)
         {
-            using (var l = TEACoreContext.PatchLocker.WaitUntilOkayToRead(TEACoreContext.MyKeyName))
+            using (var readLock = TEACoreContext.PatchLocker.WaitUntilOkayToRead(TEACoreContext.MyKeyName))
             {
                 DBGetFirstGroup_Items = new List<int>();
                 if (szSWPartNumber == "*ANY*")
@@ -1888,7 +1888,7 @@ namespace Torronix.ApciPlus.Data
 
         public APCIDBReturnCodes DBGetNextGroup(ref int nGroupCode)
         {
-            using (var l = TEACoreContext.PatchLocker.WaitUntilOkayToRead(TEACoreContext.MyKeyName))
+            using (var readLock = TEACoreContext.PatchLocker.WaitUntilOkayToRead(TEACoreContext.MyKeyName))
             {
                 this.DBGetFirstGroup_Index++;
                 if (DBGetFirstGroup_Index >= DBGetFirstGroup_Items.Count)
@@ -1903,7 +1903,7 @@ namespace Torronix.ApciPlus.Data
 
         public APCIDBReturnCodes DBGetGroupCaption(int nGroupCode, StringBuilder szCaption)
         {
-            using (var l = TEACoreContext.PatchLocker.WaitUntilOkayToRead(TEACoreContext.MyKeyName))
+            using (var readLock = TEACoreContext.PatchLocker.WaitUntilOkayToRead(TEACoreContext.MyKeyName))
             {
                 szCaption.Clear();
                 string caption = this.Tea2DatabaseAll.CapCtree.Get("grp", nGroupCode);
@@ -1947,7 +1947,7 @@ namespace Torronix.ApciPlus.Data
         List<byte> DBGetFirstQuantityCode_items;
         public byte DBGetFirstQuantityCode(ref byte quantityCode, ref int lCount)
         {
-            using (var l = TEACoreContext.PatchLocker.WaitUntilOkayToRead(TEACoreContext.MyKeyName))
+            using (var readLock = TEACoreContext.PatchLocker.WaitUntilOkayToRead(TEACoreContext.MyKeyName))
             {
                 DBGetFirstQuantityCode_items = this.Tea2DatabaseAll.DatabaseMetadata.Quantitys.Select(p => p.QuantityCode).ToList();
                 DBGetFirstQuantityCode_index = 0;
@@ -1963,7 +1963,7 @@ namespace Torronix.ApciPlus.Data
 
         public byte DBGetNextQuantityCode(ref byte quantityCode)
         {
-            using (var l = TEACoreContext.PatchLocker.WaitUntilOkayToRead(TEACoreContext.MyKeyName))
+            using (var readLock = TEACoreContext.PatchLocker.WaitUntilOkayToRead(TEACoreContext.MyKeyName))
             {
                 DBGetFirstQuantityCode_index++;
                 if (DBGetFirstQuantityCode_index >= DBGetFirstQuantityCode_items.Count())
@@ -1979,7 +1979,7 @@ namespace Torronix.ApciPlus.Data
         List<byte> DBGetFirstMid_items;
         public byte DBGetFirstMID(int nProductId, ref byte bMID, ref int nCount)
         {
-            using (var l = TEACoreContext.PatchLocker.WaitUntilOkayToRead(TEACoreContext.MyKeyName))
+            using (var readLock = TEACoreContext.PatchLocker.WaitUntilOkayToRead(TEACoreContext.MyKeyName))
             {
                 DBGetFirstMid_items = this.Tea2DatabaseAll.DatabaseMetadata.ProductGroupMids.Where(p => p.ProductId == nProductId || p.ProductId == 0).OrderBy(p => p.MidNumber).Select(p => p.MidNumber).Distinct().ToList();
                 DBGetFirstMid_index = 0;
@@ -1997,7 +1997,7 @@ namespace Torronix.ApciPlus.Data
 
         public byte DBGetNextMID(ref byte bMID)
         {
-            using (var l = TEACoreContext.PatchLocker.WaitUntilOkayToRead(TEACoreContext.MyKeyName))
+            using (var readLock = TEACoreContext.PatchLocker.WaitUntilOkayToRead(TEACoreContext.MyKeyName))
             {
                 DBGetFirstMid_index++;
                 if (DBGetFirstMid_index >= DBGetFirstMid_items.Count())
@@ -2012,7 +2012,7 @@ namespace Torronix.ApciPlus.Data
 
         public byte DBGetPartNumberType(string szPartNumber, ref byte bType)
         {
-            using (var l = TEACoreContext.PatchLocker.WaitUntilOkayToRead(TEACoreContext.MyKeyName))
+            using (var readLock = TEACoreContext.PatchLocker.WaitUntilOkayToRead(TEACoreContext.MyKeyName))
             {
                 var pn = this.Tea2DatabaseAll.DatabaseMetadata.PartnumberDict.Values.SingleOrDefault(p => p.PartNumber == szPartNumber);
                 if (pn == null)

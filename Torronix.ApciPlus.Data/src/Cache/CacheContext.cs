@@ -114,9 +114,9 @@ internal partial class CacheContext
 
                     // Dimensions are created once per GlobalId and shared, so every unit of a
                     // dimension ends up in that dimension's Units list.
-                    if (dimDict.TryGetValue(unitDimJoined.DimGlobalId, out var dim1))
+                    if (dimDict.TryGetValue(unitDimJoined.DimGlobalId, out var existingDim))
                     {
-                        dim = dim1;
+                        dim = existingDim;
                     }
                     else
                     {
@@ -189,9 +189,9 @@ internal partial class CacheContext
             foreach (QueryMeasurementSystem measurementSystemToUnit in measurementSystemsToUnitsJoin)
             {
                 MeasurementSystem measureSys = null;
-                if (AllMeasurmentSystems.TryGetValue(measurementSystemToUnit.GlobalId, out var measureSys1))
+                if (AllMeasurmentSystems.TryGetValue(measurementSystemToUnit.GlobalId, out var existingMeasureSys))
                 {
-                    measureSys = measureSys1;
+                    measureSys = existingMeasureSys;
                 }
                 else
                 {
@@ -264,9 +264,9 @@ internal partial class CacheContext
                 {
                     Enum enu = null;
 
-                    if (dict.TryGetValue(e.GlobalId, out var enu1))
+                    if (dict.TryGetValue(e.GlobalId, out var existingEnum))
                     {
-                        enu = enu1;
+                        enu = existingEnum;
                     }
                     else
                     {
@@ -625,24 +625,24 @@ internal partial class CacheContext
                     return 0;
                 }
 
-                MainSoftware item2 = new MainSoftware();
+                MainSoftware mainSoftware = new MainSoftware();
                 // The compressed payload has a different shape per source. Online delivers a whole
                 // DatabaseMsw, and its first entry is taken. Db7 delivers a single MainSoftware.
                 if (TEACoreContext.DbOpenType == DbOpenType.Online)
                 {
-                    item2 = JsonUtil.DecompressAndDeserializeJson<DatabaseMsw>(jsonArrMsws, new DatabaseMswJsonContext()).MainSoftwareDict.First().Value;
+                    mainSoftware = JsonUtil.DecompressAndDeserializeJson<DatabaseMsw>(jsonArrMsws, new DatabaseMswJsonContext()).MainSoftwareDict.First().Value;
                 }
                 if (TEACoreContext.DbOpenType == DbOpenType.Db7)
                 {
-                    item2 = JsonUtil.DecompressAndDeserializeJson<MainSoftware>(jsonArrMsws, new MainSoftwareJsonContext());
+                    mainSoftware = JsonUtil.DecompressAndDeserializeJson<MainSoftware>(jsonArrMsws, new MainSoftwareJsonContext());
                 }
 
                 // Local ids come from one static counter shared by all CacheContext instances. Ids
                 // therefore start at 1 and are unique only within the process, not across runs.
-                TEACoreContext.CachedDatabaseAll.DatabaseMsw.MainSoftwareDict[mswPartNumberRaw] = item2;
+                TEACoreContext.CachedDatabaseAll.DatabaseMsw.MainSoftwareDict[mswPartNumberRaw] = mainSoftware;
                 mswIdCounter++;
-                item2.PartNumberFk = mswIdCounter;
-                item2.PartNumberValue = mswPartNumberRaw;
+                mainSoftware.PartNumberFk = mswIdCounter;
+                mainSoftware.PartNumberValue = mswPartNumberRaw;
 
                 // Both refreshes must follow the id assignment, so the lookups built by these
                 // calls see the new PartNumberFk.
@@ -959,15 +959,15 @@ internal partial class CacheContext
             var mswToParametersForOneMsw = GetAllMswToParametersForMsws(mainSoftwaresForVehicle);
             List<MswToParameter> mswToParametersBasedOnCodes = new();
 
-            var mswToParametersBasedOnCodes2 = mswToParametersForOneMsw
+            var mswToParametersWithFoundCodes = mswToParametersForOneMsw
                 .Where(p => foundParameterCodes.Contains(p.ParameterCodeFk));
 
-            foreach (var p in mswToParametersBasedOnCodes2)
+            foreach (var p in mswToParametersWithFoundCodes)
                 TeaCoreLogger.CloudLog.Log("var mswToParametersBasedOnCodes = mswToParametersForOneMsw.Where.Add: " + p.Parameter.ParameterCode);
 
             // Anonymous types with the same member names and types compare by value, so Contains
             // matches on the pair.
-            var foundBindings = mswToParametersBasedOnCodes2
+            var foundBindings = mswToParametersWithFoundCodes
                 .Where(q => mswsAndNodeFamiliesInVehicle.Contains(new { first = q.MainSoftwarePartNumberFk, second = q.NodeFamily }));
 
             mswToParametersBasedOnCodes.AddRange(foundBindings);
@@ -1004,9 +1004,9 @@ internal partial class CacheContext
     {
         if (mswParam.NodeTypesAndNodePositions == null || mswParam.NodeTypesAndNodePositions.Count == 0)
             return true;
-        foreach (var temp in mswParam.NodeTypesAndNodePositions)
+        foreach (var nodeTypeAndPosition in mswParam.NodeTypesAndNodePositions)
         {
-            if (nodeName.NodeFamily == temp.NodeFamily && nodeName.NodeType == temp.NodeType && temp.NodePosition == nodeName.NodePosition)
+            if (nodeName.NodeFamily == nodeTypeAndPosition.NodeFamily && nodeName.NodeType == nodeTypeAndPosition.NodeType && nodeTypeAndPosition.NodePosition == nodeName.NodePosition)
                 return true;
         }
         return false;
@@ -1019,7 +1019,7 @@ internal partial class CacheContext
     /// </summary>
     private List<MswAndNodenames> GetAllMainSoftwaresForVehicle(IVehicle vehicle)
     {
-        List<MswAndNodenames> temp = new();
+        List<MswAndNodenames> mswsAndNodeNames = new();
         if (vehicle == null)
             return new List<MswAndNodenames>();
 
@@ -1033,11 +1033,11 @@ internal partial class CacheContext
                 var msw = TEACoreContext.CachedDatabaseAll.DatabaseMsw.MainSoftwareDict.Values.SingleOrDefault(p => p.PartNumberFk == mswId);
                 if (node is Tea2PlusNode node2 && msw != null)
                 {
-                    var existingCache = temp.FirstOrDefault(p => p.MainSoftware == msw);
+                    var existingCache = mswsAndNodeNames.FirstOrDefault(p => p.MainSoftware == msw);
                     if (existingCache == null)
                     {
                         existingCache = new MswAndNodenames() { MainSoftware = msw, NodeNames = new List<NodeName>() };
-                        temp.Add(existingCache);
+                        mswsAndNodeNames.Add(existingCache);
                     }
 
                     if (!existingCache.NodeNames.Contains(node2.NodeName))
@@ -1048,27 +1048,27 @@ internal partial class CacheContext
             }
 
         }
-        return temp;
+        return mswsAndNodeNames;
     }
 
     private List<MswToParameter> GetAllMswToParametersForMsws(List<MswAndNodenames> msws)
     {
         List<MswToParameter> tempMapOneMsw = new();
-        foreach (var temp in msws)
+        foreach (var mswAndNodeNames in msws)
         {
-            foreach (var tmp2 in temp.MainSoftware.MswToParameters)
+            foreach (var mswToParameter in mswAndNodeNames.MainSoftware.MswToParameters)
             {
                 bool ok = false;
-                foreach (var nodeName in temp.NodeNames)
+                foreach (var nodeName in mswAndNodeNames.NodeNames)
                 {
-                    if (IsMatchingOnNodeTypeAndNodePos(tmp2, nodeName))
+                    if (IsMatchingOnNodeTypeAndNodePos(mswToParameter, nodeName))
                     {
                         ok = true;
                     }
                 }
                 if (ok)
                 {
-                    tempMapOneMsw.Add(tmp2);
+                    tempMapOneMsw.Add(mswToParameter);
                 }
             }
         }
@@ -1083,18 +1083,18 @@ internal partial class CacheContext
     {
         Dictionary<string, Parameter> tempDictionary = new();
 
-        foreach (var temp in msws)
+        foreach (var mswAndNodeNames in msws)
         {
-            foreach (var tmp2 in temp.MainSoftware.MswToParameters)
+            foreach (var mswToParameter in mswAndNodeNames.MainSoftware.MswToParameters)
             {
-                if (!tempDictionary.ContainsKey(tmp2.ParameterCodeFk))
+                if (!tempDictionary.ContainsKey(mswToParameter.ParameterCodeFk))
                 {
-                    Parameter tempParam = TEACoreContext.CachedDatabaseAll.DatabaseMetadata.ParameterDict[tmp2.ParameterCodeFk];
+                    Parameter tempParam = TEACoreContext.CachedDatabaseAll.DatabaseMetadata.ParameterDict[mswToParameter.ParameterCodeFk];
 
                     bool ok = false;
-                    foreach (var nodeName in temp.NodeNames)
+                    foreach (var nodeName in mswAndNodeNames.NodeNames)
                     {
-                        if (IsMatchingOnNodeTypeAndNodePos(tmp2, nodeName))
+                        if (IsMatchingOnNodeTypeAndNodePos(mswToParameter, nodeName))
                         {
                             ok = true;
                         }
@@ -1102,7 +1102,7 @@ internal partial class CacheContext
 
                     if (ok)
                     {
-                        tempDictionary.Add(tmp2.ParameterCodeFk, tempParam);
+                        tempDictionary.Add(mswToParameter.ParameterCodeFk, tempParam);
                     }
                 }
             }
@@ -1141,8 +1141,8 @@ internal partial class CacheContext
                 string filterString = filter.ToString();
                 TeaCoreLogger.CloudLog.Log("GetParametersWithoutBinding.filter.ToString(): " + filterString);
 
-                var predicate2 = BuildPredicateMswToParameter.GetPredicate(filter).Compile();
-                var tempQuery = potentialMswToParameters.Where(predicate2).Select(msw => TEACoreContext.CachedDatabaseAll.DatabaseMetadata.ParameterDict[msw.ParameterCodeFk]);
+                var mswToParameterPredicate = BuildPredicateMswToParameter.GetPredicate(filter).Compile();
+                var tempQuery = potentialMswToParameters.Where(mswToParameterPredicate).Select(msw => TEACoreContext.CachedDatabaseAll.DatabaseMetadata.ParameterDict[msw.ParameterCodeFk]);
                 TeaCoreLogger.CloudLog.Log("GetParametersWithoutBinding.tempQuery: " + tempQuery.Count());
                 return tempQuery.ToList();
             }
@@ -1242,8 +1242,8 @@ internal partial class CacheContext
         using (Torronix.ApciPlus.Data.TEACoreContext.PatchLocker.WaitUntilOkayToRead(_teacoreContextKey))
         {
             List<QueryResultRelations> eqResult = new();
-            var params1 = GetParametersWithoutBinding(filter, vehicle);
-            var test = params1.Select(x => x.ParameterCode);
+            var parameters = GetParametersWithoutBinding(filter, vehicle);
+            var test = parameters.Select(x => x.ParameterCode);
             var pcs = test.Distinct();
             // Parameters without relations still produce one row, with null Less and Greater.
             foreach (var pc in pcs)
@@ -1280,8 +1280,8 @@ internal partial class CacheContext
     {
         using (Torronix.ApciPlus.Data.TEACoreContext.PatchLocker.WaitUntilOkayToRead(_teacoreContextKey))
         {
-            var params1 = GetParametersWithoutBinding(filter, vehicle);
-            var test = params1.Select(x => x.ParameterCode);
+            var parameters = GetParametersWithoutBinding(filter, vehicle);
+            var test = parameters.Select(x => x.ParameterCode);
             var pcs = test.Distinct();
             List<QueryResultObjectGroups> eqResultNoCatch = new();
             foreach (var pc in pcs)
@@ -1290,13 +1290,13 @@ internal partial class CacheContext
                 {
                     foreach (var row in rows)
                     {
-                        if (TEACoreContext.CachedDatabaseAll.DiagnosticObjectGroups.TryGetValue(row.DiagnosticObjectGroupIdFk, out var row2))
+                        if (TEACoreContext.CachedDatabaseAll.DiagnosticObjectGroups.TryGetValue(row.DiagnosticObjectGroupIdFk, out var diagnosticObjectGroup))
                         {
-                            string cachedCaption = TEACoreContext.GetCaption(row2.CaptionId, row2.DefaultCaption);
+                            string cachedCaption = TEACoreContext.GetCaption(diagnosticObjectGroup.CaptionId, diagnosticObjectGroup.DefaultCaption);
                             QueryResultObjectGroups qr = new QueryResultObjectGroups()
                             {
                                 ParameterCode = pc,
-                                Dog = row2,
+                                Dog = diagnosticObjectGroup,
                                 CaptionTextDefault = cachedCaption,
                                 CaptionTextWanted = cachedCaption
                             };
@@ -1761,9 +1761,9 @@ internal partial class CacheContext
     {
         using (Torronix.ApciPlus.Data.TEACoreContext.PatchLocker.WaitUntilOkayToRead(_teacoreContextKey))
         {
-            string temp = GetCachedCaption(captionId, defaultCaption);
+            string cachedCaption = GetCachedCaption(captionId, defaultCaption);
             // Keeps both the default caption and the resolved caption, together with the id.
-            return new TextPropertyValue(defaultCaption, temp, captionId);
+            return new TextPropertyValue(defaultCaption, cachedCaption, captionId);
         }
     }
     private class MswAndNodenames
