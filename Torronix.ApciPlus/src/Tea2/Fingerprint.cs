@@ -90,8 +90,7 @@ namespace Torronix.ApciPlus.Tea2
         {
             // Day is stored as day times four, so the raw range is wider than 1 to 31; month must
             // be 1 to 12. Year is not checked here.
-            bool isDateValid = fingerprint.Month > 0 && fingerprint.Month < 13 && fingerprint.Day > 0 && fingerprint.Day < 124;            
-            return isDateValid;
+            return fingerprint.Month > 0 && fingerprint.Month < 13 && fingerprint.Day > 0 && fingerprint.Day < 124;
         }
 
         /// <summary>

@@ -108,8 +108,7 @@ namespace Torronix.ApciPlus.Tea2
 						ApiLogger.MaybeNull(executable.Connection), executable.MonitoringInterval, ApiLogger.MaybeNull(executable.Node), sbParameters,
 						executable.Priority)
 				);
-				var task = executor.RunAsync<Progress>(cancellationToken, tea2ParameterProgress);
-				return task;
+				return executor.RunAsync<Progress>(cancellationToken, tea2ParameterProgress);
 			}
 			catch (Exception ex)
 			{
@@ -139,8 +138,7 @@ namespace Torronix.ApciPlus.Tea2
 			Progress progress = touple.Item1;
 			// If the second item is not a Dictionary<IParameter, MonitorSample>, the "as" cast
 			// passes null into MonitoringProgress.
-			var monitoringProgress = new MonitoringProgress(touple.Item2 as Dictionary<IParameter, MonitorSample>, progress.Percentage);
-			return monitoringProgress;
+			return new MonitoringProgress(touple.Item2 as Dictionary<IParameter, MonitorSample>, progress.Percentage);
 
 		}
 

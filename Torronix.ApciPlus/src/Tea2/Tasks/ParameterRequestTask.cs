@@ -548,8 +548,7 @@ namespace Torronix.ApciPlus.Tea2.Tasks
 
         private static List<string> GetCoupledTo(string code, List<IParameter> allParams)
         {
-            var gettingcoupled = allParams.Where(p => p.DisplayCondition.Contains(code)).Select(p => p.Id.Code).ToList();
-            return gettingcoupled;
+            return allParams.Where(p => p.DisplayCondition.Contains(code)).Select(p => p.Id.Code).ToList();
         }
 
         public ParameterResults GetResult()
