@@ -164,8 +164,8 @@ namespace Torronix.ApciPlus.Tea2 {
 
                         // Progress is reported only when it is the adapter built in ExecuteAsync;
                         // any other type is ignored.
-                        var tmp = progress as ProgressAdapter<SetEcuNormalModeProgress>;
-                        tmp?.Report((new Progress(1), null));
+                        var progressAdapter = progress as ProgressAdapter<SetEcuNormalModeProgress>;
+                        progressAdapter?.Report((new Progress(1), null));
 
                         var comms = Tea2PlusContext.CommunicationBroker.GetApciCommunication(Connection);
                         // SAE J1587 settings supply their own timing; any other settings fall back
@@ -176,7 +176,7 @@ namespace Torronix.ApciPlus.Tea2 {
                         bool loginStatusUnknown;
                         comms.SetEcuNormalMode(Node.Mid, comProps, out loginStatusUnknown);
 
-                        tmp?.Report((new Progress(100), null));
+                        progressAdapter?.Report((new Progress(100), null));
 
                         result = new SetEcuNormalModeResults(loginStatusUnknown);
                     }

@@ -385,11 +385,11 @@ namespace Torronix.ApciPlus.Tea2.Tasks
             codesToPostpone.AddRange(from r in relations select r.Less);
             codesToPostpone.AddRange(from r in relations select r.Greater);
 
-            var parameters2 = dict.Values.ToList();
-            foreach (var parameter in parameters2.ToList().Where(parameter => codesToPostpone.Contains(parameter.Id.Code)))
+            var poppedParameters = dict.Values.ToList();
+            foreach (var parameter in poppedParameters.ToList().Where(parameter => codesToPostpone.Contains(parameter.Id.Code)))
             {
                 postponedResult.Add(parameter);
-                parameters2.Remove(parameter);
+                poppedParameters.Remove(parameter);
             }
 
             if (IsDone() && postponedResult.Count != 0)
@@ -407,23 +407,23 @@ namespace Torronix.ApciPlus.Tea2.Tasks
                 {
                     foreach (var parameter in popResult)
                     {
-                        var p = postponedResult.FirstOrDefault(p => p.Id.Equals(parameter.Id));
-                        if (p != null)
+                        var postponedParameter = postponedResult.FirstOrDefault(p => p.Id.Equals(parameter.Id));
+                        if (postponedParameter != null)
                         {
-                            parametersToReturnNow.Add(p);
+                            parametersToReturnNow.Add(postponedParameter);
                         }
                     }
                 }
                 postponedResult.Clear();
-                parameters2.AddRange(parametersToReturnNow);
+                poppedParameters.AddRange(parametersToReturnNow);
             }
 
 
-            if (parameters2.Count == 0)
+            if (poppedParameters.Count == 0)
             {
                 return null;
             }
-            return parameters2;
+            return poppedParameters;
         }
 
         public void PopulateContext(List<Tea2Parameter> parameters, List<ParameterException> errors)
@@ -712,8 +712,8 @@ namespace Torronix.ApciPlus.Tea2.Tasks
                         foreach (var parameterId in conflictsAndPartialFails)
                         {
                             var nodeToParameters = new Dictionary<INodeId, IParameter>();
-                            if (dict.TryGetValue(parameterId, out var v))
-                                nodeToParameters = v;
+                            if (dict.TryGetValue(parameterId, out var foundNodeToParameters))
+                                nodeToParameters = foundNodeToParameters;
 
                             var ex = new ParameterPartialFailException((IParameterId)parameterId);
                             foreach (var kv in nodeToParameters)

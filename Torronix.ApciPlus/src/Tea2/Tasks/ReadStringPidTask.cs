@@ -37,11 +37,11 @@ namespace Torronix.ApciPlus.Tea2.Tasks
             try
             {
                 // The trailing 0 is passed unchanged to the string PID read.
-                string o = service.ReadStringPid(pData.ParameterBinding.MidMswDst1Tuple.Mid, pData.ParameterBinding.PidStruct, comProps, 0);
+                string stringValue = service.ReadStringPid(pData.ParameterBinding.MidMswDst1Tuple.Mid, pData.ParameterBinding.PidStruct, comProps, 0);
                 // The string's length sizes the parameter; a null reply throws here and is
                 // recorded as a failure.
-                parameter = new PidParameter(pCode, pData.ParameterBinding, pData.Caption, pData.Description, globalData, o.Length);
-                parameter.SetValue(o);
+                parameter = new PidParameter(pCode, pData.ParameterBinding, pData.Caption, pData.Description, globalData, stringValue.Length);
+                parameter.SetValue(stringValue);
                 // The parameter reaches the parent before the task is marked completed.
                 parent.Add(parameter);
                 Set(TaskState.Completed);

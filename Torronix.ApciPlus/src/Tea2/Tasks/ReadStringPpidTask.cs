@@ -38,10 +38,10 @@ namespace Torronix.ApciPlus.Tea2.Tasks
         {
             try
             {
-                string o = service.ReadStringPpid(pData.ParameterBinding.MidMswDst1Tuple.Mid, pData.ParameterBinding.PpidStruct, comProps);
+                string stringValue = service.ReadStringPpid(pData.ParameterBinding.MidMswDst1Tuple.Mid, pData.ParameterBinding.PpidStruct, comProps);
                 // Unlike the numeric PPID read, no size is passed to the parameter here.
                 parameter = new PpidParameter(pCode, pData.ParameterBinding, pData.Caption, pData.Description, globalData);
-                parameter.SetValue(o);
+                parameter.SetValue(stringValue);
                 // The parent must get the parameter before the task is marked completed.
                 parent.Add(parameter);
                 Set(TaskState.Completed);

@@ -42,9 +42,9 @@ namespace Torronix.ApciPlus.Tea2.Tasks
             ApciWrapper.Apci.Fingerprint fingerprint = new ApciWrapper.Apci.Fingerprint();
             try
             {
-                string o = service.ReadStringParameter(pData.ParameterBinding.ParameterStruct, comProps, ref sourceAdr, ref fingerprint);
+                string stringValue = service.ReadStringParameter(pData.ParameterBinding.ParameterStruct, comProps, ref sourceAdr, ref fingerprint);
                 parameter = new AddressParameter(pCode, pData.ParameterBinding, pData.Caption, pData.Description, globalData);
-                parameter.SetValue(o);
+                parameter.SetValue(stringValue);
                 // An EEPROM fingerprint for the parameter's area is attached only when the service
                 // returned a valid one.
                 if (Fingerprint.IsVaidApciFingerprint(fingerprint))

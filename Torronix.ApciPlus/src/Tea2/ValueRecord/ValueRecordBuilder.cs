@@ -442,9 +442,9 @@ internal sealed class ValueRecordBuilder
                     throw new InvalidOperationException("Illegal data supplied from database");
                 }
 
-                var matrixLeafRecord1 = GetMatrixDimensionLeaf(0);
-                matrixLeafRecord1.CreateStorage();
-                return matrixLeafRecord1;
+                var matrixLeafRecord = GetMatrixDimensionLeaf(0);
+                matrixLeafRecord.CreateStorage();
+                return matrixLeafRecord;
             case 4:
                 // For a two-dimensional matrix, each axis is 2-2048 and the product must not
                 // exceed 4096. For example, 64x64 is accepted, while 100x50=5000 is rejected.
