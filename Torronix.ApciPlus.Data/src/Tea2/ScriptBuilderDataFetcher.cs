@@ -45,7 +45,7 @@ namespace Torronix.ApciPlus.Data.Tea2
             // empty string, so a missing caption and an empty one look the same to callers.
             var result = tea2ApciDataContext.DBGetUnitCaption(unitCode, quantityCode, unitCaptionResult);
 
-            if ((byte)result == 0)
+            if (result == APCIDBReturnCodes.SUCCESS)
             {
                 return unitCaptionResult.ToString();
             }
@@ -376,7 +376,7 @@ namespace Torronix.ApciPlus.Data.Tea2
         {
             var pidCaption = new StringBuilder("");
             var result = tea2PlusData.GetTEACoreContext().Tea2ApciDataContext.DBGetPIDCaption(pidNumber, pidCaption);
-            if ((byte)result == 0)
+            if (result == APCIDBReturnCodes.SUCCESS)
             {
                 return pidCaption.ToString();
             }
@@ -388,7 +388,7 @@ namespace Torronix.ApciPlus.Data.Tea2
         {
             var ppidCaption = new StringBuilder("");
             var result = tea2PlusData.GetTEACoreContext().Tea2ApciDataContext.DBGetPPIDCaption(ppidNumber, ppidCaption);
-            if ((byte)result == 0)
+            if (result == APCIDBReturnCodes.SUCCESS)
             {
                 return ppidCaption.ToString();
             }
@@ -402,7 +402,7 @@ namespace Torronix.ApciPlus.Data.Tea2
             // byte.Parse throws on text that is not a number from 0 to 255 and on null, before any
             // lookup runs.
             var result = tea2PlusData.GetTEACoreContext().Tea2ApciDataContext.DBGetFMICaption(byte.Parse(fmi), fmiCaption);
-            if ((byte)result == 0)
+            if (result == APCIDBReturnCodes.SUCCESS)
             {
                 return fmiCaption.ToString();
             }
@@ -421,7 +421,7 @@ namespace Torronix.ApciPlus.Data.Tea2
             var dummyErrorMode = new StringBuilder();
             var result = tea2PlusData.GetTEACoreContext().Tea2ApciDataContext.DBGetPSIDFMICaption(mid, (short)psid, (byte)fmi,
                 dummyErrorMode, fmiCaption);
-            if ((byte)result == 0)
+            if (result == APCIDBReturnCodes.SUCCESS)
             {
                 return fmiCaption.ToString();
             }
@@ -437,7 +437,7 @@ namespace Torronix.ApciPlus.Data.Tea2
             // negative number.
             var result = tea2PlusData.GetTEACoreContext().Tea2ApciDataContext.DBGetPSIDCaption(mid, (short)psid, psidCaption);
 
-            if ((byte)result == 0)
+            if (result == APCIDBReturnCodes.SUCCESS)
             {
                 return psidCaption.ToString();
             }
@@ -452,7 +452,7 @@ namespace Torronix.ApciPlus.Data.Tea2
             // Same wrapping cast as for psid; sid values above 32767 turn negative.
             var result = tea2PlusData.GetTEACoreContext().Tea2ApciDataContext.DBGetSIDCaption(mid, (short)sid, sidCaption);
 
-            if ((byte)result == 0)
+            if (result == APCIDBReturnCodes.SUCCESS)
             {
                 return sidCaption.ToString();
             }
