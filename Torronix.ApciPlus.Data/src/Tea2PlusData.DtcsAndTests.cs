@@ -357,8 +357,8 @@ namespace Torronix.ApciPlus.Data
                     // Codes missing from the cached routine dictionary are skipped silently.
                     if (TEACoreContext.CachedDatabaseAll.DatabaseMetadata.RoutineDict.ContainsKey(ovtCode))
                     {
-                        var r = TEACoreContext.CachedDatabaseAll.DatabaseMetadata.RoutineDict[ovtCode];
-                        routines.Add(r);
+                        var routine = TEACoreContext.CachedDatabaseAll.DatabaseMetadata.RoutineDict[ovtCode];
+                        routines.Add(routine);
                     }
                 }
 
