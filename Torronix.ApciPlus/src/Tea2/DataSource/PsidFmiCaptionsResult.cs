@@ -44,10 +44,10 @@ namespace Torronix.ApciPlus.Tea2.DataSource
 
         public override bool Equals(object obj)
         {
-            var o = obj as PsidFmiCaption;
-            if (o == null) return false;
+            var other = obj as PsidFmiCaption;
+            if (other == null) return false;
 
-            return FmiCaption.Equals(o.FmiCaption) && PsidCaption.Equals(o.PsidCaption);
+            return FmiCaption.Equals(other.FmiCaption) && PsidCaption.Equals(other.PsidCaption);
         }
 
         public override int GetHashCode()
@@ -70,10 +70,10 @@ namespace Torronix.ApciPlus.Tea2.DataSource
 
         public override bool Equals(object obj)
         {
-            var o = obj as PsidFmiTuple;
-            if (o == null) return false;
+            var other = obj as PsidFmiTuple;
+            if (other == null) return false;
 
-            return PSID == o.PSID && FMI == o.FMI;
+            return PSID == other.PSID && FMI == other.FMI;
         }
 
         public override int GetHashCode()
