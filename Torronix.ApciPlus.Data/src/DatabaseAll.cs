@@ -401,13 +401,13 @@ internal class DatabaseAll
 
     public MainSoftware? GetMswByPartnumber(string partnumber)
     {
-        return (MainSoftware?)DatabaseMsw.MainSoftwareDict.GetValueOrDefault((partnumber));
+        return DatabaseMsw.MainSoftwareDict.GetValueOrDefault((partnumber));
     }
 
     public MainSoftware? GetMswById(int mswId)
     {
         // Throws if MswIdToMsw has not been built by RefreshMswLookups.
-        return (MainSoftware?)MswIdToMsw.GetValueOrDefault(mswId);
+        return MswIdToMsw.GetValueOrDefault(mswId);
     }
 
     public DatabaseAll(TEACoreContextClass teaCoreContext)

@@ -89,7 +89,7 @@ public class Tea2Data : IParameterDataSource, Architecture.IDataSource, IDisposa
         {
             // The error is logged and then thrown; outValue and the decimals delta stay 0 on
             // failure.
-            throw log.Error((Exception)new ApcidbException("Error trying to convert data between units", (byte)returnCode, ApciDbFunctions.DbConvertNumericDataToUnit));
+            throw log.Error(new ApcidbException("Error trying to convert data between units", (byte)returnCode, ApciDbFunctions.DbConvertNumericDataToUnit));
         }
     }
 
@@ -119,7 +119,7 @@ public class Tea2Data : IParameterDataSource, Architecture.IDataSource, IDisposa
 
         if (returnCode != APCIDBReturnCodes.SUCCESS)
         {
-            throw log.Error((Exception)new ApcidbException("", (byte)returnCode, ApciDbFunctions.DbGetFirstUnitCodeForQuantityCode));
+            throw log.Error(new ApcidbException("", (byte)returnCode, ApciDbFunctions.DbGetFirstUnitCodeForQuantityCode));
         }
 
         list.Add(unit);
@@ -131,7 +131,7 @@ public class Tea2Data : IParameterDataSource, Architecture.IDataSource, IDisposa
             returnCode = Tea2ApciDataContext.DBGetNextUnitCodeForQuantityCode(ref unit.unitCode, ref unit.unitGroup, ref unit.defaultUnit, ref unit.visible);
             if (returnCode != APCIDBReturnCodes.SUCCESS)
             {
-                throw log.Error((Exception)new ApcidbException("", (byte)returnCode, ApciDbFunctions.DbGetNextUnitCodeForQuantityCode));
+                throw log.Error(new ApcidbException("", (byte)returnCode, ApciDbFunctions.DbGetNextUnitCodeForQuantityCode));
             }
 
             list.Add(unit);
@@ -300,7 +300,7 @@ public class Tea2Data : IParameterDataSource, Architecture.IDataSource, IDisposa
         var retval = Tea2ApciDataContext.DBTestGetTestInfo(node.Ds1Partnumber, out testInfoStruct);
         if (retval != APCIDBReturnCodes.SUCCESS)
         {
-            throw log.Error((Exception)new ApcidbException($"Error trying to get TestInfo for Mid: {node.Mid}, Ds1PartNo: {node.Ds1Partnumber}", (byte)retval));
+            throw log.Error(new ApcidbException($"Error trying to get TestInfo for Mid: {node.Mid}, Ds1PartNo: {node.Ds1Partnumber}", (byte)retval));
         }
 
         return testInfoStruct;
@@ -482,7 +482,7 @@ public class Tea2Data : IParameterDataSource, Architecture.IDataSource, IDisposa
             return caption.ToString();
         }
 
-        throw log.Error((Exception)new ApcidbException($"Error trying to get SID Caption for SID:{sid}", (byte)returnvalue));
+        throw log.Error(new ApcidbException($"Error trying to get SID Caption for SID:{sid}", (byte)returnvalue));
     }
 
     public SidCaptionResults GetSidCaptionsForMid(byte mid, params short[] sidNumbers)
