@@ -308,7 +308,7 @@ public class FaultClearing : ICommand
 
                     result = new FaultClearingResults(nodeResults);
 
-                    return (IFaultClearingResults)result;
+                    return result;
                 }
                 catch (Exception ex)
                 {

@@ -12,7 +12,7 @@ public class FaultResults : GenericResultsWithErrors<Fault, Error.FaultException
     /// Errors are kept apart from the faults, so a partial read can still be inspected while Fill
     /// stays blocked.
     /// </summary>
-    internal FaultResults(List<Fault> faultList, List<Error.FaultException> errorlist) : base((IList<Fault>)faultList)
+    internal FaultResults(List<Fault> faultList, List<Error.FaultException> errorlist) : base(faultList)
     {
         this.errors = errorlist;
     }

@@ -128,7 +128,7 @@ namespace Torronix.ApciPlus.Tea2
 
         INodeId INode.Id
         {
-            get { return (INodeId)Id; }
+            get { return Id; }
         }
 
         public Tea2NodeId Id

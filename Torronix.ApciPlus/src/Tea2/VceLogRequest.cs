@@ -60,7 +60,7 @@ namespace Torronix.ApciPlus.Tea2
             {
                 if (stringBuilder.Length != 0)
                     stringBuilder.Append(", ");
-                stringBuilder.Append((object)node);
+                stringBuilder.Append(node);
             }
             return stringBuilder.ToString();
         }

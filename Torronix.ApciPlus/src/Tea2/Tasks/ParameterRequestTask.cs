@@ -715,7 +715,7 @@ namespace Torronix.ApciPlus.Tea2.Tasks
                             if (dict.TryGetValue(parameterId, out var foundNodeToParameters))
                                 nodeToParameters = foundNodeToParameters;
 
-                            var ex = new ParameterPartialFailException((IParameterId)parameterId);
+                            var ex = new ParameterPartialFailException(parameterId);
                             foreach (var kv in nodeToParameters)
                             {
                                 ex.OkNodes.Add(kv.Key, kv.Value);

@@ -209,7 +209,7 @@ internal sealed class ArrayRecord : ValueRecord, IArrayRecord, IHaveStorage
             // doubles are returned.
             if (eType is ScalarRecord st)
                 return (PrimitiveValue[])[.. values.Select((v) => AutoConverter.Convert((PrimitiveValue)v, st.DefaultUnit))];
-            return (double[])values;
+            return values;
         }
     }
 
@@ -286,14 +286,14 @@ internal sealed class ArrayRecord : ValueRecord, IArrayRecord, IHaveStorage
         // Only one ArrayElement definition is written, since all elements share the same type.
         elem.Add(
             new System.Xml.Linq.XElement(DataDef1_0.Elem.ArrayElement,
-                (elementType as IImportExportParameterValueRecord).ExportDefinitionItem()));
+                elementType.ExportDefinitionItem()));
 
         return elem;
     }
 
     public IEnumerable<System.Xml.Linq.XElement> ExportGlobalObjectsFromRecord()
     {
-        return (elementType as IImportExportParameterValueRecord).ExportGlobalObjectsFromRecord();
+        return elementType.ExportGlobalObjectsFromRecord();
     }
     #endregion
 }

@@ -170,7 +170,7 @@ internal class AxisRecord : ValueRecord, IAxisRecord, IHaveStorage
             var eType = ElementType;
             if (eType is ScalarRecord st)
                 return (PrimitiveValue[])[.. values.Select((v) => AutoConverter.Convert((PrimitiveValue)v, st.DefaultUnit))];
-            return (double[])values;
+            return values;
         }
     }
 
@@ -231,14 +231,14 @@ internal class AxisRecord : ValueRecord, IAxisRecord, IHaveStorage
 
         elem.Add(new System.Xml.Linq.XElement(
             DataDef1_0.Elem.AxisElement,
-            (elementType  as IImportExportParameterValueRecord).ExportDefinitionItem()));
+            elementType.ExportDefinitionItem()));
 
         return elem;
     }
 
     public IEnumerable<System.Xml.Linq.XElement> ExportGlobalObjectsFromRecord()
     {
-        return (elementType  as IImportExportParameterValueRecord).ExportGlobalObjectsFromRecord();
+        return elementType.ExportGlobalObjectsFromRecord();
     }
     #endregion
 }

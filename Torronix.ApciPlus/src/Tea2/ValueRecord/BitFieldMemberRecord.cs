@@ -88,7 +88,7 @@ internal class BitFieldMemberRecord : IBitFieldMemberRecord
     public override int GetHashCode() => Identifier.GetHashCode();
 
     public override bool Equals(object? obj) => Equals(obj as BitFieldMemberRecord);
-    public bool Equals(BitFieldMemberRecord other) => Identifier.Equals(other.Identifier) && ValueRecord.Equals((IValueRecord)other.ValueRecord);
+    public bool Equals(BitFieldMemberRecord other) => Identifier.Equals(other.Identifier) && ValueRecord.Equals(other.ValueRecord);
 
     public string Identifier { get; }
     public string Caption { get; }

@@ -242,7 +242,7 @@ internal class DataStorage : ICloneable, IEquatable<DataStorage>
     {
         // The mask keeps the low noOfBits bits. For example, noOfBits 3 gives 0b111, and startBit
         // 4 moves it to 0b1110000.
-        ulong mask = ~((ulong)0xFFFFFFFFFFFFFFFF << noOfBits);
+        ulong mask = ~(0xFFFFFFFFFFFFFFFF << noOfBits);
         ulong valueMask = mask << startBit;
         ulong ulongValue = (GetUlongValue(value) & mask) << startBit; ;
 

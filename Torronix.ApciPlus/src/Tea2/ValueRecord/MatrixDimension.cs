@@ -79,7 +79,7 @@ namespace Torronix.ApciPlus.Tea2.ValueRecord
 
         IEnumerator<IValueRecord> IEnumerable<IValueRecord>.GetEnumerator()
         {
-            return (IEnumerator<IValueRecord>)(new MatrixDimensionRecordEnumerator<IValueRecord>(this));
+            return new MatrixDimensionRecordEnumerator<IValueRecord>(this);
         }
 
         System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator()

@@ -228,7 +228,7 @@ namespace Torronix.ApciPlus.Tea2.ValueRecord
             return new XElement(DataDef1_0.Elem.MatrixLeaf,
                 new XAttribute(DataDef1_0.Attr.length, size),
                 axisParameterCode != null ? new XAttribute(DataDef1_0.Attr.axisParameterCode, axisParameterCode) : null,
-                new XElement(DataDef1_0.Elem.LeafElement, ((IImportExportParameterValueRecord)elementType).ExportDefinitionItem()));
+                new XElement(DataDef1_0.Elem.LeafElement, elementType.ExportDefinitionItem()));
         }
 
         public IEnumerable<XElement> ExportGlobalObjectsFromRecord()
