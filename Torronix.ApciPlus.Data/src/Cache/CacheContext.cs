@@ -458,14 +458,14 @@ internal partial class CacheContext
                     var mswPartNo = partNoAndBuild.Item1;
                     var mswBuildId = partNoAndBuild.Item2;
 
-                    PartNumber npn = TEACoreContext.CachedDatabaseAll.GetPartnumber(mswPartNo);
-                    if (npn == null)
+                    PartNumber partNumber = TEACoreContext.CachedDatabaseAll.GetPartnumber(mswPartNo);
+                    if (partNumber == null)
                     {
                         TeaCoreLogger.CloudLog.Log($"PreCacheMswsFromTeaCore - partnumber not found: {mswPartNo} / {mswBuildId}");
                         continue;
                     }
 
-                    if (npn.ModuleType != ModuleType.MSW)
+                    if (partNumber.ModuleType != ModuleType.MSW)
                     {
                         TeaCoreLogger.CloudLog.Log($"PreCacheMswsFromTeaCore - partnumber found, but is not an MSW: {mswPartNo} / {mswBuildId}");
                         continue;
@@ -571,8 +571,8 @@ internal partial class CacheContext
                 }
             }
 
-            var npn = TEACoreContext.CachedDatabaseAll.GetPartnumber(mswPartNumberLookup);
-            if (npn.ModuleType != ModuleType.MSW)
+            var partNumber = TEACoreContext.CachedDatabaseAll.GetPartnumber(mswPartNumberLookup);
+            if (partNumber.ModuleType != ModuleType.MSW)
             {
                 return 0;
             }
@@ -580,9 +580,9 @@ internal partial class CacheContext
             // Double check lookup of MSW (e.g. TEACore 340 vs TEACore 341 format)
             lock (DatabaseMsw.MainSoftwareLock)
             {
-                if (TEACoreContext.CachedDatabaseAll.DatabaseMsw.MainSoftwareDict.TryGetValue(mswPartNumberRaw, out var mswtmp))
+                if (TEACoreContext.CachedDatabaseAll.DatabaseMsw.MainSoftwareDict.TryGetValue(mswPartNumberRaw, out var cachedMsw))
                 {
-                    return mswtmp.PartNumberFk;
+                    return cachedMsw.PartNumberFk;
                 }
 
                 // Very slow, but this should only run once per LogicApp session, so OK:
@@ -845,10 +845,10 @@ internal partial class CacheContext
             {
                 if (node is Tea2PlusNode)
                 {
-                    int mswtmp = LookupMswId(node);
-                    if (!involvedMsws.Contains(mswtmp))
-                        if (mswtmp != 0)
-                            involvedMsws.Add(mswtmp);
+                    int mswId = LookupMswId(node);
+                    if (!involvedMsws.Contains(mswId))
+                        if (mswId != 0)
+                            involvedMsws.Add(mswId);
                 }
             }
 
@@ -1243,8 +1243,8 @@ internal partial class CacheContext
         {
             List<QueryResultRelations> eqResult = new();
             var parameters = GetParametersWithoutBinding(filter, vehicle);
-            var test = parameters.Select(x => x.ParameterCode);
-            var pcs = test.Distinct();
+            var parameterCodes = parameters.Select(x => x.ParameterCode);
+            var pcs = parameterCodes.Distinct();
             // Parameters without relations still produce one row, with null Less and Greater.
             foreach (var pc in pcs)
             {
@@ -1281,8 +1281,8 @@ internal partial class CacheContext
         using (Torronix.ApciPlus.Data.TEACoreContext.PatchLocker.WaitUntilOkayToRead(_teacoreContextKey))
         {
             var parameters = GetParametersWithoutBinding(filter, vehicle);
-            var test = parameters.Select(x => x.ParameterCode);
-            var pcs = test.Distinct();
+            var parameterCodes = parameters.Select(x => x.ParameterCode);
+            var pcs = parameterCodes.Distinct();
             List<QueryResultObjectGroups> eqResultNoCatch = new();
             foreach (var pc in pcs)
             {
