@@ -14,7 +14,7 @@ namespace Tests.ApciPlusWrapper;
 
 public class WrapperTests
 {
-    // The wrapper's services as the program registers them (the Windows wiring over 001's
+    // The wrapper's services as the program registers them (the Windows wiring over ElvaRo.ApciPlusWrapper's
     // assembly), with the loggers the logging setup would key.
     private static ServiceProvider Provider()
     {

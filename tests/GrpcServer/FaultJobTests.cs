@@ -104,7 +104,7 @@ public class FaultJobTests(FaultReadingTruck fixture) : IClassFixture<FaultReadi
         var normalMode = vehicle.Truck.Program.Stream<ProgressResponse>("ProductService", "SetNodeNormalMode",
             new NodeNormalModeRequest { Header = vehicle.Truck.Header, NodeIdentifier = ConnectedTruck.Unit });
 
-        // Both run on J1587 units only (018's broadcast and normal mode setters): SupportedProtocolsNotFoundException.
+        // Both run on J1587 units only (ElvaRo.Core.ActorModel's broadcast and normal mode setters): SupportedProtocolsNotFoundException.
         Assert.Equal((30010, 30010), (broadcast.Last().Error.Code, normalMode.Last().Error.Code));
     }
 }
@@ -128,7 +128,7 @@ public class ClearFaultsJobTests(FaultClearingTruck fixture) : IClassFixture<Fau
     [Fact]
     public void ClearFaults_OfTheUdsUnit_EndsItsSessionOnceTheTesterPresentFreesTheChannel()
     {
-        // The functional default session waits for the tester present (029 HandlerBusy) until its handler goes idle,
+        // The functional default session waits for the tester present (Torronix.ApciPlus HandlerBusy) until its handler goes idle,
         // not for the 30 s retry interval.
         var responses = vehicle.Truck.Program.Stream<ClearFaultsResponse>("ProductService", "ClearFaults",
             new ClearFaultsRequest { Header = vehicle.Truck.Header, NodeIdentifiers = { ConnectedTruck.Unit } }, 20);

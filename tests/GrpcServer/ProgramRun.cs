@@ -92,7 +92,7 @@ public class RunningProcess : IDisposable
 
 /// <summary>
 /// The program started as the README says (GrpcServer.dll on a free port, its own work folder), and calls on it
-/// as its clients make them: by service and method name, through the channel's invoker (016 generates the
+/// as its clients make them: by service and method name, through the channel's invoker (Dordera.ProdCom.Proto generates the
 /// services' server side only).
 /// </summary>
 public sealed class ProgramRun : RunningProcess

@@ -1,5 +1,5 @@
 // Written for the build: the profile's constructor calls the three-type CreateMap of
-// AutoMapperExtensions (011) without a receiver, which only a member of the class can answer.
+// AutoMapperExtensions (ElvaRo.SharedKernel) without a receiver, which only a member of the class can answer.
 using AutoMapper;
 
 namespace ElvaRo.ApciPlusWrapper.Services.Mapper.ApciPlusToDomain;

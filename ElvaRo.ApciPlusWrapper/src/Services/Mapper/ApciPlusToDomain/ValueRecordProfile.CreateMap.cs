@@ -1,5 +1,5 @@
 // Written for the build: the profile's constructor calls the three-type CreateMap of
-// AutoMapperExtensions (011) without a receiver, handing the profile itself, which only a member of
+// AutoMapperExtensions (ElvaRo.SharedKernel) without a receiver, handing the profile itself, which only a member of
 // the class can answer.
 using AutoMapper;
 
