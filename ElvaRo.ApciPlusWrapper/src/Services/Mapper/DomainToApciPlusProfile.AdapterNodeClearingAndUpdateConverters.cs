@@ -203,12 +203,12 @@ public partial class DomainToApciPlusProfile : Profile
         // case, leaves the request's own filter unchanged without any error.
         switch (src.Filter)
         {
-            case INodeIdFilter src2:
-                var filter1 = ctx.Mapper.Map<NodeIdFilter>(src2);
+            case INodeIdFilter nodeIdFilter:
+                var filter1 = ctx.Mapper.Map<NodeIdFilter>(nodeIdFilter);
                 request.Filter = filter1;
                 break;
-            case INodeNameFilter src2:
-                request.Filter = ctx.Mapper.Map<NodeNameFilter>(src2);
+            case INodeNameFilter nodeNameFilter:
+                request.Filter = ctx.Mapper.Map<NodeNameFilter>(nodeNameFilter);
                 break;
         }
 

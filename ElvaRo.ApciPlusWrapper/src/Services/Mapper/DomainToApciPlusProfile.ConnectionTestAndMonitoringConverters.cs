@@ -494,11 +494,11 @@ public partial class DomainToApciPlusProfile : Profile
         // even though src is set.
         var caption = new Torronix.ApciPlus.Tea2Plus.ValueRecord.TextPropertyValue(dest.Caption);
         var description = new Torronix.ApciPlus.Tea2Plus.ValueRecord.TextPropertyValue(dest.Description);
-        var p = new Torronix.ApciPlus.Tea2Plus.Entities.ParameterPresentation(caption, description, dest.Id.Code);
+        var presentation = new Torronix.ApciPlus.Tea2Plus.Entities.ParameterPresentation(caption, description, dest.Id.Code);
         // The rebuilt parameter takes the value record, policy flags, controllability and access
         // mode of the definition in src.
         var ret = new Torronix.ApciPlus.Tea2Plus.Entities.Tea2PlusParameter(dest.Id, src.ValueRecord, src.ParameterPolicyFlags,
-            p, null, src.IsControllable, false,
+            presentation, null, src.IsControllable, false,
             src.AccessMode);
         return ret;
     }

@@ -29,37 +29,37 @@ public partial class FaultProfile : Profile
             return null;
         }
 
-        List<ExtendedData> DestValue = [];
+        List<ExtendedData> extendedDataList = [];
 
         foreach (var extendedData in src)
         {
-            IValueRecord? dVal = null;
+            IValueRecord? interpretedValue = null;
 
             // Only date-time and scalar values are converted; any other interpreted value type
-            // leaves dVal null, so the record is kept with its raw Data but no interpreted value.
+            // leaves interpretedValue null, so the record is kept with its raw Data but no interpreted value.
             switch (extendedData.InterpretedValue)
             {
                 case Torronix.ApciPlus.Architecture.ValueRecord.IDateTimeRecord dateTimeRecord:
-                    dVal = ctx.Mapper.Map<IDateTimeRecord>(dateTimeRecord);
+                    interpretedValue = ctx.Mapper.Map<IDateTimeRecord>(dateTimeRecord);
                     break;
                 case Torronix.ApciPlus.Architecture.ValueRecord.IScalarRecord scalarRecord:
-                    dVal = ctx.Mapper.Map<IScalarRecord>(scalarRecord);
+                    interpretedValue = ctx.Mapper.Map<IScalarRecord>(scalarRecord);
                     break;
             }
 
             // A record is added even when it carries an error, so read failures stay visible next
             // to the successful records.
-            var da = new ExtendedData
+            var domainExtendedData = new ExtendedData
             {
                 RecordNumber = ctx.Mapper.Map<ExtendedDataRecordNumber>(extendedData.RecordNumber),
                 Data = extendedData.Data,
-                InterpretedValue = dVal,
+                InterpretedValue = interpretedValue,
                 Error = ctx.Mapper.Map<ApciPlusWrapperException>(extendedData.Error),
             };
-            DestValue.Add(da);
+            extendedDataList.Add(domainExtendedData);
         }
 
-        return new ExtendedDatas(DestValue);
+        return new ExtendedDatas(extendedDataList);
     }
 
     /// <summary>
@@ -79,7 +79,7 @@ public partial class FaultProfile : Profile
         }
 
         List<ITea2PlusSnapshotData> datas = [];
-        List<Exception> execeptions = [];
+        List<Exception> exceptions = [];
 
         foreach (var entry in src)
         {
@@ -88,22 +88,22 @@ public partial class FaultProfile : Profile
             // from.
             var destRecord = ctx.Mapper.Map<SnapshotRecordNumber>(entry.RecordNumber);
 
-            foreach (var par in entry)
+            foreach (var parameter in entry)
             {
                 // Snapshots are flattened: one row per parameter, in source order, across all
                 // entries.
                 datas.Add(new Tea2PlusSnapshotData
                 {
-                    ParameterId = ctx.Mapper.Map<IParameterId>(par.Id),
-                    Value = ctx.Mapper.Map<IValueRecord>(par.Value),
+                    ParameterId = ctx.Mapper.Map<IParameterId>(parameter.Id),
+                    Value = ctx.Mapper.Map<IValueRecord>(parameter.Value),
                     RecordNumber = destRecord,
                 });
             }
 
             // Errors from all entries are pooled into one list with no link to their record
             // number, so a caller cannot tell which snapshot raised a given error.
-            execeptions.AddRange(ctx.Mapper.Map<List<ApciPlusWrapperException>>(entry.Errors));
+            exceptions.AddRange(ctx.Mapper.Map<List<ApciPlusWrapperException>>(entry.Errors));
         }
-        return new Tea2PlusSnapshot(datas, execeptions);
+        return new Tea2PlusSnapshot(datas, exceptions);
     }
 }

@@ -101,7 +101,7 @@ namespace ElvaRo.ApciPlusWrapper.Services.Mapper.ApciPlusToDomain {
 
             // The library object is kept in Wrapped alongside the copied fields, so the domain
             // model still refers to it.
-            var ap = new AddressParameter {
+            var addressParameter = new AddressParameter {
                 Wrapped = src,
                 Id = ctx.Mapper.Map<IParameterId>(src.Id),
                 AreTextsTranslated = src.AreTextsTranslated,
@@ -119,16 +119,16 @@ namespace ElvaRo.ApciPlusWrapper.Services.Mapper.ApciPlusToDomain {
             // PrimitiveValue is only mapped when the source
             // holds a value.
             if(src.PrimitiveValue is not null) {
-                ap.PrimitiveValue = ctx.Mapper.Map<IPrimitiveValue>(src.PrimitiveValue);
+                addressParameter.PrimitiveValue = ctx.Mapper.Map<IPrimitiveValue>(src.PrimitiveValue);
             }
 
             // Value stays null unless the source reports HasValue, so an empty record never
             // becomes an empty domain value.
             if(src.Value is not null && src.Value.HasValue == true) {
-                ap.Value = ctx.Mapper.Map<IValueRecord>(src.Value);
+                addressParameter.Value = ctx.Mapper.Map<IValueRecord>(src.Value);
             }
 
-            return ap;
+            return addressParameter;
         }
 
         /// <summary>

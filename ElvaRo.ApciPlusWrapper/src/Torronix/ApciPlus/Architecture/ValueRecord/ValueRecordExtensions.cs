@@ -112,9 +112,9 @@ public static class ValueRecordExtensions
             {
                 return ConvertFromWrapperToApciStructValue(structRecord, structRecordWrapper);
             }
-            else if (wrapperValueRecord is DomainIBitFieldRecord vorTel2BitFieldRecord)
+            else if (wrapperValueRecord is DomainIBitFieldRecord bitFieldRecordWrapper)
             {
-                return ConvertFromWrapperToApciStructValue(structRecord, vorTel2BitFieldRecord);
+                return ConvertFromWrapperToApciStructValue(structRecord, bitFieldRecordWrapper);
             }
         }
 
@@ -152,10 +152,10 @@ public static class ValueRecordExtensions
                 // throws when no identifier matches.
                 return ConvertFromWrapperToApciEnumValue(enumRecord, stringEnumWrapper);
             }
-            else if (wrapperValueRecord is DomainIBitFieldRecord vorTel2BitFieldRecord1)
+            else if (wrapperValueRecord is DomainIBitFieldRecord bitFieldRecordWrapper)
             {
                 // A domain bit field becomes an enum through its combined BitField value.
-                enumRecord.Value = (PrimitiveValue)(long)vorTel2BitFieldRecord1.BitField;
+                enumRecord.Value = (PrimitiveValue)(long)bitFieldRecordWrapper.BitField;
                 return enumRecord;
             }
         }
