@@ -105,8 +105,8 @@ internal abstract partial class FullDataSourceBase : DataSourceBase, IElvaRoData
             var parameterList = container.Value.Parameters.Where(p => filteredParameterCodes.Contains(p.Key)).ToDictionary(x => x.Key, x => x.Value);
             // Each container is cloned with its reduced parameter set, so the caller's input
             // dictionaries are not changed.
-            var msv = container.Value.Clone<IMainSoftware, MainSoftware>(c => c.Parameters = parameterList);
-            mainSoftwareContainersDictionary.Add(container.Key, msv);
+            var filteredContainer = container.Value.Clone<IMainSoftware, MainSoftware>(c => c.Parameters = parameterList);
+            mainSoftwareContainersDictionary.Add(container.Key, filteredContainer);
         }
 
         return mainSoftwareContainersDictionary;
@@ -132,8 +132,8 @@ internal abstract partial class FullDataSourceBase : DataSourceBase, IElvaRoData
             // Containers are kept even when no parameter matches; only their Parameters are
             // narrowed.
             var parameterList = container.Value.Parameters.Where(p => filteredParameterCodes.Contains(p.Key)).ToDictionary(x => x.Key, x => x.Value);
-            var msv = container.Value.Clone<IMainSoftware, MainSoftware>(c => c.Parameters = parameterList);
-            mainSoftwareContainersDictionary.Add(container.Key, msv);
+            var filteredContainer = container.Value.Clone<IMainSoftware, MainSoftware>(c => c.Parameters = parameterList);
+            mainSoftwareContainersDictionary.Add(container.Key, filteredContainer);
         }
 
         return mainSoftwareContainersDictionary;
@@ -167,8 +167,8 @@ internal abstract partial class FullDataSourceBase : DataSourceBase, IElvaRoData
             var parameterList = parameterCodes != null && parameterCodes.Count != 0
                 ? container.Value.Parameters.Where(p => parameterCodes.Contains(p.Key, StringComparer.OrdinalIgnoreCase)).ToDictionary(x => x.Key, x => x.Value)
                 : container.Value.Parameters.ToDictionary(x => x.Key, x => x.Value);
-            var msv = container.Value.Clone<IMainSoftware, MainSoftware>(c => c.Parameters = parameterList);
-            mainSoftwareContainersDictionary.Add(container.Key, msv);
+            var filteredContainer = container.Value.Clone<IMainSoftware, MainSoftware>(c => c.Parameters = parameterList);
+            mainSoftwareContainersDictionary.Add(container.Key, filteredContainer);
         }
         return mainSoftwareContainersDictionary;
     }

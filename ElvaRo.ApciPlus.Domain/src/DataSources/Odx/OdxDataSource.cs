@@ -81,11 +81,11 @@ internal partial class OdxDataSource : FullDataSourceBase
     /// <inheritdoc/>
     public override ReadOnlyCollection<string> GetParameterCodes(FilterExpression<IParameterFilter> filter, IVehicle vehicle)
     {
-        var pcs = filter.GetFilters<ParameterCodeFilter>().ToList();
+        var parameterCodeFilters = filter.GetFilters<ParameterCodeFilter>().ToList();
 
         // ToList never returns null; the null check is redundant, and an empty filter list gives
         // an empty read-only collection.
-        if (pcs == null || !pcs.Any())
+        if (parameterCodeFilters == null || !parameterCodeFilters.Any())
         {
             return new ReadOnlyCollection<string>(new List<string>(0));
         }
@@ -93,7 +93,7 @@ internal partial class OdxDataSource : FullDataSourceBase
         // Codes from several ParameterCodeFilter instances are concatenated in filter order;
         // duplicates are kept.
         return new ReadOnlyCollection<string>(
-            pcs.SelectMany(pc => pc.ParameterCodes).ToList());
+            parameterCodeFilters.SelectMany(parameterCodeFilter => parameterCodeFilter.ParameterCodes).ToList());
     }
 
     /// <inheritdoc/>

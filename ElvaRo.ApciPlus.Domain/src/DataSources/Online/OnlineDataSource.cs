@@ -489,16 +489,16 @@ namespace ElvaRo.ApciPlus.Domain.DataSources.Online
                 throw new KeyNotFoundException($"J1587 enum data not found for {Name}");
             }
 
-            var vals = new Dictionary<byte, double>();
+            var values = new Dictionary<byte, double>();
             var enums = container.J1587.Enums[(ushort)enumCode];
 
             foreach (KeyValuePair<byte, Models.J1587.IEnumValue> pair in enums.EnumValues)
             {
-                var e = pair.Value;
+                var enumValue = pair.Value;
                 // If two values give the same byte code, Dictionary.Add throws.
-                vals.Add((byte)e.Code, e.Value);
+                values.Add((byte)enumValue.Code, enumValue.Value);
             }
-            return vals;
+            return values;
         }
 
         /// <summary>
