@@ -204,8 +204,7 @@ public partial class DomainToApciPlusProfile : Profile
         switch (src.Filter)
         {
             case INodeIdFilter nodeIdFilter:
-                var filter1 = ctx.Mapper.Map<NodeIdFilter>(nodeIdFilter);
-                request.Filter = filter1;
+                request.Filter = ctx.Mapper.Map<NodeIdFilter>(nodeIdFilter);
                 break;
             case INodeNameFilter nodeNameFilter:
                 request.Filter = ctx.Mapper.Map<NodeNameFilter>(nodeNameFilter);

@@ -208,14 +208,13 @@ public partial class DomainToApciPlusProfile : Profile
 
         // The Fingerprint, TestId and PhysicalAddress values are copied over directly, and only
         // the connection goes through the mapper.
-        var ret = new ElvaRo.ApciPlus.Domain.Vendors.Bendix.Requests.BendixOnVehicleTestRunRequest
+        return new ElvaRo.ApciPlus.Domain.Vendors.Bendix.Requests.BendixOnVehicleTestRunRequest
         {
             Connection = ctx.Mapper.Map<ApciCommunication.IConnection>(src.Connection),
             Fingerprint = src.FingerPrint,
             TestId = src.TestId,
             PhysicalAddress = src.PhysicalAddress
         };
-        return ret;
     }
 
 
@@ -223,8 +222,7 @@ public partial class DomainToApciPlusProfile : Profile
         Torronix.ApciPlus.Tea2Plus.Entities.Tea2PlusOnVehicleTest dest, ResolutionContext ctx)
     {
         // There is no null check here. A null src throws when its Test is read.
-        var apciTest = ctx.Mapper.Map<Torronix.ApciPlus.Tea2Plus.Entities.Tea2PlusOnVehicleTest>(src.Test);
-        return apciTest;
+        return ctx.Mapper.Map<Torronix.ApciPlus.Tea2Plus.Entities.Tea2PlusOnVehicleTest>(src.Test);
     }
 
 
@@ -281,13 +279,11 @@ public partial class DomainToApciPlusProfile : Profile
         // Members.Values yields them; every other member is dropped. First() throws
         // InvalidOperationException when no member is a blob, so a struct of only bit fields or
         // enums cannot be converted here.
-        var bytes = src.Members.Values
+        return src.Members.Values
             .Select(member => new
                 { member, blobRecord = member.ValueRecord as ElvaRo.ApciPlusWrapper.Domain.ValueRecord.IBlobRecord })
             .Where(a => a.blobRecord != null)
             .Select(a => a.blobRecord.Bytes).First();
-
-        return bytes;
     }
 
     private static byte[] ConvertBitFieldToByteArray(ElvaRo.ApciPlusWrapper.Domain.ValueRecord.IBitFieldRecord src)
@@ -300,11 +296,9 @@ public partial class DomainToApciPlusProfile : Profile
         // Each set bit-field member becomes one byte parsed from the text of its enum value, so an
         // enum value of 3 gives 0x03. Members with no enum value are skipped, and any value
         // outside 0 to 255 or not numeric makes byte.Parse throw.
-        var bytes = src.Members.Values
+        return src.Members.Values
             .Where(bit => bit.EnumRecord?.Value?.Value != null)
             .Select(bit => byte.Parse(bit.EnumRecord.Value.Value.ToString())).ToArray();
-
-        return bytes;
     }
 
     private static Torronix.ApciPlus.Tea2.Tea2Test ConvertTea2Test(Tea2OnVehicleTestRequest src,
@@ -317,12 +311,11 @@ public partial class DomainToApciPlusProfile : Profile
 
         // The data source is cast straight to ITestDataSource, so a wrapped source of any other
         // kind throws InvalidCastException, and a null DataSource throws NullReferenceException.
-        var ret = new Torronix.ApciPlus.Tea2.Tea2Test(ctx.Mapper.Map<Torronix.ApciPlus.Tea2.Tea2Node>(src.Tea2Node))
+        return new Torronix.ApciPlus.Tea2.Tea2Test(ctx.Mapper.Map<Torronix.ApciPlus.Tea2.Tea2Node>(src.Tea2Node))
         {
             DataSource = (Torronix.ApciPlus.Tea2.DataSource.ITestDataSource)src.DataSource.Wrapped,
             Connection = ctx.Mapper.Map<ApciCommunication.IConnection>(src.Connection)
         };
-        return ret;
     }
 
     private static Torronix.ApciPlus.Tea2.Tea2DataReset ConvertTea2DataReset(Tea2OnVehicleTestRequest src,
@@ -335,11 +328,10 @@ public partial class DomainToApciPlusProfile : Profile
 
         // This maps the connection to the concrete Connection type, unlike the other converters,
         // which map to IConnection.
-        var ret = new Torronix.ApciPlus.Tea2.Tea2DataReset(ctx.Mapper.Map<Torronix.ApciPlus.Tea2.Tea2Node>(src.Tea2Node))
+        return new Torronix.ApciPlus.Tea2.Tea2DataReset(ctx.Mapper.Map<Torronix.ApciPlus.Tea2.Tea2Node>(src.Tea2Node))
         {
             Connection = ctx.Mapper.Map<ApciCommunication.Connection>(src.Connection),
         };
-        return ret;
     }
 
     private Torronix.ApciPlus.Architecture.FilterExpression<Torronix.ApciPlus.Architecture.ITestFilter>
@@ -351,12 +343,11 @@ public partial class DomainToApciPlusProfile : Profile
         // accepts exactly one test code. It is then combined with the MSW part number so both must
         // match.
         var single = src.OvtCodes.Single();
-        var ret = Torronix.ApciPlus.Architecture.FilterExpression<Torronix.ApciPlus.Architecture.ITestFilter>.And(
+        return Torronix.ApciPlus.Architecture.FilterExpression<Torronix.ApciPlus.Architecture.ITestFilter>.And(
             new Torronix.ApciPlus.Architecture.Commands.OnVehicleTestRequest.TestCodeFilter([single]),
             new Torronix.ApciPlus.Architecture.Commands.OnVehicleTestRequest.TestMswFilter([
                 src.MswPartnumber
             ]));
-        return ret;
     }
 
     private Torronix.ApciPlus.Architecture.Commands.OnVehicleTestRequest.ITestProperties ConvertTestProperties(
@@ -430,7 +421,7 @@ public partial class DomainToApciPlusProfile : Profile
         }));
 
 
-        var ret = new Tea2PlusCommands.Tea2PlusParameterMonitoring
+        return new Tea2PlusCommands.Tea2PlusParameterMonitoring
         {
             Connection = ctx.Mapper.Map<ApciCommunication.IConnection>(src.Connection),
             AlwaysReportProgress = src.AlwaysReportProgress,
@@ -442,7 +433,6 @@ public partial class DomainToApciPlusProfile : Profile
             Node = ctx.Mapper.Map<Torronix.ApciPlus.Architecture.Entities.INode>(src.Node),
             Parameters = parameters
         };
-        return ret;
     }
 
 
@@ -468,7 +458,7 @@ public partial class DomainToApciPlusProfile : Profile
             _ => throw new NotSupportedException($"{p.GetType()} parameter not supported for monitoring")
         }));
 
-        var ret = new Torronix.ApciPlus.Tea2.ParameterMonitoring
+        return new Torronix.ApciPlus.Tea2.ParameterMonitoring
         {
             Connection = ctx.Mapper.Map<ApciCommunication.IConnection>(src.Connection),
             AlwaysReportProgress = src.AlwaysReportProgress,
@@ -477,7 +467,6 @@ public partial class DomainToApciPlusProfile : Profile
             Node = ctx.Mapper.Map<Torronix.ApciPlus.Architecture.Entities.INode>(src.Node),
             Parameters = ctx.Mapper.Map<System.Collections.Generic.List<Torronix.ApciPlus.Architecture.Entities.IParameter>>(parameters)
         };
-        return ret;
     }
 
     private Torronix.ApciPlus.Tea2Plus.Entities.Tea2PlusParameter ConvertParameterDefinitionToTea2PlusParameter(
@@ -497,9 +486,8 @@ public partial class DomainToApciPlusProfile : Profile
         var presentation = new Torronix.ApciPlus.Tea2Plus.Entities.ParameterPresentation(caption, description, dest.Id.Code);
         // The rebuilt parameter takes the value record, policy flags, controllability and access
         // mode of the definition in src.
-        var ret = new Torronix.ApciPlus.Tea2Plus.Entities.Tea2PlusParameter(dest.Id, src.ValueRecord, src.ParameterPolicyFlags,
+        return new Torronix.ApciPlus.Tea2Plus.Entities.Tea2PlusParameter(dest.Id, src.ValueRecord, src.ParameterPolicyFlags,
             presentation, null, src.IsControllable, false,
             src.AccessMode);
-        return ret;
     }
 }

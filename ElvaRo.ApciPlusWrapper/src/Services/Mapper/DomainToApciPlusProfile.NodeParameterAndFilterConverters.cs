@@ -532,8 +532,7 @@ private Torronix.ApciPlus.Tea2.Tea2VehiclePowerStateRequest ConvertTea2VehiclePo
     // The TEA2 power-state request takes only the connection; nothing else from the source is
     // carried over.
     IConnection connection = ctx.Mapper.Map<IConnection>(src.Connection);
-    Torronix.ApciPlus.Tea2.Tea2VehiclePowerStateRequest request = new Torronix.ApciPlus.Tea2.Tea2VehiclePowerStateRequest(connection);
-    return request;
+    return new Torronix.ApciPlus.Tea2.Tea2VehiclePowerStateRequest(connection);
 }
 
 private Torronix.ApciPlus.Tea2Plus.DtcFilter ConvertDtcFilter(Domain.IDtcFilter src, Torronix.ApciPlus.Tea2Plus.DtcFilter dest, ResolutionContext ctx)
@@ -551,8 +550,7 @@ private Torronix.ApciPlus.Tea2.FaultId ConvertJ1587FaultId(Domain.IFaultId src, 
     Domain.FaultId faultIdDomain = src as Domain.FaultId;
     Torronix.ApciPlus.Tea2.FaultType faultType = ctx.Mapper.Map<Torronix.ApciPlus.Tea2.FaultType>(faultIdDomain.FaultType);
     Torronix.ApciPlus.Tea2.Tea2NodeId nodeId = ctx.Mapper.Map<Torronix.ApciPlus.Tea2.Tea2NodeId>(faultIdDomain.NodeId);
-    Torronix.ApciPlus.Tea2.FaultId faultId = new Torronix.ApciPlus.Tea2.FaultId(faultType, faultIdDomain.Fmi, faultIdDomain.Identifier, nodeId);
-    return faultId;
+    return new Torronix.ApciPlus.Tea2.FaultId(faultType, faultIdDomain.Fmi, faultIdDomain.Identifier, nodeId);
 }
 }
 

@@ -632,7 +632,7 @@ namespace ElvaRo.ApciPlusWrapper.Services.Mapper
             }
             // The bus speed is given to the constructor and set again on the initializer; both
             // take the same source value, so they cannot disagree.
-            var returnValue = new Vocom2Rp1210ClienAdapterSettings(
+            return new Vocom2Rp1210ClienAdapterSettings(
                     src.IpAddress,
                     src.BusSpeed,
                     src.SetAllFiltersToPass,
@@ -641,7 +641,6 @@ namespace ElvaRo.ApciPlusWrapper.Services.Mapper
                 Channel = src.Channel,
                 BusSpeed = src.BusSpeed
             };
-            return returnValue;
         }
 
         /// <summary>

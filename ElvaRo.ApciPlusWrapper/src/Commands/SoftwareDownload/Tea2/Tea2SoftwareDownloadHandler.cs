@@ -319,7 +319,7 @@ namespace ElvaRo.ApciPlusWrapper.Commands.SoftwareDownload.Tea2
                 };
             var filterExpression =
                 new FilterExpression<ITea2ParameterFilter>(Domain.FilterOperation.And, parameterFilters);
-            var parameterRequest = new Tea2ParameterRequest
+            return new Tea2ParameterRequest
             {
                 Connection = request.Connection,
                 DataSource = request.DataSource,
@@ -327,7 +327,6 @@ namespace ElvaRo.ApciPlusWrapper.Commands.SoftwareDownload.Tea2
                 Properties = ParameterProperty.Definition | ParameterProperty.Binding,
                 Filter = filterExpression
             };
-            return parameterRequest;
         }
     }
 }

@@ -440,9 +440,7 @@ public partial class ArchitectureProfile : Profile
       // ConvertAdapterSettings makes this call throw.
       IAdapterSettings adapterSettings = ctx.Mapper.Map<IAdapterSettings> (src.AdapterSettings);
       ICommunicationSettings communicationSettings = ctx.Mapper.Map<ICommunicationSettings> (src.CommunicationSettings);
-      IConnectionSettings result = new Domain.ConnectionSettings (adapterSettings, communicationSettings);
-
-      return result;
+      return new Domain.ConnectionSettings (adapterSettings, communicationSettings);
    }
 
    /// <summary>
@@ -461,15 +459,13 @@ public partial class ArchitectureProfile : Profile
 
       // Connection and Carrier go back through the mapper, so each gets its wrapper type. A null
       // connection or carrier comes through as null unless the mapper is configured otherwise.
-      IRp1210Info result = new Domain.Rp1210Info
+      return new Domain.Rp1210Info
       {
          IsConnected = src.IsConnected,
          Description = src.Description,
          Connection = ctx.Mapper.Map<IConnection> (src.Connection),
          Carrier = ctx.Mapper.Map<ICarrier> (src.Carrier),
       };
-
-      return result;
    }
 
    /// <summary>
@@ -581,8 +577,6 @@ public partial class ArchitectureProfile : Profile
       Torronix.ApciPlus.Vocom2Rp1210Client.Vocom2Rp1210ClienAdapterSettings vocom2Rp1210ClienAdapterSettings = src.GetDefaultAdapterSettings (src.Protocols[0]) as Vocom2Rp1210ClienAdapterSettings;
       // The IP address is handed to the factory as its string form together with the SSL flag;
       // name and description are passed straight through.
-      IVocom2V3 result = domainFactory.CreateVocom2V3 (src.Name, src.Description, vocom2Rp1210ClienAdapterSettings.IpAddress.ToString (), vocom2Rp1210ClienAdapterSettings.UseSsl);
-
-      return result;
+      return domainFactory.CreateVocom2V3 (src.Name, src.Description, vocom2Rp1210ClienAdapterSettings.IpAddress.ToString (), vocom2Rp1210ClienAdapterSettings.UseSsl);
    }
 }

@@ -435,14 +435,12 @@ public class NodeProfile : Profile
             return null;
         }
 
-        INode dest = src switch
+        return src switch
         {
             Torronix.ApciPlus.Tea2.Tea2Node tea2Node => ctx.Mapper.Map<ITea2Node>(tea2Node),
             Torronix.ApciPlus.Tea2Plus.Entities.Tea2PlusNode tea2PlusNode => ctx.Mapper.Map<ITea2PlusNode>(tea2PlusNode),
             _ => throw new ArgumentException($"Node not supported: {src}")
         };
-
-        return dest;
     }
 
     private INode ConvertNode(Torronix.ApciPlus.Architecture.Entities.INode src, INode dest, ResolutionContext ctx)

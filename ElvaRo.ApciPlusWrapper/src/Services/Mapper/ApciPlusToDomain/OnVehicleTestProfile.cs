@@ -144,11 +144,10 @@ public partial class OnVehicleTestProfile : Profile
     /// </summary>
     private IOnVehicleTest ConvertTea2PlusOnvehicleTest(Tea2PlusOnVehicleTest src, IOnVehicleTest dest, ResolutionContext ctx)
     {
-        var test = new ElvaRo.ApciPlusWrapper.Domain.OnVehicleTest
+        return new ElvaRo.ApciPlusWrapper.Domain.OnVehicleTest
         {
             Test = ctx.Mapper.Map<IOnVehicleTestDefinition>(src)
         };
-        return test;
     }
 
     /// <summary>
@@ -160,11 +159,10 @@ public partial class OnVehicleTestProfile : Profile
         // Only the first request result is used; any further entries are dropped. An empty
         // sequence gives a null source to the definition map.
         var result = ctx.Mapper.Map<IOnVehicleTestDefinition>(src.FirstOrDefault());
-        var test = new OnVehicleTest
+        return new OnVehicleTest
         {
             Test = result
         };
-        return test;
     }
     
     /// <summary>
