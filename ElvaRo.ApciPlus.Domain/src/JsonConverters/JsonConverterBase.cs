@@ -28,8 +28,7 @@ namespace ElvaRo.ApciPlus.Domain.JsonConverters
 
             JObject retrieve()
             {
-                var _returnValue = JObject.Load(reader);
-                return _returnValue;
+                return JObject.Load(reader);
             }
 
             // For a string token, enums parse by name ignoring case and throw on unknown names.

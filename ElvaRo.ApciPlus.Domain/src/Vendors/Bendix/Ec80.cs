@@ -311,8 +311,7 @@ namespace ElvaRo.ApciPlus.Domain.Vendors.Bendix
                 Login(Convert.ToByte(SecurityLevelSpecialFunctions));
             }
 
-            byte[] payload = Server.RoutineControl(identifier, routineControlType, input);
-            return payload;
+            return Server.RoutineControl(identifier, routineControlType, input);
         }
 
         /// <summary>
