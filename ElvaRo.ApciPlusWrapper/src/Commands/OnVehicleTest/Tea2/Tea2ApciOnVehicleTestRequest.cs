@@ -105,7 +105,7 @@ internal class Tea2ApciOnVehicleTestRequest
                 RaiseProgressChanged(100, userState);
 
                 // responseCode 3 means Done, 6 means User Action Required and is Done as well.
-                if (responseCode == 3 || responseCode == 6)
+                if (responseCode == Tea2OnVehicleTestResponseCode.ImmediateResults || responseCode == Tea2OnVehicleTestResponseCode.TestCompleted)
                 {
                     responseCode = 0;
                 }
@@ -198,7 +198,7 @@ internal class Tea2ApciOnVehicleTestRequest
                 }
 
                 // responseCode 3 means Done, 6 means User Action Required and is Done as well.
-                if (responseCode == 3 || responseCode == 6)
+                if (responseCode == Tea2OnVehicleTestResponseCode.ImmediateResults || responseCode == Tea2OnVehicleTestResponseCode.TestCompleted)
                 {
                     responseCode = 0;
                 }
@@ -253,7 +253,7 @@ internal class Tea2ApciOnVehicleTestRequest
         Request.ExecuteTest(fingerprint, inData, (byte)inData.Length, ref responseCode, ref outData, ref outDataLength);
 
         // responseCode 4 means execution In Progress.
-        while (responseCode == 4)
+        while (responseCode == Tea2OnVehicleTestResponseCode.TestInProgress)
         {
             if (executeAsyncCts.IsCancellationRequested)
             {
@@ -273,7 +273,7 @@ internal class Tea2ApciOnVehicleTestRequest
         Request.ExecuteTest(fingerprint, inData, (byte)inData.Length, ref responseCode, ref outData, ref outDataLength);
 
         // responseCode 4 means execution In Progress.
-        if (responseCode == 4)
+        if (responseCode == Tea2OnVehicleTestResponseCode.TestInProgress)
         {
             RaiseProgressChanged(50, userState);
 
