@@ -22,6 +22,6 @@ namespace ElvaRo.ApciPlusWrapper.Exceptions
         /// <summary>
         /// Reports the library's own message text rather than anything built here.
         /// </summary>
-        public override string Message => ((Exception)innerException).Message;
+        public override string Message => innerException.Message;
     }
 }

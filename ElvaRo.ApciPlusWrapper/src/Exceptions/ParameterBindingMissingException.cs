@@ -29,6 +29,6 @@ namespace ElvaRo.ApciPlusWrapper.Exceptions
         /// Null check is needed because the message-only constructor never sets the wrapped
         /// exception.
         /// </summary>
-        public override string Message => innerException != null ? ((Exception)innerException).Message : base.Message;
+        public override string Message => innerException != null ? innerException.Message : base.Message;
     }
 }

@@ -89,7 +89,7 @@ namespace ElvaRo.ApciPlusWrapper.Exceptions
         /// <summary>
         /// Falls back to the base message when built from a wrapped exception.
         /// </summary>
-        public override string Message => innerException != null ? ((Exception)innerException).Message : base.Message;
+        public override string Message => innerException != null ? innerException.Message : base.Message;
 
         /// <summary>
         /// Mapped afresh on each read and depends on the library exception being present.

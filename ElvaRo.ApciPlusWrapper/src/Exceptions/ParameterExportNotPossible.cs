@@ -15,6 +15,6 @@ namespace ElvaRo.ApciPlusWrapper.Exceptions
             this.innerException = innerException;
         }
 
-        public override string Message => ((Exception)innerException).Message;
+        public override string Message => innerException.Message;
     }
 }

@@ -24,14 +24,14 @@ namespace ElvaRo.ApciPlusWrapper.Exceptions
             this.mapperService = mapperService;
         }
 
-        public override string Message => ((Exception)innerException).Message;
+        public override string Message => innerException.Message;
 
         /// <summary>
         /// Reads the ids through the library ParameterException view of the wrapped error, mapping
         /// on each access.
         /// </summary>
-        public IParameterId ParameterId => mapperService.Map<IParameterId>(((Torronix.ApciPlus.Error.ParameterException)innerException).ParameterId);
+        public IParameterId ParameterId => mapperService.Map<IParameterId>(innerException.ParameterId);
 
-        public INodeId NodeId => mapperService.Map<INodeId>(((Torronix.ApciPlus.Error.ParameterException)innerException).NodeId);
+        public INodeId NodeId => mapperService.Map<INodeId>(innerException.NodeId);
     }
 }

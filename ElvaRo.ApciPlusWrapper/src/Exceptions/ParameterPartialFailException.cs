@@ -30,7 +30,7 @@ namespace ElvaRo.ApciPlusWrapper.Exceptions
             FailedNodes = mapperService.Map<IReadOnlyDictionary<INodeId, ApciPlusWrapperException>>(innerException.FailedNodes);
         }
 
-        public override string Message => ((Exception)innerException).Message;
+        public override string Message => innerException.Message;
 
         public IParameterId ParameterId { get; }
 

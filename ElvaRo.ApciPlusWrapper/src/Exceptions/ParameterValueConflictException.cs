@@ -30,7 +30,7 @@ namespace ElvaRo.ApciPlusWrapper.Exceptions
             NodeParameters = mapperService.Map<IReadOnlyDictionary<INodeId, IParameter>>(innerException.NodeParameters);
         }
 
-        public override string Message => ((Exception)innerException).Message;
+        public override string Message => innerException.Message;
 
         public IReadOnlyDictionary<INodeId, IParameter> NodeParameters { get; }
     }

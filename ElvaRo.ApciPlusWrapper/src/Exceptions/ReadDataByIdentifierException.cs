@@ -22,6 +22,6 @@ namespace ElvaRo.ApciPlusWrapper.Exceptions
         /// <summary>
         /// Message always comes from the wrapped library exception.
         /// </summary>
-        public override string Message => ((Exception)innerException).Message;
+        public override string Message => innerException.Message;
     }
 }

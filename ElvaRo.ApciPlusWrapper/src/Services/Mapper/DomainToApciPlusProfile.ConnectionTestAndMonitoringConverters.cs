@@ -153,7 +153,7 @@ public partial class DomainToApciPlusProfile : Profile
         {
             // The mapped data source must also implement the library's IDataSource, or this cast
             // throws InvalidCastException.
-            dest.DataSources.Add((Torronix.ApciPlus.Architecture.IDataSource)ctx.Mapper.Map<IProdComDataSource>(src.DataSource));
+            dest.DataSources.Add(ctx.Mapper.Map<IProdComDataSource>(src.DataSource));
         }
 
         if (src.Node != null)
@@ -190,7 +190,7 @@ public partial class DomainToApciPlusProfile : Profile
 
         if (src.DataSource != null)
         {
-            ret.DataSources.Add((Torronix.ApciPlus.Architecture.IDataSource)ctx.Mapper.Map<IProdComDataSource>(src.DataSource));
+            ret.DataSources.Add(ctx.Mapper.Map<IProdComDataSource>(src.DataSource));
         }
 
         return ret;
@@ -386,7 +386,7 @@ public partial class DomainToApciPlusProfile : Profile
 
         if (src.DataSource != null)
         {
-            ret.DataSources.Add((Torronix.ApciPlus.Architecture.IDataSource)ctx.Mapper.Map<IProdComDataSource>(src.DataSource));
+            ret.DataSources.Add(ctx.Mapper.Map<IProdComDataSource>(src.DataSource));
         }
 
         return ret;
@@ -427,7 +427,7 @@ public partial class DomainToApciPlusProfile : Profile
             AlwaysReportProgress = src.AlwaysReportProgress,
             ReportCompleteHistoryOnCompletion = src.ReportCompleteHistoryOnCompletion,
             SecuritySource =
-                (Torronix.ApciPlus.Tea2Plus.ISecuritySource)ctx.Mapper.Map<IProdComDataSource>(src.SecurityDataSource),
+                ctx.Mapper.Map<IProdComDataSource>(src.SecurityDataSource),
             MonitoringInterval = src.MonitoringInterval,
             Fingerprint = ctx.Mapper.Map<Torronix.ApciPlus.Tea2Plus.Entities.Fingerprint>(src.Fingerprint),
             Node = ctx.Mapper.Map<Torronix.ApciPlus.Architecture.Entities.INode>(src.Node),

@@ -115,7 +115,7 @@ namespace ElvaRo.ApciPlusWrapper.Services.Mapper
                 // IElvaRoDataSource mapping must yield an object that also implements
                 // IDataSource or this cast throws. Only one source is added; existing entries are
                 // kept.
-                returnValue.DataSources.Add((Torronix.ApciPlus.Architecture.IDataSource)ctx.Mapper.Map<IElvaRoDataSource>(src.DataSource));
+                returnValue.DataSources.Add(ctx.Mapper.Map<IElvaRoDataSource>(src.DataSource));
             }
             return returnValue;
         }
@@ -225,7 +225,7 @@ namespace ElvaRo.ApciPlusWrapper.Services.Mapper
             {
                 // Same cast rule as elsewhere: the mapped data source must also implement
                 // IDataSource.
-                returnValue.DataSources.Add((Torronix.ApciPlus.Architecture.IDataSource)ctx.Mapper.Map<IElvaRoDataSource>(src.DataSource));
+                returnValue.DataSources.Add(ctx.Mapper.Map<IElvaRoDataSource>(src.DataSource));
             }
             return returnValue;
         }
@@ -280,7 +280,7 @@ namespace ElvaRo.ApciPlusWrapper.Services.Mapper
             if (src.DataSource != null)
             {
                 // Same cast rule: the mapped data source must also implement IDataSource.
-                returnValue.DataSources.Add((Torronix.ApciPlus.Architecture.IDataSource)ctx.Mapper.Map<IElvaRoDataSource>(src.DataSource));
+                returnValue.DataSources.Add(ctx.Mapper.Map<IElvaRoDataSource>(src.DataSource));
             }
             return returnValue;
         }
@@ -489,7 +489,7 @@ namespace ElvaRo.ApciPlusWrapper.Services.Mapper
             if (src.DataSource != null)
             {
                 // Same cast rule: the mapped data source must also implement IDataSource.
-                returnValue.DataSources.Add((Torronix.ApciPlus.Architecture.IDataSource)ctx.Mapper.Map<IElvaRoDataSource>(src.DataSource));
+                returnValue.DataSources.Add(ctx.Mapper.Map<IElvaRoDataSource>(src.DataSource));
             }
             returnValue.Priority = src.Priority;
             return returnValue;
@@ -535,7 +535,7 @@ namespace ElvaRo.ApciPlusWrapper.Services.Mapper
             if (src.DataSource != null)
             {
                 // Same cast rule: the mapped data source must also implement IDataSource.
-                returnValue.DataSources.Add((Torronix.ApciPlus.Architecture.IDataSource)ctx.Mapper.Map<IElvaRoDataSource>(src.DataSource));
+                returnValue.DataSources.Add(ctx.Mapper.Map<IElvaRoDataSource>(src.DataSource));
             }
             returnValue.Priority = src.Priority;
             return returnValue;
@@ -605,7 +605,7 @@ namespace ElvaRo.ApciPlusWrapper.Services.Mapper
             if (src.DataSource != null)
             {
                 // Same cast rule: the mapped data source must also implement IDataSource.
-                returnValue.DataSources.Add((Torronix.ApciPlus.Architecture.IDataSource)ctx.Mapper.Map<IElvaRoDataSource>(src.DataSource));
+                returnValue.DataSources.Add(ctx.Mapper.Map<IElvaRoDataSource>(src.DataSource));
             }
             returnValue.Priority = src.Priority;
             // Unlike the other properties, the node is mapped and set unconditionally, so a null

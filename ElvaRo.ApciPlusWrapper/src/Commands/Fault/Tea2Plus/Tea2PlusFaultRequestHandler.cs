@@ -18,6 +18,6 @@ internal class Tea2PlusFaultRequestHandler : RequestHandlerBase<Tea2PlusFaultReq
         var tea2PlusFaultRequest = MapperService.Map<Torronix.ApciPlus.Tea2Plus.Commands.Tea2PlusFaultRequest>(request);
 
         return await Task.FromResult(FromApciPlusAsync<FaultRequestProgress, IFaultResults>(
-            (progress, ct) => ((Tea2PlusFaultRequestBase)tea2PlusFaultRequest).ExecuteAsync(progress, ct), cancellationToken));
+            (progress, ct) => tea2PlusFaultRequest.ExecuteAsync(progress, ct), cancellationToken));
     }
 }

@@ -122,7 +122,7 @@ namespace ElvaRo.ApciPlusWrapper.Commands.SoftwareDownload.Tea2
             }, cancellationToken, null, (results, response) =>
             {
                 // J1587 settings client: Revert timing settings to the original values.
-                ((SaeJ1587Settings)j1587Settings).TimingSettings = currentTiming;
+                j1587Settings.TimingSettings = currentTiming;
             });
             return await Task.FromResult(result);
         }

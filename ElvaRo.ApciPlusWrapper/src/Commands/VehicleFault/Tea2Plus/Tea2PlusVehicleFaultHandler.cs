@@ -52,7 +52,7 @@ internal class Tea2PlusVehicleFaultHandler : RequestHandlerBase<Tea2PlusVehicleF
             // The cast calls ExecuteAsync as declared on Tea2PlusFaultRequestBase, so the task
             // yields IFaultResults as the local function requires; without it the call may resolve
             // to another overload.
-            return ((Tea2PlusFaultRequestBase)tea2PlusVehicleFault).ExecuteAsync(progress, ct);
+            return tea2PlusVehicleFault.ExecuteAsync(progress, ct);
         }
     }
 }
