@@ -55,7 +55,7 @@ internal abstract partial class FullDataSourceBase : DataSourceBase, IElvaRoData
         // Part numbers present in both results are merged into one container holding the
         // parameters of both sides. Both sides run on the same unfiltered input,
         // so the result is a union, not a narrowing.
-        return leftFiltered.Concat(rightFiltered).GroupBy(x => x.Key).ToDictionary(g => g.Key, g => (IMainSoftware)g.First().Value.Clone<IMainSoftware, MainSoftware>(c => c.Parameters = g.SelectMany(x => x.Value.Parameters).GroupBy(p => p.Key).ToDictionary(p => p.Key, p => p.First().Value)));
+        return leftFiltered.Concat(rightFiltered).GroupBy(x => x.Key).ToDictionary(g => g.Key, g => g.First().Value.Clone<IMainSoftware, MainSoftware>(c => c.Parameters = g.SelectMany(x => x.Value.Parameters).GroupBy(p => p.Key).ToDictionary(p => p.Key, p => p.First().Value)));
     }
 
     /// <summary>

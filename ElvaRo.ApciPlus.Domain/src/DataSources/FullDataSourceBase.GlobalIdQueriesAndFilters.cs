@@ -179,7 +179,7 @@ internal abstract partial class FullDataSourceBase : DataSourceBase, IElvaRoData
             // container passes through unchanged and keeps all its parameters.
             if (!mswNodeNameLookup.TryGetValue(mswKey, out var filterNodeNames) || filterNodeNames == null || filterNodeNames.Count == 0)
             {
-                return KeyValuePair.Create(kvp.Key, (IMainSoftware)kvp.Value);
+                return KeyValuePair.Create(kvp.Key, kvp.Value);
             }
 
             var filteredParameters = kvp.Value.Parameters
@@ -203,7 +203,7 @@ internal abstract partial class FullDataSourceBase : DataSourceBase, IElvaRoData
             {
                 c.Parameters = filteredParameters;
             });
-            return KeyValuePair.Create(kvp.Key, (IMainSoftware)filteredMainSoftware);
+            return KeyValuePair.Create(kvp.Key, filteredMainSoftware);
 
         }).ToDictionary(x => x.Key, x => x.Value);
     }

@@ -186,7 +186,7 @@ namespace ElvaRo.ApciPlus.Domain.Vendors.Bendix
         {
             // Only DTCs whose TestFailed bit is set are requested. The cast assumes the server
             // returns confirm parameters for this request.
-            return ((DtcAndStatusConfirmParams)Server.ReportDtcByStatusMask(DtcStatusByte.TestFailed)).DTCandStatusRecord.Select(d => new J1939DtcAndStatus(d));
+            return Server.ReportDtcByStatusMask(DtcStatusByte.TestFailed).DTCandStatusRecord.Select(d => new J1939DtcAndStatus(d));
         }
 
         public string ReadBendixPartNumber()
