@@ -54,19 +54,19 @@ namespace ElvaRo.ApciPlusWrapper.Commands.SoftwareDownload.Tea2
         /// yielding the same number would make ToDictionary throw when the type is first used.
         /// </summary>
         private static readonly IReadOnlyDictionary<uint, ProgrammingBusSpeed> BaudRates =
-            Enum.GetValues<ProgrammingBusSpeed>().Select(pbs => new
+            Enum.GetValues<ProgrammingBusSpeed>().Select(speed => new
             {
-                pbs,
-                name = Enum.GetName(pbs)
-            }).Select(a => new
+                speed,
+                name = Enum.GetName(speed)
+            }).Select(named => new
             {
-                a,
-                value = NumericRegex().Matches(a.name).Cast<Match>().LastOrDefault()
-            }).Select(a => new
+                named,
+                value = NumericRegex().Matches(named.name).Cast<Match>().LastOrDefault()
+            }).Select(matched => new
             {
-                BaudRate = !string.IsNullOrWhiteSpace(a.value?.Value) ? uint.Parse(a.value.Value) : 0u,
-                a.a.pbs
-            }).OrderByDescending(i => i.BaudRate).ToDictionary(key => key.BaudRate, value => value.pbs);
+                BaudRate = !string.IsNullOrWhiteSpace(matched.value?.Value) ? uint.Parse(matched.value.Value) : 0u,
+                matched.named.speed
+            }).OrderByDescending(i => i.BaudRate).ToDictionary(key => key.BaudRate, value => value.speed);
 
         public Tea2SoftwareDownloadHandler(
             IApciPlusService apciPlusService,
