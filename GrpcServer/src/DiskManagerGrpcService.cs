@@ -81,9 +81,9 @@ public class DiskManagerGrpcService : DiskManagerService.DiskManagerServiceBase
     {
         try
         {
-            // The name says manual reset but this is an AutoResetEvent; it is only waited on once,
-            // so either kind releases the single WaitOne.
-            var manualResetEvent = new AutoResetEvent(false);
+            // An AutoResetEvent; it is only waited on once, so either kind of reset event releases
+            // the single WaitOne.
+            var completedEvent = new AutoResetEvent(false);
             var fileInformations = this.mapper.Map<IFileInformation[]>(request.FilesInformation.ToArray());
             // Each progress value is cast from the observable's element type to int for the proto
             // field.
@@ -120,7 +120,7 @@ public class DiskManagerGrpcService : DiskManagerService.DiskManagerServiceBase
                         {
                             // A failed write ends the wait, but the subscription keeps running until
                             // it is disposed below.
-                            manualResetEvent.Set();
+                            completedEvent.Set();
                         }
                     }
                 },
@@ -138,18 +138,18 @@ public class DiskManagerGrpcService : DiskManagerService.DiskManagerServiceBase
                     }
                     finally
                     {
-                        manualResetEvent.Set();
+                        completedEvent.Set();
                     }
                 },
                 () =>
                 {
                     this.log.Info("grpc end");
-                    manualResetEvent.Set();
+                    completedEvent.Set();
                 });
 
             // Blocks a thread-pool thread until the observable completes, errors or a write fails;
             // if none of these happens, the call never returns.
-            manualResetEvent.WaitOne();
+            completedEvent.WaitOne();
             // Dispose runs off the request thread; the method only returns after it has finished.
             await Task.Run(() => disposable.Dispose());
         }

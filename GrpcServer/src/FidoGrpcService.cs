@@ -76,7 +76,7 @@ public class FidoGrpcService : FidoService.FidoServiceBase
     {
         try
         {
-            var manualResetEvent = new AutoResetEvent(false);
+            var completedEvent = new AutoResetEvent(false);
 
             // The observable is created inside the try, so an exception thrown while building it
             // is also reported on the stream.
@@ -111,7 +111,7 @@ public class FidoGrpcService : FidoService.FidoServiceBase
                         {
                             // A failed write releases the wait; remaining values are dropped once the
                             // subscription is disposed.
-                            manualResetEvent.Set();
+                            completedEvent.Set();
                         }
                     }
                 },
@@ -130,14 +130,14 @@ public class FidoGrpcService : FidoService.FidoServiceBase
                     }
                     finally
                     {
-                        manualResetEvent.Set();
+                        completedEvent.Set();
                     }
                 },
-                () => manualResetEvent.Set());
+                () => completedEvent.Set());
 
             // Synchronous wait on the request thread; the method has no real await except the
             // completed task at the end.
-            manualResetEvent.WaitOne();
+            completedEvent.WaitOne();
             // Disposing after completion also stops any source that is still producing after a
             // write failure.
             disposable.Dispose();

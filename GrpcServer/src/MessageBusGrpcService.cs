@@ -83,7 +83,7 @@ public class MessageBusGrpcService : MessageBusService.MessageBusServiceBase
 
         try
         {
-            var manualResetEvent = new AutoResetEvent(false);
+            var completedEvent = new AutoResetEvent(false);
             // An unknown ServiceId throws KeyNotFoundException, which the outer catch turns into
             // an errored message on the stream.
             var messageBus = messageBusCache[request.ServiceId];
@@ -131,7 +131,7 @@ public class MessageBusGrpcService : MessageBusService.MessageBusServiceBase
 
                         // After a write failure the wait ends and the subscription is disposed, so
                         // later responses are lost.
-                        manualResetEvent.Set();
+                        completedEvent.Set();
                     }
                 },
                 error =>
@@ -162,7 +162,7 @@ public class MessageBusGrpcService : MessageBusService.MessageBusServiceBase
                         this.log.Error($"OnError Write Exception {writeEx}", filePath, memberName, lineNumber);
                     }
 
-                    manualResetEvent.Set();
+                    completedEvent.Set();
                 },
                 () =>
                 {
@@ -176,12 +176,12 @@ public class MessageBusGrpcService : MessageBusService.MessageBusServiceBase
 
                     // Completion writes nothing extra; the client sees the end of the stream as
                     // the end of the call.
-                    manualResetEvent.Set();
+                    completedEvent.Set();
                 });
 
             // Blocks until the module's observable ends; a module that never completes or errors
             // leaves this call hanging.
-            manualResetEvent.WaitOne();
+            completedEvent.WaitOne();
             disposable.Dispose();
         }
         catch (Exception ex)

@@ -363,18 +363,18 @@ public class ProdComGrpcService : ProductService.ProductServiceBase
     {
         using var cancellationTokenSource = CancellationTokenSource.CreateLinkedTokenSource(context.CancellationToken);
         var executions = new List<Task>();
-        var manualResetEvent = new AutoResetEvent(false);
+        var completedEvent = new AutoResetEvent(false);
 
         var disposable = requestStream.AsObservable(context.CancellationToken).Subscribe(
             request => executions.Add(Task.Run(() => execute(request, cancellationTokenSource.Token))),
             error =>
             {
                 this.log.Error($"Request stream Exception {error}", filePath, memberName, lineNumber);
-                manualResetEvent.Set();
+                completedEvent.Set();
             },
-            () => manualResetEvent.Set());
+            () => completedEvent.Set());
 
-        manualResetEvent.WaitOne();
+        completedEvent.WaitOne();
         disposable.Dispose();
 
         cancellationTokenSource.Cancel();
@@ -398,7 +398,7 @@ public class ProdComGrpcService : ProductService.ProductServiceBase
 
         try
         {
-            var manualResetEvent = new AutoResetEvent(false);
+            var completedEvent = new AutoResetEvent(false);
 
             var disposable = getObservable.Invoke().Subscribe(
                 response =>
@@ -426,7 +426,7 @@ public class ProdComGrpcService : ProductService.ProductServiceBase
                         }
                         finally
                         {
-                            manualResetEvent.Set();
+                            completedEvent.Set();
                         }
                     }
                 },
@@ -445,12 +445,12 @@ public class ProdComGrpcService : ProductService.ProductServiceBase
                     }
                     finally
                     {
-                        manualResetEvent.Set();
+                        completedEvent.Set();
                     }
                 },
-                () => manualResetEvent.Set());
+                () => completedEvent.Set());
 
-            manualResetEvent.WaitOne();
+            completedEvent.WaitOne();
             disposable.Dispose();
         }
         catch (Exception ex)
