@@ -1,5 +1,5 @@
 // Stand-in for the DerConverter package, which is not served: DER (ASN.1) decoding with the
-// members that 029's endorsement key check calls (DerConvert.Decode, SEQUENCE, OBJECT IDENTIFIER,
+// members that Torronix.ApciPlus's endorsement key check calls (DerConvert.Decode, SEQUENCE, OBJECT IDENTIFIER,
 // BIT STRING and INTEGER). Other universal types decode to DerAsnType with their raw content.
 using System.Collections;
 using System.Numerics;

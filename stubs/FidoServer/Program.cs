@@ -1,5 +1,5 @@
 // Stand-in for the FIDO file server that the program reaches through -fidoEndpointUrl. It is no product code:
-// it answers the two SOAP services that 015's SoapFidoDownloadStrategy calls, GetDownloadDetails (name, size
+// it answers the two SOAP services that ElvaRo.Infrastructure's SoapFidoDownloadStrategy calls, GetDownloadDetails (name, size
 // and CRC32 of each file asked for) and DownloadFile (the file from the byte asked for, as an MTOM reply), from
 // the files of a folder; a file's name is its id (32 hex characters).
 //   dotnet stubs/FidoServer/bin/Debug/net10.0/FidoServer.dll --urls http://127.0.0.3:5090 --files FOLDER

@@ -1,5 +1,5 @@
 // The SOVD stand-in's mDNS announcement (see Program.cs): _sovd._tcp.local with the identification as the instance,
-// the server's port and address, and the TXT keys accessurl, identification, vin and chassisid that 030 SovdLocate
+// the server's port and address, and the TXT keys accessurl, identification, vin and chassisid that AdapterLocate.Windows' SovdLocate
 // reads, answered through Makaretu.Dns.Multicast as the program listens with it. It uses loopback interfaces only,
 // so it is heard inside a network namespace of its own where loopback is the one interface (README) and sends
 // nothing elsewhere. Disposing the result ends the announcement.

@@ -1,6 +1,6 @@
 // The adapter stand-in's mDNS announcement (see Program.cs): _rp1210._tcp.local with the adapter's name as the
-// instance, the RP1210 port and its address, answered through Makaretu.Dns.Multicast as the program's 030
-// TgwLocate asks. It uses loopback interfaces only, so it is heard inside a network namespace of its own where
+// instance, the RP1210 port and its address, answered through Makaretu.Dns.Multicast as the program's
+// AdapterLocate.Windows TgwLocate asks. It uses loopback interfaces only, so it is heard inside a network namespace of its own where
 // loopback is the one interface (README) and sends nothing elsewhere.
 using System.Net;
 using System.Net.NetworkInformation;

@@ -1,5 +1,5 @@
 // The adapter stand-in's status page (see Program.cs): POST / on port 80 of its address with the body GetStatusEx
-// answers "202", one separator and the adapter's "(Key=Value)" pairs, as 005 VocomLocateBase and SlpParser read
+// answers "202", one separator and the adapter's "(Key=Value)" pairs, as AdapterLocate.Commons' VocomLocateBase and SlpParser read
 // them, from the vehicle file's "adapter" section (DeviceName, PairedTester and SSID hex-encoded, the versions as
 // they stand). Any other request is refused.
 using System.Net;

@@ -1,4 +1,4 @@
-// Stand-in for the Zeroconf package, which is not served: the members that 029's SOVD discovery
+// Stand-in for the Zeroconf package, which is not served: the members that Torronix.ApciPlus's SOVD discovery
 // calls (ZeroconfResolver.ResolveAsync, IZeroconfHost, IService). It browses a DNS-SD service type
 // over mDNS with Makaretu.Dns.Multicast and builds one host per responding address from the PTR,
 // SRV, TXT and A/AAAA records of the answers.
