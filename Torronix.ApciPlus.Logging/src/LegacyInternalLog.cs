@@ -307,18 +307,18 @@ internal class LegacyInternalLog : IDisposable
       {
         return "~15";
       }
-      long m = 1000;
+      long multiplier = 1000;
       if (ticksPerSecond > 1000)
       {
         unit = "µs";
-        m *= 1000;
+        multiplier *= 1000;
       }
       if (ticksPerSecond > 1000000)
       {
         unit = "ns";
-        m *= 1000;
+        multiplier *= 1000;
       }
-      return $"{m / ticksPerSecond}";
+      return $"{multiplier / ticksPerSecond}";
     }
     string GetApciPlusVersion()
     {
@@ -335,7 +335,7 @@ internal class LegacyInternalLog : IDisposable
     }
 
     long timeStampUnit = InternalLayout.GetTimestampUnit(out string unit);
-    string precision = Precision(out string unit2);
+    string precision = Precision(out string precisionUnit);
     return string.Format("===== PRIVATE LOGGING {0} APCI+ {1} (size = {2}, time stamp unit: {3} {4}, accuracy: {5} {6}) =====",
         DateTime.Now,
         GetApciPlusVersion(),
@@ -343,7 +343,7 @@ internal class LegacyInternalLog : IDisposable
         timeStampUnit,
         unit,
         precision,
-        unit2);
+        precisionUnit);
   }
 
   private void WriteToStream(Stream stream, LinkedList<ApciPlusLoggingEvent> eventsToFlush)

@@ -6,7 +6,7 @@ namespace Torronix.ApciPlus.Logging;
 /// </summary>
 internal static class LogBroker
 {
-  private static readonly List<LegacyInternalLog> List;
+  private static readonly List<LegacyInternalLog> Repositories;
 
   internal const string PrivateApciPlusLogName = "InternalApciPlus";
 
@@ -29,7 +29,7 @@ internal static class LogBroker
     // Reference point shared by all non-legacy InternalLog instances, taken once when this class
     // is first used.
     ReferenceTime = Environment.TickCount;
-    List = [];
+    Repositories = [];
     CreateInternalApciPlusLog();
   }
 
@@ -57,7 +57,7 @@ internal static class LogBroker
 
   static private LegacyInternalLog GetInternalLog(string repositoryName)
   {
-    foreach (LegacyInternalLog log in List)
+    foreach (LegacyInternalLog log in Repositories)
     {
       if (log.Name == repositoryName)
       {
@@ -70,7 +70,7 @@ internal static class LogBroker
 
   static private IInternalLog GetInternalLogger(string repositoryName, Type type)
   {
-    foreach (LegacyInternalLog logRepository in List)
+    foreach (LegacyInternalLog logRepository in Repositories)
     {
       if (logRepository.Name == repositoryName)
       {
@@ -82,7 +82,7 @@ internal static class LogBroker
 
   static private IInternalLog GetInternalLogger(string repositoryName, string name)
   {
-    foreach (LegacyInternalLog logRepository in List)
+    foreach (LegacyInternalLog logRepository in Repositories)
     {
       if (logRepository.Name == repositoryName)
       {
@@ -95,7 +95,7 @@ internal static class LogBroker
   private static void CreateInternalApciPlusLog()
   {
     LegacyInternalLog log = new(PrivateApciPlusLogName);
-    List.Add(log);
+    Repositories.Add(log);
   }
 
   private static readonly int ReferenceTime;

@@ -20,7 +20,7 @@ namespace Torronix.ApciPlus.Logging
 		/// Shared across all instances and threads, so it only stops the same exception from being
 		/// logged twice in a row. The check also runs when the level is disabled.
 		/// </summary>
-		private static Exception mostRecenlyLoggedException;
+		private static Exception mostRecentlyLoggedException;
 
 		public static bool Enabled
 		{
@@ -58,7 +58,7 @@ namespace Torronix.ApciPlus.Logging
 		{
 			// Reference equality, so a rethrown exception that was already logged at any level is
 			// skipped.
-			if (exception == mostRecenlyLoggedException)
+			if (exception == mostRecentlyLoggedException)
 			{
 				return exception;
 			}
@@ -71,7 +71,7 @@ namespace Torronix.ApciPlus.Logging
 
 			// Recorded even when logging is disabled, so a later call at another level is still
 			// suppressed.
-			mostRecenlyLoggedException = exception;
+			mostRecentlyLoggedException = exception;
 
 			return exception;
 		}
@@ -90,7 +90,7 @@ namespace Torronix.ApciPlus.Logging
 		/// </returns>
 		public Exception Error(Exception exception)
 		{
-			if (exception == mostRecenlyLoggedException)
+			if (exception == mostRecentlyLoggedException)
 			{
 				return exception;
 			}
@@ -101,7 +101,7 @@ namespace Torronix.ApciPlus.Logging
 				ModuleLog.Instance.ErrorLogged();
 			}
 
-			mostRecenlyLoggedException = exception;
+			mostRecentlyLoggedException = exception;
 
 			return exception;
 		}
@@ -129,7 +129,7 @@ namespace Torronix.ApciPlus.Logging
 		/// </returns>
 		public Exception Warn(Exception exception)
 		{
-			if (exception == mostRecenlyLoggedException)
+			if (exception == mostRecentlyLoggedException)
 			{
 				return exception;
 			}
@@ -140,7 +140,7 @@ namespace Torronix.ApciPlus.Logging
 				ContextLog.LogWarning(this.Log, exception.Message);
 			}
 
-			mostRecenlyLoggedException = exception;
+			mostRecentlyLoggedException = exception;
 
 			return exception;
 		}
@@ -272,7 +272,7 @@ namespace Torronix.ApciPlus.Logging
 
 		public static void Clear()
 		{
-			mostRecenlyLoggedException = null;
+			mostRecentlyLoggedException = null;
 		}
 
 		/// <summary>
@@ -367,10 +367,10 @@ namespace Torronix.ApciPlus.Logging
 
 			internal static CallStack Capture(string namespaceToExclude)
 			{
-				var aPhoto = new CallStack();
-				aPhoto.RemoveFrames(namespaceToExclude);
+				var callStack = new CallStack();
+				callStack.RemoveFrames(namespaceToExclude);
 
-				return aPhoto;
+				return callStack;
 			}
 
 			internal CallStack()
@@ -497,7 +497,7 @@ namespace Torronix.ApciPlus.Logging
 					.Split(Environment.NewLine)
 					.Skip(1)
 					.Select(line => line.Trim())
-					.Where(s => !s.StartsWith(skipIfStartsWith)));
+					.Where(line => !line.StartsWith(skipIfStartsWith)));
 				return frames;
 			}
 
@@ -547,9 +547,9 @@ namespace Torronix.ApciPlus.Logging
 				GetContext().State(log, state);
 			}
 
-			internal static void LogAPI(IInternalLog log, string state)
+			internal static void LogAPI(IInternalLog log, string api)
 			{
-				GetContext().API(log, state);
+				GetContext().API(log, api);
 			}
 
 			internal static void LogThreadEnter(IInternalLog log)
@@ -628,9 +628,9 @@ namespace Torronix.ApciPlus.Logging
 					log.Info(new ContextMessage(threadId, nestingLevel, ContextMessage.MessageType.State, state));
 				}
 
-				internal void API(IInternalLog log, string state)
+				internal void API(IInternalLog log, string api)
 				{
-					log.Info(new ContextMessage(threadId, nestingLevel, ContextMessage.MessageType.API, state));
+					log.Info(new ContextMessage(threadId, nestingLevel, ContextMessage.MessageType.API, api));
 				}
 
 				internal void ThreadEnter(IInternalLog log)
@@ -719,10 +719,10 @@ namespace Torronix.ApciPlus.Logging
 				catch
 				{
 					var sb = new StringBuilder("ERROR: Formatting error. Format=\"" + format + "\", args=[");
-					foreach (var obj in args)
+					foreach (var arg in args)
 					{
 						// Arguments are appended with no separator between them.
-						sb.Append($"{(obj == null ? "null" : obj.ToString())}");
+						sb.Append($"{(arg == null ? "null" : arg.ToString())}");
 					}
 
 					sb.Append(']');
