@@ -81,39 +81,39 @@ namespace Torronix.ApciPlus.Windows.Tools
                 // Open the file to read from.
                 using StreamReader sr = new(FilePathV3puwa32);
 
-                string? s = sr.ReadLine();
-                while (s != null)
+                string? line = sr.ReadLine();
+                while (line != null)
                 {
-                    s = s.Trim();
-                    if (s != "" &&
-                        s.StartsWith("[DEVICEINFORMATION", StringComparison.InvariantCultureIgnoreCase) &&
-                        s.EndsWith("]", StringComparison.InvariantCultureIgnoreCase))
+                    line = line.Trim();
+                    if (line != "" &&
+                        line.StartsWith("[DEVICEINFORMATION", StringComparison.InvariantCultureIgnoreCase) &&
+                        line.EndsWith("]", StringComparison.InvariantCultureIgnoreCase))
                     {
                         // Each [DEVICEINFORMATION...] header must be followed directly by
                         // DEVICEID, DEVICEDESCRIPTION and DEVICENAME lines in that order; any
                         // other order, or a blank or comment line between them, throws
                         // AdapterManagerException and aborts the whole scan.
-                        s = sr.ReadLine();
+                        line = sr.ReadLine();
                         short deviceIdNumber;
                         // Only the first '=' splits key from value, so "DEVICEID=12" yields key
                         // "DEVICEID" and value "12"; a value that is not a short makes short.Parse
                         // throw.
-                        if (s.Split('=', 2)[0].Trim().Equals("DEVICEID", StringComparison.InvariantCultureIgnoreCase))
-                            deviceIdNumber = short.Parse(s.Split('=', 2)[1]);
+                        if (line.Split('=', 2)[0].Trim().Equals("DEVICEID", StringComparison.InvariantCultureIgnoreCase))
+                            deviceIdNumber = short.Parse(line.Split('=', 2)[1]);
                         else
                             throw new AdapterManagerException($"DeviceId was not found where expected");
 
-                        s = sr.ReadLine();
+                        line = sr.ReadLine();
                         string deviceDescription;
-                        if (s.Split('=', 2)[0].Trim().Equals("DEVICEDESCRIPTION", StringComparison.InvariantCultureIgnoreCase))
-                            deviceDescription = s.Split('=', 2)[1];
+                        if (line.Split('=', 2)[0].Trim().Equals("DEVICEDESCRIPTION", StringComparison.InvariantCultureIgnoreCase))
+                            deviceDescription = line.Split('=', 2)[1];
                         else
                             throw new AdapterManagerException($"DeviceDescription was not found where expected");
 
-                        s = sr.ReadLine();
+                        line = sr.ReadLine();
                         string deviceName;
-                        if (s.Split('=', 2)[0].Trim().Equals("DEVICENAME", StringComparison.InvariantCultureIgnoreCase))
-                            deviceName = s.Split('=', 2)[1];
+                        if (line.Split('=', 2)[0].Trim().Equals("DEVICENAME", StringComparison.InvariantCultureIgnoreCase))
+                            deviceName = line.Split('=', 2)[1];
                         else
                             throw new AdapterManagerException($"DeviceName was not found where expected");
 
@@ -122,7 +122,7 @@ namespace Torronix.ApciPlus.Windows.Tools
 
                     // After a section is read, this reads past the DEVICENAME line, so the line
                     // after it is never tested as a header.
-                    s = sr.ReadLine();
+                    line = sr.ReadLine();
                 }
             }
 

@@ -196,15 +196,15 @@ public class Vocom2 : Rp1210Adapter, IDoipAdapter, ITorronixAdapter, IVocom2, IA
             // units therefore always gets the same ids. For example, serials 200 and 100 get ids 2
             // and 1.
             var foundUsbDevices = foundDevicesList.Where(d => d.IsUsbConnected).OrderBy(i => i.SerialNumber);
-            uint negoTiatedDevId = 1;
+            uint negotiatedDeviceId = 1;
             foreach (var foundUsbDevice in foundUsbDevices)
             {
                 // Create INI file entry
-                locator.SetDeviceInformation(negoTiatedDevId, "USB", "VocomII", "SN" + foundUsbDevice.SerialNumber);
+                locator.SetDeviceInformation(negotiatedDeviceId, "USB", "VocomII", "SN" + foundUsbDevice.SerialNumber);
                 // The assigned id is written back into the returned info, so callers can connect
                 // by it without reading the INI file.
-                foundUsbDevice.DeviceId = negoTiatedDevId;
-                negoTiatedDevId++;
+                foundUsbDevice.DeviceId = negotiatedDeviceId;
+                negotiatedDeviceId++;
             }
         }
     }
@@ -488,16 +488,16 @@ public class Vocom2 : Rp1210Adapter, IDoipAdapter, ITorronixAdapter, IVocom2, IA
         if (result == 0) // SUCCESS
         {
             // Pin data array so that is OK to use storeInfo as a pointer.
-            var h = GCHandle.Alloc(data, GCHandleType.Pinned);
+            var handle = GCHandle.Alloc(data, GCHandleType.Pinned);
 
             // The structure is read from offset 1 to skip the command byte. The array stays pinned
             // so the address stays valid while it is copied.
-            var storeInfo = Marshal.PtrToStructure<MULTICAST>(h.AddrOfPinnedObject() + 1);
+            var storeInfo = Marshal.PtrToStructure<MULTICAST>(handle.AddrOfPinnedObject() + 1);
             _ = storeInfo.serialNummber; // trim null chars at end
 
             // The handle is released only after the copy, because the returned struct holds no
             // reference to the array.
-            h.Free();
+            handle.Free();
             return storeInfo;
         }
 
@@ -534,8 +534,8 @@ public class Vocom2 : Rp1210Adapter, IDoipAdapter, ITorronixAdapter, IVocom2, IA
         // Without a connection, a temporary IO connection is opened and disposed here.
         if (connection == null)
         {
-            using var c = Connect(Io.Protocol);
-            return IsSmartcablePresent(c);
+            using var ioConnection = Connect(Io.Protocol);
+            return IsSmartcablePresent(ioConnection);
         }
         else
         {
@@ -873,19 +873,19 @@ public class Vocom2 : Rp1210Adapter, IDoipAdapter, ITorronixAdapter, IVocom2, IA
               "'IPv4Addr', " +
               "'IPv6Addr' or " +
               "'DeviceName' ";
-        bool sign = 
+        bool containsCustomParameter = 
             protocol.Contains("SerialNumber") || 
             protocol.Contains("IPv4Addr") || 
             protocol.Contains("IPv6Addr") || 
             protocol.Contains("DeviceName");
-        if (!sign)
+        if (!containsCustomParameter)
         {
             msg = "protocol string does NOT contain any of the required custom parameters 'SerialNumber', " +
                   "'IPv4Addr', " +
                   "'IPv6Addr' or " +
                   "'DeviceName' ";
         }
-        return sign;
+        return containsCustomParameter;
     }
 
     public bool DoIPAvailable(IRp1210Connection connection)
@@ -957,13 +957,13 @@ public class Vocom2 : Rp1210Adapter, IDoipAdapter, ITorronixAdapter, IVocom2, IA
         Vocom2Carrier rp1210Connection = connection.Info.Carrier as Vocom2Carrier ?? throw new ConnectionException("Wrong type of connection");
         // The enum value is shifted down by one, so only enum values 1 to 3 are sent. Value 1 is
         // sent as 0, and value 3 as 2.
-        int data1 = (int)configuration - 1;
+        int configurationValue = (int)configuration - 1;
 
-        if (data1 < 0 || data1 > 2) // Valid values for this command is 0-2
+        if (configurationValue < 0 || configurationValue > 2) // Valid values for this command is 0-2
             throw new ArgumentOutOfRangeException(nameof(configuration), configuration, "Valid values are: NoEthernet, EthernetConfigurationA and EthernetConfigurationB.");
 
         // The command payload is a single byte.
-        var data = new[] { (byte)data1 };
+        var data = new[] { (byte)configurationValue };
 
         var result = rp1210Connection.SendCommand((short)DoipCommands.SetDoipConfiguration, data, 1);
         if (result != 0)

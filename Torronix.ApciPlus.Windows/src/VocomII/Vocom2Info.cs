@@ -45,8 +45,8 @@ namespace Torronix.ApciPlus.Windows.VocomII {
                 {
                     ipParameter = this.Info.IPv4Address;
                 }
-                var d = $"Vocom II Variant {Info.DeviceVariant} @ {ipParameter}";
-                return new Vocom2(Info.specificId, d, Vocom2.Vocom2DeviceIdentificationScheme.IpAddr, ipParameter);
+                var description = $"Vocom II Variant {Info.DeviceVariant} @ {ipParameter}";
+                return new Vocom2(Info.specificId, description, Vocom2.Vocom2DeviceIdentificationScheme.IpAddr, ipParameter);
             }
         }
     internal Vocom2Info(MULTICAST info) {

@@ -53,46 +53,46 @@ namespace Torronix.ApciPlus.Windows.VocomII
         /// constructor defaults.
         /// </summary>
         public VocomIIDoipIpAssignmentConfiguration(byte[] bytes) {
-            var defPars = DefaultConfig;
-            var array = Encoding.Latin1.GetString(bytes).Split('\n');
-            foreach(var a in array)
+            var defaults = DefaultConfig;
+            var lines = Encoding.Latin1.GetString(bytes).Split('\n');
+            foreach(var line in lines)
             {
-                var pars = a.Split('=');
-                if(pars.Length == 2)
+                var keyValue = line.Split('=');
+                if(keyValue.Length == 2)
                 {
                     SI? address = null;
-                    switch (pars[0].Trim())
+                    switch (keyValue[0].Trim())
                     {
                         case "DYN_IP":
-                            DynamicIp = pars[1].Trim() == "1";
+                            DynamicIp = keyValue[1].Trim() == "1";
                             break;
                         case "APIPA":
-                            APIPA = pars[1].Trim() == "1";
+                            APIPA = keyValue[1].Trim() == "1";
                             break;
                         case "DHCP":
-                            DHCPServer = pars[1].Trim() == "1";
+                            DHCPServer = keyValue[1].Trim() == "1";
                             break;
                         case "STATIC_IP":
                             // An address that does not parse falls back to the DefaultConfig value
                             // instead of staying null.
-                            address = ParseIpAddress(pars[1].Trim());
-                            StaticIp = address ?? defPars.StaticIp;
+                            address = ParseIpAddress(keyValue[1].Trim());
+                            StaticIp = address ?? defaults.StaticIp;
                             break;
                         case "STATIC_SUBNET_MASK":
-                            address = ParseIpAddress(pars[1].Trim());
-                            StaticSubnetMask = address ?? defPars.StaticSubnetMask;
+                            address = ParseIpAddress(keyValue[1].Trim());
+                            StaticSubnetMask = address ?? defaults.StaticSubnetMask;
                             break;
                         case "DHCP_RANGE_BEGIN":
-                            address = ParseIpAddress(pars[1].Trim());
-                            DhcpRangeBegin = address ?? defPars.DhcpRangeBegin;
+                            address = ParseIpAddress(keyValue[1].Trim());
+                            DhcpRangeBegin = address ?? defaults.DhcpRangeBegin;
                             break;
                         case "DHCP_RANGE_END":
-                            address = ParseIpAddress(pars[1].Trim());
-                            DhcpRangeEnd = address ?? defPars.DhcpRangeEnd;
+                            address = ParseIpAddress(keyValue[1].Trim());
+                            DhcpRangeEnd = address ?? defaults.DhcpRangeEnd;
                             break;
                         case "LEASE_TIME":
                             // A non-numeric lease time throws FormatException.
-                            LeaseTime = int.Parse(pars[1].Trim());
+                            LeaseTime = int.Parse(keyValue[1].Trim());
                             break; 
                         default:
                             break;
