@@ -16,13 +16,13 @@ namespace Torronix.ApciPlus.AuthService.Token
         /// </summary>
         public byte[] GetAuthRequestBytes(string token, string ipAddress)
         {
-            var s = new StringBuilder();
-            s.Append("POST / HTTP/1.1\r\n");
-            s.Append($"Host: {ipAddress.ToString()}\r\n");
-            s.Append($"Authorization: Bearer {token}\r\n");
-            s.Append($"\r\n");
+            var request = new StringBuilder();
+            request.Append("POST / HTTP/1.1\r\n");
+            request.Append($"Host: {ipAddress.ToString()}\r\n");
+            request.Append($"Authorization: Bearer {token}\r\n");
+            request.Append($"\r\n");
             // ASCII encoding turns any non-ASCII character in the token or host into '?'.
-            return Encoding.ASCII.GetBytes(s.ToString());
+            return Encoding.ASCII.GetBytes(request.ToString());
         }
     }
 }
