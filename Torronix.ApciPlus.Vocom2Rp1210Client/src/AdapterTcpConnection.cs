@@ -29,29 +29,29 @@ internal class AdapterTcpConnection(INetFactory netFactory) : IAdapterTcpConnect
     {
         var tcpClient = netFactory.CreateTcpClient();
         tcpClient.Connect(endpoint);
-        System.IO.Stream? s = null;
+        System.IO.Stream? stream = null;
         if (useSSl)
         {
             // The SslStream does not own the inner stream (second argument false); a
             // caller-supplied callback replaces the default validation entirely.
-            s = new SslStream(tcpClient.GetStream(),
+            stream = new SslStream(tcpClient.GetStream(),
                 false,
                 validationCallback ?? UserCertificateValidationCallback);
         }
         else
         {
-            s = tcpClient.GetStream();
+            stream = tcpClient.GetStream();
         }
 
-        if (s != null)
+        if (stream != null)
         {
-            var cw = new StreamConnection(s, dispatcher, endpoint.Ip, useSSl);
-            if (!cw.IsConnected)
+            var connection = new StreamConnection(stream, dispatcher, endpoint.Ip, useSSl);
+            if (!connection.IsConnected)
             {
                 throw new Exception("Could not connect.");
             }
 
-            return cw;
+            return connection;
         }
 
         return null;

@@ -53,7 +53,7 @@ internal class ClientHandler : IClientHandler
     readonly Lock readDetailedSync = new();
     readonly Lock sendCommandSync = new();
     readonly Lock sendMessageSync = new();
-    readonly Lock sendAutTokenhSync = new();
+    readonly Lock sendAuthTokenSync = new();
 
     public ClientHandler(int clientId, IStreamConnection connection, INetFactory netFactory)
     {
@@ -360,7 +360,7 @@ internal class ClientHandler : IClientHandler
 
     private short SendAuthToken(Rp1210Message message, out Rp1210Message? retMessage)
     {
-        using var lck = sendAutTokenhSync.EnterScope();
+        using var lck = sendAuthTokenSync.EnterScope();
         retMessage = null;
         var ret = Send(message);
         return ret;

@@ -16,8 +16,8 @@ internal class ClientHandlerFactory : IClientHandlerFactory
     /// <summary>
     /// Lazy is read at once in the static initializer, so it gives no deferral.
     /// </summary>
-    private static readonly Lazy<IClientHandlerFactory> lazyIntance = new(() =>
+    private static readonly Lazy<IClientHandlerFactory> lazyInstance = new(() =>
         new ClientHandlerFactory());
 
-    public static readonly IClientHandlerFactory Instance = lazyIntance.Value;
+    public static readonly IClientHandlerFactory Instance = lazyInstance.Value;
 }

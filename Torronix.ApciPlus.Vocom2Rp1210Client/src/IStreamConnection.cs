@@ -13,7 +13,7 @@ namespace Torronix.ApciPlus.Vocom2Rp1210Client {
 
         void Disconnect();
 
-        short InitAuthorization(InitAuthSend inintAutMsg, out AuthReqMsg1 retMessage);
+        short InitAuthorization(InitAuthSend initAuthMessage, out AuthReqMsg1 retMessage);
 
         short SendAuthResponse(AuthTokenSend authTokenSend);
 

@@ -193,12 +193,12 @@ namespace Torronix.ApciPlus.Vocom2Rp1210Client
                                                                  Mode = (byte) AuthService.Request.AuthIntReqMode.AUTH_MODE_AIC_VPO,
                                                              });
             // Send inits request
-            var initAutResponseCode = this.secureStream.InitAuthorization(initAuthSend, out var initAuthResponse);
+            var initAuthResponseCode = this.secureStream.InitAuthorization(initAuthSend, out var initAuthResponse);
             // Any nonzero code returns without disconnecting, so secureStream stays set and a
             // retry gets ERR_CLIENT_ALREADY_CONNECTED until StreamDisconnect is called.
-            if (initAutResponseCode != (byte)ErrorCodes.NO_ERROR)
+            if (initAuthResponseCode != (byte)ErrorCodes.NO_ERROR)
             {
-                return initAutResponseCode;
+                return initAuthResponseCode;
             }
             
     		// The dongle must answer with exactly protocol version 4. Any other version aborts
@@ -224,10 +224,10 @@ namespace Torronix.ApciPlus.Vocom2Rp1210Client
             }
             // This switches the stream to Authorized before the dongle confirms, so the next bytes
             // read are treated as RP1210 messages.
-            initAutResponseCode = this.secureStream.SendAuthResponse(new AuthTokenSend(response));
-            if (initAutResponseCode != (byte)ErrorCodes.NO_ERROR)
+            initAuthResponseCode = this.secureStream.SendAuthResponse(new AuthTokenSend(response));
+            if (initAuthResponseCode != (byte)ErrorCodes.NO_ERROR)
             {
-                return initAutResponseCode;
+                return initAuthResponseCode;
             }
             
             return (byte)ErrorCodes.NO_ERROR;

@@ -292,12 +292,12 @@ namespace Torronix.ApciPlus.Vocom2Rp1210Client
             }
         }
 
-        public short InitAuthorization(InitAuthSend inintAutMsg, out AuthReqMsg1 retMessage)
+        public short InitAuthorization(InitAuthSend initAuthMessage, out AuthReqMsg1 retMessage)
         {
             retMessage = null;
             // The TLS stream does not read until told to; the init reply is parsed by the read loop.
             StartRead();
-            if (this.SendData(inintAutMsg.GetMessageBytes()))
+            if (this.SendData(initAuthMessage.GetMessageBytes()))
             {
                 // Waits up to 10 seconds. A timeout leaves initAuthResponse null and returns 1.
                 this.GotInitAuthResponse.WaitOne(10000);

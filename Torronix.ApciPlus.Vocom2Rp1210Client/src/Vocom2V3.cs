@@ -234,14 +234,14 @@ public class Vocom2V3 : Rp1210Adapter, IDoipAdapter, IDetailedVersion
 		{
 			IConnectionInfo info = connection.Info;
 			Check.NotNull.Require(logBoth, connection.Info, "connection.Info");
-			IRp1210Connection info_Carrier = connection.Info.Carrier as IRp1210Connection;
+			IRp1210Connection carrier = connection.Info.Carrier as IRp1210Connection;
 			Check.NotNull.Require(logBoth, connection.Info.Carrier, "connection.Info");
 			// A status of zero means success. Any other value is thrown with the carrier attached.
-			short status = info_Carrier.GetHardwareStatus(out byte[] clientStatus, 0);
+			short status = carrier.GetHardwareStatus(out byte[] clientStatus, 0);
 
 			if (status != 0)
 			{
-				throw logBoth.Error(new Rp1210Exception(Rp1210Function.GetHardwareStatus, status, info_Carrier, this));
+				throw logBoth.Error(new Rp1210Exception(Rp1210Function.GetHardwareStatus, status, carrier, this));
 			}
 
 			return new Rp1210HardwareStatus(clientStatus);
@@ -773,8 +773,8 @@ public class Vocom2V3 : Rp1210Adapter, IDoipAdapter, IDetailedVersion
 
 			DiagnosticPowerModeInformationRequest request = new DiagnosticPowerModeInformationRequest();
 			byte[] data = request.Bytes;
-			IPEndPoint multiCastEndPoint = new IPEndPoint(ipAddress, 13400);
-			udpConnection.Handler.SendMessage(data, multiCastEndPoint.Address);
+			IPEndPoint endPoint = new IPEndPoint(ipAddress, 13400);
+			udpConnection.Handler.SendMessage(data, endPoint.Address);
 		}
 
 	}
@@ -1147,11 +1147,11 @@ public class Vocom2V3 : Rp1210Adapter, IDoipAdapter, IDetailedVersion
 	public void SetDefaultDoipIpAssignment(IConnection connection)
 	{
 		//interface card will throw error in case if we try to write existing IP configuration repeatedly,Hence added a gate here
-		Vocom2V3DoipIpAssignmentConfiguration _curdef = GetDoipIpAssignment(connection);
+		Vocom2V3DoipIpAssignmentConfiguration current = GetDoipIpAssignment(connection);
 
 		// When the current assignment already equals DefaultConfig, the method returns after a
 		// single read and sends no write.
-		if (_curdef.Same(Vocom2V3DoipIpAssignmentConfiguration.DefaultConfig))
+		if (current.Same(Vocom2V3DoipIpAssignmentConfiguration.DefaultConfig))
 			return;
 		else
 			SetDoipIpAssignment(connection, Vocom2V3DoipIpAssignmentConfiguration.DefaultConfig);

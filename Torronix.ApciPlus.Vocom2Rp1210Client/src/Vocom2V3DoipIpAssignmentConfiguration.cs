@@ -54,7 +54,7 @@ namespace Torronix.ApciPlus.Vocom2Rp1210Client {
                 if (pair.Length != 2)
                     continue;
 
-                System.Net.IPAddress isAddress = null;
+                System.Net.IPAddress address = null;
                 switch (pair[0].Trim()) {
                     case "DYN_IP":
                         DynamicIp = pair[1].Trim() == "1";
@@ -66,20 +66,20 @@ namespace Torronix.ApciPlus.Vocom2Rp1210Client {
                         DHCPServer = pair[1].Trim() == "1";
                         break;
                     case "STATIC_IP":
-                        isAddress = ParseIpAddress(pair[1].Trim());
-                        StaticIp = isAddress ?? defaultConfig.StaticIp;
+                        address = ParseIpAddress(pair[1].Trim());
+                        StaticIp = address ?? defaultConfig.StaticIp;
                         break;
                     case "STATIC_SUBNET_MASK":
-                        isAddress = ParseIpAddress(pair[1].Trim());
-                        StaticSubnetMask = isAddress ?? defaultConfig.StaticSubnetMask;
+                        address = ParseIpAddress(pair[1].Trim());
+                        StaticSubnetMask = address ?? defaultConfig.StaticSubnetMask;
                         break;
                     case "DHCP_RANGE_BEGIN":
-                        isAddress = ParseIpAddress(pair[1].Trim());
-                        DhcpRangeBegin = isAddress ?? defaultConfig.DhcpRangeBegin;
+                        address = ParseIpAddress(pair[1].Trim());
+                        DhcpRangeBegin = address ?? defaultConfig.DhcpRangeBegin;
                         break;
                     case "DHCP_RANGE_END":
-                        isAddress = ParseIpAddress(pair[1].Trim());
-                        DhcpRangeEnd = isAddress ?? defaultConfig.DhcpRangeEnd;
+                        address = ParseIpAddress(pair[1].Trim());
+                        DhcpRangeEnd = address ?? defaultConfig.DhcpRangeEnd;
                         break;
                     case "LEASE_TIME":
                         LeaseTime = Int32.Parse(pair[1].Trim());

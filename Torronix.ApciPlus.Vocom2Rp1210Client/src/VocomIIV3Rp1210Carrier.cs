@@ -34,12 +34,12 @@ namespace Torronix.ApciPlus.Vocom2Rp1210Client {
         public override short ClientDisconnect() {
             using (log.Private.TraceMethod("ClientDisconnect")) {
                 okToCallRead.Reset();
-                short rslt = 0;
+                short result = 0;
                 Task.Delay(10).Wait();//Give sometime to make sure ReadMessage is finished
                 try {
-                    rslt = rp1210Dll.ClientDisconnect(clientId);
-					if (rslt != 0) {
-						log.Private.Warn("Client disconnect closed with {0}", rslt);
+                    result = rp1210Dll.ClientDisconnect(clientId);
+					if (result != 0) {
+						log.Private.Warn("Client disconnect closed with {0}", result);
 					}
 				}
                 catch (Exception e) {
@@ -48,7 +48,7 @@ namespace Torronix.ApciPlus.Vocom2Rp1210Client {
                 finally {
                     okToCallRead.Set();
                 }
-                return rslt;
+                return result;
             }
         }
 
