@@ -277,12 +277,12 @@ namespace Torronix.ApciPlus.ApciPorted.ApciPortedHandlers
                 FilterWildCard);
 
             int faultCodeCounter = 0;
-            bool b = false;
+            bool transmitBusy = false;
 
             // A mismatched or rejected reply aborts the run and clears the list. A reply that
             // passes is handed to ExtractDiagnosticInfo, which ignores it if its identifier or DCC
             // does not match.
-            while (!b && faultCodeCounter < _faultCodeCounter)
+            while (!transmitBusy && faultCodeCounter < _faultCodeCounter)
             {
                 (byte uchIdentifier, byte uchDiagnosticCodeCharacter) = GetDccAndIdentifierOnPageForFault(MyFaultCodeStruct[faultCodeCounter]);
 
@@ -310,7 +310,7 @@ namespace Torronix.ApciPlus.ApciPorted.ApciPortedHandlers
 
                 }
                 else if (returnCode == ReturnCode.J1587TransmitBusy)
-                    b = true;
+                    transmitBusy = true;
                 else
                 {
                     count = 0;
@@ -525,9 +525,9 @@ namespace Torronix.ApciPlus.ApciPorted.ApciPortedHandlers
                 (ushort)(GetTimesResponsePid + ulOffset));
 
             byte extendedFaultCodeCounter = tmpExtendedFaultCodeCounter;
-            bool b = false;
+            bool transmitBusy = false;
 
-            while (!b && extendedFaultCodeCounter < _extendedFaultCodeCounter)
+            while (!transmitBusy && extendedFaultCodeCounter < _extendedFaultCodeCounter)
             {
                 (byte uchIdentifierOnPage, byte uchDiagnosticCodeCharacter) =
                     GetDccAndIdentifierOnPageForExtendedFault(MyExtendedFaultCodeStruct[extendedFaultCodeCounter], ulOffset);
@@ -551,7 +551,7 @@ namespace Torronix.ApciPlus.ApciPorted.ApciPortedHandlers
                     }
                 }
                 else if (callResult == ReturnCode.J1587TransmitBusy)
-                    b = true;
+                    transmitBusy = true;
                 else
                     return callResult;
 

@@ -458,11 +458,11 @@ namespace Torronix.ApciPlus.ApciPorted.ApciPortedHandlers
             {
                 if (outMidStruct.Architecture != APCI_ARCHITECTURE_VTC_J1587 && uchSwMessageLength > 3)
                 {
-                    byte[] temp = uchSwMessage.Take(uchSwMessageLength).Skip(3).ToArray();
+                    byte[] swInfo = uchSwMessage.Take(uchSwMessageLength).Skip(3).ToArray();
 
-                    MakePrintable(temp);
+                    MakePrintable(swInfo);
 
-                    outMidStruct.RawSwInfo = Encoding.Latin1.GetString(temp, 0, temp.Length);
+                    outMidStruct.RawSwInfo = Encoding.Latin1.GetString(swInfo, 0, swInfo.Length);
                 }
 
                 pos = GetPartNumberAndIssue(uchSwMessage, uchSwMessageLength, 3, outMidStruct.Architecture, out var partNumber, out var issue);
@@ -476,17 +476,17 @@ namespace Torronix.ApciPlus.ApciPorted.ApciPortedHandlers
 
                 if (pos < uchSwMessageLength)
                 {
-                    pos = GetPartNumberAndIssue(uchSwMessage, uchSwMessageLength, pos, outMidStruct.Architecture, out var partNumber2, out var issue2);
-                    outMidStruct.Ds1PartNumber = partNumber2;
-                    outMidStruct.Ds1Issue = issue2;
+                    pos = GetPartNumberAndIssue(uchSwMessage, uchSwMessageLength, pos, outMidStruct.Architecture, out var ds1PartNumber, out var ds1Issue);
+                    outMidStruct.Ds1PartNumber = ds1PartNumber;
+                    outMidStruct.Ds1Issue = ds1Issue;
                 }
 
                 if (pos < uchSwMessageLength)
                 {
-                    GetPartNumberAndIssue(uchSwMessage, uchSwMessageLength, pos, outMidStruct.Architecture, out var partNumber3, out var issue3);
+                    GetPartNumberAndIssue(uchSwMessage, uchSwMessageLength, pos, outMidStruct.Architecture, out var ds2PartNumber, out var ds2Issue);
 
-                    outMidStruct.Ds2PartNumber = partNumber3;
-                    outMidStruct.Ds2Issue = issue3;
+                    outMidStruct.Ds2PartNumber = ds2PartNumber;
+                    outMidStruct.Ds2Issue = ds2Issue;
                 }
             }
 

@@ -103,7 +103,7 @@ namespace Torronix.ApciPlus.ApciPorted.ApciPortedHandlers
 
 			byte numberOfRetries = cStruct.numberOfRetries;
 
-			MailboxFilter mf = new(mid, (ushort)pPIDStruct.sPIDNumber, 9999, 9999, 9999);
+			MailboxFilter mailboxFilter = new(mid, (ushort)pPIDStruct.sPIDNumber, 9999, 9999, 9999);
 
 			var returnCode = ReturnCode.VpiTimeoutExpired;
 			J1587ReceiveMessage? mailboxMessage = null;
@@ -112,7 +112,7 @@ namespace Torronix.ApciPlus.ApciPorted.ApciPortedHandlers
 			// ends the loop, and the last result is returned if it is not Nothing.
 			while (returnCode is ReturnCode.VpiTimeoutExpired or ReturnCode.ReceivedMessageIsFiltered && numberOfRetries > 0)
 			{
-				returnCode = MyPort.SendReceive(message, cStruct.sendTimeout, mf, cStruct.receiveTimeout, out mailboxMessage);
+				returnCode = MyPort.SendReceive(message, cStruct.sendTimeout, mailboxFilter, cStruct.receiveTimeout, out mailboxMessage);
 				numberOfRetries--;
 			}
 
@@ -228,7 +228,7 @@ namespace Torronix.ApciPlus.ApciPorted.ApciPortedHandlers
 
 			// The reply is filtered on this MID, PCMD and the full PPID number, not just the low
 			// byte.
-			MailboxFilter mf = new(mid, 254,
+			MailboxFilter mailboxFilter = new(mid, 254,
 				9999, ppidRequestPcmd, (ushort)pPPIDStruct.SPPIDNumber);
 
 			J1587SendMessage message = new(new byte[]
@@ -249,7 +249,7 @@ namespace Torronix.ApciPlus.ApciPorted.ApciPortedHandlers
 			var returnCode = ReturnCode.VpiTimeoutExpired;
 			while (returnCode is ReturnCode.VpiTimeoutExpired or ReturnCode.ReceivedMessageIsFiltered && numberOfRetries > 0)
 			{
-				returnCode = MyPort.SendReceive(message, cStruct.sendTimeout, mf, cStruct.receiveTimeout, out mailboxMessage);
+				returnCode = MyPort.SendReceive(message, cStruct.sendTimeout, mailboxFilter, cStruct.receiveTimeout, out mailboxMessage);
 				numberOfRetries--;
 			}
 

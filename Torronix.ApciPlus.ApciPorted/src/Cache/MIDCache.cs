@@ -103,28 +103,28 @@ internal class MIDCache
     /// </summary>
     public bool GetDataAndOrLength(ApciDbPorted.DescrambledParameterStruct pParameterStruct, out ushort dataLength, byte[] puchBuffer)
     {                    
-        CacheSegment ram;
+        CacheSegment memorySegment;
         if (IsOnEEPROM(pParameterStruct))
         {
-            ram = this.m_pEEPROM;
+            memorySegment = this.m_pEEPROM;
         }
         else if (IsOnFLASH(pParameterStruct))
         {
-            ram = this.m_pFLASH;
+            memorySegment = this.m_pFLASH;
         }
         else
         {
-            ram = this.m_pRAM;
+            memorySegment = this.m_pRAM;
         }
 
-        if (ram == null)
+        if (memorySegment == null)
         {
             dataLength = GetLengthWithNoMap(this.m_properties, pParameterStruct);
             return false;                
         }
 
         dataLength = ParameterHandler.CalculateDataLength(pParameterStruct);
-        if (ram.GetData((uint)pParameterStruct.lAddress, dataLength, out var dataTemp))
+        if (memorySegment.GetData((uint)pParameterStruct.lAddress, dataLength, out var dataTemp))
         {
             Array.Copy(dataTemp.ToArray(), 0, puchBuffer, 0, dataTemp.Count);
             return true;

@@ -289,7 +289,7 @@ internal abstract class Port
     public byte GetBusStat(ushort wId, BUSSTAT pBusStat)
     {
         uint ulSystemTime;
-        int inttemp;
+        int thousandths;
 
         using (csBusLoad.EnterScope())
         {
@@ -303,8 +303,8 @@ internal abstract class Port
 
             // Truncates toward zero to three decimals through an int, so 1.0623 becomes 1.062;
             // loads above about 2.1 million percent would overflow the int.
-            inttemp = (int)(pBusStat.dPercentBusLoad * 1000);
-            pBusStat.dPercentBusLoad = inttemp / 1000.0;
+            thousandths = (int)(pBusStat.dPercentBusLoad * 1000);
+            pBusStat.dPercentBusLoad = thousandths / 1000.0;
 
 
             if (ulNumberOfCharacters[wId] != 0)
@@ -315,8 +315,8 @@ internal abstract class Port
                 // divisor zero and yields infinity or NaN.
                 pBusStat.dAvgBitTimeBetweenChars = (((ulBusTimeForId[wId] * dTimerResolution)) * 9.6 - 10 * ((double)ulNumberOfCharacters[wId] - ulNumberOfMessages[wId])) / ((double)ulNumberOfCharacters[wId] - ulNumberOfMessages[wId]);
 
-                inttemp = (int)(pBusStat.dAvgBitTimeBetweenChars * 1000);
-                pBusStat.dAvgBitTimeBetweenChars = inttemp / 1000.0;
+                thousandths = (int)(pBusStat.dAvgBitTimeBetweenChars * 1000);
+                pBusStat.dAvgBitTimeBetweenChars = thousandths / 1000.0;
             }
             else
             {
@@ -418,10 +418,10 @@ internal abstract class Port
             // An empty mailbox returns ERR_ADAPTER_NOT_RESPONDING rather than
             // ERR_INVALID_CLIENT_ID, which callers can use to tell "nothing yet" from "bad
             // handle".
-            var ttmessage = MyMailbox[uchMailbox].GetNextMessage();
-            if (ttmessage != null)
+            var nextMessage = MyMailbox[uchMailbox].GetNextMessage();
+            if (nextMessage != null)
             {
-                Message = new(ttmessage);
+                Message = new(nextMessage);
             }
             else
             {

@@ -750,8 +750,8 @@ internal class PortRP1210 : Port
                 log.State(errorLog);
                 return ReturnCode.ERR_DSR_DOWN;
             case 0xD1:
-                string log1 = $"SendMessage RP1210_SendMessage returned: {retVal}";
-                log.State(log1);
+                string stateMessage = $"SendMessage RP1210_SendMessage returned: {retVal}";
+                log.State(stateMessage);
                 return ReturnCode.ERR_DSR_DOWN;
             default:
                 return ReturnCode.ERR_COMM_TX;
@@ -1099,21 +1099,21 @@ internal class PortRP1210 : Port
 
     protected void AddChecksum(J1587SendMessage sMessage)
     {
-        byte cs1 = 0x00;
+        byte checksum = 0x00;
 
         // The J1708 checksum is the two's complement of the byte sum, so data plus checksum sums
         // to zero mod 256. Data 0x80 0x54 sums to 0xD4, which appends 0x2C.
         for (var i = 0; i < sMessage.Length; i++)
         {
-            cs1 += sMessage.MessageData[i];
+            checksum += sMessage.MessageData[i];
         }
 
-        sMessage.Add((byte)(0x100 - cs1));
+        sMessage.Add((byte)(0x100 - checksum));
     }
 
     protected bool CheckReceivedChecksum(J1587ReceiveMessage sMessage)
     {
-        byte cs1 = 0x00;
+        byte checksum = 0x00;
 
         // Frames shorter than three bytes are rejected outright as bad checksum.
         if (sMessage.Length < 3)
@@ -1125,12 +1125,12 @@ internal class PortRP1210 : Port
         // Sums every byte except the last and compares the complement with the final byte.
         for (var i = 0; i < sMessage.Length - 1; i++)
         {
-            cs1 += sMessage.Message[i];
+            checksum += sMessage.Message[i];
         }
 
-        cs1 = (byte)(0x100 - cs1);
+        checksum = (byte)(0x100 - checksum);
 
-        if (cs1 == sMessage.Message[sMessage.Length - 1])
+        if (checksum == sMessage.Message[sMessage.Length - 1])
         {
             sMessage.CsOk = 1;
         }
@@ -1153,11 +1153,11 @@ internal class PortRP1210 : Port
             return;
         }
 
-        var mess = new J1587ReceiveMessage();
-        var rec2 = new byte[messageLengt - TimeStampAndEchoSize];
-        mess.Length = (byte)(messageLengt - TimeStampAndEchoSize);
-        Array.Copy(RecMessage, TimeStampAndEchoSize, rec2, 0, mess.Length);
-        mess.Message = rec2;
+        var receivedMessage = new J1587ReceiveMessage();
+        var payload = new byte[messageLengt - TimeStampAndEchoSize];
+        receivedMessage.Length = (byte)(messageLengt - TimeStampAndEchoSize);
+        Array.Copy(RecMessage, TimeStampAndEchoSize, payload, 0, receivedMessage.Length);
+        receivedMessage.Message = payload;
 
         // Rebuilds the 32-bit adapter tick count from the first four bytes of the reply, most
         // significant first; bytes 0x00 0x00 0x01 0x2C give 300.
@@ -1177,26 +1177,26 @@ internal class PortRP1210 : Port
         if (m_lTimeStampWeight != 1000)
         {
             var temp = (((ulong)m_ulLastMessageTimeHigh << 32) + m_ulLastMessageTimeLow) * (uint)m_lTimeStampWeight;
-            mess.TimeStamp = (uint)(temp / 1000);
+            receivedMessage.TimeStamp = (uint)(temp / 1000);
         }
         else
         {
             // A weight of 1000 means the ticks are already milliseconds, so the raw low word is
             // used and the high word is ignored here.
-            mess.TimeStamp = ulCurrentTimeLow;
+            receivedMessage.TimeStamp = ulCurrentTimeLow;
         }
 
-        CheckReceivedChecksum(mess);
+        CheckReceivedChecksum(receivedMessage);
 
         // The byte just before the payload is the echo flag. A nonzero value marks the adapter's
         // echo of a frame this port sent, and its time becomes the reference that SendReceive uses
         // to skip older replies.
         if (RecMessage[TimeStampAndEchoSize - 1] > 0)
         {
-            m_ulLastSendTime = mess.TimeStamp;
+            m_ulLastSendTime = receivedMessage.TimeStamp;
         }
 
-        PutMessageToMailboxes(mess);
+        PutMessageToMailboxes(receivedMessage);
         // Records the tick of the last received frame. GetKeyState then reports key on without
         // querying the hardware for DSR_TIMEOUT ms after it.
         m_lastSystemTime = Helper.GetTickCount();

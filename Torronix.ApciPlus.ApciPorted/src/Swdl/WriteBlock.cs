@@ -234,21 +234,21 @@ namespace Torronix.ApciPlus.ApciPorted.Swdl
             // CSW.
             int nOperationState = -1;
             int j;
-            uint ul;
+            uint ulValue;
             byte uchDownloaderRet;
             ReturnCode uchRet;
-            int i1 = 0;
+            int rowStart = 0;
             // Rows end at '\n'. Text after the last '\n' is never parsed, and only the check after
             // the loop looks at it.
-            int i2 = Array.IndexOf(pMyBlock, (byte)'\n', i1);
+            int rowEnd = Array.IndexOf(pMyBlock, (byte)'\n', rowStart);
 
-            while (i2 != -1) {
+            while (rowEnd != -1) {
 
                 // An empty row (two '\n' in a row) is skipped.
-                if (i2 == i1) {
+                if (rowEnd == rowStart) {
 
-                    i1 = i2 + 1;
-                    i2 = Array.IndexOf(pMyBlock, (byte)'\n', i1);
+                    rowStart = rowEnd + 1;
+                    rowEnd = Array.IndexOf(pMyBlock, (byte)'\n', rowStart);
 
                     continue;
 
@@ -256,7 +256,7 @@ namespace Torronix.ApciPlus.ApciPorted.Swdl
 
                 // A row longer than 0x20C (524) bytes fails the whole parse. This also guarantees
                 // that the copy into the fixed buffer fits.
-                if (i2 - i1 > MaxIntelHexRow)
+                if (rowEnd - rowStart > MaxIntelHexRow)
                 {
                     m_progress.EndFail(ReturnCode.PARAMETER_OOB);
                     return ReturnCode.PARAMETER_OOB;
@@ -264,7 +264,7 @@ namespace Torronix.ApciPlus.ApciPorted.Swdl
 
                 // The buffer is always MaxIntelHexRow bytes, and the unused tail stays zero.
                 byte[] pNewRow = new byte[MaxIntelHexRow];
-                Array.Copy(pMyBlock, i1, pNewRow, 0, i2 - i1);
+                Array.Copy(pMyBlock, rowStart, pNewRow, 0, rowEnd - rowStart);
 
                 string[] entries = pNewRow.ToLatin1String().Split(cTok, StringSplitOptions.RemoveEmptyEntries);
                 // There are at least 300 slots; i counts the slots actually filled.
@@ -275,8 +275,8 @@ namespace Torronix.ApciPlus.ApciPorted.Swdl
                 // A row of separators only, such as "\r", yields no tokens and is skipped.
                 if (entries.Length == 0) {
 
-                    i1 = i2 + 1;
-                    i2 = Array.IndexOf(pMyBlock, (byte)'\n', i1);
+                    rowStart = rowEnd + 1;
+                    rowEnd = Array.IndexOf(pMyBlock, (byte)'\n', rowStart);
 
                     continue;
 
@@ -615,9 +615,9 @@ namespace Torronix.ApciPlus.ApciPorted.Swdl
                                 {
                                     // This is hex text; only the low 16 bits are used. For
                                     // example, "1A2B" gives H=0x1A and L=0x2B.
-                                    ul = uint.Parse(new string(pFields[2].Select(x => (char)x).ToArray()), System.Globalization.NumberStyles.AllowHexSpecifier);
-                                    MyWriteBlockStruct.uchFLASHReprogramPWL = (byte)((ul) & 0xFF);
-                                    MyWriteBlockStruct.uchFLASHReprogramPWH = (byte)((ul & 0xFF00) >> 8);
+                                    ulValue = uint.Parse(new string(pFields[2].Select(x => (char)x).ToArray()), System.Globalization.NumberStyles.AllowHexSpecifier);
+                                    MyWriteBlockStruct.uchFLASHReprogramPWL = (byte)((ulValue) & 0xFF);
+                                    MyWriteBlockStruct.uchFLASHReprogramPWH = (byte)((ulValue & 0xFF00) >> 8);
                                 }
                                 else if (pFields[0].SequenceEqualIgnoreCase(chP24))
                                 {
@@ -644,9 +644,9 @@ namespace Torronix.ApciPlus.ApciPorted.Swdl
                                 {
                                     // The same hex split is used as for the FLASH password, giving
                                     // a low and a high byte.
-                                    ul = uint.Parse(new string(pFields[2].Select(x => (char)x).ToArray()), System.Globalization.NumberStyles.AllowHexSpecifier);
-                                    MyWriteBlockStruct.uchEEPROMMasterPWL = (byte)((ul) & 0xFF);
-                                    MyWriteBlockStruct.uchEEPROMMasterPWH = (byte)((ul & 0xFF00) >> 8);
+                                    ulValue = uint.Parse(new string(pFields[2].Select(x => (char)x).ToArray()), System.Globalization.NumberStyles.AllowHexSpecifier);
+                                    MyWriteBlockStruct.uchEEPROMMasterPWL = (byte)((ulValue) & 0xFF);
+                                    MyWriteBlockStruct.uchEEPROMMasterPWH = (byte)((ulValue & 0xFF00) >> 8);
                                 }
                                 break;
 
@@ -671,8 +671,8 @@ namespace Torronix.ApciPlus.ApciPorted.Swdl
                                     {
                                         // Area ids are decimal, and only the low byte is kept. For
                                         // example, 260 is stored as 4.
-                                        ul = uint.Parse(new string(pFields[j].Select(x => (char)x).ToArray()));
-                                        MyWriteBlockStruct.uchAreaId[j - 2] = (byte)(ul & 0xFF);
+                                        ulValue = uint.Parse(new string(pFields[j].Select(x => (char)x).ToArray()));
+                                        MyWriteBlockStruct.uchAreaId[j - 2] = (byte)(ulValue & 0xFF);
                                     }
                                 }
                                 else if (pFields[0].SequenceEqualIgnoreCase(chP30))
@@ -685,8 +685,8 @@ namespace Torronix.ApciPlus.ApciPorted.Swdl
                                     for (j = 2; j < i; j++)
                                     {
                                         // Area addresses are hex text.
-                                        ul = uint.Parse(new string(pFields[j].Select(x => (char)x).ToArray()), System.Globalization.NumberStyles.AllowHexSpecifier);
-                                        MyWriteBlockStruct.ulAreaStartAdress[j - 2] = ul;
+                                        ulValue = uint.Parse(new string(pFields[j].Select(x => (char)x).ToArray()), System.Globalization.NumberStyles.AllowHexSpecifier);
+                                        MyWriteBlockStruct.ulAreaStartAdress[j - 2] = ulValue;
                                     }
 
                                 }
@@ -699,8 +699,8 @@ namespace Torronix.ApciPlus.ApciPorted.Swdl
                                     }
                                     for (j = 2; j < i; j++)
                                     {
-                                        ul = uint.Parse(new string(pFields[j].Select(x => (char)x).ToArray()), System.Globalization.NumberStyles.AllowHexSpecifier);
-                                        MyWriteBlockStruct.ulAreaEndAdress[j - 2] = ul;
+                                        ulValue = uint.Parse(new string(pFields[j].Select(x => (char)x).ToArray()), System.Globalization.NumberStyles.AllowHexSpecifier);
+                                        MyWriteBlockStruct.ulAreaEndAdress[j - 2] = ulValue;
 
                                     }
 
@@ -714,8 +714,8 @@ namespace Torronix.ApciPlus.ApciPorted.Swdl
                                     }
                                     for (j = 2; j < i; j++)
                                     {
-                                        ul = uint.Parse(new string(pFields[j].Select(x => (char)x).ToArray()), System.Globalization.NumberStyles.AllowHexSpecifier);
-                                        MyWriteBlockStruct.ulAreaRWPWAdress[j - 2] = ul;
+                                        ulValue = uint.Parse(new string(pFields[j].Select(x => (char)x).ToArray()), System.Globalization.NumberStyles.AllowHexSpecifier);
+                                        MyWriteBlockStruct.ulAreaRWPWAdress[j - 2] = ulValue;
                                     }
 
                                 }
@@ -734,13 +734,13 @@ namespace Torronix.ApciPlus.ApciPorted.Swdl
 
                                     for (j = 2; j < i && j < 8; j++)
                                     {
-                                        ul = uint.Parse(new string(pFields[j].Select(x => (char)x).ToArray()));
+                                        ulValue = uint.Parse(new string(pFields[j].Select(x => (char)x).ToArray()));
                                         // A single invalid rate stops the parse with
                                         // INVALID_PARAM. Unlike other failures, progress is not
                                         // ended.
-                                        if (CBaudrate.IsValidBaudrate(ul))
+                                        if (CBaudrate.IsValidBaudrate(ulValue))
                                         {
-                                            MyWriteBlockStruct.ulDSWBaudrate[j - 2] = ul;
+                                            MyWriteBlockStruct.ulDSWBaudrate[j - 2] = ulValue;
                                         }
                                         else
                                         {
@@ -758,10 +758,10 @@ namespace Torronix.ApciPlus.ApciPorted.Swdl
 
                                     for (j = 2; j < i && j < 8; j++)
                                     {
-                                        ul = uint.Parse(new string(pFields[j].Select(x => (char)x).ToArray()));
-                                        if (CBaudrate.IsValidBaudrate(ul))
+                                        ulValue = uint.Parse(new string(pFields[j].Select(x => (char)x).ToArray()));
+                                        if (CBaudrate.IsValidBaudrate(ulValue))
                                         {
-                                            MyWriteBlockStruct.ulMSWBaudrate[j - 2] = ul;
+                                            MyWriteBlockStruct.ulMSWBaudrate[j - 2] = ulValue;
                                         }
                                         else
                                         {
@@ -781,10 +781,10 @@ namespace Torronix.ApciPlus.ApciPorted.Swdl
 
                                     for (j = 2; j < i && j < 8; j++)
                                     {
-                                        ul = uint.Parse(new string(pFields[j].Select(x => (char)x).ToArray()));
-                                        if (CBaudrate.IsValidBaudrate(ul))
+                                        ulValue = uint.Parse(new string(pFields[j].Select(x => (char)x).ToArray()));
+                                        if (CBaudrate.IsValidBaudrate(ulValue))
                                         {
-                                            MyWriteBlockStruct.ulDSTBaudrate[j - 2] = ul;
+                                            MyWriteBlockStruct.ulDSTBaudrate[j - 2] = ulValue;
                                         }
                                         else
                                         {
@@ -821,15 +821,15 @@ namespace Torronix.ApciPlus.ApciPorted.Swdl
 
                 }
 
-                m_rowStates.Add((i1, i2, nOperationState));
-                i1 = i2 + 1;
-                i2 = Array.IndexOf(pMyBlock, (byte)'\n', i1);
+                m_rowStates.Add((rowStart, rowEnd, nOperationState));
+                rowStart = rowEnd + 1;
+                rowEnd = Array.IndexOf(pMyBlock, (byte)'\n', rowStart);
 
             } // while
 
             // Text after the last '\n' that starts like a data record means the file was cut off
             // mid-record.
-            if (i1 < pMyBlock.Length && pMyBlock[i1] == ':')
+            if (rowStart < pMyBlock.Length && pMyBlock[rowStart] == ':')
             {
                 m_progress.EndFail(ReturnCode.TRUNCATED);
                 return ReturnCode.TRUNCATED;
