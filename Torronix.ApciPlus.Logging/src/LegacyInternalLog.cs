@@ -47,7 +47,7 @@ internal class LegacyInternalLog : IDisposable
     set
     {
       // Shrinking below the current count drops the oldest events first so the newest survive.
-      if (Math.Abs((uint)value) < events?.Count)
+      if (Math.Abs(value) < events?.Count)
       {
         while (events.Count > value)
         {

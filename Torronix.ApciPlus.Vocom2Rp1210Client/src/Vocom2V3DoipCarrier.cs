@@ -13,7 +13,7 @@ namespace Torronix.ApciPlus.Vocom2Rp1210Client {
       static private DoubleLog log = new DoubleLog("Vocom2V3DoipCarrier");
 
       public Vocom2V3DoipCarrier(short clientId, Vocom2V3 rp1210Adapter, IRp1210DynamicLoader rp1210Dll) :
-         base(clientId, (Vocom2V3) rp1210Adapter, rp1210Dll) {
+         base(clientId, rp1210Adapter, rp1210Dll) {
       }
 
       public override short SendMessage(byte[] clientMessage, int messageSize, short blockOnSend) {

@@ -173,7 +173,7 @@ namespace Torronix.ApciPlus.ApciPorted.ApciPortedHandlers
 
             myPort.APCIGetSystemTime(out var apciGetSysTimeTimestamp);
 
-            newTimeToTimeout = (uint)(apciGetSysTimeTimestamp + pid243Timeout);
+            newTimeToTimeout = apciGetSysTimeTimestamp + pid243Timeout;
             retryRounds = tempComProps.numberOfRetries;
             checkDone = false;
 
@@ -231,7 +231,7 @@ namespace Torronix.ApciPlus.ApciPorted.ApciPortedHandlers
 
                     myPort.APCIGetSystemTime(out apciGetSysTimeTimestamp);
 
-                    newTimeToTimeout = (uint)(apciGetSysTimeTimestamp + pid243Timeout);
+                    newTimeToTimeout = apciGetSysTimeTimestamp + pid243Timeout;
                     retryRounds--;
                 }
 

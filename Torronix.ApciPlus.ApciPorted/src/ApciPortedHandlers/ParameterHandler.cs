@@ -264,7 +264,7 @@ namespace Torronix.ApciPlus.ApciPorted.ApciPortedHandlers
             {
                 case (byte)ApciDbPorted.Format.Numeric:
                 case (byte)ApciDbPorted.Format.String:
-                    usDataLength = (byte)(pStruct.bDataSize);
+                    usDataLength = pStruct.bDataSize;
                     break;
                 case (byte)ApciDbPorted.Format.Characteristic:
                 case (byte)ApciDbPorted.Format.Characteristic16:
@@ -360,7 +360,7 @@ namespace Torronix.ApciPlus.ApciPorted.ApciPortedHandlers
                         (byte)ApciDbPorted.Format.Characteristic8,
                         (byte)ApciDbPorted.Format.CharacteristicSurface,
                         (byte)ApciDbPorted.Format.Bool
-                    } : new byte[] { (byte)ApciDbPorted.Format.String }).Contains((byte)parameterStruct.bFormat))
+                    } : new byte[] { (byte)ApciDbPorted.Format.String }).Contains(parameterStruct.bFormat))
                 return ReturnCode.ParamFormatWrong;
 
             if (numOrStr == NumOrStr.Numeric)
@@ -544,9 +544,9 @@ namespace Torronix.ApciPlus.ApciPorted.ApciPortedHandlers
                     messageBody[2] = parameterStruct.uchMIDNumber;
                     // The length byte counts the bytes after it: message id, count, two address
                     // bytes, then the data.
-                    messageBody[3] = (byte)(4 + (byte)(currentDataLength));
+                    messageBody[3] = (byte)(4 + currentDataLength);
                     messageBody[4] = ((int)ApciDbPorted.MessageId.WriteMemArea);
-                    messageBody[5] = (byte)currentDataLength;
+                    messageBody[5] = currentDataLength;
                     messageBody[6] = (byte)((currentAddress & 0xFF00) >> 8);
                     messageBody[7] = (byte)(currentAddress & 0xFF);
                     Array.Copy(data, i, messageBody, 8, currentDataLength);
@@ -581,7 +581,7 @@ namespace Torronix.ApciPlus.ApciPorted.ApciPortedHandlers
                         messageBody[2] = parameterStruct.uchMIDNumber;
                         messageBody[3] = (byte)(4 + currentDataLength);
                         messageBody[4] = ((int)ApciDbPorted.MessageId.WriteNVArea);
-                        messageBody[5] = (byte)currentDataLength;
+                        messageBody[5] = currentDataLength;
                         messageBody[6] = (byte)((currentAddress & 0xFF00) >> 8);
                         messageBody[7] = (byte)(currentAddress & 0xFF);
                         Array.Copy(data, i, messageBody, 8, currentDataLength);
@@ -594,7 +594,7 @@ namespace Torronix.ApciPlus.ApciPorted.ApciPortedHandlers
                         messageBody[2] = parameterStruct.uchMIDNumber;
                         messageBody[3] = (byte)(5 + currentDataLength);
                         messageBody[4] = ((int)ApciDbPorted.MessageId.WriteExtNVArea);
-                        messageBody[5] = (byte)currentDataLength;
+                        messageBody[5] = currentDataLength;
                         messageBody[6] = (byte)((currentAddress & 0xFF0000) >> 16);
                         messageBody[7] = (byte)((currentAddress & 0xFF00) >> 8);
                         messageBody[8] = (byte)(currentAddress & 0xFF);
@@ -629,10 +629,10 @@ namespace Torronix.ApciPlus.ApciPorted.ApciPortedHandlers
                     byte messageId = receiveMessage.Message[4];
                     switch (messageId)
                     {
-                        case ((int)ApciProperties.MsgIdGenericOk):
+                        case ApciProperties.MsgIdGenericOk:
                             break;
 
-                        case ((int)ApciProperties.MessageIdMemoryAccessFailed):
+                        case ApciProperties.MessageIdMemoryAccessFailed:
                             // A denial from the unit stops the whole write. Earlier chunks stay
                             // written, and the checksum is not updated.
                             return ReturnCode.ErrorDenied;
@@ -964,8 +964,8 @@ namespace Torronix.ApciPlus.ApciPorted.ApciPortedHandlers
                     switch (messageId)
                     {
                         case ((int)ApciDbPorted.MemoryMessageId.MemoryAreaDataReadSuccessfully):
-                        case ((int)ApciProperties.MsgIdNvDataSuccessfullyRead):
-                        case ((int)ApciProperties.MsgIdExtNvDataSuccessfullyRead):
+                        case ApciProperties.MsgIdNvDataSuccessfullyRead:
+                        case ApciProperties.MsgIdExtNvDataSuccessfullyRead:
                             // A success reply has five header bytes and then exactly the requested
                             // bytes. Any other length is refused rather than copied partly.
                             if (receiveMessage.Length != 5 + messageLength)
@@ -984,7 +984,7 @@ namespace Torronix.ApciPlus.ApciPorted.ApciPortedHandlers
 
                             break;
 
-                        case ((int)ApciProperties.MessageIdMemoryAccessFailed):
+                        case ApciProperties.MessageIdMemoryAccessFailed:
                             return ReturnCode.ErrorDenied;
 
                         default:
