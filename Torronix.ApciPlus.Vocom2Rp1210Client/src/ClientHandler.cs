@@ -362,8 +362,7 @@ internal class ClientHandler : IClientHandler
     {
         using var lck = sendAuthTokenSync.EnterScope();
         retMessage = null;
-        var ret = Send(message);
-        return ret;
+        return Send(message);
     }
 
     /// <summary>

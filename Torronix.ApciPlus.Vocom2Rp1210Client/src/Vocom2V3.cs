@@ -721,8 +721,7 @@ public class Vocom2V3 : Rp1210Adapter, IDoipAdapter, IDetailedVersion
 		}
 
 		System.Net.IPAddress address = System.Net.IPAddress.Broadcast;
-		IPEndPoint multiCastEndPoint = new IPEndPoint(address, 13400);
-		return multiCastEndPoint;
+		return new IPEndPoint(address, 13400);
 	}
 
 	/// <summary>

@@ -404,8 +404,7 @@ public class Vocom2 : Rp1210Adapter, IDoipAdapter, ITorronixAdapter, IVocom2, IA
         var connection = GetVocom2CarrierIo();
         try
         {
-            var serialNumber = ReadDeviceInformation(connection).serialNummber;
-            return serialNumber;
+            return ReadDeviceInformation(connection).serialNummber;
         }
         finally
         {
