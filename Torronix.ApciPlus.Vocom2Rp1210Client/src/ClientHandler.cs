@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Threading;
+using Torronix.ApciPlus.Error;
 
 namespace Torronix.ApciPlus.Vocom2Rp1210Client;
 
@@ -470,7 +471,7 @@ internal class ClientHandler : IClientHandler
             }
 
             log.Info("SendData returned false.");
-            return 159;
+            return (short)ErrorCodes.ERR_MESSAGE_NOT_SENT;
         }
         catch (Exception ex)
         {

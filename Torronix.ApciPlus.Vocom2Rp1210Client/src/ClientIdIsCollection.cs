@@ -1,5 +1,6 @@
 using System;
 using System.Threading;
+using Torronix.ApciPlus.Error;
 
 namespace Torronix.ApciPlus.Vocom2Rp1210Client;
 
@@ -38,7 +39,7 @@ internal class ClientIdIsCollection
 
         // 131 is returned when all ids are taken; it is indistinguishable from a real id if max
         // exceeds 131.
-        return 131;
+        return (int)ErrorCodes.ERR_CLIENT_AREA_FULL;
     }
 
     /// <summary>

@@ -51,7 +51,7 @@ namespace Torronix.ApciPlus.Vocom2Rp1210Client
         public static Rp1210Message CreateMessageFromVocom2(byte[] receivedData, int currentIndex, int dataLength)
         {
             Log.Private.Debug($"Try create message DataLength: {dataLength}, CurrentIndex: {currentIndex}");
-            var length = (int)BitConverterEx.ToUInt64BigEndian(receivedData, currentIndex, 4);
+            var length = (int)BitConverterEx.ToUInt64BigEndian(receivedData, currentIndex, Length_ByteLength);
             // A length below 10 cannot even hold the header; rejecting it keeps the payload size
             // (length - 10) from going negative in the subclass parsers.
             if (length < Rp1210SerializedHeader || MaxMessageLength < length)
@@ -67,9 +67,9 @@ namespace Torronix.ApciPlus.Vocom2Rp1210Client
             }
 
 
-            var clientId = (int)BitConverterEx.ToUInt64BigEndian(receivedData, Length_ByteLength + currentIndex, 2);
+            var clientId = (int)BitConverterEx.ToUInt64BigEndian(receivedData, Length_ByteLength + currentIndex, ClientId_ByteLength);
 
-            var command = (Rp1210StreamCommand)BitConverterEx.ToUInt64BigEndian(receivedData, Length_ByteLength + ClientId_ByteLength + currentIndex, 4);
+            var command = (Rp1210StreamCommand)BitConverterEx.ToUInt64BigEndian(receivedData, Length_ByteLength + ClientId_ByteLength + currentIndex, Command_ByteLength);
 
             Log.Private.Debug($" Received {command}, Client {clientId}, Length: {length}");
 
@@ -218,7 +218,7 @@ namespace Torronix.ApciPlus.Vocom2Rp1210Client
         {
             // The return value sits right after the 10-byte header, relative to startIndex inside
             // the receive buffer.
-            ReturnValue = (int)BitConverterEx.ToUInt64BigEndian(data, 10 + startIndex, ReturnValue_ByteLength);
+            ReturnValue = (int)BitConverterEx.ToUInt64BigEndian(data, Rp1210SerializedHeader + startIndex, ReturnValue_ByteLength);
         }
 
         public int ReturnValue { get; private set; }
@@ -304,15 +304,15 @@ namespace Torronix.ApciPlus.Vocom2Rp1210Client
         {
             // This parser assumes the message starts at index 0 of data and fills the whole array,
             // unlike the Return parsers, which take a startIndex.
-            MessageData = new byte[data.Length - 10];
-            Array.Copy(data, 10, MessageData, 0, data.Length - 10);
+            MessageData = new byte[data.Length - Rp1210SerializedHeader];
+            Array.Copy(data, Rp1210SerializedHeader, MessageData, 0, data.Length - Rp1210SerializedHeader);
         }
 
         public byte[] MessageData { get; set; }
 
         public override byte[] GetMessageBytes()
         {
-            Length = 10 + MessageData.Length;
+            Length = Rp1210SerializedHeader + MessageData.Length;
             List<byte> bytes = new List<byte>();
 
             AddBaseBytes(bytes);
@@ -337,7 +337,7 @@ namespace Torronix.ApciPlus.Vocom2Rp1210Client
 
         public SendMessageReturn(int length, int clientId, Rp1210StreamCommand cmd, byte[] data, int startIndex) : base(length, clientId, cmd)
         {
-            ReturnValue = (int)BitConverterEx.ToUInt64BigEndian(data, 10 + startIndex, ReturnValue_ByteLength);
+            ReturnValue = (int)BitConverterEx.ToUInt64BigEndian(data, Rp1210SerializedHeader + startIndex, ReturnValue_ByteLength);
         }
 
         public int ReturnValue { get; set; }
@@ -369,7 +369,7 @@ namespace Torronix.ApciPlus.Vocom2Rp1210Client
         /// <summary>
         /// Length is 10 plus the payload; ErrorCode stays 0 with this constructor.
         /// </summary>
-        public ReadMessageReturn(int clientId, byte[] apiMessage) : base(10 + apiMessage.Length, clientId, Rp1210StreamCommand.ReadMessage)
+        public ReadMessageReturn(int clientId, byte[] apiMessage) : base(Rp1210SerializedHeader + apiMessage.Length, clientId, Rp1210StreamCommand.ReadMessage)
         {
             ApiMessage = apiMessage;
         }
@@ -379,8 +379,8 @@ namespace Torronix.ApciPlus.Vocom2Rp1210Client
             // The payload is everything after the header: length - 10 bytes, read from startIndex
             // + 10. Because of the range check in CreateMessageFromVocom2, this is 0 to 4106
             // bytes.
-            ApiMessage = new byte[length - 10];
-            Array.Copy(data, 10 + startIndex, ApiMessage, 0, length - 10);
+            ApiMessage = new byte[length - Rp1210SerializedHeader];
+            Array.Copy(data, Rp1210SerializedHeader + startIndex, ApiMessage, 0, length - Rp1210SerializedHeader);
             // Only the first 20 bytes go to the debug log, to keep large payloads out of it.
             var formatted = new FormattedArray<byte>("{0:X2}", ApiMessage, Math.Min(ApiMessage.Length, ReadMessageReturn.MaxLengthToLog));
             Log.Private.Debug($"ReadMessage Data: {formatted}");
@@ -402,7 +402,7 @@ namespace Torronix.ApciPlus.Vocom2Rp1210Client
         public override byte[] GetMessageBytes()
         {
             // ErrorCode is not serialized; only the header and ApiMessage go on the wire.
-            Length = 10 + ApiMessage.Length;
+            Length = Rp1210SerializedHeader + ApiMessage.Length;
             List<byte> bytes = new List<byte>();
 
             AddBaseBytes(bytes);
@@ -457,7 +457,7 @@ namespace Torronix.ApciPlus.Vocom2Rp1210Client
         {
             // Parsing decodes UTF-8, while serializing and CalcLength use Latin-1. The two agree
             // only for ASCII text; other characters do not survive a round trip unchanged.
-            FwVersion = System.Text.Encoding.UTF8.GetString(data, 10 + startIndex, length - 10);
+            FwVersion = System.Text.Encoding.UTF8.GetString(data, Rp1210SerializedHeader + startIndex, length - Rp1210SerializedHeader);
         }
 
         public string FwVersion { get; private set; }
@@ -465,7 +465,7 @@ namespace Torronix.ApciPlus.Vocom2Rp1210Client
         public override byte[] GetMessageBytes()
         {
             byte[] bytesFwVersion = Encoding.Latin1.GetBytes(FwVersion);
-            Length = 10 + bytesFwVersion.Length;
+            Length = Rp1210SerializedHeader + bytesFwVersion.Length;
             List<byte> bytes = new List<byte>();
 
             AddBaseBytes(bytes);
@@ -617,15 +617,15 @@ namespace Torronix.ApciPlus.Vocom2Rp1210Client
         public GetHardwareStatusReturn(int length, int clientId, Rp1210StreamCommand cmd, byte[] data, int startIndex = 0) : base(length, clientId, cmd)
         {
             // Everything after the 10-byte header is the status payload.
-            ClientInfo = new byte[length - 10];
-            Array.Copy(data, 10 + startIndex, ClientInfo, 0, length - 10);
+            ClientInfo = new byte[length - Rp1210SerializedHeader];
+            Array.Copy(data, Rp1210SerializedHeader + startIndex, ClientInfo, 0, length - Rp1210SerializedHeader);
         }
 
         public byte[] ClientInfo { get; set; }
 
         public override byte[] GetMessageBytes()
         {
-            Length = 10 + ClientInfo.Length;
+            Length = Rp1210SerializedHeader + ClientInfo.Length;
             List<byte> bytes = new List<byte>();
 
             AddBaseBytes(bytes);

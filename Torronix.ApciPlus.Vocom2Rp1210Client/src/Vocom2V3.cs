@@ -81,7 +81,7 @@ public class Vocom2V3 : Rp1210Adapter, IDoipAdapter, IDetailedVersion
 		// settings use the overload that takes useSsl second.
 		defaultSettings1708 = new Vocom2Rp1210ClienAdapterSettings(ipAddress, 9600u, true, useSsl);
 		defaultSettingsCan = new Vocom2Rp1210ClienAdapterSettings(ipAddress, 500000u, false, useSsl);
-		defaultDoipAdapterSettings = new Vocom2Rp1210ClienAdapterSettings(ipAddress, 500000u, false, useSsl);
+		defaultDoipAdapterSettings = new Vocom2Rp1210ClienAdapterSettings(ipAddress, DefaultDoipBusSpeed, false, useSsl);
 		defaultCanAdapterFdSettings = new Vocom2Rp1210ClienAdapterSettings(ipAddress, useSsl, 2000000u, true);
 
 		StringBuilder dllMajorVersion = new (80), dllMinorVersion = new (80), apiMajorVersion = new (80), apiMinorVersion = new (80);
@@ -109,7 +109,7 @@ public class Vocom2V3 : Rp1210Adapter, IDoipAdapter, IDetailedVersion
 		rp1210Dll = new Rp1210OnTcpIp();
 		defaultSettings1708 = new Vocom2Rp1210ClienAdapterSettings(ipAddress, 9600u, true, useSsl);
 		defaultSettingsCan = new Vocom2Rp1210ClienAdapterSettings(ipAddress, 500000u, false, useSsl);
-		defaultDoipAdapterSettings = new Vocom2Rp1210ClienAdapterSettings(ipAddress, 500000u, false, useSsl);
+		defaultDoipAdapterSettings = new Vocom2Rp1210ClienAdapterSettings(ipAddress, DefaultDoipBusSpeed, false, useSsl);
 		defaultCanAdapterFdSettings = new Vocom2Rp1210ClienAdapterSettings(ipAddress, useSsl, 2000000u, true);
 
 		StringBuilder dllMajorVersion = new (80), dllMinorVersion = new (80), apiMajorVersion = new (80), apiMinorVersion = new (80);
@@ -134,7 +134,7 @@ public class Vocom2V3 : Rp1210Adapter, IDoipAdapter, IDetailedVersion
 		rp1210Dll = new Rp1210OnTcpIp();
 		defaultSettings1708 = new Vocom2Rp1210ClienAdapterSettings(ipAddress, 9600u, true, useSsl);
 		defaultSettingsCan = new Vocom2Rp1210ClienAdapterSettings(ipAddress, 500000u, false, useSsl);
-		defaultDoipAdapterSettings = new Vocom2Rp1210ClienAdapterSettings(ipAddress, 500000u, false, useSsl);
+		defaultDoipAdapterSettings = new Vocom2Rp1210ClienAdapterSettings(ipAddress, DefaultDoipBusSpeed, false, useSsl);
 		defaultCanAdapterFdSettings = new Vocom2Rp1210ClienAdapterSettings(ipAddress, useSsl, 2000000u, true);
 
 		StringBuilder dllMajorVersion = new (80), dllMinorVersion = new (80), apiMajorVersion = new (80), apiMinorVersion = new (80);
