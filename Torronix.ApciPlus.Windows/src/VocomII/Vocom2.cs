@@ -1360,7 +1360,7 @@ public class Vocom2 : Rp1210Adapter, IDoipAdapter, ITorronixAdapter, IVocom2, IA
         // The payload is command 2, then the pin, then the state, then a 4-byte big-endian
         // timeout. For example, pin X on with timeout 1000 gives 02 01 01 00 00 03 E8, which is 7
         // bytes.
-        var bytes = new List<byte>() { 2, (byte)pin, (byte)(state ? 1 : 0) };
+        var bytes = new List<byte>() { (byte)GenericCommands.RP1210_SET_DIGITAL_OUTPUT, (byte)pin, (byte)(state ? 1 : 0) };
         BitConverterEx.AddBytesToListBigEndian(bytes, timeout, 4);
 
         var data = bytes.ToArray();
@@ -1389,7 +1389,7 @@ public class Vocom2 : Rp1210Adapter, IDoipAdapter, ITorronixAdapter, IVocom2, IA
 
         // The payload is command byte 4 plus three bytes that the reply fills in. IoInput then
         // reads bytes 1 to 3 as the input states.
-        byte[] data = new byte[] { 4, 0, 0, 00 };
+        byte[] data = new byte[] { (byte)GenericCommands.RP1210_GET_DIGITAL_INPUT, 0, 0, 00 };
         var status = rp1210connection.SendCommand((short)RP1210_GENERIC_DRIVER_COMMAND, data, (short)data.Length);
 
         if (status != 0)

@@ -200,7 +200,7 @@ namespace Torronix.ApciPlus.Windows.VocomII
         /// </summary>
         private void SetEol(bool on) {
             byte set = (byte)(on ? 1 : 0);
-            short res = SendCommand(14, new byte[] { 1, set }, 2);
+            short res = SendCommand(14, new byte[] { (byte)Vocom2.GenericCommands.RP1210_GDC_SET_EOL_STATE, set }, 2);
             if (res != 0) {
                 throw new Exception($"SendCommand(SetEOL = {set}) returned {res}");
             }
