@@ -710,18 +710,18 @@ namespace Torronix.ApciPlus.ApciPorted.ApciPortedHandlers
                 var repeat = true;
                 while (repeat)
                 {
-                    ReturnCode helpReturnCode = RetrieveParameter(MyPort, MyLogin, param, pInComStruct, cacheReadDataLength, data, out pulTime, pFingerPrintStruct);
-                    if (helpReturnCode == ReturnCode.Success)
+                    ReturnCode retrieveReturnCode = RetrieveParameter(MyPort, MyLogin, param, pInComStruct, cacheReadDataLength, data, out pulTime, pFingerPrintStruct);
+                    if (retrieveReturnCode == ReturnCode.Success)
                     {
                         repeat = false;
                     }
-                    else if (helpReturnCode == ReturnCode.ErrorDenied && cacheReadDataLength > dataLength)
+                    else if (retrieveReturnCode == ReturnCode.ErrorDenied && cacheReadDataLength > dataLength)
                     {
                         cacheReadDataLength = dataLength;
                     }
                     else
                     {
-                        return helpReturnCode;
+                        return retrieveReturnCode;
                     }
                 }
 
