@@ -464,7 +464,7 @@ internal abstract class Port
     {
         // Any rate up to 115200 counts as supported, including values SetBaudrateSequence rejects,
         // such as 4800.
-        if (ulBaudRate <= 115200)
+        if (ulBaudRate <= CBaudrate.APCI_BAUDRATE_115200)
             return true;
         return false;
     }
@@ -485,22 +485,22 @@ internal abstract class Port
         byte baudvalue = 0;
         switch (ulBaudrate)
         {
-            case 9600:
+            case CBaudrate.APCI_BAUDRATE_9600:
                 baudvalue = 1;
                 break;
-            case 14400:
+            case CBaudrate.APCI_BAUDRATE_14400:
                 baudvalue = 2;
                 break;
-            case 19200:
+            case CBaudrate.APCI_BAUDRATE_19200:
                 baudvalue = 3;
                 break;
-            case 38400:
+            case CBaudrate.APCI_BAUDRATE_38400:
                 baudvalue = 4;
                 break;
-            case 57600:
+            case CBaudrate.APCI_BAUDRATE_57600:
                 baudvalue = 5;
                 break;
-            case 115200:
+            case CBaudrate.APCI_BAUDRATE_115200:
                 baudvalue = 6;
                 break;
             default:

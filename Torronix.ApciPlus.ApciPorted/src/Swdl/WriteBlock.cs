@@ -919,25 +919,25 @@ namespace Torronix.ApciPlus.ApciPorted.Swdl
             // 38400 if that rate is supported.
             if (!MyPort.IsBaudRateSupported(ulStationMaxBaudRate))
             {
-                if (ulStationMaxBaudRate >= 57600 && MyPort.IsBaudRateSupported(57600))
+                if (ulStationMaxBaudRate >= CBaudrate.APCI_BAUDRATE_57600 && MyPort.IsBaudRateSupported(CBaudrate.APCI_BAUDRATE_57600))
                 {
-                    ulStationMaxBaudRate = 57600;
+                    ulStationMaxBaudRate = CBaudrate.APCI_BAUDRATE_57600;
                 }
-                else if (ulStationMaxBaudRate >= 38400 && MyPort.IsBaudRateSupported(38400))
+                else if (ulStationMaxBaudRate >= CBaudrate.APCI_BAUDRATE_38400 && MyPort.IsBaudRateSupported(CBaudrate.APCI_BAUDRATE_38400))
                 {
-                    ulStationMaxBaudRate = 38400;
+                    ulStationMaxBaudRate = CBaudrate.APCI_BAUDRATE_38400;
                 }
-                else if (ulStationMaxBaudRate >= 19200 && MyPort.IsBaudRateSupported(19200))
+                else if (ulStationMaxBaudRate >= CBaudrate.APCI_BAUDRATE_19200 && MyPort.IsBaudRateSupported(CBaudrate.APCI_BAUDRATE_19200))
                 {
-                    ulStationMaxBaudRate = 19200;
+                    ulStationMaxBaudRate = CBaudrate.APCI_BAUDRATE_19200;
                 }
-                else if (ulStationMaxBaudRate >= 14400 && MyPort.IsBaudRateSupported(14400))
+                else if (ulStationMaxBaudRate >= CBaudrate.APCI_BAUDRATE_14400 && MyPort.IsBaudRateSupported(CBaudrate.APCI_BAUDRATE_14400))
                 {
-                    ulStationMaxBaudRate = 14400;
+                    ulStationMaxBaudRate = CBaudrate.APCI_BAUDRATE_14400;
                 }
                 else
                 {
-                    ulStationMaxBaudRate = 9600;
+                    ulStationMaxBaudRate = CBaudrate.APCI_BAUDRATE_9600;
                 }
             }
 
@@ -2012,27 +2012,27 @@ namespace Torronix.ApciPlus.ApciPorted.Swdl
                 if (ulBaudrates[0] <= ulMaxBaudrate) {
                     pulChosenBaudrate = ulBaudrates[0];
                 } else {
-                    if (ulMaxBaudrate < 14400) {
-                        pulChosenBaudrate = 9600;
-                    } else if (ulMaxBaudrate < 19200) {
-                        pulChosenBaudrate = 14400;
-                    } else if (ulMaxBaudrate < 38400) {
-                        pulChosenBaudrate = 19200;
-                    } else if (ulMaxBaudrate < 57600) {
-                        pulChosenBaudrate = 38400;
-                    } else if (ulMaxBaudrate < 115200) {
-                        pulChosenBaudrate = 57600;
+                    if (ulMaxBaudrate < CBaudrate.APCI_BAUDRATE_14400) {
+                        pulChosenBaudrate = CBaudrate.APCI_BAUDRATE_9600;
+                    } else if (ulMaxBaudrate < CBaudrate.APCI_BAUDRATE_19200) {
+                        pulChosenBaudrate = CBaudrate.APCI_BAUDRATE_14400;
+                    } else if (ulMaxBaudrate < CBaudrate.APCI_BAUDRATE_38400) {
+                        pulChosenBaudrate = CBaudrate.APCI_BAUDRATE_19200;
+                    } else if (ulMaxBaudrate < CBaudrate.APCI_BAUDRATE_57600) {
+                        pulChosenBaudrate = CBaudrate.APCI_BAUDRATE_38400;
+                    } else if (ulMaxBaudrate < CBaudrate.APCI_BAUDRATE_115200) {
+                        pulChosenBaudrate = CBaudrate.APCI_BAUDRATE_57600;
                     } else {
-                        pulChosenBaudrate = 115200;
+                        pulChosenBaudrate = CBaudrate.APCI_BAUDRATE_115200;
                     }
                 }
             } else if (arraySize == 0) {
                 // An empty list uses 9600.
-                pulChosenBaudrate = 9600;
+                pulChosenBaudrate = CBaudrate.APCI_BAUDRATE_9600;
             } else {
 
-                pulChosenBaudrate = 9600;
-                ulMaxBD = 9600;
+                pulChosenBaudrate = CBaudrate.APCI_BAUDRATE_9600;
+                ulMaxBD = CBaudrate.APCI_BAUDRATE_9600;
                 for (i = 0; i < 6; i++) {
                     // With several rates, the highest rate that is at most the maximum and above
                     // 9600 is chosen. If none qualifies, the result stays 9600.
