@@ -968,8 +968,8 @@ namespace Torronix.ApciPlus.ApciPorted.Swdl
             J1587ReceiveMessage pReceivedMessage = null;
             bool bByPass;
             // The accepted replies are an ack (9) and busy (226).
-            J1587Common.MailboxFilter Filt1 = new J1587Common.MailboxFilter((ushort)MyWriteBlockStruct.uchMID, (ushort)254, (ushort)172, (ushort)9, (ushort)9999);
-            J1587Common.MailboxFilter Filt2 = new J1587Common.MailboxFilter((ushort)MyWriteBlockStruct.uchMID, (ushort)254, (ushort)172, (ushort)226, (ushort)9999);
+            J1587Common.MailboxFilter ackFilter = new J1587Common.MailboxFilter((ushort)MyWriteBlockStruct.uchMID, (ushort)254, (ushort)172, (ushort)9, (ushort)9999);
+            J1587Common.MailboxFilter busyFilter = new J1587Common.MailboxFilter((ushort)MyWriteBlockStruct.uchMID, (ushort)254, (ushort)172, (ushort)226, (ushort)9999);
 
             do {
 
@@ -992,7 +992,7 @@ namespace Torronix.ApciPlus.ApciPorted.Swdl
 
                         uchCanRetWrite = MyPort.SendReceive(message,
                                                                         MyComStruct.sendTimeout,
-                                                                        new J1587Common.MailboxFilter[2] { Filt1, Filt2 }.Select(f => f.filter).ToArray(),
+                                                                        new J1587Common.MailboxFilter[2] { ackFilter, busyFilter }.Select(f => f.filter).ToArray(),
                                                                         2,
                                                                         MyComStruct.receiveTimeout,
                                                                         out pReceivedMessage);
@@ -1064,9 +1064,9 @@ namespace Torronix.ApciPlus.ApciPorted.Swdl
             uint ulStartAddr;
             uint ulEndAddr;
             // The accepted replies are download complete (215) and busy (226).
-            J1587Common.MailboxFilter Filt1 = new J1587Common.MailboxFilter((ushort)MyWriteBlockStruct.uchMID, (ushort)254, (ushort)172, (ushort)215, (ushort)9999);
-            J1587Common.MailboxFilter Filt2 = new J1587Common.MailboxFilter((ushort)MyWriteBlockStruct.uchMID, (ushort)254, (ushort)172, (ushort)226, (ushort)9999);
-            J1587Common.MailboxFilter[] filters = new J1587Common.MailboxFilter[2] { Filt1, Filt2 };
+            J1587Common.MailboxFilter downloadCompleteFilter = new J1587Common.MailboxFilter((ushort)MyWriteBlockStruct.uchMID, (ushort)254, (ushort)172, (ushort)215, (ushort)9999);
+            J1587Common.MailboxFilter busyFilter = new J1587Common.MailboxFilter((ushort)MyWriteBlockStruct.uchMID, (ushort)254, (ushort)172, (ushort)226, (ushort)9999);
+            J1587Common.MailboxFilter[] filters = new J1587Common.MailboxFilter[2] { downloadCompleteFilter, busyFilter };
 
             MyDownloader.GetLimits(out ulStartAddr, out ulEndAddr);
             // Only the low 16 bits of the limits are sent. For example, start 0x012345 is sent as
@@ -1138,12 +1138,12 @@ namespace Torronix.ApciPlus.ApciPorted.Swdl
             // The first ack moves progress on from the erase step, unless synchronous erase is on,
             // in which case the caller moves it.
             bool bFirst275Frame = true;
-            J1587Common.MailboxFilter Filt1 = new J1587Common.MailboxFilter((ushort)MyWriteBlockStruct.uchMID, (ushort)254, (ushort)172, (ushort)9, (ushort)9999);
-            J1587Common.MailboxFilter Filt2 = new J1587Common.MailboxFilter((ushort)MyWriteBlockStruct.uchMID, (ushort)254, (ushort)172, (ushort)215, (ushort)9999);
-            J1587Common.MailboxFilter Filt3 = new J1587Common.MailboxFilter((ushort)MyWriteBlockStruct.uchMID, (ushort)254, (ushort)172, (ushort)226, (ushort)9999);
+            J1587Common.MailboxFilter ackFilter = new J1587Common.MailboxFilter((ushort)MyWriteBlockStruct.uchMID, (ushort)254, (ushort)172, (ushort)9, (ushort)9999);
+            J1587Common.MailboxFilter downloadCompleteFilter = new J1587Common.MailboxFilter((ushort)MyWriteBlockStruct.uchMID, (ushort)254, (ushort)172, (ushort)215, (ushort)9999);
+            J1587Common.MailboxFilter busyFilter = new J1587Common.MailboxFilter((ushort)MyWriteBlockStruct.uchMID, (ushort)254, (ushort)172, (ushort)226, (ushort)9999);
             // The accepted replies are ack, download complete (reported as an error here) and
             // busy.
-            J1587Common.MailboxFilter.Filter[] filterList = new J1587Common.MailboxFilter[] { Filt1, Filt2, Filt3 }.Select(f => f.filter).ToArray();
+            J1587Common.MailboxFilter.Filter[] filterList = new J1587Common.MailboxFilter[] { ackFilter, downloadCompleteFilter, busyFilter }.Select(f => f.filter).ToArray();
             do {
 
                 if (!pSoftware.GetNextMessage(out J1587SendMessage message)) {
@@ -1352,9 +1352,9 @@ namespace Torronix.ApciPlus.ApciPorted.Swdl
             bool bByPass;
             J1587ReceiveMessage pReceivedMessage = null;
             // The accepted replies are the area password (232) and busy (226).
-            J1587Common.MailboxFilter Filt1 = new J1587Common.MailboxFilter((ushort)MyWriteBlockStruct.uchMID, (ushort)254, (ushort)172, (ushort)232, (ushort)9999);
-            J1587Common.MailboxFilter Filt2 = new J1587Common.MailboxFilter((ushort)MyWriteBlockStruct.uchMID, (ushort)254, (ushort)172, (ushort)226, (ushort)9999);
-            J1587Common.MailboxFilter.Filter[] filterList = new J1587Common.MailboxFilter[] { Filt1, Filt2 }.Select(f => f.filter).ToArray();
+            J1587Common.MailboxFilter areaPasswordFilter = new J1587Common.MailboxFilter((ushort)MyWriteBlockStruct.uchMID, (ushort)254, (ushort)172, (ushort)232, (ushort)9999);
+            J1587Common.MailboxFilter busyFilter = new J1587Common.MailboxFilter((ushort)MyWriteBlockStruct.uchMID, (ushort)254, (ushort)172, (ushort)226, (ushort)9999);
+            J1587Common.MailboxFilter.Filter[] filterList = new J1587Common.MailboxFilter[] { areaPasswordFilter, busyFilter }.Select(f => f.filter).ToArray();
 
             pMessageToSend = new J1587SendMessage(new byte[] { 172, 254, MyWriteBlockStruct.uchMID, 4, 58, 2, 00, 00 }, 1);
             // There is one request per area, and each request carries the 16-bit password address
@@ -1455,9 +1455,9 @@ namespace Torronix.ApciPlus.ApciPorted.Swdl
             bool bByPass;
             J1587ReceiveMessage MessageFromPort = new J1587ReceiveMessage();
             Fingerprint Fingerprint = new Fingerprint();
-            J1587Common.MailboxFilter Filt1 = new J1587Common.MailboxFilter((ushort)MyWriteBlockStruct.uchMID, (ushort)254, (ushort)172, (ushort)9, (ushort)9999);
-            J1587Common.MailboxFilter Filt2 = new J1587Common.MailboxFilter((ushort)MyWriteBlockStruct.uchMID, (ushort)254, (ushort)172, (ushort)226, (ushort)9999);
-            J1587Common.MailboxFilter.Filter[] filterList = new J1587Common.MailboxFilter[] { Filt1, Filt2 }.Select(f => f.filter).ToArray();
+            J1587Common.MailboxFilter ackFilter = new J1587Common.MailboxFilter((ushort)MyWriteBlockStruct.uchMID, (ushort)254, (ushort)172, (ushort)9, (ushort)9999);
+            J1587Common.MailboxFilter busyFilter = new J1587Common.MailboxFilter((ushort)MyWriteBlockStruct.uchMID, (ushort)254, (ushort)172, (ushort)226, (ushort)9999);
+            J1587Common.MailboxFilter.Filter[] filterList = new J1587Common.MailboxFilter[] { ackFilter, busyFilter }.Select(f => f.filter).ToArray();
 
             // Areas without dataset content are skipped, with no login and no messages.
             for (int nAreaNumber = 0; nAreaNumber < MyWriteBlockStruct.uchNumberOfAreas; nAreaNumber++) {
@@ -1564,9 +1564,9 @@ namespace Torronix.ApciPlus.ApciPorted.Swdl
             ReturnCode uchCanRetPartialErase;
             byte uchReqRetry;
             J1587ReceiveMessage MessageFromPort = new J1587ReceiveMessage();
-            J1587Common.MailboxFilter Filt1 = new J1587Common.MailboxFilter((ushort)MyWriteBlockStruct.uchMID, (ushort)254, (ushort)172, (ushort)9, (ushort)9999);
-            J1587Common.MailboxFilter Filt2 = new J1587Common.MailboxFilter((ushort)MyWriteBlockStruct.uchMID, (ushort)254, (ushort)172, (ushort)226, (ushort)9999);
-            J1587Common.MailboxFilter Filt3 = new J1587Common.MailboxFilter((ushort)MyWriteBlockStruct.uchMID, (ushort)254, (ushort)172, (ushort)215, (ushort)9999);
+            J1587Common.MailboxFilter ackFilter = new J1587Common.MailboxFilter((ushort)MyWriteBlockStruct.uchMID, (ushort)254, (ushort)172, (ushort)9, (ushort)9999);
+            J1587Common.MailboxFilter busyFilter = new J1587Common.MailboxFilter((ushort)MyWriteBlockStruct.uchMID, (ushort)254, (ushort)172, (ushort)226, (ushort)9999);
+            J1587Common.MailboxFilter downloadCompleteFilter = new J1587Common.MailboxFilter((ushort)MyWriteBlockStruct.uchMID, (ushort)254, (ushort)172, (ushort)215, (ushort)9999);
 
             uint uiFromAddr;
             uint uiToAddr;
@@ -1614,7 +1614,7 @@ namespace Torronix.ApciPlus.ApciPorted.Swdl
                     }
                 }
                 uchCanRetPartialErase = MyPort.SendReceive(message, MyComStruct.sendTimeout,
-                    new J1587Common.MailboxFilter[3] { Filt1, Filt2, Filt3 }.Select(f => f.filter).ToArray(),
+                    new J1587Common.MailboxFilter[3] { ackFilter, busyFilter, downloadCompleteFilter }.Select(f => f.filter).ToArray(),
                     uchMessages, ulTimeout, out MessageFromPort);
 
                 if (m_progress.IsActive()) {
