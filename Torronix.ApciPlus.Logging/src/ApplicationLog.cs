@@ -59,25 +59,25 @@ namespace Torronix.ApciPlus.Logging
 		}
 		internal static string GetTea2PlusCommunicationLoggerName(ILogConnection connection)
 		{
-			return GetLoggerName("15765-2", connection);
+			return GetLoggerName(LogBroker.Tea2PlusCommunicationLoggerName, connection);
 		}
 		internal static string GetDoipCommunicationLoggerName(ILogConnection connection)
 		{
-			return GetLoggerName("13400-2", connection);
+			return GetLoggerName(LogBroker.DoipCommunicationLoggerName, connection);
 		}
 		internal static string GetTea2PlusCanCommunicationLoggerName(ILogConnection connection)
 		{
 			// The trailing spaces pad the name to seven characters, the same width as "15765-2",
 			// so log columns line up.
-			return GetLoggerName("CAN    ", connection);
+			return GetLoggerName(LogBroker.Tea2PlusCanCommunicationLoggerName, connection);
 		}
 		internal static string GetTea2PlusUudtCommunicationLoggerName(ILogConnection connection)
 		{
-			return GetLoggerName("UUDT   ", connection);
+			return GetLoggerName(LogBroker.Tea2PlusUudtCommunicationLoggerName, connection);
 		}
 		internal static string GetSwdlStatisticsLoggerName(ILogConnection connection)
 		{
-			return GetLoggerName("SWDL", connection);
+			return GetLoggerName(LogBroker.SwdlStatisticsLoggerName, connection);
 		}
 
 		/// <summary>
