@@ -40,17 +40,17 @@ namespace Torronix.ApciPlus.Logging
 				return defaultName;
 			}
 
-			var s = new System.Text.StringBuilder();
-			s.Append(connection.Name);
+			var builder = new System.Text.StringBuilder();
+			builder.Append(connection.Name);
 			if (connection.Channel.HasValue)
 			{
-				s.AppendFormat(":Ch{0}", connection.Channel);
+				builder.AppendFormat(":Ch{0}", connection.Channel);
 			}
 
-			s.Append(' ');
-			s.Append(defaultName);
+			builder.Append(' ');
+			builder.Append(defaultName);
 
-			return s.ToString();
+			return builder.ToString();
 		}
 
 		internal string GetApplicationLoggerName(ILogConnection connection)

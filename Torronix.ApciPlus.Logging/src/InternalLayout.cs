@@ -37,7 +37,7 @@ namespace Torronix.ApciPlus.Logging
 				return string.Empty;
 			}
 
-			var s = new StringBuilder();
+			var builder = new StringBuilder();
 			var newLine = false;
 			foreach (var ch in txt)
 			{
@@ -49,15 +49,15 @@ namespace Torronix.ApciPlus.Logging
 				{
 					if (newLine)
 					{
-						s.Append(' ');
+						builder.Append(' ');
 						newLine = false;
 					}
 
-					s.Append(ch);
+					builder.Append(ch);
 				}
 			}
 
-			return s.ToString();
+			return builder.ToString();
 		}
 
 		/// <summary>
@@ -68,14 +68,14 @@ namespace Torronix.ApciPlus.Logging
 		private string FormatFault(string severity, ContextMessage message, string intro, ApciPlusLoggingEvent loggingEvent)
 		{
 			var exception = message.Message as Exception;
-			var s = new StringBuilder($"{intro}{severity}: [{loggingEvent.LoggerName}] {exception?.GetType().Name}: ");
+			var builder = new StringBuilder($"{intro}{severity}: [{loggingEvent.LoggerName}] {exception?.GetType().Name}: ");
 			if (exception == null)
 			{
-				s.Append(message.Message);
+				builder.Append(message.Message);
 			}
 			else
 			{
-				s.Append(FormatFault(exception));
+				builder.Append(FormatFault(exception));
 			}
 
 			if (message.Photo != null)
@@ -90,11 +90,11 @@ namespace Torronix.ApciPlus.Logging
 						first = false;
 					}
 
-					s.Append(string.Format("\r\n{0}{1} {2}", intro, indent, line));
+					builder.Append(string.Format("\r\n{0}{1} {2}", intro, indent, line));
 				}
 			}
 
-			return s.ToString();
+			return builder.ToString();
 		}
 
 		/// <summary>
@@ -139,28 +139,28 @@ namespace Torronix.ApciPlus.Logging
 		/// </summary>
 		private string FormatData(IDictionary data)
 		{
-			var s = new StringBuilder();
+			var builder = new StringBuilder();
 			var items = 0;
 			foreach (DictionaryEntry pair in data)
 			{
 				if (items++ == 0)
 				{
-					s.Append('[');
+					builder.Append('[');
 				}
 				else
 				{
-					s.Append(", ");
+					builder.Append(", ");
 				}
 
-				s.Append(string.Format("{0}={1}", pair.Key, pair.Value));
+				builder.Append(string.Format("{0}={1}", pair.Key, pair.Value));
 			}
 
 			if (items > 0)
 			{
-				s.Append(']');
+				builder.Append(']');
 			}
 
-			return s.ToString();
+			return builder.ToString();
 		}
 
 		internal string Format(ApciPlusLoggingEvent loggingEvent)
