@@ -8,12 +8,12 @@ namespace Torronix.ApciPlus.Windows.VocomII
     /// </summary>
     public class ConnectionParameter
     {
-        private readonly Parameter p;
+        private readonly Parameter parameter;
         private readonly string value;
 
-        public ConnectionParameter(Parameter p, string value)
+        public ConnectionParameter(Parameter parameter, string value)
         {
-            this.p = p;
+            this.parameter = parameter;
             this.value = value;
         }
 
@@ -22,13 +22,13 @@ namespace Torronix.ApciPlus.Windows.VocomII
             get
             {
                 // The key is the enum member name, for example "SerialNumber", not its number.
-                return new Rp1210ConnectParameter(p.ToString(), value);
+                return new Rp1210ConnectParameter(parameter.ToString(), value);
             }
         }
 
         public override string ToString()
         {
-            return $"{p}={value}";
+            return $"{parameter}={value}";
         }
 
         public enum Parameter

@@ -133,9 +133,9 @@ namespace Torronix.ApciPlus.Windows.VocomII
             if(object.ReferenceEquals(this, other)) { 
                 return true;
             }
-            var ostring = other.ToString();
-            var tstring = ToString();
-            return ostring.Equals(tstring);
+            var otherText = other.ToString();
+            var thisText = ToString();
+            return otherText.Equals(thisText);
         }
 
         /// <summary>
