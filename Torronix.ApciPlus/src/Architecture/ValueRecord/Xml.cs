@@ -139,7 +139,7 @@ public static class Xml
             return null;
         }
 
-        // #210385 do not allow duplicate id:s
+        // do not allow duplicate id:s
         globalElements = globalElements.Distinct(new globalIdComparer()).ToList();
 
         var exportDoc = new XElement(XmlDefinition.GlbData1_3.Elem.DiagnosticObjectGlobalData,
