@@ -81,18 +81,18 @@ namespace Torronix.ApciPlus.GenericRp1210
     /// </summary>
     public bool Equals(ICarrier other)
     {
-      var o = other as Rp1210Connection;
-      if (o == null)
+      var otherConnection = other as Rp1210Connection;
+      if (otherConnection == null)
       {
         return false;
       }
       if (rp1210Adapter == null)
       {
-        return o.rp1210Adapter == null && o.clientId == clientId;
+        return otherConnection.rp1210Adapter == null && otherConnection.clientId == clientId;
       }
       else
       {
-        return rp1210Adapter.Equals(o.rp1210Adapter) && clientId == o.clientId;
+        return rp1210Adapter.Equals(otherConnection.rp1210Adapter) && clientId == otherConnection.clientId;
       }
     }
 

@@ -477,11 +477,11 @@ namespace Torronix.ApciPlus.Architecture.Conditions
         [UnconditionalSuppressMessage("NativeAOT", "IL2075", Justification = "DIGNT-2050")]
         private object HandleUnaryOperatorNew(IEvaluationContext context, object value)
         {
-            string text = this.operand.ToString();
-            int open = text.IndexOf('(');
-            int close = text.LastIndexOf(')');
-            string typeName = text.Substring(0, open);
-            string memberPath = close != -1 ? text.Substring(close + 1) : string.Empty;
+            string operandText = this.operand.ToString();
+            int open = operandText.IndexOf('(');
+            int close = operandText.LastIndexOf(')');
+            string typeName = operandText.Substring(0, open);
+            string memberPath = close != -1 ? operandText.Substring(close + 1) : string.Empty;
             if (memberPath.StartsWith("."))
             {
                 memberPath = memberPath.Substring(1);
@@ -491,7 +491,7 @@ namespace Torronix.ApciPlus.Architecture.Conditions
             object[] args = null;
             if (open + 1 < close)
             {
-                string[] argTexts = text.Substring(open + 1, close - open - 1).Split(',');
+                string[] argTexts = operandText.Substring(open + 1, close - open - 1).Split(',');
                 args = new object[argTexts.Length];
                 for (int i = 0; i < argTexts.Length; i++)
                 {

@@ -91,16 +91,16 @@ namespace Torronix.ApciPlus.Architecture.Conditions
 			
 			reader.ReadStartElement("ExpressionCondition", "");
 
-			string text = reader.ReadString();
+			string expressionText = reader.ReadString();
             try
             {
-				expression = ExpressionParser.Parse(text);
+				expression = ExpressionParser.Parse(expressionText);
 				unparsedText = null;
 			}
 			catch (Exception)
 			{
                 expression = null;
-				unparsedText = text;
+				unparsedText = expressionText;
 			}
 
 			reader.ReadEndElement();

@@ -294,30 +294,30 @@ public class ParameterContext : ICloneable, IEvaluationContext
             throw new Exception("Only supported for ElementType parameters");
         }
         List<string> minBoundaries = GetMinBoundaries(paramRelations, param.Id.Code);
-        PrimitiveValue a = iScalarRecord.MinValue;
-        foreach (string item in minBoundaries)
+        PrimitiveValue minValue = iScalarRecord.MinValue;
+        foreach (string boundaryCode in minBoundaries)
         {
             // Related parameters are searched before requested ones, so a related value wins if
             // both hold the code.
-            IScalarRecord other = relatedParameters.GetParameter(item);
-            PrimitiveValue b = UnitConvertIfNeeded(iScalarRecord, other);
-            if (b == null)
+            IScalarRecord relatedRecord = relatedParameters.GetParameter(boundaryCode);
+            PrimitiveValue boundValue = UnitConvertIfNeeded(iScalarRecord, relatedRecord);
+            if (boundValue == null)
             {
-                IScalarRecord other2 = requestedParameters.GetParameter(item);
-                b = UnitConvertIfNeeded(iScalarRecord, other2);
+                IScalarRecord requestedRecord = requestedParameters.GetParameter(boundaryCode);
+                boundValue = UnitConvertIfNeeded(iScalarRecord, requestedRecord);
             }
-            if (b != null)
+            if (boundValue != null)
             {
                 // Each lower bound can only raise the minimum, never lower it below the record's
                 // own MinValue.
-                a = Max(a, b);
+                minValue = Max(minValue, boundValue);
                 continue;
             }
             // Every bounding code named by a relation must be present in the context, or the limit
             // cannot be computed.
             throw new InvalidOperationException("Related parameter not found in context.");
         }
-        return a;
+        return minValue;
     }
 
     internal PrimitiveValue GetMaxValue(IParameter param)
@@ -328,25 +328,25 @@ public class ParameterContext : ICloneable, IEvaluationContext
             throw new Exception("Only supported for simple scalar type parameters");
         }
         List<string> maxBoundaries = GetMaxBoundaries(paramRelations, param.Id.Code);
-        PrimitiveValue a = iScalarRecord.MaxValue;
-        foreach (string item in maxBoundaries)
+        PrimitiveValue maxValue = iScalarRecord.MaxValue;
+        foreach (string boundaryCode in maxBoundaries)
         {
-            IScalarRecord other = relatedParameters.GetParameter(item);
-            PrimitiveValue b = UnitConvertIfNeeded(iScalarRecord, other);
-            if (b == null)
+            IScalarRecord relatedRecord = relatedParameters.GetParameter(boundaryCode);
+            PrimitiveValue boundValue = UnitConvertIfNeeded(iScalarRecord, relatedRecord);
+            if (boundValue == null)
             {
-                IScalarRecord other2 = requestedParameters.GetParameter(item);
-                b = UnitConvertIfNeeded(iScalarRecord, other2);
+                IScalarRecord requestedRecord = requestedParameters.GetParameter(boundaryCode);
+                boundValue = UnitConvertIfNeeded(iScalarRecord, requestedRecord);
             }
-            if (b != null)
+            if (boundValue != null)
             {
                 // Each upper bound can only lower the maximum.
-                a = Min(a, b);
+                maxValue = Min(maxValue, boundValue);
                 continue;
             }
             throw new InvalidOperationException("Related parameter not found in context.");
         }
-        return a;
+        return maxValue;
     }
 
     /// <summary>
@@ -368,31 +368,31 @@ public class ParameterContext : ICloneable, IEvaluationContext
 
     internal List<string> GetMinBoundaries(Relation[] paramRelations, string code)
     {
-        List<string> list = new List<string>();
+        List<string> boundaryCodes = new List<string>();
         foreach (Relation relation in paramRelations)
         {
             // A relation "Less < Greater" where this code is Greater makes Less a lower bound for
             // it.
             if (relation.Greater == code)
             {
-                list.Add(relation.Less);
+                boundaryCodes.Add(relation.Less);
             }
         }
-        return list;
+        return boundaryCodes;
     }
 
     internal List<string> GetMaxBoundaries(Relation[] paramRelations, string code)
     {
-        List<string> list = new List<string>();
+        List<string> boundaryCodes = new List<string>();
         foreach (Relation relation in paramRelations)
         {
             // The mirror case: where this code is Less, Greater is an upper bound for it.
             if (relation.Less == code)
             {
-                list.Add(relation.Greater);
+                boundaryCodes.Add(relation.Greater);
             }
         }
-        return list;
+        return boundaryCodes;
     }
 
     private PrimitiveValue Max(PrimitiveValue pv1, PrimitiveValue pv2)

@@ -13,10 +13,10 @@ internal delegate Session CreateSessionDelegate(
     IFunctionalSessionCordinatable parent,
 
     // The connection to communicate on
-    IConnection key1,
+    IConnection connection,
 
     // The address if the ECU
-    INodeId key2);
+    INodeId nodeId);
 
 /// <summary>
 /// Diagnostic session with one node; Enter and Leave calls are counted and must be balanced.

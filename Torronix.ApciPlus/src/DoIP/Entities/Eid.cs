@@ -60,7 +60,7 @@ public class Eid
     {
         // PhysicalAddress.Parse takes the hex forms it supports; input that does not give 6 bytes
         // fails in the constructor.
-        var a = PhysicalAddress.Parse(eid);
-        return new Eid(a.GetAddressBytes());
+        var address = PhysicalAddress.Parse(eid);
+        return new Eid(address.GetAddressBytes());
     }
 }

@@ -28,8 +28,8 @@ public class Gid : PhysicalAddress
 
     public static new Gid Parse(string gid)
     {
-        var a = PhysicalAddress.Parse(gid);
-        return new Gid(a.GetAddressBytes());
+        var address = PhysicalAddress.Parse(gid);
+        return new Gid(address.GetAddressBytes());
     }
 
     public override bool Equals(object comparand)

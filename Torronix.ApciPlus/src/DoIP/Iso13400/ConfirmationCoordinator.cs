@@ -116,7 +116,7 @@ internal class ConfirmationCoordinator(BothLogs log)
             // Packs tester into the low 16 bits and server into the high 16 bits (little-endian),
             // e.g. tester 0x0E80, server 0x1001 gives key 0x10010E80; distinct pairs never
             // collide.
-            var b = new byte[]
+            var keyBytes = new byte[]
             {
                 (byte)(testerAddress & 0xFF),
                 (byte)((testerAddress >> 8) & 0xFF),
@@ -124,7 +124,7 @@ internal class ConfirmationCoordinator(BothLogs log)
                 (byte)((serverAddress >> 8) & 0xFF)
             };
 
-            return BitConverter.ToInt32(b, 0);
+            return BitConverter.ToInt32(keyBytes, 0);
         }
     }
 }

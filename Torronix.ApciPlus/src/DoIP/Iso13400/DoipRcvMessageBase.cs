@@ -129,16 +129,16 @@ namespace Torronix.ApciPlus.DoIP.Iso13400
 
         private string FormatRoutingactivAtionsResponse()
         {
-            string s;
+            string message;
             // Addresses are read big-endian: bytes 0x0E,0x00 give 0e00.
             UInt16 sa = (ushort)BitConverterEx.ToUInt64(data, 8, 2, true);
             UInt16 ta = (ushort)BitConverterEx.ToUInt64(data, 10, 2, true);
-            s = "RCV "
+            message = "RCV "
                 + string.Format("{0:x4} ", ta)
                 + PayloadType.RoutingActivationResponse.ToString() + " "
                 + string.Format("{0:x4} ", sa)
                 + LogFilter.Filter(truncate, data.Skip(DiagnosticMessageHeaderLength).ToArray(), true, false);
-            return s;
+            return message;
         }
 
         private string FormatNegativeAcknowledge()
@@ -163,16 +163,16 @@ namespace Torronix.ApciPlus.DoIP.Iso13400
         {
             UInt16 sa = (ushort)BitConverterEx.ToUInt64(data, 8, 2, true);
             UInt16 ta = (ushort)BitConverterEx.ToUInt64(data, 10, 2, true);
-            string s = messageType;
-            s += string.Format("{0:x4} ", sa);
+            string message = messageType;
+            message += string.Format("{0:x4} ", sa);
             // 0xEFFF is treated as the functional target address; every other target is logged as
             // physical.
             if (ta == 0xEFFF)
-                s += "FUNC ";
+                message += "FUNC ";
             else
-                s += "PHYS ";
-            s += string.Format("{0:x4} ", ta);
-            return s;
+                message += "PHYS ";
+            message += string.Format("{0:x4} ", ta);
+            return message;
         }
 
         private string FormatDiagnosticMessage()

@@ -77,17 +77,17 @@ namespace Torronix.ApciPlus.Architecture.Commands.OnVehicleTestRequest
         /// </returns>
         public override string ToString()
         {
-            StringBuilder s = new StringBuilder();
+            StringBuilder mswList = new StringBuilder();
             foreach (string msw in this.MainSoftwares)
             {
                 // A comma goes only between entries, so an empty list prints as "TestMswFilter()".
-                if (s.Length > 0)
+                if (mswList.Length > 0)
                 {
-                    s.Append(',');
+                    mswList.Append(',');
                 }
-                s.Append(msw);
+                mswList.Append(msw);
             }
-            return string.Format("{0}({1})", this.GetType().Name, s);
+            return string.Format("{0}({1})", this.GetType().Name, mswList);
         }
     }
 }

@@ -27,9 +27,9 @@ namespace Torronix.ApciPlus.Communication.Iso14229.ApplicationLayer.SecurityAcce
             if (length > 2)
             {
                 // Example: a six-byte reply gives a four-byte seed copied from offset two.
-                int num = length - 2;
-                this.SecuritySeed = new byte[num];
-                Array.Copy(message, 2, SecuritySeed, 0, num);
+                int seedLength = length - 2;
+                this.SecuritySeed = new byte[seedLength];
+                Array.Copy(message, 2, SecuritySeed, 0, seedLength);
             }
         }
 

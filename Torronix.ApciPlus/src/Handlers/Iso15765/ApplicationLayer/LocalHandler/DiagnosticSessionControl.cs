@@ -202,8 +202,8 @@ internal class DiagnosticSessionControl : ServiceBase<DiagnosticSessionControl>,
 
         // Keys come from the reply source address, which matches the target address the request
         // was stored under.
-        SRKey key = new (ai.SA, true);
-        SRKey key2 = new (ai.SA, false);
+        SRKey functionalKey = new (ai.SA, true);
+        SRKey physicalKey = new (ai.SA, false);
         
         if (result == Communication.Iso15765.NetworkLayer.Result.Ok)
         {
@@ -240,18 +240,18 @@ internal class DiagnosticSessionControl : ServiceBase<DiagnosticSessionControl>,
                     
                     using(_lockPendingRequests.EnterScope())
                     {
-                        if (PendingRequests.TryGetValue(key, out SessionRequest request))
+                        if (PendingRequests.TryGetValue(functionalKey, out SessionRequest functionalRequest))
                         {
-                            pendingSessionRequest=request;
+                            pendingSessionRequest=functionalRequest;
                         }
                         else
                         {
                             // Only the second lookup removes its entry; the first one leaves it in
                             // place.
-                            if (PendingRequests.TryGetValue(key2, out SessionRequest requestFunctional))
+                            if (PendingRequests.TryGetValue(physicalKey, out SessionRequest physicalRequest))
                             {
-                                pendingSessionRequest = requestFunctional;
-                                PendingRequests.Remove(key2);
+                                pendingSessionRequest = physicalRequest;
+                                PendingRequests.Remove(physicalKey);
                             }
                         }
                     }
@@ -292,8 +292,8 @@ internal class DiagnosticSessionControl : ServiceBase<DiagnosticSessionControl>,
                 //Negative service - Remove the entry, something is wrong...
                 using(_lockPendingRequests.EnterScope())
                 {
-                    // Removes only the key2 entry, not the key entry.
-                    PendingRequests.Remove(key2);
+                    // Removes only the physicalKey entry, not the functionalKey entry.
+                    PendingRequests.Remove(physicalKey);
                 }
 
                 var confirm = new NegativeConfirmParams

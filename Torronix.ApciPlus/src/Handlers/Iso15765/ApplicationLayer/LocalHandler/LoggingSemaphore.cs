@@ -236,14 +236,14 @@ public class LoggingSemaphore
 
     public bool WaitOne(int timeout)
     {
-        bool flag = this.wrappedSemaphore.Wait(timeout);
-        if (flag)
+        bool acquired = this.wrappedSemaphore.Wait(timeout);
+        if (acquired)
         {
             log.Private.Debug(string.Format("Aquired the semaphore: {0}", (object) this.name), Array.Empty<object>());
-            return flag;
+            return acquired;
         }
         log.Private.Debug(string.Format("Timed out waiting for semaphore: {0}", (object) this.name), Array.Empty<object>());
-        return flag;
+        return acquired;
     }
 
     public int Release()

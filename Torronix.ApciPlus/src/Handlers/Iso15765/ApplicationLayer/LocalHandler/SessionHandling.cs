@@ -165,16 +165,16 @@ namespace Torronix.ApciPlus.Handlers.Iso15765.ApplicationLayer.LocalHandler
         {
             get
             {
-                int c = 0;
+                int activeCount = 0;
                 foreach (PhysicalSessionHandler session in physicalByTa.Values)
                 {
                     // Handlers stay in the map after Stop, so only those with a live
                     // SessionControl are counted.
                     if (session.SessionControl != null)
-                        c++;
+                        activeCount++;
                 }
 
-                return c;
+                return activeCount;
             }
         }
     }

@@ -101,31 +101,31 @@ namespace Torronix.ApciPlus.Handlers.Iso15765.NetworkLayer.Rp1210
 		/// </summary>
 		private void ConfirmTimedOutPendingRequests()
 		{
-			IList<PendingRequest> list = new List<PendingRequest>();
+			IList<PendingRequest> timedOutRequests = new List<PendingRequest>();
 			using (pendingRequests_lock.EnterScope())
 			{
-				int num = 0;
+				int failedCount = 0;
 				var now = DateTime.Now;
-				foreach (PendingRequest item in new ReadOnlyCollection<PendingRequest>(pendingRequests.Values.ToList()))
+				foreach (PendingRequest pendingRequest in new ReadOnlyCollection<PendingRequest>(pendingRequests.Values.ToList()))
 				{
-					TimeSpan timeSpan = now - item.RequestTime;
-					bool flag = item.Exception != null;
+					TimeSpan timeSpan = now - pendingRequest.RequestTime;
+					bool flag = pendingRequest.Exception != null;
 					if (flag)
 					{
-						num++;
+						failedCount++;
 						// Casting to uint wraps a negative span, as when the clock moves back, to
 						// a large value, so such requests count as timed out.
 						bool flag2 = (uint)timeSpan.TotalMilliseconds > PendingTimeoutMs;
 						if (flag2)
 						{
-							list.Add(item);
+							timedOutRequests.Add(pendingRequest);
 						}
 					}
 				}
 				// Some failed requests are not yet old enough, so the check is rescheduled as a
 				// one-shot at a fifth of the timeout, but never sooner than 25 ms. With the
 				// default 500 ms this gives 100 ms.
-				bool flag3 = num > list.Count;
+				bool flag3 = failedCount > timedOutRequests.Count;
 				if (flag3)
 				{
 					Timer timer;
@@ -142,9 +142,9 @@ namespace Torronix.ApciPlus.Handlers.Iso15765.NetworkLayer.Rp1210
 			}
 			// Confirms are raised outside the lock so that subscriber callbacks do not run while
 			// the lock is held.
-			foreach (PendingRequest item2 in list)
+			foreach (PendingRequest timedOutRequest in timedOutRequests)
 			{
-				ReportConfirm(item2.MessageType, item2.AI, Result.Error, 0u, item2.Exception);
+				ReportConfirm(timedOutRequest.MessageType, timedOutRequest.AI, Result.Error, 0u, timedOutRequest.Exception);
 			}
 		}
 
