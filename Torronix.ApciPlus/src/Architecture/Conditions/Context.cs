@@ -405,7 +405,7 @@ namespace Torronix.ApciPlus.Architecture.Conditions
 
         public override object Value
         {
-            [UnconditionalSuppressMessage("NativeAOT", "IL3051", Justification = "DIGNT-2050")]
+            [UnconditionalSuppressMessage("NativeAOT", "IL3051", Justification = "Condition expressions reach properties and types by name through reflection")]
             get
             {
                 object? value = null;
@@ -432,7 +432,7 @@ namespace Torronix.ApciPlus.Architecture.Conditions
 
                 return value;
             }
-            [UnconditionalSuppressMessage("NativeAOT", "IL3051", Justification = "DIGNT-2050")]
+            [UnconditionalSuppressMessage("NativeAOT", "IL3051", Justification = "Condition expressions reach properties and types by name through reflection")]
             set
             {
                 object? inst = null;
@@ -468,7 +468,7 @@ namespace Torronix.ApciPlus.Architecture.Conditions
             }
         }
 
-        [UnconditionalSuppressMessage("NativeAOT", "IL2075", Justification = "DIGNT-2050")]
+        [UnconditionalSuppressMessage("NativeAOT", "IL2075", Justification = "Condition expressions reach properties and types by name through reflection")]
         private static object? GetPropertyValue(object obj, string prop, object[]? index)
         {
             if (obj == null || prop == null)
@@ -519,7 +519,7 @@ namespace Torronix.ApciPlus.Architecture.Conditions
             return null;
         }
 
-        [UnconditionalSuppressMessage("NativeAOT", "IL2075", Justification = "DIGNT-2050")]
+        [UnconditionalSuppressMessage("NativeAOT", "IL2075", Justification = "Condition expressions reach properties and types by name through reflection")]
         private static void SetPropertyValue(object obj, string prop, object[]? index, object value)
         {
             if (obj == null || prop == null)

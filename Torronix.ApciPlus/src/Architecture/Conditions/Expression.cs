@@ -472,9 +472,9 @@ namespace Torronix.ApciPlus.Architecture.Conditions
         /// <param name="context">The context used to evaluate the constructor arguments.</param>
         /// <param name="value">The evaluated operand.</param>
         /// <returns>The created instance, or the value of the property path on it.</returns>
-        [UnconditionalSuppressMessage("NativeAOT", "IL2026", Justification = "DIGNT-2050")]
-        [UnconditionalSuppressMessage("NativeAOT", "IL2072", Justification = "DIGNT-2050")]
-        [UnconditionalSuppressMessage("NativeAOT", "IL2075", Justification = "DIGNT-2050")]
+        [UnconditionalSuppressMessage("NativeAOT", "IL2026", Justification = "Condition expressions reach properties and types by name through reflection")]
+        [UnconditionalSuppressMessage("NativeAOT", "IL2072", Justification = "Condition expressions reach properties and types by name through reflection")]
+        [UnconditionalSuppressMessage("NativeAOT", "IL2075", Justification = "Condition expressions reach properties and types by name through reflection")]
         private object HandleUnaryOperatorNew(IEvaluationContext context, object value)
         {
             string operandText = this.operand.ToString();
