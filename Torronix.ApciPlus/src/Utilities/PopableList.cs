@@ -67,8 +67,7 @@ internal class PopableList<T> : IList<T>
     {
         using var _ = _syncObject.EnterScope();
         var popable = GetPopable(item);
-        var success = popable != null && popables.Remove(popable);
-        return success;
+        return popable != null && popables.Remove(popable);
     }
 
     public int Count

@@ -413,8 +413,7 @@ public class Uwa : Torronix.ApciPlus.GenericRp1210.Rp1210Adapter, global::Torron
                     throw log.Error(new global::Torronix.ApciPlus.Error.UwaAdminException("Admin_FWUpgrade", ret));
 
                 // ret is always 0 here, since any non-zero value has already thrown.
-                FirmwareUpgradeObject firmwareUpgradeObject = new FirmwareUpgradeObject(ret, this);
-                return firmwareUpgradeObject;
+                return new FirmwareUpgradeObject(ret, this);
             }
             finally
             {

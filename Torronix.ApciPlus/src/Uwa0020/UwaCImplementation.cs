@@ -174,8 +174,7 @@ namespace Torronix.ApciPlus.Uwa0020
       public override int GetSignalStrength()
       {
          // The 64-bit property value is cast to int. A value outside the int range would wrap.
-         int wlanSignalStrength = (int)VocomIoctl.GetSigned64BitPropertyValue("Wlan.Radio.SignalStrength");
-         return wlanSignalStrength;
+         return (int)VocomIoctl.GetSigned64BitPropertyValue("Wlan.Radio.SignalStrength");
       }
 
       public override UwaInfo GetInfo()
@@ -209,8 +208,7 @@ namespace Torronix.ApciPlus.Uwa0020
 
       public override AdapterType GetAdapterType()
       {
-         var adapterType = VocomIoctl.ParseAdapterType(VocomIoctl.GetStringPropertyValue("PartNumber"));
-         return adapterType;
+         return VocomIoctl.ParseAdapterType(VocomIoctl.GetStringPropertyValue("PartNumber"));
       }
 
       public override IUwaHardwareStatus GetUwaHardwareStatus(IConnection connection)

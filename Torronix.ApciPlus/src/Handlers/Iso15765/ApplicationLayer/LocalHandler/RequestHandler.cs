@@ -1719,8 +1719,7 @@ namespace Torronix.ApciPlus.Handlers.Iso15765.ApplicationLayer.LocalHandler
 
         internal bool AreAllTimersStopped()
         {
-            bool result = !P2Timer.IsActive && !P3Timer.IsActive && !NetworkLayerConfirmTimer.IsActive && !NetworkLayerIndicationTimer.IsActive && !RepeatRequestTimer.IsActive;
-            return result;
+            return !P2Timer.IsActive && !P3Timer.IsActive && !NetworkLayerConfirmTimer.IsActive && !NetworkLayerIndicationTimer.IsActive && !RepeatRequestTimer.IsActive;
         }
 
         internal MessageRequest Request => request;
@@ -1734,8 +1733,7 @@ namespace Torronix.ApciPlus.Handlers.Iso15765.ApplicationLayer.LocalHandler
             // A positive response carries the request SID plus 0x40. The byte cast wraps, so, for
             // example, an SID of 0xC0 yields 0x00.
             byte okResponse = (byte)(request.MessageData[0] + 0x40);
-            var result = messageData[0] == okResponse;
-            return result;
+            return messageData[0] == okResponse;
         }
 
         private bool IsNegativeResponse(byte[] messageData, uint length)

@@ -59,8 +59,7 @@ namespace Torronix.ApciPlus.Handlers.Iso15765.NetworkLayer.Rp1210
 		BothLogs CreateLog(Connection connection)
 		{
 			_loggerName = Torronix.ApciPlus.Logging.ApplicationLog.GetTea2PlusCommunicationLoggerName(connection);
-			var log = new BothLogs(new DoubleLog(_loggerName));
-			return log;
+			return new BothLogs(new DoubleLog(_loggerName));
 		}
 
 		/// <summary>
@@ -109,14 +108,12 @@ namespace Torronix.ApciPlus.Handlers.Iso15765.NetworkLayer.Rp1210
 				foreach (PendingRequest pendingRequest in new ReadOnlyCollection<PendingRequest>(pendingRequests.Values.ToList()))
 				{
 					TimeSpan timeSpan = now - pendingRequest.RequestTime;
-					bool flag = pendingRequest.Exception != null;
-					if (flag)
+					if (pendingRequest.Exception != null)
 					{
 						failedCount++;
 						// Casting to uint wraps a negative span, as when the clock moves back, to
 						// a large value, so such requests count as timed out.
-						bool flag2 = (uint)timeSpan.TotalMilliseconds > PendingTimeoutMs;
-						if (flag2)
+						if ((uint)timeSpan.TotalMilliseconds > PendingTimeoutMs)
 						{
 							timedOutRequests.Add(pendingRequest);
 						}
@@ -125,8 +122,7 @@ namespace Torronix.ApciPlus.Handlers.Iso15765.NetworkLayer.Rp1210
 				// Some failed requests are not yet old enough, so the check is rescheduled as a
 				// one-shot at a fifth of the timeout, but never sooner than 25 ms. With the
 				// default 500 ms this gives 100 ms.
-				bool flag3 = failedCount > timedOutRequests.Count;
-				if (flag3)
+				if (failedCount > timedOutRequests.Count)
 				{
 					Timer timer;
 					if ((timer = pendingRequestsTimer) == null)
@@ -179,11 +175,9 @@ namespace Torronix.ApciPlus.Handlers.Iso15765.NetworkLayer.Rp1210
 				{
 					// Add returns false when a request with the same AI already exists. A stale
 					// entry is replaced; a fresh one trips the assertion.
-					bool flag = !pendingRequests.Add(messageType, ai);
-					if (flag)
+					if (!pendingRequests.Add(messageType, ai))
 					{
-						bool flag2 = (uint)(DateTime.Now - pendingRequests[ai].RequestTime).TotalMilliseconds > PendingTimeoutMs;
-						if (flag2)
+						if ((uint)(DateTime.Now - pendingRequests[ai].RequestTime).TotalMilliseconds > PendingTimeoutMs)
 						{
 							pendingRequests.Remove(ai);
 							pendingRequests.Add(messageType, ai);
@@ -207,8 +201,7 @@ namespace Torronix.ApciPlus.Handlers.Iso15765.NetworkLayer.Rp1210
 		/// </summary>
 		internal void ReportConfirm(MessageType messageType, AI ai, Result result, uint timestamp, Exception exception)
 		{
-			bool flag = !pendingRequests.Remove(ai);
-			if (!flag)
+			if (pendingRequests.Remove(ai))
 			{
 				usDataConfirm?.Invoke(messageType, ai, result, timestamp, exception);
 			}
@@ -363,8 +356,7 @@ namespace Torronix.ApciPlus.Handlers.Iso15765.NetworkLayer.Rp1210
 			Check.Require(log, msg is TxMessage, "msg", "msg is not of type TxMessage");
 			// Only an incomplete transfer produces a confirm here. A successful send waits for the
 			// adapter's Confirm indication.
-			bool flag = result.TransferStatus == TransferStatus.NotComplete;
-			if (flag)
+			if (result.TransferStatus == TransferStatus.NotComplete)
 			{
 				TxMessage txMessage = msg as TxMessage;
 				ReportConfirm(txMessage.MessageType, txMessage.Ai, Result.Error, 0u, result.Exception);
