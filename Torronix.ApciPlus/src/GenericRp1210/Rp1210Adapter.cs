@@ -503,7 +503,7 @@ namespace Torronix.ApciPlus.GenericRp1210
                     log.State("Calling ClientConnect(\"{0}\")", connectionString);
                     // The buffer constants are 16384, which fits in a short (max 32767), so the
                     // casts do not wrap.
-                    rp1210Conn = ClientConnect((short)DeviceId, connectionString, (short)DefaultTxBuffer, (short)DefaultRxBuffer, 0);
+                    rp1210Conn = ClientConnect(DeviceId, connectionString, (short)DefaultTxBuffer, (short)DefaultRxBuffer, 0);
 
                     // CurrentBusSpeed is copied only after ClientConnect returned without
                     // throwing, so it reflects the speed the driver accepted. Settings of another
@@ -578,7 +578,7 @@ namespace Torronix.ApciPlus.GenericRp1210
             {
                 using (SyncObject.EnterScope())
                 {
-                    var ex = TryPingAdapter((short)DeviceId,
+                    var ex = TryPingAdapter(DeviceId,
                         GetConnectionString(communicationSettings, adapterSettings),
                         DefaultTxBuffer,
                         DefaultRxBuffer,

@@ -54,7 +54,7 @@ internal class Reservation
 
     /// <summary>   Gets the time remaining in milliseconds. </summary>
     /// <value> The time remaining milliseconds. </value>
-    public int TimeRemainingMs => unchecked((int) (durationMs - (long) ((DateTime.Now.Ticks - startTime) / 10000)));
+    public int TimeRemainingMs => unchecked((int) (durationMs - ((DateTime.Now.Ticks - startTime) / 10000)));
 
     /// <summary>   Gets the context this reservation is in. </summary>
     public static int ThisContext => Thread.CurrentThread.ManagedThreadId;

@@ -33,7 +33,7 @@ namespace Torronix.ApciPlus.Communication.ApplicationLayerBase
         public NegativeConfirmParams(
             AI ai,
             byte[] messageData)
-            : base(ai, (byte)messageData[1], Result.Negative, null)
+            : base(ai, messageData[1], Result.Negative, null)
         {
             // Index 1 holds the rejected service id and index 2 the code, so messageData needs at
             // least three bytes; shorter input throws IndexOutOfRangeException, and null throws

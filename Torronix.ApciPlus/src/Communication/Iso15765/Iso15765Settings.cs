@@ -40,7 +40,7 @@ namespace Torronix.ApciPlus.Communication.Iso15765
 		{
 			Check.NotNull.Require(log, other, nameof(other));
 
-			NetworkLayerSettings = (Iso15765NetworkLayerSettings)other.NetworkLayerSettings.Clone();
+			NetworkLayerSettings = other.NetworkLayerSettings.Clone();
 			ApplicationLayerSettings = (Iso15765ApplicationLayerSettings)other.ApplicationLayerSettings.Clone();
 		}
 

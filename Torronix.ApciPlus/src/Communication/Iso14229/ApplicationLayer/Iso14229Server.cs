@@ -80,7 +80,7 @@ namespace Torronix.ApciPlus.Communication.Iso14229.ApplicationLayer
         {
             ApiAuthorizer.Authorize(MethodAuthorization.GetIso14229);
 
-            var task = new ClearDiagnosticInformationTask((LocalHandler.DiagnosticServices)GetAppLayer(), TesterAddress, serverAddress, TAType.Physical, groupOfDtc, Priority);
+            var task = new ClearDiagnosticInformationTask(GetAppLayer(), TesterAddress, serverAddress, TAType.Physical, groupOfDtc, Priority);
 
             // Disposing the driver releases the task resources even when the call throws.
             using (var taskDriver = new TaskDriver(task, _cancellationToken))
@@ -104,7 +104,7 @@ namespace Torronix.ApciPlus.Communication.Iso14229.ApplicationLayer
         {
             ApiAuthorizer.Authorize(MethodAuthorization.GetIso14229);
 
-            IDiagnosticServices appLayer = (LocalHandler.DiagnosticServices)GetAppLayer();
+            IDiagnosticServices appLayer = GetAppLayer();
             // The false argument is passed unchanged to the task; its meaning lies in the task.
             var task = new DiagnosticSessionControlTask(appLayer, TesterAddress, serverAddress, TAType.Physical, false, sessionType, Priority);
 
@@ -126,7 +126,7 @@ namespace Torronix.ApciPlus.Communication.Iso14229.ApplicationLayer
         {
             ApiAuthorizer.Authorize(MethodAuthorization.GetIso14229);
 
-            IDiagnosticServices appLayer = (LocalHandler.DiagnosticServices)GetAppLayer();
+            IDiagnosticServices appLayer = GetAppLayer();
 
             var task = new EcuResetTask(appLayer, TesterAddress, serverAddress,
                 TAType.Physical, false, (byte)subfunction, Priority);
@@ -149,7 +149,7 @@ namespace Torronix.ApciPlus.Communication.Iso14229.ApplicationLayer
         {
             ApiAuthorizer.Authorize(MethodAuthorization.GetIso14229);
 
-            var appLayer = (LocalHandler.DiagnosticServices)GetAppLayer();
+            var appLayer = GetAppLayer();
             var task = new InputOutputControlTask(appLayer, TesterAddress, serverAddress, TAType.Physical,
                 identifier, controlAction, data, Priority);
 
@@ -180,7 +180,7 @@ namespace Torronix.ApciPlus.Communication.Iso14229.ApplicationLayer
             // here.
             AuthorizeWithMultipleMethods();
 
-            var task = new ReadDataByIdentifierTask((LocalHandler.DiagnosticServices)GetAppLayer(),
+            var task = new ReadDataByIdentifierTask(GetAppLayer(),
                 TesterAddress, serverAddress, TAType.Physical, new List<UInt16> { identifier }, Priority);
 
             using (var taskDriver = new TaskDriver(task, _cancellationToken))
@@ -232,7 +232,7 @@ namespace Torronix.ApciPlus.Communication.Iso14229.ApplicationLayer
         {
             ApiAuthorizer.Authorize(MethodAuthorization.GetIso14229);
 
-            var appLayer = (LocalHandler.DiagnosticServices)GetAppLayer();
+            var appLayer = GetAppLayer();
             var requestParams = new ReadDTCInformation.RequestDTCByStatusMask
             {
                 AddressInfo = GetAddressInfo(),
@@ -262,7 +262,7 @@ namespace Torronix.ApciPlus.Communication.Iso14229.ApplicationLayer
         {
             ApiAuthorizer.Authorize(MethodAuthorization.GetIso14229);
 
-            var task = new RoutineControlTask((LocalHandler.DiagnosticServices)GetAppLayer(), TesterAddress, serverAddress, TAType.Physical,
+            var task = new RoutineControlTask(GetAppLayer(), TesterAddress, serverAddress, TAType.Physical,
                 routineControlType, identifier, data, Priority)
             {
                 MinimumStatusRecordLength = 0
@@ -289,7 +289,7 @@ namespace Torronix.ApciPlus.Communication.Iso14229.ApplicationLayer
         {
             ApiAuthorizer.Authorize(MethodAuthorization.GetIso14229);
 
-            var task = new SecurityAccessTask((LocalHandler.DiagnosticServices)GetAppLayer(), TesterAddress, serverAddress,
+            var task = new SecurityAccessTask(GetAppLayer(), TesterAddress, serverAddress,
                 TAType.Physical, securityLevel, new byte[] { }, Priority);
 
             using (var taskDriver = new TaskDriver(task, _cancellationToken))
@@ -317,7 +317,7 @@ namespace Torronix.ApciPlus.Communication.Iso14229.ApplicationLayer
         {
             ApiAuthorizer.Authorize(MethodAuthorization.GetIso14229);
 
-            var task = new SecurityAccessTask((LocalHandler.DiagnosticServices)GetAppLayer(), TesterAddress, serverAddress,
+            var task = new SecurityAccessTask(GetAppLayer(), TesterAddress, serverAddress,
                 TAType.Physical, (byte)(securityLevel + 1), key, Priority);
 
             using (var taskDriver = new TaskDriver(task, _cancellationToken))
@@ -338,7 +338,7 @@ namespace Torronix.ApciPlus.Communication.Iso14229.ApplicationLayer
         {
             ApiAuthorizer.Authorize(MethodAuthorization.GetIso14229);
 
-            var task = new WriteDataByIdentifierTask((LocalHandler.DiagnosticServices)GetAppLayer(),
+            var task = new WriteDataByIdentifierTask(GetAppLayer(),
                 TesterAddress, serverAddress, TAType.Physical, false, identifier, data, Priority);
 
             using (var taskDriver = new TaskDriver(task, _cancellationToken))

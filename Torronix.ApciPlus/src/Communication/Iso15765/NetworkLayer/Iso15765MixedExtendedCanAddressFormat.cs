@@ -71,7 +71,7 @@ internal class Iso15765MixedExtendedCanAddressFormat : IIso15765AddressFormat, I
     }
     var taType = (TAType)((type == 0x02) ? 0x00 : 0x01);
 
-    var ae = (byte)canData[0];
+    var ae = canData[0];
 
     ai = new AI(ta, sa, taType, ae);
     return true;

@@ -25,7 +25,7 @@ namespace Torronix.ApciPlus.Communication.Iso14229.ApplicationLayer.Communicatio
                 MessageTooShort(length, "ControlType");
             }
 
-            SubFunction = (byte)message[1];
+            SubFunction = message[1];
         }
     }
 }

@@ -25,7 +25,7 @@ namespace Torronix.ApciPlus.Communication.Iso14229.ApplicationLayer.ControlDTCSe
                 MessageTooShort(length, "DTCSettingType");
             }
 
-            SubFunction = (byte)message[1];
+            SubFunction = message[1];
         }
     }
 }

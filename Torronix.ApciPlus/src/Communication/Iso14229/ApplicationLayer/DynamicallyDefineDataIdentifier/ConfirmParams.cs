@@ -27,7 +27,7 @@ namespace Torronix.ApciPlus.Communication.Iso14229.ApplicationLayer.DynamicallyD
             {
                 throw new Exception($"Message is not a confirmation for DynamicallyDefineDataIdentifier; messag[0] = {((DataIdentifier)message[0]).ToString()}");
             }
-            SubFunction = (byte)message[1];
+            SubFunction = message[1];
             // Only an exact length of 4 sets the identifier; otherwise it stays 0.
             if (message.Length == 4)
             {
@@ -49,7 +49,7 @@ namespace Torronix.ApciPlus.Communication.Iso14229.ApplicationLayer.DynamicallyD
                 MessageTooShort(length, "definitionType");
             }
 
-            SubFunction = (byte)message[1];
+            SubFunction = message[1];
 
             if (message.Length >= 4)
             {

@@ -57,7 +57,7 @@ namespace Torronix.ApciPlus.Communication.Iso14229.ApplicationLayer.LinkControl
             }
             else
             {
-                msg.Add((byte)(this.LinkControlType));
+                msg.Add(this.LinkControlType);
             }
             // Switches on the unmasked type, so the suppress bit never changes the chosen payload.
             switch (this.LinkControlType)

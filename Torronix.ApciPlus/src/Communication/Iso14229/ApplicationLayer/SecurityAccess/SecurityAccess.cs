@@ -53,7 +53,7 @@ namespace Torronix.ApciPlus.Communication.Iso14229.ApplicationLayer.SecurityAcce
         {
             List<byte> msg = new List<byte>();
             msg.Add(SI);
-            msg.Add((byte)this.SecurityAccessType);
+            msg.Add(this.SecurityAccessType);
             if (this.RequestData != null)
             {
                 msg.AddRange(this.RequestData);

@@ -17,7 +17,7 @@ namespace Torronix.ApciPlus.Communication.Iso14229.ApplicationLayer.TransferData
         {
             List<byte> msg = new List<byte>();
             msg.Add(SI);
-            msg.Add((byte)this.BlockSequenceCounter);
+            msg.Add(this.BlockSequenceCounter);
             if (this.Data != null)
             {
                 msg.AddRange(Data);

@@ -374,16 +374,13 @@ namespace Torronix.ApciPlus.Handlers.Iso11898.DatalinkLayer.Rp1210
         /// <exception cref="System.ArgumentOutOfRangeException">type</exception>
         protected void LogTxTraffic(TxMsg msg, DatalinkLayerHandler.Primitive type)
         {
-            // The cast is redundant because msg is already a TxMsg.
-            TxMsg txMsg = (TxMsg)msg;
-
             switch (type)
             {
                 // Confirmations are logged where they are raised, so nothing is written here.
                 case DatalinkLayerHandler.Primitive.Confirm:
                     break;
                 case DatalinkLayerHandler.Primitive.Request:
-                    this.trafficLog.Traffic(new Iso11898MessageSend(txMsg.Identifier, txMsg.Dlc, txMsg.Data).ToString());
+                    this.trafficLog.Traffic(new Iso11898MessageSend(msg.Identifier, msg.Dlc, msg.Data).ToString());
                     break;
                 default:
                     throw new ArgumentOutOfRangeException("type");

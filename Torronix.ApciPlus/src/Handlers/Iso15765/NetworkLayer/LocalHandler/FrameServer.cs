@@ -357,7 +357,7 @@ namespace Torronix.ApciPlus.Handlers.Iso15765.NetworkLayer.LocalHandler
 						{
 							// The flow control comes from the peer, so the transmission it
 							// controls is keyed by the swapped address.
-							Transmission t = (Transmission)m_transmitQueue.GetValueOrDefault(reverseAi);
+							Transmission t = m_transmitQueue.GetValueOrDefault(reverseAi);
 							if (t != null)
 							{
 								t.IndicationTiming((FlowControlFrame)newFrame);
@@ -492,7 +492,7 @@ namespace Torronix.ApciPlus.Handlers.Iso15765.NetworkLayer.LocalHandler
 		{
 			using (_lock_m_receiveQueue.EnterScope())
 			{
-				Reception reception = (Reception)m_receiveQueue.GetValueOrDefault(timeoutProcedure.ai);
+				Reception reception = m_receiveQueue.GetValueOrDefault(timeoutProcedure.ai);
 				if (reception == null)
 				{
 					return;
@@ -564,7 +564,7 @@ namespace Torronix.ApciPlus.Handlers.Iso15765.NetworkLayer.LocalHandler
 					long requestTime = 0;
 					if (allowFlowControlSend)
 					{
-						Transmission transmission = (Transmission)m_transmitQueue.GetValueOrDefault(pdu.AI);
+						Transmission transmission = m_transmitQueue.GetValueOrDefault(pdu.AI);
 
 						if (transmission != null && pdu is not FlowControlFrame)
 						{
@@ -576,7 +576,7 @@ namespace Torronix.ApciPlus.Handlers.Iso15765.NetworkLayer.LocalHandler
 						{
 							using (_lock_m_receiveQueue.EnterScope())
 							{
-								Reception reception = (Reception)m_receiveQueue.GetValueOrDefault(pdu.AI.Swap());
+								Reception reception = m_receiveQueue.GetValueOrDefault(pdu.AI.Swap());
 								if (reception != null)
 								{
 									requestTime = reception.RequestTiming(pdu, m_statistics, m_pduTransmitter.N_AsAverage);
@@ -623,7 +623,7 @@ namespace Torronix.ApciPlus.Handlers.Iso15765.NetworkLayer.LocalHandler
 								{
 									using (_lock_m_receiveQueue.EnterScope())
 									{
-										Reception reception = (Reception)m_receiveQueue.GetValueOrDefault(pdu.AI.Swap());
+										Reception reception = m_receiveQueue.GetValueOrDefault(pdu.AI.Swap());
 										if (reception != null)
 										{
 											reception.ConfirmTiming(pdu);
