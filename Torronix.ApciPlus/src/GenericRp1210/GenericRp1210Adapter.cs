@@ -299,7 +299,7 @@ namespace Torronix.ApciPlus.GenericRp1210
 
 				Int16 status = rp1210Dll!.ClientConnect(0, deviceId, protocol, txBufferSize, rcvBufferSize, isAppPacketizingIncomingMsgs, 27015);
 
-				if (status < 0 || status > 127)
+				if (status < MinValidId || status > MaxValidId)
 				{
 					GetErrorMsg(status, out string detailedMessage);
 					return new Rp1210Exception(Rp1210Function.ClientConnect, status, this, detailedMessage);
@@ -316,7 +316,7 @@ namespace Torronix.ApciPlus.GenericRp1210
 
 			short status = rp1210Dll!.ClientConnect(0, deviceId, protocol, txBufferSize, rcvBufferSize, isAppPacketizingIncomingMsgs, 27015);
 
-			if (status < 0 || status > 127)
+			if (status < MinValidId || status > MaxValidId)
 			{
 				GetErrorMsg(status, out string detailedMessage);
 				return new Rp1210Exception(Rp1210Function.ClientConnect, status, this, detailedMessage);
