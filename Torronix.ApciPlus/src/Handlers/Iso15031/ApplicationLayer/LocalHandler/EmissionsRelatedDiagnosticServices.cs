@@ -42,7 +42,7 @@ namespace Torronix.ApciPlus.Handlers.Iso15031.ApplicationLayer.LocalHandler
         }
 
         internal override Communication.ApplicationLayerBase.BaseConfirmParams HandlePositiveIndication(
-            MessageType messageType, AI ai, byte[] messageData, uint length, Result result1, uint timestamp)
+            MessageType messageType, AI ai, byte[] messageData, uint length, Result result, uint timestamp)
         {
             // The length arrives as a uint and is cast to int. In an unchecked context, a value
             // above int.MaxValue would become negative, so the confirm parameters rely on lengths
@@ -76,7 +76,7 @@ namespace Torronix.ApciPlus.Handlers.Iso15031.ApplicationLayer.LocalHandler
         }
 
         internal override Communication.ApplicationLayerBase.BaseConfirmParams HandlePositiveIndication(
-            MessageType messageType, AI ai, byte[] messageData, uint length, Result result1, uint timestamp)
+            MessageType messageType, AI ai, byte[] messageData, uint length, Result result, uint timestamp)
         {
             // The cast from uint to int behaves the same way as in the freeze-frame confirm.
             return new Communication.Iso15031.ApplicationLayer.RequestOnBoardMonitoringTestResultsForSpecificMonitoredSystems.ConfirmParams(ai, messageData, (int)length);
@@ -109,7 +109,7 @@ namespace Torronix.ApciPlus.Handlers.Iso15031.ApplicationLayer.LocalHandler
         }
 
         internal override Communication.ApplicationLayerBase.BaseConfirmParams HandlePositiveIndication(
-            MessageType messageType, AI ai, byte[] messageData, uint length, Result result1, uint timestamp)
+            MessageType messageType, AI ai, byte[] messageData, uint length, Result result, uint timestamp)
         {
             return new Communication.Iso15031.ApplicationLayer.RequestEmissionRelatedDiagnosticTroubleCodesDetectedDuringCurrentOrLastCompletedDrivingCycle.ConfirmParams(ai, messageData, (int)length);
         }
@@ -140,7 +140,7 @@ namespace Torronix.ApciPlus.Handlers.Iso15031.ApplicationLayer.LocalHandler
         }
 
         internal override Communication.ApplicationLayerBase.BaseConfirmParams HandlePositiveIndication(
-            MessageType messageType, AI ai, byte[] messageData, uint length, Result result1, uint timestamp)
+            MessageType messageType, AI ai, byte[] messageData, uint length, Result result, uint timestamp)
         {
             return new Communication.Iso15031.ApplicationLayer.RequestEmissionRelatedDiagnosticTroubleCodesWithPermanentStatus.ConfirmParams(ai, messageData, (int)length);
         }
@@ -171,7 +171,7 @@ namespace Torronix.ApciPlus.Handlers.Iso15031.ApplicationLayer.LocalHandler
         }
 
         internal override Communication.ApplicationLayerBase.BaseConfirmParams HandlePositiveIndication(
-            MessageType messageType, AI ai, byte[] messageData, uint length, Result result1, uint timestamp)
+            MessageType messageType, AI ai, byte[] messageData, uint length, Result result, uint timestamp)
         {
             return new Communication.Iso15031.ApplicationLayer.RequestVehicleInformation.ConfirmParams(ai, messageData, (int)length);
         }

@@ -44,7 +44,7 @@ internal class RequestEmissionRelatedDiagnosticTroubleCodes : ServiceBase<Reques
                             AI ai,
                             byte[] messageData,
                             uint length,
-                            Communication.Iso15765.NetworkLayer.Result result1,
+                            Communication.Iso15765.NetworkLayer.Result result,
                             uint timestamp)
     {
         // The whole reply, with its length, is parsed by the confirm parameters.
