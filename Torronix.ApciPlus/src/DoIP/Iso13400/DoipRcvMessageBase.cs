@@ -192,8 +192,8 @@ namespace Torronix.ApciPlus.DoIP.Iso13400
                 return false;
             // The 4-byte big-endian length must equal the bytes after the 8-byte header, e.g. 00
             // 00 00 06 needs exactly 14 bytes in total.
-            int l = (int)BitConverterEx.ToUInt64(data, 4, 4, true);
-            if (data.Skip(DoipHeaderLength).ToArray().Length != l)
+            int payloadLength = (int)BitConverterEx.ToUInt64(data, 4, 4, true);
+            if (data.Skip(DoipHeaderLength).ToArray().Length != payloadLength)
                 return false;
             return true;
         }
