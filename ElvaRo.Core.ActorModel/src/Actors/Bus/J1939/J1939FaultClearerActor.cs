@@ -43,7 +43,7 @@ internal class J1939FaultClearerActor : ProdComActorBase
 
             // 255 is the J1939 global (broadcast) address, so with no nodes given the clear
             // request goes to every unit on the bus.
-            IReadOnlyList<IJ1939Node> productNodes = new List<IJ1939Node>() { new J1939Node() { Id = new J1939NodeId(255) } };
+            IReadOnlyList<IJ1939Node> productNodes = new List<IJ1939Node>() { new J1939Node() { Id = new J1939NodeId(J1939Definitions.DaGlobalAddress) } };
 
             // A null or empty node list keeps the broadcast default; only a non-empty list targets
             // specific units.

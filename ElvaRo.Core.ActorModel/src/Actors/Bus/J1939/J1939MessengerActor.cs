@@ -46,7 +46,7 @@ internal class J1939MessengerActor : ProdComActorBase
 
             SetEchoMode(0);
 
-            SetBlockTimeout(100);
+            SetBlockTimeout(J1939Definitions.DefaultBlockTimeout);
 
             SetAllFilterStatesToDiscard();
 
@@ -198,7 +198,7 @@ internal class J1939MessengerActor : ProdComActorBase
                     res.Add(data);
                     log.Info(CreateReadMessageLog(data, rawData));
 
-                    if (message.SourceAddress == 0xFF)
+                    if (message.SourceAddress == J1939Definitions.DaGlobalAddress)
                     {
                         // For a global request every new responder restarts the timeout, so
                         // reading ends only after a quiet period with no new source.
@@ -207,7 +207,7 @@ internal class J1939MessengerActor : ProdComActorBase
                 }
 
                 //With some modules we must stop and make a new request
-                if (message.ShouldStopAfterFirstResponse && data.Pgn == message.Pgn && data.Pgn != 0xEE00 && res.Any())
+                if (message.ShouldStopAfterFirstResponse && data.Pgn == message.Pgn && data.Pgn != J1939Definitions.PgnAddressClaimed && res.Any())
                 {
                     log.Info($"{data.Pgn}: stop after first response.");
                     break;
@@ -230,7 +230,7 @@ internal class J1939MessengerActor : ProdComActorBase
     private string CreateReadMessageLog(J1939Message data, byte[] rawData)
     {
         return
-            $"<-- RES: {data.SourceAddress:X2} ~ {0xF9:X2} (PGN:{data.Pgn}) [{GetStringFromByteArray(rawData)}]";
+            $"<-- RES: {data.SourceAddress:X2} ~ {J1939Definitions.SaDiagnosticTool1:X2} (PGN:{data.Pgn}) [{GetStringFromByteArray(rawData)}]";
     }
 
     private void ClaimAddress()
@@ -241,7 +241,7 @@ internal class J1939MessengerActor : ProdComActorBase
             var message = new byte[10];
             // Claims 0xF9, the same address used as source in requests and as destination in
             // filters.
-            message[0] = 0xF9;
+            message[0] = J1939Definitions.SaDiagnosticTool1;
 
             // Bytes 1-8 form the NAME; random values 0-99 keep it unlikely to collide with another
             // node.
@@ -347,12 +347,12 @@ internal class J1939MessengerActor : ProdComActorBase
         var message = new byte[7];
         // Flag 0x01 filters on PGN only for broadcast source 0xFF; 0x05 also matches the given
         // source address.
-        message[0] = sourceAddress == 0xFF ? (byte)0x01 : (byte)0x05;
+        message[0] = sourceAddress == J1939Definitions.DaGlobalAddress ? (byte)0x01 : (byte)0x05;
         // Low three little-endian bytes of the PGN; BitConverter assumes a little-endian host.
         Array.Copy(BitConverter.GetBytes(pgn), 0, message, 1, 3);
         message[4] = priority;
         message[5] = sourceAddress; // Source address
-        message[6] = 0xF9; // Destination address
+        message[6] = J1939Definitions.SaDiagnosticTool1; // Destination address
         SendCommand(connection!, CommandType.SetMessageFilteringForJ1939, message);
     }
 
@@ -360,7 +360,7 @@ internal class J1939MessengerActor : ProdComActorBase
         byte priority, bool block)
     {
         var message = CreatePgnRequestMessage(destinationAddress, pgn, priority);
-        var requestString = $"\t--> REQ: {0xF9:X2} ~ {destinationAddress:X2} (PGN:{pgn}) [{GetStringFromByteArray(message)}]";
+        var requestString = $"\t--> REQ: {J1939Definitions.SaDiagnosticTool1:X2} ~ {destinationAddress:X2} (PGN:{pgn}) [{GetStringFromByteArray(message)}]";
 
         log.Info(requestString);
 
@@ -374,9 +374,9 @@ internal class J1939MessengerActor : ProdComActorBase
     private static byte[] CreatePgnRequestMessage(byte destinationAddress, int pgn, byte priority)
     {
         var message = new byte[9];
-        Array.Copy(BitConverter.GetBytes(0xEA00), 0, message, 0, 3);
+        Array.Copy(BitConverter.GetBytes(J1939Definitions.PgnReq), 0, message, 0, 3);
         message[3] = priority;
-        message[4] = 0xF9;
+        message[4] = J1939Definitions.SaDiagnosticTool1;
         message[5] = destinationAddress;
         Array.Copy(BitConverter.GetBytes(pgn), 0, message, 6, 3);
         return message;

@@ -34,9 +34,9 @@ internal class J1939NodeListerActor : ProdComActorBase
     private IReadOnlyList<J1939PgnMessage> CreatePgnList(byte adressInfo, bool shouldStopAfterFirstResponse = false) =>
         new List<J1939PgnMessage>
         {
-            new (adressInfo, 65259, 6, DetectionTimeMs, false, shouldStopAfterFirstResponse),
-            new (adressInfo, 64965, 6, DetectionTimeMs, false, shouldStopAfterFirstResponse),
-            new (adressInfo, 65242, 6, DetectionTimeMs, false, shouldStopAfterFirstResponse)
+            new (adressInfo, J1939Definitions.PgnComponentIdentification, 6, DetectionTimeMs, false, shouldStopAfterFirstResponse),
+            new (adressInfo, J1939Definitions.PgnEcuId, 6, DetectionTimeMs, false, shouldStopAfterFirstResponse),
+            new (adressInfo, J1939Definitions.PgnSoftwareId, 6, DetectionTimeMs, false, shouldStopAfterFirstResponse)
         };
 
     public J1939NodeListerActor(ILogService logger)
@@ -91,7 +91,7 @@ internal class J1939NodeListerActor : ProdComActorBase
             // can arrive first and still end up on the same node.
             switch (message.Pgn)
             {
-                case 65259:
+                case J1939Definitions.PgnComponentIdentification:
                     try
                     {
                         var listNodesResults = ProcessReceivedComponentMessage(message);
@@ -108,14 +108,14 @@ internal class J1939NodeListerActor : ProdComActorBase
                     break;
                 // Software replies do not raise errors to the caller here, unlike the other two
                 // branches.
-                case 65242:
+                case J1939Definitions.PgnSoftwareId:
                     ProcessReceivedSoftwareMessage(message);
                     foreach (var localNode in localNodes)
                     {
                         replyTo!.Tell(new J1939ListNodesProgressMessage(message.Progress, new ListNodesResult { Node = localNode, Progress = message.Progress.Value }));
                     }
                     break;
-                case 64965:
+                case J1939Definitions.PgnEcuId:
                     try
                     {
                         var x = ProcessReceivedEcuMessage(message);
@@ -177,7 +177,7 @@ internal class J1939NodeListerActor : ProdComActorBase
         // example, 3 addresses give 9 requests.
         if (filter.IsNullOrEmpty())
         {
-            return CreatePgnList(255);
+            return CreatePgnList(J1939Definitions.DaGlobalAddress);
         }
 
         List<J1939PgnMessage> list = [];

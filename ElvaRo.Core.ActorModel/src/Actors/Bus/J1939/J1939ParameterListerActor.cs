@@ -5,6 +5,7 @@ using ElvaRo.Core.ActorModel.Messages.Bus.J1939.ListParameters;
 using ElvaRo.Core.Exceptions;
 using ElvaRo.Core.Interfaces;
 using ElvaRo.Core.Interfaces.Results;
+using ElvaRo.Core.J1939.Engine;
 using ElvaRo.Core.J1939.Metadata;
 using ElvaRo.Core.ValueObjects.NodeAggregate;
 using ElvaRo.Core.ValueObjects.ParameterAggregate;
@@ -95,7 +96,7 @@ internal class J1939ParameterListerActor : ProdComActorBase
             {
                 var parameterId = (IPgn)((IParameterIdFilter)parameterFilter).ParameterId;
                 var nodeAddress = parameterInput.NodeId is null
-                    ? (byte)255
+                    ? J1939Definitions.DaGlobalAddress
                     : ((IJ1939NodeId)parameterInput.NodeId).SourceAddress;
 
                 this.listParameterInputs.Add(parameterId);

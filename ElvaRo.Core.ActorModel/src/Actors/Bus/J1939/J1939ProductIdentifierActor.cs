@@ -22,7 +22,7 @@ internal class J1939ProductIdentifierActor : ProdComActorBase
 
     private readonly IReadOnlyList<J1939PgnMessage> parameters =
     [
-        new(255, 65260, 6, DetectionTimeMs, false, false)
+        new(J1939Definitions.DaGlobalAddress, J1939Definitions.PgnVin, 6, DetectionTimeMs, false, false)
     ];
 
     private readonly IVinValidator vinValidator;
@@ -82,7 +82,7 @@ internal class J1939ProductIdentifierActor : ProdComActorBase
         switch (message.Pgn)
         {
             //   PGN 65259 specifies the Component Identification
-            case 65259:
+            case J1939Definitions.PgnComponentIdentification:
                 //Software Identification
                 var Sfsplittedstring = strResponseData.Split('*');
                 var SwVerNo = Sfsplittedstring[0].Trim();
@@ -93,7 +93,7 @@ internal class J1939ProductIdentifierActor : ProdComActorBase
                 return new IdentifyProductResult { ProductInformation = prdInfos };
 
             //   PGN 65260 specifies the Vehicle Identification
-            case 65260:
+            case J1939Definitions.PgnVin:
 
                 if (strResponseData == null)
                 {
