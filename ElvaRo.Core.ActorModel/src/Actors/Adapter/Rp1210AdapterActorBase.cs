@@ -38,7 +38,7 @@ internal abstract class Rp1210AdapterActorBase<TAdapter, TWrapper, TWrapped> : A
             // dereference throws.
             connectionMonitorActor.Tell(new AdapterMonitorConnectionMessage(
                 message.ReplyTo,
-                (TWrapped)Adapter!.Wrapped,
+                Adapter!.Wrapped,
                 BusConnectionCache.ToImmutableList()));
         });
 

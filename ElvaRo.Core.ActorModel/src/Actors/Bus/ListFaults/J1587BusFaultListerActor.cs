@@ -40,7 +40,7 @@ namespace ElvaRo.Core.ActorModel.Actors.Bus.ListFaults
                 Connection = message.Connection,
                 DataSource = null!,
                 Filter = null!,
-                Properties = (Tea2FaultProperties)GetFaultProperties(message.ShouldReadExtendedData),
+                Properties = GetFaultProperties(message.ShouldReadExtendedData),
                 Vehicle = vehicle
             };
 

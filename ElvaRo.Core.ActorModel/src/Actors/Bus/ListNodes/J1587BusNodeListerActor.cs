@@ -121,7 +121,7 @@ internal class J1587BusNodeListerActor : ProdComActorBase
 			nodeListerActor.Tell(PoisonPill.Instance);
 
 			//Report nodes using parameter 237
-			Dictionary<INode, IActorRef> nodeSoftwareIdentification = reportedNodes.ToDictionary(k => (INode)k, v => (IActorRef)null);
+			Dictionary<INode, IActorRef> nodeSoftwareIdentification = reportedNodes.ToDictionary(k => k, v => (IActorRef)null);
 
 			// With no devices found there is nothing to read, so listing completes at once and the
 			// parameter lister is never sent work.
@@ -219,7 +219,7 @@ internal class J1587BusNodeListerActor : ProdComActorBase
 				   .Select(pv => (ParameterOutput: pv, ChassisId: ExtractChassisId(pv)))
 				   .Where(a => a.ChassisId.ChassisId is not null && a.ChassisId.SourceAddress is not null)
 				   .Select(a => (a.ChassisId.SourceAddress, ProductIdentifier: CreateProductIdentifier(a.ChassisId.ChassisId)))
-				   .ToDictionary(x => (IMid)x.SourceAddress, x => (IProductIdentifier)x.ProductIdentifier);
+				   .ToDictionary(x => x.SourceAddress, x => (IProductIdentifier)x.ProductIdentifier);
 
 				// Only devices found during listing get a chassis number; values from other
 				// sources are ignored.

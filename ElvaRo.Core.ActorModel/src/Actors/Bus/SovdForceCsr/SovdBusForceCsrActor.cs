@@ -283,7 +283,7 @@ internal class SovdBusForceCsrActor : ProdComActorBase
                 r.Authority_key_identifier,
                 r.Ack_signature,
                 r.Ack_signature_algorithm,
-                (int)r.Acknowledgement_result_enum))
+                r.Acknowledgement_result_enum))
             .ToList();
     }
 
