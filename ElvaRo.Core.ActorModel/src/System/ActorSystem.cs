@@ -65,9 +65,7 @@ internal class ActorSystem : IActorSystem, IDisposable
         var fullName = $"{actorName}_{index}";
 
         var props = DependencyResolver.For(actorSystem).Props<TActor>();
-        var actorRef = actorSystem.ActorOf(props, fullName);
-
-        return actorRef;
+        return actorSystem.ActorOf(props, fullName);
     }
 
     /// <summary>

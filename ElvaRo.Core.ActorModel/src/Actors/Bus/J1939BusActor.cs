@@ -297,7 +297,7 @@ internal class J1939BusActor : BusCanActorBase<IJ1939Node, IJ1939NodeId, IJ1939C
             message.RequiresManualStop,
             message.IsBendix);
 
-        var x = new BusExecuteRoutineMessage<IJ1939NodeId>(
+        return new BusExecuteRoutineMessage<IJ1939NodeId>(
             message.ReplyTo,
             newConnection,
             connectionInformation,
@@ -306,8 +306,6 @@ internal class J1939BusActor : BusCanActorBase<IJ1939Node, IJ1939NodeId, IJ1939C
             routine,
             message.CancellationToken,
             nodeActor);
-        
-        return x;
     }
     
     protected override BusWriteNodeMessageBase<IJ1939Node, IJ1939ConnectionInformation> CreateBusWriteNodeMessage(

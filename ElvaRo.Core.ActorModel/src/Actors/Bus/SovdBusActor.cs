@@ -570,8 +570,7 @@ internal class SovdBusActor : BusActorBase<IIso15765SovdNode, IIso15765NodeId, I
 
     private IActorRef CreateBusRoutineExecutorActor()
     {
-        var executor = Context.CreateActor<SovdBusRoutineExecutorActor>();
-        return executor;
+        return Context.CreateActor<SovdBusRoutineExecutorActor>();
     }
 
     private void ClearFaults(SovdBusClearFaultsMessage message)

@@ -70,8 +70,7 @@ namespace ElvaRo.Core.ActorModel.Services.Concept
                 response.EnsureSuccessStatusCode();
                 // The backend body is read as gzip-compressed text before JSON deserialization.
                 string result = await response.ReadAsGzipStringAsync();
-                LoadConceptsResponse loadConceptsResponse = serializer.DeserializeFromJson<LoadConceptsResponse>(result);
-                return loadConceptsResponse;
+                return serializer.DeserializeFromJson<LoadConceptsResponse>(result);
             }
             catch (Exception ex)
             {

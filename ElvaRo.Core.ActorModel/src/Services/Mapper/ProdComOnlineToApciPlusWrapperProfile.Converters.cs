@@ -152,14 +152,12 @@ internal partial class
 
         // Both caption fields carry the counter as text, so the caption is a number, not readable
         // text.
-        var apciTextDataType = new ElvaRo.ApciPlus.Domain.DataDefinitions.TextDataType
+        return new ElvaRo.ApciPlus.Domain.DataDefinitions.TextDataType
         {
             CaptionRef = $"{captionIndex}",
             Caption = $"{captionIndex}",
             Identifier = src.Identifier
         };
-
-        return apciTextDataType;
     }
 
     private ElvaRo.ApciPlus.Domain.DataDefinitions.StructElementType ConvertStructElementType(
@@ -173,7 +171,7 @@ internal partial class
 
         var captionIndex = Interlocked.Increment(ref index);
 
-        var apciStructElementType = new ElvaRo.ApciPlus.Domain.DataDefinitions.StructElementType
+        return new ElvaRo.ApciPlus.Domain.DataDefinitions.StructElementType
         {
             CaptionRef = $"{captionIndex}",
             Caption = $"{captionIndex}",
@@ -183,8 +181,6 @@ internal partial class
 
 
         };
-
-        return apciStructElementType;
     }
 
     private ElvaRo.ApciPlus.Domain.DataDefinitions.BitFieldElementType ConvertBitFieldElementType(
@@ -198,7 +194,7 @@ internal partial class
 
         var captionIndex = Interlocked.Increment(ref index);
 
-        var apciBitfieldElementType = new ElvaRo.ApciPlus.Domain.DataDefinitions.BitFieldElementType()
+        return new ElvaRo.ApciPlus.Domain.DataDefinitions.BitFieldElementType()
         {
             CaptionRef = $"{captionIndex}",
             Caption = $"{captionIndex}",
@@ -207,8 +203,6 @@ internal partial class
             startBit = src.startBit,
             EnumValue = ctx.Mapper.Map<ElvaRo.ApciPlus.Domain.DataDefinitions.EnumerationType[]>(src.EnumValue)
         };
-
-        return apciBitfieldElementType;
     }
    
     private IReadOnlyDictionary<uint, IMainSoftware> ConvertIso14229InformationToMainSoftwares(
@@ -321,12 +315,10 @@ internal partial class
 
         // Rebuilds the outer dictionary only to change the value type to the read-only interface,
         // since the dictionary types are not covariant.
-        var result = groupsByQuantityCode
+        return groupsByQuantityCode
             .ToDictionary(
                 kvp => kvp.Key,
                 kvp => (IReadOnlyDictionary<byte, ElvaRo.ApciPlus.Domain.Models.J1587.IUnit>)kvp.Value);
-
-        return result;
     }
 
     /// <summary>

@@ -212,29 +212,25 @@ internal partial class ValueObjectToApciPlusWrapperProfile : Profile
         // makes the whole level a leaf, and every member is then cast to IScalarRecord.
         if (src.ValueList.All(value => value.Type == ElvaRo.Core.ValueObjects.ValueAggregate.ValueType.Matrix))
         {
-            var matrix = new MatrixDimensionRecord()
+            return new MatrixDimensionRecord()
             {
                 Size = src.ValueList.Count,
                 Members = src.ValueList
                     .Select(value => (IMatrixRecord)ctx.Mapper.Map<IValueRecord>(value))
                     .ToList(),
             };
-
-            return matrix;
         }
         else
         {
             // Size and Members always have the same count. For example, three scalar values give
             // Size 3 and three leaf members.
-            var matrixLeaf = new MatrixDimensionLeafRecord()
+            return new MatrixDimensionLeafRecord()
             {
                 Size = src.ValueList.Count,
                 Members = src.ValueList
                     .Select(value => (IScalarRecord)ctx.Mapper.Map<IValueRecord>(value))
                     .ToList(),
             };
-
-            return matrixLeaf;
         }
     }
 
@@ -293,7 +289,7 @@ internal partial class ValueObjectToApciPlusWrapperProfile : Profile
         // unchanged. Keys of any other kind return null instead of throwing.
         if (src.Key is IPid pid)
         {
-            var parameter = new PidParameter()
+            return new PidParameter()
             {
                 Id = new Tea2ParameterId()
                 {
@@ -302,12 +298,10 @@ internal partial class ValueObjectToApciPlusWrapperProfile : Profile
 
                 Value = ctx.Mapper.Map<ElvaRo.ApciPlusWrapper.Domain.ValueRecord.IValueRecord>(src.Value)
             };
-
-            return parameter;
         }
         else if (src.Key is IPpid ppid)
         {
-            var parameter = new PpidParameter()
+            return new PpidParameter()
             {
                 Id = new Tea2ParameterId()
                 {
@@ -316,12 +310,10 @@ internal partial class ValueObjectToApciPlusWrapperProfile : Profile
 
                 Value = ctx.Mapper.Map<ElvaRo.ApciPlusWrapper.Domain.ValueRecord.IValueRecord>(src.Value)
             };
-
-            return parameter;
         }
         else if (src.Key is IDoid doid)
         {
-            var parameter = new AddressParameter()
+            return new AddressParameter()
             {
                 Id = new Tea2ParameterId()
                 {
@@ -330,8 +322,6 @@ internal partial class ValueObjectToApciPlusWrapperProfile : Profile
 
                 Value = ctx.Mapper.Map<ElvaRo.ApciPlusWrapper.Domain.ValueRecord.IValueRecord>(src.Value)
             };
-
-            return parameter;
         }
 
         return null;

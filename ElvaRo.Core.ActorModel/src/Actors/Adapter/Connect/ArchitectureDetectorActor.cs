@@ -193,7 +193,7 @@ internal class ArchitectureDetectorActor : ProdComActorBase
     /// </summary>
     private ArchitectureRequest CreateArchitectureRequest(IAdapter adapter)
     {
-        var architectureRequest = new ArchitectureRequest()
+        return new ArchitectureRequest()
         {
             Adapter = this.mapperService.Map<ElvaRo.ApciPlusWrapper.Domain.IAdapter>(adapter),
             AutoBaude = true,             
@@ -201,7 +201,6 @@ internal class ArchitectureDetectorActor : ProdComActorBase
             CanIds = new List<uint>() { 0x18DA0000, 0x1F400000 },
             Properties = ArchitectureRequestProperties.DoNothing
         };
-        return architectureRequest;
     }
 
     #endregion

@@ -31,8 +31,7 @@ namespace ElvaRo.Core.ActorModel.Actors.Bus.Connect
       // Speed and channel must be written to the default settings before Connect, which uses them
       // to open the link.
       adapterSettings.UpdateInformation(connectionInformation.Speed, (int)connectionInformation.Channel);
-      var connection = adapterApci.Connect(protocol, adapterSettings);
-      return connection;
+      return adapterApci.Connect(protocol, adapterSettings);
     }
 
   }

@@ -55,9 +55,7 @@ internal partial class Iso15765BusFaultListerActor : BusFaultListerActorBase<IIs
         {
             var request = BuildRequest(message, vehicle);
 
-            var response = await ApciPlusService.HandleAsync(request, cancellationTokenSource.Token);
-
-            return response;
+            return await ApciPlusService.HandleAsync(request, cancellationTokenSource.Token);
         }
 
         List<IObservable<IFaultResponse>> observables = new();
@@ -236,9 +234,7 @@ internal partial class Iso15765BusFaultListerActor : BusFaultListerActorBase<IIs
             return GetDtcFilter(faultIdentifier);
         }
 
-        var statusFilter = GetStatusFilter(faultsFilter);
-
-        return statusFilter;
+        return GetStatusFilter(faultsFilter);
     }
 
     /// <summary>

@@ -219,9 +219,7 @@ internal abstract class BusParameterListerActorBase<TNodeId , TResponse> : ProdC
             Error = exception ,
             Parameter = parameter
         };
-        var message = new BusListParametersProgressMessage(EmptyProgress.Instance , result , null);
-
-        return message;
+        return new BusListParametersProgressMessage(EmptyProgress.Instance , result , null);
     }
 
     private void StartListingIndividuals(CompositionProgress compositionProgress ,

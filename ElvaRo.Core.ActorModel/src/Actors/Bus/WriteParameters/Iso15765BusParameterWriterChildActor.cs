@@ -477,8 +477,7 @@ namespace ElvaRo.Core.ActorModel.Actors.Bus.WriteParameters
         private async Task<IObservable<ITea2PlusExtendedSessionResponse>> CreateExtendedSessionObservable(BusChildWriteParametersMessage message, CancellationToken cancellationToken)
         {
             Tea2PlusExtendedSessionRequest request = new(message.Connection);
-            var observable = await this.apciPlusService.HandleAsync<ITea2PlusExtendedSessionResponse>(request, cancellationToken);
-            return observable;
+            return await this.apciPlusService.HandleAsync<ITea2PlusExtendedSessionResponse>(request, cancellationToken);
         }
     }
 }

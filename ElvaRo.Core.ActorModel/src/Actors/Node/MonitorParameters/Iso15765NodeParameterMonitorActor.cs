@@ -45,8 +45,7 @@ internal class
             Node = MapperService.Map<ITea2PlusNode>(message.Node),
             Parameters = message.Parameters.ToList()
         };
-        var observable = await ApciPlusService.HandleAsync(parameterMonitoringRequest, cancellationToken);
-        return observable;
+        return await ApciPlusService.HandleAsync(parameterMonitoringRequest, cancellationToken);
     }
 
     /// <summary>

@@ -43,8 +43,7 @@ internal class J1587NodeParameterMonitorActor : NodeParameterMonitorActorBase<IJ
             Node = MapperService.Map<ITea2Node>(message.Node),
             Parameters = message.Parameters.ToList(),
         };
-        var observable = await ApciPlusService.HandleAsync(parameterMonitoringRequest, cancellationToken);
-        return observable;
+        return await ApciPlusService.HandleAsync(parameterMonitoringRequest, cancellationToken);
     }
 
     /// <summary>

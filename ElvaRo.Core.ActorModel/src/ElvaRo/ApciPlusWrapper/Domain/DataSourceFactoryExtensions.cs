@@ -24,8 +24,7 @@ internal static class DataSourceFactoryExtensions
             ? DefaultChassisId
             : productinformation.ChassisId.ToString();
         var dataSourceType = connectionInformation.GetDataSourceType();
-        var dataSource = self.CreateDataSource(chassisId, dataSourceType);
-        return dataSource;
+        return self.CreateDataSource(chassisId, dataSourceType);
     }
 
     /// <summary>

@@ -181,12 +181,10 @@ internal static class Iso15765CanNodeExtensions
         {
             // OrderBy is stable, so nodes with equal priority, including all unlisted nodes, keep
             // their input order.
-            var res = self
+            return self
                .Select(n => new { n, priority = GetNodePriority(n) })
                    .OrderBy(a => a.priority)
                        .Select(a => a.n);
-
-            return res;
         }
     }
 
