@@ -224,11 +224,11 @@ internal class CompositionProgress(int? numberOfChildActors = null) : IProgress
     {
         // The declared child count is carried over so the clone averages the same way.
         var clone = new CompositionProgress(numberOfChildActors);
-        foreach (var a in actorsCache)
+        foreach (var actorEntry in actorsCache)
         {
             // Children are cloned one by one so later updates to the copy leave this instance
             // unchanged.
-            clone.AddProgress(a.Key, a.Value.Clone());
+            clone.AddProgress(actorEntry.Key, actorEntry.Value.Clone());
         }
 
         // A status forced on an empty composition is carried over as well.
@@ -245,9 +245,9 @@ internal class CompositionProgress(int? numberOfChildActors = null) : IProgress
         // nothing to mark.
         if (actorsCache.IsNullOrEmpty())
         {
-            var p = new SingleProgress();
-            singleProgressAction(p);
-            tempProgress = p;
+            var finalProgress = new SingleProgress();
+            singleProgressAction(finalProgress);
+            tempProgress = finalProgress;
 
             return;
         }
@@ -265,11 +265,11 @@ internal class CompositionProgress(int? numberOfChildActors = null) : IProgress
         }
 
         // Set all of the progresses to the same status
-        foreach (var a in actorsCache.ToList())
+        foreach (var actorEntry in actorsCache.ToList())
         {
-            var p = new SingleProgress();
-            singleProgressAction(p);
-            actorsCache[a.Key] = p;
+            var finalProgress = new SingleProgress();
+            singleProgressAction(finalProgress);
+            actorsCache[actorEntry.Key] = finalProgress;
         }
     }
 }

@@ -187,9 +187,9 @@ internal class FreezeFrameService : IFreezeFrameService
         var freezeFrameParametersDict = dataSource.GetFreezeFrameParameters();
         ArgumentNullException.ThrowIfNull(freezeFrameParametersDict, nameof(freezeFrameParametersDict));
 
-        var node2 = mapperService.Map<IMidMswDst1Tuple>(node);
+        var midMswDst1Node = mapperService.Map<IMidMswDst1Tuple>(node);
 
-        var freezeFrameParameterList = dataSource.GetParameterPropertiesData(freezeFrameParameters, node2);
+        var freezeFrameParameterList = dataSource.GetParameterPropertiesData(freezeFrameParameters, midMswDst1Node);
         // Every one of the seven fixed codes must resolve for this node. A partial match is
         // rejected.
         if (freezeFrameParameterList.IsNullOrEmpty() || freezeFrameParameterList.Count != freezeFrameParameters.Count)
@@ -199,13 +199,13 @@ internal class FreezeFrameService : IFreezeFrameService
 
         // Keys of the data source dictionary are the status parameters, and values are the
         // matching result parameters.
-        var freezeFrameParameterList2 = dataSource.GetParameterPropertiesData(freezeFrameParametersDict.Keys.ToList(), node2);
+        var freezeFrameParameterList2 = dataSource.GetParameterPropertiesData(freezeFrameParametersDict.Keys.ToList(), midMswDst1Node);
         if (freezeFrameParameterList2.IsNullOrEmpty())
         {
             throw new ArgumentException("Freeze Frame Status Parameters can not be null or empty.");
         }
 
-        var freezeFrameParameterList3 = dataSource.GetParameterPropertiesData(freezeFrameParametersDict.Values.ToList(), node2);
+        var freezeFrameParameterList3 = dataSource.GetParameterPropertiesData(freezeFrameParametersDict.Values.ToList(), midMswDst1Node);
         if (freezeFrameParameterList3.IsNullOrEmpty())
         {
             throw new ArgumentException("Freeze Frame Result Parameters can not be null or empty.");

@@ -130,8 +130,8 @@ internal abstract class BusActorBase<TNode, TNodeId, TConnectionInformation, TCo
             {
                 progress.UpdateProgress(progress.Value + incrementValue);
                 var result = new ListNodesResult { Node = node };
-                var message1 = new BusListNodesProgressMessage(progress, result);
-                replyTo.Tell(message1);
+                var progressMessage = new BusListNodesProgressMessage(progress, result);
+                replyTo.Tell(progressMessage);
             }
 
             LogService.Info($"Completed with these nodes read: {string.Join(',', cachedNodes)}");

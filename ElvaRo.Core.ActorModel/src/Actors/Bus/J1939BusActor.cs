@@ -75,7 +75,7 @@ internal class J1939BusActor : BusCanActorBase<IJ1939Node, IJ1939NodeId, IJ1939C
         {
             try
             {
-                J1939BusIdentifyProductMessage x = new J1939BusIdentifyProductMessage(
+                J1939BusIdentifyProductMessage identifyProductMessage = new J1939BusIdentifyProductMessage(
                     message.ReplyTo,
                     messengerCoordinatorActor,
                     Connection,
@@ -83,7 +83,7 @@ internal class J1939BusActor : BusCanActorBase<IJ1939Node, IJ1939NodeId, IJ1939C
 
                 var busProductIdentifier = Context.CreateActor<J1939BusProductIdentifierActor>();
 
-                busProductIdentifier.Tell(x);
+                busProductIdentifier.Tell(identifyProductMessage);
 
                 // The bus stays Busy with this worker until the base class returns it to Idle.
                 Become(() => Busy(busProductIdentifier, message));
@@ -113,13 +113,13 @@ internal class J1939BusActor : BusCanActorBase<IJ1939Node, IJ1939NodeId, IJ1939C
 
                 // The worker gets an immutable snapshot of the cache, so a later
                 // J1939AcknowledgeCacheMessage does not change what an in-flight request sees.
-                var x = new J1939BusListLampsMessage(
+                var listLampsMessage = new J1939BusListLampsMessage(
                     message.ReplyTo,
                     Connection,
                     messengerCoordinatorActor,
                     acknowledgeCache.ToImmutableDictionary());
 
-                busLampsListerActor.Tell(x);
+                busLampsListerActor.Tell(listLampsMessage);
             }
             catch (Exception e)
             {

@@ -36,12 +36,12 @@ internal class ExceptionProfile : Profile {
         })
         .Where(a => a.parameters.Count > 0)
         .Select(a => new {
-          ape = a,
+          candidate = a,
           exceptionParam = a.parameters.FirstOrDefault(p => typeof(Exception).IsAssignableFrom(p.ParameterType)),
         })
         .Where(a => a.exceptionParam != null)
         .Select(a => new {
-          a.ape.ConstructorInfo,
+          a.candidate.ConstructorInfo,
           ExceptionType = a.exceptionParam!.ParameterType
         })
         .FirstOrDefault(),

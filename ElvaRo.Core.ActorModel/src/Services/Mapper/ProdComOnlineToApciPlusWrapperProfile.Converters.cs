@@ -101,7 +101,7 @@ internal partial class
 
         // A value that is missing, negative, not decimal or larger than ulong.MaxValue becomes 0,
         // so it can collide with a real zero entry.
-        var val = ulong.TryParse(src.value, out var v) ? v : 0UL;
+        var numericValue = ulong.TryParse(src.value, out var parsedValue) ? parsedValue : 0UL;
 
         var name = src.Text?.Identifier ?? string.Empty;
 
@@ -110,7 +110,7 @@ internal partial class
             CaptionId = captionIndex  ,
             DefaultCaption =  name,
             Identifier = name,
-            Value = val
+            Value = numericValue
         };
     }
 
@@ -250,7 +250,7 @@ internal partial class
         {
             // Keys that are not unsigned integers are dropped silently together with all their
             // bindings and security levels.
-            if (!uint.TryParse(msw, out var k))
+            if (!uint.TryParse(msw, out var mainSoftwareNumber))
             {
                 continue;
             }
@@ -274,7 +274,7 @@ internal partial class
 
             // Add cannot collide here only while distinct strings parse to distinct numbers; "7"
             // and "07" both parse to 7 and would throw.
-            mainSoftwaresDictionary.Add(k, apciMsw);
+            mainSoftwaresDictionary.Add(mainSoftwareNumber, apciMsw);
         }
 
         return mainSoftwaresDictionary;

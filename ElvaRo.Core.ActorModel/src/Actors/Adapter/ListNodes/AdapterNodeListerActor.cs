@@ -100,10 +100,10 @@ internal class AdapterNodeListerActor : ProdComActorBase
 
         // SOVD buses look up the ISO 15765 group, so node ids tagged as ISO 15765 also limit the
         // listing on SOVD buses.
-        var t = busActor.Key.ProtocolType == ProtocolType.Sovd ? ProtocolType.Iso15765 : busActor.Key.ProtocolType;
+        var nodeProtocolType = busActor.Key.ProtocolType == ProtocolType.Sovd ? ProtocolType.Iso15765 : busActor.Key.ProtocolType;
         // A bus with none of the requested nodes gets no message and returns null, so it is left
         // out of the progress count.
-        if (!nodeMap.TryGetValue(t, out var nodeId))
+        if (!nodeMap.TryGetValue(nodeProtocolType, out var nodeId))
             return null;
 
         return busActor.Key.ProtocolType switch

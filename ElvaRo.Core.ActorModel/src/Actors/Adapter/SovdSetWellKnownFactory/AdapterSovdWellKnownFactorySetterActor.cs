@@ -81,10 +81,10 @@ internal class AdapterSovdWellKnownFactorySetterActor : ProdComActorBase
         {
             compositionProgress!.MarkAsCompleted();
 
-            var m = new AdapterSovdSetWellKnownFactoryCompletedMessage(compositionProgress);
+            var completedMessage = new AdapterSovdSetWellKnownFactoryCompletedMessage(compositionProgress);
 
-            replyTo.Tell(m);
-            Context.Parent.Tell(m);
+            replyTo.Tell(completedMessage);
+            Context.Parent.Tell(completedMessage);
         });
 
         Receive<ErroredMessage>(message =>

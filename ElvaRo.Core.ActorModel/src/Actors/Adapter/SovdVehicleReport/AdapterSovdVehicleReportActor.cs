@@ -83,10 +83,10 @@ internal class AdapterSovdVehicleReportActor : ProdComActorBase
         {
             compositionProgress!.MarkAsCompleted();
 
-            var m = new AdapterSovdVehicleReportCompletedMessage(compositionProgress);
+            var completedMessage = new AdapterSovdVehicleReportCompletedMessage(compositionProgress);
 
-            replyTo.Tell(m);
-            Context.Parent.Tell(m);
+            replyTo.Tell(completedMessage);
+            Context.Parent.Tell(completedMessage);
         });
 
         Receive<ErroredMessage>(message =>

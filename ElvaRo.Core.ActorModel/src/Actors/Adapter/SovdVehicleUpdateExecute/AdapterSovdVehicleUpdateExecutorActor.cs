@@ -67,9 +67,9 @@ namespace ElvaRo.Core.ActorModel.Actors.Adapter.SovdVehicleUpdateExecute
             Receive<SovdBusVehicleUpdateExecuteCompletedMessage>(message =>
             {
                 compositionProgress.MarkAsCompleted();
-                var m = new AdapterSovdVehicleUpdateExecuteCompletedMessage(compositionProgress);
-                replyTo.Tell(m);
-                Context.Parent.Tell(m);
+                var completedMessage = new AdapterSovdVehicleUpdateExecuteCompletedMessage(compositionProgress);
+                replyTo.Tell(completedMessage);
+                Context.Parent.Tell(completedMessage);
             });
 
             Receive<ErroredMessage>(message =>

@@ -67,9 +67,9 @@ namespace ElvaRo.Core.ActorModel.Actors.Adapter.SovdVehicleUpdateList
             Receive<SovdBusVehicleUpdateListCompletedMessage>(message =>
             {
                 compositionProgress.MarkAsCompleted();
-                var m = new AdapterSovdVehicleUpdateListCompletedMessage(compositionProgress);
-                replyTo.Tell(m);
-                Context.Parent.Tell(m);
+                var completedMessage = new AdapterSovdVehicleUpdateListCompletedMessage(compositionProgress);
+                replyTo.Tell(completedMessage);
+                Context.Parent.Tell(completedMessage);
             });
 
             Receive<ErroredMessage>(message =>

@@ -161,8 +161,8 @@ internal class J1587BusFaultClearerActor : ProdComActorBase
                         this.logService.Info($"Progress: {onNext.Progress}");
                         progress.UpdateProgress(calculatedProgress);
 
-                        var result2 = new ClearFaultResult { Progress = progress.Value };
-                        replyTo.Tell(new BusClearFaultsProgressMessage(progress, result2), self);
+                        var progressResult = new ClearFaultResult { Progress = progress.Value };
+                        replyTo.Tell(new BusClearFaultsProgressMessage(progress, progressResult), self);
                     }
                     catch (Exception ex)
                     {

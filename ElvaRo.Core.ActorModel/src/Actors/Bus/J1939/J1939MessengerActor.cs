@@ -139,9 +139,9 @@ internal class J1939MessengerActor : ProdComActorBase
             return [];
         }
 
-        var res = new byte[returnValue];
-        Array.Copy(clientMessage, res, returnValue);
-        return res;
+        var receivedBytes = new byte[returnValue];
+        Array.Copy(clientMessage, receivedBytes, returnValue);
+        return receivedBytes;
     }
 
     private static string GetStringFromByteArray(byte[] buffer)
@@ -165,7 +165,7 @@ internal class J1939MessengerActor : ProdComActorBase
     /// </summary>
     private void ReadMessages(J1939PgnMessage message, int retriesLeft)
     {
-        var res = new List<J1939Message>();
+        var responses = new List<J1939Message>();
         var start = DateTime.Now;
 
         J1939Message? data;
@@ -193,9 +193,9 @@ internal class J1939MessengerActor : ProdComActorBase
                 // acknowledgement (PGN 59392) that names its PGN in data bytes 5-7 (J1939-21).
                 var isAnswer = data.Pgn == message.Pgn || message.ShouldAcknowledge && data.AcknowledgeStatus != J1939Acknowledge.NA
                     && (data.Response.Data[5] | data.Response.Data[6] << 8 | data.Response.Data[7] << 16) == message.Pgn;
-                if (res.Any(res => res.SourceAddress == data.SourceAddress) == false && isAnswer)
+                if (responses.Any(received => received.SourceAddress == data.SourceAddress) == false && isAnswer)
                 {
-                    res.Add(data);
+                    responses.Add(data);
                     log.Info(CreateReadMessageLog(data, rawData));
 
                     if (message.SourceAddress == J1939Definitions.DaGlobalAddress)
@@ -207,7 +207,7 @@ internal class J1939MessengerActor : ProdComActorBase
                 }
 
                 //With some modules we must stop and make a new request
-                if (message.ShouldStopAfterFirstResponse && data.Pgn == message.Pgn && data.Pgn != J1939Definitions.PgnAddressClaimed && res.Any())
+                if (message.ShouldStopAfterFirstResponse && data.Pgn == message.Pgn && data.Pgn != J1939Definitions.PgnAddressClaimed && responses.Any())
                 {
                     log.Info($"{data.Pgn}: stop after first response.");
                     break;
@@ -217,9 +217,9 @@ internal class J1939MessengerActor : ProdComActorBase
 
         // An empty result is only reported once retries run out; otherwise the whole add-filter,
         // request, read cycle repeats.
-        if (res.Any() || retriesLeft == 0)
+        if (responses.Any() || retriesLeft == 0)
         {
-            var response = new J1939PgnResponseMessage(message.Pgn, res, message.SourceAddress, J1939MessageState.Processed);
+            var response = new J1939PgnResponseMessage(message.Pgn, responses, message.SourceAddress, J1939MessageState.Processed);
             replyTo.Tell(response);
             return;
         }
@@ -247,8 +247,8 @@ internal class J1939MessengerActor : ProdComActorBase
             // node.
             for (var i = 1; i <= 8; i++)
             {
-                var num = random.Next(0, 100);
-                message[i] = Convert.ToByte(num);
+                var nameByte = random.Next(0, 100);
+                message[i] = Convert.ToByte(nameByte);
             }
 
             message[9] = 0;

@@ -118,8 +118,8 @@ internal class J1939NodeListerActor : ProdComActorBase
                 case J1939Definitions.PgnEcuId:
                     try
                     {
-                        var x = ProcessReceivedEcuMessage(message);
-                        foreach (var listNodesProgressingResult in x)
+                        var ecuListNodesResults = ProcessReceivedEcuMessage(message);
+                        foreach (var listNodesProgressingResult in ecuListNodesResults)
                         {
                             replyTo!.Tell(new J1939ListNodesProgressMessage(message.Progress, listNodesProgressingResult));
                         }
@@ -229,11 +229,11 @@ internal class J1939NodeListerActor : ProdComActorBase
         {
             // The unit identification is a '*'-separated text. Fields are taken by position: part
             // number, serial, location, type, maker.
-            var collection2 = Encoding.UTF8.GetString(item.Response.Data).Split('*').ToList();
+            var identificationFields = Encoding.UTF8.GetString(item.Response.Data).Split('*').ToList();
             J1939Node? j1939Node = localNodes.Find(n => n.Id!.SourceAddress == item.SourceAddress);
             if (j1939Node is not null)
             {
-                PopulateJ1939Node(collection2, j1939Node);
+                PopulateJ1939Node(identificationFields, j1939Node);
             }
             else
             {
@@ -241,7 +241,7 @@ internal class J1939NodeListerActor : ProdComActorBase
                 {
                     Id = new J1939NodeId(item.SourceAddress)
                 };
-                PopulateJ1939Node(collection2, j1939Node);
+                PopulateJ1939Node(identificationFields, j1939Node);
                 localNodes.Add(j1939Node);
             }
 

@@ -84,13 +84,13 @@ internal class J1939ProductIdentifierActor : ProdComActorBase
             //   PGN 65259 specifies the Component Identification
             case J1939Definitions.PgnComponentIdentification:
                 //Software Identification
-                var Sfsplittedstring = strResponseData.Split('*');
-                var SwVerNo = Sfsplittedstring[0].Trim();
-                var Carb_Pro_Model = Sfsplittedstring[1].Trim();
+                var componentFields = strResponseData.Split('*');
+                var make = componentFields[0].Trim();
+                var model = componentFields[1].Trim();
 
-                var prdInfos =
-                    new ProductInformation(string.Empty, SwVerNo, Carb_Pro_Model);
-                return new IdentifyProductResult { ProductInformation = prdInfos };
+                var componentProductInformation =
+                    new ProductInformation(string.Empty, make, model);
+                return new IdentifyProductResult { ProductInformation = componentProductInformation };
 
             //   PGN 65260 specifies the Vehicle Identification
             case J1939Definitions.PgnVin:

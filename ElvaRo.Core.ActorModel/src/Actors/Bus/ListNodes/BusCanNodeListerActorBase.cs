@@ -138,8 +138,8 @@ internal abstract class BusCanNodeListerActorBase<TNode, TNodeId, TResponse, TCo
                         LogService.Error("OnNextException: " + e.CreateReport());
                         // A failure while handling one emission is reported as a progress result
                         // and does not end the subscription.
-                        var ar = MapperService.Map<ListNodesResult>(e);
-                        replyTo.Tell(new BusListNodesProgressMessage(progress,ar), self);
+                        var errorResult = MapperService.Map<ListNodesResult>(e);
+                        replyTo.Tell(new BusListNodesProgressMessage(progress,errorResult), self);
                     }
                 },
                 onError: onError =>

@@ -159,8 +159,8 @@ internal class Iso15765BusNodeWriterActor : ProdComActorBase
             // The physical address is checked only when the node carries a ushort address.
             if (message?.Node?.PhysicalAddress is ushort physicalAddress)
             {
-                var object2 = new PhysicalAddressNodeId { PhysicalAddress = message.Node.PhysicalAddress };
-                if (nodeId.Equals(object2)) isNodeRefreshed = true;
+                var physicalAddressNodeId = new PhysicalAddressNodeId { PhysicalAddress = message.Node.PhysicalAddress };
+                if (nodeId.Equals(physicalAddressNodeId)) isNodeRefreshed = true;
             }
 
 
@@ -172,8 +172,8 @@ internal class Iso15765BusNodeWriterActor : ProdComActorBase
 
             if (!isNodeRefreshed)
             {
-                var message2 = new BusRemoveNodeFromCacheMessage<IIso15765NodeId>(nodeId); /*Need to inform ConnectionManager*/
-                Parent.Tell(message2);
+                var removeNodeMessage = new BusRemoveNodeFromCacheMessage<IIso15765NodeId>(nodeId); /*Need to inform ConnectionManager*/
+                Parent.Tell(removeNodeMessage);
             }
 
             if (writeErroredMessage is not null)
