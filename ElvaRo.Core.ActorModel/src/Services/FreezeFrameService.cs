@@ -199,28 +199,28 @@ internal class FreezeFrameService : IFreezeFrameService
 
         // Keys of the data source dictionary are the status parameters, and values are the
         // matching result parameters.
-        var freezeFrameParameterList2 = dataSource.GetParameterPropertiesData(freezeFrameParametersDict.Keys.ToList(), midMswDst1Node);
-        if (freezeFrameParameterList2.IsNullOrEmpty())
+        var freezeFrameStatusParameterList = dataSource.GetParameterPropertiesData(freezeFrameParametersDict.Keys.ToList(), midMswDst1Node);
+        if (freezeFrameStatusParameterList.IsNullOrEmpty())
         {
             throw new ArgumentException("Freeze Frame Status Parameters can not be null or empty.");
         }
 
-        var freezeFrameParameterList3 = dataSource.GetParameterPropertiesData(freezeFrameParametersDict.Values.ToList(), midMswDst1Node);
-        if (freezeFrameParameterList3.IsNullOrEmpty())
+        var freezeFrameResultParameterList = dataSource.GetParameterPropertiesData(freezeFrameParametersDict.Values.ToList(), midMswDst1Node);
+        if (freezeFrameResultParameterList.IsNullOrEmpty())
         {
             throw new ArgumentException("Freeze Frame Result Parameters can not be null or empty.");
         }
 
-        if (freezeFrameParameterList3.Count != freezeFrameParameterList2.Count)
+        if (freezeFrameResultParameterList.Count != freezeFrameStatusParameterList.Count)
         {
             throw new ArgumentException("Freeze Frame Result Parameters count mismatch.");
         }
 
         // The resolved lists replace the empty per-node lists created in GetListParameterInputs.
-        freezeFrameStatusParameters[node.ToString()] = [.. freezeFrameParameterList2];
-        freezeFrameResultParameters[node.ToString()] = [.. freezeFrameParameterList3];
+        freezeFrameStatusParameters[node.ToString()] = [.. freezeFrameStatusParameterList];
+        freezeFrameResultParameters[node.ToString()] = [.. freezeFrameResultParameterList];
 
-        var nodeParameterCodes = GenerateParameterListToReadout(node, freezeFrameParameterList3.ToList(), freezeFrameParameterList2.ToList());
+        var nodeParameterCodes = GenerateParameterListToReadout(node, freezeFrameResultParameterList.ToList(), freezeFrameStatusParameterList.ToList());
         // The readout map starts with null placeholders for every code. UpdateParameterResult
         // fills them as values arrive.
         readParameterResults[node.ToString()] = nodeParameterCodes;

@@ -217,27 +217,27 @@ namespace ElvaRo.Core.ActorModel.Services.Mapper
                 // produces two results.
                 if (fault is ElvaRo.ApciPlusWrapper.Domain.ITea2PlusFault tea2PlusFault)
                 {
-                    var faultResult1 = new FaultResult()
+                    var iso15765FaultResult = new FaultResult()
                     {
                         Error = error,
                         Progress = src.Progress,
                         Fault = ctx.Mapper.Map<Iso15765Fault>(tea2PlusFault),
                     };
 
-                    faultResults.Add(faultResult1);
+                    faultResults.Add(iso15765FaultResult);
                     continue;
                 }
 
                 if (fault is ElvaRo.ApciPlusWrapper.Domain.Fault tea2Fault)
                 {
-                    var faultResult2 = new FaultResult()
+                    var j1587FaultResult = new FaultResult()
                     {
                         Error = error,
                         Progress = src.Progress,
                         Fault = ctx.Mapper.Map<J1587Fault>(tea2Fault),
                     };
 
-                    faultResults.Add(faultResult2);
+                    faultResults.Add(j1587FaultResult);
                 }
             }
 

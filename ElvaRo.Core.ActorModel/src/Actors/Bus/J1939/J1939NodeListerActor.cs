@@ -262,25 +262,25 @@ internal class J1939NodeListerActor : ProdComActorBase
     private static void PopulateJ1939Node(List<string>? responses, J1939Node j1939Node)
     {
         J1939Node j1939Node2 = j1939Node;
-        string? obj = responses?.ElementAtOrDefault(0)?.Trim('\0');
+        string? partNumber = responses?.ElementAtOrDefault(0)?.Trim('\0');
 
-        j1939Node2.PartNumber = obj ?? string.Empty;
+        j1939Node2.PartNumber = partNumber ?? string.Empty;
         J1939Node j1939Node3 = j1939Node;
-        string? text = responses?.ElementAtOrDefault(1)?.Trim('\0');
+        string? serialNumber = responses?.ElementAtOrDefault(1)?.Trim('\0');
 
-        j1939Node3.SerialNumber = text ?? string.Empty;
+        j1939Node3.SerialNumber = serialNumber ?? string.Empty;
         J1939Node j1939Node4 = j1939Node;
-        string? text2 = responses?.ElementAtOrDefault(2)?.Trim('\0');
+        string? location = responses?.ElementAtOrDefault(2)?.Trim('\0');
 
-        j1939Node4.Location = text2 ?? string.Empty;
+        j1939Node4.Location = location ?? string.Empty;
         J1939Node j1939Node5 = j1939Node;
-        string? text3 = responses?.ElementAtOrDefault(3)?.Trim('\0');
+        string? type = responses?.ElementAtOrDefault(3)?.Trim('\0');
 
-        j1939Node5.Type = text3 ?? string.Empty;
+        j1939Node5.Type = type ?? string.Empty;
         J1939Node j1939Node6 = j1939Node;
-        string? text4 = responses?.ElementAtOrDefault(4)?.Trim('\0');
+        string? manufacturerName = responses?.ElementAtOrDefault(4)?.Trim('\0');
 
-        j1939Node6.ManufacturerName = text4 ?? string.Empty;
+        j1939Node6.ManufacturerName = manufacturerName ?? string.Empty;
         // The product identifier's Make is a copy of the manufacturer name just set.
         j1939Node.ProductIdentifier = new ProductIdentifier
         {
