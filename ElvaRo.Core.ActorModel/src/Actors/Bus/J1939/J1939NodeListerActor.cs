@@ -261,26 +261,21 @@ internal class J1939NodeListerActor : ProdComActorBase
     /// </summary>
     private static void PopulateJ1939Node(List<string>? responses, J1939Node j1939Node)
     {
-        J1939Node j1939Node2 = j1939Node;
         string? partNumber = responses?.ElementAtOrDefault(0)?.Trim('\0');
 
-        j1939Node2.PartNumber = partNumber ?? string.Empty;
-        J1939Node j1939Node3 = j1939Node;
+        j1939Node.PartNumber = partNumber ?? string.Empty;
         string? serialNumber = responses?.ElementAtOrDefault(1)?.Trim('\0');
 
-        j1939Node3.SerialNumber = serialNumber ?? string.Empty;
-        J1939Node j1939Node4 = j1939Node;
+        j1939Node.SerialNumber = serialNumber ?? string.Empty;
         string? location = responses?.ElementAtOrDefault(2)?.Trim('\0');
 
-        j1939Node4.Location = location ?? string.Empty;
-        J1939Node j1939Node5 = j1939Node;
+        j1939Node.Location = location ?? string.Empty;
         string? type = responses?.ElementAtOrDefault(3)?.Trim('\0');
 
-        j1939Node5.Type = type ?? string.Empty;
-        J1939Node j1939Node6 = j1939Node;
+        j1939Node.Type = type ?? string.Empty;
         string? manufacturerName = responses?.ElementAtOrDefault(4)?.Trim('\0');
 
-        j1939Node6.ManufacturerName = manufacturerName ?? string.Empty;
+        j1939Node.ManufacturerName = manufacturerName ?? string.Empty;
         // The product identifier's Make is a copy of the manufacturer name just set.
         j1939Node.ProductIdentifier = new ProductIdentifier
         {

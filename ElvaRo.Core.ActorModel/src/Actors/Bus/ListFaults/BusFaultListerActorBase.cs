@@ -220,7 +220,6 @@ internal abstract class BusFaultListerActorBase<TNode, TNodeId, TResponse>
         // actor's message handling, where the actor context cannot be relied on.
         IActorRef parent = UntypedActor.Context.Parent;
         IActorRef self = this.Self;
-        BusListFaultsMessageBase<TNode, TNodeId> message1 = message;
         IDisposable? faultRequestDisposable = null;
 
         try
@@ -229,16 +228,16 @@ internal abstract class BusFaultListerActorBase<TNode, TNodeId, TResponse>
             // one for the reader and one for this actor; at 50 percent request progress with two
             // parts the total shows about 25 percent.
             this.vehicleProgress = new(1);
-            if (message1.ShouldReadFreezeFrames)
+            if (message.ShouldReadFreezeFrames)
             {
                 this.vehicleProgress = new(2);
                 this.freezeFrameReaderActor = UntypedActor.Context.CreateActor<J1587BusFreezeFrameReaderActor>();
                 this.vehicleProgress.AddProgress(this.freezeFrameReaderActor, EmptyProgress.Instance);
             }
             this.vehicleProgress.AddProgress(this.Self, EmptyProgress.Instance);
-            message1.ReplyTo!.Tell(new BusListFaultsProgressMessage(this.vehicleProgress), self);
+            message.ReplyTo!.Tell(new BusListFaultsProgressMessage(this.vehicleProgress), self);
 
-            IObservable<TResponse>? observable = await this.CreateFaultRequestObservable(message1, cancellationTokenSource);
+            IObservable<TResponse>? observable = await this.CreateFaultRequestObservable(message, cancellationTokenSource);
             Dictionary<INodeId, Dictionary<IFaultIdentifier, IFault>> resultFaults = [];
             SingleProgress singleProgress = new();
             faultRequestDisposable = observable?.Subscribe(onNext: (onNext) =>
@@ -251,8 +250,8 @@ internal abstract class BusFaultListerActorBase<TNode, TNodeId, TResponse>
 
                     IReadOnlyList<IFaultResult> faultResults = this.MapperService.Map<IReadOnlyList<IFaultResult>>(onNext);
                     List<IFault> faultList = [.. faultResults.Where(r => r.Fault is not null).Select(r => r.Fault)];
-                    this.ApplyFiltersToResult(message1, faultList);
-                    this.FixNodeIdInFaults(faultList, message1.NodeActors);
+                    this.ApplyFiltersToResult(message, faultList);
+                    this.FixNodeIdInFaults(faultList, message.NodeActors);
 
                     foreach (IFault fault in faultList)
                     {
@@ -278,12 +277,12 @@ internal abstract class BusFaultListerActorBase<TNode, TNodeId, TResponse>
                         Progress = this.vehicleProgress.Value,
                         Error = exception,
                     };
-                    message1.ReplyTo!.Tell(new BusListFaultsProgressMessage(this.vehicleProgress, faultResult), self);
+                    message.ReplyTo!.Tell(new BusListFaultsProgressMessage(this.vehicleProgress, faultResult), self);
                 }
                 catch (Exception ex)
                 {
                     FaultResult result = this.MapperService.Map<FaultResult>(ex);
-                    message1.ReplyTo!.Tell(new BusListFaultsProgressMessage(this.vehicleProgress, result), self);
+                    message.ReplyTo!.Tell(new BusListFaultsProgressMessage(this.vehicleProgress, result), self);
                 }
             },
             onError: (onError) =>
@@ -291,7 +290,7 @@ internal abstract class BusFaultListerActorBase<TNode, TNodeId, TResponse>
                 this.LogService.Info($"Errored: {onError.CreateReport()}");
                 // A stream error ends the request; the subscription is disposed so no further
                 // callbacks arrive.
-                ProdComActorBase.HandleError(onError, mapperService: this.MapperService, replyTo: message1.ReplyTo!, self: self, parent: parent);
+                ProdComActorBase.HandleError(onError, mapperService: this.MapperService, replyTo: message.ReplyTo!, self: self, parent: parent);
                 self.Tell(new VehicleRequestErrored());
                 faultRequestDisposable?.Dispose();
             },
@@ -305,11 +304,11 @@ internal abstract class BusFaultListerActorBase<TNode, TNodeId, TResponse>
 
                 // Faults are sent one by one here only when no freeze frames follow; otherwise
                 // they are sent after the freeze-frame read, together with that data.
-                if (resultFaults.Count != 0 && !message1.ShouldReadFreezeFrames)
+                if (resultFaults.Count != 0 && !message.ShouldReadFreezeFrames)
                 {
                     foreach (FaultResult faultResult in resultFaultList)
                     {
-                        message1.ReplyTo!.Tell(new BusListFaultsProgressMessage(this.vehicleProgress, faultResult), self);
+                        message.ReplyTo!.Tell(new BusListFaultsProgressMessage(this.vehicleProgress, faultResult), self);
                     }
                 }
 
@@ -319,7 +318,7 @@ internal abstract class BusFaultListerActorBase<TNode, TNodeId, TResponse>
                 this.vehicleProgress.UpdateProgress(self, singleProgress);
                 // Completion is posted to this actor instead of being handled here, so the state
                 // change and the freeze-frame step run inside the actor's own message handling.
-                self.Tell(new FaultProcessingCompleted(message1,
+                self.Tell(new FaultProcessingCompleted(message,
                     [.. resultFaultList.Select(fault => fault.Fault)],
                     cancellationTokenSource));
                 faultRequestDisposable?.Dispose();
@@ -328,7 +327,7 @@ internal abstract class BusFaultListerActorBase<TNode, TNodeId, TResponse>
         catch (Exception ex)
         {
             this.LogService.Info($"Errored: {ex.CreateReport()}");
-            ProdComActorBase.HandleError(ex, mapperService: this.MapperService, replyTo: message1.ReplyTo!, self: self, parent: parent);
+            ProdComActorBase.HandleError(ex, mapperService: this.MapperService, replyTo: message.ReplyTo!, self: self, parent: parent);
             this.Become(() => this.Idle());
             faultRequestDisposable?.Dispose();
         }
