@@ -198,7 +198,7 @@ internal class ArchitectureDetectorActor : ProdComActorBase
             Adapter = this.mapperService.Map<ElvaRo.ApciPlusWrapper.Domain.IAdapter>(adapter),
             AutoBaude = true,             
             ParallelExecution = true,            
-            CanIds = new List<uint>() { 0x18DA0000, 0x1F400000 },
+            CanIds = new List<uint>() { TorronixCanIds.ExternalBus, TorronixCanIds.InternalBus },
             Properties = ArchitectureRequestProperties.DoNothing
         };
     }

@@ -132,7 +132,7 @@ internal class ConnectionSelectorActor : ProdComActorBase
         var vendorConnectionInformation = message.ConnectionInformations
             .OfType<IIso15765CanConnectionInformation>()
             .FirstOrDefault(i => i is { Speed: Speed250K, Channel: Channel2 } && i.CanIds
-                .Any(result => result == 0x18DA0000u));
+                .Any(result => result == ApciPlusWrapper.Domain.TorronixCanIds.ExternalBus));
 
         // All J1939 offers are kept, fastest first, then by channel.
         var selectedJ1939ConnectionInformation = message.ConnectionInformations

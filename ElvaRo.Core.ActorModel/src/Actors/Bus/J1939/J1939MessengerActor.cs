@@ -44,7 +44,7 @@ internal class J1939MessengerActor : ProdComActorBase
 
             ClaimAddress();
 
-            SetEchoMode(0);
+            SetEchoMode(EchoMode.Off);
 
             SetBlockTimeout(J1939Definitions.DefaultBlockTimeout);
 
@@ -272,7 +272,7 @@ internal class J1939MessengerActor : ProdComActorBase
             {
                 // The flag only changes when the adapter accepts the command, so frame parsing
                 // follows the real echo state.
-                isEchoModeOn = echoMode == 1;
+                isEchoModeOn = echoMode == EchoMode.On;
             }
         }
         catch (Exception e)
