@@ -48,9 +48,9 @@ internal class AdapterSovdForceCsrActor : ProdComActorBase
         Receive<SovdBusForceCsrCompletedMessage>(message =>
         {
             this.compositionProgress.MarkAsCompleted();
-            AdapterSovdForceCsrCompletedMessage ret = new AdapterSovdForceCsrCompletedMessage(this.compositionProgress);
-            replyTo.Tell(ret);
-            Context.Parent.Tell(ret);
+            AdapterSovdForceCsrCompletedMessage completedMessage = new AdapterSovdForceCsrCompletedMessage(this.compositionProgress);
+            replyTo.Tell(completedMessage);
+            Context.Parent.Tell(completedMessage);
         }, null);
 
         Receive<ErroredMessage>(message =>

@@ -50,11 +50,11 @@ internal class AdapterSovdTimeSetterActor : ProdComActorBase
         Receive<SovdBusSetTimeCompletedMessage>(message =>
         {
             this.compositionProgress.MarkAsCompleted();
-            AdapterSovdSetTimeCompletedMessage ret = new AdapterSovdSetTimeCompletedMessage(this.compositionProgress);
-            replyTo.Tell(ret);
+            AdapterSovdSetTimeCompletedMessage completedMessage = new AdapterSovdSetTimeCompletedMessage(this.compositionProgress);
+            replyTo.Tell(completedMessage);
             // Both the requester and the parent get the same completed message, so either can
             // close out the request.
-            Context.Parent.Tell(ret);
+            Context.Parent.Tell(completedMessage);
         }, null);
 
         Receive<ErroredMessage>(message =>

@@ -51,11 +51,11 @@ namespace ElvaRo.Core.ActorModel.Actors.Bus.SovdVehicleUpdateList
                     // Report each package found as a progress message
                     foreach (var package in result ?? Enumerable.Empty<Core.ValueObjects.VehicleUpdateAggregate.IUpdatePackage>())
                     {
-                        IVehicleUpdateListResult res = new VehicleUpdateListResult()
+                        IVehicleUpdateListResult listResult = new VehicleUpdateListResult()
                         {
                             UpdatePackage = package
                         };
-                        replyTo.Tell(new SovdBusVehicleUpdateListProgressMessage(progress, res));
+                        replyTo.Tell(new SovdBusVehicleUpdateListProgressMessage(progress, listResult));
                     }
                     progress.MarkAsCompleted();
                     var completeMessage = new SovdBusVehicleUpdateListCompletedMessage(progress);
