@@ -251,9 +251,9 @@ namespace ElvaRo.Core.ActorModel.Services.Mapper
             return valueRecord switch
             {
                 ElvaRo.ApciPlusWrapper.Domain.ValueRecord.IDateTimeRecord dateTimeRecord =>
-                    dateTimeRecord.Value?.Value is DateTime value ? (DateTime?)value : null,
+                    dateTimeRecord.Value?.Value is DateTime recordDateTime ? (DateTime?)recordDateTime : null,
                 ElvaRo.ApciPlusWrapper.Domain.ValueRecord.IScalarRecord scalarRecord when scalarRecord.PrimitiveDataType == ElvaRo.ApciPlusWrapper.Domain.ValueRecord.PrimitiveDataType.DateTime =>
-                    scalarRecord.Value?.Value is DateTime value1 ? (DateTime?)value1 : null,
+                    scalarRecord.Value?.Value is DateTime scalarDateTime ? (DateTime?)scalarDateTime : null,
                 _ => null,
             };
         }
