@@ -110,16 +110,15 @@ internal abstract class NodeFaultListerActorBase<TNode, TNodeId, TResponse>
 	private async Task RequestFaults(NodeListFaultsMessage<TNode> nodeListFaultsMessage)
 	{
 		// Get the parent and sender actor reference
-		var message = nodeListFaultsMessage;
 		var parent = Context.Parent;
-		var replyTo = message.ReplyTo;
+		var replyTo = nodeListFaultsMessage.ReplyTo;
 		var self = Context.Self;
 
 		IDisposable? faultRequestDisposable = null;
 		try
 		{
 			var cancellationTokenSource = new CancellationTokenSource();
-			var observable = await CreateFaultRequestObservable(message, cancellationTokenSource);
+			var observable = await CreateFaultRequestObservable(nodeListFaultsMessage, cancellationTokenSource);
 
 			// The behavior is switched only after the observable is created; a failure while
 			// creating it leaves the actor Idle.
