@@ -1,4 +1,4 @@
-// Written for the build: the SOVD HTTP API's request and answer bodies that the SOVD service (ElvaRo.Infrastructure's SovdService and
+// The SOVD HTTP API's request and answer bodies that the SOVD service (ElvaRo.Infrastructure's SovdService and
 // its mappings) sends and reads. The members are those that code fills and reads; JSON names are the API's snake_case.
 using Newtonsoft.Json;
 using Newtonsoft.Json.Converters;

@@ -1,4 +1,4 @@
-// Written for the build: ElvaRo.Core.ActorModel's ISO 15765 file transferer reports the files that failed to transfer to a node.
+// ElvaRo.Core.ActorModel's ISO 15765 file transferer reports the files that failed to transfer to a node.
 using System;
 using System.Collections.Generic;
 using ElvaRo.Core.ValueObjects.NodeAggregate;

@@ -4,7 +4,7 @@ using ElvaRo.SharedKernel.Exceptions;
 namespace ElvaRo.Core.Exceptions
 {
     /// <summary>
-    ///     Written for the build (no file held it): a parameter could not be handled because no
+    ///     A parameter could not be handled because no
     ///     fingerprint was given. The error code was chosen (none in the files).
     /// </summary>
     [ErrorCode(30092)]

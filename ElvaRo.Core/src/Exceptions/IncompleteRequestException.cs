@@ -1,4 +1,4 @@
-// Written for the build: thrown by the facade when a request leaves out a value it must give.
+// Thrown by the facade when a request leaves out a value it must give.
 using System;
 using ElvaRo.SharedKernel.Exceptions;
 

@@ -1,4 +1,4 @@
-// Written for the build: thrown by the facade (and the identify-product actor) when a request carries inputs that cannot be served.
+// Thrown by the facade (and the identify-product actor) when a request carries inputs that cannot be served.
 using System;
 using ElvaRo.SharedKernel.Exceptions;
 

@@ -1,4 +1,4 @@
-// Written for the build: ElvaRo.Infrastructure's SOVD mapping throws it for a node reset type that the SOVD API has no reset for.
+// ElvaRo.Infrastructure's SOVD mapping throws it for a node reset type that the SOVD API has no reset for.
 using System;
 using ElvaRo.SharedKernel.Exceptions;
 

@@ -1,4 +1,4 @@
-// Written for the build: ElvaRo.Core.ActorModel's J1587 node normal-mode setter throws it when a node reports its login status as unknown.
+// ElvaRo.Core.ActorModel's J1587 node normal-mode setter throws it when a node reports its login status as unknown.
 using System;
 using ElvaRo.Core.ValueObjects.NodeAggregate;
 using ElvaRo.SharedKernel.Exceptions;

@@ -1,4 +1,4 @@
-// Written for the build: thrown by the facade when a parameter is asked of a node whose protocol does not serve its type.
+// Thrown by the facade when a parameter is asked of a node whose protocol does not serve its type.
 using System;
 using ElvaRo.SharedKernel.Exceptions;
 using ElvaRo.Core.ValueObjects.ParameterAggregate;

@@ -4,7 +4,7 @@ using ElvaRo.SharedKernel.Exceptions;
 namespace ElvaRo.Core.Exceptions
 {
     /// <summary>
-    ///     Written for the build (no file held it): a request to the online backend failed; the
+    ///     A request to the online backend failed; the
     ///     cause is the inner exception. The error code was chosen (none in the files).
     /// </summary>
     [ErrorCode(30093)]

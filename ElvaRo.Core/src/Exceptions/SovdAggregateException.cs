@@ -1,4 +1,4 @@
-// Written for the build: the SOVD error mapping (ElvaRo.Infrastructure's SovdExceptionsProfile) wraps two or more errors of one SOVD answer in it.
+// The SOVD error mapping (ElvaRo.Infrastructure's SovdExceptionsProfile) wraps two or more errors of one SOVD answer in it.
 using System;
 using System.Collections.Generic;
 using ElvaRo.SharedKernel.Exceptions;

@@ -1,4 +1,4 @@
-// Written for the build: ElvaRo.Core.ActorModel's SOVD bus connector throws it when the token service gives no usable access token.
+// ElvaRo.Core.ActorModel's SOVD bus connector throws it when the token service gives no usable access token.
 using System;
 using ElvaRo.SharedKernel.Exceptions;
 

@@ -1,4 +1,4 @@
-// Written for the build: ElvaRo.Infrastructure's SovdService throws it when the vehicle refuses to generate or list its SOVD vehicle report.
+// ElvaRo.Infrastructure's SovdService throws it when the vehicle refuses to generate or list its SOVD vehicle report.
 using System;
 using ElvaRo.SharedKernel.Exceptions;
 

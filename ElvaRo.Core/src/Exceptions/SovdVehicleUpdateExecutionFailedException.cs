@@ -1,4 +1,4 @@
-// Written for the build: ElvaRo.Core.ActorModel's SOVD vehicle update executor throws it when the update execution ends in a failed state.
+// ElvaRo.Core.ActorModel's SOVD vehicle update executor throws it when the update execution ends in a failed state.
 using System;
 using ElvaRo.SharedKernel.Exceptions;
 

@@ -1,4 +1,4 @@
-// Written for the build: thrown by the facade (and the SOVD service) when a SOVD vehicle update push names no file.
+// Thrown by the facade (and the SOVD service) when a SOVD vehicle update push names no file.
 using System;
 using ElvaRo.SharedKernel.Exceptions;
 

@@ -1,4 +1,4 @@
-// Written for the build: thrown by the facade (and the SOVD service) when a SOVD vehicle update push does not hold exactly one vehicle package.
+// Thrown by the facade (and the SOVD service) when a SOVD vehicle update push does not hold exactly one vehicle package.
 using System;
 using ElvaRo.SharedKernel.Exceptions;
 

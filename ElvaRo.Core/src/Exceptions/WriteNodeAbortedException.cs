@@ -1,4 +1,4 @@
-// Written for the build: ElvaRo.Core.ActorModel's ISO 15765 node writer reports a node whose programming was aborted.
+// ElvaRo.Core.ActorModel's ISO 15765 node writer reports a node whose programming was aborted.
 using System;
 using ElvaRo.SharedKernel.Exceptions;
 

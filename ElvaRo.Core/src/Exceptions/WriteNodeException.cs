@@ -1,4 +1,4 @@
-// Written for the build: ElvaRo.Core.ActorModel's ISO 15765 node writer reports several programming errors as one.
+// ElvaRo.Core.ActorModel's ISO 15765 node writer reports several programming errors as one.
 using System;
 using ElvaRo.SharedKernel.Exceptions;
 

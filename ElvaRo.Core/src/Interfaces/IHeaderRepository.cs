@@ -1,4 +1,4 @@
-// Written for the build: the store of the last request header, which the facade fills on every call
+// The store of the last request header, which the facade fills on every call
 // and the infrastructure (HeaderRepository) implements and reads for tokens and log metadata.
 using ElvaRo.Core.ValueObjects.ProdComAggregate;
 

@@ -1,4 +1,4 @@
-// Written for the build: the read inputs of one node (or of no node) that ProdComService gathers
+// The read inputs of one node (or of no node) that ProdComService gathers
 // before they are mapped to the core's list parameter input.
 using Dordera.ProdCom.Types.Model.Node;
 using Dordera.ProdCom.Types.Model.Parameter;

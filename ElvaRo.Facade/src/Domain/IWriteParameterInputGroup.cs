@@ -1,4 +1,4 @@
-// Written for the build: the write inputs of one node, parameter by parameter, that
+// The write inputs of one node, parameter by parameter, that
 // ArrayExtensions.Group builds before they are mapped to the core's write parameter input.
 using Dordera.ProdCom.Types.Model.Node;
 using Dordera.ProdCom.Types.Model.Parameter;

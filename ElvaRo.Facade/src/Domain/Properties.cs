@@ -1,4 +1,4 @@
-// Written for the build: the named values of one call that the services log as JSON
+// The named values of one call that the services log as JSON
 // (ServiceBase.GetProperties starts a set, And adds to it).
 namespace ElvaRo.Facade.Domain;
 

@@ -1,4 +1,4 @@
-// Written for the build: the grouping of write inputs per node that ProdComService.WriteParameters calls.
+// The grouping of write inputs per node that ProdComService.WriteParameters calls.
 using Dordera.ProdCom.Types.Model.Parameter;
 using ElvaRo.Facade.Domain;
 

@@ -1,4 +1,4 @@
-// Written for the build: the facade's mapper, with the members that its services and MapperService use.
+// The facade's mapper, with the members that its services and MapperService use.
 namespace ElvaRo.Facade.Interfaces;
 
 internal interface IMapperService

@@ -1,4 +1,4 @@
-// Written for the build: SovdService's fields, constructor, endpoints and the ISovdService members that no file held,
+// SovdService's fields, constructor, endpoints and the ISovdService members of no other piece,
 // each a request to the vehicle's SOVD server (ISO 17978, over SovdHttpService) or, for the token and the time, to the backend.
 using System.IO;
 using System.Net.Http;

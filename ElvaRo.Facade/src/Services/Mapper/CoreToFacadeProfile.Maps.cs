@@ -1,5 +1,4 @@
-// Written for the build: the constructor of CoreToFacadeProfile was missing, so none of the
-// converters of its other pieces was registered. It registers the core-to-facade maps that the
+// The constructor of CoreToFacadeProfile: it registers the core-to-facade maps that the
 // facade services ask for (ProdComService.CreateObservable maps every core result to its response),
 // through the converters that the other pieces hold.
 using AutoMapper;

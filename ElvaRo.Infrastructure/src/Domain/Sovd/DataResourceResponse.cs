@@ -1,4 +1,4 @@
-// Written for the build: the open server-sent event stream of a SOVD data resource, read by SovdService's parameter monitoring.
+// The open server-sent event stream of a SOVD data resource, read by SovdService's parameter monitoring.
 using System.Net.ServerSentEvents;
 
 namespace ElvaRo.Infrastructure.Domain.Sovd;

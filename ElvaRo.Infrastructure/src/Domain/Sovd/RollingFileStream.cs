@@ -1,4 +1,4 @@
-// Written for the build: SovdService.StreamDltLogsAsync writes the DLT log stream through it into files of bounded size.
+// SovdService.StreamDltLogsAsync writes the DLT log stream through it into files of bounded size.
 namespace ElvaRo.Infrastructure.Domain.Sovd;
 
 /// <summary>

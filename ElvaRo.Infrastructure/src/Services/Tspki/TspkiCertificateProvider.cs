@@ -1,4 +1,4 @@
-// Written for the build: SovdHttpService checks SOVD servers' certificates against these TSPKI CA certificates.
+// SovdHttpService checks SOVD servers' certificates against these TSPKI CA certificates.
 // They are read from the "Tspki" folder beside the program; the repository holds none.
 using System.IO;
 using System.Security.Cryptography.X509Certificates;

@@ -1,4 +1,4 @@
-// Written for the build: the profile's constructor calls the three-type CreateMap of
+// The profile's constructor calls the three-type CreateMap of
 // AutoMapperExtensions (ElvaRo.SharedKernel) without a receiver, which only a member of the class can answer.
 using AutoMapper;
 
