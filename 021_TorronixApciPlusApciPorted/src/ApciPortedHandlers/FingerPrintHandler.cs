@@ -62,13 +62,13 @@ internal static class FingerPrintHandler
         // the same identifiers and differ only in the fourth value.
         var filterStructs = new MailboxFilter[]
         {
-            new(mid, 0xfe, 0xac, 0xed, 9999),
-            new(mid, 0xfe, 0xac, 0xe2, 9999)
+            new(mid, Defines.BID_ACTECU, Defines.PCMD_TESTER, 0xed, 9999),
+            new(mid, Defines.BID_ACTECU, Defines.PCMD_TESTER, 0xe2, 9999)
         };
 
         // Request frame with the type and id at the end; the decoder later checks that the reply
         // echoes these two bytes.
-        var sendMessage = new J1587SendMessage(new byte[] { 0xAC, 0xFE, mid, 0x03, 0x29, uchType, uchId }, 1);
+        var sendMessage = new J1587SendMessage(new byte[] { Defines.PCMD_TESTER, Defines.BID_ACTECU, mid, 0x03, 0x29, uchType, uchId }, 1);
 
         var retVal = ReturnCode.NoVehicleResponse;
         var retries = localComStruct.numberOfRetries;
