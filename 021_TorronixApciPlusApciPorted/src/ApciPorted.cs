@@ -509,12 +509,12 @@ namespace Torronix.ApciPlus.ApciPorted
             // Both filters match replies from this MID addressed back (0xAC / 0xFE) with either
             // the NACK or the access-denied PCMD code.
             var mailboxFilters = new[] {
-                new MailboxFilter(uchMID, 0xFE, 0xAC, Tea2.Pcmd.NACK.ToByte(), 9999),
-                new MailboxFilter(uchMID, 0xFE, 0xAC, Tea2.Pcmd.ACCESSDENIEDEPL.ToByte(), 9999)};
+                new MailboxFilter(uchMID, Defines.BID_ACTECU, Defines.PCMD_TESTER, Tea2.Pcmd.NACK.ToByte(), 9999),
+                new MailboxFilter(uchMID, Defines.BID_ACTECU, Defines.PCMD_TESTER, Tea2.Pcmd.ACCESSDENIEDEPL.ToByte(), 9999)};
 
             // The bytes are fixed. The command byte 0x37 is what separates disable from enable
             // (0x36) in the otherwise identical request.
-            var messageToSend = new J1587SendMessage(new byte[] { 0xAC, 0xFE, uchMID, 0x01, 0x37 }, 1);
+            var messageToSend = new J1587SendMessage(new byte[] { Defines.PCMD_TESTER, Defines.BID_ACTECU, uchMID, 0x01, 0x37 }, 1);
 
             ReturnCode ratTeaStatus = ReturnCode.RUN_RESPONSE_TIMEOUT;
             var noOfRetries = comProps.numberOfRetries;
@@ -564,10 +564,10 @@ namespace Torronix.ApciPlus.ApciPorted
             }
 
             var mailboxFilters = new[] {
-                new MailboxFilter(uchMID, 0xFE, 0xAC, Tea2.Pcmd.NACK.ToByte(), 9999),
-                new MailboxFilter(uchMID, 0xFE, 0xAC, Tea2.Pcmd.ACCESSDENIEDEPL.ToByte(), 9999)};
+                new MailboxFilter(uchMID, Defines.BID_ACTECU, Defines.PCMD_TESTER, Tea2.Pcmd.NACK.ToByte(), 9999),
+                new MailboxFilter(uchMID, Defines.BID_ACTECU, Defines.PCMD_TESTER, Tea2.Pcmd.ACCESSDENIEDEPL.ToByte(), 9999)};
 
-            var messageToSend = new J1587SendMessage(new byte[] { 0xAC, 0xFE, uchMID, 0x01, 0x36 }, 1);
+            var messageToSend = new J1587SendMessage(new byte[] { Defines.PCMD_TESTER, Defines.BID_ACTECU, uchMID, 0x01, 0x36 }, 1);
             ReturnCode ratTeaStatus = ReturnCode.RUN_RESPONSE_TIMEOUT;
             var noOfRetries = comProps.numberOfRetries;
             J1587ReceiveMessage? recMsg = null;
@@ -1001,12 +1001,12 @@ namespace Torronix.ApciPlus.ApciPorted
 
             int noOfRetries;
             ComProps tempComProps = comProps;
-            mailboxFilters[0] = new MailboxFilter(mid, 0xFE, 0xAC, Tea2.Pcmd.NACK.ToByte(), 9999);
-            mailboxFilters[1] = new MailboxFilter(mid, 0xFE, 0xAC, Tea2.Pcmd.ACCESSDENIEDEPL.ToByte(), 9999);
+            mailboxFilters[0] = new MailboxFilter(mid, Defines.BID_ACTECU, Defines.PCMD_TESTER, Tea2.Pcmd.NACK.ToByte(), 9999);
+            mailboxFilters[1] = new MailboxFilter(mid, Defines.BID_ACTECU, Defines.PCMD_TESTER, Tea2.Pcmd.ACCESSDENIEDEPL.ToByte(), 9999);
 
             // The type and number bytes are placed after the command byte 0x65, and 0x03 counts
             // the three bytes that follow it.
-            J1587SendMessage messageToSend = new J1587SendMessage(new byte[] { 0xAC, 0xFE, mid, 0x03, 0x65, type, number }, 1);
+            J1587SendMessage messageToSend = new J1587SendMessage(new byte[] { Defines.PCMD_TESTER, Defines.BID_ACTECU, mid, 0x03, 0x65, type, number }, 1);
 
             ratTeaStatus = ReturnCode.RUN_RESPONSE_TIMEOUT;
             noOfRetries = tempComProps.numberOfRetries;
