@@ -114,7 +114,7 @@ namespace Torronix.ApciPlus.ApciPorted.ApciPortedHandlers
 
             // The request asks for PID 194 through PID 128. The trailing 1 is passed into
             // J1587SendMessage unchanged.
-            J1587SendMessage sendMessage = new J1587SendMessage(new byte[] { 0xac, 128, GetFaultsPid, mid }, 1);
+            J1587SendMessage sendMessage = new J1587SendMessage(new byte[] { Defines.PCMD_TESTER, 128, GetFaultsPid, mid }, 1);
 
             var (returnCode, mailboxMessage) = GetMailboxMessage(myPort, sendMessage, localComStruct, myFilter);
             if (returnCode != ReturnCode.Ok)
@@ -288,7 +288,7 @@ namespace Torronix.ApciPlus.ApciPorted.ApciPortedHandlers
 
                 // [MID, 195, (3), (PID to check below), DCC]
                 J1587SendMessage sendMessage = new J1587SendMessage(new byte[] {
-                    0xac, GetTimesRequestPid, 3, mid, uchIdentifier, uchDiagnosticCodeCharacter }, 1);
+                    Defines.PCMD_TESTER, GetTimesRequestPid, 3, mid, uchIdentifier, uchDiagnosticCodeCharacter }, 1);
 
                 var (returnCode, mailboxMessage) = GetMailboxMessage(myPort, sendMessage, localComStruct, myFilter);
 
@@ -466,12 +466,12 @@ namespace Torronix.ApciPlus.ApciPorted.ApciPortedHandlers
             // shifted by the page offset.
             J1587.MailboxFilter mailboxFilter = new J1587.MailboxFilter(
                                                     (ushort)uchMid,
-                                                    254,
+                                                    Defines.BID_ACTECU,
                                                     FilterWildCard,
                                                     (ushort)uchPcmd,
                                                     (ushort)(GetFaultsPPid + ulOffset));
 
-            J1587SendMessage sendMessage = new J1587SendMessage(new byte[] { 0xac, 254, uchMid, 4, uchPcmd, 128, GetFaultsPid, uchMid }, 1);
+            J1587SendMessage sendMessage = new J1587SendMessage(new byte[] { Defines.PCMD_TESTER, Defines.BID_ACTECU, uchMid, 4, uchPcmd, 128, GetFaultsPid, uchMid }, 1);
 
             var (callResult, mailboxMessage) = GetMailboxMessage(myPort, sendMessage, pComStruct, mailboxFilter);
 
@@ -519,7 +519,7 @@ namespace Torronix.ApciPlus.ApciPorted.ApciPortedHandlers
             // [MID, 255-(7), PPID (254), Plength (6), Pcmd, 196-julOffset, (3), (PID to check below), MID, DCC]
             J1587.MailboxFilter myFilter = new J1587.MailboxFilter(
                 (ushort)uchMid,
-                254,
+                Defines.BID_ACTECU,
                 FilterWildCard,
                 (ushort)uchPcmd,
                 (ushort)(GetTimesResponsePid + ulOffset));
@@ -533,7 +533,7 @@ namespace Torronix.ApciPlus.ApciPorted.ApciPortedHandlers
                     GetDccAndIdentifierOnPageForExtendedFault(MyExtendedFaultCodeStruct[extendedFaultCodeCounter], ulOffset);
 
                 J1587SendMessage sendMessage = new J1587SendMessage(new byte[] {
-                        0xac, 254, uchMid, 6, uchPcmd, GetTimesRequestPid, 3, uchMid,
+                        Defines.PCMD_TESTER, Defines.BID_ACTECU, uchMid, 6, uchPcmd, GetTimesRequestPid, 3, uchMid,
                         uchIdentifierOnPage, uchDiagnosticCodeCharacter }, 1);
 
                 var (callResult, mailboxMessage) = GetMailboxMessage(myPort, sendMessage, pComStruct, myFilter);
@@ -793,7 +793,7 @@ namespace Torronix.ApciPlus.ApciPorted.ApciPortedHandlers
                 FilterWildCard);
 
             J1587SendMessage sendMessage = new J1587SendMessage(new byte[] {
-                                                0xac, GetTimesRequestPid, 3, mid, 0, 128 }, 1);
+                                                Defines.PCMD_TESTER, GetTimesRequestPid, 3, mid, 0, 128 }, 1);
 
             var (returnCode, mailboxMessage) = GetMailboxMessage(myPort, sendMessage, localComStruct, myFilter);
             if (returnCode != ReturnCode.Ok)
@@ -956,7 +956,7 @@ namespace Torronix.ApciPlus.ApciPorted.ApciPortedHandlers
 
             // Response: 172 196 2 (ID) (DCC)
             J1587SendMessage sendMessage = new J1587SendMessage(new byte[]
-                        { 0xac, GetTimesRequestPid, 3, mid, uchIdentifier, uchDiagnosticCodeCharacter }, 1);
+                        { Defines.PCMD_TESTER, GetTimesRequestPid, 3, mid, uchIdentifier, uchDiagnosticCodeCharacter }, 1);
 
             J1587.MailboxFilter myFilter = new J1587.MailboxFilter(
                 (ushort)mid,
@@ -1026,7 +1026,7 @@ namespace Torronix.ApciPlus.ApciPorted.ApciPortedHandlers
             // Fault codes are cleared with the Identifier and DCC found with
             // communication PID 195 embedded in PID 254
 
-            J1587SendMessage Message = new J1587SendMessage(new byte[] { 0xac, 254, mid, 6, uchPcmd,
+            J1587SendMessage Message = new J1587SendMessage(new byte[] { Defines.PCMD_TESTER, Defines.BID_ACTECU, mid, 6, uchPcmd,
                                                     GetTimesRequestPid, 3, mid, uchIdentifierOnPage, uchDiagnosticCodeCharacter }, 1);
 
 
@@ -1037,26 +1037,26 @@ namespace Torronix.ApciPlus.ApciPorted.ApciPortedHandlers
             J1587.MailboxFilter[] MyFilter = new J1587.MailboxFilter[] {
                 new J1587.MailboxFilter(
                     (ushort)mid,
-                    254,
-                    172,
+                    Defines.BID_ACTECU,
+                    Defines.PCMD_TESTER,
                     (ushort)uchPcmd,
                     (ushort)(GetTimesResponsePid + ulOffset)),
                 new J1587.MailboxFilter(
                     (ushort)mid,
-                    254,
-                    172,
+                    Defines.BID_ACTECU,
+                    Defines.PCMD_TESTER,
                     226,
                     FilterWildCard),
                 new J1587.MailboxFilter(
                     (ushort)mid,
-                    254,
-                    172,
+                    Defines.BID_ACTECU,
+                    Defines.PCMD_TESTER,
                     (ushort)uchPcmd,
                     (ushort)(GetTimesResponsePid + ulOffset)),
                 new J1587.MailboxFilter(
                     (ushort)mid,
-                    254,
-                    172,
+                    Defines.BID_ACTECU,
+                    Defines.PCMD_TESTER,
                     226,
                     FilterWildCard)
             };
