@@ -77,7 +77,7 @@ namespace Torronix.ApciPlus.ApciPorted.ApciPortedHandlers
                 myPort.MailBoxClearFilters(midInfoMailboxNumber);
                 myPort.MailboxSetCount(midInfoMailboxNumber, 6000);
 
-                outMessageJ1587 = new J1587SendMessage([0xAC, 0x00, 0xF3],1)
+                outMessageJ1587 = new J1587SendMessage([Defines.PCMD_TESTER, 0x00, 0xF3],1)
                 {
                     MailboxNumber = 0xFF,
                     NumberOfWantedAnswers = 0,
@@ -111,7 +111,7 @@ namespace Torronix.ApciPlus.ApciPorted.ApciPortedHandlers
                 {
                     bool mayBeActive = true;
 
-                    if (inMessageJ1587.CsOk != 0 && inMessageJ1587.Message[0] != 0xAC)
+                    if (inMessageJ1587.CsOk != 0 && inMessageJ1587.Message[0] != Defines.PCMD_TESTER)
                     {
                         for (uint MIDCount = 0; MIDCount < noOfMIDsToExclude; MIDCount++)
                         {
@@ -147,7 +147,7 @@ namespace Torronix.ApciPlus.ApciPorted.ApciPortedHandlers
             var midInfoFilter = new MailboxFilter(9999, 9999, 9999, 9999, 9999);
             myPort.MailBoxAddFilter(midInfoMailboxNumber, ref midInfoFilter.filter);
 
-            outMessageJ1587 = new J1587SendMessage([0xAC, 0x00, 0xF3], 1)
+            outMessageJ1587 = new J1587SendMessage([Defines.PCMD_TESTER, 0x00, 0xF3], 1)
             {
                 MailboxNumber = midInfoMailboxNumber,
                 NumberOfWantedAnswers = 3000
@@ -195,7 +195,7 @@ namespace Torronix.ApciPlus.ApciPorted.ApciPortedHandlers
                     {
                         if (!MIDreceivedInfo[i] && MIDsMayBeActive[i])
                         {
-                            outMessageJ1587 = new J1587SendMessage([(byte)0xAC, (byte)0x80, (byte)0xF3, (byte)i], 1)
+                            outMessageJ1587 = new J1587SendMessage([Defines.PCMD_TESTER, (byte)0x80, (byte)0xF3, (byte)i], 1)
                             {
                                 MailboxNumber = 255,
                                 NumberOfWantedAnswers = 0,
@@ -242,7 +242,7 @@ namespace Torronix.ApciPlus.ApciPorted.ApciPortedHandlers
                     {
                         if (myPort.MailboxGetNextMessage(midInfoMailboxNumber, out J1587ReceiveMessage inMessageJ1587) == ReturnCode.APCI_ERR_OK)
                         {
-                            if (MIDreceivedInfo[inMessageJ1587.Message[0]] || inMessageJ1587.Message[0] == 0xAC)
+                            if (MIDreceivedInfo[inMessageJ1587.Message[0]] || inMessageJ1587.Message[0] == Defines.PCMD_TESTER)
                             {
                                 continue;
                             }
@@ -276,7 +276,7 @@ namespace Torronix.ApciPlus.ApciPorted.ApciPortedHandlers
 
                             midInfoFilter = new MailboxFilter(inMessageJ1587.Message[0], 0xEA, 9999, 9999, 9999);
 
-                            outMessageJ1587 = new J1587SendMessage([0xAC, 0x80, 0xEA, inMessageJ1587.Message[0]],1);
+                            outMessageJ1587 = new J1587SendMessage([Defines.PCMD_TESTER, 0x80, 0xEA, inMessageJ1587.Message[0]],1);
                             ReturnCode returnCode = ReturnCode.APCI_ERR_UNKNOWN;
                             newMailbox = tempComProps.numberOfRetries;
                             while ((returnCode == ReturnCode.APCI_ERR_UNKNOWN || returnCode == ReturnCode.APCI_ERROR_TIMEOUT) && newMailbox > 0)
@@ -549,7 +549,7 @@ namespace Torronix.ApciPlus.ApciPorted.ApciPortedHandlers
 
             var mailboxFilter = new MailboxFilter(mid, 0xF3, 9999, 9999, 9999);
 
-            var outMessageJ1587 = new J1587SendMessage([0xAC, 0x80, 0xF3, mid], 1);
+            var outMessageJ1587 = new J1587SendMessage([Defines.PCMD_TESTER, 0x80, 0xF3, mid], 1);
 
             var result = ReturnCode.APCI_ERR_UNKNOWN;
 
@@ -579,7 +579,7 @@ namespace Torronix.ApciPlus.ApciPorted.ApciPortedHandlers
             }
 
             mailboxFilter = new MailboxFilter(mid, 0xEA, 9999, 9999, 9999);
-            outMessageJ1587 = new J1587SendMessage([0xAC, 0x80, 0xEA, mid],1);
+            outMessageJ1587 = new J1587SendMessage([Defines.PCMD_TESTER, 0x80, 0xEA, mid],1);
             result = ReturnCode.APCI_ERR_UNKNOWN;
 
             newNumberOfRetries = pInCompsStrTmp.numberOfRetries;
@@ -699,10 +699,10 @@ namespace Torronix.ApciPlus.ApciPorted.ApciPortedHandlers
                 pInCompsStrTmp.numberOfRetries++;
             }
 
-            mailboxFilter[0] = new MailboxFilter(mid, 0xFE, 0xAC, uchRespPcmd.ToByte(), 9999);
-            mailboxFilter[1] = new MailboxFilter(mid, 0xFE, 0xAC, ((Pcmd)0xE2).ToByte(), 9999);
+            mailboxFilter[0] = new MailboxFilter(mid, Defines.BID_ACTECU, Defines.PCMD_TESTER, uchRespPcmd.ToByte(), 9999);
+            mailboxFilter[1] = new MailboxFilter(mid, Defines.BID_ACTECU, Defines.PCMD_TESTER, ((Pcmd)0xE2).ToByte(), 9999);
 
-            var outMessageJ1587 = new J1587SendMessage([0xAC, 0xFE, mid, 0x03, uchSendPcmd.ToByte(), uchType, uchNumber], 1);
+            var outMessageJ1587 = new J1587SendMessage([Defines.PCMD_TESTER, Defines.BID_ACTECU, mid, 0x03, uchSendPcmd.ToByte(), uchType, uchNumber], 1);
 
             var result = ReturnCode.APCI_ERR_UNKNOWN;
             byte newNumberOfRetries = pInCompsStrTmp.numberOfRetries;
