@@ -90,12 +90,12 @@ namespace Torronix.ApciPlus.ApciPorted.ApciPortedHandlers
 			switch (numberOfPages)
 			{
 				case 1:
-					message = new(new byte[] { 0xAC, 0x80, pid, mid }, 1);
+					message = new(new byte[] { Defines.PCMD_TESTER, 0x80, pid, mid }, 1);
 					break;
 				case 2:
 					// The second page is requested with a 0xFF escape before the PID byte. The
 					// reply carries the same escape.
-					message = new(new byte[] { 0xAC, 0xFF, 0x80, pid, mid }, 1);
+					message = new(new byte[] { Defines.PCMD_TESTER, 0xFF, 0x80, pid, mid }, 1);
 					break;
 				default:
 					return ReturnCode.InvalidFormatFromApciDb;
@@ -228,13 +228,13 @@ namespace Torronix.ApciPlus.ApciPorted.ApciPortedHandlers
 
 			// The reply is filtered on this MID, PCMD and the full PPID number, not just the low
 			// byte.
-			MailboxFilter mailboxFilter = new(mid, 254,
+			MailboxFilter mailboxFilter = new(mid, Defines.BID_ACTECU,
 				9999, ppidRequestPcmd, (ushort)pPPIDStruct.SPPIDNumber);
 
 			J1587SendMessage message = new(new byte[]
 			{
-				0xAC,
-				0xFE,
+				Defines.PCMD_TESTER,
+				Defines.BID_ACTECU,
 				mid,
 				4,
 				ppidRequestPcmd,
@@ -562,16 +562,16 @@ namespace Torronix.ApciPlus.ApciPorted.ApciPortedHandlers
 				{
 					new MailboxFilter(
 						mid,
-						254,
-						172,
+						Defines.BID_ACTECU,
+						Defines.PCMD_TESTER,
 						isLegacyOdometerProgramming ? (ushort)212 : (ushort)9,
 						isLegacyOdometerProgramming
 							? (ushort)LegacyOdometerPpidNumber
 							: (ushort)9999),
 					new MailboxFilter(
 						mid,
-						254,
-						172,
+						Defines.BID_ACTECU,
+						Defines.PCMD_TESTER,
 						226,
 						9999),
 				}
@@ -651,8 +651,8 @@ namespace Torronix.ApciPlus.ApciPorted.ApciPortedHandlers
 			// data.
 			byte[] request = new byte[ProgramPpidLengthOverhead * 3 + data.Length];
 
-			request[0] = 0xAC;
-			request[1] = 0xFE;
+			request[0] = Defines.PCMD_TESTER;
+			request[1] = Defines.BID_ACTECU;
 			request[MidIndex] = mid;
 			// The length byte counts the PCMD and the PPID byte plus the data. The odometer
 			// request uses a fixed 7.
