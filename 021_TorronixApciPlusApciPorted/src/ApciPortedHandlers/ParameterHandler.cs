@@ -539,7 +539,7 @@ namespace Torronix.ApciPlus.ApciPorted.ApciPortedHandlers
                 if (memoryType == ((int)ApciDbPorted.MemoryType.MemoryArea))
                 {
                     messageBody = new byte[8 + currentDataLength];
-                    messageBody[0] = 0xAC;
+                    messageBody[0] = Defines.PCMD_TESTER;
                     messageBody[1] = ((int)ApciProperties.MessageAddressing.MessageToECU);
                     messageBody[2] = parameterStruct.uchMIDNumber;
                     // The length byte counts the bytes after it: message id, count, two address
@@ -576,7 +576,7 @@ namespace Torronix.ApciPlus.ApciPorted.ApciPortedHandlers
                     if (currentAddress + currentDataLength - 1 <= 0xFFFF)
                     {
                         messageBody = new byte[8 + currentDataLength];
-                        messageBody[0] = 0xAC;
+                        messageBody[0] = Defines.PCMD_TESTER;
                         messageBody[1] = ((int)ApciProperties.MessageAddressing.MessageToECU);
                         messageBody[2] = parameterStruct.uchMIDNumber;
                         messageBody[3] = (byte)(4 + currentDataLength);
@@ -589,7 +589,7 @@ namespace Torronix.ApciPlus.ApciPorted.ApciPortedHandlers
                     else
                     {
                         messageBody = new byte[9 + currentDataLength];
-                        messageBody[0] = 0xAC;
+                        messageBody[0] = Defines.PCMD_TESTER;
                         messageBody[1] = ((int)ApciProperties.MessageAddressing.MessageToECU);
                         messageBody[2] = parameterStruct.uchMIDNumber;
                         messageBody[3] = (byte)(5 + currentDataLength);
@@ -874,7 +874,7 @@ namespace Torronix.ApciPlus.ApciPorted.ApciPortedHandlers
                         {
                             expectedMessages[1] = new MailboxFilter(pParameterStruct.uchMIDNumber, ((ushort)(byte)ApciProperties.Eks_Ecu_Device),((ushort)(byte)ApciProperties.J1939_Ext_Prop_B_PDU1), ((ushort)(byte)ApciProperties.MsgIdNvDataSuccessfullyRead), ((ushort)ApciProperties.MessageReservedSam));
                             messageBody = new byte[8];
-                            messageBody[0] = 0xAC;
+                            messageBody[0] = Defines.PCMD_TESTER;
                             messageBody[1] = ((int)ApciProperties.MessageAddressing.MessageToECU);
                             messageBody[2] = pParameterStruct.uchMIDNumber;
                             messageBody[3] = (byte)(4);
@@ -887,7 +887,7 @@ namespace Torronix.ApciPlus.ApciPorted.ApciPortedHandlers
                         {
                             expectedMessages[1] = new MailboxFilter(pParameterStruct.uchMIDNumber, ((ushort)(byte)ApciProperties.Eks_Ecu_Device),((ushort)(byte)ApciProperties.J1939_Ext_Prop_B_PDU1), ((ushort)(byte)ApciProperties.MsgIdExtNvDataSuccessfullyRead), ((ushort)ApciProperties.MessageReservedSam));
                             messageBody = new byte[9];
-                            messageBody[0] = 0xAC;
+                            messageBody[0] = Defines.PCMD_TESTER;
                             messageBody[1] = ((int)ApciProperties.MessageAddressing.MessageToECU);
                             messageBody[2] = pParameterStruct.uchMIDNumber;
                             messageBody[3] = 5;
@@ -905,7 +905,7 @@ namespace Torronix.ApciPlus.ApciPorted.ApciPortedHandlers
                         additionalMessageOffset = 0;
                         expectedMessages[1] = new MailboxFilter(pParameterStruct.uchMIDNumber, ((ushort)(byte)ApciProperties.Eks_Ecu_Device),((ushort)(byte)ApciProperties.J1939_Ext_Prop_B_PDU1), ((ushort)(byte)ApciProperties.MsgIdExtNvDataSuccessfullyRead), ((ushort)ApciProperties.MessageReservedSam));
                         messageBody = new byte[9];
-                        messageBody[0] = 0xAC;
+                        messageBody[0] = Defines.PCMD_TESTER;
                         messageBody[1] = ((int)ApciProperties.MessageAddressing.MessageToECU);
                         messageBody[2] = pParameterStruct.uchMIDNumber;
                         messageBody[3] = 5;
@@ -920,7 +920,7 @@ namespace Torronix.ApciPlus.ApciPorted.ApciPortedHandlers
                         additionalMessageOffset = 0;
                         expectedMessages[1] = new MailboxFilter(pParameterStruct.uchMIDNumber, ((ushort)(byte)ApciProperties.Eks_Ecu_Device),((ushort)(byte)ApciProperties.J1939_Ext_Prop_B_PDU1), ((ushort)(byte)ApciDbPorted.MemoryMessageId.MemoryAreaDataReadSuccessfully), ((ushort)ApciProperties.MessageReservedSam));
                         messageBody = new byte[8];
-                        messageBody[0] = 0xAC;
+                        messageBody[0] = Defines.PCMD_TESTER;
                         messageBody[1] = ((int)ApciProperties.MessageAddressing.MessageToECU);
                         messageBody[2] = pParameterStruct.uchMIDNumber;
                         messageBody[3] = 4;
