@@ -480,8 +480,8 @@ internal abstract class Port
         // Both filters wait on byte 4 of a reply from uchMID, 226 (0xE2) or 0x09, which are the
         // two outcomes handled after the loop.
         MailboxFilter[] MyMailboxFilterArray = [
-            new MailboxFilter(uchMID, 254, 172, 226, 9999),
-            new MailboxFilter(uchMID, 254, 172, 0x09, 9999)];
+            new MailboxFilter(uchMID, Defines.BID_ACTECU, Defines.PCMD_TESTER, 226, 9999),
+            new MailboxFilter(uchMID, Defines.BID_ACTECU, Defines.PCMD_TESTER, 0x09, 9999)];
         byte baudvalue = 0;
         switch (ulBaudrate)
         {
@@ -508,7 +508,7 @@ internal abstract class Port
         }
         // Byte 4 (0xFA) is what is reported to progress as the message identifier, and the last
         // byte carries the rate code 1..6 chosen above.
-        var MyMessage = new J1587SendMessage([0xAC, 0xFE, uchMID, 0x02, 0xFA, baudvalue], 1);
+        var MyMessage = new J1587SendMessage([Defines.PCMD_TESTER, Defines.BID_ACTECU, uchMID, 0x02, 0xFA, baudvalue], 1);
 
         byte retryCount = pComStruct.numberOfRetries;
         var returnValue = ReturnCode.ERR_MESSAGE_NOT_SENT;
