@@ -116,8 +116,8 @@ namespace Torronix.ApciPlus.ApciPorted.Swdl
         protected J1587SendMessage CreateMessage(byte uchPCMD, byte[] pHeader, byte[] pData, int nDataIndex, int nDataLength)
         {
             byte[] pMessage = new byte[5 + pHeader.Length + nDataLength];
-            pMessage[0] = 172;
-            pMessage[1] = 254;
+            pMessage[0] = Defines.PCMD_TESTER;
+            pMessage[1] = Defines.BID_ACTECU;
             pMessage[2] = m_pWriteBlockStruct.uchMID;
             pMessage[3] = (byte)(1 + pHeader.Length + nDataLength);
             pMessage[4] = uchPCMD;
