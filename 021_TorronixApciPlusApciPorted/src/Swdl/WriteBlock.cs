@@ -968,8 +968,8 @@ namespace Torronix.ApciPlus.ApciPorted.Swdl
             J1587ReceiveMessage pReceivedMessage = null;
             bool bByPass;
             // The accepted replies are an ack (9) and busy (226).
-            J1587Common.MailboxFilter ackFilter = new J1587Common.MailboxFilter((ushort)MyWriteBlockStruct.uchMID, (ushort)254, (ushort)172, (ushort)9, (ushort)9999);
-            J1587Common.MailboxFilter busyFilter = new J1587Common.MailboxFilter((ushort)MyWriteBlockStruct.uchMID, (ushort)254, (ushort)172, (ushort)226, (ushort)9999);
+            J1587Common.MailboxFilter ackFilter = new J1587Common.MailboxFilter((ushort)MyWriteBlockStruct.uchMID, (ushort)Defines.BID_ACTECU, (ushort)Defines.PCMD_TESTER, (ushort)9, (ushort)9999);
+            J1587Common.MailboxFilter busyFilter = new J1587Common.MailboxFilter((ushort)MyWriteBlockStruct.uchMID, (ushort)Defines.BID_ACTECU, (ushort)Defines.PCMD_TESTER, (ushort)226, (ushort)9999);
 
             do {
 
@@ -1064,14 +1064,14 @@ namespace Torronix.ApciPlus.ApciPorted.Swdl
             uint ulStartAddr;
             uint ulEndAddr;
             // The accepted replies are download complete (215) and busy (226).
-            J1587Common.MailboxFilter downloadCompleteFilter = new J1587Common.MailboxFilter((ushort)MyWriteBlockStruct.uchMID, (ushort)254, (ushort)172, (ushort)215, (ushort)9999);
-            J1587Common.MailboxFilter busyFilter = new J1587Common.MailboxFilter((ushort)MyWriteBlockStruct.uchMID, (ushort)254, (ushort)172, (ushort)226, (ushort)9999);
+            J1587Common.MailboxFilter downloadCompleteFilter = new J1587Common.MailboxFilter((ushort)MyWriteBlockStruct.uchMID, (ushort)Defines.BID_ACTECU, (ushort)Defines.PCMD_TESTER, (ushort)215, (ushort)9999);
+            J1587Common.MailboxFilter busyFilter = new J1587Common.MailboxFilter((ushort)MyWriteBlockStruct.uchMID, (ushort)Defines.BID_ACTECU, (ushort)Defines.PCMD_TESTER, (ushort)226, (ushort)9999);
             J1587Common.MailboxFilter[] filters = new J1587Common.MailboxFilter[2] { downloadCompleteFilter, busyFilter };
 
             MyDownloader.GetLimits(out ulStartAddr, out ulEndAddr);
             // Only the low 16 bits of the limits are sent. For example, start 0x012345 is sent as
             // 0x23 0x45.
-            J1587SendMessage message = new J1587SendMessage(new byte[] { 172, 254, MyWriteBlockStruct.uchMID, 5, 88, 
+            J1587SendMessage message = new J1587SendMessage(new byte[] { Defines.PCMD_TESTER, Defines.BID_ACTECU, MyWriteBlockStruct.uchMID, 5, 88, 
                 (byte) ((ulStartAddr & 0xFF00) >> 8), (byte) (ulStartAddr & 0xFF), 
                 (byte) ((ulEndAddr & 0xFF00) >> 8), (byte) (ulEndAddr & 0xFF) }, (byte) 1);
             uchCanRetDLComp = ReturnCode.ECU_NO_RESPONSE;
@@ -1138,9 +1138,9 @@ namespace Torronix.ApciPlus.ApciPorted.Swdl
             // The first ack moves progress on from the erase step, unless synchronous erase is on,
             // in which case the caller moves it.
             bool bFirst275Frame = true;
-            J1587Common.MailboxFilter ackFilter = new J1587Common.MailboxFilter((ushort)MyWriteBlockStruct.uchMID, (ushort)254, (ushort)172, (ushort)9, (ushort)9999);
-            J1587Common.MailboxFilter downloadCompleteFilter = new J1587Common.MailboxFilter((ushort)MyWriteBlockStruct.uchMID, (ushort)254, (ushort)172, (ushort)215, (ushort)9999);
-            J1587Common.MailboxFilter busyFilter = new J1587Common.MailboxFilter((ushort)MyWriteBlockStruct.uchMID, (ushort)254, (ushort)172, (ushort)226, (ushort)9999);
+            J1587Common.MailboxFilter ackFilter = new J1587Common.MailboxFilter((ushort)MyWriteBlockStruct.uchMID, (ushort)Defines.BID_ACTECU, (ushort)Defines.PCMD_TESTER, (ushort)9, (ushort)9999);
+            J1587Common.MailboxFilter downloadCompleteFilter = new J1587Common.MailboxFilter((ushort)MyWriteBlockStruct.uchMID, (ushort)Defines.BID_ACTECU, (ushort)Defines.PCMD_TESTER, (ushort)215, (ushort)9999);
+            J1587Common.MailboxFilter busyFilter = new J1587Common.MailboxFilter((ushort)MyWriteBlockStruct.uchMID, (ushort)Defines.BID_ACTECU, (ushort)Defines.PCMD_TESTER, (ushort)226, (ushort)9999);
             // The accepted replies are ack, download complete (reported as an error here) and
             // busy.
             J1587Common.MailboxFilter.Filter[] filterList = new J1587Common.MailboxFilter[] { ackFilter, downloadCompleteFilter, busyFilter }.Select(f => f.filter).ToArray();
@@ -1455,8 +1455,8 @@ namespace Torronix.ApciPlus.ApciPorted.Swdl
             bool bByPass;
             J1587ReceiveMessage MessageFromPort = new J1587ReceiveMessage();
             Fingerprint Fingerprint = new Fingerprint();
-            J1587Common.MailboxFilter ackFilter = new J1587Common.MailboxFilter((ushort)MyWriteBlockStruct.uchMID, (ushort)254, (ushort)172, (ushort)9, (ushort)9999);
-            J1587Common.MailboxFilter busyFilter = new J1587Common.MailboxFilter((ushort)MyWriteBlockStruct.uchMID, (ushort)254, (ushort)172, (ushort)226, (ushort)9999);
+            J1587Common.MailboxFilter ackFilter = new J1587Common.MailboxFilter((ushort)MyWriteBlockStruct.uchMID, (ushort)Defines.BID_ACTECU, (ushort)Defines.PCMD_TESTER, (ushort)9, (ushort)9999);
+            J1587Common.MailboxFilter busyFilter = new J1587Common.MailboxFilter((ushort)MyWriteBlockStruct.uchMID, (ushort)Defines.BID_ACTECU, (ushort)Defines.PCMD_TESTER, (ushort)226, (ushort)9999);
             J1587Common.MailboxFilter.Filter[] filterList = new J1587Common.MailboxFilter[] { ackFilter, busyFilter }.Select(f => f.filter).ToArray();
 
             // Areas without dataset content are skipped, with no login and no messages.
@@ -1564,9 +1564,9 @@ namespace Torronix.ApciPlus.ApciPorted.Swdl
             ReturnCode uchCanRetPartialErase;
             byte uchReqRetry;
             J1587ReceiveMessage MessageFromPort = new J1587ReceiveMessage();
-            J1587Common.MailboxFilter ackFilter = new J1587Common.MailboxFilter((ushort)MyWriteBlockStruct.uchMID, (ushort)254, (ushort)172, (ushort)9, (ushort)9999);
-            J1587Common.MailboxFilter busyFilter = new J1587Common.MailboxFilter((ushort)MyWriteBlockStruct.uchMID, (ushort)254, (ushort)172, (ushort)226, (ushort)9999);
-            J1587Common.MailboxFilter downloadCompleteFilter = new J1587Common.MailboxFilter((ushort)MyWriteBlockStruct.uchMID, (ushort)254, (ushort)172, (ushort)215, (ushort)9999);
+            J1587Common.MailboxFilter ackFilter = new J1587Common.MailboxFilter((ushort)MyWriteBlockStruct.uchMID, (ushort)Defines.BID_ACTECU, (ushort)Defines.PCMD_TESTER, (ushort)9, (ushort)9999);
+            J1587Common.MailboxFilter busyFilter = new J1587Common.MailboxFilter((ushort)MyWriteBlockStruct.uchMID, (ushort)Defines.BID_ACTECU, (ushort)Defines.PCMD_TESTER, (ushort)226, (ushort)9999);
+            J1587Common.MailboxFilter downloadCompleteFilter = new J1587Common.MailboxFilter((ushort)MyWriteBlockStruct.uchMID, (ushort)Defines.BID_ACTECU, (ushort)Defines.PCMD_TESTER, (ushort)215, (ushort)9999);
 
             uint uiFromAddr;
             uint uiToAddr;
@@ -1578,7 +1578,7 @@ namespace Torronix.ApciPlus.ApciPorted.Swdl
             }
             // Start and length go as 24-bit big-endian values. For example, 0x10000..0x1FFFF gives
             // start 01 00 00 and length 01 00 00.
-            message = new J1587SendMessage(new byte[] {172, 254, MyWriteBlockStruct.uchMID, 8, 78, 
+            message = new J1587SendMessage(new byte[] {Defines.PCMD_TESTER, Defines.BID_ACTECU, MyWriteBlockStruct.uchMID, 8, 78, 
                 (byte)((uiFromAddr & 0xFF0000) >> 16),(byte)((uiFromAddr & 0xFF00) >> 8),(byte)(uiFromAddr & 0xFF), 
                 (byte)(((uiToAddr - uiFromAddr + 1) & 0xFF0000) >> 16),(byte)(((uiToAddr - uiFromAddr + 1) & 0xFF00) >> 8),(byte)((uiToAddr - uiFromAddr + 1) & 0xFF), 
                 (byte)0 
