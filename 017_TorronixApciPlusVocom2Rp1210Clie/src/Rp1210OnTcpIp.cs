@@ -205,12 +205,14 @@ namespace Torronix.ApciPlus.Vocom2Rp1210Client
     		// with an exception rather than an error code.
     		if (initAuthResponse.header.version != SupportedDongleProtocolVersion)
             {
+                this.StreamDisconnect();
                 throw this.logBoth.Error(new Vocom2V3Exception($"VocomII V3 Dongle used protocol version {initAuthResponse.header.version} when expected protocol version was {SupportedDongleProtocolVersion}."));
             }
             
             // Make sure server and dongle certificates match.
             if (!Security.CheckCertificate(initAuthResponse))
             {
+                this.StreamDisconnect();
                 throw this.logBoth.Error(new Vocom2V3Exception("VocomII V3 Dongle was expected to use the same certificate for authentication as for TLS but different certificates were used."));
             }
             

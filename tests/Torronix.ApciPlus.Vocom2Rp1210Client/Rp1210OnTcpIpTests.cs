@@ -1,0 +1,45 @@
+using System.Net.Security;
+using Torronix.ApciPlus.AuthService.Request;
+using Torronix.ApciPlus.Error;
+using Torronix.ApciPlus.Vocom2Rp1210Client;
+using Torronix.ApciPlus.Vocom2Rp1210Client.Exceptions;
+using Xunit;
+
+namespace Tests.Vocom2Rp1210Client;
+
+public class Rp1210OnTcpIpTests
+{
+    /// <summary>A dongle whose init reply names protocol version 3; no client may be opened on its link.</summary>
+    private sealed class Version3Dongle : IAdapterTcpConnection, IStreamConnection, IClientHandlerFactory
+    {
+        public IStreamConnection Connect(Endpoint endpoint, bool useSSl, RemoteCertificateValidationCallback validationCallback = null!) => this;
+
+        public short InitAuthorization(InitAuthSend initAuthMessage, out AuthReqMsg1 retMessage)
+        {
+            retMessage = new AuthReqMsg1 { header = new AuthMsgHeader { version = 3 } };
+            return 0;
+        }
+
+        public IClientHandler Create(int clientId, IStreamConnection connection) => throw new InvalidOperationException("A client was opened on the refused link.");
+
+        public IMessageDispatcher Dispatcher => throw new NotSupportedException();
+        public bool IsConnected => true;
+        public bool Running { get; set; }
+        public event Action StreamDisconnected { add { } remove { } }
+        public void Disconnect() { }
+        public short SendAuthResponse(AuthTokenSend authTokenSend) => throw new NotSupportedException();
+        public bool SendData(byte[] data) => throw new NotSupportedException();
+        public Task<bool> SendAuthRequestAsync(string token, IPAddress ipAddress, Func<string, string, byte[]> httpMessageBuilder, CancellationToken cancellationToken = default) => throw new NotSupportedException();
+    }
+
+    [Fact]
+    public async Task RefusedDongleLeavesNoLinkForSslClients()
+    {
+        var dongle = new Version3Dongle();
+        var rp1210 = new Rp1210OnTcpIp(dongle, dongle);
+
+        await Assert.ThrowsAsync<Vocom2V3Exception>(() => rp1210.StreamConnectAsync((IRequestAuthService)null!, new IPAddress("192.168.1.10")));
+
+        Assert.Equal((short)ErrorCodes.ERR_CONNECT_NOT_ALLOWED, rp1210.ClientConnect(1, 0, "TCPIPAddress=192.168.1.10,UseSSL=true", 0, 0, 0));
+    }
+}
