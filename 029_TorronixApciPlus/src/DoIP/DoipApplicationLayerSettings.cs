@@ -28,16 +28,15 @@ namespace Torronix.ApciPlus.DoIP
 
         public DoipApplicationLayerSettings()
         {
-            // The default constructor sets P2Client to 2000. The copy constructor replaces the
-            // whole timing object instead.
+            // The default constructor sets P2Client to 2000. The copy constructor copies the
+            // other instance's timing values instead.
             timingParameters.P2Client = 2000;
         }
 
         public DoipApplicationLayerSettings(DoipApplicationLayerSettings other)
         {
             AutomaticSessionHandling = other.AutomaticSessionHandling;
-            // This shares the other instance's TimingParameters object, so later edits to that
-            // object show up in both.
+            // TimingParameters is a struct, so this copies the other instance's timing values.
             SetTiming(other.GetTiming());
         }
 

@@ -75,8 +75,7 @@ namespace Torronix.ApciPlus.DoIP
             // Builds a fresh IPAddress from the raw bytes, so the copy does not share the other
             // instance's object.
             IpAddress = new IPAddress(other.IpAddress.GetAddressBytes());
-            // A clone, so timing changes on the copy do not reach the original. The timing object
-            // inside is still shared.
+            // A clone, so timing changes on the copy do not reach the original.
             ApplicationLayerSettings = (DoipApplicationLayerSettings)other.ApplicationLayerSettings.Clone();
         }
 
