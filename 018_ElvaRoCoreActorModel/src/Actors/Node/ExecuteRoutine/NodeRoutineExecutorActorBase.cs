@@ -136,7 +136,7 @@ internal abstract class NodeRoutineExecutorActorBase<TNode> : ProdComActorBase
                 message.Value,
                 message.OnVehicleTest,
                 message.RoutineCode,
-                message.CancellationToken);
+                cancellationToken);
 
             disposableRequest = observable.Subscribe(
                 onNext =>

@@ -1,0 +1,99 @@
+using System.Reactive.Linq;
+using Akka.Actor;
+using Akka.DependencyInjection;
+using Akka.TestKit;
+using Akka.TestKit.Xunit2;
+using ElvaRo.ApciPlusWrapper.Commands;
+using ElvaRo.ApciPlusWrapper.Commands.ParameterMonitoring.Tea2;
+using ElvaRo.ApciPlusWrapper.Domain;
+using ElvaRo.ApciPlusWrapper.Exceptions;
+using ElvaRo.ApciPlusWrapper.Interfaces;
+using ElvaRo.Core.ActorModel.Actors.Node.ExecuteRoutine;
+using ElvaRo.Core.ActorModel.Actors.Node.MonitorParameters;
+using ElvaRo.Core.ActorModel.Actors.ProdCom.ExecuteRoutine;
+using ElvaRo.Core.ActorModel.Actors.ProdCom.ListNodes;
+using ElvaRo.Core.ActorModel.Domain;
+using ElvaRo.Core.ActorModel.Messages;
+using ElvaRo.Core.ActorModel.Messages.Adapter.ExecuteRoutine;
+using ElvaRo.Core.ActorModel.Messages.Adapter.ListNodes;
+using ElvaRo.Core.ActorModel.Messages.Node.ExecuteRoutine;
+using ElvaRo.Core.ActorModel.Messages.Node.MonitorParameters;
+using ElvaRo.Core.ActorModel.Messages.ProdCom.ExecuteRoutine;
+using ElvaRo.Core.ActorModel.Messages.ProdCom.ListNodes;
+using ElvaRo.Core.Exceptions;
+using ElvaRo.Core.Interfaces.Results;
+using ElvaRo.Core.ValueObjects.ArchitectureAggregate;
+using ElvaRo.Core.ValueObjects.NodeAggregate;
+using ElvaRo.Core.ValueObjects.ProductAggregate;
+using Microsoft.Extensions.DependencyInjection;
+using ServiceProvider = Microsoft.Extensions.DependencyInjection.ServiceProvider;
+using Xunit;
+
+namespace Tests.ActorModel;
+
+/// <summary>
+/// Single actors of the routine, parameter monitor and node listing jobs, created as the program's actor
+/// system creates them (Akka.DependencyInjection over the program's registrations, with the wrapper's
+/// service replaced) and driven with the messages their parents send.
+/// </summary>
+public class JobActorTests : TestKit
+{
+    private static readonly TimeSpan Wait = TimeSpan.FromSeconds(10);
+    private const string Completed = ConnectJobTests.Completed;
+
+    /// <summary>The wrapper's service: answers with the given response, else never; keeps the request's token.</summary>
+    private sealed class Stack : IApciPlusService
+    {
+        public volatile object? Answer;
+        public CancellationToken Token;
+
+        public Task<IObservable<TResponse>> HandleAsync<TResponse>(IRequest<TResponse> request, CancellationToken cancellationToken = default)
+            where TResponse : IResponse
+        {
+            Token = cancellationToken;
+            return Task.FromResult(Answer is TResponse response ? Observable.Return(response) : Observable.Never<TResponse>());
+        }
+    }
+
+    private readonly Stack stack;
+    private readonly DirectoryInfo work;
+    private readonly ServiceProvider provider;
+
+    public JobActorTests() : this(new Stack(), Directory.CreateTempSubdirectory("actormodel-"))
+    {
+    }
+
+    private JobActorTests(Stack stack, DirectoryInfo work) : this(stack, work, ConnectJobTests.Services(stack, work).BuildServiceProvider())
+    {
+    }
+
+    private JobActorTests(Stack stack, DirectoryInfo work, ServiceProvider provider)
+        : base(BootstrapSetup.Create().And(DependencyResolverSetup.Create(provider)))
+    {
+        (this.stack, this.work, this.provider) = (stack, work, provider);
+    }
+
+    protected override void Dispose(bool disposing)
+    {
+        base.Dispose(disposing);
+        provider.Dispose();
+        work.Delete(recursive: true);
+    }
+
+    private IActorRef Create<TActor>() where TActor : ActorBase => Sys.ActorOf(DependencyResolver.For(Sys).Props<TActor>());
+
+    private static T Device<T>() => (T)ConnectCompletesTests.Device.Create(typeof(T));
+
+    private static readonly IProductInformation Product = new ProductInformation(new ChassisIdentifier("FH  A123456"), "", "", "", default, null);
+
+    [Fact]
+    public void NodeRoutine_CancelMessage_CancelsTheRunningRequest()
+    {
+        var executor = Create<J1939NodeRoutineExecutorActor>();
+        executor.Tell(new NodeExecuteRoutineMessage<IJ1939Node>(null!, Device<IConnection>(), null!, Product, "tester", TestActor,
+            "Bendix_R001", default, false, Device<IJ1939Node>(), CancellationToken.None));
+        executor.Tell(new CancelMessage());
+
+        AwaitCondition(() => stack.Token.IsCancellationRequested, Wait);
+    }
+}
