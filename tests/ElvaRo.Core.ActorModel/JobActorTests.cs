@@ -96,4 +96,21 @@ public class JobActorTests : TestKit
 
         AwaitCondition(() => stack.Token.IsCancellationRequested, Wait);
     }
+
+    [Fact]
+    public void NodeParameterMonitor_AValueWithAnError_RepliesThatError()
+    {
+        var parameter = new PidParameter { Id = new Tea2ParameterId { Code = "PID 84" }, SourceNodes = [] };
+        stack.Answer = new Tea2ParameterMonitoringResponse
+        {
+            Progress = 50,
+            MonitoringValues = new Dictionary<ITea2Parameter, IMonitoringValue> { [parameter] = new MonitoringValue { Error = new ApciPlusWrapperException("no answer") } },
+        };
+        var monitor = Create<J1587NodeParameterMonitorActor>();
+        monitor.Tell(new NodeMonitorParametersMessage<IJ1587Node>(TestActor, Device<IConnection>(), null!, Product, "tester",
+            new J1587Node { Id = new Mid { Value = 128 } }, [], TimeSpan.FromSeconds(1), default));
+
+        var reply = (NodeMonitorParametersProgressMessage)FishForMessage(message => message is NodeMonitorParametersProgressMessage { Value: not null }, Wait);
+        Assert.NotNull(reply.Value.Error);
+    }
 }

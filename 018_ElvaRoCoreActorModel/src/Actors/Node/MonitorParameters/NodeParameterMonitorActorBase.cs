@@ -128,7 +128,7 @@ internal abstract class NodeParameterMonitorActorBase<TNode, TResponse> : ProdCo
                         .SelectMany(result => result.Parameter!.ParameterValues.ToEmptyIfNull(), (result, parameter) => new { result, parameter })
                         .Where(a => a.parameter.ProdComException is not null)
                         .Select(a => new { newResult = a.result, updatedResult = new MonitorParametersResult() { Parameter = a.result.Parameter, Progress = progress.Value, Error = a.parameter.ProdComException } })
-                        .Select(a => new NodeMonitorParametersProgressMessage(progress, a.newResult))
+                        .Select(a => new NodeMonitorParametersProgressMessage(progress, a.updatedResult))
                         .ToList();
 
                         progressMessages.AddRange(parameterErrorMessages);
