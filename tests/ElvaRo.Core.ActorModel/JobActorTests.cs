@@ -113,4 +113,42 @@ public class JobActorTests : TestKit
         var reply = (NodeMonitorParametersProgressMessage)FishForMessage(message => message is NodeMonitorParametersProgressMessage { Value: not null }, Wait);
         Assert.NotNull(reply.Value.Error);
     }
+
+    // Starts a routine on a product with two adapters; the probes stand for the adapters.
+    private (TestProbe Observer, TestProbe First, TestProbe Second) ExecuteRoutineOnTwoAdapters()
+    {
+        var (observer, first, second) = (CreateTestProbe(), CreateTestProbe(), CreateTestProbe());
+        Sys.ActorOf(Props.Create(() => new ProdComRoutineExecutorActor())).Tell(new ProdComExecuteRoutineMessage(
+            ConnectJobTests.To<IExecuteRoutineResult>(observer), Product, [first.Ref, second.Ref], "tester", "BRAKE_TEST", default,
+            new Mid { Value = 128 }, null!, false, default));
+        first.ExpectMsg<AdapterExecuteRoutineMessage>(Wait);
+        second.ExpectMsg<AdapterExecuteRoutineMessage>(Wait);
+        return (observer, first, second);
+    }
+
+    [Fact]
+    public void ProdComRoutine_OnTwoAdapters_CompletesWhenBothHaveCompleted()
+    {
+        var (observer, first, second) = ExecuteRoutineOnTwoAdapters();
+
+        first.Reply(new AdapterExecuteRoutineCompletedMessage(CompletedProgress.Instance));
+        observer.ExpectNoMsg(TimeSpan.FromMilliseconds(500));
+        second.Reply(new AdapterExecuteRoutineCompletedMessage(CompletedProgress.Instance));
+
+        observer.ExpectMsg<IExecuteRoutineResult>(Wait);
+        Assert.Equal(Completed, observer.ExpectMsg<string>(Wait));
+    }
+
+    [Fact]
+    public void ProdComRoutine_OnTwoAdapters_OneWithoutTheNodesBus_CompletesWithTheOther()
+    {
+        var (observer, first, second) = ExecuteRoutineOnTwoAdapters();
+
+        first.Reply(new ErroredMessage(new SupportedProtocolsNotFoundException([]), ErroredProgress.Instance));
+        observer.ExpectNoMsg(TimeSpan.FromMilliseconds(500));
+        second.Reply(new AdapterExecuteRoutineCompletedMessage(CompletedProgress.Instance));
+
+        observer.ExpectMsg<IExecuteRoutineResult>(Wait);
+        Assert.Equal(Completed, observer.ExpectMsg<string>(Wait));
+    }
 }

@@ -25,13 +25,13 @@ internal class ProdComRoutineExecutorActor : ProdComExecutorActorBase<IExecuteRo
     /// Progress is tracked per run; a new CompositionProgress is created each time the actor
     /// becomes Busy.
     /// </summary>
-    private void Busy(IObserver<IExecuteRoutineResult> observer)
+    private void Busy(IObserver<IExecuteRoutineResult> observer, int adapterCount)
     {
-        var compositionProgress = new CompositionProgress();
+        var compositionProgress = new CompositionProgress(adapterCount);
 
         Receive<ErroredMessage>(message =>
         {
-            compositionProgress.MarkAsErrored();
+            compositionProgress.UpdateProgress(Sender, ErroredProgress.Instance);
             // The error is forwarded only once the merged status reads Errored, so one failing
             // adapter does not necessarily end the run.
             if (compositionProgress.Status == ProgressStatus.Errored)
@@ -86,7 +86,7 @@ internal class ProdComRoutineExecutorActor : ProdComExecutorActorBase<IExecuteRo
     {
         // Switching to Busy before sending means adapter replies are always handled by the new
         // handlers.
-        Become(() => Busy(message.Observer));
+        Become(() => Busy(message.Observer, message.AdapterActors.Count));
 
         foreach (var adapterActor in message.AdapterActors)
         {
