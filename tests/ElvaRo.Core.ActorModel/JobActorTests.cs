@@ -151,4 +151,29 @@ public class JobActorTests : TestKit
         observer.ExpectMsg<IExecuteRoutineResult>(Wait);
         Assert.Equal(Completed, observer.ExpectMsg<string>(Wait));
     }
+
+    [Fact]
+    public void ProdComListNodes_ASecondRequestWithAMetadataDownload_Completes()
+    {
+        var adapter = CreateTestProbe();
+        var node = new J1587Node { Id = new Mid { Value = 128 } };
+        adapter.SetAutoPilot(new DelegateAutoPilot((sender, message) =>
+        {
+            if (message is AdapterListNodesMessage)
+            {
+                sender.Tell(new AdapterListNodesProgressMessage(new SingleProgress(), new ListNodesResult { Node = node }), adapter.Ref);
+                sender.Tell(new AdapterListNodesCompletedMessage(CompletedProgress.Instance), adapter.Ref);
+            }
+
+            return AutoPilot.KeepRunning;
+        }));
+        var lister = Create<ProdComNodeListerActor>();
+
+        for (var request = 0; request < 2; request++)
+        {
+            var observer = CreateTestProbe();
+            lister.Tell(new ProdComListNodesMessage(ConnectJobTests.To<IListNodesResult>(observer), Product, [adapter.Ref], InternetConnectivityType.Offline));
+            Assert.Equal(Completed, observer.FishForMessage(message => message is not IListNodesResult, Wait));
+        }
+    }
 }

@@ -26,13 +26,13 @@ namespace ElvaRo.Core.ActorModel.Actors.ProdCom.ListNodes;
 /// </summary>
 internal class ProdComNodeListerActor : ProdComExecutorActorBase<IListNodesResult>
 {
-    private readonly IActorRef metadataDownloaderActor;
+    private IActorRef metadataDownloaderActor;
     private readonly ILogService logService;
     /// <summary>
     /// Spans the whole request, across the metadata download and the listing passes. It is what
     /// callers see as overall progress, unlike the per-pass progress objects built in each state.
     /// </summary>
-    private readonly CompositionProgress masterCompositionProgress;
+    private CompositionProgress masterCompositionProgress;
 
     private InternetConnectivityType internetConnectivity;
     private IProductInformation? productInformation;
@@ -40,10 +40,7 @@ internal class ProdComNodeListerActor : ProdComExecutorActorBase<IListNodesResul
 
     public ProdComNodeListerActor(ILogService logService)
     {
-        this.metadataDownloaderActor = Context.CreateActor<ProdComMetadataDownloaderActor>();
         this.logService = logService;
-
-        this.masterCompositionProgress = new CompositionProgress(null);
     }
 
     protected override void PreStart() => Become(Idle);
@@ -52,6 +49,11 @@ internal class ProdComNodeListerActor : ProdComExecutorActorBase<IListNodesResul
     {
         Receive<ProdComListNodesMessage>(message =>
         {
+            // The downloader and the master progress are made per request: the last request's
+            // downloader was stopped when that request ended, or is stopped here.
+            this.metadataDownloaderActor?.Tell(PoisonPill.Instance);
+            this.metadataDownloaderActor = Context.CreateActor<ProdComMetadataDownloaderActor>();
+            this.masterCompositionProgress = new CompositionProgress(null);
             internetConnectivity = message.InternetConnectivity;
             productInformation = message.ProductInformation;
             isInternal = message.IsInternalCommand;
