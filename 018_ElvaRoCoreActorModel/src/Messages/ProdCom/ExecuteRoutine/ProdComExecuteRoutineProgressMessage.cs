@@ -5,10 +5,10 @@ using ElvaRo.Core.ActorModel.Interfaces;
 namespace ElvaRo.Core.ActorModel.Messages.ProdCom.ExecuteRoutine;
 
 /// <summary>
-///     Represents the protocol message used to forward list parameter results between the prodcom executor actor and the
+///     Represents the protocol message used to forward execute routine results between the prodcom executor actor and the
 ///     observing client.
 /// </summary>
-internal class ProdComExecuteRoutineProgressMessage : ProgressMessageBase<IListParametersResult>
+internal class ProdComExecuteRoutineProgressMessage : ProgressMessageBase<IExecuteRoutineResult>
 {
     /// <summary>
     ///     Initializes a new instance of the <see cref="ProdComExecuteRoutineProgressMessage" /> class.
@@ -24,8 +24,8 @@ internal class ProdComExecuteRoutineProgressMessage : ProgressMessageBase<IListP
     ///     success value.
     /// </summary>
     /// <param name="progress">The action progress tracker associated with this message.</param>
-    /// <param name="value">The successful list parameters result.</param>
-    public ProdComExecuteRoutineProgressMessage(IProgress progress, IListParametersResult value)
+    /// <param name="value">The successful execute routine result.</param>
+    public ProdComExecuteRoutineProgressMessage(IProgress progress, IExecuteRoutineResult value)
         : base(progress, value)
     {
     }
@@ -35,7 +35,7 @@ internal class ProdComExecuteRoutineProgressMessage : ProgressMessageBase<IListP
     ///     error.
     /// </summary>
     /// <param name="progress">The action progress tracker associated with this message.</param>
-    /// <param name="error">The exception produced by list parameter execution.</param>
+    /// <param name="error">The exception produced by routine execution.</param>
     public ProdComExecuteRoutineProgressMessage(IProgress progress, ExceptionBase error)
         : base(progress, error)
     {
