@@ -4,12 +4,12 @@ using ElvaRo.ApciPlusWrapper.Exceptions;
 namespace ElvaRo.ApciPlusWrapper.Commands.ParameterControl.Tea2;
 
 /// <summary>
-/// ParameterControlResults has only a getter and no initializer, so it stays null in this class.
+/// Response of a Tea2 parameter control request; ParameterControlResults holds the results of the run.
 /// </summary>
 public class Tea2ParameterControlResponse : ITea2ParameterControlResponse
 {
     /// <inheritdoc />
-    public IParameterControlResults? ParameterControlResults { get; }
+    public IParameterControlResults? ParameterControlResults { get; set; }
 
     /// <inheritdoc />
     public uint Progress { get; set; }

@@ -50,5 +50,5 @@ public class Tea2VehicleParameterUpdateResponse : ITea2VehicleParameterUpdateRes
     public IParameterContext ParameterContext { get; set; } = null!;
 
     /// <inheritdoc />
-    public IReadOnlyList<KeyValuePair<ITea2Node, ITea2Parameter>> Parameters { get; }
+    public IReadOnlyList<KeyValuePair<ITea2Node, ITea2Parameter>> Parameters { get; set; } = null!;
 }
