@@ -22,7 +22,7 @@ namespace System.Collections.Generic
         {
             if (IsSomeDictionaryNull(leftHandDictionary, rightHandDictionary))
             {
-                return true;
+                return leftHandDictionary == null && rightHandDictionary == null;
             }
 
             // The count check is a cheap early exit before the key set comparisons.
@@ -60,7 +60,7 @@ namespace System.Collections.Generic
         {
             if (IsSomeDictionaryNull(leftHandDictionary, rightHandDictionary))
             {
-                return true;
+                return leftHandDictionary == null && rightHandDictionary == null;
             }
 
             if (leftHandDictionary!.Count != rightHandDictionary!.Count)
