@@ -6,6 +6,7 @@ using ProdComOnline.Types.Domain.Product;
 using ProdComOnline.Types.Domain.Value;
 using ProdComOnline.Types.Features.NodeInformation;
 using ProdComOnline.Types.JsonConverters;
+using ProdComOnline.Types.JsonResolvers;
 using Xunit;
 
 namespace Tests.ProdComOnlineTypes;
@@ -54,5 +55,17 @@ public class JsonConverterTests
 
         Assert.Equal("250", Assert.IsType<ScalarType>(definition.Item).maxValue);
         Assert.Null(JsonConvert.DeserializeObject<DataDefinitionType>("""{ "item": { "minValue": "0" } }""", Settings)!.Item);
+    }
+
+    [Fact]
+    public void IdReferenceResolver_TwoEqualValueObjects_AreReadBackAsTwoObjects()
+    {
+        var resolver = new IdReferenceResolver();
+        var settings = new JsonSerializerSettings { PreserveReferencesHandling = PreserveReferencesHandling.Objects, ReferenceResolverProvider = () => resolver };
+
+        var json = JsonConvert.SerializeObject(new List<Mid> { new() { Number = 128 }, new() { Number = 128 } }, settings);
+        var read = JsonConvert.DeserializeObject<List<Mid>>(json, settings)!;
+
+        Assert.NotSame(read[0], read[1]);
     }
 }

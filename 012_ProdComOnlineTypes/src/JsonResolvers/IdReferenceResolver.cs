@@ -34,10 +34,10 @@ namespace ProdComOnline.Types.JsonResolvers
         private Task removeOldContextsFromCacheTask;
         private bool isDisposed;
         /// <summary>
-        /// Context, then value type, then hash code, then reference id. Values of one type with
-        /// equal hash codes share one id within a context.
+        /// Context, then value type, then the value itself (compared by reference), then reference
+        /// id. Each object has its own id within a context, even when it equals another.
         /// </summary>
-        private readonly IDictionary<object, IDictionary<Type, IDictionary<int, string>>> contextCache = new ConcurrentDictionary<object, IDictionary<Type, IDictionary<int, string>>>();
+        private readonly IDictionary<object, IDictionary<Type, IDictionary<object, string>>> contextCache = new ConcurrentDictionary<object, IDictionary<Type, IDictionary<object, string>>>();
         /// <summary>
         /// Per-context map from reference id to the object passed to AddReference; only
         /// ResolveReference reads it.
@@ -53,18 +53,18 @@ namespace ProdComOnline.Types.JsonResolvers
 
         /// <summary>
         /// Ids are made on first request and reused afterwards. Example: a value of type Foo with
-        /// hash code 42 gets "Foo_42".
+        /// hash code 42 gets "Foo_42"; another object of that type with the same hash code gets a
+        /// count added, such as "Foo_42_1".
         /// </summary>
         public string GetReference(object context, object value)
         {
             var type = value.GetType();
-            var hashcode = value.GetHashCode();
 
-            IDictionary<Type, IDictionary<int, string>> typeCache;
+            IDictionary<Type, IDictionary<object, string>> typeCache;
 
             if (!contextCache.ContainsKey(context))
             {
-                typeCache = new ConcurrentDictionary<Type, IDictionary<int, string>>();
+                typeCache = new ConcurrentDictionary<Type, IDictionary<object, string>>();
                 contextCache.Add(context, typeCache);
                 contextLife.Add(context, DateTime.Now);
             }
@@ -74,11 +74,11 @@ namespace ProdComOnline.Types.JsonResolvers
                 contextLife[context] = DateTime.Now;
             }
 
-            IDictionary<int, string> hashCache;
+            IDictionary<object, string> hashCache;
 
             if (!typeCache.ContainsKey(type))
             {
-                hashCache = new ConcurrentDictionary<int, string>();
+                hashCache = new ConcurrentDictionary<object, string>(ReferenceEqualityComparer.Instance);
 
                 typeCache.Add(type, hashCache);
             }
@@ -87,14 +87,19 @@ namespace ProdComOnline.Types.JsonResolvers
                 hashCache = typeCache[type];
             }
 
-            if (!hashCache.ContainsKey(hashcode))
+            if (!hashCache.ContainsKey(value))
             {
                 var refId = GetReferenceId(value);
 
-                hashCache.Add(hashcode, refId);
+                if (hashCache.Values.Contains(refId))
+                {
+                    refId += "_" + hashCache.Count;
+                }
+
+                hashCache.Add(value, refId);
             }
 
-            return hashCache[hashcode];
+            return hashCache[value];
         }
 
         /// <summary>
@@ -104,7 +109,6 @@ namespace ProdComOnline.Types.JsonResolvers
         public bool IsReferenced(object context, object value)
         {
             var type = value.GetType();
-            var hashcode = value.GetHashCode();
 
             if (!contextCache.ContainsKey(context))
             {
@@ -122,7 +126,7 @@ namespace ProdComOnline.Types.JsonResolvers
 
             var hashCache = typeCache[type];
 
-            return hashCache.ContainsKey(hashcode);
+            return hashCache.ContainsKey(value);
         }
 
         /// <summary>
