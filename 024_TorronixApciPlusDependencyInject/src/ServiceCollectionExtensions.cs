@@ -32,10 +32,10 @@ namespace Torronix.ApciPlus.DependencyInjection
             // interface is mapped, so IApciPlusAuthorization is not registered by this method.
             services.AddApciServices();
 
-            // Register the AuthorizationOffice that implements both interfaces
+            // Register the AuthorizationOfficeNative, which implements only the internal interface
             services.AddSingleton<AuthorizationOfficeNative>();
 
-            // Register the public interface and provide the internal interface implementation
+            // Provide the internal interface implementation; IApciPlusAuthorization stays unregistered
             services.AddSingleton<IApciPlusAuthorizationInternal>(sp => sp.GetRequiredService<AuthorizationOfficeNative>());
 
             return services;
