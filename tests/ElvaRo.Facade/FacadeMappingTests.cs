@@ -176,6 +176,9 @@ public class FacadeMappingTests
             new Iso14229FaultIdentifier { FailureComponentIdentifierDisplayValue = "P0101", FailureTypeByte = 0x11 }
         });
         Assert.Equal(0x11, Assert.IsAssignableFrom<CoreVo.FaultAggregate.Iso15765.IIso15765FaultIdentifier>(Assert.Single(identifier)).FailureTypeByte);
+        // A J1939 SPN has up to 19 bits; 70000 does not fit in 16.
+        var j1939 = mapper.Map<IReadOnlyList<CoreVo.FaultAggregate.IFaultIdentifier>>(new IFaultIdentifier[] { new J1939FaultIdentifier { SuspectParameterNumber = 70000 } });
+        Assert.Equal(70000u, Assert.IsAssignableFrom<CoreVo.FaultAggregate.J1939.IJ1939FaultIdentifier>(Assert.Single(j1939)).Identifier);
 
         var fault = mapper.Map<IFaultResponse>(new FaultResult
         {

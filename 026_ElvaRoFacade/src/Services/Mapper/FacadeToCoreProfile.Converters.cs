@@ -218,9 +218,8 @@ internal partial class FacadeToCoreProfile : Profile
     /// <returns></returns>
     private J1939FaultIdentifier ConvertJ1939FaultIdentifier(Dordera.ProdCom.Types.Model.Fault.J1939FaultIdentifier src, ResolutionContext ctx)
     {
-        // The suspect parameter number is cast to ushort without a check. A value above 65535
-        // keeps only its low 16 bits, for example 65536 becomes 0.
-        return new J1939FaultIdentifier(src.FailureModeIdentifier, (ushort)src.SuspectParameterNumber);
+        // The suspect parameter number is taken whole; a J1939 SPN has up to 19 bits.
+        return new J1939FaultIdentifier(src.FailureModeIdentifier, (uint)src.SuspectParameterNumber);
     }
 
     /// <summary>

@@ -15,5 +15,5 @@ public interface IJ1939FaultIdentifier : IFaultIdentifier, IEquatable<IJ1939Faul
     /// <summary>
     /// Gets the PSPN and SPN combination.
     /// </summary>
-    public ushort Identifier { get; }
+    public uint Identifier { get; }
 }

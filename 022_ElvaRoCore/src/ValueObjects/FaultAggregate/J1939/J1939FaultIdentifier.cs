@@ -13,7 +13,7 @@ namespace ElvaRo.Core.ValueObjects.FaultAggregate.J1939
         /// </summary>
         /// <param name="fmi">The FMI</param>
         /// <param name="identifier">The identifier.</param>
-        public J1939FaultIdentifier(byte fmi, ushort identifier)
+        public J1939FaultIdentifier(byte fmi, uint identifier)
         {
             Identifier = identifier;
             Fmi = fmi;
@@ -25,10 +25,9 @@ namespace ElvaRo.Core.ValueObjects.FaultAggregate.J1939
         /// <param name="pgnData">The PGN data.</param>
         public J1939FaultIdentifier(byte[] pgnData)
         {
-            // The 3-bit extension shifted to bit 16 does not fit in a ushort, so the cast drops it
-            // and only the lower 16 bits are kept. For example, bytes {0x34, 0x12, 0x65} give
-            // 0x1234, and the FMI is 0x65&31=5.
-            Identifier = (ushort)(pgnData[0] + (pgnData[1] << 8) + ((pgnData[2] >> 5) << 16));
+            // The top 3 bits of the third byte are bits 16-18 of the 19-bit SPN. For example, bytes
+            // {0x34, 0x12, 0x65} give 0x31234, and the FMI is 0x65&31=5.
+            Identifier = (uint)(pgnData[0] + (pgnData[1] << 8) + ((pgnData[2] >> 5) << 16));
             // The FMI is the low 5 bits of the third byte, a range of 0-31.
             Fmi = (byte)(pgnData[2] & 31);
         }
@@ -46,6 +45,6 @@ namespace ElvaRo.Core.ValueObjects.FaultAggregate.J1939
         /// <summary>
         /// Gets the 20 bit identifier (PGN).
         /// </summary>
-        public ushort Identifier { get; }
+        public uint Identifier { get; }
     }
 }
