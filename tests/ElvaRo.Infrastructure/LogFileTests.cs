@@ -39,4 +39,26 @@ public class LogFileTests
             directory.Delete(recursive: true);
         }
     }
+
+    [Fact]
+    public void AddProdComLog_WithConsoleOnly_WritesTheApplicationLogToTheConsole()
+    {
+        var options = new LogOptions();
+        options.File.IsEnabled = false;
+        var console = new StringWriter();
+        var before = Console.Out;
+        Console.SetOut(console);
+        try
+        {
+            using var provider = new ServiceCollection().AddProdComLog(options).BuildServiceProvider();
+            new LogService(provider.GetRequiredKeyedService<ILogger>("prodCom")).Info("console only");
+            Assert.NotNull(provider.GetRequiredKeyedService<ILogger>("header"));
+        }
+        finally
+        {
+            Console.SetOut(before);
+        }
+
+        Assert.Contains("\tconsole only", console.ToString());
+    }
 }

@@ -8,8 +8,8 @@ namespace ElvaRo.Infrastructure.Services.Logging;
 
 /// <summary>
 /// Writes the application log through the Serilog logger that AddProdComLog registers under
-/// "prodCom"; each entry's source context is "File.Member:Line" of the caller. With file logging
-/// off no such logger exists and entries are dropped.
+/// "prodCom"; each entry's source context is "File.Member:Line" of the caller. With file and
+/// console logging off no such logger exists and entries are dropped.
 /// </summary>
 internal class LogService : ILogService
 {

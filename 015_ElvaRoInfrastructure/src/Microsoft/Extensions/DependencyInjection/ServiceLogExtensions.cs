@@ -76,6 +76,11 @@ public static class ServiceLogExtensions
 
 
         }
+        else if (logOptions.Console.IsEnabled)
+        {
+            self.AddKeyedSingleton<ILogger>("prodCom", prodComLogger.WriteTo.Console(outputTemplate: prodComOutputTemplate, restrictedToMinimumLevel: logLevel).CreateLogger());
+            self.AddKeyedSingleton<ILogger>("header", headerLogger.CreateLogger());
+        }
 
         if (logOptions.File.IsEnabled && logOptions.File.EnableAkka)
         {
