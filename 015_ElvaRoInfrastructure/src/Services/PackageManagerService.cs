@@ -65,8 +65,9 @@ internal class PackageManagerService : IPackageManagerService
         
         // Startup check: every index.json that cannot be decrypted with the TPM key named after
         // its folder causes that folder to be deleted. A missing or different platform key
-        // therefore wipes the stored packages. Any exception other than DecryptionException, such
-        // as an index shorter than 512 bytes, propagates out of the constructor.
+        // therefore wipes the stored packages. Any exception other than DecryptionException or a
+        // CryptographicException from unwrapping the keys, such as an index shorter than 512
+        // bytes, propagates out of the constructor.
         if (storageFolder.Exists)
         {
             storageFolder.GetFiles(PackageManagerService.IndexFileName, SearchOption.AllDirectories)
@@ -85,7 +86,7 @@ internal class PackageManagerService : IPackageManagerService
                             Directory.Delete(file.Directory.FullName, true);
                         }
                     }
-                    catch (DecryptionException)
+                    catch (Exception exception) when (exception is DecryptionException or CryptographicException)
                     {
                         logService.Warn("Package could NOT be decrypted '" + file.Directory.Name + "' 🤦.");
                         Directory.Delete(file.Directory.FullName, true);
