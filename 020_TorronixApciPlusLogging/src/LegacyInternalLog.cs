@@ -179,6 +179,10 @@ internal class LegacyInternalLog : IDisposable
     {
       Flush(streamWriter, eventsToFlush);
     }
+    else
+    {
+      RegisterFlushDone();
+    }
   }
 
   private void Flush(ModuleLogFileConfiguration fileConfiguration,
