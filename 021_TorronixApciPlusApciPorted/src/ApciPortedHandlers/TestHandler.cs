@@ -646,6 +646,11 @@ namespace Torronix.ApciPlus.ApciPorted.ApciPortedHandlers
             const Byte LOWERCHECKSUM = 0xE1;
             puchResponseCode = Defines.RESPONSE_COMMAND_UNSUPPORTED;
 
+            if ((null == puchInData) || (0 == uchInDataLength))
+            {
+                return ReturnCode.ERROR_INVALID_PARAMETER;
+            }
+
             switch (puchInData[0])
             {
                 case 1:
@@ -950,6 +955,11 @@ namespace Torronix.ApciPlus.ApciPorted.ApciPortedHandlers
             List<byte> wMsg = new List<byte>();
             byte valve;
 
+            if ((null == puchInData) || (0 == uchInDataLength))
+            {
+                return ReturnCode.ERROR_INVALID_PARAMETER;
+            }
+
             switch (puchInData[0])
             {
                 case 0x01:
@@ -1148,7 +1158,7 @@ namespace Torronix.ApciPlus.ApciPorted.ApciPortedHandlers
             puchOutData = new byte[256];
             puchOutDataLength = 0;
 
-            if (1 != uchInDataLength)
+            if ((null == puchInData) || (1 != uchInDataLength))
             {
                 puchResponseCode = Defines.RESPONSE_COMMAND_UNSUPPORTED;
                 puchOutDataLength = 0;
