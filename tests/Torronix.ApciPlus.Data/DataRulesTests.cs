@@ -104,4 +104,17 @@ public class DataRulesTests
         Assert.Same(groups["P1"][0], groups["P2"][0]);
         Assert.Equal(0, groups["P3"].Count);
     }
+
+    [Fact]
+    public void AnUpdateWithOnlyLanguagesOrCoupledSubDatasetsMergesWithoutError()
+    {
+        var stored = new Torronix.ApciPlus.Data.ApciWrapper.Tea2DatabaseMetadata();
+        var server = new Torronix.ApciPlus.Data.ApciWrapper.Tea2DatabaseMetadata_Server();
+        server.Languages.Add(new() { LanguageID = 1, LanguageCode = "en-GB" });
+        var local = new Torronix.ApciPlus.Data.ApciWrapper.Tea2DatabaseMetadata();
+        local.CoupledSubDatasets.Add(new() { ParameterId = 1, CoupledSubDSPartNumber = 2 });
+
+        stored.Merge(server);
+        stored.Merge(local);
+    }
 }

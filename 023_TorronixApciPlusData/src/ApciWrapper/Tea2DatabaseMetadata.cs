@@ -201,10 +201,9 @@ namespace Torronix.ApciPlus.Data.ApciWrapper
                 return;
             }
 
-            // Languages and CoupledSubDatasets count toward this check but have no merge step
-            // below. An update holding only those passes here and then reaches the exception at
-            // the end.
-            if (other.MIDCaptions.Count == 0 && other.Partnumbers.Count == 0 && other.Mids.Count == 0 && other.Languages.Count == 0 && other.CoupledSubDatasets.Count == 0 && other.ParameterCodes.Count == 0 && other.FilterGroups.Count == 0 && other.ParameterGroups.Count == 0 && other.ProductGroupMidParameters.Count == 0 && other.ProductGroupMids.Count == 0 && other.UnitTos.Count == 0 && other.MeasurementLocales.Count == 0 && other.MeasurementLocaleUnits.Count == 0 && other.Units.Count == 0 && other.Quantitys.Count == 0 && other.EnumValues.Count == 0 && other.PIDs.Count == 0 && other.PPIDs.Count == 0 && other.RamPasswords.Count == 0 && other.FlashPasswords.Count == 0 && other.EEPROMPasswords.Count == 0)
+            // Languages and CoupledSubDatasets have no merge step below, so they are left out of
+            // this check; an update holding only those returns here unchanged.
+            if (other.MIDCaptions.Count == 0 && other.Partnumbers.Count == 0 && other.Mids.Count == 0 && other.ParameterCodes.Count == 0 && other.FilterGroups.Count == 0 && other.ParameterGroups.Count == 0 && other.ProductGroupMidParameters.Count == 0 && other.ProductGroupMids.Count == 0 && other.UnitTos.Count == 0 && other.MeasurementLocales.Count == 0 && other.MeasurementLocaleUnits.Count == 0 && other.Units.Count == 0 && other.Quantitys.Count == 0 && other.EnumValues.Count == 0 && other.PIDs.Count == 0 && other.PPIDs.Count == 0 && other.RamPasswords.Count == 0 && other.FlashPasswords.Count == 0 && other.EEPROMPasswords.Count == 0)
             {
                 return;
             }
@@ -599,7 +598,7 @@ namespace Torronix.ApciPlus.Data.ApciWrapper
 
             // This checks the other set's dictionaries, not its Partnumbers or ParameterCodes
             // lists. Items held only in those lists are neither counted here nor merged.
-            if (other.MIDCaptions.Count == 0 && other.PartnumberDict.Count == 0 && other.Mids.Count == 0 && other.Languages.Count == 0 && other.CoupledSubDatasets.Count == 0 && other.ParameterCodeDict.Count == 0 && other.FilterGroups.Count == 0 && other.ParameterGroups.Count == 0 && other.ProductGroupMidParameters.Count == 0 && other.ProductGroupMids.Count == 0 && other.UnitTos.Count == 0 && other.MeasurementLocales.Count == 0 && other.MeasurementLocaleUnits.Count == 0 && other.Units.Count == 0 && other.Quantitys.Count == 0 && other.EnumValues.Count == 0 && other.PIDs.Count == 0 && other.PPIDs.Count == 0 && other.RamPasswords.Count == 0 && other.FlashPasswords.Count == 0 && other.EEPROMPasswords.Count == 0)
+            if (other.MIDCaptions.Count == 0 && other.PartnumberDict.Count == 0 && other.Mids.Count == 0 && other.ParameterCodeDict.Count == 0 && other.FilterGroups.Count == 0 && other.ParameterGroups.Count == 0 && other.ProductGroupMidParameters.Count == 0 && other.ProductGroupMids.Count == 0 && other.UnitTos.Count == 0 && other.MeasurementLocales.Count == 0 && other.MeasurementLocaleUnits.Count == 0 && other.Units.Count == 0 && other.Quantitys.Count == 0 && other.EnumValues.Count == 0 && other.PIDs.Count == 0 && other.PPIDs.Count == 0 && other.RamPasswords.Count == 0 && other.FlashPasswords.Count == 0 && other.EEPROMPasswords.Count == 0)
             {
                 return;
             }
@@ -937,8 +936,7 @@ namespace Torronix.ApciPlus.Data.ApciWrapper
             }
             #endregion
 
-            // This is reached only when the other set had nothing except Languages or
-            // CoupledSubDatasets entries.
+            // This is reached only when the other set passed the empty check yet no merge loop ran.
             if (!mergeDone)
                 throw new Exception("Fixa!!");
         }
