@@ -113,6 +113,10 @@ internal class LegacyInternalLog : IDisposable
   {
     set
     {
+      // Disposes the old writer before a new one is created, so the old stream is released first.
+      // This runs outside the lock: Dispose waits for running flushes, which take the lock to
+      // register that they are done.
+      Dispose(true);
       using (sync.EnterScope())
       {
         configuration = value;
@@ -120,9 +124,6 @@ internal class LegacyInternalLog : IDisposable
         {
           LogLevel = configuration.LogLevel;
         }
-        // Disposes the old writer after the level is taken but before a new one is created, so the
-        // old stream is released first.
-        Dispose(true);
         if (value is ModuleLogStreamConfiguration streamConfiguration)
         {
           streamWriter = new StreamWriter(streamConfiguration.Stream, Encoding);
