@@ -19,9 +19,11 @@ internal class ConnectionCreatorActor : ProdComActorBase
     private void Idle() =>
         Receive<CreateConnectionsMessage>(CreateConnectionsMessageReceived);
 
-    private void Busy(IActorRef replyTo)
+    private void Busy(IActorRef replyTo, int numberOfBuses)
     {
-        var compositionProgress = new CompositionProgress();
+        // Sized to the buses asked to connect, so the combined status finishes only once each of
+        // them has completed or errored.
+        var compositionProgress = new CompositionProgress(numberOfBuses);
         var busActors = new List<KeyValuePair<IConnectionInformation, IActorRef>>();
 
         Receive<BusConnectProgressMessage>(message =>
@@ -80,12 +82,19 @@ internal class ConnectionCreatorActor : ProdComActorBase
         Receive<ErroredMessage>(message =>
        {
            compositionProgress.UpdateProgress(Sender, message.Progress);
-           // One errored bus can turn the combined status to Errored; otherwise the error is
-           // passed on as progress only.
+           // The combined status turns Errored only when every bus errored; a last bus that
+           // errors after others completed finishes the connect with the completed buses.
            if (compositionProgress.Status == ProgressStatus.Errored)
            {
                replyTo.Tell(new ErroredMessage(message.Exception,
                    compositionProgress));
+               Become(Idle);
+           }
+           else if (compositionProgress.Status.IsFinished())
+           {
+               replyTo.Tell(
+                   new CreateConnectionsCompletedMessage(compositionProgress,
+                       busActors));
                Become(Idle);
            }
            else
@@ -121,7 +130,9 @@ internal class ConnectionCreatorActor : ProdComActorBase
         // Switching to Busy before any bus message is sent makes replies from bus actors land in
         // Busy's handlers. Each CreateConnectionsMessage starts a fresh progress and connection
         // list, because Busy builds them anew on every Become.
-        Become(() => Busy(message.ReplyTo));
+        var numberOfBuses = message.BusConnectionActors.Count(connectionActor =>
+            connectionActor.Key is not IIso13400ConnectionInformation);
+        Become(() => Busy(message.ReplyTo, numberOfBuses));
         // ToList builds every bus message before the first Tell, so a connection kind with no case
         // here throws before any bus actor is asked to connect.
         foreach (var (ActorRef, BusConnectMessage) in message.BusConnectionActors

@@ -1,0 +1,72 @@
+using System.Reflection;
+using Akka.Actor;
+using Akka.TestKit.Xunit2;
+using ElvaRo.ApciPlusWrapper.Interfaces;
+using ElvaRo.Core.ActorModel.Actors.Adapter.Connect;
+using ElvaRo.Core.ActorModel.Actors.Adapter.SetBroadcast;
+using ElvaRo.Core.ActorModel.Actors.Bus.ExecuteRoutine;
+using ElvaRo.Core.ActorModel.Actors.Bus.J1939;
+using ElvaRo.Core.ActorModel.Actors.Bus.ListParameters;
+using ElvaRo.Core.ActorModel.Actors.Bus.StreamDltLogs;
+using ElvaRo.Core.ActorModel.Domain;
+using ElvaRo.Core.ActorModel.Interfaces;
+using ElvaRo.Core.ActorModel.Messages;
+using ElvaRo.Core.ActorModel.Messages.Adapter.Connect;
+using ElvaRo.Core.ActorModel.Messages.Adapter.SetBroadcast;
+using ElvaRo.Core.ActorModel.Messages.Bus.Connect;
+using ElvaRo.Core.ActorModel.Messages.Bus.ExecuteRoutine;
+using ElvaRo.Core.ActorModel.Messages.Bus.J1939;
+using ElvaRo.Core.ActorModel.Messages.Bus.ListParameters;
+using ElvaRo.Core.ActorModel.Messages.Bus.SetBroadcast;
+using ElvaRo.Core.ActorModel.Messages.Bus.StreamDltLogs;
+using ElvaRo.Core.Domain;
+using ElvaRo.Core.Exceptions;
+using ElvaRo.Core.Interfaces;
+using ElvaRo.Core.Interfaces.Results;
+using ElvaRo.Core.ValueObjects.AdapterAggregate.Vocom2;
+using ElvaRo.Core.ValueObjects.ArchitectureAggregate;
+using ElvaRo.Core.ValueObjects.NodeAggregate;
+using ElvaRo.Core.ValueObjects.ParameterAggregate;
+using ElvaRo.Core.ValueObjects.ProductAggregate;
+using ElvaRo.Core.ValueObjects.RoutineAggregate;
+using Microsoft.Extensions.DependencyInjection;
+using Microsoft.Extensions.DependencyInjection.Extensions;
+using Sovd.Types;
+using Sovd.Types.Interfaces;
+using Xunit;
+using WrapperConnection = ElvaRo.ApciPlusWrapper.Domain.IConnection;
+using WrapperConnectionInfo = ElvaRo.ApciPlusWrapper.Domain.IConnectionInfo;
+using WrapperRp1210Connection = ElvaRo.ApciPlusWrapper.Domain.IRp1210Connection;
+
+namespace Tests.ActorModel;
+
+/// <summary>
+/// Single actors of the bus jobs, sent the messages that their parents send them; TestKit probes stand
+/// for the parents, the bus actors and the requesters.
+/// </summary>
+public class BusJobActorTests : TestKit
+{
+    private static readonly TimeSpan Wait = TimeSpan.FromSeconds(20);
+
+    [Fact]
+    public void CreateConnections_OnTwoBuses_CompletesOnlyOnceBothHaveConnected()
+    {
+        var creator = Sys.ActorOf(Props.Create<ConnectionCreatorActor>());
+        var requester = CreateTestProbe();
+        var j1587 = CreateTestProbe();
+        var j1939 = CreateTestProbe();
+        var j1587Information = new J1587ConnectionInformation();
+        var j1939Information = new J1939ConnectionInformation();
+        creator.Tell(new CreateConnectionsMessage(new Vocom2Adapter(),
+            new Dictionary<IConnectionInformation, IActorRef> { [j1587Information] = j1587.Ref, [j1939Information] = j1939.Ref }, requester.Ref, false));
+        j1587.ExpectMsg<J1587BusConnectMessage>();
+        j1939.ExpectMsg<J1939BusConnectMessage>();
+        requester.ExpectMsg<CreateConnectionsProgressMessage>();
+
+        creator.Tell(new CanBusConnectCompletedMessage(j1587Information, CompletedProgress.Instance, j1587.Ref, null!), j1587.Ref);
+        requester.ExpectMsg<CreateConnectionsProgressMessage>();
+        creator.Tell(new CanBusConnectCompletedMessage(j1939Information, CompletedProgress.Instance, j1939.Ref, null!), j1939.Ref);
+
+        Assert.Equal(2, requester.ExpectMsg<CreateConnectionsCompletedMessage>().BusActors.Count);
+    }
+}
