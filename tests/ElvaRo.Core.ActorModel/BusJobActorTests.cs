@@ -69,4 +69,23 @@ public class BusJobActorTests : TestKit
 
         Assert.Equal(2, requester.ExpectMsg<CreateConnectionsCompletedMessage>().BusActors.Count);
     }
+
+    [Fact]
+    public void SetBroadcast_OnTwoJ1587Buses_CompletesOnlyOnceBothHaveSetIt()
+    {
+        var setter = Sys.ActorOf(Props.Create<AdapterBroadcastSetterActor>());
+        var requester = CreateTestProbe();
+        var first = CreateTestProbe();
+        var second = CreateTestProbe();
+        setter.Tell(new AdapterSetBroadcastMessage(requester.Ref, true, null, new Dictionary<IConnectionInformation, IActorRef>
+            { [new J1587ConnectionInformation()] = first.Ref, [new J1587ConnectionInformation { IsHighSpeedSupported = true }] = second.Ref }));
+        first.ExpectMsg<BusSetBroadcastMessage>();
+        second.ExpectMsg<BusSetBroadcastMessage>();
+
+        setter.Tell(new BusSetBroadcastCompletedMessage(CompletedProgress.Instance), first.Ref);
+        requester.ExpectMsg<AdapterSetBroadcastProgressMessage>();
+        setter.Tell(new BusSetBroadcastCompletedMessage(CompletedProgress.Instance), second.Ref);
+
+        requester.ExpectMsg<AdapterSetBroadcastCompletedMessage>();
+    }
 }

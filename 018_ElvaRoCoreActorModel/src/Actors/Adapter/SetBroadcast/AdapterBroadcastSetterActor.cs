@@ -1,5 +1,6 @@
 using Akka.Actor;
 using Akka.DependencyInjection;
+using ElvaRo.Core.ActorModel.Interfaces;
 using ElvaRo.Core.ActorModel.Messages;
 using ElvaRo.Core.ActorModel.Messages.Adapter.SetBroadcast;
 using ElvaRo.Core.ActorModel.Messages.Bus.SetBroadcast;
@@ -11,6 +12,7 @@ namespace ElvaRo.Core.ActorModel.Actors.Adapter.SetBroadcast;
 internal class AdapterBroadcastSetterActor : ProdComActorBase
 {
     private static readonly List<ProtocolType> supportedProtocols = [ProtocolType.J1587];
+    private Domain.CompositionProgress compositionProgress = null!; // Assigned when AdapterSetBroadcastMessage is received.
 
     public AdapterBroadcastSetterActor()
     {
@@ -39,11 +41,18 @@ internal class AdapterBroadcastSetterActor : ProdComActorBase
             replyTo.Tell(new AdapterSetBroadcastProgressMessage(message.Progress, message.Error));
         });
 
-        // Each bus completion is forwarded on its own, so with several Apci buses the requester
-        // and parent get one completed message per bus.
+        // Completion is announced only once every bus has finished; before that, the requester
+        // receives a progress update instead.
         Receive<BusSetBroadcastCompletedMessage>(message =>
         {
-            var completedMessage = new AdapterSetBroadcastCompletedMessage(message.Progress);
+            compositionProgress.UpdateProgress(Sender, message.Progress);
+            if (!compositionProgress.Status.IsFinished())
+            {
+                replyTo.Tell(new AdapterSetBroadcastProgressMessage(compositionProgress));
+                return;
+            }
+
+            var completedMessage = new AdapterSetBroadcastCompletedMessage(compositionProgress);
 
             replyTo.Tell(completedMessage);
             Context.Parent.Tell(completedMessage);
@@ -60,6 +69,9 @@ internal class AdapterBroadcastSetterActor : ProdComActorBase
         var busActors = message.BusActors
             .Where(ba => supportedProtocols.Contains(ba.Key.ProtocolType))
             .ToList();
+
+        // Each selected bus contributes one share of the composite progress.
+        compositionProgress = new Domain.CompositionProgress(busActors.Count);
 
         if (busActors.Any() == false)
         {
