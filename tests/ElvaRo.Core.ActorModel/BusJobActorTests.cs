@@ -48,6 +48,22 @@ public class BusJobActorTests : TestKit
 {
     private static readonly TimeSpan Wait = TimeSpan.FromSeconds(20);
 
+    /// <summary>A service or domain object whose calls the answer takes by method name; the rest answer as a Device does.</summary>
+    public class Fake : ConnectCompletesTests.Device
+    {
+        private Func<string, object?[], object?> answer = null!;
+
+        public static T Create<T>(Func<string, object?[], object?> answer)
+        {
+            var fake = DispatchProxy.Create<T, Fake>();
+            ((Fake)(object)fake!).answer = answer;
+            return fake;
+        }
+
+        protected override object? Invoke(MethodInfo? method, object?[]? args)
+            => answer(method!.Name, args!) ?? base.Invoke(method, args);
+    }
+
     [Fact]
     public void CreateConnections_OnTwoBuses_CompletesOnlyOnceBothHaveConnected()
     {
@@ -87,5 +103,19 @@ public class BusJobActorTests : TestKit
         setter.Tell(new BusSetBroadcastCompletedMessage(CompletedProgress.Instance), second.Ref);
 
         requester.ExpectMsg<AdapterSetBroadcastCompletedMessage>();
+    }
+
+    [Fact]
+    public void ExecuteRoutine_OnJ1939NotFlaggedBendix_AnswersTheRequesterWithAnError()
+    {
+        var executor = Sys.ActorOf(Props.Create<J1939BusRoutineExecutorActor>());
+        var requester = CreateTestProbe();
+        var node = CreateTestProbe();
+
+        executor.Tell(new BusExecuteRoutineMessage<IJ1939NodeId>(requester.Ref, Fake.Create<WrapperConnection>((_, _) => null),
+            new J1939ConnectionInformation(), new ProductInformation("vin", "make", "model"), "tester",
+            new Routine<IJ1939NodeId>("ROUTINE", default, new J1939NodeId(0x00), null!, false), CancellationToken.None, node.Ref));
+
+        requester.ExpectMsg<ErroredMessage>(Wait);
     }
 }

@@ -2,6 +2,7 @@ using Akka.Actor;
 using ElvaRo.Core.ActorModel.Messages;
 using ElvaRo.Core.ActorModel.Messages.Bus.ExecuteRoutine;
 using ElvaRo.Core.ActorModel.Messages.Node.ExecuteRoutine;
+using ElvaRo.Core.Exceptions;
 using ElvaRo.Core.ValueObjects.NodeAggregate;
 
 namespace ElvaRo.Core.ActorModel.Actors.Bus.ExecuteRoutine;
@@ -31,8 +32,18 @@ internal abstract class BusRoutineExecutorActorBase<TNodeId> : ProdComActorBase 
             // them until the run ends.
             Become(() => Busy(message.ReplyTo, message.NodeActor));
 
-            var executeRoutineMessage = CreateNodeExecuteRoutineMessage(Self, message);
-            message.NodeActor.Tell(executeRoutineMessage);
+            try
+            {
+                var executeRoutineMessage = CreateNodeExecuteRoutineMessage(Self, message);
+                message.NodeActor.Tell(executeRoutineMessage);
+            }
+            catch (Exception exception)
+            {
+                // A request that cannot be sent to the node is answered with an error, as Busy
+                // answers a node's error, and the actor returns to Idle.
+                Become(Idle);
+                HandleError(new ProdComException(exception), message.ReplyTo, Self, Context.Parent);
+            }
         });
     }
 

@@ -13,7 +13,7 @@ internal class J1939BusRoutineExecutorActor : BusRoutineExecutorActorBase<IJ1939
     protected override NodeExecuteRoutineMessage CreateNodeExecuteRoutineMessage(IActorRef replyTo, BusExecuteRoutineMessage<IJ1939NodeId> message)
     {
         // Throwing here happens after the base has already switched to Busy, so the message is not
-        // sent to the node.
+        // sent to the node; the base answers the requester with the error.
         if (!message.IsBendix)
         {
             throw new NotSupportedException();
