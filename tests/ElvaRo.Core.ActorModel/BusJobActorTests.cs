@@ -64,6 +64,24 @@ public class BusJobActorTests : TestKit
             => answer(method!.Name, args!) ?? base.Invoke(method, args);
     }
 
+    // Runs the job in the program's actor system, over its services (as ConnectJobTests registers them)
+    // with the given ones replaced.
+    private static void RunInProgram(Action<IServiceCollection> replace, Action<IActorSystem> job)
+    {
+        var work = Directory.CreateTempSubdirectory("actormodel-");
+        try
+        {
+            var services = ConnectJobTests.Services(Fake.Create<IApciPlusService>((_, _) => null), work);
+            replace(services);
+            using var provider = services.BuildServiceProvider();
+            job(provider.GetRequiredService<IActorSystem>());
+        }
+        finally
+        {
+            work.Delete(recursive: true);
+        }
+    }
+
     [Fact]
     public void CreateConnections_OnTwoBuses_CompletesOnlyOnceBothHaveConnected()
     {
@@ -117,5 +135,26 @@ public class BusJobActorTests : TestKit
             new Routine<IJ1939NodeId>("ROUTINE", default, new J1939NodeId(0x00), null!, false), CancellationToken.None, node.Ref));
 
         requester.ExpectMsg<ErroredMessage>(Wait);
+    }
+
+    [Fact]
+    public void PgnRequest_AfterAReadoutError_IsStillAnswered()
+    {
+        // An RP1210 connection on which no unit answers: the PGN's readout ends with no response.
+        var connection = Fake.Create<WrapperConnection>((name, _) => name == "get_Info"
+            ? Fake.Create<WrapperConnectionInfo>((info, _) => info == "get_Carrier" ? ConnectCompletesTests.Device.Create(typeof(WrapperRp1210Connection)) : null)
+            : null);
+        RunInProgram(_ => { }, system =>
+        {
+            var coordinator = system.CreateActor<J1939MessengerCoordinatorActor>();
+            var requester = CreateTestProbe();
+            coordinator.Tell(new J1939PgnReadoutErroredMessage(new ProdComException("no answer"), null, requester.Ref));
+            requester.ExpectMsg<J1939PgnReadoutErroredMessage>(Wait);
+
+            coordinator.Tell(new J1939ConnectionMessage(connection, requester.Ref));
+            coordinator.Tell(new J1939PgnRequestMessage(new J1939PgnMessage(0x00, 65259, 6, TimeSpan.FromMilliseconds(100)), requester.Ref));
+
+            requester.FishForMessage(message => message is J1939PgnCompletedMessage, Wait);
+        });
     }
 }

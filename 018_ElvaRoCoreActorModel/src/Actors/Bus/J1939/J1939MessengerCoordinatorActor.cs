@@ -17,7 +17,7 @@ internal class J1939MessengerCoordinatorActor : ProdComActorBase
 {
     private readonly ILogService logService;
     private readonly Dictionary<string, J1939ResponseHandler> parameters = new();
-    private readonly IActorRef messengerActor = Context.CreateActor<J1939MessengerActor>();
+    private IActorRef messengerActor = Context.CreateActor<J1939MessengerActor>();
 
     public J1939MessengerCoordinatorActor([DisallowNull] ILogService logService)
     {
@@ -109,8 +109,10 @@ internal class J1939MessengerCoordinatorActor : ProdComActorBase
             var errorMessage = new J1939PgnReadoutErroredMessage(message.Exception, progress, null);
             message.ReplyTo.Tell(errorMessage);
 
-            // The messenger is stopped after any error; later requests are sent to a dead actor.
+            // The messenger is stopped after any error and a fresh one takes its place, so later
+            // requests (each sent after its requester's connection) still reach a messenger.
             messengerActor.Tell(PoisonPill.Instance);
+            messengerActor = Context.CreateActor<J1939MessengerActor>();
         });
     }
 
