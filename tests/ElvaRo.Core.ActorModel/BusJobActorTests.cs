@@ -82,6 +82,8 @@ public class BusJobActorTests : TestKit
         }
     }
 
+    private static SovdConnectionInformation SovdInformation => new(null!, "127.0.0.1", "https://127.0.0.1");
+
     [Fact]
     public void CreateConnections_OnTwoBuses_CompletesOnlyOnceBothHaveConnected()
     {
@@ -155,6 +157,29 @@ public class BusJobActorTests : TestKit
             coordinator.Tell(new J1939PgnRequestMessage(new J1939PgnMessage(0x00, 65259, 6, TimeSpan.FromMilliseconds(100)), requester.Ref));
 
             requester.FishForMessage(message => message is J1939PgnCompletedMessage, Wait);
+        });
+    }
+
+    [Fact]
+    public void SovdListParameters_WithNoInputs_FetchesTheParametersThatTheNodeHolds()
+    {
+        var fetched = CreateTestProbe();
+        var sovd = Fake.Create<ISovdService>((name, args) => name switch
+        {
+            nameof(ISovdService.GetParameterMetadataAsync) => Task.FromResult<IReadOnlyList<ListParametersResult>>(
+                [new ListParametersResult { Parameter = new Parameter { Id = new Doid { Code = "F190" } } }]),
+            nameof(ISovdService.GetParameterValueAsync) => Task.Run(() => fetched.Ref.Tell(args[2])).ContinueWith(_ => (ListParametersResult?)null),
+            _ => null,
+        });
+        RunInProgram(services => services.Replace(ServiceDescriptor.Singleton(sovd)), system =>
+        {
+            var lister = system.CreateActor<SovdBusParameterListerActor>();
+            var node = new Iso15765CanNode { Id = new NodeName { Family = 1, Type = 2, Position = 3 } };
+
+            lister.Tell(new SovdBusListParametersMessage(TestActor, Fake.Create<ISovdConnection>((_, _) => null), "tester", SovdInformation,
+                new ProductInformation("vin", "make", "model"), [], new Dictionary<INode, IActorRef> { [node] = TestActor }));
+
+            fetched.ExpectMsg("F190", Wait);
         });
     }
 }

@@ -305,10 +305,15 @@ internal class SovdBusParameterListerActor : ProdComActorBase
         List<ListParametersResult> parametersResultList = [];
         try
         {
-            // Extract and validate parameter IDs from filters
-            var parameterInputs = filters
-                .OfType<IParameterIdFilter>()
-                .Select(f => f.ParameterId)
+            // Extract and validate parameter IDs from filters. A node asked for without any
+            // parameter code gets every parameter that the node lists.
+            var parameterIds = filters.OfType<IParameterIdFilter>().Select(f => f.ParameterId).ToList();
+            if (!parameterIds.OfType<IDoid>().Any(doid => !string.IsNullOrWhiteSpace(doid?.Code)))
+            {
+                parameterIds = (await this.sovdService.GetParameterMetadataAsync(connection, nodeId, filters)).Select(result => result.Parameter?.Id).ToList();
+            }
+
+            var parameterInputs = parameterIds
                 .OfType<IDoid>()
                 .Where(doid => !string.IsNullOrWhiteSpace(doid?.Code))
                 .Select(doid => new { ParameterId = doid, Code = doid!.Code.Trim().ToUpperInvariant() })
