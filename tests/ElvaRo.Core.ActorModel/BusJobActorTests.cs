@@ -182,4 +182,41 @@ public class BusJobActorTests : TestKit
             fetched.ExpectMsg("F190", Wait);
         });
     }
+
+    // The stream of a DLT trigger: reports its token to the probe and runs until it is cancelled.
+    private static Task Stream(IActorRef probe, CancellationToken token)
+    {
+        probe.Tell(token);
+        return Task.Delay(Timeout.Infinite, token);
+    }
+
+    [Fact]
+    public void DltStream_StartedAgainWhileStreaming_KeepsTheNewStream()
+    {
+        var streams = CreateTestProbe();
+        var deleted = CreateTestProbe();
+        var triggers = 0;
+        var sovd = Fake.Create<ISovdService>((name, args) => name switch
+        {
+            nameof(ISovdService.CreateDltTriggerAsync) => Task.FromResult(new DltTriggerResponse
+                { Id = $"trigger{Interlocked.Increment(ref triggers)}", ObservedResource = "apps/dlt/logs", Lifetime = 3600 }),
+            nameof(ISovdService.StreamDltLogsAsync) => Stream(streams.Ref, (CancellationToken)args[4]!),
+            nameof(ISovdService.DeleteDltTriggerAsync) => Task.Run(() => deleted.Ref.Tell(args[1])),
+            _ => null,
+        });
+        var log = Fake.Create<ILogService>((_, _) => null);
+        var streamer = Sys.ActorOf(Props.Create(() => new SovdBusDltStreamActor(sovd, log, new FileLogOptions(), new InternalOptions())));
+        var start = new SovdBusDltStreamStartMessage(Fake.Create<ISovdConnection>((_, _) => null), SovdInformation);
+
+        streamer.Tell(start);
+        streams.ExpectMsg<CancellationToken>(Wait);
+        streamer.Tell(start);
+        var restarted = streams.ExpectMsg<CancellationToken>(Wait);
+        // The first run has ended: its end reached the actor before the Identify below.
+        deleted.ExpectMsg("trigger1", Wait);
+        streamer.Tell(new Identify(null), streams.Ref);
+        streams.ExpectMsg<ActorIdentity>(Wait);
+
+        Assert.False(restarted.IsCancellationRequested);
+    }
 }

@@ -65,8 +65,7 @@ internal class SovdBusDltStreamActor : ProdComActorBase
         Receive<SovdBusDltStreamStartMessage>(message =>
         {
             // Cancel the old stream first; its finally block will still send StreamEnded, which
-            // cancels the new token too and returns to Idle, since StreamEnded carries no run
-            // identity.
+            // carries the old run's token and is therefore ignored.
             cts?.Cancel();
             renewalSchedule?.Cancel();
             cts = new CancellationTokenSource();
@@ -115,9 +114,12 @@ internal class SovdBusDltStreamActor : ProdComActorBase
         });
 
         // Clearing the schedule keeps a stale RenewTrigger from being cancelled twice or renewing
-        // after the stream ended.
-        Receive<StreamEnded>(_ =>
+        // after the stream ended. Only the current run's end counts, not that of a replaced run.
+        Receive<StreamEnded>(message =>
         {
+            if (message.Token != cts?.Token)
+                return;
+
             cts?.Cancel();
             renewalSchedule?.Cancel();
             renewalSchedule = null;
@@ -138,7 +140,7 @@ internal class SovdBusDltStreamActor : ProdComActorBase
     /// <summary>
     /// Sent from RunAsync to the actor after the stream and all cleanup is done.
     /// </summary>
-    private sealed record StreamEnded(string TriggerId);
+    private sealed record StreamEnded(string TriggerId, CancellationToken Token);
 
     private async Task RunAsync(IActorRef self, ISovdConnection connection, CancellationToken cancellationToken)
     {
@@ -183,7 +185,7 @@ internal class SovdBusDltStreamActor : ProdComActorBase
         finally
         {
             // Notify actor to reset state
-            self.Tell(new StreamEnded(trigger?.Id ?? string.Empty));
+            self.Tell(new StreamEnded(trigger?.Id ?? string.Empty, cancellationToken));
 
             // Delete runs only when a trigger id exists, including after cancellation or a
             // streaming error.
