@@ -5,6 +5,10 @@ using Torronix.ApciPlus.Communication.Iso15765.NetworkLayer;
 using Torronix.ApciPlus.Handlers.Iso15765.ApplicationLayer.LocalHandler;
 using Torronix.ApciPlus.Utilities;
 using Xunit;
+using BaseConfirmParams = Torronix.ApciPlus.Communication.ApplicationLayerBase.BaseConfirmParams;
+using IServiceBase = Torronix.ApciPlus.Communication.ApplicationLayerBase.IServiceBase;
+using NegativeConfirmParams = Torronix.ApciPlus.Communication.ApplicationLayerBase.NegativeConfirmParams;
+using UploadConfirm = Torronix.ApciPlus.Communication.Iso14229.ApplicationLayer.RequestUpload.ConfirmParams;
 
 namespace Tests.ApciPlus;
 
@@ -73,5 +77,23 @@ public class Iso14229ResponseTests
 
         Assert.Equal(new byte[] { 0x7F, 0x22, 0x31 }, Assert.Single(receiver.Responses));
         handler.Dispose();
+    }
+
+    [Fact]
+    public void RequestUploadRepliesAreConfirmed()
+    {
+        var upload = new RequestUpload(null!);
+        var confirms = new List<BaseConfirmParams>();
+        ((IServiceBase)upload).Confirm += confirms.Add;
+
+        upload.Indication(MessageType.Diagnostics, Response, new byte[] { 0x75, 0x20, 0x0F, 0xFA }, 4, Result.Ok, 10);
+        upload.Indication(MessageType.Diagnostics, Response, new byte[] { 0x7F, 0x35, 0x70 }, 3, Result.Ok, 20);
+
+        Assert.Equal(2, confirms.Count);
+        var positive = Assert.IsType<UploadConfirm>(confirms[0]);
+        Assert.Equal(0x0FFA, positive.MaxNumberOfBlockLength);
+        var negative = Assert.IsType<NegativeConfirmParams>(confirms[1]);
+        Assert.Equal(0x70, negative.responseCode);
+        Assert.Equal(Response, negative.AddressInfo);
     }
 }

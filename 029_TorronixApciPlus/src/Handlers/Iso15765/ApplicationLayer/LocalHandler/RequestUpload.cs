@@ -33,8 +33,8 @@ namespace Torronix.ApciPlus.Handlers.Iso15765.ApplicationLayer.LocalHandler
         }
 
         /// <summary>
-        /// Only bad replies and network errors are acted on here. A well-formed positive or
-        /// negative reply falls through without any confirmation being produced by this method.
+        /// A positive reply is confirmed with its maxNumberOfBlockLength and a negative reply with
+        /// its response code; bad replies and network errors end as timeouts.
         /// </summary>
         internal override void Indication(MessageType messageType, AI ai, byte[] messageData, uint length, Result result, uint timestamp)
         {
@@ -49,6 +49,51 @@ namespace Torronix.ApciPlus.Handlers.Iso15765.ApplicationLayer.LocalHandler
                     log.Error(problem);
                     return;
                 }
+
+                BaseConfirmParams confirmParams;
+                if (messageData[0] == ConfirmSI)
+                {
+                    try
+                    {
+                        if (length < 2)
+                        {
+                            BaseConfirmParams.MessageTooShort((int)length, "lengthFormatIdentifier");
+                        }
+
+                        // Same layout as the download reply: the high nibble counts the bytes of
+                        // maxNumberOfBlockLength, so a reply 75 20 0F FA yields 0x0FFA.
+                        var lengthFormatIdentifier = (byte)((messageData[1] & 0xF0) >> 4);
+                        if (((messageData[1] & 0x0F) != 0) || ((messageData[1] & 0xF0) == 0))
+                        {
+                            BaseConfirmParams.MessageContentInvalid($"lengthFormatIdentifier = 0x{messageData[1]:X2} is invalid.");
+                        }
+                        if (length < 2 + lengthFormatIdentifier)
+                        {
+                            BaseConfirmParams.MessageTooShort((int)length, "maxNumberOfBlockLength");
+                        }
+                        confirmParams = new Communication.Iso14229.ApplicationLayer.RequestUpload.ConfirmParams(ai)
+                        {
+                            MaxNumberOfBlockLength = (long)BitConverterEx.ToUInt64BigEndian(messageData, 2, lengthFormatIdentifier)
+                        };
+                    }
+                    catch (Exception exception)
+                    {
+                        Timeout(TimeoutType.ErrorInServerResponseMessageDataFormat, ai, exception);
+                        return;
+                    }
+                }
+                else
+                {
+                    confirmParams = new NegativeConfirmParams
+                    {
+                        Result = Communication.ApplicationLayerBase.Result.Negative,
+                        responseCode = messageData[2],
+                        SI = messageData[1]
+                    };
+                }
+
+                confirmParams.AddressInfo = ai;
+                ConfirmService(confirmParams);
             }
             else
             {
