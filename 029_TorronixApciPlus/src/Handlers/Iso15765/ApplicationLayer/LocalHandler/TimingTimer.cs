@@ -123,6 +123,11 @@ internal class TimingTimer : IDisposable
 
     public void Start()
     {
+        StartCounter++;
+        this.isActive = true;
+        // Cleared after isActive is set and before the timer is armed, so waiters on notActive
+        // block until the timer stops or fires, even when it fires before Start returns.
+        this.notActive.Reset();
         if (this.IsAutoReset)
         {
             // Auto-reset repeats at the interval; otherwise a period of -1 fires once.
@@ -133,11 +138,6 @@ internal class TimingTimer : IDisposable
             this.Change(this.interval, -1);
         }
 
-        StartCounter++;
-        this.isActive = true;
-        // Cleared after isActive is set, so waiters on notActive block until the timer stops or
-        // fires.
-        this.notActive.Reset();
         TimingTimer.log.privateLog.Trace("Timer {0} started. AutoReset={1}.", this.Name, this.IsAutoReset);
     }
 
