@@ -773,14 +773,12 @@ namespace Torronix.ApciPlus.Tea2Plus.ValueRecord
                 
                 if (record.IsStruct)
                 {
-                    // The struct offset is recorded before the alignment padding is added, so its
-                    // first member can start after the struct's own recorded offset.
-                    dataOffset.Add(record, nextOffset);
-
                     int alignment = GetRecordAlignment(record, dataLayout);
                     // Rounds nextOffset up to a multiple of alignment. Example: nextOffset 5 and
                     // alignment 4 add (4 - 1) % 4 = 3 and give 8, while nextOffset 8 adds 0.
                     nextOffset += (alignment - nextOffset % alignment) % alignment;
+                    // The struct offset is recorded after the padding, where its first member starts.
+                    dataOffset.Add(record, nextOffset);
 
                     var structRecord = (IStructRecord)record;
                     foreach (IStructMemberRecord smr in structRecord)
@@ -810,7 +808,7 @@ namespace Torronix.ApciPlus.Tea2Plus.ValueRecord
                     int alignment2 = AlignmentByNaturalPackingSize(record.NaturalPackingSize);
                     nextOffset += (alignment2 - nextOffset % alignment2) % alignment2;
 
-                    // Here the offset is recorded after padding, unlike in the struct case.
+                    // Here the offset is recorded after padding, as in the struct case.
                     dataOffset.Add(record, nextOffset);
                     nextOffset += record.DataSize;
                 }

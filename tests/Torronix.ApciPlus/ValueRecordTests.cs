@@ -1,0 +1,28 @@
+using Torronix.ApciPlus.Architecture.ValueRecord;
+using Torronix.ApciPlus.Tea2Plus.ValueRecord;
+using Xunit;
+
+namespace Tests.ApciPlus;
+
+public class ValueRecordTests
+{
+    [Fact]
+    public void MarkingANestedStructAfterAByteMarksItsLastMember()
+    {
+        // a (1 byte) at 0, then struct s aligned to 2: x (2 bytes) at 2 and y (1 byte) at 4.
+        var layout = new DataLayout(true, 2, 4, 8, 1);
+        var root = new Tea2PlusStructRecordBuilder();
+        root.AddScalarMember("a", new TextPropertyValue("a")).DataType = PrimitiveDataType.uInt8;
+        var s = root.AddStructMember("s", new TextPropertyValue("s"));
+        s.AddScalarMember("x", new TextPropertyValue("x")).DataType = PrimitiveDataType.uInt16;
+        var y = s.AddScalarMember("y", new TextPropertyValue("y"));
+        y.DataType = PrimitiveDataType.uInt8;
+        root.Record.ChangeDataLayout(layout);
+        root.Record.BuildParameterDefinition();
+        root.Record.SetData(new byte[root.Record.StorageDataSize], layout);
+
+        s.Record.SetValueChanged();
+
+        Assert.True(y.Record.IsValueChanged);
+    }
+}
