@@ -25,4 +25,15 @@ public class ValueRecordTests
 
         Assert.True(y.Record.IsValueChanged);
     }
+
+    [Fact]
+    public void ReverseOfAnInvertedFormulaGivesTheInputBack()
+    {
+        // y = 1 / ((x + 2) * 0.5 + 1): x = 10 gives 1/7.
+        var formula = new LinearRationalCompuMethodFormula(0.5, 2d, 1d, true, "f");
+
+        PrimitiveValue back = formula.GetReverse().Compute(formula.Compute(10d));
+
+        Assert.Equal(10d, (double)back, 9);
+    }
 }

@@ -16,6 +16,8 @@ namespace Torronix.ApciPlus.Architecture.ValueRecord
         private double resolution;
         private double preOffset;
         private double offset;
+        // Set on the reverse of an inverted formula, which takes the reciprocal of its input first.
+        private bool invertInput;
 
 
         /// <summary>
@@ -129,7 +131,8 @@ namespace Torronix.ApciPlus.Architecture.ValueRecord
             return (this.Resolution == otherTemp.Resolution &&
                 this.PreOffset == otherTemp.PreOffset &&
                 this.Offset == otherTemp.Offset &&
-                this.Invert == otherTemp.Invert);
+                this.Invert == otherTemp.Invert &&
+                this.invertInput == otherTemp.invertInput);
         }
 
         /// <summary>
@@ -151,8 +154,9 @@ namespace Torronix.ApciPlus.Architecture.ValueRecord
         {
             PrimitiveValue result;
             // Computes y = (x + PreOffset) * Resolution + Offset. For example, with x = 10,
-            // PreOffset = 2, Resolution = 0.5 and Offset = 1, y = 7.
-            result = input + this.PreOffset;
+            // PreOffset = 2, Resolution = 0.5 and Offset = 1, y = 7. The reverse of an inverted
+            // formula uses 1/x in place of x.
+            result = (invertInput ? 1d / input : input) + this.PreOffset;
             result = result * this.Resolution;
             result = result + this.Offset;
 
@@ -174,10 +178,10 @@ namespace Torronix.ApciPlus.Architecture.ValueRecord
             Check.Assert(log, !FloatingPointComparer.Approximates((double)Resolution, 0d), "illegal Resolution: {0}", Resolution);
             // The offsets swap places and change sign, and the resolution is inverted. For
             // example, Resolution 0.5, PreOffset 2 and Offset 1 give a reverse with Resolution 2,
-            // PreOffset -1 and Offset -2, which maps 7 back to (7-1)*2-2 = 10. Invert is not
-            // carried into the reverse, so a reverse built from an inverted formula does not undo
-            // it.
-            return new LinearRationalCompuMethodFormula(1d / Resolution, -Offset, -PreOffset, false, this.Id);
+            // PreOffset -1 and Offset -2, which maps 7 back to (7-1)*2-2 = 10. An inverted formula
+            // takes the reciprocal last, so its reverse takes the reciprocal of its input first:
+            // x = (1/y - Offset) / Resolution - PreOffset.
+            return new LinearRationalCompuMethodFormula(1d / Resolution, -Offset, -PreOffset, invertInput, this.Id) { invertInput = Invert };
         }
 
         /// <summary>
