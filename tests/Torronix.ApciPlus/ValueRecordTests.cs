@@ -36,4 +36,11 @@ public class ValueRecordTests
 
         Assert.Equal(10d, (double)back, 9);
     }
+
+    [Fact]
+    public void DividingTwoIntegersTruncatesTheQuotient()
+    {
+        Assert.Equal(3L, (long)((PrimitiveValue)7 / (PrimitiveValue)2));
+        Assert.Equal(-3L, (long)((PrimitiveValue)(-7) / (PrimitiveValue)2));
+    }
 }

@@ -337,7 +337,8 @@ namespace Torronix.ApciPlus.Architecture.ValueRecord
         /// <summary>
         /// Narrows a decimal result of arithmetic: it stays decimal if either operand was decimal,
         /// turns into double if either was floating point, stays as is for two strings, and
-        /// otherwise becomes long when negative and ulong when not.
+        /// otherwise becomes long when negative and ulong when not, truncated toward zero like
+        /// integer division (7 / 2 gives 3, -7 / 2 gives -3).
         /// </summary>
         static PrimitiveValue CastDownIfPossible(PrimitiveValue value, Type t1, Type t2)
         {
@@ -383,10 +384,10 @@ namespace Torronix.ApciPlus.Architecture.ValueRecord
             // for the default both bases signed and unsigned are checked
             if (value < 0)
             {
-                return (long)value;
+                return (long)(decimal)value;
             }
 
-            return (ulong)value;
+            return (ulong)(decimal)value;
         }
 
         public static bool operator ==(PrimitiveValue v1, PrimitiveValue v2)
