@@ -1,3 +1,4 @@
+using System.Linq;
 using Torronix.ApciPlus.Architecture.ValueRecord;
 using Torronix.ApciPlus.Tea2Plus.ValueRecord;
 using Xunit;
@@ -6,6 +7,18 @@ namespace Tests.ApciPlus;
 
 public class ValueRecordTests
 {
+    [Fact]
+    public void StructBuilderNoLongerListsARemovedMember()
+    {
+        var builder = new Tea2PlusStructRecordBuilder();
+        builder.AddScalarMember("speed", new TextPropertyValue("speed"));
+        var load = builder.AddScalarMember("load", new TextPropertyValue("load"));
+
+        builder.Remove(new TextPropertyValue("speed"));
+
+        Assert.Equal(new IValueRecordBuilder[] { load }, builder.ToArray());
+    }
+
     [Fact]
     public void MarkingANestedStructAfterAByteMarksItsLastMember()
     {

@@ -81,6 +81,9 @@ namespace Torronix.ApciPlus.Tea2Plus.ValueRecord
         }
         public void Remove(TextPropertyValue name)
         {
+            // The member's builder is dropped with it, so enumeration stays in step with the record.
+            if (Record.Members.TryGetValue(name, out StructMemberRecord member))
+                builders.RemoveAll(b => b.Record == member.ValueRecord);
             Record.Remove(name);
         }
         public void RemoveAll()
