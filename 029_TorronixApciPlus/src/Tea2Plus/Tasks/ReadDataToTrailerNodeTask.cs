@@ -45,8 +45,8 @@ internal class ReadDataToTrailerNodeTask : SequentialTaskSet
             Add(new Cliff<Shield<ReadDataByIdentifierTask>>(task, QuitIfSevereError));
         }
 
-        // Added last so it runs after every identifier read has finished or the set has stopped on
-        // a severe failure.
+        // Added last so it runs after every identifier read has finished; a severe failure stops
+        // the set before it, and QuitIfSevereError records that failure instead.
         Add(new Cliff(this, ProcessResults));
     }
 
@@ -82,8 +82,8 @@ internal class ReadDataToTrailerNodeTask : SequentialTaskSet
 
     private void ProcessResults()
     {
-        // Reads that never ran because the set stopped early are neither completed nor failed with
-        // an exception here, so only their state decides the branch below.
+        // Only reached when no read stopped the set, so every read has either completed or failed
+        // with a negative response.
         foreach (var task in this.TasksOfType<Shield<ReadDataByIdentifierTask>>())
         {
             ProcessResult(task);
@@ -100,7 +100,11 @@ internal class ReadDataToTrailerNodeTask : SequentialTaskSet
     private void QuitIfSevereError(Shield<ReadDataByIdentifierTask> shield)
     {
         if (FailedAndShallQuit(shield))
+        {
+            // The set stops here and ProcessResults never runs, so the failure is recorded now.
+            TrailerNode.Exceptions.Add(shield.Exception);
             shield.Unshield();
+        }
     }
 
     private void ProcessResult(Shield<ReadDataByIdentifierTask> shield)
