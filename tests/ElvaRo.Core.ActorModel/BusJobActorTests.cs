@@ -3,6 +3,7 @@ using Akka.Actor;
 using Akka.TestKit.Xunit2;
 using ElvaRo.ApciPlusWrapper.Interfaces;
 using ElvaRo.Core.ActorModel.Actors.Adapter.Connect;
+using ElvaRo.Core.ActorModel.Actors.Adapter.ControlParameters;
 using ElvaRo.Core.ActorModel.Actors.Adapter.SetBroadcast;
 using ElvaRo.Core.ActorModel.Actors.Bus.ExecuteRoutine;
 using ElvaRo.Core.ActorModel.Actors.Bus.J1939;
@@ -12,6 +13,7 @@ using ElvaRo.Core.ActorModel.Domain;
 using ElvaRo.Core.ActorModel.Interfaces;
 using ElvaRo.Core.ActorModel.Messages;
 using ElvaRo.Core.ActorModel.Messages.Adapter.Connect;
+using ElvaRo.Core.ActorModel.Messages.Adapter.ControlParameters;
 using ElvaRo.Core.ActorModel.Messages.Adapter.SetBroadcast;
 using ElvaRo.Core.ActorModel.Messages.Bus.Connect;
 using ElvaRo.Core.ActorModel.Messages.Bus.ExecuteRoutine;
@@ -123,6 +125,35 @@ public class BusJobActorTests : TestKit
         setter.Tell(new BusSetBroadcastCompletedMessage(CompletedProgress.Instance), second.Ref);
 
         requester.ExpectMsg<AdapterSetBroadcastCompletedMessage>();
+    }
+
+    // Asks a controller, a child of the TestActor, to freeze a PGN of the J1939 unit at address 0, over the given bus.
+    private void ControlJ1939Parameter(IActorRef requester, IConnectionInformation busInformation)
+    {
+        var controller = ChildActorOf(Props.Create<AdapterParameterControllerActor>());
+        controller.Tell(new AdapterControlParametersMessage(requester, "partner", new ProductInformation("vin", "make", "model"),
+            [new ControlParameterInput { NodeId = new J1939NodeId(0x00), ParameterId = new Pgn { Number = 65259 }, ControlAction = ControlAction.FreezeCurrentState }],
+            new Dictionary<IConnectionInformation, IActorRef> { [busInformation] = CreateTestProbe().Ref }));
+    }
+
+    [Fact]
+    public void ControlParameters_OnAJ1939Bus_AnswersTheRequesterAndTheParentWithAnError()
+    {
+        var requester = CreateTestProbe();
+        ControlJ1939Parameter(requester.Ref, new J1939ConnectionInformation());
+
+        requester.ExpectMsg<ErroredMessage>(Wait);
+        ExpectMsg<ErroredMessage>(Wait);
+    }
+
+    [Fact]
+    public void ControlParameters_WithNoBusForTheNode_AnswersTheParentToo()
+    {
+        var requester = CreateTestProbe();
+        ControlJ1939Parameter(requester.Ref, new J1587ConnectionInformation());
+
+        requester.ExpectMsg<ErroredMessage>(Wait);
+        ExpectMsg<ErroredMessage>(Wait);
     }
 
     [Fact]

@@ -46,7 +46,10 @@ namespace ElvaRo.Core.ActorModel.Actors.Adapter.ControlParameters
                 // also covers an input list that produced no groups.
                 if (filteredBusActors.IsNullOrEmpty())
                 {
-                    message.ReplyTo.Tell(new ErroredMessage(new SupportedProtocolsNotFoundException(protocols), ErroredProgress.Instance));
+                    // The parent waits on this actor's answer as well, as in Busy.
+                    var erroredMessage = new ErroredMessage(new SupportedProtocolsNotFoundException(protocols), ErroredProgress.Instance);
+                    message.ReplyTo.Tell(erroredMessage);
+                    Context.Parent.Tell(erroredMessage);
                     return;
                 }
 
@@ -54,24 +57,34 @@ namespace ElvaRo.Core.ActorModel.Actors.Adapter.ControlParameters
                 // out null, so progress is measured against the handlers chosen here.
                 compositionProgress = new CompositionProgress(filteredBusActors.Count);
 
-                var messages = filteredBusActors
-                    .Select(ba => new
-                    {
-                        ba,
-                        inputKey = ba.Key.ProtocolType != ProtocolType.Sovd ? ba.Key.ProtocolType : ProtocolType.Iso15765
-                    })
-                    .Select(x => new
-                    {
-                        x,
-                        Message = CreateBusControlParametersMessage(message, x.ba.Key.ProtocolType, groupedControlParameterInput[x.inputKey])
-                    })
-                    .Where(x => x.Message != null)
-                    .Select(x => new { BusActor = x.x.ba.Value, x.Message })
-                    .ToList();
-
-                foreach (var busMessage in messages)
+                try
                 {
-                    busMessage.BusActor.Tell(busMessage.Message);
+                    var messages = filteredBusActors
+                        .Select(ba => new
+                        {
+                            ba,
+                            inputKey = ba.Key.ProtocolType != ProtocolType.Sovd ? ba.Key.ProtocolType : ProtocolType.Iso15765
+                        })
+                        .Select(x => new
+                        {
+                            x,
+                            Message = CreateBusControlParametersMessage(message, x.ba.Key.ProtocolType, groupedControlParameterInput[x.inputKey])
+                        })
+                        .Where(x => x.Message != null)
+                        .Select(x => new { BusActor = x.x.ba.Value, x.Message })
+                        .ToList();
+
+                    foreach (var busMessage in messages)
+                    {
+                        busMessage.BusActor.Tell(busMessage.Message);
+                    }
+                }
+                catch (Exception exception)
+                {
+                    // A protocol that has no control-parameter message (J1939) is answered with an
+                    // error before any bus handler is sent a message, and the actor stays Idle.
+                    HandleError(new ProdComException(exception), message.ReplyTo, Self, Context.Parent);
+                    return;
                 }
 
                 // Busy replaces Idle's handlers, so another AdapterControlParametersMessage
@@ -199,7 +212,8 @@ namespace ElvaRo.Core.ActorModel.Actors.Adapter.ControlParameters
 
         /// <summary>
         /// Picks the bus message type from the protocol of the target bus handler, not from the
-        /// input group; Sovd gets its own message type.
+        /// input group; Sovd gets its own message type. J1939 has no control-parameter handler,
+        /// so it throws, as does any other protocol.
         /// </summary>
         private IMessage CreateBusControlParametersMessage(AdapterControlParametersMessage message, ProtocolType protocolType, IReadOnlyList<IControlParameterInput> controlParameterInputs)
         {
