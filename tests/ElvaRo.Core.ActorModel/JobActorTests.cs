@@ -4,6 +4,7 @@ using Akka.DependencyInjection;
 using Akka.TestKit;
 using Akka.TestKit.Xunit2;
 using ElvaRo.ApciPlusWrapper.Commands;
+using ElvaRo.ApciPlusWrapper.Commands.OnVehicleTestRun.Tea2Plus;
 using ElvaRo.ApciPlusWrapper.Commands.ParameterMonitoring.Tea2;
 using ElvaRo.ApciPlusWrapper.Domain;
 using ElvaRo.ApciPlusWrapper.Exceptions;
@@ -41,7 +42,7 @@ public class JobActorTests : TestKit
     private static readonly TimeSpan Wait = TimeSpan.FromSeconds(10);
     private const string Completed = ConnectJobTests.Completed;
 
-    /// <summary>The wrapper's service: answers with the given response, else never; keeps the request's token.</summary>
+    /// <summary>The wrapper's service: answers with the given response or stream, else never; keeps the request's token.</summary>
     private sealed class Stack : IApciPlusService
     {
         public volatile object? Answer;
@@ -51,7 +52,12 @@ public class JobActorTests : TestKit
             where TResponse : IResponse
         {
             Token = cancellationToken;
-            return Task.FromResult(Answer is TResponse response ? Observable.Return(response) : Observable.Never<TResponse>());
+            return Task.FromResult(Answer switch
+            {
+                TResponse response => Observable.Return(response),
+                IObservable<TResponse> stream => stream,
+                _ => Observable.Never<TResponse>(),
+            });
         }
     }
 
@@ -95,6 +101,26 @@ public class JobActorTests : TestKit
         executor.Tell(new CancelMessage());
 
         AwaitCondition(() => stack.Token.IsCancellationRequested, Wait);
+    }
+
+    // A J1939 routine request from the test actor, which is also its requester.
+    private NodeExecuteRoutineMessage<IJ1939Node> J1939Routine()
+        => new(null!, Device<IConnection>(), null!, Product, "tester", TestActor,
+            "Bendix_R001", default, false, Device<IJ1939Node>(), CancellationToken.None);
+
+    [Fact]
+    public void NodeRoutine_AProgressWithAnError_EndsTheRoutine_AndTheNextOneRuns()
+    {
+        // The routine's stream reports an error and sends nothing more.
+        stack.Answer = Observable.Never<ITea2PlusOnVehicleTestRunResponse>()
+            .StartWith(new Tea2PlusOnVehicleTestRunResponse { Progress = 10, Error = new ApciPlusWrapperException("no answer") });
+        var executor = Create<J1939NodeRoutineExecutorActor>();
+
+        for (var routine = 0; routine < 2; routine++)
+        {
+            executor.Tell(J1939Routine());
+            Assert.IsType<ErroredMessage>(FishForMessage(message => message is ErroredMessage or InvalidStateMessage, Wait));
+        }
     }
 
     [Fact]

@@ -152,8 +152,16 @@ internal abstract class NodeRoutineExecutorActorBase<TNode> : ProdComActorBase
                             HandleError(progress, onNext.Error, MapperService, replyTo, self, parent);
                             // The null check covers an error that arrives synchronously during
                             // Subscribe, before disposableRequest is assigned. Disposing stops any
-                            // further notifications for this request.
+                            // further notifications for this request, so the routine ends here as
+                            // on the error path below.
                             disposableRequest?.Dispose();
+
+                            if (ShouldDisconnect())
+                            {
+                                connection?.Dispose();
+                            }
+
+                            self.Tell(new RoutineFinishedMessage());
                             return;
                         }
 
