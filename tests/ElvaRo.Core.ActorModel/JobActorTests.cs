@@ -42,7 +42,7 @@ public class JobActorTests : TestKit
     private static readonly TimeSpan Wait = TimeSpan.FromSeconds(10);
     private const string Completed = ConnectJobTests.Completed;
 
-    /// <summary>The wrapper's service: answers with the given response or stream, else never; keeps the request's token.</summary>
+    /// <summary>The wrapper's service: answers with the given response or stream, fails with the given exception, else never; keeps the request's token.</summary>
     private sealed class Stack : IApciPlusService
     {
         public volatile object? Answer;
@@ -52,7 +52,7 @@ public class JobActorTests : TestKit
             where TResponse : IResponse
         {
             Token = cancellationToken;
-            return Task.FromResult(Answer switch
+            return Answer is Exception failure ? Task.FromException<IObservable<TResponse>>(failure) : Task.FromResult(Answer switch
             {
                 TResponse response => Observable.Return(response),
                 IObservable<TResponse> stream => stream,
@@ -114,6 +114,19 @@ public class JobActorTests : TestKit
         // The routine's stream reports an error and sends nothing more.
         stack.Answer = Observable.Never<ITea2PlusOnVehicleTestRunResponse>()
             .StartWith(new Tea2PlusOnVehicleTestRunResponse { Progress = 10, Error = new ApciPlusWrapperException("no answer") });
+        var executor = Create<J1939NodeRoutineExecutorActor>();
+
+        for (var routine = 0; routine < 2; routine++)
+        {
+            executor.Tell(J1939Routine());
+            Assert.IsType<ErroredMessage>(FishForMessage(message => message is ErroredMessage or InvalidStateMessage, Wait));
+        }
+    }
+
+    [Fact]
+    public void NodeRoutine_TheRoutineRequestFails_TheNextOneRuns()
+    {
+        stack.Answer = new ApciPlusWrapperException("no such test");
         var executor = Create<J1939NodeRoutineExecutorActor>();
 
         for (var routine = 0; routine < 2; routine++)

@@ -244,6 +244,14 @@ internal abstract class NodeRoutineExecutorActorBase<TNode> : ProdComActorBase
             LogService.Error($"Errored: {exception.CreateReport()}");
             HandleError(progress, exception, MapperService, replyTo, self, parent);
             disposableRequest?.Dispose();
+
+            // The routine ends here as on the stream's error, so the actor leaves Busy.
+            if (ShouldDisconnect())
+            {
+                connection?.Dispose();
+            }
+
+            self.Tell(new RoutineFinishedMessage());
         }
     }
 
