@@ -1,3 +1,4 @@
+using System.Collections.Concurrent;
 using System.Reactive.Linq;
 using Akka.Actor;
 using Akka.DependencyInjection;
@@ -6,9 +7,13 @@ using Akka.TestKit.Xunit2;
 using ElvaRo.ApciPlusWrapper.Commands;
 using ElvaRo.ApciPlusWrapper.Commands.OnVehicleTestRun.Tea2Plus;
 using ElvaRo.ApciPlusWrapper.Commands.ParameterMonitoring.Tea2;
+using ElvaRo.ApciPlusWrapper.Commands.ParameterUpdate.Tea2;
+using ElvaRo.ApciPlusWrapper.Commands.VehicleParameterUpdate.Tea2;
 using ElvaRo.ApciPlusWrapper.Domain;
+using ElvaRo.ApciPlusWrapper.Domain.ValueRecord;
 using ElvaRo.ApciPlusWrapper.Exceptions;
 using ElvaRo.ApciPlusWrapper.Interfaces;
+using ElvaRo.Core.ActorModel.Actors.Bus.WriteParameters;
 using ElvaRo.Core.ActorModel.Actors.Node.ExecuteRoutine;
 using ElvaRo.Core.ActorModel.Actors.Node.MonitorParameters;
 using ElvaRo.Core.ActorModel.Actors.ProdCom.ExecuteRoutine;
@@ -17,6 +22,8 @@ using ElvaRo.Core.ActorModel.Domain;
 using ElvaRo.Core.ActorModel.Messages;
 using ElvaRo.Core.ActorModel.Messages.Adapter.ExecuteRoutine;
 using ElvaRo.Core.ActorModel.Messages.Adapter.ListNodes;
+using ElvaRo.Core.ActorModel.Messages.Bus.ListParameters;
+using ElvaRo.Core.ActorModel.Messages.Bus.WriteParameters;
 using ElvaRo.Core.ActorModel.Messages.Node.ExecuteRoutine;
 using ElvaRo.Core.ActorModel.Messages.Node.MonitorParameters;
 using ElvaRo.Core.ActorModel.Messages.ProdCom.ExecuteRoutine;
@@ -25,15 +32,19 @@ using ElvaRo.Core.Exceptions;
 using ElvaRo.Core.Interfaces.Results;
 using ElvaRo.Core.ValueObjects.ArchitectureAggregate;
 using ElvaRo.Core.ValueObjects.NodeAggregate;
+using ElvaRo.Core.ValueObjects.ParameterAggregate;
 using ElvaRo.Core.ValueObjects.ProductAggregate;
+using ElvaRo.Core.ValueObjects.ValueAggregate;
 using Microsoft.Extensions.DependencyInjection;
+using INode = ElvaRo.Core.ValueObjects.NodeAggregate.INode;
+using IParameterId = ElvaRo.Core.ValueObjects.ParameterAggregate.IParameterId;
 using ServiceProvider = Microsoft.Extensions.DependencyInjection.ServiceProvider;
 using Xunit;
 
 namespace Tests.ActorModel;
 
 /// <summary>
-/// Single actors of the routine, parameter monitor and node listing jobs, created as the program's actor
+/// Single actors of the routine, parameter monitor, parameter writing and node listing jobs, created as the program's actor
 /// system creates them (Akka.DependencyInjection over the program's registrations, with the wrapper's
 /// service replaced) and driven with the messages their parents send.
 /// </summary>
@@ -42,16 +53,18 @@ public class JobActorTests : TestKit
     private static readonly TimeSpan Wait = TimeSpan.FromSeconds(10);
     private const string Completed = ConnectJobTests.Completed;
 
-    /// <summary>The wrapper's service: answers with the given response or stream, fails with the given exception, else never; keeps the request's token.</summary>
+    /// <summary>The wrapper's service: answers with the given response or stream, fails with the given exception, else never; keeps the requests and the last one's token.</summary>
     private sealed class Stack : IApciPlusService
     {
         public volatile object? Answer;
         public CancellationToken Token;
+        public readonly ConcurrentQueue<object> Requests = new();
 
         public Task<IObservable<TResponse>> HandleAsync<TResponse>(IRequest<TResponse> request, CancellationToken cancellationToken = default)
             where TResponse : IResponse
         {
             Token = cancellationToken;
+            Requests.Enqueue(request);
             return Answer is Exception failure ? Task.FromException<IObservable<TResponse>>(failure) : Task.FromResult(Answer switch
             {
                 TResponse response => Observable.Return(response),
@@ -151,6 +164,39 @@ public class JobActorTests : TestKit
 
         var reply = (NodeMonitorParametersProgressMessage)FishForMessage(message => message is NodeMonitorParametersProgressMessage { Value: not null }, Wait);
         Assert.NotNull(reply.Value.Error);
+    }
+
+    private static readonly J1587Node Engine = new() { Id = new Mid { Value = 128 }, MainSoftware = new Software { PartNumber = "20512345" } };
+
+    // Writes the given values of parameter 1234 (null: for the vehicle) on the engine unit, whose listing reports
+    // that it holds the parameter.
+    private void WriteJ1587Parameter(params (IMid? Unit, string Value)[] inputs)
+    {
+        var writer = Create<J1587BusParameterWriterActor>();
+        writer.Tell(new BusWriteParametersMessage(TestActor, Device<IConnection>(), "tester", new J1587ConnectionInformation(), Product,
+            inputs.Select(input => new WriteParameterInput
+            {
+                NodeId = input.Unit!, ParameterFilters = new Dictionary<IParameterId, IValue> { [new Doid { Code = "1234" }] = new StringValue { Value = input.Value } },
+            }).ToList(),
+            new Dictionary<INode, IActorRef> { [Engine] = CreateTestProbe().Ref }));
+
+        var lister = CreateTestProbe();
+        var parameter = new AddressParameter
+        {
+            Id = new Tea2ParameterId { Code = "1234" }, SourceNodes = [new Tea2NodeId { Mid = 128 }], Wrapped = new Torronix.ApciPlus.Tea2.AddressParameter("1234"),
+        };
+        writer.Tell(new BusListParametersProgressMessage(new SingleProgress(), null!, new ParameterResults { Parameters = [parameter] }), lister.Ref);
+        writer.Tell(new BusListParametersCompletedMessage(CompletedProgress.Instance), lister.Ref);
+    }
+
+    [Fact]
+    public void J1587WriteParameters_ForAUnit_RequestsTheUnitsUpdate()
+    {
+        WriteJ1587Parameter((Engine.Id, "unit"));
+
+        AwaitCondition(() => stack.Requests.OfType<Tea2ParameterUpdateRequest>().Any(), Wait);
+        var (unit, parameter) = stack.Requests.OfType<Tea2ParameterUpdateRequest>().Single().Parameters.Single();
+        Assert.Equal(((byte)128, "1234"), (unit.Mid, parameter.Id.Code));
     }
 
     // Starts a routine on a product with two adapters; the probes stand for the adapters.

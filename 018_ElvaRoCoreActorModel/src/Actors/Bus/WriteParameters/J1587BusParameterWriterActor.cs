@@ -135,7 +135,7 @@ namespace ElvaRo.Core.ActorModel.Actors.Bus.WriteParameters
                         writeMsg.ProductInformation,
                         inputs,
                         writeMsg.NodeActors,
-                        wrappedParameters.OfType<ValueObjects.ParameterAggregate.IParameter>().ToList()
+                        wrappedParameters
                     );
 
                     await RequestToWriteParameters(writeMessage);

@@ -1,5 +1,5 @@
 using INode = ElvaRo.Core.ValueObjects.NodeAggregate.INode;
-using IParameter = ElvaRo.Core.ValueObjects.ParameterAggregate.IParameter;
+using IParameter = ElvaRo.ApciPlusWrapper.Domain.IParameter;
 using Akka.Actor;
 
 using ElvaRo.ApciPlusWrapper.Domain;
