@@ -199,6 +199,18 @@ public class JobActorTests : TestKit
         Assert.Equal(((byte)128, "1234"), (unit.Mid, parameter.Id.Code));
     }
 
+    [Fact]
+    public void J1587WriteParameters_OneParameterForTheVehicleAndForAUnit_EachRequestKeepsItsValue()
+    {
+        WriteJ1587Parameter((null, "vehicle"), (Engine.Id, "unit"));
+
+        AwaitCondition(() => stack.Requests.OfType<Tea2ParameterUpdateRequest>().Any(), Wait);
+        var vehicle = (AddressParameter)stack.Requests.OfType<Tea2VehicleParameterUpdateRequest>().Single().Parameters.Single();
+        var unit = (AddressParameter)stack.Requests.OfType<Tea2ParameterUpdateRequest>().Single().Parameters.Single().Value;
+        Assert.Equal(("vehicle", "unit"), (((IStringRecord)vehicle.Value).Value.Value, ((IStringRecord)unit.Value).Value.Value));
+        Assert.NotSame(vehicle.Wrapped, unit.Wrapped);
+    }
+
     // Starts a routine on a product with two adapters; the probes stand for the adapters.
     private (TestProbe Observer, TestProbe First, TestProbe Second) ExecuteRoutineOnTwoAdapters()
     {

@@ -247,9 +247,9 @@ namespace ElvaRo.Core.ActorModel.Actors.Bus.WriteParameters
                     // request is still sent even if it ends up empty.
                     if (found != null)
                     {
-                        // The found parameter object itself receives the new value, and that same
-                        // object is sent. If a later input matches the same parameter, it
-                        // overwrites the value on the shared instance.
+                        // Each request gets its own copy of the found parameter, so an input that
+                        // matches the same parameter later does not change this request's value.
+                        found = CopyForRequest(found);
                         found.SetValue(tea2Parameter.Value);
                         dwParameters.Add(found);
                     }
@@ -326,6 +326,7 @@ namespace ElvaRo.Core.ActorModel.Actors.Bus.WriteParameters
                         IsSameTea2ParameterType(x, tea2Parameter));
                     if (found != null)
                     {
+                        found = CopyForRequest(found);
                         found.SetValue(tea2Parameter.Value);
                         tea2Parameters.Add(new KeyValuePair<ITea2Node, ITea2Parameter>(tea2Node, found));
                     }
@@ -399,6 +400,21 @@ namespace ElvaRo.Core.ActorModel.Actors.Bus.WriteParameters
 
             return code;
         }
+
+        /// <summary>
+        /// A found parameter for one request, with its own copy of the parameter that it wraps. A
+        /// request sets its value into the wrapped parameter when it is made but writes it only when
+        /// it runs, so requests that shared one wrapped parameter would all write the value set last.
+        /// A request reads the parameter's id, value and wrapped parameter; a parameter without a
+        /// wrapped one shares none and is used as it is.
+        /// </summary>
+        private static ITea2Parameter CopyForRequest(ITea2Parameter parameter) => parameter switch
+        {
+            PidParameter { Wrapped: not null } pid => new PidParameter { Id = pid.Id, Wrapped = new(pid.Wrapped) },
+            PpidParameter { Wrapped: not null } ppid => new PpidParameter { Id = ppid.Id, Wrapped = new(ppid.Wrapped) },
+            AddressParameter { Wrapped: not null } address => new AddressParameter { Id = address.Id, Wrapped = new(address.Wrapped) },
+            _ => parameter,
+        };
 
         /// <summary>
         /// Parameters match only when both are of the same kind, so a PPID and a PID with the same
