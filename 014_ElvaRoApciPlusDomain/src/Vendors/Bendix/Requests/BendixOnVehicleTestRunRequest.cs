@@ -54,7 +54,7 @@ namespace ElvaRo.ApciPlus.Domain.Vendors.Bendix.Requests
             cancellationTokenSource?.Cancel();
         }
 
-        public IOnVehicleTestRunResults Execute() => ExecuteOnVehicleTestRun();
+        public IOnVehicleTestRunResults Execute() => ExecuteOnVehicleTestRun(throwOnError: true);
 
         public Task<IOnVehicleTestRunResults> ExecuteAsync(CancellationToken cancellationToken)
         {
@@ -86,28 +86,27 @@ namespace ElvaRo.ApciPlus.Domain.Vendors.Bendix.Requests
 
         private IOnVehicleTestRunResults ExecuteOnVehicleTestRun(object? userState = null, bool throwOnError = false)
         {
-            // PhysicalAddress is a byte and can never be null, so this check never throws.
-            ArgumentNullException.ThrowIfNull(PhysicalAddress, nameof(PhysicalAddress));
-            ArgumentNullException.ThrowIfNull(Connection, nameof(Connection));
-            ArgumentNullException.ThrowIfNull(TestId, nameof(TestId));
-            ArgumentNullException.ThrowIfNull(Fingerprint, nameof(Fingerprint));
-
-            // Only address 11 (EC80) is supported. Any other address throws before any event is
-            // raised, even in event mode.
-            if (PhysicalAddress == Ec80PhysicalAddress)
-            {
-                bendixEcu = new Ec80(Connection, Ec80PhysicalAddress);
-            }
-            else
-            {
-                throw new VendorEcuNotSupportedException($"Unknown PhysicalAddress={PhysicalAddress}");
-            }
-
             var result = new BendixOnVehicleTestRunResults();
             try
             {
-                // The error here is caught by the catch below, so in event mode it is reported
-                // through AsyncOpCompleted.
+                // PhysicalAddress is a byte and can never be null, so this check never throws.
+                ArgumentNullException.ThrowIfNull(PhysicalAddress, nameof(PhysicalAddress));
+                ArgumentNullException.ThrowIfNull(Connection, nameof(Connection));
+                ArgumentNullException.ThrowIfNull(TestId, nameof(TestId));
+                ArgumentNullException.ThrowIfNull(Fingerprint, nameof(Fingerprint));
+
+                // Only address 11 (EC80) is supported. Like every error here, a missing property
+                // or another address is caught by the catch below, so in event mode it is
+                // reported through AsyncOpCompleted.
+                if (PhysicalAddress == Ec80PhysicalAddress)
+                {
+                    bendixEcu = new Ec80(Connection, Ec80PhysicalAddress);
+                }
+                else
+                {
+                    throw new VendorEcuNotSupportedException($"Unknown PhysicalAddress={PhysicalAddress}");
+                }
+
                 if (TestId != BendixRoutine)
                 {
                     throw new RoutineNotSupportedException(TestId);
