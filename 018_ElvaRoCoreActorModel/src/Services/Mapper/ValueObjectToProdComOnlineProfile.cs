@@ -98,6 +98,28 @@ internal class ValueObjectToProdComOnlineProfile
 
         #endregion
 
+        #region J1939
+
+        this
+            .CreateMap<IJ1939Node, OnlineNode.IJ1939Node, OnlineNode.J1939Node>()
+            .ForMember(
+                dest => dest.NodeId,
+                opt => opt.MapFrom(src => src.Id))
+            .ForMember(
+                dest => dest.MainHardware,
+                opt => opt.MapFrom(src => src.MainHardware))
+            .ForMember(
+                dest => dest.MainSoftware,
+                opt => opt.MapFrom(src => src.MainSoftware));
+
+        this
+            .CreateMap<IJ1939NodeId, OnlineNode.ISourceAddress, OnlineNode.SourceAddress>()
+            .ForMember(
+                dest => dest.Number,
+                opt => opt.MapFrom(src => src.SourceAddress));
+
+        #endregion
+
         #region IReadOnlyList<INode>
 
         // ProductId and Filter are ignored here, so the caller must set them after mapping the
