@@ -33,10 +33,10 @@ namespace Torronix.ApciPlus.ApciPorted
 
         private Communication.Port MyPort;
         /// <summary>
-        /// This field is static while MyPort is per instance. All instances share one login, and
-        /// closing any instance clears it.
+        /// Per instance like MyPort: the login is bound to this instance's port, and only closing
+        /// this instance clears it.
         /// </summary>
-        private static Login MyLogin;
+        private Login MyLogin;
         /// <summary>
         /// This flag is static and is set only when the password is rejected. The shown code never
         /// clears it, so after one rejection every later open attempt in the process returns
@@ -77,7 +77,7 @@ namespace Torronix.ApciPlus.ApciPorted
             return ReturnCode.RUN_NO_ERROR;
         }
 
-        private static void ClearMyLogin()
+        private void ClearMyLogin()
         {
             MyLogin = null;
         }
@@ -144,7 +144,7 @@ namespace Torronix.ApciPlus.ApciPorted
         // write a patch block to an ECU
         public ReturnCode APCIWritePatchBlockEx(ref ComProps comProps, ref Fingerprint fingerprint, uint maxBaudrate)
         {
-            // MyPort and the static login are passed through, so writing needs an open link with
+            // MyPort and its login are passed through, so writing needs an open link with
             // its login.
             return BlockHandler.WritePatchBlockEx(MyPort, MyLogin, ref comProps, fingerprint, maxBaudrate);
         }
