@@ -55,7 +55,7 @@ internal partial class FacadeToCoreProfile : Profile
             .ForMember(opt => opt.Value, opt => opt.MapFrom(src => src.Mid));
 
         CreateMap<FaultReadoutType, FaultStatusFilter>()
-            .ConstructUsing((src, ctx) => new FaultStatusFilter((byte)src));
+            .ConstructUsing(ConvertFaultReaderFilter);
 
         CreateMap<Dordera.ProdCom.Types.Model.Node.NodeResetType, ElvaRo.Core.ValueObjects.NodeAggregate.NodeResetType>();
 
