@@ -63,6 +63,27 @@ public class FidoJobTests(FidoStandIns standIns) : IClassFixture<FidoStandIns>
     }
 
     [Fact]
+    public void DownloadFiles_UrlIdWithABlankDestinationName_StoresTheFileUnderItsId()
+    {
+        var url = $"http://127.0.22.1:5080/api/filedist/v1/content?fileId={FidoStandIns.RestId}";
+
+        var stored = standIns.Stored(url.Replace('/', '_'));
+        try
+        {
+            var responses = Download((url, " "));
+
+            Assert.Equal(100, responses.Last().Progress);
+            Assert.Equal(standIns.RestBytes, File.ReadAllBytes(stored));
+            Assert.False(File.Exists(standIns.Stored(" ")));
+        }
+        finally
+        {
+            // Its name ends with the REST id, which the other downloads of this fixture look for.
+            File.Delete(stored);
+        }
+    }
+
+    [Fact]
     public void DownloadFiles_IdTheServerDoesNotHold_AnswersTheFidoError()
     {
         var responses = Download(("ffffffffffffffffffffffffffffffff", ""));

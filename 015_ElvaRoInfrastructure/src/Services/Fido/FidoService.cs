@@ -86,7 +86,7 @@ internal class FidoService : IFidoService
     {
         var storageFolder = strategy.StorageFolder;
         storageFolder.Create();
-        var target = Path.Combine(storageFolder.FullName, ToFileName(string.IsNullOrEmpty(fidoFile.DestinationName) ? fidoFile.Id : fidoFile.DestinationName));
+        var target = Path.Combine(storageFolder.FullName, ToFileName(string.IsNullOrWhiteSpace(fidoFile.DestinationName) ? fidoFile.Id : fidoFile.DestinationName));
         var partial = target + PartialExtension;
 
         // A partial file from an earlier attempt is continued from its length.
