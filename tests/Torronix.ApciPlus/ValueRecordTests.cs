@@ -17,6 +17,14 @@ public class ValueRecordTests
         builder.Remove(new TextPropertyValue("speed"));
 
         Assert.Equal(new IValueRecordBuilder[] { load }, builder.ToArray());
+
+        var bitField = new Tea2PlusBitFieldRecordBuilder();
+        bitField.AddRecordAndEnumeration("brake", new TextPropertyValue("brake"), 0, 1);
+        var light = bitField.AddRecordAndEnumeration("light", new TextPropertyValue("light"), 1, 1);
+
+        bitField.Remove("brake");
+
+        Assert.Equal(new[] { light }, bitField.ToArray());
     }
 
     [Fact]

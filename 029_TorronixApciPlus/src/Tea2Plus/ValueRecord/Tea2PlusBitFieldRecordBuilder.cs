@@ -70,6 +70,9 @@ namespace Torronix.ApciPlus.Tea2Plus.ValueRecord
 
         public void Remove(string name)
         {
+            // The member's builder is dropped with it, so enumeration stays in step with the record.
+            if (Record.Members.TryGetValue(name, out Tea2PlusEnumRecord member))
+                builders.RemoveAll(b => b.Record == member);
             Record.Remove(name);
         }
 
