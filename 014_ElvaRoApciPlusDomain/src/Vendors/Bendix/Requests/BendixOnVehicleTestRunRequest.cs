@@ -54,7 +54,7 @@ namespace ElvaRo.ApciPlus.Domain.Vendors.Bendix.Requests
             cancellationTokenSource?.Cancel();
         }
 
-        public IOnVehicleTestRunResults Execute() => ExecuteOnVehicleTestRun(throwOnError: true);
+        public IOnVehicleTestRunResults Execute() => ExecuteOnVehicleTestRun();
 
         public Task<IOnVehicleTestRunResults> ExecuteAsync(CancellationToken cancellationToken)
         {
