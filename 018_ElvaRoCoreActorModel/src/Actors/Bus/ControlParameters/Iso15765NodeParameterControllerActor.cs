@@ -28,8 +28,8 @@ namespace ElvaRo.Core.ActorModel.Actors.Bus.ControlParameters;
 
 /// <summary>
 /// Actor for ISO 15765 CAN nodes: sends one Tea2Plus control request per parameter input, streams
-/// results to ReplyTo as progress and opens an extended diagnostic session before any non-Get
-/// action.
+/// results to ReplyTo as progress and opens an extended diagnostic session before any action that
+/// takes control; giving control back to the node leaves it.
 /// </summary>
 internal class Iso15765NodeParameterControllerActor : NodeParameterControllerActorBase<IIso15765CanNode, ITea2PlusParameterControlResponse>
 {
@@ -186,8 +186,8 @@ internal class Iso15765NodeParameterControllerActor : NodeParameterControllerAct
     {
         try
         {
-            // Get only reads a value and needs no session; a parameter already in the cache means
-            // a session was entered for it earlier and is reused.
+            // Giving control back needs no new session; a parameter already in the cache means a
+            // session was entered for it earlier and is reused.
             if (input.ControlAction == ControlAction.ReturnControlToNode
                 || message.NodeControlParameterCache.ContainsKey(input.ParameterId))
             {
