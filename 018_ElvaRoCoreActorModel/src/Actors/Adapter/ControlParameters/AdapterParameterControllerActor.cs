@@ -47,9 +47,7 @@ namespace ElvaRo.Core.ActorModel.Actors.Adapter.ControlParameters
                 if (filteredBusActors.IsNullOrEmpty())
                 {
                     // The parent waits on this actor's answer as well, as in Busy.
-                    var erroredMessage = new ErroredMessage(new SupportedProtocolsNotFoundException(protocols), ErroredProgress.Instance);
-                    message.ReplyTo.Tell(erroredMessage);
-                    Context.Parent.Tell(erroredMessage);
+                    HandleError(ErroredProgress.Instance, new SupportedProtocolsNotFoundException(protocols), message.ReplyTo, Self, Context.Parent);
                     return;
                 }
 
