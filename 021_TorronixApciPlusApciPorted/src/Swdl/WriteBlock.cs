@@ -869,10 +869,9 @@ namespace Torronix.ApciPlus.ApciPorted.Swdl
                         ulEnd -= COMPRESSION_OFFSET;
                     }
 
-                    // A CSW whose start or end falls inside the software range is rejected. A CSW
-                    // that fully encloses the software passes this test.
-                    if ((ulStart >= ulSWStart && ulStart <= ulSWEnd) ||
-                         (ulEnd >= ulSWStart && ulEnd <= ulSWEnd))
+                    // A CSW that shares any address with the software range is rejected, including
+                    // one that fully encloses the software.
+                    if (ulStart <= ulSWEnd && ulSWStart <= ulEnd)
                     {
                         // Overlaps with SW!
                         m_progress.EndFail(ReturnCode.INTERNAL_ERROR);
