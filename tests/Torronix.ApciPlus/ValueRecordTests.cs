@@ -1,5 +1,8 @@
 using System.Linq;
+using Torronix.ApciPlus.Architecture.Entities;
 using Torronix.ApciPlus.Architecture.ValueRecord;
+using Torronix.ApciPlus.Error;
+using Torronix.ApciPlus.Tea2Plus.Entities;
 using Torronix.ApciPlus.Tea2Plus.ValueRecord;
 using Xunit;
 
@@ -63,5 +66,15 @@ public class ValueRecordTests
     {
         Assert.Equal(3L, (long)((PrimitiveValue)7 / (PrimitiveValue)2));
         Assert.Equal(-3L, (long)((PrimitiveValue)(-7) / (PrimitiveValue)2));
+    }
+
+    [Fact]
+    public void OldFormatValueOfAnotherParameterIsRefused()
+    {
+        var parameter = new Tea2PlusParameter(new Tea2PlusParameterId("P1"), new Tea2PlusScalarRecord(), PolicyFlags.NoFlags,
+            new ParameterPresentation(PresentationFlags.NoFlags), null, false, false, AccessModeType.ReadWrite);
+
+        Assert.Throws<ParameterDefinitionAndXmlMissmatchException>(() => parameter.ImportValueFromXml(
+            "<Parameter parameterCode='P2' xmlns='http://schemas.example/tea2parametervalue/1_0'><Value /></Parameter>"));
     }
 }

@@ -1221,6 +1221,10 @@ namespace Torronix.ApciPlus.Tea2Plus.Entities
                     Value.SetValueChanged();
                 }
             }
+            else
+            {
+                throw log.Error(new ParameterDefinitionAndXmlMissmatchException("Parameter codes differs in import XML and parameter"));
+            }
         }
         #region CreateEncoding
         /// <summary>
