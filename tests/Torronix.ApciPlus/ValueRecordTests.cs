@@ -1,3 +1,4 @@
+using System;
 using System.Linq;
 using Torronix.ApciPlus.Architecture.Entities;
 using Torronix.ApciPlus.Architecture.ValueRecord;
@@ -76,5 +77,27 @@ public class ValueRecordTests
 
         Assert.Throws<ParameterDefinitionAndXmlMissmatchException>(() => parameter.ImportValueFromXml(
             "<Parameter parameterCode='P2' xmlns='http://schemas.example/tea2parametervalue/1_0'><Value /></Parameter>"));
+    }
+
+    [Fact]
+    public void FailedOldFormatImportLeavesAnEmptyParameterWithoutValue()
+    {
+        var builder = new Tea2PlusStructRecordBuilder();
+        foreach (var name in new[] { "a", "b" })
+        {
+            var member = builder.AddScalarMember(name, new TextPropertyValue(name));
+            member.DataType = PrimitiveDataType.uInt8;
+            member.CompuMethod = IdenticalCompuMethod.CreateIdenticalCompuMethod("0");
+        }
+        builder.Record.BuildParameterDefinition();
+        var parameter = new Tea2PlusParameter(new Tea2PlusParameterId("P1"), builder.Record, PolicyFlags.NoFlags,
+            new ParameterPresentation(PresentationFlags.NoFlags), null, false, false, AccessModeType.ReadWrite);
+
+        // The second member's text is no number, so the import fails after the first member.
+        Assert.Throws<FormatException>(() => parameter.ImportValueFromXml(
+            "<p:Parameter parameterCode='P1' xmlns:p='http://schemas.example/tea2parametervalue/1_0' xmlns:v='http://esw.torronix.com/value/1_0'>"
+            + "<p:Value><v:Struct><v:Element><p:Scalar><p:Value>1</p:Value></p:Scalar></v:Element>"
+            + "<v:Element><p:Scalar><p:Value>x</p:Value></p:Scalar></v:Element></v:Struct></p:Value></p:Parameter>"));
+        Assert.False(parameter.Value.HasValue);
     }
 }

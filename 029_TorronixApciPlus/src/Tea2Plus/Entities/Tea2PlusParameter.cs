@@ -1215,7 +1215,22 @@ namespace Torronix.ApciPlus.Tea2Plus.Entities
                 {
                     throw log.Error(new System.InvalidOperationException("Xml Parameter must contain Value"));
                 }
-                exportRecord.ImportValueItem(value.Elements().Single());
+                // As in the newer format, an empty record gets a zero-filled buffer to import into,
+                // which is dropped again if the import fails.
+                if (setDefaultUnitWhenValue)
+                {
+                    ((Tea2PlusValueRecord)definition!).SetData(new byte[Value.DataSize], false);
+                }
+                try
+                {
+                    exportRecord.ImportValueItem(value.Elements().Single());
+                }
+                catch
+                {
+                    if (setDefaultUnitWhenValue)
+                        ((Tea2PlusValueRecord)definition!).SetData(null, false);
+                    throw;
+                }
                 if (setDefaultUnitWhenValue)
                 {
                     Value.SetValueChanged();
