@@ -1,5 +1,6 @@
 using System.Collections.Concurrent;
 using System.Reactive.Linq;
+using System.Reactive.Subjects;
 using Akka.Actor;
 using Akka.DependencyInjection;
 using Akka.TestKit;
@@ -147,6 +148,29 @@ public class JobActorTests : TestKit
             executor.Tell(J1939Routine());
             Assert.IsType<ErroredMessage>(FishForMessage(message => message is ErroredMessage or InvalidStateMessage, Wait));
         }
+    }
+
+    [Fact]
+    public void NodeRoutine_CancelledRoutineEndsAfterTheNextStarted_TheNextKeepsItsConnectionAndRuns()
+    {
+        var cancelled = new Subject<ITea2PlusOnVehicleTestRunResponse>();
+        stack.Answer = cancelled;
+        var executor = Create<J1939NodeRoutineExecutorActor>();
+        executor.Tell(J1939Routine());
+        AwaitCondition(() => cancelled.HasObservers, Wait);
+        executor.Tell(new CancelMessage());
+        stack.Answer = null;
+        var disposed = false;
+        var connection = BusJobActorTests.Fake.Create<IConnection>((name, _) => name == "Dispose" ? disposed = true : null);
+        executor.Tell(new NodeExecuteRoutineMessage<IJ1939Node>(null!, connection, null!, Product, "tester", TestActor,
+            "Bendix_R001", default, false, Device<IJ1939Node>(), CancellationToken.None));
+        AwaitCondition(() => stack.Requests.Count == 2, Wait);
+
+        cancelled.OnCompleted();
+        executor.Tell(J1939Routine());
+
+        Assert.False(disposed);
+        Assert.IsType<InvalidStateMessage>(FishForMessage(message => message is InvalidStateMessage or ErroredMessage, Wait));
     }
 
     [Fact]

@@ -27,8 +27,6 @@ namespace ElvaRo.Core.ActorModel.Actors.Node.ExecuteRoutine;
 internal abstract class NodeRoutineExecutorActorBase<TNode> : ProdComActorBase
     where TNode : INode
 {
-    private IConnection connection;
-
     protected abstract Task<IObservable<ITea2PlusOnVehicleTestRunResponse>> CreateExecuteRoutineObservable(
         TNode node,
         IConnection connection,
@@ -77,7 +75,15 @@ internal abstract class NodeRoutineExecutorActorBase<TNode> : ProdComActorBase
     private void Busy(
         CancellationTokenSource cancellationTokenSource)
     {
-        Receive<RoutineFinishedMessage>(_ => Become(() => Idle()));
+        // Only the routine that entered this Busy state returns to Idle; a cancelled routine's late
+        // end leaves the routine started after it running.
+        Receive<RoutineFinishedMessage>(message =>
+        {
+            if (message.Source == cancellationTokenSource)
+            {
+                Become(() => Idle());
+            }
+        });
 
         Receive<CancelMessage>(message =>
         {
@@ -97,9 +103,9 @@ internal abstract class NodeRoutineExecutorActorBase<TNode> : ProdComActorBase
 
     protected async Task ExecuteRoutine(NodeExecuteRoutineMessage<TNode> message)
     {
-        // The connection is kept in a field so the completion and error callbacks can dispose it
-        // when ShouldDisconnect returns true.
-        connection = message.Connection;
+        // The connection is captured here so the completion and error callbacks dispose this
+        // routine's own connection when ShouldDisconnect returns true, not that of a later routine.
+        var connection = message.Connection;
 
         // These are captured here because the subscription callbacks run outside the actor's
         // message handling, where Context and Sender are not valid.
@@ -161,7 +167,7 @@ internal abstract class NodeRoutineExecutorActorBase<TNode> : ProdComActorBase
                                 connection?.Dispose();
                             }
 
-                            self.Tell(new RoutineFinishedMessage());
+                            self.Tell(new RoutineFinishedMessage(linkedSource));
                             return;
                         }
 
@@ -212,7 +218,7 @@ internal abstract class NodeRoutineExecutorActorBase<TNode> : ProdComActorBase
 
                     // State is never changed from a callback. The actor sends itself a message so
                     // that Become runs on the actor's own thread.
-                    self.Tell(new RoutineFinishedMessage());
+                    self.Tell(new RoutineFinishedMessage(linkedSource));
                 },
                 onCompleted: () =>
                 {
@@ -236,7 +242,7 @@ internal abstract class NodeRoutineExecutorActorBase<TNode> : ProdComActorBase
                     }
 
                     // Same reason as above: returning to Idle goes through the mailbox.
-                    self.Tell(new RoutineFinishedMessage());
+                    self.Tell(new RoutineFinishedMessage(linkedSource));
                 });
         }
         catch (Exception exception)
@@ -251,9 +257,9 @@ internal abstract class NodeRoutineExecutorActorBase<TNode> : ProdComActorBase
                 connection?.Dispose();
             }
 
-            self.Tell(new RoutineFinishedMessage());
+            Become(() => Idle());
         }
     }
 
-    private sealed record RoutineFinishedMessage;
+    private sealed record RoutineFinishedMessage(CancellationTokenSource Source);
 }
