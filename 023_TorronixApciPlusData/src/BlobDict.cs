@@ -64,7 +64,8 @@ namespace Torronix.ApciPlus.Data
         }
 
         /// <summary>
-        /// The buffer never grows, so a single blob longer than maxBufferLength cannot be stored.
+        /// A single blob longer than maxBufferLength gets a buffer of its own length, so it is
+        /// written on its own.
         /// </summary>
         public BlobDict(string fileName, uint maxBufferLength = 1)
         {
@@ -218,6 +219,12 @@ namespace Torronix.ApciPlus.Data
             if(_bufferLength + blob.Length > _maxBufferLength)
             {
                 Commit();
+            }
+
+            // The buffer is empty here, so nothing is lost when a longer blob replaces it.
+            if (blob.Length > _buffer.Length)
+            {
+                _buffer = new byte[blob.Length];
             }
 
             // With 100 bytes on disk and 20 buffered, the blob starts at offset 120.

@@ -14,7 +14,7 @@ namespace Torronix.ApciPlus.Data
         /// <param name="path">Path of the tree.</param>
         /// <param name="keyCharacters">The characters most keys are made of.</param>
         /// <param name="initialSize">Expected number of entries.</param>
-        /// <param name="bufferSize">Bytes collected before they are written; the largest value that can be stored.</param>
+        /// <param name="bufferSize">Bytes collected before they are written; a longer value is written on its own.</param>
         /// <param name="valuesEncrypted">Whether the subclass encrypts the values.</param>
         protected CTree(CTreeAddressing addressing, string path, string keyCharacters, int initialSize, int bufferSize, bool valuesEncrypted)
         {

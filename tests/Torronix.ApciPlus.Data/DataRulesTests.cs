@@ -117,4 +117,16 @@ public class DataRulesTests
         stored.Merge(server);
         stored.Merge(local);
     }
+
+    [Fact]
+    public void BlobsLongerThanTheDefaultBufferAreStoredAndReadBack()
+    {
+        var blobs = new BlobDict(Path.Combine(Path.GetTempPath(), "q023-blobs"));
+        blobs.Set("a", [1, 2, 3]);
+        blobs.Set("b", [4, 5]);
+
+        Assert.Equal(new byte[] { 1, 2, 3 }, blobs.Get("a"));
+        Assert.Equal(new byte[] { 4, 5 }, blobs.Get("b"));
+        blobs.Close();
+    }
 }
