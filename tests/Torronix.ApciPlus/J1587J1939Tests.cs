@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Concurrent;
 using System.Threading;
+using Torronix.ApciPlus.ApciWrapper;
 using Torronix.ApciPlus.Architecture.Tasks;
 using Torronix.ApciPlus.Communication;
 using Torronix.ApciPlus.Communication.J1587;
@@ -69,6 +70,17 @@ public class J1587MailboxTests
         gap.PutMessage(Frame(1, 0x80, 192, 5, 211, 0x20, 6, 1, 2, 0xAA));
         gap.PutMessage(Frame(1, 0x80, 192, 6, 211, 0x22, 3, 4, 5, 6, 0xAA));
         Assert.Null(gap.GetNextMessage());
+    }
+
+    [Fact]
+    public void MidMonitorRecordsWithEqualCountsAreEqual()
+    {
+        var a = new Apci.MidMonitorStruct { UlMonitoredTime = 5 };
+        var b = new Apci.MidMonitorStruct { UlMonitoredTime = 5 };
+        a.UlMIDMessageCount[172] = b.UlMIDMessageCount[172] = 3;
+
+        Assert.Equal(a, b);
+        Assert.Equal(a.GetHashCode(), b.GetHashCode());
     }
 }
 

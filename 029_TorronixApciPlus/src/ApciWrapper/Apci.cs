@@ -1098,7 +1098,7 @@ public static class Apci
 				return true;
 			}
 
-			return ulMonitoredTime == other.ulMonitoredTime && Equals(ulMIDMessageCount, other.ulMIDMessageCount);
+			return ulMonitoredTime == other.ulMonitoredTime && ulMIDMessageCount.AsSpan().SequenceEqual(other.ulMIDMessageCount);
 		}
 
 		public override bool Equals(object? obj)
@@ -1108,7 +1108,7 @@ public static class Apci
 
 		public override int GetHashCode()
 		{
-			return storedHashCode ??= HashCode.Combine(ulMonitoredTime, ulMIDMessageCount);
+			return storedHashCode ??= HashCode.Combine(ulMonitoredTime, ulMIDMessageCount.AsSpan().GetListHashCode());
 		}
 	}
 
