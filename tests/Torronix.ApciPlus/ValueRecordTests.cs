@@ -1,5 +1,7 @@
 using System;
+using System.Globalization;
 using System.Linq;
+using Torronix.ApciPlus.Architecture.Conditions;
 using Torronix.ApciPlus.Architecture.Entities;
 using Torronix.ApciPlus.Architecture.ValueRecord;
 using Torronix.ApciPlus.Error;
@@ -99,5 +101,20 @@ public class ValueRecordTests
             + "<p:Value><v:Struct><v:Element><p:Scalar><p:Value>1</p:Value></p:Scalar></v:Element>"
             + "<v:Element><p:Scalar><p:Value>x</p:Value></p:Scalar></v:Element></v:Struct></p:Value></p:Parameter>"));
         Assert.False(parameter.Value.HasValue);
+    }
+
+    [Fact]
+    public void ADecimalLiteralInAConditionIsReadWithItsDotUnderAnyCulture()
+    {
+        var culture = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+        try
+        {
+            Assert.Equal(1.5d, ExpressionParser.Parse("1.5").Evaluate(null!));
+        }
+        finally
+        {
+            CultureInfo.CurrentCulture = culture;
+        }
     }
 }

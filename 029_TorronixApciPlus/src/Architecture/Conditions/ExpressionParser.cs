@@ -271,9 +271,8 @@ namespace Torronix.ApciPlus.Architecture.Conditions
             }
 
             double d;
-            // This parse is culture-sensitive, so the decimal separator follows the current
-            // culture.
-            if (double.TryParse(t.value, out d))
+            // The decimal separator is always '.', whatever the current culture.
+            if (double.TryParse(t.value, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out d))
             {
                 t.expression = new PrimitiveExpression(d);
                 return;
