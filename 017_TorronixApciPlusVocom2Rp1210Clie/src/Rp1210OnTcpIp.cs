@@ -461,7 +461,7 @@ namespace Torronix.ApciPlus.Vocom2Rp1210Client
             var send = new SendCommandSend(clientId, commandNumber, clientCommand);
             var status = handler.SendReceive(send, out Rp1210Message msg);
             // On success the adapter's reply overwrites clientCommand, truncated to the shorter of
-            // the two lengths. A transport failure still returns ERR_SUCCESS.
+            // the two lengths. A transport failure returns its error code.
             if (status == 0)
             {
                 SendCommandReturn? cmd = msg as SendCommandReturn;
@@ -470,7 +470,7 @@ namespace Torronix.ApciPlus.Vocom2Rp1210Client
                 return (short)cmd.ReturnValue;
             }
 
-            return (int)ErrorCodes.NO_ERROR;
+            return status;
         }
 
         /// <summary>

@@ -32,6 +32,36 @@ public class Rp1210OnTcpIpTests
         public Task<bool> SendAuthRequestAsync(string token, IPAddress ipAddress, Func<string, string, byte[]> httpMessageBuilder, CancellationToken cancellationToken = default) => throw new NotSupportedException();
     }
 
+    /// <summary>A plain link whose client accepts the connect, answers every other request with sendStatus and has queued waiting to be read.</summary>
+    private sealed class ScriptedClient(short sendStatus, byte[] queued) : IAdapterTcpConnection, IClientHandlerFactory, IClientHandler
+    {
+        public IStreamConnection Connect(Endpoint endpoint, bool useSSl, RemoteCertificateValidationCallback validationCallback = null!) => new Version3Dongle();
+        public IClientHandler Create(int clientId, IStreamConnection connection) { ClientId = clientId; return this; }
+        public int ClientId { get; private set; }
+
+        public short SendReceive(Rp1210Message message, out Rp1210Message retMessage)
+        {
+            retMessage = new ClientConnectReturn(ClientId, 0);
+            return message is ClientConnectSend ? (short)0 : sendStatus;
+        }
+
+        public short GetMessage(out byte[] message) { message = queued; return (short)queued.Length; }
+        public short WaitForMessage(out byte[] message) => GetMessage(out message);
+        public void Close() { }
+        public void ReceiveMessage(Rp1210Message message) { }
+        public short Send(Rp1210Message message) => 0;
+    }
+
+    [Fact]
+    public void SendCommandReportsAReplyThatTimedOut()
+    {
+        var adapter = new ScriptedClient(495, []);
+        var rp1210 = new Rp1210OnTcpIp(adapter, adapter);
+        short client = rp1210.ClientConnect(1, 0, "TCPIPAddress=192.168.1.10", 0, 0, 0);
+
+        Assert.Equal(495, rp1210.SendCommand(3, client, [1], 1));
+    }
+
     [Fact]
     public async Task RefusedDongleLeavesNoLinkForSslClients()
     {
