@@ -429,11 +429,11 @@ namespace Torronix.ApciPlus.Vocom2Rp1210Client
 
             if (bytesRead > 0)
             {
-                // The message is discarded when it does not fit, and the code is returned in place
-                // of a length.
+                // The message is discarded when it does not fit, and the negated code is returned
+                // in place of a length.
                 if (bytesRead > bufferSize)
                 {
-                    return (int)ErrorCodes.ERR_MESSAGE_TOO_LONG;
+                    return -(int)ErrorCodes.ERR_MESSAGE_TOO_LONG;
                 }
                 Array.Copy(message!, apiMessage, bytesRead);
             }

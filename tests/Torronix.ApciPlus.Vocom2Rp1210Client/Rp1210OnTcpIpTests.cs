@@ -63,6 +63,16 @@ public class Rp1210OnTcpIpTests
     }
 
     [Fact]
+    public void ReadMessageLongerThanTheBufferIsANegativeError()
+    {
+        var adapter = new ScriptedClient(0, [1, 2, 3, 4, 5]);
+        var rp1210 = new Rp1210OnTcpIp(adapter, adapter);
+        short client = rp1210.ClientConnect(1, 0, "TCPIPAddress=192.168.1.10", 0, 0, 0);
+
+        Assert.Equal(-(int)ErrorCodes.ERR_MESSAGE_TOO_LONG, rp1210.ReadMessage(client, new byte[4], 4, 0));
+    }
+
+    [Fact]
     public async Task RefusedDongleLeavesNoLinkForSslClients()
     {
         var dongle = new Version3Dongle();
