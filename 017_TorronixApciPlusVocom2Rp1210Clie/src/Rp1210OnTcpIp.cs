@@ -403,7 +403,7 @@ namespace Torronix.ApciPlus.Vocom2Rp1210Client
             var handler = this.GetHandler(clientId);
             if (handler == null)
             {
-                return (short)ErrorCodes.ERR_INVALID_CLIENT_ID;
+                return -(short)ErrorCodes.ERR_INVALID_CLIENT_ID;
             }
             
             byte[]? message = null;

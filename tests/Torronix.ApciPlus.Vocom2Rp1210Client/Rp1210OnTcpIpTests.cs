@@ -73,6 +73,14 @@ public class Rp1210OnTcpIpTests
     }
 
     [Fact]
+    public void ReadMessageForAClientNotConnectedIsANegativeError()
+    {
+        var dongle = new Version3Dongle();
+
+        Assert.Equal(-(int)ErrorCodes.ERR_INVALID_CLIENT_ID, new Rp1210OnTcpIp(dongle, dongle).ReadMessage(1, new byte[4], 4, 0));
+    }
+
+    [Fact]
     public async Task RefusedDongleLeavesNoLinkForSslClients()
     {
         var dongle = new Version3Dongle();
