@@ -197,7 +197,8 @@ internal class ValueObjectToApciPlusWrapperProfile : Profile
         CreateMap<int, EnumRecord>()
             .ForMember(x => x.RecordDataType, o => o.MapFrom(_ => PrimitiveDataType.Enum))
             .ForMember(x => x.RecordType, o => o.MapFrom(_ => PrimitiveRecordType.PrimitiveFixed))
-            .ForMember(x => x.ValueEnumeration, o => o.MapFrom((i, j) => new PrimitiveValue(j.FixedValue)));
+            .ForMember(x => x.FixedValue, o => o.MapFrom(s => new PrimitiveValue(s)))
+            .ForMember(x => x.ValueEnumeration, o => o.Ignore());
 
 
 
