@@ -6,6 +6,7 @@ using Akka.TestKit;
 using Akka.TestKit.Xunit2;
 using ElvaRo.ApciPlusWrapper.Commands;
 using ElvaRo.ApciPlusWrapper.Commands.Node.Tea2;
+using ElvaRo.ApciPlusWrapper.Commands.OnVehicleTest.Tea2;
 using ElvaRo.ApciPlusWrapper.Commands.VehicleFault.Tea2;
 using ElvaRo.ApciPlusWrapper.Domain;
 using ElvaRo.ApciPlusWrapper.Exceptions;
@@ -19,6 +20,7 @@ using ElvaRo.Core.ValueObjects.AdapterAggregate.Vocom2;
 using ElvaRo.Core.ValueObjects.ArchitectureAggregate;
 using ElvaRo.Core.ValueObjects.FaultAggregate;
 using ElvaRo.Core.ValueObjects.NodeAggregate;
+using PcmdType = ElvaRo.Core.ValueObjects.RoutineAggregate.PcmdType;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.DependencyInjection.Extensions;
 using Xunit;
@@ -144,6 +146,39 @@ public class ConnectCompletesTests : TestKit
             var node = probe.FishForMessage(message => message is not IListNodesResult { Node: null }, Wait);
             Assert.IsAssignableFrom<IJ1587Node>(((IListNodesResult)node).Node);
             Assert.Equal(Completed, probe.FishForMessage(message => message is not IListNodesResult, Wait));
+        });
+    }
+
+    // The node's actor cannot stop while its routine is in the stack, so a physical listing
+    // re-reads the node while the actor it stopped still holds the node's name.
+    [Fact]
+    public void ListNodes_WhileARoutineRunsOnTheNode_ReportsTheNode()
+    {
+        using var started = new ManualResetEventSlim();
+        using var release = new ManualResetEventSlim();
+        Func<object, object?> answer = request =>
+        {
+            if (request is not Tea2OnVehicleTestRequest) return Nodes(request);
+            started.Set();
+            release.Wait(Wait);
+            return null;
+        };
+        RunConnected(answer, connection =>
+        {
+            try
+            {
+                connection.ExecuteRoutine(new ExecuteRoutineCommand("tester", "R1", PcmdType.ExecuteTest, new Mid { Value = 128 }, null, false, CancellationToken.None)).Subscribe(_ => { }, _ => { });
+                Assert.True(started.Wait(Wait));
+                var probe = CreateTestProbe();
+                connection.ListNodes(new ListNodesCommand(null!, forcePhysicalReadout: true)).Subscribe(ConnectJobTests.To<IListNodesResult>(probe));
+
+                var node = probe.FishForMessage(message => message is not IListNodesResult { Node: null }, Wait);
+                Assert.IsAssignableFrom<IJ1587Node>(((IListNodesResult)node).Node);
+            }
+            finally
+            {
+                release.Set();
+            }
         });
     }
 

@@ -351,8 +351,8 @@ internal abstract class BusActorBase<TNode, TNodeId, TConnectionInformation, TCo
 
     private void AddNode(BusAddNodeToCacheMessage<TNode> message)
     {
-        // A node read again while it is cached (a write's re-list) keeps its actor and replaces its entry: a
-        // second actor of the node's name would throw and restart this bus, NotConnected.
+        // A node read again while it is cached (a write's re-list) keeps its actor and replaces its entry, so
+        // the node does not get a second actor beside the first.
         var cachedActor = NodeRepository.GetByIds([message.Node.Id]).Select(item => item.ActorRef).FirstOrDefault();
         NodeRepository.Delete(message.Node.Id);
         var nodeAndActor = cachedActor is null

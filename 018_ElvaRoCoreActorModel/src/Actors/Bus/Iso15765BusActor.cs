@@ -168,12 +168,12 @@ namespace ElvaRo.Core.ActorModel.Actors.Bus
             ArgumentNullException.ThrowIfNull( node, nameof( node ) );
 
             // Actor names must be unique among siblings. Named nodes use family, type and
-            // position, and other nodes fall back to the physical address, so two nodes with the
-            // same key would make actor creation fail.
+            // position, and other nodes fall back to the physical address; a per-type index keeps
+            // the name unique while an actor of the same key, stopped by a relisting, terminates.
             var actorRefName = node.Id is INodeName nodeName
                 ? $"Iso15765CanNode_{ nodeName.Family }_{ nodeName.Type }_{ nodeName.Position }"
                 : $"Iso15765CanNode_{ node.PhysicalAddress }";
-            var nodeActor = Context.CreateActor<Iso15765CanNodeActor>( actorRefName );
+            var nodeActor = Context.CreateActor<Iso15765CanNodeActor>( $"{ actorRefName }_{ ActorNamingHelper.GetNextIndex<Iso15765CanNodeActor>() }" );
 
             return KeyValuePair.Create( node, nodeActor );
         }

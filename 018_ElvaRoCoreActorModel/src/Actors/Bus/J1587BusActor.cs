@@ -60,9 +60,9 @@ internal class J1587BusActor(IMapperService mapperService, ILogService logServic
     }
     protected override KeyValuePair<IJ1587Node, IActorRef> CreateKeyValuePairOfNodeAndActor(IJ1587Node node)
     {
-        // The actor name includes the MID, so two cached nodes with the same MID under this bus
-        // would clash on the name.
-        var nodeActor = Context.CreateActor<J1587NodeActor>($"J1587Node_MID{node.Id.Value}");
+        // The actor name includes the MID and a per-type index, so a node read again gets a name of
+        // its own while the actor its relisting stopped may still be terminating.
+        var nodeActor = Context.CreateActor<J1587NodeActor>($"J1587Node_MID{node.Id.Value}_{ActorNamingHelper.GetNextIndex<J1587NodeActor>()}");
         return new KeyValuePair<IJ1587Node, IActorRef>(node, nodeActor);
     }
     protected override BusClearFaultsMessageBase<IJ1587Node, IMid, IJ1587ConnectionInformation, IConnection> CreateBusClearFaultsMessage(

@@ -167,7 +167,7 @@ internal class J1939BusActor : BusCanActorBase<IJ1939Node, IJ1939NodeId, IJ1939C
     {
         return new KeyValuePair<IJ1939Node, IActorRef>(
             node,
-            Context.CreateActor<J1939NodeActor>($"J1939Node_{node.Id.SourceAddress}"));
+            Context.CreateActor<J1939NodeActor>($"J1939Node_{node.Id.SourceAddress}_{ActorNamingHelper.GetNextIndex<J1939NodeActor>()}"));
     }
     
     protected override BusClearFaultsMessageBase<IJ1939Node, IJ1939NodeId, IJ1939ConnectionInformation, IConnection> CreateBusClearFaultsMessage(

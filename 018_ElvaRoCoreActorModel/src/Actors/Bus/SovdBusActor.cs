@@ -529,12 +529,12 @@ internal class SovdBusActor : BusActorBase<IIso15765SovdNode, IIso15765NodeId, I
     {
         ArgumentNullException.ThrowIfNull(node);
         // The actor name is built from the node name parts when there are any, and from the
-        // physical address otherwise. Two nodes with the same name parts, or the same address,
-        // would ask for the same child name.
+        // physical address otherwise, with a per-type index, so it stays unique while an actor of
+        // the same name parts or address, stopped by a relisting, terminates.
         var name = node.Id is INodeName nodeId
             ? $"Iso15765SovdNode_{nodeId.Family}_{nodeId.Type}_{nodeId.Position}"
             : $"Iso15765SovdNode_{node.PhysicalAddress}";
-        var actor = Context.CreateActor<Iso15765SovdNodeActor>(name);
+        var actor = Context.CreateActor<Iso15765SovdNodeActor>($"{name}_{ActorNamingHelper.GetNextIndex<Iso15765SovdNodeActor>()}");
         return KeyValuePair.Create(node, actor);
     }
 
