@@ -110,16 +110,15 @@ public class JobActorTests : TestKit
     public void NodeRoutine_CancelMessage_CancelsTheRunningRequest()
     {
         var executor = Create<J1939NodeRoutineExecutorActor>();
-        executor.Tell(new NodeExecuteRoutineMessage<IJ1939Node>(null!, Device<IConnection>(), null!, Product, "tester", TestActor,
-            "Bendix_R001", default, false, Device<IJ1939Node>(), CancellationToken.None));
+        executor.Tell(J1939Routine());
         executor.Tell(new CancelMessage());
 
         AwaitCondition(() => stack.Token.IsCancellationRequested, Wait);
     }
 
-    // A J1939 routine request from the test actor, which is also its requester.
-    private NodeExecuteRoutineMessage<IJ1939Node> J1939Routine()
-        => new(null!, Device<IConnection>(), null!, Product, "tester", TestActor,
+    // A J1939 routine request from the test actor, which is also its requester, on the given connection or a fake one.
+    private NodeExecuteRoutineMessage<IJ1939Node> J1939Routine(IConnection? connection = null)
+        => new(null!, connection ?? Device<IConnection>(), null!, Product, "tester", TestActor,
             "Bendix_R001", default, false, Device<IJ1939Node>(), CancellationToken.None);
 
     [Fact]
@@ -162,8 +161,7 @@ public class JobActorTests : TestKit
         stack.Answer = null;
         var disposed = false;
         var connection = BusJobActorTests.Fake.Create<IConnection>((name, _) => name == "Dispose" ? disposed = true : null);
-        executor.Tell(new NodeExecuteRoutineMessage<IJ1939Node>(null!, connection, null!, Product, "tester", TestActor,
-            "Bendix_R001", default, false, Device<IJ1939Node>(), CancellationToken.None));
+        executor.Tell(J1939Routine(connection));
         AwaitCondition(() => stack.Requests.Count == 2, Wait);
 
         cancelled.OnCompleted();
