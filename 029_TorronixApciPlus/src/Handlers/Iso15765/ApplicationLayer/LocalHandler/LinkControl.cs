@@ -8,7 +8,7 @@ namespace Torronix.ApciPlus.Handlers.Iso15765.ApplicationLayer.LocalHandler;
 
 /// <summary>
 /// Builds the 0x87 request by hand instead of using the base request path, because the request must
-/// force target address selection and pass the link control type on to the request handler.
+/// block new requests while it runs and pass the link control type on to the request handler.
 /// </summary>
 internal class LinkControl : ServiceBase<LinkControl>, ILinkControl
 {
